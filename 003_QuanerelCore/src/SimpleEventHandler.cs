@@ -1,0 +1,7 @@
+namespace Quanerel.Core
+{
+    /// <summary>
+    /// Parameterless callback with no event arguments.
+    /// </summary>
+    public delegate void SimpleEventHandler();
+}

@@ -1,0 +1,15 @@
+namespace Quanerel.Core
+{
+    /// <summary>
+    /// Unit of time, from Year down to Second.
+    /// </summary>
+    public enum TimeType
+    {
+        Year = 0,
+        Month = 1,
+        Day = 2,
+        Hour = 3,
+        Minute = 4,
+        Second = 5
+    }
+}

@@ -1,0 +1,26 @@
+using Castle.Core.Interceptor;
+
+namespace LanteTec.Bll.Castle
+{
+    // Castle业务对象拦截器
+    class BizGlobalInterceptor : IInterceptor
+    {
+        internal BizObject _Proxy;
+
+        internal BizGlobalInterceptor()
+        {
+
+        }
+
+        #region IInterceptor 成员
+
+        void IInterceptor.Intercept(IInvocation invocation)
+        {
+            // Every intercepted call, whatever its method, is passed by name and arguments to
+            // CustomDispatch.
+            invocation.ReturnValue = _Proxy.CustomDispatch(invocation.Method.Name, invocation.Arguments);
+        }
+
+        #endregion
+    }
+}

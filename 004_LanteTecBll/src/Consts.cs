@@ -1,0 +1,9 @@
+namespace LanteTec.Bll
+{
+    /// <summary>
+    /// Declares no members.
+    /// </summary>
+    internal class Consts
+    {
+    }
+}

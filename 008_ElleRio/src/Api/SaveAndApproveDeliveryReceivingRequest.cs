@@ -1,0 +1,17 @@
+using ElleRio.Sheet;
+using System.Collections.Generic;
+
+namespace ElleRio.Api
+{
+    /// <summary>
+    /// 保存&审核配送收货请求参数
+    /// </summary>
+    public class SaveAndApproveDeliveryReceivingRequest
+    {
+        /// <summary>
+        /// The sheet header and its detail rows are sent together.
+        /// </summary>
+        public DeliveryReceiving DeliveryReceiving { get; set; }
+        public List<SheetDetail> SheetDetailList { get; set; }
+    }
+}

@@ -1,0 +1,68 @@
+using System;
+using System.Runtime.Serialization;
+
+namespace ElleRio.BaseInfo
+{
+    /// <summary>
+    /// 礼券实体
+    /// </summary>
+    [DataContract]
+    public class GiftCertificateEntity
+    {
+        /// <summary>
+        /// 礼券编号
+        /// </summary>
+        [DataMember]
+        public string Id { get; set; }
+        /// <summary>
+        /// 面值
+        /// </summary>
+        [DataMember]
+        public double ParValue { get; set; }
+        /// <summary>
+        /// 启用日期
+        /// </summary>
+        [DataMember]
+        public DateTime BeginDate { get; set; }
+        /// <summary>
+        /// 截止日期
+        /// </summary>
+        [DataMember]
+        public DateTime EndDate { get; set; }
+        /// <summary>
+        /// 状态
+        /// </summary>
+        [DataMember]
+        public string Status { get; set; }
+        /// <summary>
+        /// 操作员
+        /// </summary>
+        [DataMember]
+        public string OperId { get; set; }
+        /// <summary>
+        /// 操作日期
+        /// </summary>
+        [DataMember]
+        public DateTime OperDate { get; set; }
+        /// <summary>
+        /// 操作门店
+        /// </summary>
+        [DataMember]
+        public string OperBranchId { get; set; }
+        /// <summary>
+        /// 发放操作员
+        /// </summary>
+        [DataMember]
+        public string DispenseOper { get; set; }
+        /// <summary>
+        /// 发放日期
+        /// </summary>
+        [DataMember]
+        public DateTime DispenseDate { get; set; }
+        /// <summary>
+        /// 发放门店
+        /// </summary>
+        [DataMember]
+        public string DispenseBranchId { get; set; }
+    }
+}

@@ -1,0 +1,35 @@
+using LanteTec.Dal;
+
+namespace PelmeRa.Bll
+{
+    /// <summary>
+    /// Paged item selection; TotalSize, Message and SQL sit beside the inputs, so they are likely
+    /// filled by the call.
+    /// </summary>
+    [LanteTec.Dal.ProcAttribute("Bi_Pr_Select_Item")]
+    public class SelectItem : StoredProc
+    {
+        public string SheetType;
+        public string OperId;
+        public string OperBranchId;
+        public string BranchId;
+        public string SupplierId;
+        public string CustomerId;
+        public string ItemId;
+        public string Barcode;
+        public string MnemonicCode;
+        public string ItemName;
+        public string ItemClsId;
+        public string ItemBrandId;
+        public string VipClsId;
+        public string IsHasItem;
+        public string DCBranchName;
+        public string OptionId;
+        public int CurrentPage;
+        public int PageSize;
+        public int TotalSize;
+        public string Message;
+        public string Mode;
+        public string SQL;
+    }
+}

@@ -1,0 +1,8 @@
+namespace PelmeRa.Bll
+{
+    using PelmeRa.Model;
+
+    public class VipGroupEntryBiz : EntityBiz<VipGroupEntryBiz, PelmeRa.Model.VipGroupEntry>
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace PelmeRa.Dal.Account
+{
+    /// <summary>
+    /// Inherits all data access from BaseDao and adds no members of its own.
+    /// </summary>
+    public class SubjectAccountProjectTypeDao : LanteTec.Dal.BaseDao
+    {
+    }
+}

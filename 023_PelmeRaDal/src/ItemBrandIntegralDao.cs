@@ -1,0 +1,16 @@
+using PelmeRa.Model;
+using LanteTec.Dal;
+using ZalvoRa.Core;
+using System.Data.SqlClient;
+using System.Linq;
+
+namespace PelmeRa.Dal
+{
+	public class ItemBrandIntegralDao : BaseDao
+	{
+        public void Delete()
+        {
+            Context.Execute("delete from ItemBrandIntegral");
+        }
+	}
+}

@@ -1,0 +1,19 @@
+using System.Linq;
+using LanteTec.Dal;
+using LanteTec.Dal.BaseDataAccess;
+using LanteTec.Exceptions;
+using ZalvoRa.Core;
+using System.Data.SqlClient;
+using PelmeRa.Model;
+
+namespace PelmeRa.Dal
+{
+	public partial class ItemClsCommissionDao : BaseDao
+	{
+		public  void Delete()
+		{
+			// Removes every category commission row, with no filter.
+			this.Context.Execute("delete from ItemClsCommission");
+		}
+	}
+}

@@ -1,0 +1,21 @@
+using System.Data.SqlClient;
+using LanteTec.Dal;
+using ZalvoRa.Core;
+using PelmeRa.Model.Purchase;
+using PelmeRa.Model.Purchase.Params;
+using PelmeRa.Dal;
+using PelmeRa.Dal.Sys;
+using PelmeRa.Dal.Helper;
+
+namespace PelmeRa.Dal.Purchase
+{
+    public class PriceTagDao:BaseDao
+    {
+        public int AddPrintCount(string sheetId)
+        {
+            string sql = "update PriceTag set PrintCount=PrintCount+1 where Id=@Id ";
+            int nCount = Context.Execute(sql, new SqlParameter("@Id", sheetId ?? ""));
+            return nCount;
+        }
+    }
+}

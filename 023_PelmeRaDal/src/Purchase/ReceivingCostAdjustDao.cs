@@ -1,0 +1,9 @@
+using LanteTec.Dal;
+using ZalvoRa.Core;
+
+namespace PelmeRa.Dal.Purchase
+{
+    public class ReceivingCostAdjustDao : BaseDao
+    {
+    }
+}

@@ -1,0 +1,13 @@
+using LanteTec.Dal;
+using LanteTec.Dal.BaseDataAccess;
+using LanteTec.Exceptions;
+using ZalvoRa.Core;
+using System.Data.SqlClient;
+using PelmeRa.Model;
+
+namespace PelmeRa.Dal
+{
+	public partial class ReportConfigDao : BaseDao
+	{
+	}
+}

@@ -1,0 +1,31 @@
+#region Using
+
+using System.Data.SqlClient;
+
+using LanteTec.Util;
+using LanteTec.Dal;
+
+using ZalvoRa.Core;
+using ZalvoRa.Core.Db;
+
+#endregion
+
+
+
+namespace PelmeRa.Dal.SysManagement
+{
+	/// <summary>
+	/// DepartmentDao 的摘要说明。
+	/// </summary>
+	public class DepartmentDao:BaseDao 
+	{
+        #region 扩展接口
+
+        public void Delete(string key)
+        {
+            Context.Execute("delete from Department where Id=" + SqlUtil.GetSQLValue(key));
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,14 @@
+using LanteTec.Model;
+using LanteTec.Utility;
+
+namespace PelmeRa.Model
+{
+    /// <summary>
+    /// Lookup list with no fields of its own; everything comes from DictTable.
+    /// </summary>
+    [DictTable]
+    public class ByPrice : DictTable
+    {
+    }
+
+}

@@ -1,0 +1,13 @@
+using LanteTec.Model;
+using LanteTec.Utility;
+
+namespace PelmeRa.Model
+{
+    /// <summary>
+    /// Separate lookup list from Fresh18ScaleCodeFlag, with no fields of its own.
+    /// </summary>
+    [DictTable]
+    public class Fresh13ScaleCodeFlag : DictTable
+    {
+    }
+}

@@ -1,0 +1,13 @@
+using LanteTec.Model;
+using LanteTec.Utility;
+
+namespace PelmeRa.Model
+{
+    /// <summary>
+    /// Separate lookup list from GiftCertificateStatus, with no fields of its own.
+    /// </summary>
+    [DictTable]
+    public class GiftCertificateStatus2 : DictTable
+    {
+    }
+}

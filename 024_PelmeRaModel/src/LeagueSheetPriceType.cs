@@ -1,0 +1,14 @@
+using LanteTec.Model;
+using LanteTec.Utility;
+
+namespace PelmeRa.Model
+{
+    /// <summary>
+    /// Separate lookup list from LeaguePriceType, with no fields of its own.
+    /// </summary>
+    [DictTable]
+    public class LeagueSheetPriceType : DictTable
+    {
+    }
+
+}

@@ -1,0 +1,13 @@
+using LanteTec.Model;
+using LanteTec.Utility;
+
+namespace PelmeRa.Model
+{
+    /// <summary>
+    /// Lookup list with no fields of its own; everything comes from DictTable.
+    /// </summary>
+    [DictTable]
+    public class StoreProperty : DictTable
+    {
+    }
+}

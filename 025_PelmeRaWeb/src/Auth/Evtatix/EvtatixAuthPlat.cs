@@ -1,0 +1,26 @@
+using BelneFen;
+using TellaVan.Interface;
+using PelmeRa.Bll;
+using PelmeRa.Bll.Auth;
+using PelmeRa.Model;
+using PelmeRa.Model.Enums;
+using PelmeRa.Model.Params;
+using PelmeRa.Web.Auth.Model;
+using PelmeRa.Web.Auth.Evtatix.Model;
+using PelmeRa.Web.SyncData;
+using Newtonsoft.Json;
+using System.Configuration;
+using ZalvoRa.Core;
+
+
+namespace PelmeRa.Web.Auth.Evtatix
+{
+    public static class EvtatixAuthPlat
+    {
+        /// <summary>
+        /// This is read once at type initialization and is null if AuthAddr is missing from
+        /// configuration.
+        /// </summary>
+        public static string ulr = ConfigurationManager.AppSettings["AuthAddr"];
+    }
+}

@@ -1,0 +1,40 @@
+using System.Net.Http;
+using System.Web.Http; 
+using System.Data;
+using PelmeRa.Bll.BaseInfo;
+using PelmeRa.Bll;
+using PelmeRa.Model.BaseInfo; 
+using Quanerel.Core;
+using PelmeRa.Model;
+using PelmeRa.Bll.SysManagement;
+using PelmeRa.Base;
+namespace PelmeRa.Web.Controllers
+{
+    public class CommonController : ApiController
+    {
+ 
+       /// <summary>
+        /// 通过参数获取字典数据（Post）
+        /// </summary>
+        [AcceptVerbs("Post")]
+        public DataTable GetListData(dynamic obj)
+        {
+            EntityParams ep = new EntityParams();
+            var reV =  DictionaryBiz.Proxy.GetDictionary(obj.DictType.Value);
+            return reV;
+
+        }
+        /// <summary>
+        /// 验证9001密码
+        /// </summary>
+       [HttpGet]
+        public bool Check9001Password(string password)
+        {
+            string psStr = EntityBiz<OperatorBiz, Operator>.Proxy.SearchByKey("9001").Password;
+            return  (psStr == StreamUtil.Encrypt(password, "YOUR_KEY"));
+        }
+
+       
+
+    }
+}

@@ -1,0 +1,24 @@
+using Quanerel.Core;
+using PelmeRa.Bll;
+using PelmeRa.Base;
+using PelmeRa.Bll.BaseInfo;
+using PelmeRa.Model;
+using PelmeRa.Model.BaseInfo;
+using PelmeRa.Web.Controllers.Interceptors;
+using System.Web.Mvc;
+using System.Web.Security;
+using System;
+
+namespace PelmeRa.Web.Controllers
+{
+    public class HomeController : Controller
+    {
+        // GET: /Home/
+
+        public ActionResult Index()
+        {
+            Response.Redirect("~/index.html");
+            return null;
+        }
+    }
+}

@@ -1,0 +1,93 @@
+using Aspose.Cells;
+using LanteTec.Model;
+using LanteTec.Model.Const;
+using ElleRio;
+using ElleRio.Upgrade;
+using MireLio.BLL;
+using MireLio.Common;
+using ZalvoRa.Core;
+using ZalvoRa.Core.Extension;
+using ZalvoRa.Core.Rights;
+using ZalvoRa.Core.Settings;
+using ZalvoRa.Core.Util;
+using ZalvoRa.Reflection;
+using BelneFen.Model;
+using PelmeRa.Bll;
+using PelmeRa.Model;
+using PelmeRa.Bll.Concrete;
+using PelmeRa.Bll.Interface;
+using PelmeRa.Web.Controllers.Auth;
+using PelmeRa.Web.Models;
+using PelmeRa.Web.Widgets.Common;
+using Newtonsoft.Json;
+using System.Collections.Generic;
+using System.Web.Mvc;
+using PelmeRa.Web.Common;
+using System.Data;
+using PelmeRa.Model.ShopOM;
+using PelmeRa.Model.CrmModel;
+using PelmeRa.Bll.Concrete.Report;
+using PelmeRa.Model.Communication;
+using LanteTec.Model;
+
+namespace PelmeRa.Web.Controllers.Page
+{
+    public partial class ListPageController<T> : ListPageController where T : Entity
+    {
+        protected virtual object OnGetTotalData(EntityParams pm, object resultList)
+        {
+            if (resultList is DataTable && ((DataTable)resultList).DataSet != null && ((DataTable)resultList).DataSet.Tables.Count > 1)
+            {
+
+                // Totals come from the DataSet's second table; a DataTable outside a DataSet, or a
+                // single-table set, yields null.
+                return ((DataTable)resultList).DataSet.Tables[1];
+            }
+            return null;
+        }
+        /// <summary>
+        /// 是否存在统计行
+        /// </summary>
+        public bool IsExistStatisticsField(dynamic needStatisticsColumns)
+        {
+            // An empty JSON object or array means no statistics row; a non-container argument
+            // throws.
+            return ((Newtonsoft.Json.Linq.JContainer)needStatisticsColumns).Count > 0;
+        }
+        /// <summary>
+        /// 获取必要统计信息
+        /// </summary>
+        public List<StatisticsFieldModel> GetStatisticsField(dynamic needStatisticsColumns)
+        {
+            List<StatisticsFieldModel> sumList = new List<StatisticsFieldModel>();
+
+            foreach(var f in needStatisticsColumns)
+            {
+                // Each entry must be a JSON property: its name becomes Name, its value supplies
+                // "key" and "AggrMode".
+                sumList.Add(new StatisticsFieldModel()
+                {
+                    Key = f["key"],
+                    Name = f.Name,
+                    AggrMode = f["AggrMode"]
+                });
+            }
+            return sumList;
+        }
+        private EntityParams CreateParams()
+        {
+            EntityParams pm = new EntityParams();
+
+            SessUser u = Sess.User;
+
+            // Only the exact string "1" exempts a user; any other value, null included, limits
+            // rows to the user's own records.
+            if (u.SuperGrantFlag != "1")
+            {
+                pm.UserFilter = u.ID;
+            }
+
+            return pm;
+        }
+    }
+}

@@ -1,0 +1,6 @@
+namespace PelmeRa.Web.Controllers.Pick
+{
+    public class FinanceVoucherBranchPick
+    {
+    }
+}

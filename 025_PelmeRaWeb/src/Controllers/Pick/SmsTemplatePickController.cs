@@ -1,0 +1,47 @@
+using ZalvoRa.Core;
+using ZalvoRa.Web;
+using ZalvoRa.Web.Mvc;
+using PelmeRa.Model.SMS;
+using PelmeRa.Web.Controllers.Page;
+using PelmeRa.Web.Filters;
+using Newtonsoft.Json.Linq;
+using System;
+using System.Web;
+using System.Web.Mvc;
+
+namespace PelmeRa.Web.Controllers.Pick
+{
+    public class SmsTemplatePickController : PickController<SmsTemplate>
+    {
+        protected override string OnSqlFilter(dynamic queryParam, dynamic param)
+        {
+            string id = BaseUtil.VarToStr(queryParam.Id).Trim();
+            string name = BaseUtil.VarToStr(queryParam.Name).Trim();
+            string smsTemplateClsId = string.Empty;
+            string where = "";
+            where += " isnull(a.Describe,'')<>''  ";
+
+            if (!string.IsNullOrEmpty(id))
+            {
+                where = where + " and  a.Id='" + id.Replace("'", "''") + "' ";
+            }
+            if (!string.IsNullOrEmpty(name))
+            {
+                where = where + " and a.Name like '%" + name.Replace("'", "''") + "%' ";
+            }
+            if (param != null)
+            {
+                foreach (var obj in (JObject)param)
+                {
+                    if (obj.Key == "SmsTemplateClsId")
+                    {
+                        smsTemplateClsId = obj.Value.ToString();
+                        where = where + "and b.ParentId='" + smsTemplateClsId.Replace("'", "''") + "' ";
+
+                    }
+                }
+            }
+            return where;
+        }
+    }
+}

@@ -1,0 +1,63 @@
+namespace PelmeRa.Web.Controllers.Retail
+{
+    using Quanerel.Core;
+    using ZalvoRa.Core;
+    using PelmeRa.Bll;
+    using PelmeRa.Model;
+    using PelmeRa.Web.Controllers.Page;
+    using System.Web.Mvc;
+
+    public class RetailCustomerController : ListPageController<RetailCustomer>
+    {
+        protected override string GetFuncId()
+        {
+            return "0459";
+        }
+
+        protected override string OnSqlFilter(dynamic obj)
+        {
+            string text = " 1=1 ";
+            if (obj.Consignee != null)
+            {
+                if (obj.Consignee.Value != "")
+                {
+                    SqlUtil.AndQDoubleLike(ref text, "a.Consignee", BaseUtil.VarToStr(obj.Consignee.Value));
+                }
+            }
+            if (obj.ConMobile != null)
+            {
+                if (obj.ConMobile.Value != "")
+                {
+                    SqlUtil.AndQDoubleLike(ref text, "a.ConMobile", BaseUtil.VarToStr(obj.ConMobile.Value));
+                }
+            }
+            if (obj.SheetId != null)
+            {
+                if (obj.SheetId.Value != "")
+                {
+                    SqlUtil.AndQDoubleLike(ref text, "a.SheetId", BaseUtil.VarToStr(obj.SheetId.Value));
+                }
+            }
+            if (obj.Taker != null)
+            {
+                if (obj.Taker.Value != "")
+                {
+                    SqlUtil.AndQDoubleLike(ref text, "a.Taker", BaseUtil.VarToStr(obj.Taker.Value));
+                }
+            }
+            if (obj.TakerMobile != null)
+            {
+                if (obj.TakerMobile.Value != "")
+                {
+                    SqlUtil.AndQDoubleLike(ref text, "a.TakerMobile", BaseUtil.VarToStr(obj.TakerMobile.Value));
+                }
+            }
+            return text;
+        }
+
+        protected override object OnGetData(EntityParams ps)
+        {
+            return EntityBiz<RetailCustomerBiz, RetailCustomer>.Proxy.ListBySqlParams(ps.PagerInfo, base.Sess.User.ID, ps.SqlFilter);
+        }
+    }
+}

@@ -1,0 +1,216 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+using System.Web.Http;
+using ZalvoRa.Core;
+using PelmeRa.Bll;
+using PelmeRa.Model;
+using PelmeRa.Model.BaseInfo;
+using PelmeRa.Web.Config;
+using PelmeRa.Web.Controllers.Page;
+using PelmeRa.Web.Models;
+using System.Data;
+
+
+namespace PelmeRa.Web.Controllers.Sales
+{
+    public partial class SalesTicketController:SheetPageController<SalesTicket>
+    {
+        #region 选择销售单号
+        /// <summary>
+        /// 选择销售单号
+        /// </summary>
+        /// <param name="entity">销售单据对象</param>
+        /// <returns></returns>
+        [AcceptVerbs("Post")]
+        public object SelectVoucherId(SalesTicket entity)
+        {
+             StringBuilder msg = new StringBuilder();
+             ObjResult objRes = new ObjResult { Status = 0, Msg = "" };//返回值对象
+             DataTable dt = GetTable();
+             string voucherId = entity.VoucherId;
+
+            SalesOrder order = SalesOrderBiz.Proxy.Load(voucherId);
+
+            entity.CustomerId = order.CustomerId;
+            entity.CustomerName = order.CustomerName;
+            entity.SalesMan = order.SalesMan;
+            entity.SalesManName = order.SalesManName;
+            entity.BranchId = order.BranchId;
+            entity.BranchName = order.BranchName;
+            //增加整单的关联摘要
+            entity.DocumentSummaryId = order.DocumentSummaryId;
+            entity.DocumentSummaryName = order.DocumentSummaryName;
+            entity.Address = order.Address;
+            entity.LogisticsId = order.LogisticsId;
+            // A null or empty memo becomes ""; straight apostrophes are replaced with ’.
+            entity.Memo = string.IsNullOrEmpty(order.Memo) ? "" : order.Memo.Replace("'", "’");
+            entity.CustomerMobile = order.CustomerMobile;
+            // The credit line is formatted with the system amount precision: precision 2 gives
+            // format "f2", so 1500.5 becomes "1500.50".
+            entity.CreditLine = order.CreditLine.ToString(string.Format("f{0}", Sess.User.SystemAmountPrecision));
+            entity.UnpaidAccount = CustomerBiz.Proxy.GetCustomerUnpaidAccount(order.CustomerId);
+            string customerAddress = "";
+            Customer customerEntity = CustomerBiz.Proxy.Load(entity.CustomerId);
+            // Tel and Mobile are joined with "/" when Tel is set, otherwise only Mobile is shown;
+            // two spaces come before the address.
+            customerAddress = (BaseUtil.VarToStr(customerEntity.Tel) == "" ? BaseUtil.VarToStr(customerEntity.Mobile) : BaseUtil.VarToStr(customerEntity.Tel) + "/" + BaseUtil.VarToStr(customerEntity.Mobile)) + "  " + customerEntity.Addr;
+            entity.CustomerLinkman = customerEntity.Linkman;
+            entity.SettleFlag = customerEntity.SettleFlag;
+            string disableItemNo = "";
+            foreach(var row in order.Details)
+            {
+                if (!ItemBiz.Proxy.IsExistOperid(row.ItemId, Sess.User.ID))
+                    continue;
+                // Lines already fully delivered (ActualQty not above DeliveredQty) are skipped and
+                // not reported.
+                if (row.ActualQty <= row.DeliveredQty)
+                    continue;
+                Item item = ItemBiz.Proxy.Load(row.ItemId);
+                // Items with status "2" are left off the ticket and listed in disableItemNo, which
+                // later turns the reply into a warning.
+                if (item != null && item.ItemStatus == "2")
+                {
+                    disableItemNo += "[" + BaseUtil.VarToStr(row.ItemId).Trim() + BaseUtil.VarToStr(item.Name).Trim() + "]";
+                    continue;
+                }
+                DataRow dataRow = dt.NewRow();
+                dataRow["ItemId"] = row.ItemId;
+                dataRow["Barcode"] = row.Barcode;
+                dataRow["ItemName"] = row.ItemName;
+                dataRow["UnitId"] = row.UnitId;
+                dataRow["UnitName"] = row.UnitName;
+                dataRow["Size"] = row.Size;
+                dataRow["ShelfLife"] = row.ShelfLife;
+                dataRow["ProductionDate"] = DBNull.Value;
+                dataRow["ValidDate"] = DBNull.Value;
+                dataRow["BatchNo"] = DBNull.Value;
+                dataRow["UnitFactor"] = row.UnitFactor;
+                // Remaining quantity is the order quantity minus what earlier tickets took, never
+                // below zero: 10 ordered, 4 ticketed gives 6; 10 and 12 gives 0.
+                dataRow["SalesQty"] = row.SalesQty - row.TicketSalesQty < 0 ? 0 : row.SalesQty - row.TicketSalesQty;
+                dataRow["PresentQty"] = row.PresentQty - row.TicketPresentQty < 0 ? 0 : row.PresentQty - row.TicketPresentQty;
+                // ActualQty is in base units: (6 sold + 1 present) × factor 12 = 84.
+                dataRow["ActualQty"] = ((BaseUtil.VarToFloat(dataRow["SalesQty"]) + BaseUtil.VarToFloat(dataRow["PresentQty"])) * BaseUtil.VarToFloat(dataRow["UnitFactor"])).ToString();
+                dataRow["OriginPrice"] = row.OriginPrice;
+                dataRow["ActualPrice"] = row.ActualPrice;
+                // A zero origin price gives a discount of 0 instead of a division; 8 / 10 gives
+                // 0.8.
+                dataRow["ItemDiscount"] = (Math.Abs(row.OriginPrice) > 0 ? row.ActualPrice / row.OriginPrice : 0);
+                string filterSql;
+                ItemProc itemProc = ItemBiz.Proxy.ItemByProc("SI", Sess.User.ID, Sess.User.OperBranchId, entity.BranchId, null,null,entity.CustomerId,row.ItemId, "0", 0,out filterSql);
+                Stock stock = StockBiz.Proxy.LoadByItemBranch(itemProc.Id, entity.BranchId);
+                //主计量单位带出商品成本，非主计量单位，带出商品成本*转换率
+                dataRow["UnitBarcodeFlag"] = row.UnitBarcodeFlag;
+                // The branch stock cost is used unless there is no stock row or the cost equals
+                // zero to 4 decimals; then GetItemCostPrice supplies it.
+                dataRow["CostPrice"] = (stock != null && !stock.CostPrice.Dequal(0, 4) ? stock.CostPrice : StockBiz.Proxy.GetItemCostPrice(itemProc.Id, entity.BranchId));
+                if(row.UnitBarcodeFlag=="1")//主单位
+                {
+                    // The primary unit costs base units: cost 2 × ActualQty 84 = 168.
+                    dataRow["CostAmt"] = BaseUtil.VarToFloat(dataRow["CostPrice"]) * BaseUtil.VarToFloat(dataRow["ActualQty"]);
+                }
+                else//辅单位
+                {
+                    // Other units cost order units, without the unit factor: 2 × (6 + 1) = 14.
+                    dataRow["CostAmt"] = BaseUtil.VarToFloat(dataRow["CostPrice"]) * (BaseUtil.VarToFloat(dataRow["SalesQty"]) + BaseUtil.VarToFloat(dataRow["PresentQty"]));
+                }
+                dataRow["JzSalesPrice"] = BaseUtil.VarToFloat(itemProc.JZPrice);
+                dataRow["PurchasePrice"] = BaseUtil.VarToFloat(itemProc.PurchasePrice);
+                dataRow["RetailPrice"] = itemProc.RetailPrice;
+                dataRow["TaxRate"] = row.TaxRate;
+                dataRow["InTaxRate"] = itemProc.PurchaseTaxRate;
+                dataRow["StockQty"] = stock != null ? stock.StockQty : itemProc.StockQty;
+                dataRow["ProductPlace"] = itemProc.ProductPlace;
+                List<Item> items = ItemBiz.Proxy.SearchById(itemProc.Id, "");
+                //品牌按商品品牌显示
+                if (items != null && items.Count > 0)
+                {
+
+                    Item Entity = items[0];
+                    dataRow["ItemBrand"] = Entity.BrandName;
+                }
+                dataRow["Memo"] = row.Memo;
+                dataRow["BatchMGTFlag"] = itemProc.BatchMGTFlag;
+                dataRow["ItemShelfId"] = itemProc.ItemShelfId;
+                if(itemProc.BatchMGTFlag == "1") {
+                    // A batch is looked up only for batch-managed items; other items get an empty
+                    // BatchId.
+                    dataRow["BatchId"] = ItemBiz.Proxy.GeBatchId("Get", entity.BranchId, itemProc.Id);
+                } else {
+                    dataRow["BatchId"] = "";
+                }
+                ItemBarcodeUnit itemBarcodeUnit = ItemBarcodeUnitBiz.Proxy.GetItemBarcodeUnitPrice("SI", row.Barcode, entity.BranchId, "", entity.CustomerId);
+                // CostAmt was set above from the unscaled cost, so the scaling of CostPrice in
+                // this branch does not change it.
+                if (itemBarcodeUnit != null)
+                {
+                    dataRow["CostPrice"] = BaseUtil.VarToFloat(dataRow["CostPrice"]) * BaseUtil.VarToFloat(dataRow["UnitFactor"]);
+                    dataRow["PurchasePrice"] = BaseUtil.VarToFloat(itemBarcodeUnit.PurchasePrice);
+                    dataRow["RetailPrice"] = BaseUtil.VarToFloat(itemBarcodeUnit.RetailPrice);
+                    // With a barcode unit price, amounts use SalesQty in order units, so present
+                    // quantity adds no value: 6 × 8 = 48.
+                    dataRow["SubAmt"] = (BaseUtil.VarToFloat(dataRow["SalesQty"]) * BaseUtil.VarToFloat(dataRow["ActualPrice"]));
+                    dataRow["OriginSubAmt"] = (BaseUtil.VarToFloat(dataRow["SalesQty"]) * (BaseUtil.VarToFloat(dataRow["OriginPrice"])));
+                    dataRow["CRetailSubAmt"] = (BaseUtil.VarToFloat(dataRow["SalesQty"]) + BaseUtil.VarToFloat(dataRow["PresentQty"])) * BaseUtil.VarToFloat(dataRow["RetailPrice"]);
+                }
+                else
+                {
+                    // Without one, amounts use ActualQty in base units, present quantity included.
+                    dataRow["SubAmt"] = (BaseUtil.VarToFloat(dataRow["ActualQty"]) * BaseUtil.VarToFloat(dataRow["ActualPrice"]));
+                    dataRow["OriginSubAmt"] = (BaseUtil.VarToFloat(dataRow["ActualQty"]) * (BaseUtil.VarToFloat(dataRow["OriginPrice"])));
+                    dataRow["CRetailSubAmt"] = (BaseUtil.VarToFloat(dataRow["ActualQty"]) * (BaseUtil.VarToFloat(dataRow["RetailPrice"])));
+                }
+                // OriginSubAmt 60 minus SubAmt 48 gives a discount amount of 12.
+                dataRow["DiscountSubAmt"] = (BaseUtil.VarToFloat(dataRow["OriginSubAmt"]) - BaseUtil.VarToFloat(dataRow["SubAmt"]));
+                // TaxRate is a fraction: 113 / (1 + 0.13) = 100.
+                dataRow["UnTaxAmt"] = (BaseUtil.VarToFloat(dataRow["SubAmt"]) / (1 + row.TaxRate));
+                dataRow["PieceQty"] = 0;
+                dataRow["IndustryAmt"] = 0;
+                // IndustryAmt is 0 here, so TotalAmt equals SubAmt.
+                dataRow["TotalAmt"] = (BaseUtil.VarToFloat(dataRow["SubAmt"]) + BaseUtil.VarToFloat(dataRow["IndustryAmt"]));
+                dt.Rows.Add(dataRow);
+            }
+
+            // Status stays 0 whenever a message exists, and is 1 only when nothing was excluded;
+            // both replies have the same shape.
+            if (msg.Length > 0 || disableItemNo.Length > 0)
+            {
+                objRes.Msg = msg.ToString();
+                if (disableItemNo.Length > 0)
+                {
+                    objRes.Msg = objRes.Msg + "销售订单中包含了淘汰商品" + disableItemNo + ",不可引用";
+                }
+                var neo11 = new
+                {
+                    ObjResult = objRes,
+                    Entity = entity,
+                    Table = dt,
+                    CustomerAddress = customerAddress,
+                };
+                return neo11;
+            }
+            else
+            {
+                objRes.Status = 1;
+            }
+            var neo22 = new
+            {
+                ObjResult = objRes,
+                Entity = entity,
+                Table = dt,
+                CustomerAddress = customerAddress,
+            };
+            return neo22;
+        }
+        #endregion
+        protected override object OnGetData(EntityParams pm)
+        {
+            var bill = (List<SalesTicket>)base.OnGetData(pm);
+            var ticketList = bill.Select(a => string.Format("'{0}'", a.Id.ToString())).ToList();
+            string idsStr = string.Join(",", ticketList);
+            return bill;
+        }
+    }
+}

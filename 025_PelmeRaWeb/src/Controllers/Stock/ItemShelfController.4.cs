@@ -1,0 +1,158 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net.Http;
+using System.Web;
+using System.Web.Http;
+using VellaVio.Web;
+using ZalvoRa.Core;
+using TellaLix;
+using PelmeRa.Model;
+using LanteTec.Model;
+using ElleRio;
+using PelmeRa.Bll.Stock;
+using PelmeRa.Web.Global;
+using BelneFen;
+using BelneFen.Service;
+using System.Data;
+using PelmeRa.Bll.Report;
+using PelmeRa.Web.Models;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Converters;
+using PelmeRa.Bll;
+using Newtonsoft.Json.Linq;
+
+namespace PelmeRa.Web.Controllers.Stock
+{
+ public partial class ItemShelfController : PelmeRa.Web.Controllers.Page.TreePageController<PelmeRa.Model.ItemShelf>
+ {
+	
+		 public object OnGetDataByIds(dynamic obj)
+        {
+            // Ids is a ';'-separated list, so "5;7;9" runs three queries.
+            var strList = ((string)obj.Param.Ids).Split(';');
+            Type t = null;
+            DataTable dt = new DataTable();
+            List<Entity> list = new List<Entity>();
+            //暂时保存导入
+            var oldVal = this.SessionExt().Get<List<string>>(ENTRY_LIST_SESS_ID);
+            var varCol = this.SessionExt().Get<List<EditCols>>("EditColList");
+            object obj2 = null;
+            // The import list uses the same index i, so when it is non-empty it needs at least as
+            // many entries as there are ids, with entry i belonging to id i.
+            for (var i = 0; i < strList.Count(); i++)
+            {
+                //--替换默认值
+                obj.QueryParam.Id = strList[i];
+                obj.Param.IsImport = oldVal.Count > 0;
+                //判断临时区是否有暂存数据
+                if (oldVal.Count > 0)
+                {
+                    //想替换掉最新的查询条件
+                    var importQueryString = oldVal[i].Split(',');
+                    obj.QueryParam.Ids = importQueryString[0];
+                    //替换部分参数
+                    obj.QueryParam.sectionQty = importQueryString[1];
+                    obj.QueryParam.layerQty = importQueryString[2];
+                    if (importQueryString.Length > 3)
+                    {
+                        obj.QueryParam.shelfQty = importQueryString[3];
+                    }
+                    if (obj.QueryParam.Ids != "#" && obj.QueryParam.Ids != "")
+                    {
+                        obj2 = OnGetDataById(obj.QueryParam, obj.Param);
+                    }
+                }
+                else
+                {
+                    obj2 = OnGetDataById(obj.QueryParam, obj.Param);
+                }
+                //合并数据
+                if (i == 0)
+                {
+                    // The first result fixes the return shape; if it is null, t stays null and
+                    // every later result goes into the list.
+                    if (obj2 != null)
+                    {
+                        t = obj2.GetType();
+                        if (t.Name == "DataTable")
+                        {
+                            DataTable objdt = obj2 as DataTable;
+
+                            if (objdt != null && objdt.Rows.Count > 0)
+                            {
+                                var dR = objdt.Rows[0];
+
+                                if (oldVal.Count > 0)
+                                {
+                                    //替换比较值
+                                    SetImportValue(dR, oldVal[i].Split(','), varCol);
+                                    // Runs after the imported values are written, so it sees them.
+                                    SetCellValue(dR);
+                                }
+                            }
+                            // The first table becomes the accumulator and keeps all its rows;
+                            // later queries add only their first row.
+                            dt = objdt;
+
+                        }
+                        else
+                        {
+                            list.Add(obj2 as Entity);
+                        }
+
+                    }
+
+                }
+                else
+                {
+                    if (t != null && t.Name == "DataTable")
+                    {
+                        DataTable objdt = obj2 as DataTable;
+
+                        if (objdt != null && objdt.Rows.Count > 0)
+                        {
+                            var dR = objdt.Rows[0];
+
+                            if (oldVal.Count > 0)
+                            {
+                                SetImportValue(dR, oldVal[i].Split(','), varCol);
+                                SetCellValue(dR);
+                            }
+                            // ItemArray copies the values, since a DataRow cannot be added to a
+                            // second table.
+                            dt.Rows.Add(dR.ItemArray);
+                        }
+                    }
+                    else
+                    {
+                        list.Add(obj2 as Entity);
+                    }
+                }
+
+            }
+            if (t != null && t.Name == "DataTable")
+            {
+                DataTable rdt = GetTable();
+
+                foreach (DataRow dr in dt.Rows)
+                {
+                    var newdr = rdt.NewRow();
+                    foreach (DataColumn dc in rdt.Columns)
+                    {
+                        // Every column of GetTable() must exist by name in the merged rows.
+                        newdr[dc.ColumnName] = dr[dc.ColumnName];
+                    }
+                    // Rows with the same ItemId and Barcode merge into one.
+                    DbUtil.MergeRows(rdt, newdr, "ItemId,Barcode", "");
+                }
+                return rdt;
+            }
+            else
+            {
+                return list;
+            }
+        }
+
+ }
+}

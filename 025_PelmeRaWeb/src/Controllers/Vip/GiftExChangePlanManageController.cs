@@ -1,0 +1,105 @@
+using PelmeRa.Bll.Vip;
+using PelmeRa.Model.Vip;
+using PelmeRa.Web.Controllers.Page;
+using ZalvoRa.Core;
+using System;
+
+namespace PelmeRa.Web.Controllers.Vip
+{
+	public class GiftExChangePlanManageController : SheetPageController<GiftExChangePlanManage>
+	{
+		protected override string GetFuncId()
+		{
+			return "0686";
+		}
+
+		protected override object OnLoadListPage()
+		{
+			return new
+			{
+				begindate = this.Sess.User.SheetQueryDaysBegin,
+				enddate = this.Sess.User.SheetQueryDaysEnd
+			};
+		}
+
+		protected override string OnSqlFilter(dynamic obj)
+		{
+			string text = obj.BranchId;
+			string s = obj.OperDateFrom;
+			string value = obj.OperDateTo;
+			string text2 = obj.ValidFlag;
+			string text3 = obj.PlanFlag;
+			string text4 = obj.ItemId;
+			string text5 = obj.GiftTickeClsId;
+			string text6 = " 1=1 ";
+			if (this.Sess.User.SuperGrantFlag != "1")
+			{
+				// Users without the super grant see only plans for branches the operator-branch
+				// function returns, plus '*' plans that apply to every branch. Quotes in the user
+				// ID are doubled.
+				text6 = text6 + " AND (a.BranchId in (SELECT BranchId FROM  Sys_Fn_Select_OperatorBranch('" + (this.Sess.User.ID ?? "").Replace("'", "''") + "')) or a.BranchId = '*') ";
+			}
+			// A missing start or end date widens the range to a fixed early date or ten years from
+			// today, so an empty field never filters anything out.
+			DateTime dateTime = string.IsNullOrEmpty(s) ? BaseUtil.VarToDate("2000-01-01") : BaseUtil.VarToDate(s);
+			DateTime dateTime2 = string.IsNullOrEmpty(value) ? DateTime.Today.AddYears(10) : BaseUtil.VarToDate(value);
+			// This is an overlap test. A plan is excluded only if it ends before the range starts
+			// or begins after it ends.
+			text6 = text6 + " AND NOT ((a.EndDate <'" + dateTime.ToString("yyyy-MM-dd") + "') OR (a.BeginDate >'" + dateTime2.ToString("yyyy-MM-dd") + "')) ";
+			// ValidFlag "1" means expired (ended before today) and "2" means still running. Any
+			// other value adds no validity filter.
+			if (text2 == "1")
+			{
+				text6 += " and a.EndDate < CONVERT(VARCHAR(100),GETDATE(),23) ";
+			}
+			if (text2 == "2")
+			{
+				text6 += " and a.EndDate >= CONVERT(VARCHAR(100),GETDATE(),23) ";
+			}
+			if (!string.IsNullOrEmpty(text))
+			{
+				text6 = text6 + " and (a.BranchId='*' or a.BranchId ='" + text.Replace("'", "''") + "') ";
+			}
+			// Both plan types store their key in ItemId. Type "0" filters on the item and type "1"
+			// on the gift-ticket class.
+			if (text3 == "0")
+			{
+				SqlUtil.AndQSame(ref text6, "a.ItemId", text4);
+			}
+			else if (text3 == "1")
+			{
+				SqlUtil.AndQSame(ref text6, "a.ItemId", text5);
+			}
+			SqlUtil.AndQSame(ref text6, "a.PlanFlag", text3);
+			return text6;
+		}
+
+		public object Stop(string id)
+		{
+			GiftExChangePlanManage giftExChangePlanManage = GiftExChangePlanManageBiz.Proxy.Load(id);
+			// An EffectFlag of "0" means the plan is already inactive, so the stop is refused
+			// before the business layer is called.
+			if (giftExChangePlanManage.EffectFlag == "0")
+			{
+				return new
+				{
+					success = false,
+					msg = "当前计划已不生效，无需终止"
+				};
+			}
+			if (GiftExChangePlanManageBiz.Proxy.StopGiftExChangePlanManage(id))
+			{
+				Share.Log("兑换计划管理", this.Sess.User.Name + "对计划进行终止操作");
+				return new
+				{
+					success = true
+				};
+			}
+			return new
+			{
+				success = false,
+				msg = "终止计划失败"
+			};
+		}
+	}
+}

@@ -1,0 +1,11 @@
+namespace MiraRen
+{
+    public enum TableType
+    {
+        Cls = 0,
+        Brand,
+        Supplier,
+        Unit,
+        VipCls
+    }
+}

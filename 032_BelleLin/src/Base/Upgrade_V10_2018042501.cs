@@ -1,0 +1,49 @@
+using MiraRen;
+
+namespace BelleLin.Base
+{
+    public class Upgrade_V10_2018042501 : UpgradeHelperBase
+    {
+        public override void UpgradePos(string version)
+        {
+            // Checks sqlite_master with type 'table' so only a real table named CashAppModel
+            // counts, not an index or view that shares the name.
+            string sql = "Select count(1) From sqlite_master where tbl_name='CashAppModel' and type ='table'";
+            bool flag = int.Parse(SQLiteHelper.ExecuteScalar_Base(sql, null).ToString()) > 0;
+            if (!flag)
+            {
+                // Every column except CreateTime is nullable, and there is no primary key, so
+                // duplicate Id rows are allowed.
+                SQLiteHelper.ExecuteNonQuery_Base(@" Create  TABLE MAIN.[CashAppModel](
+		                                                    [Id] varchar(200) NULL
+                                                            ,[Value] varchar(200) NULL
+                                                            ,[PlugName] varchar(200) NULL
+                                                            ,[AutoUpdateName] varchar(200) NULL
+                                                            ,[FileName1] varchar(8000) NULL
+                                                            ,[FileName2] varchar(8000) NULL
+                                                            ,[DeleteItem] varchar(8000) NULL
+                                                            ,[Match] int NULL
+                                                            ,[ConfigureName] varchar(8000) NULL
+                                                            ,[CopyRight] varchar(100) NULL
+                                                            ,[ProductName] varchar(200) NULL
+                                                            ,[Reasons] varchar(8000) NULL
+                                                            ,[WindowClassName] varchar(200) NULL
+                                                            ,[WindowTitle] varchar(200) NULL
+                                                            ,[Search] int NULL
+                                                            ,[Strategy] varchar(200) NULL
+                                                            ,[Other] varchar(8000) NULL
+                                                            ,[TriggerTime] int NULL
+                                                            ,[PeakPeriod] varchar(1000) NULL
+                                                            ,[Probability] int NULL
+                                                            ,[XQExecuteFlag] int NULL
+                                                            ,[FromInstanceName] int NULL
+                                                            ,[DelRegTitle] varchar(8000) NULL
+                                                            ,[CreateTime]  varchar(200) NOT NULL
+                                                            );"
+                                                   , null);
+            }
+            base.UpgradePos(version);
+        }
+    }
+
+}

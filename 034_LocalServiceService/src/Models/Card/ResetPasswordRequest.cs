@@ -1,0 +1,9 @@
+namespace LocalService.Service.Models.Card
+{
+    /// <summary>
+    /// Adds no fields; uses only the base card parameters.
+    /// </summary>
+    public class ResetPasswordRequest:BaseCardRequest
+    {
+    }
+}

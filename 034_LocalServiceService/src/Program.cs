@@ -1,0 +1,26 @@
+using LocalService.Service.Service;
+using log4net;
+using log4net.Config;
+using System.Configuration.Install;
+using System.IO;
+using System.ServiceProcess;
+
+namespace LocalService.Service
+{
+    static class Program
+    {
+        /// <summary>
+        /// 应用程序的主入口点。
+        /// </summary>
+        static void Main()
+        {
+            XmlConfigurator.ConfigureAndWatch(new FileInfo("/log4net.config"));//加载log4net配置
+            ServiceBase[] ServicesToRun;
+            ServicesToRun = new ServiceBase[]
+            {
+                new WindowsService()
+            };
+            ServiceBase.Run(ServicesToRun);
+        }
+    }
+}
