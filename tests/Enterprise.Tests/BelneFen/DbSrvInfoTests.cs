@@ -1,0 +1,17 @@
+using BelneFen;
+using Xunit;
+
+namespace Enterprise.Tests.BelneFen
+{
+    public class DbSrvInfoTests
+    {
+        [Fact]
+        public void EqualsComparesEveryField()
+        {
+            var a = new DbSrvInfo("inst", "db", "hd", "mac", "srv", "13");
+            Assert.True(a.Equals(new DbSrvInfo("inst", "db", "hd", "mac", "srv", "13")));
+            Assert.False(a.Equals(new DbSrvInfo("inst", "db", "hd", "mac", "srv", "14")));
+            Assert.False(a.Equals(null));
+        }
+    }
+}
