@@ -1,7 +1,7 @@
 using BelneFen;
 using Xunit;
 
-namespace Enterprise.Tests.BelneFen
+namespace Enterprise.Tests.BelneFenTests
 {
     public class DbSrvInfoTests
     {
