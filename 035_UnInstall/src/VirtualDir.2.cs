@@ -1,11 +1,7 @@
 namespace UnInstall
 {
-	public class VirtualDir
+	public partial class VirtualDir
 	{
-		private string name;
-		private string physicalPath;
-		private string port;
-		private string webSitName;
 		public VirtualDir(string name)
 		{
 			// A null name is stored as an empty string.
@@ -14,27 +10,9 @@ namespace UnInstall
 			PhysicalPath = "";
 		}
 
-		public string Name
-		{
-			get  { return name;  }
-			set  { name = value; }
-		}
-
 		public string FullName
 		{
 			get { return string.Format("{0}:{1}", WebSitName, Name); }
-		}
-
-		public string PhysicalPath
-		{
-			get  { return physicalPath; }
-			set  { physicalPath = value; }
-		}
-
-		public string Port
-		{
-			get  { return port; }
-			set  { port = value; }
 		}
 
 		public string FullUrl
@@ -44,20 +22,6 @@ namespace UnInstall
 				string text = IISUtil.RetrieveIpAddress();
 				return string.Format("http://{0}{1}/{2}", text, (Port == "80") ? "" : string.Format(":{0}", Port), Name);
 			}
-		}
-
-		public string WebSitName
-		{
-			get  { return webSitName; }
-			set  { webSitName = value; }
-		}
-
-		/// <summary>
-		/// Virtual, so a derived type can return true; this class never does.
-		/// </summary>
-		public virtual bool IsNull
-		{
-			get { return false; }
 		}
 
 		public override string ToString()

@@ -6,7 +6,7 @@ namespace UnInstall
     /// <summary>
     /// 增强属性： 日志目录、
     /// </summary>
-    public class VirtualDir
+    public partial class VirtualDir
     {
         /// <summary>
         /// 虚拟目录站点名
@@ -23,7 +23,7 @@ namespace UnInstall
         public string PhysicalPath { get; set; }
 
         /// <summary>
-        /// Port as text from the site binding, such as "80"; null when the listing did not set it.
+        /// Port as text from the site binding, such as "80"; "80" when the listing did not set it.
         /// </summary>
         public string Port { get; set; }
 
@@ -75,9 +75,5 @@ namespace UnInstall
             }
         }
 
-        public VirtualDir(string name)
-        {
-            this.Name = name;
-        }
     }
 }
