@@ -35,6 +35,21 @@ namespace ElleRio.Upgrade.Enums
         /// <summary>
         /// 有升级
         /// </summary>
-        HasUpgrade = 99
+        HasUpgrade = 99,
+
+        // The names the upgrade server (MireLio.Realize, PelmeRa.Web) and the POS client (EllaDex)
+        // use for the same states; one value each, so what the server sends is what the client reads.
+        NoUpgrade = NotUpgrade,
+        latest = NotUpgrade,
+        NEWEST = NotUpgrade,
+        Normal = NotUpgrade,
+        WEBSERVEREXCEPTION = CheckVersionFail,
+        ERROR_NOUPGRADEFOLDER = NotFoundFolder,
+        ERROR_NOZIPFILE = NotFoundFiles,
+        exception = Exception,
+        ERROR = Exception,
+        UpgradeError = Exception,
+        BravoVo = HasUpgrade,
+        FORCE = HasUpgrade
     }
 }
