@@ -1,3 +1,4 @@
+using LocalService.Service.WebApi;
 using LocalService.Service.WebSocket;
 using System;
 using System.IO;
@@ -9,22 +10,26 @@ namespace LocalService.Service
     partial class WindowsService : ServiceBase
     {
         WebSocketService service = null;
+        WebApiBootstrap webApi = null;
 
         public WindowsService()
         {
             InitializeComponent();
             service = new WebSocketService(19237);
+            webApi = new WebApiBootstrap("19238");
         }
 
         protected override void OnStart(string[] args)
         {
             service.Start();
+            webApi.Start();
             Log("Windows服务已启动");
         }
 
         protected override void OnStop()
         {
             service.Stop();
+            webApi.Stop();
             Log("Windows服务已停止");
         }
 

@@ -49,7 +49,7 @@ namespace LocalService.Service.ICCard
         {
             // The vendor library must sit beside this assembly; construction fails at once if it
             // is absent.
-            string libPath = GetCurDirectory() + "\\" + DLLName;
+            string libPath = Path.Combine(GetCurDirectory(), DLLName);
 
             if (File.Exists(libPath))
                 dl.LoadDll(libPath);
@@ -146,7 +146,7 @@ namespace LocalService.Service.ICCard
         public static string GetCurDirectory()
         {
             var codeBase = Assembly.GetExecutingAssembly().CodeBase;
-            codeBase = codeBase.Substring(8, codeBase.Length - 8);
+            codeBase = new Uri(codeBase).LocalPath;
             return Path.GetDirectoryName(codeBase);//返回当前程序集的路径 
         }
 

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Net.NetworkInformation;
 using LocalService.Service.Models;
 using LocalService.Service.Models.Card;
-using WebSocketServer;
 using Newtonsoft.Json;
 using LocalService.Service.ICCard;
 using System.Runtime.InteropServices;

@@ -1,6 +1,5 @@
 using System;
 using System.Text;
-using LocalService.Common;
 
 namespace LocalService.Service.ICCard.HCE300
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
-using LocalService.Common;
 //深圳冥海乐饱和式读卡器
 namespace LocalService.Service.ICCard.MHICFunc
 {

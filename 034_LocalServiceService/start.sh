@@ -1,0 +1,31 @@
+#!/usr/bin/env bash
+# Starts the local service (LocalService.Service.exe) under mono-service, in the foreground unless
+# DAEMON=1:  bash 034_LocalServiceService/start.sh [BUILD_OUTPUT_DIR]
+#   WebSocket ws://127.0.0.1:19237/   Web API https://127.0.0.1:19238/ (self-signed certificate)
+# The card reader stand-ins keep the cards in $ICCARD_DIR (default /tmp/iccard); the card on the
+# reader is the name written in $ICCARD_DIR/present.
+set -e
+HERE=$(cd "$(dirname "$0")" && pwd)
+BIN=$(cd "${1:-$HERE/bin/Debug/net48}" && pwd)
+export ICCARD_DIR=${ICCARD_DIR:-/tmp/iccard}
+mkdir -p "$ICCARD_DIR"
+# Program.Main reads log4net's settings from /log4net.config
+cp "$HERE/log4net.config" /log4net.config
+# The Web API listens on https://localhost:19238: Mono's HttpListener takes the port's certificate
+# from ~/.config/.mono/httplistener (httpcfg); a self-signed one is made once.
+CERTS=$HOME/.config/.mono/httplistener
+if [ ! -f "$CERTS/19238.cer" ]; then
+  T=$(mktemp -d)
+  openssl req -x509 -newkey rsa:2048 -nodes -keyout "$T/k.pem" -out "$T/c.pem" -days 3650 -subj "/CN=localhost" 2>/dev/null
+  openssl x509 -in "$T/c.pem" -outform DER -out "$T/c.cer"
+  openssl rsa -in "$T/k.pem" -outform PVK -pvk-none -out "$T/k.pvk" 2>/dev/null
+  httpcfg -add -port 19238 -cert "$T/c.cer" -pvk "$T/k.pvk" >/dev/null
+  rm -rf "$T"
+fi
+LOCK=/tmp/LocalService.Service.lock
+if [ "${DAEMON:-0}" = 1 ]; then
+  mono-service -d:"$BIN" -l:$LOCK "$BIN/LocalService.Service.exe"
+  echo "started; stop with: kill \$(cat $LOCK)"
+else
+  exec mono-service --no-daemon -d:"$BIN" -l:$LOCK "$BIN/LocalService.Service.exe"
+fi
