@@ -86,12 +86,12 @@ namespace LanteTec.Model
                     {
                         if (efi.IsTitle )
                         {
-                            title = Common.VarToStr(efi.GetDbValue(this));
+                            title = BaseUtil.VarToStr(efi.GetDbValue(this));
                             break;
                         }
                     }
                 }
-                return Common.EncodeKey(info.PKField.GetDbValue(this), title);
+                return BaseUtil.EncodeKey(info.PKField.GetDbValue(this), title);
             }
         }
         private object _HelpObj;
