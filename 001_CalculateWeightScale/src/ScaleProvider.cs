@@ -31,6 +31,22 @@ namespace CalculateWeightScale
         }
 
         /// <summary>
+        /// 打开、占用并启用OPOS秤；任一步失败返回false
+        /// </summary>
+        public static bool Open(string deviceName)
+        {
+            if (s.Open(deviceName) != 0 || s.ClaimDevice(2000) != 0)
+            {
+                return false;
+            }
+            s.StatusUpdateEvent += S_StatusUpdateEvent;
+            s.DeviceEnabled = true;
+            s.ZeroValid = true;
+            s.StatusNotify = 2;
+            return s.DeviceEnabled;
+        }
+
+        /// <summary>
         /// 清零
         /// </summary>
         public static void SendZero()

@@ -1,8 +1,6 @@
 using Km_CalculateWeightScale.ObnoRio;
 using Km_CalculateWeightScale.YoYo;
 using Newtonsoft.Json;
-using Sdl;
-using SdlHid;
 using System;
 using System.Collections.Generic;
 using System.Drawing;

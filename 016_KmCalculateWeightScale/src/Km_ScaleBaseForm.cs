@@ -1,5 +1,4 @@
-using Km_CalculateWeightScale.Properties;
-using Km_ScaleCommon;
+using static Km_CalculateWeightScale.Km_ScaleCommon;
 using System;
 using System.ComponentModel;
 using System.Drawing;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using SdlSerialPort;
-using Quanerel.Core.TextFileLog;
 namespace ZenveVia
 {
     /// <summary>

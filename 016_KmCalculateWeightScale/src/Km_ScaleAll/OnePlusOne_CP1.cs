@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using System.Timers;
 using System.Text;
 using System.Runtime.InteropServices;
-using Km_AppFrame;
 using Km_CalculateWeightScale;
 
 

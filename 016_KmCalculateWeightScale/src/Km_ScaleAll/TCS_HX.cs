@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using System.Threading;
-using Km_AppFrame;
 using System.IO.Ports;
 
 namespace Km_CalculateWeightScale.Km_ScaleAll

@@ -3,9 +3,7 @@ using System.Collections.Generic;
 
 using System.Text;
 using System.Runtime.InteropServices;
-using Quanerel.Core.TextFileLog;
 using ZenveVia;
-using Quanerel.Core;
 
 namespace ZenveVia.Km_ScaleAll
 {
