@@ -2,6 +2,7 @@
 # One entry for building, testing and starting the programs.
 #   bash build.sh test   restore + build Enterprise.sln, run the tests under Mono, print "N passed, N failed"
 #   bash build.sh build  restore + build Enterprise.sln only
+#   bash build.sh web [stop]  build, then start the web app (025) on http://127.0.0.1:8080/
 set -o pipefail
 cd "$(dirname "$0")"
 ROOT=$(pwd)
@@ -32,5 +33,6 @@ run_tests() {
 case "${1:-test}" in
   build) build ;;
   test) build; shift; run_tests "$@" ;;
-  *) echo "usage: bash build.sh test|build"; exit 2 ;;
+  web) shift; [ "${1:-start}" = stop ] || build; BIN="$ROOT/025_PelmeRaWeb/bin/$CONF/net48" bash 025_PelmeRaWeb/site/start.sh "${1:-start}" ;;
+  *) echo "usage: bash build.sh test|build|web [stop]"; exit 2 ;;
 esac

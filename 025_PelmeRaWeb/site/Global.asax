@@ -1,0 +1,1 @@
+<%@ Application Inherits="PelmeRa.Web.MvcApplication" Language="C#" %>
