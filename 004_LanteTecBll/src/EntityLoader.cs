@@ -583,7 +583,7 @@ namespace LanteTec.Bll
                 if (fields.Length == 1)
                 {
                     EntityFieldInfo info = _RootInfo.GetField(dynParams.FieldName); //如果没有结果返回null
-                    if (dynParams.OprMode == OprMode.Equal)
+                    if (dynParams.OprMode == OprMode.EQ)
                     {
                         condi = "isnull( cast(" + info.SourceColumnExpr + " as varchar(255)),'') = " +
                                                       SqlUtil.GetSQLValue(dynParams.FieldValue);
@@ -663,7 +663,7 @@ namespace LanteTec.Bll
                 if (fields.Length == 1)
                 {
                     EntityFieldInfo info = _RootInfo.GetField(dynParams.FieldName); //如果没有结果返回null
-                    if (dynParams.OprMode == OprMode.Equal)
+                    if (dynParams.OprMode == OprMode.EQ)
                     {
                         condi = "isnull( cast(" + info.SourceColumnExpr + " as varchar(255)),'') = " +
                                                       SqlUtil.GetSQLValue(dynParams.FieldValue);
@@ -887,7 +887,7 @@ namespace LanteTec.Bll
                 if (fields.Length == 1)
                 {
                     EntityFieldInfo info = _RootInfo.GetField(dynParams.FieldName); //如果没有结果返回null
-                    if (dynParams.OprMode == OprMode.Equal)
+                    if (dynParams.OprMode == OprMode.EQ)
                     {
                         condi = "isnull( cast(" + info.SourceColumnExpr + " as varchar(255)),'') = " +
                                                       SqlUtil.GetSQLValue(dynParams.FieldValue);
@@ -906,7 +906,7 @@ namespace LanteTec.Bll
                         EntityFieldInfo info = _RootInfo.FindField(myFieldName);
                         if (info != null)
                         {
-                            if (dynParams.OprMode == OprMode.Equal)
+                            if (dynParams.OprMode == OprMode.EQ)
                             {
                                 sub += " or isnull(" + info.SourceColumnExpr + ",'') = " + SqlUtil.GetSQLValue(dynParams.FieldValue);
                             }
@@ -971,14 +971,14 @@ namespace LanteTec.Bll
         internal object SearchByParams(EntityParams dynParams)
         {
             //先采取精确查询
-            dynParams.OprMode = OprMode.Equal;
+            dynParams.OprMode = OprMode.EQ;
             string condi = GetDynParamsCondi(dynParams);
             string recordCountsql = "select count(*)  from " + GetSqlTableList(_RootInfo) + " where " + condi;
             int counts = Convert.ToInt32(_DbContext.GetScalar(recordCountsql, new SqlParameter[] { }));
             if (counts == 0)
             {
                 //采取模糊查询
-                dynParams.OprMode = OprMode.Contains;
+                dynParams.OprMode = OprMode.DoubleLike;
                 condi = GetDynParamsCondi(dynParams);
                 recordCountsql = "select count(*)  from " + GetSqlTableList(_RootInfo) + " where " + condi;
                 counts = Convert.ToInt32(_DbContext.GetScalar(recordCountsql, new SqlParameter[] { }));    

@@ -239,9 +239,11 @@ namespace LanteTec.Dal
             string pagerSql = DoExecute(GetSourceSql());
             if (_SourceTable.Parameters != null && _SourceTable.Parameters.Length > 0)
             {
-                // The lazy "+?" matches one digit only, so @P12 is read as @P1 followed by "2",
-                // and ten or more parameters are mapped wrongly.
-                string pattern = @"(@P[\d]+?)";
+                // SQL with named parameters has no '?' to renumber: it keeps its parameters.
+                if (_SourceTable.Sql.IndexOf('?') == -1)
+                    return new SqlTable(pagerSql, _SourceTable.Parameters);
+                // Every digit of the number belongs to the name, so @P12 is the thirteenth.
+                string pattern = @"(@P[\d]+)";
                 pagerSql = Regex.Replace(pagerSql, pattern, new MatchEvaluator(ReplaceParameter), RegexOptions.IgnoreCase);
             }
             return new SqlTable(pagerSql, _NewParameters.ToArray());
