@@ -9,7 +9,6 @@ using Newtonsoft.Json;
 using VelleVel;
 using Newtonsoft.Json.Linq;
 using System.ServiceModel.Configuration;
-using VelleVel.Enums;
 using Quanerel.Core;
 using System.Runtime.Remoting.Lifetime;
 

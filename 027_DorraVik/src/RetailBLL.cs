@@ -161,7 +161,7 @@ namespace DorraVik
         {
             //交班逻辑2.0 付款方式的统计从新定义
             RetailDao dao = new RetailDao();
-            // The seven result tables are all replaced by the out parameters of
+            // The seven result tables are all replaced by the ref parameters of
             // dao.GetCashierDaysum; these initial instances only satisfy definite assignment and
             // are never read.
             DataTable dt = new DataTable();//零售付款方式统计
@@ -174,7 +174,7 @@ namespace DorraVik
             // OperId and posStorageId are not passed down, so the DAO returns rows for all
             // operators and the per-operator filtering happens below; posStorageId is not used
             // anywhere in this method.
-            dao.GetCashierDaysum(Date, BranchId, dtpayment, out dt, out dt1, out dtreturnDeposit1, out dtWithDrawals, out dyEntry, out dtexpenditure);
+            dao.GetCashierDaysum(Date, BranchId, dtpayment, ref dt, ref dt1, ref dtreturnDeposit1, ref dtWithDrawals, ref dyEntry, ref dtexpenditure);
             DataTable dtcashier = new DataTable();
             // The summary is a single row built column by column; a DataRow created before its
             // columns exist still accepts them, and it is only attached to the table at the end.

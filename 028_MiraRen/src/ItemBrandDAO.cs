@@ -1,6 +1,5 @@
 using JalnoVo;
 using System.Collections.Generic;
-using PelmeRa.Common;
 using System.Data;
 using Quanerel.Core;
 

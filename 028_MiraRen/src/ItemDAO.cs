@@ -1007,11 +1007,11 @@ namespace MiraRen
                 }
                 if (deleteSQL.Length > 0)
                 {
-                    ExecuteNonQuery_Base(deleteSQL.ToString(), transaction);
+                    ExecuteNonQuery_Base(deleteSQL.ToString(), transaction, null);
                 }
                 if (insertSQL.Length > 0)
                 {
-                    ExecuteNonQuery_Base(insertSQL.ToString(), transaction);
+                    ExecuteNonQuery_Base(insertSQL.ToString(), transaction, null);
                 }
                 ret = true;
                 CommitTransaction_Base();

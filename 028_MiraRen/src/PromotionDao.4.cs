@@ -1,5 +1,4 @@
 using Quanerel.Core;
-using MiraRen.Local;
 using JalnoVo;
 using System;
 using System.Data;

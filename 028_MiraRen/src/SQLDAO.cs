@@ -1,7 +1,6 @@
 using System.Data;
 using System.Data.SQLite;
 using Quanerel.Core;
-using Quanerel.Core.Software;
 
 
 namespace MiraRen

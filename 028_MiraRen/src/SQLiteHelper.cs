@@ -113,7 +113,7 @@ namespace MiraRen
         /// </summary>
         /// <param name="sql">SQL语句</param>
         /// <param name="parameters">参数集</param>
-        protected static int ExecuteNonQuery_Base(String sql, SQLiteParameter[] parameters)
+        protected static int ExecuteNonQuery_Base(String sql, params SQLiteParameter[] parameters)
         {
             int ret = 0;
             using (SQLiteConnection connection = new SQLiteConnection(GetConnectionString_Base()))
@@ -146,7 +146,7 @@ namespace MiraRen
         /// </summary>
         /// <param name="sql">SQL语句</param>
         /// <param name="parameters">参数集</param>
-        protected static int ExecuteNonQuery_Sale(String sql, SQLiteParameter[] parameters)
+        protected static int ExecuteNonQuery_Sale(String sql, params SQLiteParameter[] parameters)
         {
             int ret = 0;
             using (SQLiteConnection connection = new SQLiteConnection(GetConnectionString_Sale()))
@@ -179,7 +179,7 @@ namespace MiraRen
         /// </summary>
         /// <param name="sql">SQL语句</param>
         /// <param name="parameters">参数集</param>
-        protected static SQLiteDataReader ExecuteReader_Base(String sql, SQLiteParameter[] parameters)
+        protected static SQLiteDataReader ExecuteReader_Base(String sql, params SQLiteParameter[] parameters)
         {
             SQLiteConnection connection = new SQLiteConnection(GetConnectionString_Base());
             connection.Open();
@@ -202,7 +202,7 @@ namespace MiraRen
         /// </summary>
         /// <param name="sql">SQL语句</param>
         /// <param name="parameters">参数集</param>
-        protected static SQLiteDataReader ExecuteReader_Sale(String sql, SQLiteParameter[] parameters)
+        protected static SQLiteDataReader ExecuteReader_Sale(String sql, params SQLiteParameter[] parameters)
         {
             SQLiteConnection connection = new SQLiteConnection(GetConnectionString_Sale());
             connection.Open();
@@ -286,7 +286,7 @@ namespace MiraRen
         /// <param name="sql">SQL语句</param>
         /// <param name="parameters">参数集</param>
         /// <returns></returns>
-        protected static DataSet ExecuteDataSet_Base(String sql, SQLiteParameter[] parameters)
+        protected static DataSet ExecuteDataSet_Base(String sql, params SQLiteParameter[] parameters)
         {
             using (SQLiteConnection connection = new SQLiteConnection(GetConnectionString_Base()))
             {
@@ -316,7 +316,7 @@ namespace MiraRen
         /// <param name="sql">SQL语句</param>
         /// <param name="parameters">参数集合</param>
         /// <returns></returns>
-        protected static DataSet ExecuteDataSet_Sale(String sql, SQLiteParameter[] parameters)
+        protected static DataSet ExecuteDataSet_Sale(String sql, params SQLiteParameter[] parameters)
         {
             using (SQLiteConnection connection = new SQLiteConnection(GetConnectionString_Sale()))
             {

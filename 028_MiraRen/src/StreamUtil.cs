@@ -14,7 +14,7 @@ namespace MiraRen
         /// <returns></returns>
         public static string Encrypt(string source_str, string flag)
         {
-            return Security.EncryptDES(source_str, flag);
+            return ZalvoRa.Core.StreamUtil.Encrypt(source_str, flag);
         }
 
         /// <summary>
@@ -25,7 +25,7 @@ namespace MiraRen
         /// <returns></returns>
         public static string Decrypt(string source_str, string flag)
         {
-            return Security.DecryptDES(source_str, flag);
+            return ZalvoRa.Core.StreamUtil.Decrypt(source_str, flag);
         }
         #endregion
 

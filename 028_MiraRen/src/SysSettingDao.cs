@@ -158,9 +158,9 @@ namespace MiraRen
                 string sql1 = "delete from ItemBranch";
                 string sql2 = "delete from ItemBarcodeUnitBranch";
                 string sql3 = "update ts_t_transtype_info set maxFlowId=-1 where funname in ('ItemBranchEntity','ItemBarcodeUnitBranchEntity','AssistantEntity','OperatorEntity','PromotionEntity','RechargeSchemeManageEntity','EnquiryTemplateEntity') ";
-                ExecuteNonQuery_Base(sql1, tans);
-                ExecuteNonQuery_Base(sql2, tans);
-                ExecuteNonQuery_Base(sql3, tans);
+                ExecuteNonQuery_Base(sql1, tans, null);
+                ExecuteNonQuery_Base(sql2, tans, null);
+                ExecuteNonQuery_Base(sql3, tans, null);
                 CommitTransaction_Base();
             }
             catch (Exception)
@@ -215,21 +215,21 @@ namespace MiraRen
 
                 SQLiteTransaction ts = GetTransaction_Base();
 
-                ExecuteNonQuery_Base(sql, ts);
+                ExecuteNonQuery_Base(sql, ts, null);
 
-                ExecuteNonQuery_Base(sql1, ts);
+                ExecuteNonQuery_Base(sql1, ts, null);
 
-                ExecuteNonQuery_Base(sql2, ts);
+                ExecuteNonQuery_Base(sql2, ts, null);
 
-                ExecuteNonQuery_Base(sql3, ts);
+                ExecuteNonQuery_Base(sql3, ts, null);
 
-                ExecuteNonQuery_Base(sql4, ts);
+                ExecuteNonQuery_Base(sql4, ts, null);
 
-                ExecuteNonQuery_Base(sql5, ts);
+                ExecuteNonQuery_Base(sql5, ts, null);
 
-                ExecuteNonQuery_Base(sql6, ts);
+                ExecuteNonQuery_Base(sql6, ts, null);
 
-                ExecuteNonQuery_Base(sql7, ts);
+                ExecuteNonQuery_Base(sql7, ts, null);
 
                 CommitTransaction_Base();
             }
@@ -255,7 +255,7 @@ namespace MiraRen
 
                 SQLiteTransaction ts = GetTransaction_Base();
 
-                ExecuteNonQuery_Base(sql, ts);
+                ExecuteNonQuery_Base(sql, ts, null);
 
                 CommitTransaction_Base();
             }

@@ -16,7 +16,7 @@ namespace MiraRen
         private static List<VipBaseIntegral> cacheVipBaseIntegral;
         public VipBaseIntegralDao()
         {
-            this.CreateConnectionString_Base();
+            CreateConnectionString_Base();
         }
 
         /// <summary>

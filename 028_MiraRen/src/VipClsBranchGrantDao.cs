@@ -10,7 +10,7 @@ namespace MiraRen
     {
         public VipClsBranchGrantDao()
 		{
-            this.CreateConnectionString_Base();
+            CreateConnectionString_Base();
 		}
         
  		/// <summary>

@@ -13,7 +13,7 @@ namespace MiraRen
     {
         public VipClsDao()
         {
-            this.CreateConnectionString_Base();
+            CreateConnectionString_Base();
         }
 
        
@@ -37,12 +37,12 @@ namespace MiraRen
                     result.VipClsCardFlag = GetString(reader["VipClsCardFlag"]);
                     // Enum.Parse throws if VipClsCardFlag holds text that is not a name or number
                     // of the enum; the same applies to SavingFlag below.
-                    result.VipClsCardFlags = (Vip.VipClsCardFlag)Enum.Parse(typeof(Vip.VipClsCardFlag), GetString(reader["VipClsCardFlag"]));
+                    result.VipClsCardFlags = (VelleVel.Vip.VipClsCardFlag)Enum.Parse(typeof(VelleVel.Vip.VipClsCardFlag), GetString(reader["VipClsCardFlag"]));
                     result.Discount = BaseUtil.VarToFloat(reader["Discount"].ToString());
                     result.Deposit = BaseUtil.VarToFloat(reader["Deposit"].ToString());
                     result.PreferentialFlag = GetString(reader["PreferentialFlag"]);
                     result.SavingFlag = GetString(reader["SavingFlag"]);
-                    result.VipClsCardSavingFlag = (VelleVel.Vip.VipClsCardSavingFlag)Enum.Parse(typeof(Vip.VipClsCardSavingFlag), GetString(reader["SavingFlag"]));
+                    result.VipClsCardSavingFlag = (VelleVel.Vip.VipClsCardSavingFlag)Enum.Parse(typeof(VelleVel.Vip.VipClsCardSavingFlag), GetString(reader["SavingFlag"]));
                     result.PreferentialType = GetString(reader["PreferentialType"]);
                     result.PriceType = GetString(reader["PriceType"]);
                     result.SuperBranchGrantFlag = GetString(reader["SuperBranchGrantFlag"]);

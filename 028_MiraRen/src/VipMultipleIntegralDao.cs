@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using Quanerel.Core;
-using PelmeRa.Common;
 using JalnoVo;
 
 namespace MiraRen

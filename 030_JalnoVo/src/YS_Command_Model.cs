@@ -59,6 +59,14 @@ namespace JalnoVo
         /// Printed receipt.
         /// </summary>
         TicketPrint = 1,    //小票
+        /// <summary>
+        /// Advert space outside the running program.
+        /// </summary>
+        OutSoft = 2,
+        /// <summary>
+        /// Advert space inside the running program.
+        /// </summary>
+        Softing = 3,
     }
     /// <summary>
     /// Sale types. The letter names are codes and the Description gives their meaning. The values

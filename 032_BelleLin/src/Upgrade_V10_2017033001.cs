@@ -1,5 +1,3 @@
-using EntityModel.CommSearch;
-using EntityModelDAO;
 using MiraRen;
 using System;
 using System.Data;

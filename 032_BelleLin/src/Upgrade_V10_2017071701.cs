@@ -1,4 +1,3 @@
-using EntityModelDAO;
 using MiraRen;
 using System.Data.SQLite;
 
