@@ -69,7 +69,7 @@ namespace WebShopInstaller
         {
             get
             {
-                return StreamUtil.Encrypt(ConstConfig.DbPwd, "<encryption-key>");
+                return Security.EncryptDES(ConstConfig.DbPwd, "<encryption-key>");
             }
         }
 

@@ -5,7 +5,6 @@ using System.Reflection;
 using System.Threading;
 using System.Windows;
 using System.Windows.Forms;
-using WebShopInstaller.Server;
 namespace WebShopInstaller {
     public class Util {
         /// <summary>
