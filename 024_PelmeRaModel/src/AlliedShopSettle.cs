@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using LanteTec;
 using LanteTec.Model;
 using ZalvoRa.Core;
-using ZalvoRa.Core.Dao;
 
 
 namespace PelmeRa.Model

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using LanteTec.Model;
 using System.Data.SqlClient;
-using LanteTec.Base;
 
 namespace PelmeRa.Model
 {

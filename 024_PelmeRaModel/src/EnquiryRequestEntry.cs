@@ -1,7 +1,6 @@
 using System;
 using LanteTec.Model;
 using System.Data.SqlClient;
-using LanteTec.Base;
 using ZalvoRa.Core;
 
 namespace PelmeRa.Model

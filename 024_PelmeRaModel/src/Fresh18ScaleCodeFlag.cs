@@ -1,5 +1,4 @@
 using LanteTec.Model;
-using LanteTec.Utility;
 
 namespace PelmeRa.Model
 {

@@ -1,5 +1,4 @@
 using LanteTec.Model;
-using PelmeRa.Model.BaseManage;
 
 namespace PelmeRa.Model
 {

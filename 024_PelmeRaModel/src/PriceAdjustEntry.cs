@@ -1,6 +1,5 @@
 using System;
 using LanteTec.Model;
-using LanteTec.Utility;
 using ZalvoRa.Core;
 
 namespace PelmeRa.Model

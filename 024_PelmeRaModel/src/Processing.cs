@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using LanteTec.Model;
-using PelmeRa.Model.BaseManage;
 using PelmeRa.Model.StockManage;
 
 namespace PelmeRa.Model

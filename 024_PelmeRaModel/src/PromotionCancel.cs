@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using LanteTec.Model;
-using LanteTec.Utility;
-using LanteTec.Database;
 using ZalvoRa.Core;
 
 namespace PelmeRa.Model

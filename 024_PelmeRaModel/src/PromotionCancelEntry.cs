@@ -1,7 +1,5 @@
 using System;
 using LanteTec.Model;
-using LanteTec.Utility;
-using LanteTec.Database;
 using ZalvoRa.Core;
 
 namespace PelmeRa.Model

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using PelmeRa.Model.StockManage;
 using LanteTec.Model;
-using PelmeRa.Model.BaseManage;
 
 namespace PelmeRa.Model
 {

@@ -22,5 +22,13 @@ namespace PelmeRa.Model
         [DescAttribute("备注")] 
         public string Memo { get; set; }
 
+        /// <summary>
+        /// The fields looked up by name, as in SearchBy(Unit.fld.Id.Name, ...).
+        /// </summary>
+        public static class fld
+        {
+            public static EntityFieldInfo Id { get { return EntityGlobal.Instance.GetEntityInfo(typeof(Unit)).GetField("Id"); } }
+            public static EntityFieldInfo Name { get { return EntityGlobal.Instance.GetEntityInfo(typeof(Unit)).GetField("Name"); } }
+        }
     }
 }

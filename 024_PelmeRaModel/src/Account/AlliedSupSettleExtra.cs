@@ -1,6 +1,5 @@
 using System;
 using LanteTec.Model;
-using LanteTec.Model.Query;
 
 namespace PelmeRa.Model.Account
 {

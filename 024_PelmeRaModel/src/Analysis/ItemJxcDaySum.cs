@@ -1,5 +1,4 @@
 using LanteTec.Model;
-using LanteTec.Model.Query;
 
 namespace PelmeRa.Model.Analysis
 {

@@ -1,5 +1,4 @@
 using LanteTec.Model;
-using LanteTec.Model.Query;
 
 namespace PelmeRa.Model.Analysis
 {
@@ -88,6 +87,15 @@ namespace PelmeRa.Model.Analysis
         {
             get;
             set;
+        }
+
+        /// <summary>
+        /// The fields looked up by name, as in SearchBy(OperatorMonthSalesPlan.fld.OperatorId.Name, ...).
+        /// </summary>
+        public static class fld
+        {
+            public static EntityFieldInfo OperatorId { get { return EntityGlobal.Instance.GetEntityInfo(typeof(OperatorMonthSalesPlan)).GetField("OperatorId"); } }
+            public static EntityFieldInfo MonthYear { get { return EntityGlobal.Instance.GetEntityInfo(typeof(OperatorMonthSalesPlan)).GetField("MonthYear"); } }
         }
     }
 }

@@ -95,5 +95,14 @@ namespace PelmeRa.Model.BaseInfo
         [Model.CharBool]
         public Boolean EnquiryFlag { get; set; }
 
+        /// <summary>
+        /// The fields looked up by name, as in SearchBy(ItemCls.fld.Id.Name, ...).
+        /// </summary>
+        public static class fld
+        {
+            public static Model.EntityFieldInfo Id { get { return Model.EntityGlobal.Instance.GetEntityInfo(typeof(ItemCls)).GetField("Id"); } }
+            public static Model.EntityFieldInfo Name { get { return Model.EntityGlobal.Instance.GetEntityInfo(typeof(ItemCls)).GetField("Name"); } }
+            public static Model.EntityFieldInfo ParentId { get { return Model.EntityGlobal.Instance.GetEntityInfo(typeof(ItemCls)).GetField("ParentId"); } }
+        }
      }
 }

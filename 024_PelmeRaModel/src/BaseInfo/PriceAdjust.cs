@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using LanteTec.Model;
-using LanteTec.Model.Query;
 
 namespace PelmeRa.Model.BaseInfo
 {

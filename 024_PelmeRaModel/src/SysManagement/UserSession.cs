@@ -1,6 +1,5 @@
 using System;
 using ZalvoRa.Core;
-using ZalvoRa.Core.TypeEx;
 using LanteTec.Model;
 
 namespace PelmeRa.Model.SysManagement
