@@ -2,9 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using PelmeRa.Model;
-using LanteTec.Dal.BaseDataAccess;
 using LanteTec.Dal;
-using LanteTec.Exceptions;
 using ZalvoRa.Core;
 using System.Data.SqlClient;
 

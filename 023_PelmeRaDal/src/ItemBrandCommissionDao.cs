@@ -1,7 +1,5 @@
 using System.Linq;
 using LanteTec.Dal;
-using LanteTec.Dal.BaseDataAccess;
-using LanteTec.Exceptions;
 using ZalvoRa.Core;
 using System.Data.SqlClient;
 using PelmeRa.Model;

@@ -1,9 +1,7 @@
 using System.Linq;
 using PelmeRa.Model;
-using LanteTec.Dal.BaseDataAccess;
 using LanteTec.Dal;
 
-using LanteTec.Exceptions;
 using ZalvoRa.Core;
 using System.Data.SqlClient;
 

@@ -1,6 +1,4 @@
 using LanteTec.Dal;
-using LanteTec.Dal.BaseDataAccess;
-using LanteTec.Exceptions;
 using ZalvoRa.Core;
 using System.Data.SqlClient;
 using PelmeRa.Model;

@@ -4,7 +4,6 @@ using LanteTec.Bll;
 using LanteTec.Dal;
 using ZalvoRa.Core;
 
-using PelmeRa.Model.Facade;
 namespace PelmeRa.Dal.BaseInfo
 {
     /// <summary>

@@ -3,7 +3,6 @@ using LanteTec.Dal;
 using ZalvoRa.Core;
 using System.Data.SqlClient;
 
-using PelmeRa.Model.Facade;
 
 namespace PelmeRa.Dal.Cash
 {

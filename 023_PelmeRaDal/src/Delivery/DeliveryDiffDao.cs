@@ -1,7 +1,6 @@
 using System.Data.SqlClient;
 using LanteTec.Dal;
 using ZalvoRa.Core;
-using PelmeRa.Model.Sheet;
 using PelmeRa.Model.Delivery;
 
 namespace PelmeRa.Dal.Delivery

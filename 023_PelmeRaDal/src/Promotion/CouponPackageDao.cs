@@ -1,7 +1,6 @@
 using System;
 using System.Runtime;
 using PelmeRa.Model.Promotion;
-using PelmeRa.Model.Promotion.Params;
 using LanteTec.Dal;
 using ZalvoRa.Core;
 using System.Data.SqlClient;

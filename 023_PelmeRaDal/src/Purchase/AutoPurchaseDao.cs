@@ -5,7 +5,6 @@ using System.Data.SqlClient;
 
 using LanteTec.Dal;
 using ZalvoRa.Core;
-using PelmeRa.Model.DefModel;
 using PelmeRa.Model.Purchase;
 
 namespace PelmeRa.Dal.Purchase

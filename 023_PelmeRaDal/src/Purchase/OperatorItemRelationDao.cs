@@ -1,7 +1,6 @@
 using System.Data;
 using System.Linq;
 using PelmeRa.Model.Purchase;
-using PelmeRa.Model.Purchase.Params;
 using LanteTec.Dal;
 using ZalvoRa.Core;
 using System.Data.SqlClient;

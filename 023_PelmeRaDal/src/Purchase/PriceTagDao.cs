@@ -2,10 +2,7 @@ using System.Data.SqlClient;
 using LanteTec.Dal;
 using ZalvoRa.Core;
 using PelmeRa.Model.Purchase;
-using PelmeRa.Model.Purchase.Params;
 using PelmeRa.Dal;
-using PelmeRa.Dal.Sys;
-using PelmeRa.Dal.Helper;
 
 namespace PelmeRa.Dal.Purchase
 {

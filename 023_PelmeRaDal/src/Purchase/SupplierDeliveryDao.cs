@@ -2,7 +2,6 @@ using System.Data.SqlClient;
 
 using LanteTec.Dal;
 using ZalvoRa.Core;
-using PelmeRa.Dal.Sys;
 
 namespace PelmeRa.Dal.Purchase
 {

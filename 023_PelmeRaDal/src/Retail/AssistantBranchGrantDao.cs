@@ -5,7 +5,6 @@ using LanteTec.Dal;
 using ZalvoRa.Core;
 using System.Data.SqlClient;
 
-using PelmeRa.Model.Facade;
 
 namespace PelmeRa.Dal.Retail
 {

@@ -3,7 +3,6 @@ using LanteTec.Bll;
 using LanteTec.Dal;
 using ZalvoRa.Core;
 using System.Data.SqlClient;
-using PelmeRa.Model.Facade;
 
 namespace PelmeRa.Dal.Retail
 {

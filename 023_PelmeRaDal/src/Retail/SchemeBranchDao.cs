@@ -4,7 +4,6 @@ using LanteTec.Dal;
 using System.Data;
 using System.Data.SqlClient;
 using ZalvoRa.Core;
-using PelmeRa.Model.Partner;
 
 namespace PelmeRa.Dal.Retail
 {

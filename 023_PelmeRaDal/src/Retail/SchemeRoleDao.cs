@@ -4,8 +4,6 @@ using LanteTec.Bll;
 using LanteTec.Dal;
 using ZalvoRa.Core;
 using System.Data.SqlClient;
-using PelmeRa.Model.Domain;
-using PelmeRa.Model.Db;
 
 namespace PelmeRa.Dal.Retail
 {

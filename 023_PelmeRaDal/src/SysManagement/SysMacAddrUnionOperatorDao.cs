@@ -3,11 +3,9 @@
 using System.Data;
 using System.Data.SqlClient;
 
-using LanteTec.Util;
 using LanteTec.Dal;
 
 using ZalvoRa.Core;
-using ZalvoRa.Core.Db;
 
 #endregion
 

@@ -2,11 +2,9 @@
 
 using System.Data.SqlClient;
 
-using LanteTec.Util;
 using LanteTec.Dal;
 
 using ZalvoRa.Core;
-using ZalvoRa.Core.Db;
 
 #endregion
 

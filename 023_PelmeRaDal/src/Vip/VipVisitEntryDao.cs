@@ -5,11 +5,9 @@ using System.Data.SqlClient;
 using System.Text;
 using System.Collections.Generic;
 
-using LanteTec.Util;
 using LanteTec.Dal;
 
 using ZalvoRa.Core;
-using ZalvoRa.Core.Db;
 
 #endregion
 

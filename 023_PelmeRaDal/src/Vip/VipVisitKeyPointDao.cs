@@ -4,11 +4,9 @@ using System.Data;
 using System.Data.SqlClient;
 using System.Text;
 
-using LanteTec.Util;
 using LanteTec.Dal;
 
 using ZalvoRa.Core;
-using ZalvoRa.Core.Db;
 
 #endregion
 

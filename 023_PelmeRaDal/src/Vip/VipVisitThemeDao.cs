@@ -2,10 +2,8 @@
 
 using System.Data.SqlClient;
 
-using LanteTec.Util;
 using LanteTec.Dal;
 
-using ZalvoRa.Core.Db;
 using ZalvoRa.Core;
 
 #endregion
