@@ -6,6 +6,7 @@ using JalnoVo;
 using MiraRen;
 using Newtonsoft.Json;
 using Quanerel.Core;
+using StreamUtil = MiraRen.StreamUtil;
 
 namespace DorraVik
 {

@@ -28,7 +28,7 @@ namespace CybeLix.Client
             // Values go into the URL as given, so the signed text and the query carry the same
             // characters. Encoding one without the other would make them differ.
             string requestStr = string.Format("{0}/posapi/Item/GetItemBarcodeUnitBranchEntityList?flowId={1}&key={2}&branchId={3}&sign={4}", baseAddress, flowId, key, branchId, sign);
-            string responseStr = CybeLix.Client.HttpUtility.Get(requestStr, 30000);
+            string responseStr = CybeLix.HttpUtility.Get(requestStr, 30000);
             JsonSerializerSettings setting = new JsonSerializerSettings();
             //这样设置在客户端接受的时候将不会报错
             setting.FloatParseHandling = FloatParseHandling.Decimal;
@@ -54,7 +54,7 @@ namespace CybeLix.Client
             string requestStr = string.Format("{0}/posapi/Item/GetItemBrandEntityList?flowId={1}&key={2}&branchId={3}&sign={4}", baseAddress, flowId, key, branchId, sign);
             // Every call here passes 30000 as the timeout to HttpUtility.Get. Changing it in one
             // method leaves the others unchanged.
-            string responseStr = CybeLix.Client.HttpUtility.Get(requestStr, 30000);
+            string responseStr = CybeLix.HttpUtility.Get(requestStr, 30000);
             JsonSerializerSettings setting = new JsonSerializerSettings();
             //这样设置在客户端接受的时候将不会报错
             setting.FloatParseHandling = FloatParseHandling.Decimal;
@@ -72,7 +72,7 @@ namespace CybeLix.Client
             string signStr = string.Format("{0}flowId={1}&key={2}&branchId={3}", "", flowId, key, branchId);
             string sign = SignHelper.Sign(signStr);
             string requestStr = string.Format("{0}/posapi/Item/GetItemSupEntityList?flowId={1}&key={2}&branchId={3}&sign={4}", baseAddress, flowId, key, branchId, sign);
-            string responseStr = CybeLix.Client.HttpUtility.Get(requestStr, 30000);
+            string responseStr = CybeLix.HttpUtility.Get(requestStr, 30000);
             JsonSerializerSettings setting = new JsonSerializerSettings();
             //这样设置在客户端接受的时候将不会报错
             setting.FloatParseHandling = FloatParseHandling.Decimal;
@@ -90,7 +90,7 @@ namespace CybeLix.Client
             string signStr = string.Format("{0}flowId={1}&key={2}&branchId={3}", "", flowId, key, branchId);
             string sign = SignHelper.Sign(signStr);
             string requestStr = string.Format("{0}/posapi/Item/GetCustomerEntityList?flowId={1}&key={2}&branchId={3}&sign={4}", baseAddress, flowId, key, branchId, sign);
-            string responseStr = CybeLix.Client.HttpUtility.Get(requestStr, 30000);
+            string responseStr = CybeLix.HttpUtility.Get(requestStr, 30000);
             JsonSerializerSettings setting = new JsonSerializerSettings();
             //这样设置在客户端接受的时候将不会报错
             setting.FloatParseHandling = FloatParseHandling.Decimal;
@@ -110,7 +110,7 @@ namespace CybeLix.Client
             string requestStr = string.Format("{0}/posapi/Item/GetSupplierEntityList?flowId={1}&key={2}&branchId={3}&sign={4}", baseAddress, flowId, key, branchId, sign);
             // The path sits under Item even though it returns suppliers. The server route, not the
             // data kind, decides the path.
-            string responseStr = CybeLix.Client.HttpUtility.Get(requestStr, 30000);
+            string responseStr = CybeLix.HttpUtility.Get(requestStr, 30000);
             JsonSerializerSettings setting = new JsonSerializerSettings();
             //这样设置在客户端接受的时候将不会报错
             setting.FloatParseHandling = FloatParseHandling.Decimal;
@@ -129,7 +129,7 @@ namespace CybeLix.Client
             string signStr = string.Format("{0}flowId={1}&key={2}&branchId={3}", "", flowId, key, branchId);
             string sign = SignHelper.Sign(signStr);
             string requestStr = string.Format("{0}/posapi/Item/GetItemClsEntityList?flowId={1}&key={2}&branchId={3}&sign={4}", baseAddress, flowId, key, branchId, sign);
-            string responseStr = CybeLix.Client.HttpUtility.Get(requestStr, 30000);
+            string responseStr = CybeLix.HttpUtility.Get(requestStr, 30000);
             JsonSerializerSettings setting = new JsonSerializerSettings();
             //这样设置在客户端接受的时候将不会报错
             setting.FloatParseHandling = FloatParseHandling.Decimal;
@@ -148,7 +148,7 @@ namespace CybeLix.Client
             string signStr = string.Format("{0}flowId={1}&key={2}&branchId={3}", "", flowId, key, branchId);
             string sign = SignHelper.Sign(signStr);
             string requestStr = string.Format("{0}/posapi/Item/GetItemPicEntityList?flowId={1}&key={2}&branchId={3}&sign={4}", baseAddress, flowId, key, branchId, sign);
-            string responseStr = CybeLix.Client.HttpUtility.Get(requestStr, 30000);
+            string responseStr = CybeLix.HttpUtility.Get(requestStr, 30000);
             JsonSerializerSettings setting = new JsonSerializerSettings();
             //这样设置在客户端接受的时候将不会报错
             setting.FloatParseHandling = FloatParseHandling.Decimal;
@@ -175,7 +175,7 @@ namespace CybeLix.Client
             string requestStr = string.Format("{0}/posapi/Item/GetUnitEntityList?flowId={1}&key={2}&branchId={3}&sign={4}", baseAddress, flowId, key, branchId, sign);
             // This follows the same sign, request and Code 10 check as the other list calls. Only
             // the path and the entity type differ.
-            string responseStr = CybeLix.Client.HttpUtility.Get(requestStr, 30000);
+            string responseStr = CybeLix.HttpUtility.Get(requestStr, 30000);
             JsonSerializerSettings setting = new JsonSerializerSettings();
             //这样设置在客户端接受的时候将不会报错
             setting.FloatParseHandling = FloatParseHandling.Decimal;
@@ -204,7 +204,7 @@ namespace CybeLix.Client
             // There is no flowId or key here, only the item and branch, so the sign covers just
             // those two values.
             string requestStr = string.Format("{0}/posapi/Item/GetPosBranchAndDeliveryStock?ItemId={1}&BranchId={2}&sign={3}", baseAddress, ItemId, BranchId, sign);
-            string responseStr = CybeLix.Client.HttpUtility.Get(requestStr, 30000);
+            string responseStr = CybeLix.HttpUtility.Get(requestStr, 30000);
             JsonSerializerSettings setting = new JsonSerializerSettings();
             //这样设置在客户端接受的时候将不会报错
             setting.FloatParseHandling = FloatParseHandling.Decimal;
@@ -228,7 +228,7 @@ namespace CybeLix.Client
             string signStr = string.Format("{0}ItemId={1}&BranchId={2}", "", ItemId, BranchId);
             string sign = SignHelper.Sign(signStr);
             string requestStr = string.Format("{0}/posapi/Item/GetDoubleScreenFile?ItemId={1}&BranchId={2}&sign={3}", baseAddress, ItemId, BranchId, sign);
-            string responseStr = CybeLix.Client.HttpUtility.Get(requestStr, 30000);
+            string responseStr = CybeLix.HttpUtility.Get(requestStr, 30000);
             JsonSerializerSettings setting = new JsonSerializerSettings();
             //这样设置在客户端接受的时候将不会报错
             setting.FloatParseHandling = FloatParseHandling.Decimal;
@@ -251,7 +251,7 @@ namespace CybeLix.Client
             string signStr = string.Format("{0}flowId={1}&key={2}", "", flowId, key);
             string sign = SignHelper.Sign(signStr);
             string requestStr = string.Format("{0}/posapi/Item/GetItemClsFromMssql?flowId={1}&key={2}&sign={3}", baseAddress, flowId, key, sign);
-            string responseStr = CybeLix.Client.HttpUtility.Get(requestStr, 30000);
+            string responseStr = CybeLix.HttpUtility.Get(requestStr, 30000);
             JsonSerializerSettings setting = new JsonSerializerSettings();
             //这样设置在客户端接受的时候将不会报错
             setting.FloatParseHandling = FloatParseHandling.Decimal;
@@ -274,7 +274,7 @@ namespace CybeLix.Client
             string signStr = string.Format("{0}flowId={1}&key={2}&whereOfItemClsId={3}&branchId={4}", "", flowId, key, whereOfItemClsId, branchId);
             string sign = SignHelper.Sign(signStr);
             string requestStr = string.Format("{0}/posapi/Item/GetItemPluFromMssqlNoAvailPromotionPrice?flowId={1}&key={2}&whereOfItemClsId={3}&branchId={4}&sign={5}", baseAddress, flowId, key, whereOfItemClsId, branchId, sign);
-            string responseStr = CybeLix.Client.HttpUtility.Get(requestStr, 30000);
+            string responseStr = CybeLix.HttpUtility.Get(requestStr, 30000);
             JsonSerializerSettings setting = new JsonSerializerSettings();
             //这样设置在客户端接受的时候将不会报错
             setting.FloatParseHandling = FloatParseHandling.Decimal;
@@ -292,7 +292,7 @@ namespace CybeLix.Client
             string signStr = string.Format("{0}flowId={1}&key={2}&whereOfItemClsId={3}&branchId={4}", "", flowId, key, whereOfItemClsId, branchId);
             string sign = SignHelper.Sign(signStr);
             string requestStr = string.Format("{0}/posapi/Item/GetItemPluFromMssql?flowId={1}&key={2}&whereOfItemClsId={3}&branchId={4}&sign={5}", baseAddress, flowId, key, whereOfItemClsId, branchId, sign);
-            string responseStr = CybeLix.Client.HttpUtility.Get(requestStr, 30000);
+            string responseStr = CybeLix.HttpUtility.Get(requestStr, 30000);
             JsonSerializerSettings setting = new JsonSerializerSettings();
             //这样设置在客户端接受的时候将不会报错
             setting.FloatParseHandling = FloatParseHandling.Decimal;
@@ -310,7 +310,7 @@ namespace CybeLix.Client
             string signStr = string.Format("{0}flowId={1}&key={2}", "", flowId, key);
             string sign = SignHelper.Sign(signStr);
             string requestStr = string.Format("{0}/posapi/Item/GetBranchOfItemFromMssql?flowId={1}&key={2}&sign={3}", baseAddress, flowId, key, sign);
-            string responseStr = CybeLix.Client.HttpUtility.Get(requestStr, 30000);
+            string responseStr = CybeLix.HttpUtility.Get(requestStr, 30000);
             JsonSerializerSettings setting = new JsonSerializerSettings();
             //这样设置在客户端接受的时候将不会报错
             setting.FloatParseHandling = FloatParseHandling.Decimal;
@@ -330,7 +330,7 @@ namespace CybeLix.Client
             string signStr = string.Format("{0}flowId={1}&key={2}&barcode={3}&whereOfItemClsId={4}&branchId={5}", "", flowId, key, barcode, whereOfItemClsId, branchId);
             string sign = SignHelper.Sign(signStr);
             string requestStr = string.Format("{0}/posapi/Item/GetItemPluFromMssqlNoAvailPromotionPriceByBarcode?flowId={1}&key={2}&barcode={3}&whereOfItemClsId={4}&branchId={5}&sign={6}", baseAddress, flowId, key, barcode, whereOfItemClsId, branchId, sign);
-            string responseStr = CybeLix.Client.HttpUtility.Get(requestStr, 30000);
+            string responseStr = CybeLix.HttpUtility.Get(requestStr, 30000);
             JsonSerializerSettings setting = new JsonSerializerSettings();
             //这样设置在客户端接受的时候将不会报错
             setting.FloatParseHandling = FloatParseHandling.Decimal;
@@ -348,7 +348,7 @@ namespace CybeLix.Client
             string signStr = string.Format("{0}flowId={1}&key={2}&barcode={3}&whereOfItemClsId={4}&branchId={5}", "", flowId, key, barcode, whereOfItemClsId, branchId);
             string sign = SignHelper.Sign(signStr);
             string requestStr = string.Format("{0}/posapi/Item/GetItemPluFromMssqlByBarcode?flowId={1}&key={2}&barcode={3}&whereOfItemClsId={4}&branchId={5}&sign={6}", baseAddress, flowId, key, barcode, whereOfItemClsId, branchId, sign);
-            string responseStr = CybeLix.Client.HttpUtility.Get(requestStr, 30000);
+            string responseStr = CybeLix.HttpUtility.Get(requestStr, 30000);
             JsonSerializerSettings setting = new JsonSerializerSettings();
             //这样设置在客户端接受的时候将不会报错
             setting.FloatParseHandling = FloatParseHandling.Decimal;
@@ -369,7 +369,7 @@ namespace CybeLix.Client
             string signStr = string.Format("{0}flowId={1}&key={2}&itemId={3}", "", flowId, key, itemId);
             string sign = SignHelper.Sign(signStr);
             string requestStr = string.Format("{0}/posapi/Item/IsExistsItem?flowId={1}&key={2}&itemId={3}&sign={4}", baseAddress, flowId, key, itemId, sign);
-            string responseStr = CybeLix.Client.HttpUtility.Get(requestStr, 30000);
+            string responseStr = CybeLix.HttpUtility.Get(requestStr, 30000);
             JsonSerializerSettings setting = new JsonSerializerSettings();
             //这样设置在客户端接受的时候将不会报错
             setting.FloatParseHandling = FloatParseHandling.Decimal;
@@ -390,7 +390,7 @@ namespace CybeLix.Client
             string requestUrl = baseAddress + "/posapi/Item/GetIncrementItemId";
 
             string requestJson = JsonConvert.SerializeObject(request);
-            string responseStr = CybeLix.Client.HttpUtility.Post(requestUrl, requestJson, 30000);
+            string responseStr = CybeLix.HttpUtility.Post(requestUrl, requestJson, 30000);
             // Default settings are used here, so numbers with a fraction in the response are read
             // as double, not decimal. This differs from the GET calls.
             ApiResponse<string> resultdto = JsonConvert.DeserializeObject<ApiResponse<string>>(responseStr);
@@ -410,7 +410,7 @@ namespace CybeLix.Client
             // The path and the query are joined by string concatenation before formatting. The
             // result is the same URL as a single format string would give.
             string requestStr = string.Format("{0}/posapi/Item/GetItemStock" + "?ItemId={1}&branchId={2}&sign={3}", baseAddress, ItemId, branchId, sign);
-            string responseStr = CybeLix.Client.HttpUtility.Get(requestStr, 30000);
+            string responseStr = CybeLix.HttpUtility.Get(requestStr, 30000);
             JsonSerializerSettings setting = new JsonSerializerSettings();
             //这样设置在客户端接受的时候将不会报错
             setting.FloatParseHandling = FloatParseHandling.Decimal;
@@ -429,7 +429,7 @@ namespace CybeLix.Client
             string signStr = string.Format("{0}ItemId={1}&branchId={2}", "", ItemId, branchId);
             string sign = SignHelper.Sign(signStr);
             string requestStr = string.Format("{0}/posapi/Item/GetItemBranchCostPrice" + "?ItemId={1}&branchId={2}&sign={3}", baseAddress, ItemId, branchId, sign);
-            string responseStr = CybeLix.Client.HttpUtility.Get(requestStr, 30000);
+            string responseStr = CybeLix.HttpUtility.Get(requestStr, 30000);
             JsonSerializerSettings setting = new JsonSerializerSettings();
             //这样设置在客户端接受的时候将不会报错
             setting.FloatParseHandling = FloatParseHandling.Decimal;
@@ -451,7 +451,7 @@ namespace CybeLix.Client
             // The body is the serialized request object. Its property names are what the server
             // reads, so renaming a property changes the request.
             string requestJson = JsonConvert.SerializeObject(request);
-            string responseStr = CybeLix.Client.HttpUtility.Post(requestUrl, requestJson, 30000);
+            string responseStr = CybeLix.HttpUtility.Post(requestUrl, requestJson, 30000);
             ApiResponse<MsgBoolResponse> resultdto = JsonConvert.DeserializeObject<ApiResponse<MsgBoolResponse>>(responseStr);
             if (resultdto.Code != 10)
             {
@@ -468,7 +468,7 @@ namespace CybeLix.Client
             // This sends the same request type as ValiteItemMaxEnquiryQty to a different endpoint.
             // Only the path tells the two checks apart.
             string requestJson = JsonConvert.SerializeObject(request);
-            string responseStr = CybeLix.Client.HttpUtility.Post(requestUrl, requestJson, 30000);
+            string responseStr = CybeLix.HttpUtility.Post(requestUrl, requestJson, 30000);
             ApiResponse<MsgBoolResponse> resultdto = JsonConvert.DeserializeObject<ApiResponse<MsgBoolResponse>>(responseStr);
             if (resultdto.Code != 10)
             {
@@ -492,7 +492,7 @@ namespace CybeLix.Client
             string requestStr = string.Format("{0}/posapi/Item/GetBulkItemEntryEntityList?flowId={1}&key={2}&branchId={3}&sign={4}", baseAddress, flowId, key, branchId, sign);
             // Bulk entry rules come back as a sync list like the other base data, and they are
             // parsed with decimal handling so ratios stay exact.
-            string responseStr = CybeLix.Client.HttpUtility.Get(requestStr, 30000);
+            string responseStr = CybeLix.HttpUtility.Get(requestStr, 30000);
             JsonSerializerSettings setting = new JsonSerializerSettings();
             //这样设置在客户端接受的时候将不会报错
             setting.FloatParseHandling = FloatParseHandling.Decimal;
@@ -513,7 +513,7 @@ namespace CybeLix.Client
             string requestStr = string.Format("{0}/posapi/Item/GetItemCombineEntity?flowId={1}&key={2}&branchId={3}&sign={4}", baseAddress, flowId, key, branchId, sign);
             // The path and the entity differ from GetComboItemEntity, although both carry the same
             // leading comment. They are two separate server endpoints.
-            string responseStr = CybeLix.Client.HttpUtility.Get(requestStr, 30000);
+            string responseStr = CybeLix.HttpUtility.Get(requestStr, 30000);
             JsonSerializerSettings setting = new JsonSerializerSettings();
             //这样设置在客户端接受的时候将不会报错
             setting.FloatParseHandling = FloatParseHandling.Decimal;
@@ -541,7 +541,7 @@ namespace CybeLix.Client
             // the sign are built from the parameters, not from the path, so the signed text is the
             // usual flowId/key/branchId list.
             string requestStr = string.Format("{0}/posapi/Item/GetItemTareEntity?flowId={1}&key={2}&branchId={3}&sign={4}", baseAddress, flowId, key, branchId, sign);
-            string responseStr = CybeLix.Client.HttpUtility.Get(requestStr, 30000);
+            string responseStr = CybeLix.HttpUtility.Get(requestStr, 30000);
             JsonSerializerSettings setting = new JsonSerializerSettings();
             //这样设置在客户端接受的时候将不会报错
             setting.FloatParseHandling = FloatParseHandling.Decimal;
@@ -562,7 +562,7 @@ namespace CybeLix.Client
             string requestStr = string.Format("{0}/posapi/Item/GetComboItemEntity?flowId={1}&key={2}&branchId={3}&sign={4}", baseAddress, flowId, key, branchId, sign);
             // This returns ComboItemEntity rows from its own path. It is not the same data as
             // GetItemCombineEntity.
-            string responseStr = CybeLix.Client.HttpUtility.Get(requestStr, 30000);
+            string responseStr = CybeLix.HttpUtility.Get(requestStr, 30000);
             JsonSerializerSettings setting = new JsonSerializerSettings();
             //这样设置在客户端接受的时候将不会报错
             setting.FloatParseHandling = FloatParseHandling.Decimal;
@@ -585,7 +585,7 @@ namespace CybeLix.Client
             string signStr = string.Format("{0}barcode={1}", "", barcode);
             string sign = SignHelper.Sign(signStr);
             string requestStr = string.Format("{0}/posapi/Item/ConvertGradeItemBarcode?barcode={1}&sign={2}", baseAddress, barcode, sign);
-            string responseStr = CybeLix.Client.HttpUtility.Get(requestStr, 30000);
+            string responseStr = CybeLix.HttpUtility.Get(requestStr, 30000);
             // This uses default settings, with no decimal handling, because the payload is a
             // message-and-flag response.
             ApiResponse<MsgBoolResponse> resultdto = JsonConvert.DeserializeObject<ApiResponse<MsgBoolResponse>>(responseStr);
@@ -609,7 +609,7 @@ namespace CybeLix.Client
             // The sign covers only the barcode, so the server receives no branch or key with this
             // conversion call.
             string requestStr = string.Format("{0}/posapi/Item/ConvertBarcodeWhenValuationFlagChanged?barcode={1}&sign={2}", baseAddress, barcode, sign);
-            string responseStr = CybeLix.Client.HttpUtility.Get(requestStr, 30000);
+            string responseStr = CybeLix.HttpUtility.Get(requestStr, 30000);
             ApiResponse<MsgBoolResponse> resultdto = JsonConvert.DeserializeObject<ApiResponse<MsgBoolResponse>>(responseStr);
             if (resultdto.Code != 10)
             {
@@ -627,7 +627,7 @@ namespace CybeLix.Client
             string signStr = string.Format("{0}flowId={1}", "", flowId);
             string sign = SignHelper.Sign(signStr);
             string requestStr = string.Format("{0}/posapi/Item/GetNewItemApplyEntity?flowId={1}&sign={2}", baseAddress, flowId, sign);
-            string responseStr = CybeLix.Client.HttpUtility.Get(requestStr, 30000);
+            string responseStr = CybeLix.HttpUtility.Get(requestStr, 30000);
             // The entity is read with default settings, so any number with a fraction in it is
             // parsed as double before it is mapped onto its fields.
             ApiResponse<NewItemApplyEntity> resultdto = JsonConvert.DeserializeObject<ApiResponse<NewItemApplyEntity>>(responseStr);

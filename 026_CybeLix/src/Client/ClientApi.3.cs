@@ -2,6 +2,7 @@ using ElleRio;
 using ElleRio.Api;
 using ElleRio.BaseInfo;
 using ElleRio.Sheet;
+using ElleRio.Result;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
@@ -25,7 +26,7 @@ namespace CybeLix.Client
             string result = HttpUtility.Get(url, 30000);
             var response = JsonConvert.DeserializeObject<ApiResponse<MsgBoolResponse>>(result);
 
-            if (response.Code != ApiResponseState.Success)
+            if (response.Code != (int)ApiCode.成功)
             {
                 throw new Exception(response.Message);
             }
@@ -46,7 +47,7 @@ namespace CybeLix.Client
             JsonSerializerSettings jsonSerialize = new JsonSerializerSettings();
             jsonSerialize.FloatParseHandling = FloatParseHandling.Decimal;
             var response = JsonConvert.DeserializeObject<ApiResponse<List<OnLineDeliveryNote>>>(result, jsonSerialize);
-            if (response.Code != ApiResponseState.Success)
+            if (response.Code != (int)ApiCode.成功)
             {
                 throw new Exception(response.Message);
             }
@@ -68,7 +69,7 @@ namespace CybeLix.Client
             jsonSerialize.FloatParseHandling = FloatParseHandling.Decimal;
             var response = JsonConvert.DeserializeObject<ApiResponse<List<OnLineOrder>>>(result, jsonSerialize);
 
-            if (response.Code != ApiResponseState.Success)
+            if (response.Code != (int)ApiCode.成功)
             {
                 throw new Exception(response.Message);
             }
@@ -88,7 +89,7 @@ namespace CybeLix.Client
             string result = HttpUtility.Post(url, json, 30000);
             var response = JsonConvert.DeserializeObject<ApiResponse<UpdateOnLineStatusResponse>>(result);
 
-            if (response.Code != ApiResponseState.Success)
+            if (response.Code != (int)ApiCode.成功)
             {
                 throw new Exception(response.Message);
             }
@@ -112,7 +113,7 @@ namespace CybeLix.Client
             jsonSerialize.FloatParseHandling = FloatParseHandling.Decimal;
             var response = JsonConvert.DeserializeObject<ApiResponse<List<OnLineOrder>>>(result, jsonSerialize);
 
-            if (response.Code != ApiResponseState.Success)
+            if (response.Code != (int)ApiCode.成功)
             {
                 throw new Exception(response.Message);
             }
@@ -136,7 +137,7 @@ namespace CybeLix.Client
             jsonSerialize.FloatParseHandling = FloatParseHandling.Decimal;
             var response = JsonConvert.DeserializeObject<ApiResponse<bool>>(result, jsonSerialize);
 
-            if (response.Code != ApiResponseState.Success)
+            if (response.Code != (int)ApiCode.成功)
             {
                 throw new Exception(response.Message);
             }
@@ -160,7 +161,7 @@ namespace CybeLix.Client
             jsonSerialize.FloatParseHandling = FloatParseHandling.Decimal;
             var response = JsonConvert.DeserializeObject<ApiResponse<List<OnLineRetailIndent>>>(result, jsonSerialize);
 
-            if (response.Code != ApiResponseState.Success)
+            if (response.Code != (int)ApiCode.成功)
             {
                 throw new Exception(response.Message);
             }
@@ -184,7 +185,7 @@ namespace CybeLix.Client
             jsonSerialize.FloatParseHandling = FloatParseHandling.Decimal;
             var response = JsonConvert.DeserializeObject<ApiResponse<bool>>(result, jsonSerialize);
 
-            if (response.Code != ApiResponseState.Success)
+            if (response.Code != (int)ApiCode.成功)
             {
                 throw new Exception(response.Message);
             }
@@ -209,7 +210,7 @@ namespace CybeLix.Client
             jsonSerialize.FloatParseHandling = FloatParseHandling.Decimal;
             var response = JsonConvert.DeserializeObject<ApiResponse<GetOnLineCountResponse>>(result, jsonSerialize);
 
-            if (response.Code != ApiResponseState.Success)
+            if (response.Code != (int)ApiCode.成功)
             {
                 throw new Exception(response.Message);
             }
@@ -232,7 +233,7 @@ namespace CybeLix.Client
             jsonSerialize.FloatParseHandling = FloatParseHandling.Decimal;
             var response = JsonConvert.DeserializeObject<ApiResponse<string>>(result, jsonSerialize);
 
-            if (response.Code != ApiResponseState.Success)
+            if (response.Code != (int)ApiCode.成功)
             {
                 throw new Exception(response.Message);
             }
@@ -255,7 +256,7 @@ namespace CybeLix.Client
             jsonSerialize.FloatParseHandling = FloatParseHandling.Decimal;
             var response = JsonConvert.DeserializeObject<ApiResponse<bool>>(result, jsonSerialize);
 
-            if (response.Code != ApiResponseState.Success)
+            if (response.Code != (int)ApiCode.成功)
             {
                 throw new Exception(response.Message);
             }
@@ -278,7 +279,7 @@ namespace CybeLix.Client
             string result = HttpUtility.Post(url, json, 30000);
             var response = JsonConvert.DeserializeObject<ApiResponse<int>>(result);
 
-            if (response.Code != ApiResponseState.Success)
+            if (response.Code != (int)ApiCode.成功)
             {
                 throw new Exception(response.Message);
             }
@@ -301,7 +302,7 @@ namespace CybeLix.Client
             jsonSerialize.FloatParseHandling = FloatParseHandling.Decimal;
             var response = JsonConvert.DeserializeObject<ApiResponse<OperatorEntity>>(result, jsonSerialize);
 
-            if (response.Code != ApiResponseState.Success)
+            if (response.Code != (int)ApiCode.成功)
             {
                 throw new Exception(response.Message);
             }
@@ -324,7 +325,7 @@ namespace CybeLix.Client
             jsonSerialize.FloatParseHandling = FloatParseHandling.Decimal;
             var response = JsonConvert.DeserializeObject<ApiResponse<OperatorEntity>>(result, jsonSerialize);
 
-            if (response.Code != ApiResponseState.Success)
+            if (response.Code != (int)ApiCode.成功)
             {
                 throw new Exception(response.Message);
             }
@@ -347,7 +348,7 @@ namespace CybeLix.Client
             jsonSerialize.FloatParseHandling = FloatParseHandling.Decimal;
             var response = JsonConvert.DeserializeObject<ApiResponse<string>>(result, jsonSerialize);
 
-            if (response.Code != ApiResponseState.Success)
+            if (response.Code != (int)ApiCode.成功)
             {
                 throw new Exception(response.Message);
             }
@@ -370,7 +371,7 @@ namespace CybeLix.Client
             jsonSerialize.FloatParseHandling = FloatParseHandling.Decimal;
             var response = JsonConvert.DeserializeObject<ApiResponse<SyncListResponse<OperatorEntity>>>(result, jsonSerialize);
 
-            if (response.Code != ApiResponseState.Success)
+            if (response.Code != (int)ApiCode.成功)
             {
                 throw new Exception(response.Message);
             }
@@ -395,7 +396,7 @@ namespace CybeLix.Client
             jsonSerialize.FloatParseHandling = FloatParseHandling.Decimal;
             var response = JsonConvert.DeserializeObject<ApiResponse<string>>(result, jsonSerialize);
 
-            if (response.Code != ApiResponseState.Success)
+            if (response.Code != (int)ApiCode.成功)
             {
                 throw new Exception(response.Message);
             }
@@ -418,7 +419,7 @@ namespace CybeLix.Client
             jsonSerialize.FloatParseHandling = FloatParseHandling.Decimal;
             var response = JsonConvert.DeserializeObject<ApiResponse<List<OperatorEntity>>>(result, jsonSerialize);
 
-            if (response.Code != ApiResponseState.Success)
+            if (response.Code != (int)ApiCode.成功)
             {
                 throw new Exception(response.Message);
             }
@@ -440,7 +441,7 @@ namespace CybeLix.Client
             string result = HttpUtility.Post(url, json, 30000);
             var response = JsonConvert.DeserializeObject<ApiResponse<bool>>(result);
 
-            if (response.Code != ApiResponseState.Success)
+            if (response.Code != (int)ApiCode.成功)
             {
                 throw new Exception(response.Message);
             }
@@ -463,7 +464,7 @@ namespace CybeLix.Client
             jsonSerialize.FloatParseHandling = FloatParseHandling.Decimal;
             var response = JsonConvert.DeserializeObject<ApiResponse<List<string>>>(result, jsonSerialize);
 
-            if (response.Code != ApiResponseState.Success)
+            if (response.Code != (int)ApiCode.成功)
             {
                 throw new Exception(response.Message);
             }
@@ -486,7 +487,7 @@ namespace CybeLix.Client
             jsonSerialize.FloatParseHandling = FloatParseHandling.Decimal;
             var response = JsonConvert.DeserializeObject<ApiResponse<List<RetailPayEntity>>>(result, jsonSerialize);
 
-            if (response.Code != ApiResponseState.Success)
+            if (response.Code != (int)ApiCode.成功)
             {
                 throw new Exception(response.Message);
             }
@@ -504,7 +505,7 @@ namespace CybeLix.Client
             jsonSerialize.FloatParseHandling = FloatParseHandling.Decimal;
             var response = JsonConvert.DeserializeObject<ApiResponse<SyncListResponse<PaymentEntity>>>(result, jsonSerialize);
 
-            if (response.Code != ApiResponseState.Success)
+            if (response.Code != (int)ApiCode.成功)
             {
                 throw new Exception(response.Message);
             }
@@ -524,7 +525,7 @@ namespace CybeLix.Client
             JsonSerializerSettings jsonSerialize = new JsonSerializerSettings();
             jsonSerialize.FloatParseHandling = FloatParseHandling.Decimal;
             var response = JsonConvert.DeserializeObject<ApiResponse<SyncListResponse<PromotionEntity>>>(result, jsonSerialize);
-            if (response.Code != ApiResponseState.Success)
+            if (response.Code != (int)ApiCode.成功)
             {
                 throw new Exception(response.Message);
             }
@@ -540,7 +541,7 @@ namespace CybeLix.Client
             JsonSerializerSettings jsonSerialize = new JsonSerializerSettings();
             jsonSerialize.FloatParseHandling = FloatParseHandling.Decimal;
             var response = JsonConvert.DeserializeObject<ApiResponse<SyncListResponse<OverAlllimitEntity>>>(result, jsonSerialize);
-            if (response.Code != ApiResponseState.Success)
+            if (response.Code != (int)ApiCode.成功)
             {
                 throw new Exception(response.Message);
             }
@@ -563,7 +564,7 @@ namespace CybeLix.Client
             jsonSerialize.FloatParseHandling = FloatParseHandling.Decimal;
             var response = JsonConvert.DeserializeObject<ApiResponse<int>>(result, jsonSerialize);
 
-            if (response.Code != ApiResponseState.Success)
+            if (response.Code != (int)ApiCode.成功)
             {
                 throw new Exception(response.Message);
             }
@@ -589,7 +590,7 @@ namespace CybeLix.Client
             jsonSerialize.FloatParseHandling = FloatParseHandling.Decimal;
             var response = JsonConvert.DeserializeObject<ApiResponse<string>>(result, jsonSerialize);
 
-            if (response.Code != ApiResponseState.Success)
+            if (response.Code != (int)ApiCode.成功)
             {
                 throw new Exception(response.Message);
             }
@@ -609,7 +610,7 @@ namespace CybeLix.Client
             string result = HttpUtility.Post(url, json, 30000);
             var response = JsonConvert.DeserializeObject<ApiResponse<InsertRetailEntityResponse>>(result);
 
-            if (response.Code != ApiResponseState.Success)
+            if (response.Code != (int)ApiCode.成功)
             {
                 throw new Exception(response.Message);
             }
@@ -629,7 +630,7 @@ namespace CybeLix.Client
             string result = HttpUtility.Post(url, json, 30000);
             var response = JsonConvert.DeserializeObject<ApiResponse<InsertCouponRetailResponse>>(result);
 
-            if (response.Code != ApiResponseState.Success)
+            if (response.Code != (int)ApiCode.成功)
             {
                 throw new Exception(response.Message);
             }
@@ -650,7 +651,7 @@ namespace CybeLix.Client
 
             var response = JsonConvert.DeserializeObject<ApiResponse<bool>>(result);
 
-            if (response.Code != ApiResponseState.Success)
+            if (response.Code != (int)ApiCode.成功)
             {
                 throw new Exception(response.Message);
             }
@@ -668,7 +669,7 @@ namespace CybeLix.Client
             jsonSerialize.FloatParseHandling = FloatParseHandling.Decimal;
             var response = JsonConvert.DeserializeObject<ApiResponse<DataTable>>(result, jsonSerialize);
 
-            if (response.Code != ApiResponseState.Success)
+            if (response.Code != (int)ApiCode.成功)
             {
                 throw new Exception(response.Message);
             }
@@ -691,7 +692,7 @@ namespace CybeLix.Client
             jsonSerialize.FloatParseHandling = FloatParseHandling.Decimal;
             var response = JsonConvert.DeserializeObject<ApiResponse<bool>>(result, jsonSerialize);
 
-            if (response.Code != ApiResponseState.Success)
+            if (response.Code != (int)ApiCode.成功)
             {
                 throw new Exception(response.Message);
             }
@@ -711,7 +712,7 @@ namespace CybeLix.Client
             string result = HttpUtility.Post(url, json, 30000);
             var response = JsonConvert.DeserializeObject<ApiResponse<List<PayAndCheckAccountFlowEntity>>>(result);
 
-            if (response.Code != ApiResponseState.Success)
+            if (response.Code != (int)ApiCode.成功)
             {
                 throw new Exception(response.Message);
             }

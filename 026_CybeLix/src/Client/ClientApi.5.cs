@@ -6,7 +6,6 @@ using ElleRio.Api;
 using System.Data;
 using ElleRio.BaseInfo;
 using Newtonsoft.Json;
-using ElleRio.Upgrade.Db;
 using ElleRio.Sheet;
 using Quanerel.Core;
 

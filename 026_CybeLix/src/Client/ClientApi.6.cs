@@ -4,6 +4,7 @@ using System.Data;
 using ElleRio;
 using ElleRio.Api;
 using ElleRio.Sheet;
+using ElleRio.Result;
 using Newtonsoft.Json;
 
 namespace CybeLix.Client
@@ -32,7 +33,7 @@ namespace CybeLix.Client
             ApiResponse<bool> response = JsonConvert.DeserializeObject<ApiResponse<bool>>(result);
             // A failed code throws before Data is read, so a false return only ever comes from a
             // response the server marked as successful.
-            if (response.Code != ResponseCode.成功)
+            if (response.Code != (int)ApiCode.成功)
             {
                 throw new Exception(response.Message);
             }
@@ -57,7 +58,7 @@ namespace CybeLix.Client
             string postData = JsonConvert.SerializeObject(request);
             string result = HttpUtility.Post(url, postData, 30000);
             ApiResponse<bool> response = JsonConvert.DeserializeObject<ApiResponse<bool>>(result);
-            if (response.Code != ResponseCode.成功)
+            if (response.Code != (int)ApiCode.成功)
             {
                 throw new Exception(response.Message);
             }
@@ -81,7 +82,7 @@ namespace CybeLix.Client
             string postData = JsonConvert.SerializeObject(request);
             string result = HttpUtility.Post(url, postData, 30000);
             ApiResponse<bool> response = JsonConvert.DeserializeObject<ApiResponse<bool>>(result);
-            if (response.Code != ResponseCode.成功)
+            if (response.Code != (int)ApiCode.成功)
             {
                 throw new Exception(response.Message);
             }
@@ -103,7 +104,7 @@ namespace CybeLix.Client
             string postData = JsonConvert.SerializeObject(request);
             string result = HttpUtility.Post(url, postData, 30000);
             ApiResponse<bool> response = JsonConvert.DeserializeObject<ApiResponse<bool>>(result);
-            if (response.Code != ResponseCode.成功)
+            if (response.Code != (int)ApiCode.成功)
             {
                 throw new Exception(response.Message);
             }
@@ -127,7 +128,7 @@ namespace CybeLix.Client
             string postData = JsonConvert.SerializeObject(request);
             string result = HttpUtility.Post(url, postData, 30000);
             ApiResponse<SaveAndApproveSalesTicketResponse> response = JsonConvert.DeserializeObject<ApiResponse<SaveAndApproveSalesTicketResponse>>(result);
-            if (response.Code != ResponseCode.成功)
+            if (response.Code != (int)ApiCode.成功)
             {
                 throw new Exception(response.Message);
             }
@@ -166,7 +167,7 @@ namespace CybeLix.Client
             ApiResponse<List<string>> response = JsonConvert.DeserializeObject<ApiResponse<List<string>>>(result, entity);
             // Any code other than 成功 becomes an exception carrying the server's message, so
             // callers see a failure only as a thrown Exception.
-            if (response.Code != ResponseCode.成功)
+            if (response.Code != (int)ApiCode.成功)
             {
                 throw new Exception(response.Message);
             }
@@ -196,7 +197,7 @@ namespace CybeLix.Client
             // A true result means the batch is effective and a false result means it is not.
             // Lookup errors arrive as exceptions, not as false.
             ApiResponse<bool> response = JsonConvert.DeserializeObject<ApiResponse<bool>>(result, entity);
-            if (response.Code != ResponseCode.成功)
+            if (response.Code != (int)ApiCode.成功)
             {
                 throw new Exception(response.Message);
             }
@@ -219,7 +220,7 @@ namespace CybeLix.Client
             string postData = JsonConvert.SerializeObject(request);
             string result = HttpUtility.Post(url, postData, 30000);
             ApiResponse<bool> response = JsonConvert.DeserializeObject<ApiResponse<bool>>(result);
-            if (response.Code != ResponseCode.成功)
+            if (response.Code != (int)ApiCode.成功)
             {
                 throw new Exception(response.Message);
             }
@@ -256,7 +257,7 @@ namespace CybeLix.Client
             // The decimal read is converted to double when it is bound to ApiResponse<double>. The
             // returned price is therefore a double even though parsing was decimal.
             ApiResponse<double> response = JsonConvert.DeserializeObject<ApiResponse<double>>(result, entity);
-            if (response.Code != ResponseCode.成功)
+            if (response.Code != (int)ApiCode.成功)
             {
                 throw new Exception(response.Message);
             }
@@ -288,7 +289,7 @@ namespace CybeLix.Client
                 FloatParseHandling = FloatParseHandling.Decimal
             };
             ApiResponse<double> response = JsonConvert.DeserializeObject<ApiResponse<double>>(result, entity);
-            if (response.Code != ResponseCode.成功)
+            if (response.Code != (int)ApiCode.成功)
             {
                 throw new Exception(response.Message);
             }
@@ -320,7 +321,7 @@ namespace CybeLix.Client
                 FloatParseHandling = FloatParseHandling.Decimal
             };
             ApiResponse<double> response = JsonConvert.DeserializeObject<ApiResponse<double>>(result, entity);
-            if (response.Code != ResponseCode.成功)
+            if (response.Code != (int)ApiCode.成功)
             {
                 throw new Exception(response.Message);
             }
@@ -350,7 +351,7 @@ namespace CybeLix.Client
                 FloatParseHandling = FloatParseHandling.Decimal
             };
             ApiResponse<string> response = JsonConvert.DeserializeObject<ApiResponse<string>>(result, entity);
-            if (response.Code != ResponseCode.成功)
+            if (response.Code != (int)ApiCode.成功)
             {
                 throw new Exception(response.Message);
             }
@@ -374,7 +375,7 @@ namespace CybeLix.Client
             // assigns.
             string result = HttpUtility.Post(url, postData, 30000);
             ApiResponse<SaveAndApproveSupplierDeliveryReceivingResponse> response = JsonConvert.DeserializeObject<ApiResponse<SaveAndApproveSupplierDeliveryReceivingResponse>>(result);
-            if (response.Code != ResponseCode.成功)
+            if (response.Code != (int)ApiCode.成功)
             {
                 throw new Exception(response.Message);
             }
@@ -396,7 +397,7 @@ namespace CybeLix.Client
             string postData = JsonConvert.SerializeObject(request);
             string result = HttpUtility.Post(url, postData, 30000);
             ApiResponse<bool> response = JsonConvert.DeserializeObject<ApiResponse<bool>>(result);
-            if (response.Code != ResponseCode.成功)
+            if (response.Code != (int)ApiCode.成功)
             {
                 throw new Exception(response.Message);
             }
@@ -418,7 +419,7 @@ namespace CybeLix.Client
             string postData = JsonConvert.SerializeObject(request);
             string result = HttpUtility.Post(url, postData, 30000);
             ApiResponse<bool> response = JsonConvert.DeserializeObject<ApiResponse<bool>>(result);
-            if (response.Code != ResponseCode.成功)
+            if (response.Code != (int)ApiCode.成功)
             {
                 throw new Exception(response.Message);
             }
@@ -440,7 +441,7 @@ namespace CybeLix.Client
             string postData = JsonConvert.SerializeObject(request);
             string result = HttpUtility.Post(url, postData, 30000);
             ApiResponse<bool> response = JsonConvert.DeserializeObject<ApiResponse<bool>>(result);
-            if (response.Code != ResponseCode.成功)
+            if (response.Code != (int)ApiCode.成功)
             {
                 throw new Exception(response.Message);
             }
@@ -477,7 +478,7 @@ namespace CybeLix.Client
             // fractional numeric columns come back as decimal.
             ApiResponse<DataTable> response = JsonConvert.DeserializeObject<ApiResponse<DataTable>>(result, entity);
 
-            if (response.Code != ResponseCode.成功)
+            if (response.Code != (int)ApiCode.成功)
             {
                 throw new Exception(response.Message);
             }
@@ -505,7 +506,7 @@ namespace CybeLix.Client
                 FloatParseHandling = FloatParseHandling.Decimal
             };
             ApiResponse<DataTable> response = JsonConvert.DeserializeObject<ApiResponse<DataTable>>(result, entity);
-            if (response.Code != ResponseCode.成功)
+            if (response.Code != (int)ApiCode.成功)
             {
                 throw new Exception(response.Message);
             }
@@ -541,7 +542,7 @@ namespace CybeLix.Client
             };
             ApiResponse<DataTable> response = JsonConvert.DeserializeObject<ApiResponse<DataTable>>(result, entity);
 
-            if (response.Code != ResponseCode.成功)
+            if (response.Code != (int)ApiCode.成功)
             {
                 throw new Exception(response.Message);
             }
@@ -570,7 +571,7 @@ namespace CybeLix.Client
             };
             ApiResponse<DataTable> response = JsonConvert.DeserializeObject<ApiResponse<DataTable>>(result, entity);
 
-            if (response.Code != ResponseCode.成功)
+            if (response.Code != (int)ApiCode.成功)
             {
                 throw new Exception(response.Message);
             }
@@ -597,7 +598,7 @@ namespace CybeLix.Client
                 FloatParseHandling = FloatParseHandling.Decimal
             };
             ApiResponse<DataTable> response = JsonConvert.DeserializeObject<ApiResponse<DataTable>>(result, entity);
-            if (response.Code != ResponseCode.成功)
+            if (response.Code != (int)ApiCode.成功)
             {
                 throw new Exception(response.Message);
             }
@@ -621,7 +622,7 @@ namespace CybeLix.Client
             // This call has no decimal setting, so the column types of the returned table follow
             // Json.NET's default number parsing.
             ApiResponse<DataTable> response = JsonConvert.DeserializeObject<ApiResponse<DataTable>>(result);
-            if (response.Code != ResponseCode.成功)
+            if (response.Code != (int)ApiCode.成功)
             {
                 throw new Exception(response.Message);
             }
@@ -643,7 +644,7 @@ namespace CybeLix.Client
             string postData = JsonConvert.SerializeObject(request);
             string result = HttpUtility.Post(url, postData, 30000);
             ApiResponse<bool> response = JsonConvert.DeserializeObject<ApiResponse<bool>>(result);
-            if (response.Code != ResponseCode.成功)
+            if (response.Code != (int)ApiCode.成功)
             {
                 throw new Exception(response.Message);
             }
@@ -665,7 +666,7 @@ namespace CybeLix.Client
             string postData = JsonConvert.SerializeObject(request);
             string result = HttpUtility.Post(url, postData, 30000);
             ApiResponse<bool> response = JsonConvert.DeserializeObject<ApiResponse<bool>>(result);
-            if (response.Code != ResponseCode.成功)
+            if (response.Code != (int)ApiCode.成功)
             {
                 throw new Exception(response.Message);
             }
@@ -687,7 +688,7 @@ namespace CybeLix.Client
             string postData = JsonConvert.SerializeObject(request);
             string result = HttpUtility.Post(url, postData, 30000);
             ApiResponse<bool> response = JsonConvert.DeserializeObject<ApiResponse<bool>>(result);
-            if (response.Code != ResponseCode.成功)
+            if (response.Code != (int)ApiCode.成功)
             {
                 throw new Exception(response.Message);
             }
@@ -711,7 +712,7 @@ namespace CybeLix.Client
             string postData = JsonConvert.SerializeObject(request);
             string result = HttpUtility.Post(url, postData, 30000);
             ApiResponse<bool> response = JsonConvert.DeserializeObject<ApiResponse<bool>>(result);
-            if (response.Code != ResponseCode.成功)
+            if (response.Code != (int)ApiCode.成功)
             {
                 throw new Exception(response.Message);
             }
@@ -734,7 +735,7 @@ namespace CybeLix.Client
             string result = HttpUtility.Post(url, postData, 30000);
             // The server returns a string on success rather than a bool.
             ApiResponse<string> response = JsonConvert.DeserializeObject<ApiResponse<string>>(result);
-            if (response.Code != ResponseCode.成功)
+            if (response.Code != (int)ApiCode.成功)
             {
                 throw new Exception(response.Message);
             }
@@ -765,7 +766,7 @@ namespace CybeLix.Client
             };
             ApiResponse<DataTable> response = JsonConvert.DeserializeObject<ApiResponse<DataTable>>(result, entity);
 
-            if (response.Code != ResponseCode.成功)
+            if (response.Code != (int)ApiCode.成功)
             {
                 throw new Exception(response.Message);
             }
@@ -795,7 +796,7 @@ namespace CybeLix.Client
             // The sync response wraps the entity list in SyncListResponse instead of returning a
             // bare list.
             ApiResponse<SyncListResponse<EnquiryTemplateEntity>> response = JsonConvert.DeserializeObject<ApiResponse<SyncListResponse<EnquiryTemplateEntity>>>(result, entity);
-            if (response.Code != ResponseCode.成功)
+            if (response.Code != (int)ApiCode.成功)
             {
                 throw new Exception(response.Message);
             }
@@ -826,7 +827,7 @@ namespace CybeLix.Client
             // Data may be an empty list when there is nothing to sync. The code returns it exactly
             // as received.
             ApiResponse<List<TransferInternalEntity>> transferIns = JsonConvert.DeserializeObject<ApiResponse<List<TransferInternalEntity>>>(result, entity);
-            if (transferIns.Code != ResponseCode.成功)
+            if (transferIns.Code != (int)ApiCode.成功)
             {
                 throw new Exception(transferIns.Message);
             }
@@ -851,7 +852,7 @@ namespace CybeLix.Client
                 FloatParseHandling = FloatParseHandling.Decimal
             };
             ApiResponse<List<CombineSplitEntity>> combineSplit = JsonConvert.DeserializeObject<ApiResponse<List<CombineSplitEntity>>>(result, entity);
-            if (combineSplit.Code != ResponseCode.成功)
+            if (combineSplit.Code != (int)ApiCode.成功)
             {
                 throw new Exception(combineSplit.Message);
             }
@@ -876,7 +877,7 @@ namespace CybeLix.Client
                 FloatParseHandling = FloatParseHandling.Decimal
             };
             ApiResponse<List<DeliveryReceivingEntity>> deliveryRec = JsonConvert.DeserializeObject<ApiResponse<List<DeliveryReceivingEntity>>>(result, entity);
-            if (deliveryRec.Code != ResponseCode.成功)
+            if (deliveryRec.Code != (int)ApiCode.成功)
             {
                 throw new Exception(deliveryRec.Message);
             }
@@ -901,7 +902,7 @@ namespace CybeLix.Client
                 FloatParseHandling = FloatParseHandling.Decimal
             };
             ApiResponse<List<DeliveryReturningEntity>> deliveryReturning = JsonConvert.DeserializeObject<ApiResponse<List<DeliveryReturningEntity>>>(result, entity);
-            if (deliveryReturning.Code != ResponseCode.成功)
+            if (deliveryReturning.Code != (int)ApiCode.成功)
             {
                 throw new Exception(deliveryReturning.Message);
             }
@@ -926,7 +927,7 @@ namespace CybeLix.Client
                 FloatParseHandling = FloatParseHandling.Decimal
             };
             ApiResponse<List<EnquiryRequestEntity>> enquiryRequest = JsonConvert.DeserializeObject<ApiResponse<List<EnquiryRequestEntity>>>(result, entity);
-            if (enquiryRequest.Code != ResponseCode.成功)
+            if (enquiryRequest.Code != (int)ApiCode.成功)
             {
                 throw new Exception(enquiryRequest.Message);
             }
@@ -952,7 +953,7 @@ namespace CybeLix.Client
                 FloatParseHandling = FloatParseHandling.Decimal
             };
             ApiResponse<List<StockAdjustEntity>> transferIns = JsonConvert.DeserializeObject<ApiResponse<List<StockAdjustEntity>>>(result, entity);
-            if (transferIns.Code != ResponseCode.成功)
+            if (transferIns.Code != (int)ApiCode.成功)
             {
                 throw new Exception(transferIns.Message);
             }
@@ -979,7 +980,7 @@ namespace CybeLix.Client
             // A failed code throws here, so a sync run stops at the first document type the server
             // rejects.
             ApiResponse<List<StocktakingEntity>> stocktaking = JsonConvert.DeserializeObject<ApiResponse<List<StocktakingEntity>>>(result, entity);
-            if (stocktaking.Code != ResponseCode.成功)
+            if (stocktaking.Code != (int)ApiCode.成功)
             {
                 throw new Exception(stocktaking.Message);
             }

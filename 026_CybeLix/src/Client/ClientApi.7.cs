@@ -1,6 +1,7 @@
 using ElleRio;
 using ElleRio.Api;
 using ElleRio.Sheet;
+using ElleRio.Result;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
@@ -34,7 +35,7 @@ namespace CybeLix.Client
             var response = JsonConvert.DeserializeObject<ApiResponse<List<TransferInEntity>>>(json, jsonSerializerSettings);
             // Any code other than Success becomes a plain Exception carrying only the server
             // message. Callers cannot tell the error codes apart from the exception type.
-            if (response.Code != (int)ErrorResponseDescription.Success)
+            if (response.Code != (int)ApiCode.成功)
             {
                 throw new Exception(response.Message);
             }
@@ -56,7 +57,7 @@ namespace CybeLix.Client
                 FloatParseHandling = FloatParseHandling.Decimal,
             };
             var response = JsonConvert.DeserializeObject<ApiResponse<List<TransferOutEntity>>>(json, jsonSerializerSettings);
-            if (response.Code != (int)ErrorResponseDescription.Success)
+            if (response.Code != (int)ApiCode.成功)
             {
                 throw new Exception(response.Message);
             }
@@ -79,7 +80,7 @@ namespace CybeLix.Client
                 FloatParseHandling = FloatParseHandling.Decimal,
             };
             var response = JsonConvert.DeserializeObject<ApiResponse<List<StorePayEntity>>>(json, jsonSerializerSettings);
-            if (response.Code != (int)ErrorResponseDescription.Success)
+            if (response.Code != (int)ApiCode.成功)
             {
                 throw new Exception(response.Message);
             }
@@ -106,7 +107,7 @@ namespace CybeLix.Client
                 FloatParseHandling = FloatParseHandling.Decimal,
             };
             var response = JsonConvert.DeserializeObject<ApiResponse<bool>>(json, jsonSerializerSettings);
-            if (response.Code != (int)ErrorResponseDescription.Success)
+            if (response.Code != (int)ApiCode.成功)
             {
                 throw new Exception(response.Message);
             }
@@ -128,7 +129,7 @@ namespace CybeLix.Client
                 FloatParseHandling = FloatParseHandling.Decimal,
             };
             var response = JsonConvert.DeserializeObject<ApiResponse<bool>>(json, jsonSerializerSettings);
-            if (response.Code != (int)ErrorResponseDescription.Success)
+            if (response.Code != (int)ApiCode.成功)
             {
                 throw new Exception(response.Message);
             }
@@ -151,7 +152,7 @@ namespace CybeLix.Client
                 FloatParseHandling = FloatParseHandling.Decimal,
             };
             var response = JsonConvert.DeserializeObject<ApiResponse<List<SheetEntity>>>(json, jsonSerializerSettings);
-            if (response.Code != (int)ErrorResponseDescription.Success)
+            if (response.Code != (int)ApiCode.成功)
             {
                 throw new Exception(response.Message);
             }
@@ -171,7 +172,7 @@ namespace CybeLix.Client
             // Deserialized with default settings, unlike the GET calls. Untyped numbers here
             // become double, not decimal.
             var response = JsonConvert.DeserializeObject<ApiResponse<bool>>(httpResponse);
-            if (response.Code != (int)ErrorResponseDescription.Success)
+            if (response.Code != (int)ApiCode.成功)
             {
                 throw new Exception(response.Message);
             }
@@ -191,7 +192,7 @@ namespace CybeLix.Client
             // Default JSON settings again. Only members typed on the response class control
             // numeric precision.
             var response = JsonConvert.DeserializeObject<ApiResponse<SaveAndApproveSupplierDeliveryReturningResponse>>(httpResponse);
-            if (response.Code != (int)ErrorResponseDescription.Success)
+            if (response.Code != (int)ApiCode.成功)
             {
                 throw new Exception(response.Message);
             }
@@ -216,7 +217,7 @@ namespace CybeLix.Client
             // The server number is parsed as decimal first and then converted to the double return
             // type. Digits beyond double precision are lost at that conversion.
             var response = JsonConvert.DeserializeObject<ApiResponse<double>>(json, jsonSerializerSettings);
-            if (response.Code != (int)ErrorResponseDescription.Success)
+            if (response.Code != (int)ApiCode.成功)
             {
                 throw new Exception(response.Message);
             }
@@ -237,7 +238,7 @@ namespace CybeLix.Client
                 FloatParseHandling = FloatParseHandling.Decimal,
             };
             var response = JsonConvert.DeserializeObject<ApiResponse<bool>>(json, jsonSerializerSettings);
-            if (response.Code != (int)ErrorResponseDescription.Success)
+            if (response.Code != (int)ApiCode.成功)
             {
                 throw new Exception(response.Message);
             }
@@ -262,7 +263,7 @@ namespace CybeLix.Client
             var json = JsonConvert.SerializeObject(request);
             var httpResponse = HttpUtility.Post(url, json);
             var response = JsonConvert.DeserializeObject<ApiResponse<string>>(httpResponse);
-            if (response.Code != (int)ErrorResponseDescription.Success)
+            if (response.Code != (int)ApiCode.成功)
             {
                 throw new Exception(response.Message);
             }
@@ -280,7 +281,7 @@ namespace CybeLix.Client
             var json = JsonConvert.SerializeObject(request);
             var httpResponse = HttpUtility.Post(url, json);
             var response = JsonConvert.DeserializeObject<ApiResponse<DataTable>>(httpResponse);
-            if (response.Code != (int)ErrorResponseDescription.Success)
+            if (response.Code != (int)ApiCode.成功)
             {
                 throw new Exception(response.Message);
             }
@@ -304,7 +305,7 @@ namespace CybeLix.Client
                 FloatParseHandling = FloatParseHandling.Decimal,
             };
             var response = JsonConvert.DeserializeObject<ApiResponse<bool>>(json, jsonSerializerSettings);
-            if (response.Code != (int)ErrorResponseDescription.Success)
+            if (response.Code != (int)ApiCode.成功)
             {
                 throw new Exception(response.Message);
             }
@@ -328,7 +329,7 @@ namespace CybeLix.Client
             // A DataTable result is where the decimal float setting matters, since its column
             // types are inferred from the JSON.
             var response = JsonConvert.DeserializeObject<ApiResponse<DataTable>>(json, jsonSerializerSettings);
-            if (response.Code != (int)ErrorResponseDescription.Success)
+            if (response.Code != (int)ApiCode.成功)
             {
                 throw new Exception(response.Message);
             }
@@ -350,7 +351,7 @@ namespace CybeLix.Client
                 FloatParseHandling = FloatParseHandling.Decimal,
             };
             var response = JsonConvert.DeserializeObject<ApiResponse<string>>(json, jsonSerializerSettings);
-            if (response.Code != (int)ErrorResponseDescription.Success)
+            if (response.Code != (int)ApiCode.成功)
             {
                 throw new Exception(response.Message);
             }
@@ -371,7 +372,7 @@ namespace CybeLix.Client
                 FloatParseHandling = FloatParseHandling.Decimal,
             };
             var response = JsonConvert.DeserializeObject<ApiResponse<string>>(json, jsonSerializerSettings);
-            if (response.Code != (int)ErrorResponseDescription.Success)
+            if (response.Code != (int)ApiCode.成功)
             {
                 throw new Exception(response.Message);
             }
@@ -393,7 +394,7 @@ namespace CybeLix.Client
                 FloatParseHandling = FloatParseHandling.Decimal,
             };
             var response = JsonConvert.DeserializeObject<ApiResponse<DataSet>>(json, jsonSerializerSettings);
-            if (response.Code != (int)ErrorResponseDescription.Success)
+            if (response.Code != (int)ApiCode.成功)
             {
                 throw new Exception(response.Message);
             }
@@ -414,7 +415,7 @@ namespace CybeLix.Client
                 FloatParseHandling = FloatParseHandling.Decimal,
             };
             var response = JsonConvert.DeserializeObject<ApiResponse<GetSysSoftWareAuthInfoResponse>>(json, jsonSerializerSettings);
-            if (response.Code != (int)ErrorResponseDescription.Success)
+            if (response.Code != (int)ApiCode.成功)
             {
                 throw new Exception(response.Message);
             }
@@ -435,7 +436,7 @@ namespace CybeLix.Client
                 FloatParseHandling = FloatParseHandling.Decimal,
             };
             var response = JsonConvert.DeserializeObject<ApiResponse<bool>>(json, jsonSerializerSettings);
-            if (response.Code != (int)ErrorResponseDescription.Success)
+            if (response.Code != (int)ApiCode.成功)
             {
                 throw new Exception(response.Message);
             }
@@ -456,7 +457,7 @@ namespace CybeLix.Client
                 FloatParseHandling = FloatParseHandling.Decimal,
             };
             var response = JsonConvert.DeserializeObject<ApiResponse<string>>(json, jsonSerializerSettings);
-            if (response.Code != (int)ErrorResponseDescription.Success)
+            if (response.Code != (int)ApiCode.成功)
             {
                 throw new Exception(response.Message);
             }
@@ -477,7 +478,7 @@ namespace CybeLix.Client
                 FloatParseHandling = FloatParseHandling.Decimal,
             };
             var response = JsonConvert.DeserializeObject<ApiResponse<string>>(json, jsonSerializerSettings);
-            if (response.Code != (int)ErrorResponseDescription.Success)
+            if (response.Code != (int)ApiCode.成功)
             {
                 throw new Exception(response.Message);
             }
@@ -494,7 +495,7 @@ namespace CybeLix.Client
             var json = JsonConvert.SerializeObject(request);
             var httpResponse = HttpUtility.Post(url, json);
             var response = JsonConvert.DeserializeObject<ApiResponse<string>>(httpResponse);
-            if (response.Code != (int)ErrorResponseDescription.Success)
+            if (response.Code != (int)ApiCode.成功)
             {
                 throw new Exception(response.Message);
             }
@@ -511,7 +512,7 @@ namespace CybeLix.Client
             var json = JsonConvert.SerializeObject(request);
             var httpResponse = HttpUtility.Post(url, json);
             var response = JsonConvert.DeserializeObject<ApiResponse<bool>>(httpResponse);
-            if (response.Code != (int)ErrorResponseDescription.Success)
+            if (response.Code != (int)ApiCode.成功)
             {
                 throw new Exception(response.Message);
             }
@@ -532,7 +533,7 @@ namespace CybeLix.Client
                 FloatParseHandling = FloatParseHandling.Decimal,
             };
             var response = JsonConvert.DeserializeObject<ApiResponse<DataTable>>(json, jsonSerializerSettings);
-            if (response.Code != (int)ErrorResponseDescription.Success)
+            if (response.Code != (int)ApiCode.成功)
             {
                 throw new Exception(response.Message);
             }
@@ -549,7 +550,7 @@ namespace CybeLix.Client
             var json = JsonConvert.SerializeObject(request);
             var httpResponse = HttpUtility.Post(url, json);
             var response = JsonConvert.DeserializeObject<ApiResponse<bool>>(httpResponse);
-            if (response.Code != (int)ErrorResponseDescription.Success)
+            if (response.Code != (int)ApiCode.成功)
             {
                 throw new Exception(response.Message);
             }
@@ -570,7 +571,7 @@ namespace CybeLix.Client
                 FloatParseHandling = FloatParseHandling.Decimal,
             };
             var response = JsonConvert.DeserializeObject<ApiResponse<DataTable>>(json, jsonSerializerSettings);
-            if (response.Code != (int)ErrorResponseDescription.Success)
+            if (response.Code != (int)ApiCode.成功)
             {
                 throw new Exception(response.Message);
             }
@@ -593,7 +594,7 @@ namespace CybeLix.Client
                 FloatParseHandling = FloatParseHandling.Decimal,
             };
             var response = JsonConvert.DeserializeObject<ApiResponse<SyncListResponse<ElleRio.BaseInfo.SysHotKeyConfigEntity>>>(json, jsonSerializerSettings);
-            if (response.Code != (int)ErrorResponseDescription.Success)
+            if (response.Code != (int)ApiCode.成功)
             {
                 throw new Exception(response.Message);
             }
@@ -611,7 +612,7 @@ namespace CybeLix.Client
             var json = JsonConvert.SerializeObject(request);
             var httpResponse = HttpUtility.Post(url, json);
             var response = JsonConvert.DeserializeObject<ApiResponse<DataSet>>(httpResponse);
-            if (response.Code != (int)ErrorResponseDescription.Success)
+            if (response.Code != (int)ApiCode.成功)
             {
                 throw new Exception(response.Message);
             }
@@ -635,7 +636,7 @@ namespace CybeLix.Client
                 FloatParseHandling = FloatParseHandling.Decimal,
             };
             var response = JsonConvert.DeserializeObject<ApiResponse<Dictionary<string, int>>>(json, jsonSerializerSettings);
-            if (response.Code != (int)ErrorResponseDescription.Success)
+            if (response.Code != (int)ApiCode.成功)
             {
                 throw new Exception(response.Message);
             }
@@ -657,7 +658,7 @@ namespace CybeLix.Client
                 FloatParseHandling = FloatParseHandling.Decimal,
             };
             var response = JsonConvert.DeserializeObject<ApiResponse<SyncListResponse<ElleRio.BaseInfo.AssistantEntity>>>(json, jsonSerializerSettings);
-            if (response.Code != (int)ErrorResponseDescription.Success)
+            if (response.Code != (int)ApiCode.成功)
             {
                 throw new Exception(response.Message);
             }
@@ -679,7 +680,7 @@ namespace CybeLix.Client
                 FloatParseHandling = FloatParseHandling.Decimal,
             };
             var response = JsonConvert.DeserializeObject<ApiResponse<SyncListResponse<ElleRio.BaseInfo.DictTableEntity>>>(json, jsonSerializerSettings);
-            if (response.Code != (int)ErrorResponseDescription.Success)
+            if (response.Code != (int)ApiCode.成功)
             {
                 throw new Exception(response.Message);
             }
@@ -700,7 +701,7 @@ namespace CybeLix.Client
                 FloatParseHandling = FloatParseHandling.Decimal,
             };
             var response = JsonConvert.DeserializeObject<ApiResponse<SyncListResponse<ElleRio.BaseInfo.SysSettingEntity>>>(json, jsonSerializerSettings);
-            if (response.Code != (int)ErrorResponseDescription.Success)
+            if (response.Code != (int)ApiCode.成功)
             {
                 throw new Exception(response.Message);
             }
@@ -722,7 +723,7 @@ namespace CybeLix.Client
                 FloatParseHandling = FloatParseHandling.Decimal,
             };
             var response = JsonConvert.DeserializeObject<ApiResponse<List<ElleRio.BaseInfo.SysSettingEntity>>>(json, jsonSerializerSettings);
-            if (response.Code != (int)ErrorResponseDescription.Success)
+            if (response.Code != (int)ApiCode.成功)
             {
                 throw new Exception(response.Message);
             }
@@ -743,7 +744,7 @@ namespace CybeLix.Client
                 FloatParseHandling = FloatParseHandling.Decimal,
             };
             var response = JsonConvert.DeserializeObject<ApiResponse<bool>>(json, jsonSerializerSettings);
-            if (response.Code != (int)ErrorResponseDescription.Success)
+            if (response.Code != (int)ApiCode.成功)
             {
                 throw new Exception(response.Message);
             }

@@ -8,7 +8,6 @@ namespace CybeLix.Client
     using System;
     using System.Collections.Generic;
     using System.Data;
-    using CybeLix.Lib;
 
     public partial class ClientApi
     {

@@ -2,6 +2,7 @@ using ElleRio;
 using ElleRio.Api;
 using ElleRio.BaseInfo;
 using ElleRio.Sheet;
+using ElleRio.Result;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
@@ -39,7 +40,7 @@ namespace CybeLix.Client
             // Any code other than Success becomes a plain Exception carrying the server's message,
             // so callers see failures only as exceptions. If the body is empty, Json.NET returns
             // null and reading Code throws a NullReferenceException instead.
-            if (response.Code != (int)CodeType.Success)
+            if (response.Code != (int)ApiCode.成功)
             {
                 throw new Exception(response.Message);
             }
@@ -63,7 +64,7 @@ namespace CybeLix.Client
             // POST responses are read with default settings, not the decimal float handling used
             // for the GET calls. The target here is bool, so that makes no difference.
             var response = JsonConvert.DeserializeObject<ApiResponse<bool>>(json);
-            if (response.Code != (int)CodeType.Success)
+            if (response.Code != (int)ApiCode.成功)
             {
                 throw new Exception(response.Message);
             }
@@ -85,7 +86,7 @@ namespace CybeLix.Client
             string json = HttpUtility.Get(url);
             JsonSerializerSettings t = new JsonSerializerSettings() { FloatParseHandling = FloatParseHandling.Decimal };
             var response = JsonConvert.DeserializeObject<ApiResponse<GetVipCostUserCountResponse>>(json, t);
-            if ( response.Code != (int)CodeType.Success)
+            if ( response.Code != (int)ApiCode.成功)
             {
                 throw new Exception(response.Message);
             }
@@ -115,7 +116,7 @@ namespace CybeLix.Client
             // The typed target is double, so the decimal float setting does not change how this
             // value is read; it is converted to double.
             var response = JsonConvert.DeserializeObject<ApiResponse<double>>(json, t);
-            if (response.Code != (int)CodeType.Success)
+            if (response.Code != (int)ApiCode.成功)
             {
                 throw new Exception(response.Message);
             }
@@ -139,7 +140,7 @@ namespace CybeLix.Client
             string json = HttpUtility.Get(url);
             JsonSerializerSettings t = new JsonSerializerSettings() { FloatParseHandling = FloatParseHandling.Decimal };
             var response = JsonConvert.DeserializeObject<ApiResponse<string>>(json, t);
-            if (response.Code != (int)CodeType.Success)
+            if (response.Code != (int)ApiCode.成功)
             {
                 throw new Exception(response.Message);
             }
@@ -161,7 +162,7 @@ namespace CybeLix.Client
             string json = HttpUtility.Get(url);
             JsonSerializerSettings t = new JsonSerializerSettings() { FloatParseHandling = FloatParseHandling.Decimal };
             var response = JsonConvert.DeserializeObject<ApiResponse<Dictionary<string, string>>>(json, t);
-            if (response.Code != (int)CodeType.Success)
+            if (response.Code != (int)ApiCode.成功)
             {
                 throw new Exception(response.Message);
             }
@@ -183,7 +184,7 @@ namespace CybeLix.Client
             string json = HttpUtility.Get(url);
             JsonSerializerSettings t = new JsonSerializerSettings() { FloatParseHandling = FloatParseHandling.Decimal };
             var response = JsonConvert.DeserializeObject<ApiResponse<List<VipConsumeItemEntity>>>(json, t);
-            if (response.Code != (int)CodeType.Success)
+            if (response.Code != (int)ApiCode.成功)
             {
                 throw new Exception(response.Message);
             }
@@ -210,7 +211,7 @@ namespace CybeLix.Client
             string json = HttpUtility.Get(url);
             JsonSerializerSettings t = new JsonSerializerSettings() { FloatParseHandling = FloatParseHandling.Decimal };
             var response = JsonConvert.DeserializeObject<ApiResponse<SyncListResponse<NoneMatterCardBranchVipEntity>>>(json, t);
-            if (response.Code != (int)CodeType.Success)
+            if (response.Code != (int)ApiCode.成功)
             {
                 throw new Exception(response.Message);
             }
@@ -232,7 +233,7 @@ namespace CybeLix.Client
             string json = HttpUtility.Get(url);
             JsonSerializerSettings t = new JsonSerializerSettings() { FloatParseHandling = FloatParseHandling.Decimal };
             var response = JsonConvert.DeserializeObject<ApiResponse<bool>>(json, t);
-            if (response.Code != (int)CodeType.Success)
+            if (response.Code != (int)ApiCode.成功)
             {
                 throw new Exception(response.Message);
             }
@@ -251,7 +252,7 @@ namespace CybeLix.Client
             string json = HttpUtility.Post(url, s);
             // The returned object carries the server-side member id for the uploaded member.
             var response = JsonConvert.DeserializeObject<ApiResponse<UploadPaidVipResponse>>(json);
-            if (response.Code != (int)CodeType.Success)
+            if (response.Code != (int)ApiCode.成功)
             {
                 throw new Exception(response.Message);
             }
@@ -277,7 +278,7 @@ namespace CybeLix.Client
             string json = HttpUtility.Get(url);
             JsonSerializerSettings t = new JsonSerializerSettings() { FloatParseHandling = FloatParseHandling.Decimal };
             var response = JsonConvert.DeserializeObject<ApiResponse<bool>>(json, t);
-            if (response.Code != (int)CodeType.Success)
+            if (response.Code != (int)ApiCode.成功)
             {
                 throw new Exception(response.Message);
             }
@@ -303,7 +304,7 @@ namespace CybeLix.Client
             string s = JsonConvert.SerializeObject(request);
             string json = HttpUtility.Post(url, s);
             var response = JsonConvert.DeserializeObject<ApiResponse<bool>>(json);
-            if (response.Code != (int)CodeType.Success)
+            if (response.Code != (int)ApiCode.成功)
             {
                 throw new Exception(response.Message);
             }
@@ -327,7 +328,7 @@ namespace CybeLix.Client
             string json = HttpUtility.Get(url);
             JsonSerializerSettings t = new JsonSerializerSettings() { FloatParseHandling = FloatParseHandling.Decimal };
             var response = JsonConvert.DeserializeObject<ApiResponse<List<VipPointPromotionEntity>>>(json, t);
-            if (response.Code != (int)CodeType.Success)
+            if (response.Code != (int)ApiCode.成功)
             {
                 throw new Exception(response.Message);
             }
@@ -352,7 +353,7 @@ namespace CybeLix.Client
             // The int result codes listed in the summary arrive only when Code is Success; a
             // transport-level failure throws instead.
             var response = JsonConvert.DeserializeObject<ApiResponse<int>>(json);
-            if (response.Code != (int)CodeType.Success)
+            if (response.Code != (int)ApiCode.成功)
             {
                 throw new Exception(response.Message);
             }
@@ -383,7 +384,7 @@ namespace CybeLix.Client
             string json = HttpUtility.Get(url);
             JsonSerializerSettings t = new JsonSerializerSettings() { FloatParseHandling = FloatParseHandling.Decimal };
             var response = JsonConvert.DeserializeObject<ApiResponse<GetVipDayMonthRetailNumResponse>>(json, t);
-            if (response.Code != (int)CodeType.Success)
+            if (response.Code != (int)ApiCode.成功)
             {
                 throw new Exception(response.Message);
             }
@@ -405,7 +406,7 @@ namespace CybeLix.Client
             string json = HttpUtility.Get(url);
             JsonSerializerSettings t = new JsonSerializerSettings() { FloatParseHandling = FloatParseHandling.Decimal };
             var response = JsonConvert.DeserializeObject<ApiResponse<VipMEntity>>(json, t);
-            if (response.Code != (int)CodeType.Success)
+            if (response.Code != (int)ApiCode.成功)
             {
                 throw new Exception(response.Message);
             }
@@ -431,7 +432,7 @@ namespace CybeLix.Client
             string json = HttpUtility.Get(url);
             JsonSerializerSettings t = new JsonSerializerSettings() { FloatParseHandling = FloatParseHandling.Decimal };
             var response = JsonConvert.DeserializeObject<ApiResponse<List<VipMEntity>>>(json, t);
-            if (response.Code != (int)CodeType.Success)
+            if (response.Code != (int)ApiCode.成功)
             {
                 throw new Exception(response.Message);
             }
@@ -451,7 +452,7 @@ namespace CybeLix.Client
             string s = JsonConvert.SerializeObject(request);
             string json = HttpUtility.Post(url, s);
             var response = JsonConvert.DeserializeObject<ApiResponse<string>>(json);
-            if (response.Code != (int)CodeType.Success)
+            if (response.Code != (int)ApiCode.成功)
             {
                 throw new Exception(response.Message);
             }
@@ -475,7 +476,7 @@ namespace CybeLix.Client
             string json = HttpUtility.Get(url);
             JsonSerializerSettings t = new JsonSerializerSettings() { FloatParseHandling = FloatParseHandling.Decimal };
             var response = JsonConvert.DeserializeObject<ApiResponse<int>>(json, t);
-            if (response.Code != (int)CodeType.Success)
+            if (response.Code != (int)ApiCode.成功)
             {
                 throw new Exception(response.Message);
             }
@@ -499,7 +500,7 @@ namespace CybeLix.Client
             string json = HttpUtility.Get(url);
             JsonSerializerSettings t = new JsonSerializerSettings() { FloatParseHandling = FloatParseHandling.Decimal };
             var response = JsonConvert.DeserializeObject<ApiResponse<int>>(json, t);
-            if (response.Code != (int)CodeType.Success)
+            if (response.Code != (int)ApiCode.成功)
             {
                 throw new Exception(response.Message);
             }
@@ -528,7 +529,7 @@ namespace CybeLix.Client
             // The result is read back as a double, so a decimal amount from the server may lose
             // exact digits here.
             var response = JsonConvert.DeserializeObject<ApiResponse<double>>(json, t);
-            if (response.Code != (int)CodeType.Success)
+            if (response.Code != (int)ApiCode.成功)
             {
                 throw new Exception(response.Message);
             }
@@ -552,7 +553,7 @@ namespace CybeLix.Client
             string json = HttpUtility.Get(url);
             JsonSerializerSettings t = new JsonSerializerSettings() { FloatParseHandling = FloatParseHandling.Decimal };
             var response = JsonConvert.DeserializeObject<ApiResponse<List<RechargeLimitSummaryEntity>>>(json, t);
-            if (response.Code != (int)CodeType.Success)
+            if (response.Code != (int)ApiCode.成功)
             {
                 throw new Exception(response.Message);
             }
@@ -576,7 +577,7 @@ namespace CybeLix.Client
             string json = HttpUtility.Get(url);
             JsonSerializerSettings t = new JsonSerializerSettings() { FloatParseHandling = FloatParseHandling.Decimal };
             var response = JsonConvert.DeserializeObject<ApiResponse<List<VipLimitCashFlowEntity>>>(json, t);
-            if (response.Code != (int)CodeType.Success)
+            if (response.Code != (int)ApiCode.成功)
             {
                 throw new Exception(response.Message);
             }
@@ -601,7 +602,7 @@ namespace CybeLix.Client
             string json = HttpUtility.Get(url);
             JsonSerializerSettings t = new JsonSerializerSettings() { FloatParseHandling = FloatParseHandling.Decimal };
             var response = JsonConvert.DeserializeObject<ApiResponse<bool>>(json, t);
-            if (response.Code != (int)CodeType.Success)
+            if (response.Code != (int)ApiCode.成功)
             {
                 throw new Exception(response.Message);
             }
@@ -627,7 +628,7 @@ namespace CybeLix.Client
             // come from the first row's values. With the decimal setting, floating-point columns
             // become decimal.
             var response = JsonConvert.DeserializeObject<ApiResponse<DataTable>>(json, t);
-            if (response.Code != (int)CodeType.Success)
+            if (response.Code != (int)ApiCode.成功)
             {
                 throw new Exception(response.Message);
             }
@@ -650,7 +651,7 @@ namespace CybeLix.Client
             // InsertVipCashFlowAndUpdateBalance for balance changes instead.
             string json = HttpUtility.Post(url, s);
             var response = JsonConvert.DeserializeObject<ApiResponse<bool>>(json);
-            if (response.Code != (int)CodeType.Success)
+            if (response.Code != (int)ApiCode.成功)
             {
                 throw new Exception(response.Message);
             }
@@ -673,7 +674,7 @@ namespace CybeLix.Client
             string json = HttpUtility.Get(url);
             JsonSerializerSettings t = new JsonSerializerSettings() { FloatParseHandling = FloatParseHandling.Decimal };
             var response = JsonConvert.DeserializeObject<ApiResponse<List<VipGradientIntegralEntity>>>(json, t);
-            if (response.Code != (int)CodeType.Success)
+            if (response.Code != (int)ApiCode.成功)
             {
                 throw new Exception(response.Message);
             }
@@ -692,7 +693,7 @@ namespace CybeLix.Client
             string s = JsonConvert.SerializeObject(request);
             string json = HttpUtility.Post(url, s);
             var response = JsonConvert.DeserializeObject<ApiResponse<List<VipRechargeEntity>>>(json);
-            if (response.Code != (int)CodeType.Success)
+            if (response.Code != (int)ApiCode.成功)
             {
                 throw new Exception(response.Message);
             }
@@ -719,7 +720,7 @@ namespace CybeLix.Client
             string s = JsonConvert.SerializeObject(request);
             string json = HttpUtility.Post(url, s);
             var response = JsonConvert.DeserializeObject<ApiResponse<List<VipRechargeEntity>>>(json);
-            if (response.Code != (int)CodeType.Success)
+            if (response.Code != (int)ApiCode.成功)
             {
                 throw new Exception(response.Message);
             }
@@ -743,7 +744,7 @@ namespace CybeLix.Client
             string json = HttpUtility.Get(url);
             JsonSerializerSettings t = new JsonSerializerSettings() { FloatParseHandling = FloatParseHandling.Decimal };
             var response = JsonConvert.DeserializeObject<ApiResponse<bool>>(json, t);
-            if (response.Code != (int)CodeType.Success)
+            if (response.Code != (int)ApiCode.成功)
             {
                 throw new Exception(response.Message);
             }
@@ -761,7 +762,7 @@ namespace CybeLix.Client
             string s = JsonConvert.SerializeObject(request);
             string json = HttpUtility.Post(url, s);
             var response = JsonConvert.DeserializeObject<ApiResponse<bool>>(json);
-            if (response.Code != (int)CodeType.Success)
+            if (response.Code != (int)ApiCode.成功)
             {
                 throw new Exception(response.Message);
             }
@@ -784,7 +785,7 @@ namespace CybeLix.Client
             string json = HttpUtility.Get(url);
             JsonSerializerSettings t = new JsonSerializerSettings() { FloatParseHandling = FloatParseHandling.Decimal };
             var response = JsonConvert.DeserializeObject<ApiResponse<bool>>(json, t);
-            if (response.Code != (int)CodeType.Success)
+            if (response.Code != (int)ApiCode.成功)
             {
                 throw new Exception(response.Message);
             }
@@ -809,7 +810,7 @@ namespace CybeLix.Client
             string s = JsonConvert.SerializeObject(request);
             string json = HttpUtility.Post(url, s);
             var response = JsonConvert.DeserializeObject<ApiResponse<bool>>(json);
-            if (response.Code != (int)CodeType.Success)
+            if (response.Code != (int)ApiCode.成功)
             {
                 throw new Exception(response.Message);
             }
@@ -835,7 +836,7 @@ namespace CybeLix.Client
             // callers must check the returned value and not rely only on the absence of an
             // exception.
             var response = JsonConvert.DeserializeObject<ApiResponse<int>>(json);
-            if (response.Code != (int)CodeType.Success)
+            if (response.Code != (int)ApiCode.成功)
             {
                 throw new Exception(response.Message);
             }
