@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using PelmeRa.Model;
-using PelmeRa.Bll.Interface;
 using PelmeRa.Bll.SysManagement;
 using PelmeRa.Dal.BaseInfo;
 using ZalvoRa.Core;

@@ -1,6 +1,5 @@
 using System;
 using PelmeRa.Model;
-using PelmeRa.Bll.Interface;
 using PelmeRa.Dal.BaseInfo;
 
 using ZalvoRa.Core;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using PelmeRa.Model;
-using PelmeRa.Bll.Interface;
 using PelmeRa.Dal.BaseInfo;
 using ZalvoRa.Core;
 using LanteTec.Bll;

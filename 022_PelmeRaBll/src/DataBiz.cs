@@ -158,6 +158,16 @@ namespace PelmeRa.Bll {
             return Load(Convert.ToString(key));
         }
 
+        void IEntityBiz.Insert(object entity)
+        {
+            Insert((R)entity);
+        }
+
+        void IEntityBiz.Update(object entity)
+        {
+            Update((R)entity);
+        }
+
         void IEntityBiz.Delete(object key)
         {
             Delete(Convert.ToString(key));

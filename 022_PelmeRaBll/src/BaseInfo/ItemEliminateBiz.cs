@@ -6,7 +6,6 @@ using ZalvoRa.Core;
 using PelmeRa.Model;
 using PelmeRa.Dal.BaseInfo;
 
-using PelmeRa.Bll.Promotions;
 
 using PelmeRa.Model.BaseInfo;
 using System.Data;

@@ -2,7 +2,6 @@ namespace PelmeRa.Bll.SysManagement{
     using System;
     using System.Data;
     using System.Collections.Generic;
-    using PelmeRa.Bll.Item;
     using PelmeRa.Model.SysManagement;
     using PelmeRa.Dal.SysManagement;
     using PelmeRa.Dal;

@@ -2,7 +2,6 @@ using LanteTec.Bll;
 using LanteTec.Dal;
 using LanteTec.Model;
 using ZalvoRa.Core;
-using ZalvoRa.Core.Crud;
 using PelmeRa.Bll;
 using PelmeRa.Dal;
 using PelmeRa.Dal.Vip;

@@ -5,7 +5,6 @@ using LanteTec.Bll;
 using LanteTec.Dal;
 using LanteTec.Model;
 using ZalvoRa.Core;
-using ZalvoRa.Core.Crud;
 using PelmeRa.Dal;
 using PelmeRa.Dal.Vip;
 

@@ -7,7 +7,6 @@ using LanteTec.Bll;
 using LanteTec.Model;
 using LanteTec.Dal;
 using ZalvoRa.Core;
-using ZalvoRa.Core.Crud;
 using PelmeRa.Dal;
 using PelmeRa.Dal.Vip;
 

@@ -5,7 +5,6 @@ namespace PelmeRa.Bll.Vip{
 	using LanteTec.Model;
 	using PelmeRa.Model.Vip;
 	using PelmeRa.Dal.Vip;
-	using PelmeRa.NHbm;
 	using PelmeRa.Model;
 	using ZalvoRa.Core;
 	using LanteTec.Bll;

@@ -1,0 +1,54 @@
+using PelmeRa.Model;
+
+namespace PelmeRa.Bll
+{
+    /// <summary>
+    /// 采购订单 业务逻辑
+    /// </summary>
+    public class PurchaseOrderBiz : EntityBiz<PurchaseOrderBiz, PurchaseOrder> { }
+
+    /// <summary>
+    /// 进货验收单 业务逻辑
+    /// </summary>
+    public class ReceivingNoteBiz : EntityBiz<ReceivingNoteBiz, ReceivingNote> { }
+
+    /// <summary>
+    /// 供应商退货单 业务逻辑
+    /// </summary>
+    public class ReturningBiz : EntityBiz<ReturningBiz, Returning> { }
+
+    /// <summary>
+    /// 销售订单 业务逻辑
+    /// </summary>
+    public class SalesOrderBiz : EntityBiz<SalesOrderBiz, SalesOrder> { }
+
+    /// <summary>
+    /// 销售单 业务逻辑
+    /// </summary>
+    public class SalesTicketBiz : EntityBiz<SalesTicketBiz, SalesTicket> { }
+
+    /// <summary>
+    /// 销售退货申请单 业务逻辑
+    /// </summary>
+    public class SalesPreReturningBiz : EntityBiz<SalesPreReturningBiz, SalesPreReturning> { }
+
+    /// <summary>
+    /// 配送退货单 业务逻辑
+    /// </summary>
+    public class DeliveryReturningBiz : EntityBiz<DeliveryReturningBiz, DeliveryReturning> { }
+
+    /// <summary>
+    /// 盘点忽略商品 业务逻辑
+    /// </summary>
+    public class StocktakingNeglectBiz : EntityBiz<StocktakingNeglectBiz, StocktakingNeglect> { }
+
+    /// <summary>
+    /// 自定义报表配置 业务逻辑
+    /// </summary>
+    public class ReportConfigBiz : EntityBiz<ReportConfigBiz, ReportConfig> { }
+
+    /// <summary>
+    /// 会员储值流水 业务逻辑
+    /// </summary>
+    public class VipCashFlowBiz : EntityBiz<VipCashFlowBiz, VipCashFlow> { }
+}
