@@ -3,6 +3,7 @@
 #   bash build.sh test   restore + build Enterprise.sln, run the tests under Mono, print "N passed, N failed"
 #   bash build.sh build  restore + build Enterprise.sln only
 #   bash build.sh local  build, then start the local device service (034) in the foreground
+#   bash build.sh wcf [stop]  build, then start the WCF service site (013/014) on http://127.0.0.1:8090/
 #   bash build.sh web [stop]  build, then start the web app (025) on http://127.0.0.1:8080/
 set -o pipefail
 cd "$(dirname "$0")"
@@ -35,6 +36,7 @@ case "${1:-test}" in
   build) build ;;
   test) build; shift; run_tests "$@" ;;
   local) build; bash 034_LocalServiceService/start.sh "$ROOT/034_LocalServiceService/bin/$CONF/net48" ;;
+  wcf) shift; [ "${1:-start}" = stop ] || build; bash 013_MireLio/site/start.sh "${1:-start}" ;;
   web) shift; [ "${1:-start}" = stop ] || build; BIN="$ROOT/025_PelmeRaWeb/bin/$CONF/net48" bash 025_PelmeRaWeb/site/start.sh "${1:-start}" ;;
-  *) echo "usage: bash build.sh test|build|local|web [stop]"; exit 2 ;;
+  *) echo "usage: bash build.sh test|build|local|wcf [stop]|web [stop]"; exit 2 ;;
 esac

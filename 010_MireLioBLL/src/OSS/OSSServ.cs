@@ -5,7 +5,6 @@ using System.Text;
 using Quanerel.Core;
 using System.Collections.Generic;
 using System.Security.Cryptography;
-using ZalvoRa.Core.CoreInterFace;
 using ElleRio.BaseInfo;
 
 namespace MireLio.BLL.OSS

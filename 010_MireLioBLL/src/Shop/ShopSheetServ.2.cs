@@ -3,12 +3,7 @@ using System.Linq;
 using Quanerel.Core;
 using ElleRio.Sheet;
 using System.Data;
-using Quanerel.PersonAuth;
 using Newtonsoft.Json;
-using ElleRio.Table;
-using Quanerel.DAL;
-using ElleRio.Print;
-using ElleRio.Temp;
 using LogConfig;
 using BelneFen;
 
@@ -18,7 +13,7 @@ namespace MireLio.BLL.Shop
     /// Service for retail sheets. This part applies the paid-member shopping rebate to the member's
     /// stored-value and gift balances and records a VipCashFlow row.
     /// </summary>
-    public class ShopSheetServ:BaseServ
+    public partial class ShopSheetServ:BaseServ
     { 
       #region   付费vip会员返利
         /// <summary>

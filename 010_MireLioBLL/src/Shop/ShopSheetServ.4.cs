@@ -1,18 +1,11 @@
 using Quanerel.Core;
-using ElleRio.Cons;
-using ElleRio.Print;
 using ElleRio.Sheet;
-using ElleRio.SmallTicket;
 using LogConfig;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlTypes;
-using BelneFen.Entity;
-using BelneFen.BLL;
-using ZalvoRa.Core;
-using ElleRio.AuthSystem;
 
 namespace MireLio.BLL.Shop
 {

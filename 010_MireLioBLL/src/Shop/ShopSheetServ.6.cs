@@ -7,7 +7,6 @@ using LogConfig;
 using System.Data;
 using System.Data.SqlClient;
 using Quanerel.Core;
-using ElleRio.Util;
 using MireLio.BLL;
 using System.Linq;
 using MireLio.BLL.Shop;

@@ -7,7 +7,6 @@ using ElleRio.Sheet;
 using Quanerel.Core;
 using System.Collections;
 using ElleRio;
-using ElleRio.BLL;
 
 namespace MireLio.BLL.Shop
 {

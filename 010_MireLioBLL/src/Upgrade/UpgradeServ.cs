@@ -1,13 +1,10 @@
 using System;
 using System.Linq;
 using Quanerel.Core;
-using Quanerel.Core.Enum;
 using ElleRio;
 using System.Data.SqlClient;
 using System.Data;
-using ElleRio.SysSetting;
 using ElleRio.Sys;
-using ElleRio.LogComm;
 
 namespace MireLio.BLL.Upgrade
 {

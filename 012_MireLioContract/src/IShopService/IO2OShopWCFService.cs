@@ -3,7 +3,6 @@ using System.ServiceModel;
 using System.ServiceModel.Activation;
 using System.ServiceModel.Web;
 using System.Web.Script.Serialization;
-using MAPIEx;
 using ElleRio.BaseInfo;
 using ElleRio.Sheet;
 using ElleRio.Stock;

@@ -1151,7 +1151,7 @@ namespace MireLio.Realize.APPService
             //2014-04-21挂接应用Session["CUST_DB_NAME"];
             System.Web.HttpContext contex = System.Web.HttpContext.Current;
             string sCustDbName = BaseUtil.VarToStr(contex == null || contex.Session == null ? "" : contex.Session["CUST_DB_NAME"]);
-            return TellaVan.Model.FileOperUtil.DecryConnString(Quanerel.Core.BaseUtil.ReplaceDbNameInConnStr(sConnStr, sCustDbName), isChangeTsetDB);
+            return ZalvoRa.Core.FileOperUtil.DecryConnString(Quanerel.Core.BaseUtil.ReplaceDbNameInConnStr(sConnStr, sCustDbName), isChangeTsetDB);
         }
 
         /// <summary>

@@ -12,10 +12,8 @@ using System.ServiceModel.Activation;
 using System.Data.SqlClient;
 using MireLio.Common;
 using ElleRio.BaseInfo;
-using ElleRio.Order;
 using ElleRio.Sheet;
 using MireLio.BLL.Shop;
-using ElleRio.Debit;
 using Quanerel.Core;
 using LogConfig;
 

@@ -7,7 +7,6 @@ using System.Runtime.Serialization.Json;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.ServiceModel;
 using System.Text;
-using ApkUtil;
 using LogConfig;
 using ElleRio;
 using ElleRio.BaseInfo;
@@ -16,7 +15,6 @@ using ElleRio.Stock;
 using MireLio.BLL.Shop;
 using MireLio.Common;
 using MireLio.Contract.IShopService;
-using MireLio.Realize.ShopLogin;
 using MireLio.Realize.ErrorHandler;
 using System.ServiceModel.Activation;
 using System.Configuration;
@@ -1024,7 +1022,7 @@ namespace MireLio.Realize.ShopService
             return BaseInfoServ.GetBulletinContent(BranchId, MaxFlowId);
         }
         public void GetVipDayMonthRetailNum(bool isGift, string ItemId, string Barcode, string VipId, string PromotionId, 
-            out double VipDayLimitNum, out double VipMonthLimitNum, out double VipBetweenLimitNum, out int LimitedTimes)
+            ref double VipDayLimitNum, ref double VipMonthLimitNum, ref double VipBetweenLimitNum, ref int LimitedTimes)
         {
              BaseInfoServ.GetVipDayMonthRetailNum(isGift, ItemId, Barcode, VipId, PromotionId, out VipDayLimitNum, out VipMonthLimitNum, out VipBetweenLimitNum, out LimitedTimes);
         }

@@ -16,9 +16,7 @@ using ElleRio;
 
 namespace MireLio.Realize.ShopService
 {
-    [ExceptionBehaviour(typeof(ExceptionHandler))]
-    [AspNetCompatibilityRequirements(RequirementsMode = AspNetCompatibilityRequirementsMode.Allowed)]
-    public class ShopWCFService : IShopWCFService
+    public partial class ShopWCFService : IShopWCFService
     {
         #region 商品操作
 

@@ -6,7 +6,6 @@ using BaseInfoDal = MireLio.BLL.Shop.BaseInfoServ;
 using LogConfig;
 using MireLio.Realize.ErrorHandler;
 using ElleRio;
-using ElleRio.Common;
 using ElleRio.BaseInfo;
 using System.ServiceModel.Activation;
 using MireLio.Common;

@@ -12,13 +12,7 @@ using Quanerel.Core;
 using LogConfig;
 using System.ServiceModel.Channels;
 using System.ServiceModel.Activation;//知识点 如果要能使用 aspNetCompatibilityEnabled true
-using ElleRio.ShopPrn;
-using ElleRio.Report;
 using System.IO.Compression;
-using ElleRio.Sheet.Membership;
-using ElleRio.Wx;
-using ElleRio.Sheet.QuanerelVip;
-using ElleRio.Sheet.StockExchange;
 using MireLio.Realize.ErrorHandler;
 using System.Text;
 

@@ -4,7 +4,7 @@ using System.Web;
 using Quanerel.Core;
 using System.Configuration;
 
-using ZalvoRa.Core;
+using FileOperUtil = ZalvoRa.Core.FileOperUtil;
 
 namespace Quanerel.Web
 {
@@ -18,6 +18,11 @@ namespace Quanerel.Web
 
         public Quanerel.Core.DbOpr GetDb()
         {
+            // Mono's System.ServiceModel runs a service operation outside the ASP.NET request (it
+            // has no ASP.NET compatibility mode), so there is no HttpContext there: the operation
+            // gets a helper of its own (OperationDb).
+            if (System.Web.HttpContext.Current == null)
+                return OperationDb.Get();
             // Returns the helper that Global.BeginRequest or BeginReq stored for the current
             // request, or null if there is none.
             return System.Web.HttpContext.Current.Items["DbOpr"] as Quanerel.Core.DbOpr;
@@ -62,7 +67,7 @@ namespace Quanerel.Web
                 return "";
             }
 
-            string decString = TellaVan.Model.FileOperUtil.DecryConnString(connString, true);
+            string decString = ZalvoRa.Core.FileOperUtil.DecryConnString(connString, true);
             // The cache is static and shared by all requests, so one lookup per customer id is
             // kept for the life of the application.
             if (custAndWCFDBConnString == null)

@@ -1,0 +1,1 @@
+<%@ Application Inherits="MireLio.Hosting.Global" Language="C#" %>

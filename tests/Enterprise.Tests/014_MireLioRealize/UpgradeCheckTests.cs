@@ -1,0 +1,57 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using ElleRio.Upgrade.BaseInfo;
+using ElleRio.Upgrade.Enums;
+using MireLio.Realize.WebPosUpgradeService;
+using Xunit;
+
+namespace Enterprise.Tests.MireLioRealizeTests
+{
+    /// <summary>
+    /// WebPosUpgradeWCFService.CheckUpgradeVersion finds the newest upgrade-tool package in the
+    /// folder the posUpThegradePackDir setting names; it runs in an application domain whose
+    /// configuration file holds that setting.
+    /// </summary>
+    public class UpgradeCheckTests
+    {
+        public class Runner : MarshalByRefObject
+        {
+            public string[] Check(string clientVersion)
+            {
+                ServerInfo server = new WebPosUpgradeWCFService().CheckUpgradeVersion(new ClientInfo { ClientType = "EllaDex", ClientVersion = clientVersion });
+                List<string> result = new List<string> { server.UpgradeType.ToString(), server.ServerVersion };
+                result.AddRange(server.Files);
+                return result.ToArray();
+            }
+        }
+
+        [Fact]
+        public void OlderClientGetsNewestPackageAndNewestClientGetsNone()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "mirelio-upgrade-" + Guid.NewGuid().ToString("N"));
+            string pack = Path.Combine(dir, "UpThegradePack");
+            Directory.CreateDirectory(pack);
+            File.WriteAllText(Path.Combine(pack, "EllaDex_Setup_V10.2020.05.01.01.zip"), "");
+            File.WriteAllText(Path.Combine(pack, "EllaDex_Setup_V10.2021.03.02.01.zip"), "");
+            string config = Path.Combine(dir, "app.config");
+            File.WriteAllText(config, "<configuration><appSettings><add key=\"posUpThegradePackDir\" value=\"" + pack + "\" /></appSettings></configuration>");
+            AppDomain domain = AppDomain.CreateDomain("upgrade", null, new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory, ConfigurationFile = config });
+            try
+            {
+                Runner runner = (Runner)domain.CreateInstanceAndUnwrap(typeof(Runner).Assembly.FullName, typeof(Runner).FullName);
+
+                string[] older = runner.Check("V10.2020.05.01.01");
+                string[] newest = runner.Check("V10.2021.03.02.01");
+
+                Assert.Equal(new[] { UpgradeType.BravoVo.ToString(), "V10.2021.03.02.01", Path.Combine(pack, "EllaDex_Setup_V10.2021.03.02.01.zip") }, older);
+                Assert.Equal(new[] { UpgradeType.latest.ToString(), "" }, newest);
+            }
+            finally
+            {
+                AppDomain.Unload(domain);
+                Directory.Delete(dir, true);
+            }
+        }
+    }
+}
