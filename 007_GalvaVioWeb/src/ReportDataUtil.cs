@@ -371,7 +371,7 @@ for xml path('')),1,1,'')";
                 {
                     var propName = Common.VarToStr(reader[0]);
                     var propCap = Common.VarToStr(reader[1]);
-                    var visible = WebSoftGlobal.Adapter.GetPropVisible(propName) || WebSoftGlobal.Adapter.GetPropCapVisible(propCap);
+                    var visible = WebSoftGlobal.Adapter.GetPropVisible(propName, ActualPriceMappedPriceType.None) || WebSoftGlobal.Adapter.GetPropCapVisible(propCap);
                     if (visible) {
                         var ptype = WebSoftGlobal.Adapter.QueryPage_GetMappedPriceType(sysReportId, propName, propCap);
                         if (ptype != ActualPriceMappedPriceType.None)

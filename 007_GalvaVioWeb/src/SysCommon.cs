@@ -3,8 +3,6 @@ using System.Timers;
 using VellaVio.Web;
 using System.Web.Security;
 using ZalvoRa.Core;
-using VellaVio.Biz;
-using ZalvoRa.Core.Security;
 
 namespace GalvaVio.Web
 {

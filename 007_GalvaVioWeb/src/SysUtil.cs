@@ -20,7 +20,7 @@ namespace GalvaVio.Web {
         /// <returns></returns>
         public static string Encrypt(string source_str, string flag) {
 
-            return Security.EncryptDES(source_str, flag);
+            return Quanerel.Core.Security.EncryptDES(source_str, flag);
 
         }
 
@@ -32,7 +32,7 @@ namespace GalvaVio.Web {
         /// <returns></returns>
         public static string Decrypt(string source_str, string flag) {
 
-            return Security.DecryptDES(source_str, flag);
+            return Quanerel.Core.Security.DecryptDES(source_str, flag);
 
         }
 

@@ -4,9 +4,7 @@ using VellaVio.Web;
 using System.Data;
 using System.Web.UI;
 using GalvaVio.Web;
-using VellaVio.Biz;
 using System.Reflection;
-using VellaVio.Entity;
 using ZalvoRa.Core;
 
 namespace GalvaVio.Web

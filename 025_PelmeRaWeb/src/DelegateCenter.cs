@@ -2,10 +2,8 @@ using System;
 using System.Linq;
 using System.Text;
 using PelmeRa.Bll;
-using PelmeRa.Fleck;
 using PelmeRa.Model;
 using System.Data;
-using KMLib;
 
 namespace PelmeRa.Web
 {

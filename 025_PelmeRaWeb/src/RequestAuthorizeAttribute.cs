@@ -1,6 +1,5 @@
 namespace PelmeRa.Web
 {
-    using ElleRio.Module;
     using PelmeRa.Bll;
     using PelmeRa.Model;
     using PelmeRa.Web.Models;

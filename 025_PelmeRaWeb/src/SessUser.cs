@@ -1,4 +1,3 @@
-using ElleRio.Module;
 using System;
 using System.Collections.Generic;
 using System.Linq;

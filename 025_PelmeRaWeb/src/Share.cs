@@ -4,15 +4,10 @@ using System.Linq;
 using System.Web;
 
 using ZalvoRa.Core;
-using ZalvoRa.FixedAssetsApplication.Realize;
-using ZalvoRa.FixedAssetsApplication.Model;
 using GalvaVio.Web;
 using PelmeRa.Model;
 using System.Web.Http;
-using PelmeRa.Web.Api.Filters;
-using ZalvoRa.Security.SqlDbHelper;
 using System.Data.SqlClient;
-using ZalvoRa.XmlObjSerializerLib;
 using System.Data;
 using System.IO;
 using PelmeRa.Bll;
@@ -24,7 +19,6 @@ using System.Net.Http.Headers;
 using System.Diagnostics;
 using System.Net.Sockets;
 using SessionRedis;
-using PelmeRa.Web.Utility;
 
 namespace PelmeRa.Web
 {
@@ -757,6 +751,18 @@ namespace PelmeRa.Web
         /// 储值清零
         /// </summary>
         public bool CanDepositClear { get; set; }
+        /// <summary>
+        /// 是否能营销管家短信
+        /// </summary>
+        public bool CanYXSendMsg { get; set; }
+        /// <summary>
+        /// 是否能付款
+        /// </summary>
+        public bool CanReceive { get; set; }
+        /// <summary>
+        /// 续费
+        /// </summary>
+        public bool CanContinue { get; set; }
     }
 
 }

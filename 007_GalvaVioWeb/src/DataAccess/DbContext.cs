@@ -32,7 +32,7 @@ namespace GalvaVio.Web.DataAccess
 				//根据Session变量替换连接池字符串中的“{DbName}”为：多租户下该租户的数据库名
 				HttpContext context = HttpContext.Current;
 				string dbName = Common.VarToStr(context == null || context.Session == null ? "" : context.Session["CUST_DB_NAME"]);
-				p_connstr = Common.ReplaceDbNameInConnStr(p_connstr, dbName);
+				p_connstr = ZalvoRa.Core.BaseUtil.ReplaceDbNameInConnStr(p_connstr, dbName);
 
 				//解密连接池字符串
 				p_connstr = FileOperUtil.DecryConnString(p_connstr, !string.IsNullOrEmpty(dbName));
@@ -350,7 +350,7 @@ namespace GalvaVio.Web.DataAccess
 					parameter.Value = DBNull.Value;
 				}
 			}
-			DataTable dt = Common.ConvertTable(cmd.ExecuteReader());
+			DataTable dt = DbUtil.ConvertTable(cmd.ExecuteReader());
 
 			foreach (IDbDataParameter parameter in cmd.Parameters)
 			{
@@ -376,7 +376,7 @@ namespace GalvaVio.Web.DataAccess
 			}
 			cmd.CommandType = CommandType.Text;
 			cmd.Transaction = _ActiveTrans;
-			return Common.ConvertTable(cmd.ExecuteReader());
+			return DbUtil.ConvertTable(cmd.ExecuteReader());
 		}
 
 		public DataSet GetProcDataSet(StoredProc proc)
@@ -411,10 +411,10 @@ namespace GalvaVio.Web.DataAccess
 			DataSet result = new DataSet();
 			try
 			{
-				result.Tables.Add(Common.ConvertTableFromReader(reader));
+				result.Tables.Add(DbUtil.ConvertTableFromReader(reader));
 				while (reader.NextResult())
 				{
-					result.Tables.Add(Common.ConvertTableFromReader(reader));
+					result.Tables.Add(DbUtil.ConvertTableFromReader(reader));
 				}
 			}
 			finally

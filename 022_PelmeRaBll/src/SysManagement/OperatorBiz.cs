@@ -7,7 +7,7 @@ namespace PelmeRa.Bll.SysManagement
     /// <summary>
     /// 操作员 业务逻辑
     /// </summary>
-    public class OperatorBiz : EntityBiz<OperatorBiz, Operator>
+    public partial class OperatorBiz : EntityBiz<OperatorBiz, Operator>
     {
         /// <summary>
         /// datareader -> DataTable

@@ -7,7 +7,7 @@ using ZalvoRa.Core;
 
 namespace PelmeRa.Dal.Promotion
 {
-    public class GiftTicketActivityMDao : BaseDao
+    public partial class GiftTicketActivityMDao : BaseDao
     {
         /// <summary>
         /// 获取单据编号

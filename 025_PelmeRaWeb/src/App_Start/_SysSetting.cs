@@ -1,3 +1,4 @@
+using System;
 using ZalvoRa.Core;
 using PelmeRa.Bll;
 using PelmeRa.Model;

@@ -1,6 +1,5 @@
 using BelneFen;
 using PelmeRa.Bll;
-using PelmeRa.Bll.Auth;
 using PelmeRa.Model;
 using PelmeRa.Model.Params;
 using Newtonsoft.Json;

@@ -1,22 +1,14 @@
 using System;
 using System.Web;
 using ZalvoRa.Core;
-using Quanerel.Core;
 using GalvaVio.Web;
 using ElleRio;
-using ElleRio.DbHelperSQL;
 using PelmeRa.Model;
 using PelmeRa.Bll;
-using PelmeRa.Bll.ServiceMgr;
 using PelmeRa.Bll.SysManagement;
-using PelmeRa.Bll.SafetyMgt;
-using PelmeRa.Model.ServiceMgr;
 using PelmeRa.Model.SysManagement;
 using BelneFen;
-using ZalvoRa.Core.ExpressionParser.Evaluator;
-using ZalvoRa.Core.ExpressionParser;
 using PelmeRa.Web.Auth;
-using PelmeRa.Bll.Print;
 using PelmeRa.Model.Print;
 using NPOI.HSSF.UserModel;
 
@@ -184,9 +176,9 @@ namespace PelmeRa.Web.Classes
         /// <summary>
         /// funcid is not consulted. Every call gets a new PowerItem with its default values.
         /// </summary>
-        public override PowerItem GetUserPower(string funcid)
+        public override GalvaVio.Web.PowerItem GetUserPower(string funcid)
         {
-            return new PowerItem();
+            return new GalvaVio.Web.PowerItem();
         }
 
         /// <summary>

@@ -1,10 +1,8 @@
 using Quanerel.Core;
 using PelmeRa.Bll;
-using PelmeRa.Base;
 using PelmeRa.Bll.BaseInfo;
 using PelmeRa.Model;
 using PelmeRa.Model.BaseInfo;
-using PelmeRa.Web.Controllers.Interceptors;
 using System.Web.Mvc;
 using System.Web.Security;
 using System;

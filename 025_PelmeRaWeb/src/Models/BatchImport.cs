@@ -1,10 +1,7 @@
 using System.Web.Security;
 using System.Web;
-using MireLio.BLL;
-using Excel = Microsoft.Office.Interop.Excel;
 using System.Web.Configuration;
 using System.Data.Common;
-using Microsoft.Office.Interop.Excel;
 namespace PelmeRa.Web.Models
 {
     /// <summary>

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using ElleRio;
-using BelneFen.Entity;
 using PelmeRa.Model;
 using PelmeRa.Web.Models;
 using LogConfig;

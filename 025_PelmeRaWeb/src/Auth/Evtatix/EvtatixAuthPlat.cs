@@ -1,13 +1,8 @@
 using BelneFen;
-using TellaVan.Interface;
 using PelmeRa.Bll;
-using PelmeRa.Bll.Auth;
 using PelmeRa.Model;
-using PelmeRa.Model.Enums;
 using PelmeRa.Model.Params;
-using PelmeRa.Web.Auth.Model;
 using PelmeRa.Web.Auth.Evtatix.Model;
-using PelmeRa.Web.SyncData;
 using Newtonsoft.Json;
 using System.Configuration;
 using ZalvoRa.Core;

@@ -1,4 +1,3 @@
-using GalvaVio.Data;
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -1,4 +1,3 @@
-using GalvaVio.Data;
 using System;
 using System.Net;
 using System.Net.Http;

@@ -1,5 +1,4 @@
 using PelmeRa.Bll;
-using GalvaVio.Data;
 using System;
 using System.Collections.Generic;
 using System.Linq;
