@@ -7,6 +7,7 @@ using System.Diagnostics;
 using ICSharpCode.SharpZipLib.Zip;
 using EllaDex.Global;
 using EllaDex.Util;
+using MiraRen;
 using System.Text.RegularExpressions;
 using ServerInfo = ElleRio.Upgrade.BaseInfo.ServerInfo;
 
@@ -280,8 +281,8 @@ namespace EllaDex
 
                     try
                     {
-                        strDownloadZipPackageFlag = new SysDao().getSysSettingValue("DownloadZipPackageFlag");
-                        strDownloadZipPackageVersion = new SysDao().getSysSettingValue("hasDownloadZipPackageVersion");
+                        strDownloadZipPackageFlag = new SysSettingDao().GetSysSettingById("DownloadZipPackageFlag");
+                        strDownloadZipPackageVersion = new SysSettingDao().GetSysSettingById("hasDownloadZipPackageVersion");
                     }
                     catch(Exception ex_files)
                     {
@@ -317,7 +318,7 @@ namespace EllaDex
                     }
 
                     //每次使用后，都要清空hasDownloadZipPackageVersion这个配置项
-                    new SysDao().UpdateSysSetting("hasDownloadZipPackageVersion", "", "静默下载的版本号", "", "静默下载的版本号");
+                    new SysSettingDao().UpdateSysSetting("hasDownloadZipPackageVersion", "", "静默下载的版本号", "", "静默下载的版本号");
                     
                     ExtractUpgradeZipPackage();//解压升级包
 
@@ -792,7 +793,7 @@ namespace EllaDex
         /// </summary>
         private void WriteFailureTimeStampToReg()
         {
-            new SysDao().UpdateSysSetting("lastUpgradeFailure", DateTime.Now.ToString(
+            new SysSettingDao().UpdateSysSetting("lastUpgradeFailure", DateTime.Now.ToString(
                     "yyyy-MM-dd HH:mm:ss"), "升级失败时间", "1", "升级失败时间");
         }
         #endregion

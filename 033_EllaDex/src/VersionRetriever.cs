@@ -6,6 +6,9 @@ using System.Security.Cryptography;
 using ElleRio.Upgrade.BaseInfo;
 using ElleRio.Upgrade.Enums;
 using MireLio.Contract.Upgrade;
+using EllaDex.Global;
+using IWebPosUpgradeService = MireLio.Contract.Upgrade.IWebPosUpgradeService;
+using EllaDex.Util;
 
 namespace EllaDex
 {

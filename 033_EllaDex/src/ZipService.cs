@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using ICSharpCode.SharpZipLib.Zip;
+using EllaDex.Global;
 using EllaDex.Util;
 
 namespace EllaDex

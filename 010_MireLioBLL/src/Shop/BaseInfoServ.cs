@@ -14,9 +14,10 @@ namespace MireLio.BLL.Shop
     /// <summary>
     /// 门店基础资料与单据数据 (the shop's data methods behind ShopWCFService and the other services of
     /// MireLio.Realize). The class is not in the tree; its members are those the callers use, in
-    /// the forms they call them. The few whose work follows from their callers and from the same
-    /// queries elsewhere in the tree run here; the others throw NotSupportedException naming the
-    /// member, because their queries and stored procedures are not in the tree.
+    /// the forms they call them. Those whose work follows from their callers and from the same data
+    /// elsewhere in the tree (the web app's DAOs and procedures, the POS's own DAOs, the tables of
+    /// PelmeRa.Model, ShopSheetServ's download procedures) run here; the others throw
+    /// NotSupportedException naming the member, because nothing in the tree says what they read.
     /// </summary>
     public class BaseInfoServ : BaseServ
     {
@@ -24,19 +25,63 @@ namespace MireLio.BLL.Shop
         public static string AddMacAddReq(string macAddr, string operId, string branchId, string branchName) { throw NotInBuild("AddMacAddReq"); }
 
         /// <summary>ShopService/ShopWCFService.svc.cs:510 in ChangeOperPwd</summary>
-        public static bool ChangeOperPwd(string OperId, string newPW) { throw NotInBuild("ChangeOperPwd"); }
+        /// <remarks>修改操作员密码 (as OperatorDAO.ChangeOperPwd on the POS): true when the operator exists.</remarks>
+        public static bool ChangeOperPwd(string OperId, string newPW)
+        {
+            Db.ClearParameters();
+            Db.AddStrP("Password", newPW);
+            Db.AddStrP("OperId", OperId);
+            int rows = Db.Exec("update Operator set Password=@Password where Id=@OperId");
+            Db.ClearParameters();
+            return rows > 0;
+        }
 
         /// <summary>ShopService/ShopWCFService.svc.cs:230 in ChangeVipCard</summary>
-        public static int ChangeVipCard(string NewVipId, string OldVipId, string DispenseBranch, string OperId, string Poundage, string DutyTime) { throw NotInBuild("ChangeVipCard"); }
+        /// <remarks>
+        /// 换卡 through Vip_Pr_ChangeVipCard with the old card's balance, as VipMBiz does it for the web
+        /// app (1 when done). The procedure takes no fee or duty day.
+        /// </remarks>
+        public static int ChangeVipCard(string NewVipId, string OldVipId, string DispenseBranch, string OperId, string Poundage, string DutyTime)
+        {
+            double balance = BaseUtil.VarToFloat(StreamUtil.Decrypt(GetVipBalance(OldVipId), "12345679"));
+            Db.ClearParameters();
+            Db.AddStrP("NewVipId", NewVipId);
+            Db.AddStrP("OldVipId", OldVipId);
+            Db.AddStrP("OperId", OperId);
+            Db.AddStrP("BranchId", DispenseBranch);
+            Db.AddFloatP("EncryptBalance", balance);
+            Db.ExecByOracle("Vip_Pr_ChangeVipCard");
+            Db.ClearParameters();
+            return 1;
+        }
 
         /// <summary>ShopService/ShopWCFService.svc.cs:564 in ChangeVipCardByBak</summary>
         public static int ChangeVipCardByBak(string NewVipId, string OldVipId, string Integral, string DispenseBranch, string OperId, string BalanceAmt, string Num1) { throw NotInBuild("ChangeVipCardByBak"); }
 
         /// <summary>ShopService/ShopWCFService.svc.cs:489 in ChangeVipPwd</summary>
-        public static bool ChangeVipPwd(string vipId, string newPW) { throw NotInBuild("ChangeVipPwd"); }
+        /// <remarks>修改会员密码 (as VipDao.UpdatePsw): true when the card exists.</remarks>
+        public static bool ChangeVipPwd(string vipId, string newPW)
+        {
+            Db.ClearParameters();
+            Db.AddStrP("Password", newPW);
+            Db.AddStrP("Id", vipId);
+            int rows = Db.Exec("update Vip set Password=@Password where Id=@Id");
+            Db.ClearParameters();
+            return rows > 0;
+        }
 
         /// <summary>ShopService/ShopWCFService.4.cs:1187 in CheckBranchItemIdByZC</summary>
-        public static bool CheckBranchItemIdByZC(Dictionary<string, string> searchParam) { throw NotInBuild("CheckBranchItemIdByZC"); }
+        /// <remarks>门店商品是否走直采 (ZC) delivery, as DeliveryItemZCDao.CheckBranchItemIdByZC (keys BranchId, ItemId).</remarks>
+        public static bool CheckBranchItemIdByZC(Dictionary<string, string> searchParam)
+        {
+            Db.ClearParameters();
+            Db.AddStrP("BranchId", ParamOf(searchParam, "BranchId"));
+            Db.AddStrP("ItemId", ParamOf(searchParam, "ItemId"));
+            int count = BaseUtil.VarToInt(Db.GetScalar(@"select count(1) from DeliveryItemBranch a left join DeliveryItem b on a.SupplierId=b.SupplierId
+                where a.Dtype='ZC' and b.Dtype='ZC' and ItemId=@ItemId and BranchId=@BranchId"));
+            Db.ClearParameters();
+            return count > 0;
+        }
 
         /// <summary>ShopService/ShopWCFService.4.cs:634 in updateOnDeliveryStatus</summary>
         public static int checkOnDelivery(string VoucherId) { throw NotInBuild("checkOnDelivery"); }
@@ -59,10 +104,22 @@ namespace MireLio.BLL.Shop
         public static bool DeletePosSheetInfo(string sheetType, string SheetId) { throw NotInBuild("DeletePosSheetInfo"); }
 
         /// <summary>ShopService/ShopWCFService.svc.cs:402 in DeleteVipPhotoInfo</summary>
-        public static bool DeleteVipPhotoInfo(string VipId) { throw NotInBuild("DeleteVipPhotoInfo"); }
+        /// <remarks>删除会员照片.</remarks>
+        public static bool DeleteVipPhotoInfo(string VipId)
+        {
+            Db.ClearParameters();
+            Db.AddStrP("VipId", VipId);
+            int rows = Db.Exec("delete from VipPhoto where VipId=@VipId");
+            Db.ClearParameters();
+            return rows > 0;
+        }
 
         /// <summary>ShopService/ShopWCFService.svc.cs:249 in DeLost</summary>
-        public static bool DeLost(string vipId, string OperId, string BranchId, string Reason) { throw NotInBuild("DeLost"); }
+        /// <remarks>解除挂失 through Vip_Pr_DeleteLostStatus, as VipMBiz.MakeResume does.</remarks>
+        public static bool DeLost(string vipId, string OperId, string BranchId, string Reason)
+        {
+            return ExecVipStatusProc("Vip_Pr_DeleteLostStatus", vipId, OperId, BranchId, Reason);
+        }
 
         /// <summary>OnMobine/MobileService.cs:253 in DelSaveItemList</summary>
         public static int DelSaveItemList(string operId, string ItemId) { throw NotInBuild("DelSaveItemList"); }
@@ -82,7 +139,15 @@ namespace MireLio.BLL.Shop
         public static bool ExistsApproveReceiving(string deliveryId) { throw NotInBuild("ExistsApproveReceiving"); }
 
         /// <summary>ShopService/ShopWCFService.6.cs:442 in ExistsRechargeStagingLimitFlow</summary>
-        public static bool ExistsRechargeStagingLimitFlow(string vipId) { throw NotInBuild("ExistsRechargeStagingLimitFlow"); }
+        /// <remarks>会员是否有充值分期申请 (RechargeStagingLimitFlow).</remarks>
+        public static bool ExistsRechargeStagingLimitFlow(string vipId)
+        {
+            Db.ClearParameters();
+            Db.AddStrP("VipId", vipId);
+            int count = BaseUtil.VarToInt(Db.GetScalar("select count(1) from RechargeStagingLimitFlow where VipId=@VipId"));
+            Db.ClearParameters();
+            return count > 0;
+        }
 
         /// <summary>ShopService/ShopWCFService.5.cs:227 in ExistsVoucherId</summary>
         public static bool ExistsVoucherId(string table, string voucherId, string SheetId) { throw NotInBuild("ExistsVoucherId"); }
@@ -94,10 +159,29 @@ namespace MireLio.BLL.Shop
         public static double GetAlliedShopSheetNeedPayAmt(string banchId, string operId) { throw NotInBuild("GetAlliedShopSheetNeedPayAmt"); }
 
         /// <summary>ShopService/ShopWCFService.svc.cs:322 in GetAllPOSTrancing</summary>
-        public static string GetAllPOSTrancing(string LastDateTime, out string MaxDateTime) { throw NotInBuild("GetAllPOSTrancing"); }
+        /// <remarks>
+        /// 信息交换跟踪: the kinds (POSTrancing.TranType, one row each, as FleckServer.SendMsgToAll and
+        /// SysSettingDao.SavePosTrans write them) changed after LastDateTime, joined by ','. MaxDateTime is
+        /// the latest change, or LastDateTime when nothing changed.
+        /// </remarks>
+        public static string GetAllPOSTrancing(string LastDateTime, out string MaxDateTime)
+        {
+            Db.ClearParameters();
+            Db.AddDateP("LastDateTime", BaseUtil.VarToDate(LastDateTime));
+            DataTable dt = Db.GetTable("select TranType,OperDate from POSTrancing where OperDate>@LastDateTime order by OperDate");
+            Db.ClearParameters();
+            List<string> kinds = new List<string>();
+            MaxDateTime = LastDateTime;
+            foreach (DataRow row in dt.Rows)
+            {
+                kinds.Add(BaseUtil.VarToStr(row["TranType"]).Trim());
+                MaxDateTime = BaseUtil.VarToDate(row["OperDate"]).ToString("yyyy-MM-dd HH:mm:ss.fff");
+            }
+            return string.Join(",", kinds);
+        }
 
         /// <summary>ShopService/ShopWCFService.cs:44 in GetAssistantEntityList</summary>
-        public static DataSet GetAssistant(int flowId, out int maxFlowId, string branchId) { throw NotInBuild("GetAssistant"); }
+        public static DataSet GetAssistant(int flowId, out int maxFlowId, string branchId) { return GetFlowData("WCF_Pr_Get_Assistant", flowId, out maxFlowId, branchId); }
 
         /// <summary>ShopService/ShopWCFService.6.cs:408 in GetAuthOperatorByType</summary>
         public static DataTable GetAuthOperatorByType(string type, string branchId, string operId) { throw NotInBuild("GetAuthOperatorByType"); }
@@ -112,7 +196,37 @@ namespace MireLio.BLL.Shop
         public static string GetBarcodePrintDataBrServices(string itemIdList, string branchId, string sheetId) { throw NotInBuild("GetBarcodePrintDataBrServices"); }
 
         /// <summary>ShopService/ShopWCFService.5.cs:1246 in GetBaseInfoByIdOrName</summary>
-        public static DataSet GetBaseInfoByIdOrName(string type, string filter, string state, string where) { throw NotInBuild("GetBaseInfoByIdOrName"); }
+        /// <remarks>
+        /// 基础资料查找, as CommonDao.GetBaseInfoByIdOrName on the POS: type is a TableType (Cls, Brand,
+        /// Supplier, Unit, VipCls, by name or number); state 0 matches id or name, 1 the id, else the name,
+        /// each by prefix; where is the caller's extra condition.
+        /// </remarks>
+        public static DataSet GetBaseInfoByIdOrName(string type, string filter, string state, string where)
+        {
+            string sql;
+            switch (type)
+            {
+                case "0": case "Cls": sql = "select Id as ClsId,Name as ClsName from ItemCls where 1=1"; break;
+                case "1": case "Brand": sql = "select Id as BrandId,Name as BrandName from ItemBrand where 1=1"; break;
+                case "2": case "Supplier": sql = "select Id as SupplierId,Name as SupplierName from Supplier where 1=1"; break;
+                case "3": case "Unit": sql = "select Id as UnitId,Name as UnitName from Unit where 1=1"; break;
+                case "4": case "VipCls": sql = "select Id as VipClsId,Name as VipClsName from VipCls where 1=1"; break;
+                default: throw new ArgumentException("基础资料类型有误: " + type, "type");
+            }
+            Db.ClearParameters();
+            if (!string.IsNullOrEmpty(filter))
+            {
+                Db.AddStrP("Filter", filter + "%");
+                sql += state == "0" ? " and (Id like @Filter or Name like @Filter)" : state == "1" ? " and Id like @Filter" : " and Name like @Filter";
+            }
+            if (!string.IsNullOrEmpty(where))
+            {
+                sql += " and 1=1 " + where;
+            }
+            DataSet ds = Db.GetDateSetByText(sql + " order by Id");
+            Db.ClearParameters();
+            return ds;
+        }
 
         /// <summary>ShopService/ShopWCFService.4.cs:899 in GetBatchListByParam</summary>
         public static DataTable GetBatchListByParam(string operId, string beginDate, string endDate, string branchId, string sheetType) { throw NotInBuild("GetBatchListByParam"); }
@@ -127,7 +241,7 @@ namespace MireLio.BLL.Shop
         public static DataTable GetBOMEntry(string Id) { throw NotInBuild("GetBOMEntry"); }
 
         /// <summary>ShopService/ShopWCFService.cs:110 in GetBranchEntityList</summary>
-        public static DataSet GetBranch(int flowId, out int maxFlowId) { throw NotInBuild("GetBranch"); }
+        public static DataSet GetBranch(int flowId, out int maxFlowId) { return GetFlowData("WCF_Pr_Get_Branch", flowId, out maxFlowId); }
 
         /// <summary>ShopService/O2OShopWCFService.cs:63 in getCustomInfo</summary>
         public static DataTable getbranchCustomInfo(string macAddr) { throw NotInBuild("getbranchCustomInfo"); }
@@ -136,19 +250,47 @@ namespace MireLio.BLL.Shop
         public static DataSet GetBranchEntityByAround(string posStorageId, string BranchId, string BranchName) { throw NotInBuild("GetBranchEntityByAround"); }
 
         /// <summary>ShopService/ShopWCFService.3.cs:236 in GetBranchItemShelfName</summary>
-        public static String GetBranchItemShelfName(String ItemId, String BranchId) { throw NotInBuild("GetBranchItemShelfName"); }
+        /// <remarks>商品在门店的货架名称 (ItemShelfEntry of a shelf of the branch, linked by UniquenessStr), "" when none.</remarks>
+        public static String GetBranchItemShelfName(String ItemId, String BranchId)
+        {
+            Db.ClearParameters();
+            Db.AddStrP("ItemId", ItemId);
+            Db.AddStrP("BranchId", BranchId);
+            string name = BaseUtil.VarToStr(Db.GetScalar(@"select top 1 s.Name from ItemShelfEntry e inner join ItemShelf s on s.UniquenessStr=e.UniquenessStr
+                where e.ItemId=@ItemId and s.BranchId=@BranchId order by e.FlowId"));
+            Db.ClearParameters();
+            return name;
+        }
 
         /// <summary>ShopService/ShopWCFService.3.cs:242 in GetBranchStockNum</summary>
-        public static double GetBranchStockNum(String ItemId, String BranchId) { throw NotInBuild("GetBranchStockNum"); }
+        /// <remarks>门店库存: ShopSheetServ.GetItemStock reads it.</remarks>
+        public static double GetBranchStockNum(String ItemId, String BranchId)
+        {
+            return ShopSheetServ.GetItemStock(ItemId, BranchId);
+        }
 
         /// <summary>ShopService/ShopWCFService.6.cs:37 in GetBulkItemEntryEntityList</summary>
-        public static DataSet GetBulkItemEntryEntityList(int flowId, out int maxFlowId) { throw NotInBuild("GetBulkItemEntryEntityList"); }
+        public static DataSet GetBulkItemEntryEntityList(int flowId, out int maxFlowId) { return GetFlowData("WCF_Pr_Get_BulkItemEntry", flowId, out maxFlowId); }
 
         /// <summary>ShopService/ShopWCFService.6.cs:237 in GetBulkItemStocktInfo</summary>
         public static List<BulkItemStocktakingEntryEntity> GetBulkItemStocktInfo(string operId, string branchId, List<BulkItemStocktakingEntryEntity> bulkItems, DateTime OperDate, ref List<string> messages) { throw NotInBuild("GetBulkItemStocktInfo"); }
 
         /// <summary>ShopService/ShopWCFService.5.cs:1022 in GetBulletinContent</summary>
-        public static DataTable GetBulletinContent(string BranchId, int MaxFlowId) { throw NotInBuild("GetBulletinContent"); }
+        /// <remarks>
+        /// 公告: those newer than MaxFlowId meant for every branch (BranchFlag 0) or naming this one
+        /// in their BranchId list (';' or ',' separated, as BulletinContentController saves it).
+        /// </remarks>
+        public static DataTable GetBulletinContent(string BranchId, int MaxFlowId)
+        {
+            Db.ClearParameters();
+            Db.AddStrP("BranchId", BranchId);
+            Db.AddIntP("MaxFlowId", MaxFlowId);
+            DataTable dt = Db.GetTable(@"select FlowId,Type,Ttitle,Content,Oper,OperDate,ExpiryDate from BulletinContent
+                where FlowId>@MaxFlowId and (isnull(BranchFlag,'0')='0' or charindex(';'+@BranchId+';',';'+replace(isnull(BranchId,''),',',';')+';')>0)
+                order by FlowId");
+            Db.ClearParameters();
+            return dt;
+        }
 
         /// <summary>ShopService/ShopWCFService.svc.cs:613 in GetCashierDaysum</summary>
         public static DataTable GetCashierDaysum(string OperId, string BeginDate, string EndDate, string BranchId) { throw NotInBuild("GetCashierDaysum"); }
@@ -160,16 +302,45 @@ namespace MireLio.BLL.Shop
         public static DataTable GetClsToItemList(string ItemClsId, string operId, string Page) { throw NotInBuild("GetClsToItemList"); }
 
         /// <summary>ShopService/ShopWCFService.cs:134 in GetCurrencyEntityList</summary>
-        public static DataSet GetCurrency(int flowId, out int maxFlowId) { throw NotInBuild("GetCurrency"); }
+        public static DataSet GetCurrency(int flowId, out int maxFlowId) { return GetFlowData("WCF_Pr_Get_Currency", flowId, out maxFlowId); }
 
         /// <summary>ShopService/ShopWCFService.3.cs:347 in GetCusInfoByMobile</summary>
-        public static DataSet GetCusInfoByMobile(string Mobile) { throw NotInBuild("GetCusInfoByMobile"); }
+        /// <remarks>零售单收货人资料 last used with this mobile number (RetailCustomer.ConMobile).</remarks>
+        public static DataSet GetCusInfoByMobile(string Mobile)
+        {
+            Db.ClearParameters();
+            Db.AddStrP("Mobile", Mobile);
+            DataSet ds = Db.GetDateSetByText(@"select top 1 Id,SheetId,Consignee,ConMobile,ConAddr,Taker,TakerMobile,SendDate,TakeDate,ConMemo,TakeMemo
+                from RetailCustomer where ConMobile=@Mobile order by SendDate desc");
+            Db.ClearParameters();
+            return ds;
+        }
 
         /// <summary>ShopService/ShopWCFService.cs:344 in GetCustomerEntityList</summary>
-        public static DataSet GetCustomer(int flowId, out int maxFlowId) { throw NotInBuild("GetCustomer"); }
+        public static DataSet GetCustomer(int flowId, out int maxFlowId) { return GetFlowData("WCF_Pr_Get_Customer", flowId, out maxFlowId); }
 
         /// <summary>ShopService/ShopWCFService.4.cs:1020 in GetCustomerListByParam</summary>
-        public static DataTable GetCustomerListByParam(string operId, string operBranchId, string BranchId, string sheetType, Dictionary<string, string> searchParam) { throw NotInBuild("GetCustomerListByParam"); }
+        /// <remarks>
+        /// 客户列表 by the POS's search (CustomerId, CustomerName, Mobile: by prefix); an operator without
+        /// super grant (SuperGrantFlag) sees the customers of his branch and those of no branch.
+        /// </remarks>
+        public static DataTable GetCustomerListByParam(string operId, string operBranchId, string BranchId, string sheetType, Dictionary<string, string> searchParam)
+        {
+            Db.ClearParameters();
+            Db.AddStrP("CustomerId", ParamOf(searchParam, "CustomerId") + "%");
+            Db.AddStrP("CustomerName", ParamOf(searchParam, "CustomerName") + "%");
+            Db.AddStrP("Mobile", ParamOf(searchParam, "Mobile") + "%");
+            Db.AddStrP("OperBranchId", operBranchId);
+            string sql = @"select Id as CustomerId,Name as CustomerName,Linkman,Tel,Mobile,Addr,SalesMan,BranchId,SettleFlag,CreditLine from Customer
+                where Id like @CustomerId and Name like @CustomerName and isnull(Mobile,'') like @Mobile";
+            if (ParamOf(searchParam, "SuperGrantFlag") != "1")
+            {
+                sql += " and (isnull(BranchId,'')='' or BranchId=@OperBranchId)";
+            }
+            DataTable dt = Db.GetTable(sql + " order by Id");
+            Db.ClearParameters();
+            return dt;
+        }
 
         /// <summary>ShopService/ShopWCFService.4.cs:1000 in GetDCBranchListByParam</summary>
         public static DataTable GetDCBranchListByParam(string operId, string operBranchId, string BranchId, string sheetType, Dictionary<string, string> searchParam) { throw NotInBuild("GetDCBranchListByParam"); }
@@ -187,13 +358,21 @@ namespace MireLio.BLL.Shop
         public static string GetDeliverySetting() { throw NotInBuild("GetDeliverySetting"); }
 
         /// <summary>ShopService/ShopWCFService.cs:158 in GetDictTableEntityList</summary>
-        public static DataSet GetDictTable(int flowId, out int maxFlowId) { throw NotInBuild("GetDictTable"); }
+        public static DataSet GetDictTable(int flowId, out int maxFlowId) { return GetFlowData("WCF_Pr_Get_DictTable", flowId, out maxFlowId); }
 
         /// <summary>ShopService/ShopWCFService.5.cs:1251 in GetDictTableByType</summary>
-        public static DataSet GetDictTableByType(string type) { throw NotInBuild("GetDictTableByType"); }
+        /// <remarks>数据字典 of one type (DictTable: OptionId as Id, OptionName as Name, as VipDao reads it).</remarks>
+        public static DataSet GetDictTableByType(string type)
+        {
+            Db.ClearParameters();
+            Db.AddStrP("DictType", type);
+            DataSet ds = Db.GetDateSetByText("select OptionId as Id,OptionName as Name from DictTable where DictType=@DictType order by OptionId");
+            Db.ClearParameters();
+            return ds;
+        }
 
         /// <summary>ShopService/ShopWCFService.5.cs:1306 in GetDoubleScreenFileEntity</summary>
-        public static DataSet GetDoubleScreenFileEntity(int flowId, out int maxFlowId, string branchId) { throw NotInBuild("GetDoubleScreenFileEntity"); }
+        public static DataSet GetDoubleScreenFileEntity(int flowId, out int maxFlowId, string branchId) { return GetFlowData("WCF_Pr_Get_DoubleScreenFile", flowId, out maxFlowId, branchId); }
 
         /// <summary>ShopService/ShopWCFService.6.cs:165 in GetDownLoadPicture</summary>
         public static DataTable GetDownLoadPicture(List<string> files) { throw NotInBuild("GetDownLoadPicture"); }
@@ -232,7 +411,7 @@ namespace MireLio.BLL.Shop
         public static List<GiftTicketClsEntity> GetGiftTicket(string VipId, string BranchId) { throw NotInBuild("GetGiftTicket"); }
 
         /// <summary>ShopService/ShopWCFService.cs:645 in GetGiftTicketClsEntityList</summary>
-        public static DataSet GetGiftTicketCls(int flowId, out int maxFlowId) { throw NotInBuild("GetGiftTicketCls"); }
+        public static DataSet GetGiftTicketCls(int flowId, out int maxFlowId) { return GetFlowData("WCF_Pr_Get_GiftTicketCls", flowId, out maxFlowId); }
 
         /// <summary>ShopService/O2OShopWCFService.cs:80 in getCustomInfo</summary>
         public static DataTable getheadCustomInfo() { throw NotInBuild("getheadCustomInfo"); }
@@ -244,34 +423,34 @@ namespace MireLio.BLL.Shop
         public static System.IO.Stream getinterfacedata(string branchNo, string endDate, string memo, string mode, string sheetno, string sheetType, string startDate) { throw NotInBuild("getinterfacedata"); }
 
         /// <summary>ShopService/ShopWCFService.2.cs:311 in GetInvoicePrintTemplateEntityList</summary>
-        public static DataSet GetInvoicePrintTemplate(int flowId, out int maxFlowId) { throw NotInBuild("GetInvoicePrintTemplate"); }
+        public static DataSet GetInvoicePrintTemplate(int flowId, out int maxFlowId) { return GetFlowData("WCF_Pr_Get_InvoicePrintTemplate", flowId, out maxFlowId); }
 
         /// <summary>OnMobine/MobileService.cs:70 in LoginIn</summary>
         public static string GetIsHasGrant(string Id, ref string Error) { throw NotInBuild("GetIsHasGrant"); }
 
         /// <summary>ShopService/ShopWCFService.cs:182 in GetItemEntityList</summary>
-        public static DataSet GetItem(int flowId, out int maxFlowId, string branchId) { throw NotInBuild("GetItem"); }
+        public static DataSet GetItem(int flowId, out int maxFlowId, string branchId) { return GetFlowData("WCF_Pr_Get_Item", flowId, out maxFlowId, branchId); }
 
         /// <summary>PrintPriceTag/PrintPriceTagService.cs:271 in GetItemAttributeList</summary>
         public static Stream GetItemAttributeList(string flag) { throw NotInBuild("GetItemAttributeList"); }
 
         /// <summary>ShopService/ShopWCFService.cs:248 in GetItemBarcodeEntityList</summary>
-        public static DataSet GetItemBarcode(int flowId, out int maxFlowId) { throw NotInBuild("GetItemBarcode"); }
+        public static DataSet GetItemBarcode(int flowId, out int maxFlowId) { return GetFlowData("WCF_Pr_Get_ItemBarcode", flowId, out maxFlowId); }
 
         /// <summary>ShopService/ShopWCFService.cs:272 in GetItemBarcodeUnitEntityList</summary>
-        public static DataSet GetItemBarcodeUnit(int flowId, out int maxFlowId) { throw NotInBuild("GetItemBarcodeUnit"); }
+        public static DataSet GetItemBarcodeUnit(int flowId, out int maxFlowId) { return GetFlowData("WCF_Pr_Get_ItemBarcodeUnit", flowId, out maxFlowId); }
 
         /// <summary>ShopService/ShopWCFService.cs:296 in GetItemBarcodeUnitBranchEntityList</summary>
-        public static DataSet GetItemBarcodeUnitBranch(int flowId, out int maxFlowId, string branchId) { throw NotInBuild("GetItemBarcodeUnitBranch"); }
+        public static DataSet GetItemBarcodeUnitBranch(int flowId, out int maxFlowId, string branchId) { return GetFlowData("WCF_Pr_Get_ItemBarcodeUnitBranch", flowId, out maxFlowId, branchId); }
 
         /// <summary>ShopService/ShopWCFService.cs:224 in GetItemBranchEntityList</summary>
-        public static DataSet GetItemBranch(int flowId, out int maxFlowId, string branchId) { throw NotInBuild("GetItemBranch"); }
+        public static DataSet GetItemBranch(int flowId, out int maxFlowId, string branchId) { return GetFlowData("WCF_Pr_Get_ItemBranch", flowId, out maxFlowId, branchId); }
 
         /// <summary>ShopService/ShopWCFService.cs:393 in GetItemBrandEntityList</summary>
-        public static DataSet GetItemBrand(int flowId, out int maxFlowId) { throw NotInBuild("GetItemBrand"); }
+        public static DataSet GetItemBrand(int flowId, out int maxFlowId) { return GetFlowData("WCF_Pr_Get_ItemBrand", flowId, out maxFlowId); }
 
         /// <summary>ShopService/ShopWCFService.cs:419 in GetItemClsEntityList</summary>
-        public static DataSet GetItemCls(int flowId, out int maxFlowId) { throw NotInBuild("GetItemCls"); }
+        public static DataSet GetItemCls(int flowId, out int maxFlowId) { return GetFlowData("WCF_Pr_Get_ItemCls", flowId, out maxFlowId); }
 
         /// <summary>OnMobine/MobileService.cs:167 in GetItemClsLevels</summary>
         public static string GetItemClsLevels() { throw NotInBuild("GetItemClsLevels"); }
@@ -283,19 +462,44 @@ namespace MireLio.BLL.Shop
         public static DataTable GetItemClsList(string ItemClsLevels) { throw NotInBuild("GetItemClsList"); }
 
         /// <summary>ShopService/ShopWCFService.6.cs:297 in GetItemDeliveryPrice</summary>
-        public static double GetItemDeliveryPrice(string sheetType, string branchId, string dcBranchId, string itemId, string barCode) { throw NotInBuild("GetItemDeliveryPrice"); }
+        /// <remarks>配送价 through Dm_Pr_Get_Item_DeliveryPrice (022's DeliveryPrice procedure).</remarks>
+        public static double GetItemDeliveryPrice(string sheetType, string branchId, string dcBranchId, string itemId, string barCode)
+        {
+            Db.ClearParameters();
+            Db.AddStrP("SheetType", sheetType);
+            Db.AddStrP("BranchId", branchId);
+            Db.AddStrP("DestBranchId", dcBranchId);
+            Db.AddStrP("ItemId", itemId);
+            Db.AddStrP("Barcode", barCode);
+            Db.AddStrPOut("ReturnActualPrice");
+            Db.ExecByOracle("Dm_Pr_Get_Item_DeliveryPrice");
+            double price = BaseUtil.VarToFloat(Db.GetOutPValue("ReturnActualPrice"));
+            Db.ClearParameters();
+            return price;
+        }
 
         /// <summary>ShopService/ShopWCFService.cs:445 in GetItemPicEntityList</summary>
-        public static DataSet GetItemPic(int flowId, out int maxFlowId) { throw NotInBuild("GetItemPic"); }
+        public static DataSet GetItemPic(int flowId, out int maxFlowId) { return GetFlowData("WCF_Pr_Get_ItemPic", flowId, out maxFlowId); }
 
         /// <summary>ShopService/ShopWCFService.5.cs:433 in GetItemPurchasePrice</summary>
-        public static double GetItemPurchasePrice(string sheetType, string supplierId, string branchId, string itemId, string barCode) { throw NotInBuild("GetItemPurchasePrice"); }
+        /// <remarks>进价: the supplier's (ItemSup), else the package's, else the item's, as ItemDao.GetPurchasePrice.</remarks>
+        public static double GetItemPurchasePrice(string sheetType, string supplierId, string branchId, string itemId, string barCode)
+        {
+            Db.ClearParameters();
+            Db.AddStrP("ItemId", itemId);
+            Db.AddStrP("Barcode", barCode);
+            Db.AddStrP("SupplierId", supplierId);
+            double price = BaseUtil.VarToFloat(Db.GetScalar(@"select isnull((select top 1 PurchasePrice from ItemSup where ItemId=@ItemId and SupplierId=@SupplierId),
+                isnull((select top 1 PurchasePrice from ItemBarcodeUnit where ItemId=@ItemId and Barcode=@Barcode),(select PurchasePrice from Item where Id=@ItemId)))"));
+            Db.ClearParameters();
+            return price;
+        }
 
         /// <summary>ShopService/ShopWCFService.5.cs:411 in GetItemSalesPrice</summary>
         public static double GetItemSalesPrice(string sheetType, string customerId, string branchId, string itemId, string barCode) { throw NotInBuild("GetItemSalesPrice"); }
 
         /// <summary>ShopService/ShopWCFService.cs:320 in GetItemSupEntityList</summary>
-        public static DataSet GetItemSup(int flowId, out int maxFlowId) { throw NotInBuild("GetItemSup"); }
+        public static DataSet GetItemSup(int flowId, out int maxFlowId) { return GetFlowData("WCF_Pr_Get_ItemSup", flowId, out maxFlowId); }
 
         /// <summary>OnMobine/MobileService.cs:190 in GetLatelyDate</summary>
         public static DataTable GetLatelyDate(string operId) { throw NotInBuild("GetLatelyDate"); }
@@ -307,10 +511,23 @@ namespace MireLio.BLL.Shop
         public static Stream GetllBalanceDate(string ls_now, string ls_LastBalanceDatetime, string BranchNo) { throw NotInBuild("GetllBalanceDate"); }
 
         /// <summary>ShopService/ShopWCFService.svc.cs:551 in GetNoneMatterCardBranchVip</summary>
-        public static DataSet GetNoneMatterCardBranchVip(int flowId, out int maxFlowId) { throw NotInBuild("GetNoneMatterCardBranchVip"); }
+        public static DataSet GetNoneMatterCardBranchVip(int flowId, out int maxFlowId) { return GetFlowData("WCF_Pr_Get_NoneMatterCardBranchVip", flowId, out maxFlowId); }
 
         /// <summary>ShopService/ShopWCFService.5.cs:982 in GetNoStockFlag</summary>
-        public static bool GetNoStockFlag(string BranchId, string ItemId, double ActualQty) { throw NotInBuild("GetNoStockFlag"); }
+        /// <remarks>即时库存不足 through ma_pr_GetNoStockFlag, as MiscBiz.GetNoStockFlag (item and quantity as 商品编码_数量).</remarks>
+        public static bool GetNoStockFlag(string BranchId, string ItemId, double ActualQty)
+        {
+            Db.ClearParameters();
+            Db.AddStrP("WareHouseId", BranchId);
+            Db.AddStrP("ItemId", ItemId);
+            Db.AddStrP("itemIdAndQty", ItemId + "_" + ActualQty);
+            Db.AddIntPOut("NoStockFlag");
+            Db.AddStrPOut("Msg");
+            Db.ExecByOracle("ma_pr_GetNoStockFlag");
+            int flag = BaseUtil.VarToInt(Db.GetOutPValue("NoStockFlag"));
+            Db.ClearParameters();
+            return flag == 1;
+        }
 
         /// <summary>ShopService/ShopWCFService.6.cs:536 in GetObnoRioAIItem</summary>
         public static DataTable GetObnoRioAIItem(string branchId) { throw NotInBuild("GetObnoRioAIItem"); }
@@ -319,16 +536,16 @@ namespace MireLio.BLL.Shop
         public static void GetOnLineCount(string BranchId, string OperDate, ref int orderCount, ref int returnOrderCount) { throw NotInBuild("GetOnLineCount"); }
 
         /// <summary>ShopService/ShopWCFService.cs:468 in GetOperatorEntityList</summary>
-        public static DataSet GetOperator(int flowId, out int maxFlowId, string branchId) { throw NotInBuild("GetOperator"); }
+        public static DataSet GetOperator(int flowId, out int maxFlowId, string branchId) { return GetFlowData("WCF_Pr_Get_Operator", flowId, out maxFlowId, branchId); }
 
         /// <summary>ShopService/ShopWCFService.2.cs:281 in GetOverAlllimitEntityList</summary>
-        public static DataSet GetOverAlllimit(int flowId, out int maxFlowId) { throw NotInBuild("GetOverAlllimit"); }
+        public static DataSet GetOverAlllimit(int flowId, out int maxFlowId) { return GetFlowData("WCF_Pr_Get_OverAlllimit", flowId, out maxFlowId); }
 
         /// <summary>ShopService/ShopWCFService.svc.cs:274 in GetOverAlllimitFlag</summary>
         public static bool GetOverAlllimitFlag(string LastDateTime) { throw NotInBuild("GetOverAlllimitFlag"); }
 
         /// <summary>ShopService/ShopWCFService.cs:492 in GetPaymentEntityList</summary>
-        public static DataSet GetPayment(int flowId, out int maxFlowId) { throw NotInBuild("GetPayment"); }
+        public static DataSet GetPayment(int flowId, out int maxFlowId) { return GetFlowData("WCF_Pr_Get_Payment", flowId, out maxFlowId); }
 
         /// <summary>ShopService/ShopWCFService.3.cs:248 in GetPosBranchAndDeliveryStock</summary>
         public static double GetPosBranchAndDeliveryStock(String ItemId, String BranchId, ref double DeliveryQty) { throw NotInBuild("GetPosBranchAndDeliveryStock"); }
@@ -337,10 +554,24 @@ namespace MireLio.BLL.Shop
         public static SysSettingEntity GetPosFlow(string branchId, string posId) { throw NotInBuild("GetPosFlow"); }
 
         /// <summary>ShopService/ShopWCFService.3.cs:470 in GetPosIdByBranchIdAndMac</summary>
-        public static string GetPosIdByBranchIdAndMac(string BranchId, string LoginIp) { throw NotInBuild("GetPosIdByBranchIdAndMac"); }
+        /// <remarks>The same look-up as SearchPos: the till's POS号 by branch and machine address.</remarks>
+        public static string GetPosIdByBranchIdAndMac(string BranchId, string LoginIp)
+        {
+            return SearchPos(BranchId, LoginIp);
+        }
 
         /// <summary>ShopService/ShopWCFService.5.cs:1032 in GetPosPayMentList</summary>
-        public static List<string> GetPosPayMentList() { throw NotInBuild("GetPosPayMentList"); }
+        /// <remarks>要传给POS的支付方式: the ids of the payments marked for the POS (Payment.PosFlag).</remarks>
+        public static List<string> GetPosPayMentList()
+        {
+            Db.ClearParameters();
+            List<string> ids = new List<string>();
+            foreach (DataRow row in Db.GetTable("select Id from Payment where PosFlag='1' order by Id").Rows)
+            {
+                ids.Add(BaseUtil.VarToStr(row["Id"]).Trim());
+            }
+            return ids;
+        }
 
         /// <summary>ShopService/ShopWCFService.6.cs:156 in GetPosTransInfo</summary>
         public static string GetPosTransInfo() { throw NotInBuild("GetPosTransInfo"); }
@@ -358,7 +589,21 @@ namespace MireLio.BLL.Shop
         public static string GetPwdStr(string operId) { throw NotInBuild("GetPwdStr"); }
 
         /// <summary>ShopService/ShopWCFService.6.cs:479 in GetRechargeLimitSummary</summary>
-        public static DataSet GetRechargeLimitSummary(string vipId, bool isSelectAll) { throw NotInBuild("GetRechargeLimitSummary"); }
+        /// <remarks>
+        /// 会员充值限额: the member's RechargeLimitSummaryFlow rows (all, or only those with an amount
+        /// left), then the item limits of their schemes (RechargeAmountLimit), the two tables the service
+        /// joins by RechargeSchemeId.
+        /// </remarks>
+        public static DataSet GetRechargeLimitSummary(string vipId, bool isSelectAll)
+        {
+            Db.ClearParameters();
+            Db.AddStrP("VipId", vipId);
+            string summary = "select * from RechargeLimitSummaryFlow where VipId=@VipId" + (isSelectAll ? "" : " and UsableAmount>0");
+            DataSet ds = Db.GetDateSetByText(summary + " order by OperDate;"
+                + " select FlowId,RechargeSchemeId,KeyType,KeyTypeName,KeyValue,KeyValueBarcode from RechargeAmountLimit where RechargeSchemeId in (select RechargeSchemeId from (" + summary + ") s)");
+            Db.ClearParameters();
+            return ds;
+        }
 
         /// <summary>ShopService/ShopWCFService.6.cs:454 in GetRechargeStagingLimitFlow</summary>
         public static DataSet GetRechargeStagingLimitFlow(string vipId) { throw NotInBuild("GetRechargeStagingLimitFlow"); }
@@ -376,16 +621,44 @@ namespace MireLio.BLL.Shop
         public static DataTable GetRetailByDeposit(string SheetId) { throw NotInBuild("GetRetailByDeposit"); }
 
         /// <summary>ShopService/ShopWCFService.5.cs:762 in GetRetailItemTableBySheet</summary>
-        public static DataSet GetRetailItemTableBySheet(string SheetId) { throw NotInBuild("GetRetailItemTableBySheet"); }
+        /// <remarks>零售单明细 with the item's (or package's) name, as RetailDao.GetRetailItemTableBySheet on the POS.</remarks>
+        public static DataSet GetRetailItemTableBySheet(string SheetId)
+        {
+            Db.ClearParameters();
+            Db.AddStrP("SheetId", SheetId);
+            DataSet ds = Db.GetDateSetByText(@"select a.*,case when rtrim(u.BarcodeName) is null then b.Name
+                    when rtrim(u.BarcodeName)='' then b.Name+'('+c.Name+')' else u.BarcodeName end as ItemName,isnull(b.PosPrintFlag,'0') as PosPrintFlag
+                from RetailEntry a left join Item b on a.ItemId=b.Id
+                left join ItemBarcodeUnit u on a.ItemId=u.ItemId and a.Barcode=u.Barcode left join Unit c on u.UnitId=c.Id
+                where a.SheetId=@SheetId order by a.Sequence");
+            Db.ClearParameters();
+            return ds;
+        }
 
         /// <summary>ShopService/ShopWCFService.5.cs:1203 in GetRetailPayListById</summary>
-        public static DataSet GetRetailPayListById(string id) { throw NotInBuild("GetRetailPayListById"); }
+        /// <remarks>零售单付款明细 (RetailPay of the sheet).</remarks>
+        public static DataSet GetRetailPayListById(string id)
+        {
+            Db.ClearParameters();
+            Db.AddStrP("SheetId", id);
+            DataSet ds = Db.GetDateSetByText("select * from RetailPay where SheetId=@SheetId order by Sequence");
+            Db.ClearParameters();
+            return ds;
+        }
 
         /// <summary>ShopService/ShopWCFService.6.cs:214 in GetRetailSheetNo</summary>
         public static DataSet GetRetailSheetNo(string leftsheetNo, DateTime operDate) { throw NotInBuild("GetRetailSheetNo"); }
 
         /// <summary>ShopService/ShopWCFService.5.cs:778 in GetRetailTableBySheet</summary>
-        public static DataSet GetRetailTableBySheet(string SheetId) { throw NotInBuild("GetRetailTableBySheet"); }
+        /// <remarks>零售单表头 with the operator's name, as RetailDao.GetRetailTableBySheet on the POS.</remarks>
+        public static DataSet GetRetailTableBySheet(string SheetId)
+        {
+            Db.ClearParameters();
+            Db.AddStrP("SheetId", SheetId);
+            DataSet ds = Db.GetDateSetByText("select a.*,b.Name as OperName from Retail a left join Operator b on a.OperId=b.Id where a.Id=@SheetId");
+            Db.ClearParameters();
+            return ds;
+        }
 
         /// <summary>ShopService/ShopWCFService.5.cs:169 in GetReturnReason</summary>
         public static DataTable GetReturnReason(string ReasonStr) { throw NotInBuild("GetReturnReason"); }
@@ -408,34 +681,78 @@ namespace MireLio.BLL.Shop
         }
 
         /// <summary>ShopService/ShopWCFService.4.cs:326 in GetSheetNo</summary>
-        public static void GetSheetNo(string sheetType, string OperBranchId, out string result) { throw NotInBuild("GetSheetNo"); }
+        /// <remarks>新单号 through sys_pr_get_sheetno, as MiscBiz.GetSheetNo.</remarks>
+        public static void GetSheetNo(string sheetType, string OperBranchId, out string result)
+        {
+            Db.ClearParameters();
+            Db.AddStrP("SheetType", sheetType);
+            Db.AddStrP("OperBranchId", OperBranchId);
+            Db.AddStrPOut("SheetNo");
+            Db.ExecByOracle("sys_pr_get_sheetno");
+            result = BaseUtil.VarToStr(Db.GetOutPValue("SheetNo"));
+            Db.ClearParameters();
+        }
 
         /// <summary>ShopService/ShopWCFService.5.cs:974 in GetSumAliedShopAdvReceiptAmt</summary>
         public static double GetSumAliedShopAdvReceiptAmt(string BranchId, string DCBranchId) { throw NotInBuild("GetSumAliedShopAdvReceiptAmt"); }
 
         /// <summary>ShopService/ShopWCFService.cs:369 in GetSupplierEntityList</summary>
-        public static DataSet GetSupplier(int flowId, out int maxFlowId) { throw NotInBuild("GetSupplier"); }
+        public static DataSet GetSupplier(int flowId, out int maxFlowId) { return GetFlowData("WCF_Pr_Get_Supplier", flowId, out maxFlowId); }
 
         /// <summary>ShopService/ShopWCFService.4.cs:1056 in GetSupplier</summary>
-        public static DataTable GetSupplier(string selectBranchId, string selectBranchName) { throw NotInBuild("GetSupplier"); }
+        /// <remarks>供应商 whose id starts with, and whose name holds, what was typed (GetSupplierResponse's selectSupplierId/Name).</remarks>
+        public static DataTable GetSupplier(string selectBranchId, string selectBranchName)
+        {
+            Db.ClearParameters();
+            Db.AddStrP("SupplierId", (selectBranchId ?? "") + "%");
+            Db.AddStrP("SupplierName", "%" + (selectBranchName ?? "") + "%");
+            DataTable dt = Db.GetTable("select Id,Name,SalesMan,Linkman,Tel,Mobile from Supplier where Id like @SupplierId and Name like @SupplierName order by Id");
+            Db.ClearParameters();
+            return dt;
+        }
 
         /// <summary>ShopService/ShopWCFService.5.cs:102 in GetSupplierSalesman</summary>
-        public static string GetSupplierSalesman(string supplierId) { throw NotInBuild("GetSupplierSalesman"); }
+        /// <remarks>供应商业务员 (Supplier.SalesMan).</remarks>
+        public static string GetSupplierSalesman(string supplierId)
+        {
+            Db.ClearParameters();
+            Db.AddStrP("Id", supplierId);
+            string salesMan = BaseUtil.VarToStr(Db.GetScalar("select SalesMan from Supplier where Id=@Id"));
+            Db.ClearParameters();
+            return salesMan;
+        }
 
         /// <summary>ShopService/ShopWCFService.2.cs:199 in GetSysHotKeyConfigEntityList</summary>
-        public static List<SysHotKeyConfigEntity> GetSysHotKeyConfigEntityList() { throw NotInBuild("GetSysHotKeyConfigEntityList"); }
+        /// <remarks>POS快捷键设置 (SysHotKeyConfig).</remarks>
+        public static List<SysHotKeyConfigEntity> GetSysHotKeyConfigEntityList()
+        {
+            Db.ClearParameters();
+            List<SysHotKeyConfigEntity> list = new List<SysHotKeyConfigEntity>();
+            foreach (DataRow row in Db.GetTable("select FuncId,FuncName,KeyCode,KeyName,FuncDesc from SysHotKeyConfig order by FuncId").Rows)
+            {
+                list.Add(new SysHotKeyConfigEntity
+                {
+                    FuncId = BaseUtil.VarToInt(row["FuncId"]),
+                    FuncName = BaseUtil.VarToStr(row["FuncName"]),
+                    KeyCode = row["KeyCode"] == DBNull.Value ? (int?)null : BaseUtil.VarToInt(row["KeyCode"]),
+                    KeyName = BaseUtil.VarToStr(row["KeyName"]),
+                    FuncDesc = BaseUtil.VarToStr(row["FuncDesc"])
+                });
+            }
+            return list;
+        }
 
         /// <summary>ShopService/ShopWCFService.2.cs:226 in GetSysMacAddrEntityList</summary>
-        public static DataSet GetSysMacAddr(int flowId, out int maxFlowId) { throw NotInBuild("GetSysMacAddr"); }
+        public static DataSet GetSysMacAddr(int flowId, out int maxFlowId) { return GetFlowData("WCF_Pr_Get_SysMacAddr", flowId, out maxFlowId); }
 
         /// <summary>ShopService/ShopWCFService.2.cs:254 in GetPOSTemplateEntityList</summary>
-        public static DataSet GetSysPOSTemplate(int flowId, out int maxFlowId) { throw NotInBuild("GetSysPOSTemplate"); }
+        public static DataSet GetSysPOSTemplate(int flowId, out int maxFlowId) { return GetFlowData("WCF_Pr_Get_SysPOSTemplate", flowId, out maxFlowId); }
 
         /// <summary>ShopService/ShopWCFService.5.cs:1137 in GetPOSTemplatePicEntityList</summary>
-        public static DataSet GetSysPOSTemplatePic(int flowId, out int maxFlowId) { throw NotInBuild("GetSysPOSTemplatePic"); }
+        public static DataSet GetSysPOSTemplatePic(int flowId, out int maxFlowId) { return GetFlowData("WCF_Pr_Get_SysPOSTemplatePic", flowId, out maxFlowId); }
 
         /// <summary>ShopService/ShopWCFService.cs:516 in GetSysSettingEntityList</summary>
-        public static DataSet GetSysSetting(int flowId, out int maxFlowId) { throw NotInBuild("GetSysSetting"); }
+        public static DataSet GetSysSetting(int flowId, out int maxFlowId) { return GetFlowData("WCF_Pr_Get_SysSetting", flowId, out maxFlowId); }
 
         /// <summary>
         /// 获取软件授权信息: refused, the authorisation data is not read in this build
@@ -451,19 +768,37 @@ namespace MireLio.BLL.Shop
         public static DataTable GetTableBySql(Dictionary<string, string> searchParam) { throw NotInBuild("GetTableBySql"); }
 
         /// <summary>ShopService/ShopWCFService.5.cs:1188 in GetTkRetailPayListById</summary>
-        public static DataSet GetTkRetailPayListById(string id) { throw NotInBuild("GetTkRetailPayListById"); }
+        /// <remarks>退货单的付款明细: RetailPay of the sheets returning sheet id, as RetailDao.GetTkRetailPayListById.</remarks>
+        public static DataSet GetTkRetailPayListById(string id)
+        {
+            Db.ClearParameters();
+            Db.AddStrP("VoucherId", id);
+            DataSet ds = Db.GetDateSetByText("select * from RetailPay where SheetId in (select Id from Retail where VoucherId=@VoucherId)");
+            Db.ClearParameters();
+            return ds;
+        }
 
         /// <summary>ShopService/ShopWCFService.4.cs:1039 in GetTransferBranch</summary>
-        public static DataTable GetTransferBranch(string BranchId, string SelectBranchId, string SelectBranchName) { throw NotInBuild("GetTransferBranch"); }
+        /// <remarks>调拨门店: the other branches whose id starts with, and whose name holds, what was typed.</remarks>
+        public static DataTable GetTransferBranch(string BranchId, string SelectBranchId, string SelectBranchName)
+        {
+            Db.ClearParameters();
+            Db.AddStrP("BranchId", BranchId);
+            Db.AddStrP("SelectBranchId", (SelectBranchId ?? "") + "%");
+            Db.AddStrP("SelectBranchName", "%" + (SelectBranchName ?? "") + "%");
+            DataTable dt = Db.GetTable("select Id,Name from Branch where Id<>@BranchId and Id like @SelectBranchId and Name like @SelectBranchName order by Id");
+            Db.ClearParameters();
+            return dt;
+        }
 
         /// <summary>ShopService/ShopWCFService.cs:542 in GetUnitEntityList</summary>
-        public static DataSet GetUnit(int flowId, out int maxFlowId) { throw NotInBuild("GetUnit"); }
+        public static DataSet GetUnit(int flowId, out int maxFlowId) { return GetFlowData("WCF_Pr_Get_Unit", flowId, out maxFlowId); }
 
         /// <summary>ShopService/ShopWCFService.5.cs:1002 in GetUserClassInfo</summary>
         public static DataSet GetUserClassInfo(string BranchId, string StorageId, string DutyTime, string OperId) { throw NotInBuild("GetUserClassInfo"); }
 
         /// <summary>ShopService/ShopWCFService.cs:566 in GetVipEntityList</summary>
-        public static DataSet GetVip(int flowId, out int maxFlowId) { throw NotInBuild("GetVip"); }
+        public static DataSet GetVip(int flowId, out int maxFlowId) { return GetFlowData("WCF_Pr_Get_Vip", flowId, out maxFlowId); }
 
         /// <summary>
         /// 获取加密后的会员卡余额 (as VipDao.GetVipBalance)
@@ -478,40 +813,114 @@ namespace MireLio.BLL.Shop
         }
 
         /// <summary>ShopService/ShopWCFService.3.cs:319 in GetVipBaseInfo</summary>
-        public static DataSet GetVipBaseInfo(string VipId) { throw NotInBuild("GetVipBaseInfo"); }
+        /// <remarks>会员资料 by card number, as a set (the service reads its first table).</remarks>
+        public static DataSet GetVipBaseInfo(string VipId)
+        {
+            DataSet ds = new DataSet();
+            ds.Tables.Add(GetVipRows("a.Id=@Key", VipId));
+            return ds;
+        }
 
         /// <summary>ShopService/ShopWCFService.4.cs:103 in GetVipBaseIntegralEntityList</summary>
-        public static DataSet GetVipBaseIntegralEntityList(int flowId, out int maxFlowId) { throw NotInBuild("GetVipBaseIntegralEntityList"); }
+        public static DataSet GetVipBaseIntegralEntityList(int flowId, out int maxFlowId) { return GetFlowData("WCF_Pr_Get_VipBaseIntegral", flowId, out maxFlowId); }
 
         /// <summary>ShopService/ShopWCFService.4.cs:835 in GetVipByInputStr</summary>
         public static DataTable GetVipByInputStr(string key, bool isIdentity, bool isNotByName, string Retail_Vip_ReaderCardFlag, string arg) { throw NotInBuild("GetVipByInputStr"); }
 
         /// <summary>ShopService/ShopWCFService.svc.cs:478 in GetEntityListMaxFlowIds</summary>
-        public static DataTable GetVipCashFlow(string BeginDate, string EndDate, string operId, string VipId) { throw NotInBuild("GetVipCashFlow"); }
+        /// <remarks>会员交易流水 of one card between two dates, in VipCashFlowEntity's columns.</remarks>
+        public static DataTable GetVipCashFlow(string BeginDate, string EndDate, string operId, string VipId)
+        {
+            Db.ClearParameters();
+            Db.AddStrP("VipId", VipId);
+            Db.AddDateP("BeginDate", BaseUtil.VarToDate(BeginDate).Date);
+            Db.AddDateP("EndDate", BaseUtil.VarToDate(EndDate).Date.AddDays(1));
+            DataTable dt = Db.GetTable(@"select a.FlowId,a.VipId,a.AcqtualAmt,a.PayAmt,a.BalanceAmt,a.PresentAmt,a.Type,a.OperId,a.OperDate,a.BranchId,b.Name as BranchName,
+                a.Memo,a.SheetId,a.ItemId,a.UseCounter,a.SalesMan,a.DutyTime,a.RemainCounter,a.PayFlag
+                from VipCashFlow a left join Branch b on b.Id=a.BranchId
+                where a.VipId=@VipId and a.OperDate>=@BeginDate and a.OperDate<@EndDate order by a.OperDate");
+            Db.ClearParameters();
+            return dt;
+        }
 
         /// <summary>ShopService/ShopWCFService.svc.cs:628 in GetVipChangeFlow</summary>
-        public static DataTable GetVipChangeFlow(string VipId, string BeginDate, string EndDate, string BranchId, string OperId) { throw NotInBuild("GetVipChangeFlow"); }
+        /// <remarks>会员卡变动流水 (VipChangeFlow, as VipDao.InseretVipChangeFlow writes it) between two days, of one branch when given.</remarks>
+        public static DataTable GetVipChangeFlow(string VipId, string BeginDate, string EndDate, string BranchId, string OperId)
+        {
+            Db.ClearParameters();
+            Db.AddStrP("VipId", VipId);
+            Db.AddStrP("BranchId", BranchId ?? "");
+            Db.AddDateP("BeginDate", BaseUtil.VarToDate(BeginDate).Date);
+            Db.AddDateP("EndDate", BaseUtil.VarToDate(EndDate).Date.AddDays(1));
+            DataTable dt = Db.GetTable(@"select a.VipId,a.VipClsId,c.Name as VipClsName,a.Status,a.Type,a.OperId,o.Name as OperName,a.OperDate,a.BranchId,b.Name as BranchName,a.Memo
+                from VipChangeFlow a left join Branch b on b.Id=a.BranchId left join VipCls c on c.Id=a.VipClsId left join Operator o on o.Id=a.OperId
+                where a.VipId=@VipId and a.OperDate>=@BeginDate and a.OperDate<@EndDate and (@BranchId='' or a.BranchId=@BranchId) order by a.OperDate");
+            Db.ClearParameters();
+            return dt;
+        }
 
         /// <summary>ShopService/ShopWCFService.cs:614 in GetVipClsEntityList</summary>
-        public static DataSet GetVipCls(int flowId, out int maxFlowId) { throw NotInBuild("GetVipCls"); }
+        public static DataSet GetVipCls(int flowId, out int maxFlowId) { return GetFlowData("WCF_Pr_Get_VipCls", flowId, out maxFlowId); }
 
         /// <summary>ShopService/ShopWCFService.svc.cs:1021 in GetVipClsBranchGrantEntityList</summary>
-        public static DataSet GetVipClsBranchGrant(int flowId, out int maxFlowId) { throw NotInBuild("GetVipClsBranchGrant"); }
+        public static DataSet GetVipClsBranchGrant(int flowId, out int maxFlowId) { return GetFlowData("WCF_Pr_Get_VipClsBranchGrant", flowId, out maxFlowId); }
 
         /// <summary>ShopService/ShopWCFService.5.cs:752 in GetVipClsCardFlagName</summary>
-        public static string GetVipClsCardFlagName(string vipClsCardFlag) { throw NotInBuild("GetVipClsCardFlagName"); }
+        /// <remarks>卡类型名称 from the VipClsCardFlag dictionary (DictTable, as VipDao.GetVipCardInfo reads it).</remarks>
+        public static string GetVipClsCardFlagName(string vipClsCardFlag)
+        {
+            Db.ClearParameters();
+            Db.AddStrP("OptionId", vipClsCardFlag);
+            string name = BaseUtil.VarToStr(Db.GetScalar("select OptionName from DictTable where DictType='VipClsCardFlag' and OptionId=@OptionId"));
+            Db.ClearParameters();
+            return name;
+        }
 
         /// <summary>ShopService/ShopWCFService.cs:618 in GetVipClsEntityList</summary>
-        public static DataSet GetVipClsDiscountEntity(string VipClsId) { throw NotInBuild("GetVipClsDiscountEntity"); }
+        /// <remarks>会员类别的类别/品牌折扣 (VipClsDiscount).</remarks>
+        public static DataSet GetVipClsDiscountEntity(string VipClsId)
+        {
+            Db.ClearParameters();
+            Db.AddStrP("VipClsId", VipClsId);
+            DataSet ds = Db.GetDateSetByText("select FlowId,VipClsId,ClsOrBrandId,Discount,ClsBrandType from VipClsDiscount where VipClsId=@VipClsId");
+            Db.ClearParameters();
+            return ds;
+        }
 
         /// <summary>ShopService/ShopWCFService.4.cs:59 in GetVipClsItemClsGrantEntityList</summary>
-        public static DataSet GetVipClsItemClsGrant(int flowId, out int maxFlowId) { throw NotInBuild("GetVipClsItemClsGrant"); }
+        public static DataSet GetVipClsItemClsGrant(int flowId, out int maxFlowId) { return GetFlowData("WCF_Pr_Get_VipClsItemClsGrant", flowId, out maxFlowId); }
 
         /// <summary>ShopService/ShopWCFService.svc.cs:466 in GetEntityListMaxFlowIds</summary>
-        public static DataTable GetVipConsumeDetailEntity(string VipId, string begindate, string EndDate, string BranchId, string OperId) { throw NotInBuild("GetVipConsumeDetailEntity"); }
+        /// <remarks>会员消费明细 (RetailEntityS's columns): the lines of the member's sheets between two days, of one branch when given.</remarks>
+        public static DataTable GetVipConsumeDetailEntity(string VipId, string begindate, string EndDate, string BranchId, string OperId)
+        {
+            Db.ClearParameters();
+            Db.AddStrP("VipId", VipId);
+            Db.AddStrP("BranchId", BranchId ?? "");
+            Db.AddDateP("BeginDate", BaseUtil.VarToDate(begindate).Date);
+            Db.AddDateP("EndDate", BaseUtil.VarToDate(EndDate).Date.AddDays(1));
+            DataTable dt = Db.GetTable(@"select b.Name as BranchName,r.VipId,r.Id as SheetId,r.OperDate,s.OptionName as SellWayName,e.ItemId,i.Name as ItemName,
+                    e.ActualQty,e.ActualPrice,e.SubAmt,o.Name as CashierName
+                from Retail r inner join RetailEntry e on e.SheetId=r.Id left join Item i on i.Id=e.ItemId left join Branch b on b.Id=r.BranchId
+                left join DictTable s on s.DictType='Sellway' and s.OptionId=r.SellWay left join Operator o on o.Id=r.OperId
+                where r.VipId=@VipId and r.OperDate>=@BeginDate and r.OperDate<@EndDate and (@BranchId='' or r.BranchId=@BranchId)
+                order by r.OperDate,e.Sequence");
+            Db.ClearParameters();
+            return dt;
+        }
 
         /// <summary>ShopService/ShopWCFService.svc.cs:524 in GetVipConsumeItem</summary>
-        public static DataTable GetVipConsumeItem(string VipId) { throw NotInBuild("GetVipConsumeItem"); }
+        /// <remarks>会员计次商品 with counts left (as VipDao.GetVipConsumeItemById reads them), in VipConsumeItemEntity's columns.</remarks>
+        public static DataTable GetVipConsumeItem(string VipId)
+        {
+            Db.ClearParameters();
+            Db.AddStrP("VipId", VipId);
+            DataTable dt = Db.GetTable(@"select a.VipId,a.ItemId,b.Name as ItemName,a.TotalCounter,a.UsedCounter,a.RemainCounter,
+                convert(char(10),a.BeginDate,120) as BeginDate,convert(char(10),a.EndDate,120) as EndDate
+                from VipConsumeItem a left join Item b on b.Id=a.ItemId where a.VipId=@VipId and a.RemainCounter>0");
+            Db.ClearParameters();
+            return dt;
+        }
 
         /// <summary>ShopService/ShopWCFService.svc.cs:700 in GetVipConsumeItemDaySum</summary>
         public static int GetVipConsumeItemDaySum(string VipId, string ItemId) { throw NotInBuild("GetVipConsumeItemDaySum"); }
@@ -520,7 +929,7 @@ namespace MireLio.BLL.Shop
         public static DataTable GetVipCostUserCount(string sheetNo, ref string errorStr) { throw NotInBuild("GetVipCostUserCount"); }
 
         /// <summary>ShopService/ShopWCFService.4.cs:81 in GetVipCreditBranchGrantEntityList</summary>
-        public static DataSet GetVipCreditBranchGrant(int flowId, out int maxFlowId) { throw NotInBuild("GetVipCreditBranchGrant"); }
+        public static DataSet GetVipCreditBranchGrant(int flowId, out int maxFlowId) { return GetFlowData("WCF_Pr_Get_VipCreditBranchGrant", flowId, out maxFlowId); }
 
         /// <summary>ShopService/ShopWCFService.5.cs:1027 in GetVipDayMonthRetailNum</summary>
         public static void GetVipDayMonthRetailNum(bool isGift, string ItemId, string Barcode, string VipId, string PromotionId, out double VipDayLimitNum, out double VipMonthLimitNum, out double VipBetweenLimitNum, out int LimitedTimes) { throw NotInBuild("GetVipDayMonthRetailNum"); }
@@ -529,37 +938,67 @@ namespace MireLio.BLL.Shop
         public static DataTable GetVipDepositFlow(string BranchId, string str, string dtStart, string dtEnd) { throw NotInBuild("GetVipDepositFlow"); }
 
         /// <summary>ShopService/ShopWCFService.cs:201 in GetVipGradientIntegralList</summary>
-        public static DataTable GetVipGradientIntegralList() { throw NotInBuild("GetVipGradientIntegralList"); }
+        /// <remarks>会员梯度积分 (VipGradientIntegral), lowest limit first.</remarks>
+        public static DataTable GetVipGradientIntegralList()
+        {
+            Db.ClearParameters();
+            return Db.GetTable("select FlowId,PointLimit,Point from VipGradientIntegral order by PointLimit");
+        }
 
         /// <summary>ShopService/ShopWCFService.4.cs:38 in GetVipGroupRelationEntityList</summary>
-        public static DataSet GetVipGroupRelation(int flowId, out int maxFlowId) { throw NotInBuild("GetVipGroupRelation"); }
+        public static DataSet GetVipGroupRelation(int flowId, out int maxFlowId) { return GetFlowData("WCF_Pr_Get_VipGroupRelation", flowId, out maxFlowId); }
 
         /// <summary>ShopService/ShopWCFService.3.cs:504 in GetVipInfoById</summary>
-        public static DataTable GetVipInfoById(string VipId) { throw NotInBuild("GetVipInfoById"); }
+        /// <remarks>会员资料 by card number, in VipMEntity's columns.</remarks>
+        public static DataTable GetVipInfoById(string VipId)
+        {
+            return GetVipRows("a.Id=@Key", VipId);
+        }
 
         /// <summary>ShopService/ShopWCFService.3.cs:532 in GetVipInfoByIdInBak</summary>
         public static DataTable GetVipInfoByIdInBak(string VipId) { throw NotInBuild("GetVipInfoByIdInBak"); }
 
         /// <summary>ShopService/ShopWCFService.3.cs:559 in GetVipInfoByMobile</summary>
-        public static DataTable GetVipInfoByMobile(string VipId) { throw NotInBuild("GetVipInfoByMobile"); }
+        /// <remarks>会员资料 by mobile number (the argument carries the number), in VipMEntity's columns.</remarks>
+        public static DataTable GetVipInfoByMobile(string VipId)
+        {
+            return GetVipRows("a.Mobile=@Key", VipId);
+        }
 
         /// <summary>ShopService/ShopWCFService.6.cs:512 in GetVipLimitCashFlow</summary>
-        public static DataSet GetVipLimitCashFlow(string retailId) { throw NotInBuild("GetVipLimitCashFlow"); }
+        /// <remarks>年度限额支付流水 of a sheet (VipLimitCashFlow, as InsertRetailPayInfo writes it).</remarks>
+        public static DataSet GetVipLimitCashFlow(string retailId)
+        {
+            Db.ClearParameters();
+            Db.AddStrP("SheetId", retailId);
+            DataSet ds = Db.GetDateSetByText(@"select FlowId,SheetId,RechargeLimitSummaryFlowId,VipId,PayAmount,LastLimitAmount,CashType,Memo
+                from VipLimitCashFlow where SheetId=@SheetId");
+            Db.ClearParameters();
+            return ds;
+        }
 
         /// <summary>ShopService/ShopWCFService.5.cs:1241 in GetVipList</summary>
         public static DataSet GetVipList(string where) { throw NotInBuild("GetVipList"); }
 
         /// <summary>ShopService/ShopWCFService.4.cs:148 in GetVipMultipleIntegralEntityList</summary>
-        public static DataSet GetVipMultipleIntegral(int flowId, out int maxFlowId) { throw NotInBuild("GetVipMultipleIntegral"); }
+        public static DataSet GetVipMultipleIntegral(int flowId, out int maxFlowId) { return GetFlowData("WCF_Pr_Get_VipMultipleIntegral", flowId, out maxFlowId); }
 
         /// <summary>ShopService/ShopWCFService.4.cs:858 in GetVipOldByInputStr</summary>
         public static DataTable GetVipOldByInputStr(string key) { throw NotInBuild("GetVipOldByInputStr"); }
 
         /// <summary>ShopService/ShopWCFService.cs:590 in GetVipPhotoEntityList</summary>
-        public static DataSet GetVipPhoto(int flowId, out int maxFlowId) { throw NotInBuild("GetVipPhoto"); }
+        public static DataSet GetVipPhoto(int flowId, out int maxFlowId) { return GetFlowData("WCF_Pr_Get_VipPhoto", flowId, out maxFlowId); }
 
         /// <summary>ShopService/ShopWCFService.svc.cs:394 in GetVipPhotoInfo</summary>
-        public static DataTable GetVipPhotoInfo(string VipId) { throw NotInBuild("GetVipPhotoInfo"); }
+        /// <remarks>会员照片 (VipPhoto), newest first.</remarks>
+        public static DataTable GetVipPhotoInfo(string VipId)
+        {
+            Db.ClearParameters();
+            Db.AddStrP("VipId", VipId);
+            DataTable dt = Db.GetTable("select FlowId,VipId,VipPhoto,Memo from VipPhoto where VipId=@VipId order by FlowId desc");
+            Db.ClearParameters();
+            return dt;
+        }
 
         /// <summary>ShopService/ShopWCFService.6.cs:116 in GetVipPointList</summary>
         public static DataSet GetVipPoint(string VipId, string BranchId) { throw NotInBuild("GetVipPoint"); }
@@ -568,7 +1007,7 @@ namespace MireLio.BLL.Shop
         public static string GetVipPointTip(string VipId, string BranchId) { throw NotInBuild("GetVipPointTip"); }
 
         /// <summary>ShopService/ShopWCFService.4.cs:126 in GetVipReferComSettingEntityList</summary>
-        public static DataSet GetVipReferComSettingEntityList(int flowId, out int maxFlowId) { throw NotInBuild("GetVipReferComSettingEntityList"); }
+        public static DataSet GetVipReferComSettingEntityList(int flowId, out int maxFlowId) { return GetFlowData("WCF_Pr_Get_VipReferComSetting", flowId, out maxFlowId); }
 
         /// <summary>ShopService/ShopWCFService.5.cs:988 in GetVipRetailIndentByStr</summary>
         public static DataTable GetVipRetailIndentByStr(string str, out string VipId) { throw NotInBuild("GetVipRetailIndentByStr"); }
@@ -594,7 +1033,16 @@ namespace MireLio.BLL.Shop
         public static DataSet GetWXReturnPayInfo(string sheetId) { throw NotInBuild("GetWXReturnPayInfo"); }
 
         /// <summary>ShopService/ShopWCFService.5.cs:1172 in GetZFBRetailEntry</summary>
-        public static DataSet GetZFBRetailEntry(string SheetId, string PayType) { throw NotInBuild("GetZFBRetailEntry"); }
+        /// <remarks>扫码支付明细 of a sheet and pay type, as RetailDao.GetZFBRetailEntry on the POS.</remarks>
+        public static DataSet GetZFBRetailEntry(string SheetId, string PayType)
+        {
+            Db.ClearParameters();
+            Db.AddStrP("SheetId", SheetId);
+            Db.AddStrP("PayType", PayType);
+            DataSet ds = Db.GetDateSetByText("select * from ZFBRetailEntry where SheetId=@SheetId and PayType=@PayType");
+            Db.ClearParameters();
+            return ds;
+        }
 
         /// <summary>ShopService/ShopWCFService.5.cs:880 in GiftUseById</summary>
         public static string GiftUseById(List<string> GiftList, string VipId, string retailSheetId) { throw NotInBuild("GiftUseById"); }
@@ -609,19 +1057,82 @@ namespace MireLio.BLL.Shop
         public static bool InsertCustSettle(SalesTicket salesTicket, List<ElleRio.Sheet.RetailPayEntity> listPay, ZFBRetailEntryEntity evtatixInfo) { throw NotInBuild("InsertCustSettle"); }
 
         /// <summary>ShopService/ShopWCFService.5.cs:1126 in InsertEvtatixRefundQuestionEntity</summary>
-        public static List<EvtatixRefundQuestionEntity> InsertEvtatixRefundQuestionEntity(List<EvtatixRefundQuestionEntity> list) { throw NotInBuild("InsertEvtatixRefundQuestionEntity"); }
+        /// <remarks>上传享钱退款异常 (the POS's EvtatixRefundQuestion rows); the saved ones come back.</remarks>
+        public static List<EvtatixRefundQuestionEntity> InsertEvtatixRefundQuestionEntity(List<EvtatixRefundQuestionEntity> list)
+        {
+            foreach (EvtatixRefundQuestionEntity q in list)
+            {
+                Db.ClearParameters();
+                Db.AddStrP("OnlineTradeNo", q.OnlineTradeNo);
+                Db.AddStrP("PayTime", q.PayTime);
+                Db.AddStrP("FundBills", q.FundBills);
+                Db.AddFloatP("PayAmt", q.PayAmt);
+                Db.Exec("insert into EvtatixRefundQuestion(OnlineTradeNo,PayTime,FundBills,PayAmt) values(@OnlineTradeNo,@PayTime,@FundBills,@PayAmt)");
+            }
+            Db.ClearParameters();
+            return list;
+        }
 
         /// <summary>ShopService/ShopWCFService.5.cs:1121 in InsertSysLogEntity</summary>
-        public static List<SysLogEntity> InsertSysLogEntity(List<SysLogEntity> list) { throw NotInBuild("InsertSysLogEntity"); }
+        /// <remarks>上传POS系统日志 into SysLog; the saved ones come back.</remarks>
+        public static List<SysLogEntity> InsertSysLogEntity(List<SysLogEntity> list)
+        {
+            foreach (SysLogEntity log in list)
+            {
+                Db.ClearParameters();
+                Db.AddStrP("BranchId", log.BranchId);
+                Db.AddStrP("LogType", log.LogType);
+                Db.AddStrP("OperId", log.OperId);
+                Db.AddStrP("OperDate", log.OperDate);
+                Db.AddStrP("FuncName", log.FuncName);
+                Db.AddStrP("Description", log.Description);
+                Db.Exec("insert into SysLog(BranchId,LogType,OperId,OperDate,FuncName,Description) values(@BranchId,@LogType,@OperId,@OperDate,@FuncName,@Description)");
+            }
+            Db.ClearParameters();
+            return list;
+        }
 
         /// <summary>ShopService/ShopWCFService.5.cs:737 in WcfInsertUserLog</summary>
-        public static bool InsertUserLog(Dictionary<string, string> data, string BranchId) { throw NotInBuild("InsertUserLog"); }
+        /// <remarks>
+        /// 上传用户日志 (UserLog) for the branch: the POS's row (funid, operid, operdate, loginfo, sum, Sole,
+        /// DutyTime as its UserLogDao writes them, names in any case). A row whose Sole is already there
+        /// is not written twice.
+        /// </remarks>
+        public static bool InsertUserLog(Dictionary<string, string> data, string BranchId)
+        {
+            Dictionary<string, string> row = new Dictionary<string, string>(data, StringComparer.OrdinalIgnoreCase);
+            Db.ClearParameters();
+            foreach (string column in new[] { "FunId", "OperId", "OperDate", "LogInfo", "Sum", "Sole", "DutyTime" })
+            {
+                string value;
+                Db.AddStrP(column, row.TryGetValue(column, out value) ? value : null);
+            }
+            Db.AddStrP("BranchId", BranchId);
+            Db.Exec(@"if not exists(select 1 from UserLog where sole=@Sole and isnull(@Sole,'')<>'')
+                insert into UserLog(FunId,operId,BranchId,operDate,sum,LogInfo,sole,DutyTime) values(@FunId,@OperId,@BranchId,@OperDate,@Sum,@LogInfo,@Sole,@DutyTime)");
+            Db.ClearParameters();
+            return true;
+        }
 
         /// <summary>ShopService/ShopWCFService.5.cs:720 in InsertVipCashFlowAndUpdateBalance</summary>
-        public static void InsertVipCashFlowAndUpdateBalance(VipCashFlowEntity vipCashFlow) { throw NotInBuild("InsertVipCashFlowAndUpdateBalance"); }
+        /// <remarks>ShopSheetServ.InsertVipCashFlowEntity writes the flow and brings the account up to date (Vip_Pr_VipCashFlowUpLoad).</remarks>
+        public static void InsertVipCashFlowAndUpdateBalance(VipCashFlowEntity vipCashFlow)
+        {
+            ShopSheetServ.InsertVipCashFlowEntity(new List<VipCashFlowEntity> { vipCashFlow });
+        }
 
         /// <summary>ShopService/ShopWCFService.svc.cs:407 in InsertVipPhotoInfo</summary>
-        public static bool InsertVipPhotoInfo(VipPhotoEntity VipId) { throw NotInBuild("InsertVipPhotoInfo"); }
+        /// <remarks>新增会员照片.</remarks>
+        public static bool InsertVipPhotoInfo(VipPhotoEntity VipId)
+        {
+            Db.ClearParameters();
+            Db.AddStrP("VipId", VipId.VipId);
+            Db.AddPBlob("VipPhoto", VipId.VipPhoto);
+            Db.AddStrP("Memo", VipId.Memo);
+            int rows = Db.Exec("insert into VipPhoto(VipId,VipPhoto,Memo) values(@VipId,@VipPhoto,@Memo)");
+            Db.ClearParameters();
+            return rows > 0;
+        }
 
         /// <summary>ShopService/ShopWCFService.5.cs:890 in IsCredit</summary>
         public static bool IsCredit(string vipId, string operId) { throw NotInBuild("IsCredit"); }
@@ -630,7 +1141,15 @@ namespace MireLio.BLL.Shop
         public static bool IsEffectiveBatch(string batchId) { throw NotInBuild("IsEffectiveBatch"); }
 
         /// <summary>APPService/APPWCFService.cs:78 in GetAPPXML</summary>
-        public static bool IsExistCustId(string custId) { throw NotInBuild("IsExistCustId"); }
+        /// <remarks>客户是否存在 (Customer).</remarks>
+        public static bool IsExistCustId(string custId)
+        {
+            Db.ClearParameters();
+            Db.AddStrP("Id", custId);
+            int count = BaseUtil.VarToInt(Db.GetScalar("select count(1) from Customer where Id=@Id"));
+            Db.ClearParameters();
+            return count > 0;
+        }
 
         /// <summary>
         /// 手机号是否已被其他会员使用 (as VipDao.IsExistMobile)
@@ -667,25 +1186,55 @@ namespace MireLio.BLL.Shop
         public static bool isUpdateBranchMac(string macAddr, string BranchId) { throw NotInBuild("isUpdateBranchMac"); }
 
         /// <summary>ShopService/ShopWCFService.svc.cs:494 in ChangeOperPwd</summary>
-        public static bool IsWeakPwd() { throw NotInBuild("IsWeakPwd"); }
+        /// <remarks>是否检查弱口令: SysSetting System_Oper_WeakPwdCheck is "1" (as the web login reads it).</remarks>
+        public static bool IsWeakPwd()
+        {
+            return SysSettingValue("System_Oper_WeakPwdCheck") == "1";
+        }
 
         /// <summary>ShopService/ShopWCFService.5.cs:1074 in ItemReceive</summary>
         public static bool ItemReceive(string BranchId, string POSStorageId, string OperId, Dictionary<string, double> dic) { throw NotInBuild("ItemReceive"); }
 
         /// <summary>PrintPriceTag/PrintPriceTagService.cs:71 in TestConn</summary>
-        public static string Login(string operId) { throw NotInBuild("Login"); }
+        /// <remarks>操作员的密码 (as stored; "" for an unknown operator): callers compare it with what was typed.</remarks>
+        public static string Login(string operId)
+        {
+            Db.ClearParameters();
+            Db.AddStrP("Id", operId);
+            string pwd = BaseUtil.VarToStr(Db.GetScalar("select Password from Operator where Id=@Id"));
+            Db.ClearParameters();
+            return pwd;
+        }
 
         /// <summary>ShopService/ShopWCFService.4.cs:199 in MacAddrIsApproving</summary>
         public static string MacAddrIsApproving(string localMacAddrList) { throw NotInBuild("MacAddrIsApproving"); }
 
         /// <summary>ShopService/ShopWCFService.svc.cs:244 in MakeLost</summary>
-        public static bool MakeLost(string vipId, string OperId, string BranchId, string Reason) { throw NotInBuild("MakeLost"); }
+        /// <remarks>挂失 through Vip_Pr_LostStatus, as VipMBiz.MakeLost does.</remarks>
+        public static bool MakeLost(string vipId, string OperId, string BranchId, string Reason)
+        {
+            return ExecVipStatusProc("Vip_Pr_LostStatus", vipId, OperId, BranchId, Reason);
+        }
 
         /// <summary>ShopService/ShopWCFService.svc.cs:239 in MergeVipCard</summary>
         public static int MergeVipCard(string MainVipId, string MainVipBalance, string ChildVipIds, string BranchId, string OperId, string DutyTime) { throw NotInBuild("MergeVipCard"); }
 
         /// <summary>ShopService/ShopWCFService.5.cs:904 in NowMaxGiftId</summary>
-        public static string NowMaxGiftId(string sysId, string posId, string nowDate) { throw NotInBuild("NowMaxGiftId"); }
+        /// <remarks>
+        /// 当前最大赠券号 of this till and day (ids "0"+sysId+nowDate+posId+..., 16 long for a one-character
+        /// POS号, 17 for two), as GiftTicketActivityEntryDAO.NowMaxGiftId on the POS.
+        /// </remarks>
+        public static string NowMaxGiftId(string sysId, string posId, string nowDate)
+        {
+            string sql = "select max(GiftTicketId) from GiftTicketActivityEntry where GiftTicketId like @GiftIdPrefix";
+            if (posId.Length == 1) sql += " and len(rtrim(GiftTicketId))=16";
+            if (posId.Length == 2) sql += " and len(rtrim(GiftTicketId))=17";
+            Db.ClearParameters();
+            Db.AddStrP("GiftIdPrefix", "0" + sysId + nowDate + posId + "%");
+            string max = BaseUtil.VarToStr(Db.GetScalar(sql));
+            Db.ClearParameters();
+            return max;
+        }
 
         /// <summary>ShopService/ShopWCFService.svc.cs:264 in OpenNoneMatterCard</summary>
         public static VipMEntity OpenNoneMatterCard(VipMEntity Vip, string PaidFlag, string operId, out double ReturnAmt, out double FinalAmt, out double ReturnIntegral, out double FinalIntegral, out string GiftTicketIds, out double VipReturnAmt, out double VipFinalAmt, out double VipReturnIntegral, out double VipFinalIntegral, out string VipGiftTicketIds) { throw NotInBuild("OpenNoneMatterCard"); }
@@ -697,7 +1246,22 @@ namespace MireLio.BLL.Shop
         public static Stream PriceTagDataType() { throw NotInBuild("PriceTagDataType"); }
 
         /// <summary>ShopService/ShopWCFService.svc.cs:388 in ReturnCard</summary>
-        public static bool ReturnCard(string vipId, double deposit, double balanceAmt, double returnPayAmt, double integral, double totalConsAmt, string operId, string operBranchId, string DutyTime) { throw NotInBuild("ReturnCard"); }
+        /// <remarks>退卡 through Vip_Pr_ReturnCard (the procedure of 022's VipReturnCard, same arguments; it takes no duty day).</remarks>
+        public static bool ReturnCard(string vipId, double deposit, double balanceAmt, double returnPayAmt, double integral, double totalConsAmt, string operId, string operBranchId, string DutyTime)
+        {
+            Db.ClearParameters();
+            Db.AddStrP("VipId", vipId);
+            Db.AddFloatP("Deposit", deposit);
+            Db.AddFloatP("BalanceAmt", balanceAmt);
+            Db.AddFloatP("ReturnPayAmt", returnPayAmt);
+            Db.AddFloatP("Integral", integral);
+            Db.AddFloatP("TotalConsAmt", totalConsAmt);
+            Db.AddStrP("OperId", operId);
+            Db.AddStrP("OperBranchId", operBranchId);
+            Db.ExecByOracle("Vip_Pr_ReturnCard");
+            Db.ClearParameters();
+            return true;
+        }
 
         /// <summary>ShopService/ShopWCFService.5.cs:1262 in ReturnVipConsumeItem</summary>
         public static bool ReturnVipConsumeItem(string VipId, string OperId, string OperBranchId, List<VipConsumeItemEntity> returnList) { throw NotInBuild("ReturnVipConsumeItem"); }
@@ -766,19 +1330,74 @@ namespace MireLio.BLL.Shop
         public static bool SaveNewItemApplyEntity(NewItemApplyEntity newItem, ref string errMsg) { throw NotInBuild("SaveNewItemApplyEntity"); }
 
         /// <summary>ShopService/ShopWCFService.3.cs:488 in SavePos</summary>
-        public static int SavePos(string BranchId, string POSId, string MachineName, string LoginIp, out string POSId2) { throw NotInBuild("SavePos"); }
+        /// <remarks>
+        /// 登记POS (SavePosResponse: 0 加载, 1 添加): a machine already registered in the branch keeps its
+        /// POS号 (0); a new one gets the POS号 asked for, or the next free one when another machine holds
+        /// it (1). POSId2 is the POS号 the till is to use.
+        /// </remarks>
+        public static int SavePos(string BranchId, string POSId, string MachineName, string LoginIp, out string POSId2)
+        {
+            POSId2 = SearchPos(BranchId, LoginIp);
+            if (POSId2 != "")
+            {
+                return 0;
+            }
+            Db.ClearParameters();
+            Db.AddStrP("BranchId", BranchId);
+            Db.AddStrP("POSId", POSId);
+            List<string> used = new List<string>();
+            foreach (DataRow row in Db.GetTable("select POSId from POS where BranchId=@BranchId").Rows)
+            {
+                used.Add(BaseUtil.VarToStr(row["POSId"]).Trim());
+            }
+            POSId2 = NextFreePosId(POSId, used);
+            Db.AddStrP("POSId", POSId2);
+            Db.AddStrP("MachineName", MachineName);
+            Db.AddStrP("LoginIP", LoginIp);
+            Db.Exec("insert into POS(BranchId,POSId,MachineName,LoginIP) values(@BranchId,@POSId,@MachineName,@LoginIP)");
+            Db.ClearParameters();
+            return 1;
+        }
 
         /// <summary>ShopService/ShopWCFService.5.cs:1320 in SearchOperatorByWeixinId</summary>
-        public static DataTable SearchOperatorByWeixinId(string WeixinId) { throw NotInBuild("SearchOperatorByWeixinId"); }
+        /// <remarks>按微信标识查营业员, in OperatorEntity's columns (as OperatorDAO.SearchByWeixinId on the POS).</remarks>
+        public static DataTable SearchOperatorByWeixinId(string WeixinId)
+        {
+            Db.ClearParameters();
+            Db.AddStrP("WeixinId", WeixinId);
+            DataTable dt = Db.GetTable(@"select Id as OperatorId,Name,Status,BranchId,Password,SuperGrantFlag,SubordinateGrantFlag,ParticularGrantFlag,CashierGrant,
+                DiscountRate,RequireValidateMacAddr,RoleId,DiscountAmt,SheetDiscountAmtRate,DiscountAmtFlag,CashierFlag,SalesmanFlag,Mobile as mobile,EvtatixReturnPwd,
+                WeixinId,WeixinPhoto,PurchasePriceFlag,HideCostPriceFlag,HideDeliveryPriceFlag,HideSalesPriceFlag from Operator where WeixinId=@WeixinId");
+            Db.ClearParameters();
+            return dt;
+        }
 
         /// <summary>ShopService/ShopWCFService.3.cs:455 in SearchPos</summary>
-        public static String SearchPos(string BranchId, string LoginIp) { throw NotInBuild("SearchPos"); }
+        /// <remarks>POS号 registered for this branch and machine address (POS.LoginIP), "" when none.</remarks>
+        public static String SearchPos(string BranchId, string LoginIp)
+        {
+            Db.ClearParameters();
+            Db.AddStrP("BranchId", BranchId);
+            Db.AddStrP("LoginIP", LoginIp);
+            string posId = BaseUtil.VarToStr(Db.GetScalar("select top 1 POSId from POS where BranchId=@BranchId and LoginIP=@LoginIP order by FlowId"));
+            Db.ClearParameters();
+            return posId;
+        }
 
         /// <summary>ShopService/ShopWCFService.5.cs:795 in WcfSearchReturnRetail</summary>
         public static DataSet SearchReturnRetail(string RetailId, string StorageId) { throw NotInBuild("SearchReturnRetail"); }
 
         /// <summary>ShopService/ShopWCFService.4.cs:171 in SelectOperId</summary>
-        public static string SelectOperId(string OperId, string Password) { throw NotInBuild("SelectOperId"); }
+        /// <remarks>收银员验证: the operator's id when id and password match, else "".</remarks>
+        public static string SelectOperId(string OperId, string Password)
+        {
+            Db.ClearParameters();
+            Db.AddStrP("Id", OperId);
+            Db.AddStrP("Password", Password);
+            string id = BaseUtil.VarToStr(Db.GetScalar("select Id from Operator where Id=@Id and Password=@Password"));
+            Db.ClearParameters();
+            return id;
+        }
 
         /// <summary>ShopService/ShopWCFService.4.cs:412 in SelectRetailIndent</summary>
         public static DataTable SelectRetailIndent(string O2OId, string BranchIds) { throw NotInBuild("SelectRetailIndent"); }
@@ -790,7 +1409,11 @@ namespace MireLio.BLL.Shop
         public static int SendAuthCode(string OperId, string VipId, string VerCode, string BranchName, string MessageType, string OperateTypeName) { throw NotInBuild("SendAuthCode"); }
 
         /// <summary>ShopService/ShopWCFService.5.cs:1012 in ServerMultiVersion_Type</summary>
-        public static string ServerMultiVersion_Type() { throw NotInBuild("ServerMultiVersion_Type"); }
+        /// <remarks>服务器账套版本标识: SysSetting System_MultiVersion_Ident (as ShopSheetServ.GetSqlMultiVersionService).</remarks>
+        public static string ServerMultiVersion_Type()
+        {
+            return SysSettingValue("System_MultiVersion_Ident");
+        }
 
         /// <summary>OnMobine/MobileService.cs:178 in SetItemClsLevels</summary>
         public static void SetItemClsLevels(string Levels) { throw NotInBuild("SetItemClsLevels"); }
@@ -829,22 +1452,55 @@ namespace MireLio.BLL.Shop
         public static bool updatePayment(string Ids) { throw NotInBuild("updatePayment"); }
 
         /// <summary>OnMobine/MobileService.cs:151 in UpdatePwd</summary>
-        public static int UpdatePwd(string operId, string OldPwd, string NewPwd) { throw NotInBuild("UpdatePwd"); }
+        /// <remarks>修改密码 only when the old one matches: the rows changed (0 for a wrong password).</remarks>
+        public static int UpdatePwd(string operId, string OldPwd, string NewPwd)
+        {
+            Db.ClearParameters();
+            Db.AddStrP("Id", operId);
+            Db.AddStrP("OldPwd", OldPwd);
+            Db.AddStrP("NewPwd", NewPwd);
+            int rows = Db.Exec("update Operator set Password=@NewPwd where Id=@Id and Password=@OldPwd");
+            Db.ClearParameters();
+            return rows;
+        }
 
         /// <summary>ShopService/ShopWCFService.4.cs:750 in updateRefundOnLineStatus</summary>
         public static bool updateRefundOnLineStatus(string Ids, string Flag, string BranchMo) { throw NotInBuild("updateRefundOnLineStatus"); }
 
         /// <summary>Shop/ShopSheetServ.8.cs:118 in UpdateStateByReturnId</summary>
-        public static void UpdateStateByReturnId(string ReturnAmtIdNum) { throw NotInBuild("UpdateStateByReturnId"); }
+        /// <remarks>ShopSheetServ.UpdateStateByReturnId does this.</remarks>
+        public static void UpdateStateByReturnId(string ReturnAmtIdNum)
+        {
+            ShopSheetServ.UpdateStateByReturnId(ReturnAmtIdNum);
+        }
 
         /// <summary>ShopService/ShopWCFService.svc.cs:575 in UpdateVipBalanceByIC</summary>
         public static void UpdateVipBalanceByIC(string vipId, double Balance, string Ebalance) { throw NotInBuild("UpdateVipBalanceByIC"); }
 
         /// <summary>ShopService/ShopWCFService.svc.cs:423 in UpdateVipFaceId</summary>
-        public static bool UpdateVipFaceId(string vipId, string faceId) { throw NotInBuild("UpdateVipFaceId"); }
+        /// <remarks>会员人脸标识 (Vip.FaceId, VipMEntity.FaceId).</remarks>
+        public static bool UpdateVipFaceId(string vipId, string faceId)
+        {
+            Db.ClearParameters();
+            Db.AddStrP("FaceId", faceId);
+            Db.AddStrP("Id", vipId);
+            int rows = Db.Exec("update Vip set FaceId=@FaceId where Id=@Id");
+            Db.ClearParameters();
+            return rows > 0;
+        }
 
         /// <summary>ShopService/ShopWCFService.svc.cs:412 in UpdateVipPhotoInfo</summary>
-        public static bool UpdateVipPhotoInfo(VipPhotoEntity vipPhoto, byte[] str) { throw NotInBuild("UpdateVipPhotoInfo"); }
+        /// <remarks>更换会员照片: the picture str for the card's photo rows.</remarks>
+        public static bool UpdateVipPhotoInfo(VipPhotoEntity vipPhoto, byte[] str)
+        {
+            Db.ClearParameters();
+            Db.AddStrP("VipId", vipPhoto.VipId);
+            Db.AddPBlob("VipPhoto", str);
+            Db.AddStrP("Memo", vipPhoto.Memo);
+            int rows = Db.Exec("update VipPhoto set VipPhoto=@VipPhoto,Memo=@Memo where VipId=@VipId");
+            Db.ClearParameters();
+            return rows > 0;
+        }
 
         /// <summary>ShopService/ShopWCFService.5.cs:1058 in UploadDeposit</summary>
         public static bool UploadDeposit(DepositEntity depositObj) { throw NotInBuild("UploadDeposit"); }
@@ -853,7 +1509,16 @@ namespace MireLio.BLL.Shop
         public static bool UploadPaidVip(VipMEntity vip, string operId, out double VipReturnAmt, out double VipFinalAmt, out double VipReturnIntegral, out double VipFinalIntegral, out string VipGiftTicketIds) { throw NotInBuild("UploadPaidVip"); }
 
         /// <summary>ShopService/ShopWCFService.5.cs:859 in UpLoadPosVersion</summary>
-        public static void UpLoadPosVersion(string branchId, string posId, string currentVersion) { throw NotInBuild("UpLoadPosVersion"); }
+        /// <remarks>上传POS版本: POS.PosVersion of the till.</remarks>
+        public static void UpLoadPosVersion(string branchId, string posId, string currentVersion)
+        {
+            Db.ClearParameters();
+            Db.AddStrP("PosVersion", currentVersion);
+            Db.AddStrP("BranchId", branchId);
+            Db.AddStrP("POSId", posId);
+            Db.Exec("update POS set PosVersion=@PosVersion where BranchId=@BranchId and POSId=@POSId");
+            Db.ClearParameters();
+        }
 
         /// <summary>ShopService/ShopWCFService.6.cs:329 in UpLoadSysSetting</summary>
         public static bool UpLoadSysSetting(List<SysSettingEntity> listUpload) { throw NotInBuild("UpLoadSysSetting"); }
@@ -884,6 +1549,99 @@ namespace MireLio.BLL.Shop
 
         /// <summary>ShopService/ShopWCFService.5.cs:940 in WcfIsExistsNoUseSheet</summary>
         public static bool WcfIsExistsNoUseSheet(string BranchId) { throw NotInBuild("WcfIsExistsNoUseSheet"); }
+
+        /// <summary>
+        /// 增量下载: the rows changed after flowId, through the data's WCF_Pr_Get_ procedure, as
+        /// ShopSheetServ.GetPromotion, GetItemTare and GetItemCombine fetch theirs (@FlowId, @BranchId
+        /// where the data is per branch, @MaxFlowId out: the flow id to ask from next time).
+        /// </summary>
+        private static DataSet GetFlowData(string procName, int flowId, out int maxFlowId, string branchId)
+        {
+            Db.ClearParameters();
+            Db.AddStrP("BranchId", branchId);
+            return RunFlowProc(procName, flowId, out maxFlowId);
+        }
+
+        private static DataSet GetFlowData(string procName, int flowId, out int maxFlowId)
+        {
+            Db.ClearParameters();
+            return RunFlowProc(procName, flowId, out maxFlowId);
+        }
+
+        private static DataSet RunFlowProc(string procName, int flowId, out int maxFlowId)
+        {
+            Db.AddIntP("FlowId", flowId);
+            Db.AddIntPOut("MaxFlowId");
+            DataSet ds = Db.GetDateSetBySql(procName);
+            maxFlowId = BaseUtil.VarToInt(Db.GetOutPValue("MaxFlowId"));
+            Db.ClearParameters();
+            return ds;
+        }
+
+        /// <summary>
+        /// A card status change through its procedure (@VipId, @OperId, @BranchId, @Reason), as the
+        /// web app's VipLostStatus/VipDeleteLostStatus run them.
+        /// </summary>
+        private static bool ExecVipStatusProc(string procName, string vipId, string operId, string branchId, string reason)
+        {
+            Db.ClearParameters();
+            Db.AddStrP("VipId", vipId);
+            Db.AddStrP("OperId", operId);
+            Db.AddStrP("BranchId", branchId);
+            Db.AddStrP("Reason", reason);
+            Db.ExecByOracle(procName);
+            Db.ClearParameters();
+            return true;
+        }
+
+        /// <summary>
+        /// 会员资料 in VipMEntity's columns: the Vip row with its class, branch and status names (the
+        /// joins of PelmeRa.Model.VipM). where compares a column with @Key.
+        /// </summary>
+        private static DataTable GetVipRows(string where, string key)
+        {
+            Db.ClearParameters();
+            Db.AddStrP("Key", key);
+            DataTable dt = Db.GetTable(@"select a.*,b.Name as VipClsName,b.VipClsCardFlag,c.Name as BranchName,
+                (case isnull(a.Status,'0') when '0' then '未制卡' when '1' then '未发卡' when '2' then '正常'
+                 when '3' then '无效' when '4' then '挂失' when '5' then '回收' end) as StatusName
+                from Vip a left join VipCls b on b.Id=a.VipClsId left join Branch c on c.Id=a.BranchId where " + where);
+            Db.ClearParameters();
+            return dt;
+        }
+
+        /// <summary>
+        /// The POS号 asked for when no other till of the branch holds it, else the next number not in
+        /// use, as wide as the one asked for ("01" taken: "02").
+        /// </summary>
+        private static string NextFreePosId(string asked, List<string> used)
+        {
+            string id = (asked ?? "").Trim();
+            int n = BaseUtil.VarToInt(id);
+            while (id == "" || used.Contains(id))
+            {
+                n++;
+                id = n.ToString().PadLeft(Math.Max((asked ?? "").Trim().Length, 2), '0');
+            }
+            return id;
+        }
+
+        /// <summary>系统参数的值 (SysSetting.Value), "" when the setting is not there.</summary>
+        private static string SysSettingValue(string id)
+        {
+            Db.ClearParameters();
+            Db.AddStrP("Id", id);
+            string value = BaseUtil.VarToStr(Db.GetScalar("select Value from SysSetting where Id=@Id"));
+            Db.ClearParameters();
+            return value;
+        }
+
+        /// <summary>A search parameter the POS sent, "" when it sent none.</summary>
+        private static string ParamOf(Dictionary<string, string> searchParam, string key)
+        {
+            string value;
+            return searchParam != null && searchParam.TryGetValue(key, out value) ? value : "";
+        }
 
         private static NotSupportedException NotInBuild(string member)
         {

@@ -1,22 +1,149 @@
 using System;
 using System.Collections.Generic;
+using System.Data;
+using Quanerel.Core;
 using ElleRio.Sheet;
 
 namespace MireLio.BLL.Shop
 {
     /// <summary>
     /// The members of ShopSheetServ that its callers (ShopWCFService, the POS API) use and none of
-    /// the ShopSheetServ pieces holds. Their inserts are not in the tree, so each throws
-    /// NotSupportedException naming the member.
+    /// the ShopSheetServ pieces holds.
     /// </summary>
     public partial class ShopSheetServ
     {
         /// <summary>
-        /// 上传零售单 (ShopWCFService.InsertRetailEntity)
+        /// 上传零售单 (ShopWCFService.InsertRetailEntity): each sheet with its lines and payments in
+        /// one transaction (the payments, the member's balance and cash flow through InsertPayInfo, as
+        /// the pick-up path saves them), then the paid-member rebate (VipCostReturnCash), whose
+        /// amounts are handed back. A sheet id already saved with another UniquenessStr is a repeated
+        /// serial number: null, which the service reports. The same sheet sent again is not saved
+        /// twice.
         /// </summary>
         public static List<RetailEntity> InsertRetailEntity(bool Retail_OpenYs, List<RetailEntity> list, out double RebateAmt, out double RebateIntegral, out double FinalAmt, out double FinalIntegral, bool isPos = true)
         {
-            throw new NotSupportedException("ShopSheetServ.InsertRetailEntity: 本版本不含此数据方法 (its insert is not in this build)");
+            RebateAmt = 0; RebateIntegral = 0; FinalAmt = 0; FinalIntegral = 0;
+            foreach (RetailEntity entity in list)
+            {
+                Db.ClearParameters();
+                Db.AddStrP("Id", entity.Id);
+                DataRow saved = Db.GetRow("select UniquenessStr from Retail where Id=@Id");
+                if (saved != null)
+                {
+                    if (!string.IsNullOrEmpty(entity.UniquenessStr) && BaseUtil.VarToStr(saved["UniquenessStr"]) == entity.UniquenessStr)
+                    {
+                        continue;
+                    }
+                    return null;
+                }
+                try
+                {
+                    Db.BeginTrans();
+                    InsertRetailHead(entity);
+                    if (entity.Details != null)
+                    {
+                        foreach (RetailEntryEntity line in entity.Details)
+                        {
+                            InsertRetailLine(entity.Id, line);
+                        }
+                    }
+                    if (entity.RetailPayDetails != null)
+                    {
+                        // a payment line without its own sheet id belongs to this sheet (as the POS saves it)
+                        entity.RetailPayDetails.ForEach(p => p.SheetId = string.IsNullOrEmpty(p.SheetId) ? entity.Id : p.SheetId);
+                        InsertPayInfo(entity);
+                    }
+                    Db.CommitTrans();
+                }
+                catch (Exception)
+                {
+                    Db.RollBackTrans();
+                    throw;
+                }
+                VipCostReturnCash(entity, ref RebateAmt, ref RebateIntegral, ref FinalAmt, ref FinalIntegral, isPos);
+            }
+            return list;
+        }
+
+        private static void InsertRetailHead(RetailEntity e)
+        {
+            Db.ClearParameters();
+            Db.AddStrP("Id", e.Id);
+            Db.AddStrP("Type", e.Type);
+            Db.AddStrP("BranchId", e.BranchId);
+            Db.AddStrP("SellWay", e.SellWay);
+            Db.AddStrP("VoucherId", e.VoucherId);
+            Db.AddFloatP("Amount", e.Amount);
+            Db.AddFloatP("SheetIntegralAmt", e.SheetIntegralAmt);
+            Db.AddFloatP("EarnedReward", e.EarnedReward);
+            Db.AddStrP("CrmReceiptNo", e.CrmReceiptNo);
+            Db.AddStrP("TicketChangedFlag", e.TicketChangedFlag);
+            Db.AddStrP("ShiftId", e.ShiftId);
+            Db.AddStrP("BusinessDate", e.BusinessDate);
+            Db.AddStrP("VipId", e.VipId);
+            Db.AddStrP("OperId", e.OperId);
+            Db.AddStrP("OperDate", e.OperDate);
+            Db.AddStrP("OperBranchId", e.OperBranchId);
+            Db.AddStrP("Memo", e.Memo);
+            Db.AddStrP("IntegralFlow", e.IntegralFlow);
+            Db.AddStrP("UniquenessStr", e.UniquenessStr);
+            Db.AddStrP("O2oOrderno", e.O2oOrderno);
+            Db.AddStrP("DutyTime", e.DutyTime.ToString("yyyy-MM-dd"));
+            Db.AddStrP("SheetSource", string.IsNullOrEmpty(e.SheetSource) ? "0" : e.SheetSource);
+            Db.AddFloatP("UnitDiscountAmt", e.UnitDiscountAmt);
+            Db.AddStrP("YSshippingType", e.YSshippingType);
+            Db.AddStrP("PosId", e.PosId);
+            Db.AddStrP("Memo2", e.Memo2);
+            Db.AddStrP("Memo3", e.Memo3);
+            Db.AddStrP("Memo4", e.Memo4);
+            Db.AddStrP("Memo5", e.Memo5);
+            Db.AddStrP("BusinessOrderNo", e.BusinessOrderNo);
+            Db.AddStrP("EvtatixOrderCipher", e.EvtatixOrderCipher);
+            Db.Exec(@"insert into Retail(Id,Type,BranchId,SellWay,VoucherId,Amount,SheetIntegralAmt,EarnedReward,CrmReceiptNo
+                ,TicketChangedFlag,ShiftId,BusinessDate,VipId,OperId,OperDate,OperBranchId,Memo,IntegralFlow,UniquenessStr,O2oOrderno
+                ,DutyTime,SheetSource,UnitDiscountAmt,YSshippingType,PosId,Memo2,Memo3,Memo4,Memo5,BusinessOrderNo,EvtatixOrderCipher)
+                values(@Id,@Type,@BranchId,@SellWay,@VoucherId,@Amount,@SheetIntegralAmt,@EarnedReward,@CrmReceiptNo
+                ,@TicketChangedFlag,@ShiftId,@BusinessDate,@VipId,@OperId,@OperDate,@OperBranchId,@Memo,@IntegralFlow,@UniquenessStr,@O2oOrderno
+                ,@DutyTime,@SheetSource,@UnitDiscountAmt,@YSshippingType,@PosId,@Memo2,@Memo3,@Memo4,@Memo5,@BusinessOrderNo,@EvtatixOrderCipher)", 30);
+        }
+
+        private static void InsertRetailLine(string sheetId, RetailEntryEntity d)
+        {
+            Db.ClearParameters();
+            Db.AddStrP("SheetId", sheetId);
+            Db.AddIntP("Sequence", d.Sequence);
+            Db.AddStrP("ItemId", d.ItemId);
+            Db.AddStrP("Barcode", d.Barcode);
+            Db.AddFloatP("ActualQty", d.ActualQty);
+            Db.AddFloatP("OriginalPrice", d.OriginalPrice);
+            Db.AddFloatP("ActualPrice", d.ActualPrice);
+            Db.AddFloatP("SubAmt", d.SubAmt);
+            Db.AddStrP("AssistantId", d.AssistantId);
+            Db.AddFloatP("CommissionAmt", BaseUtil.VarToFloat(d.CommissionAmt));
+            Db.AddStrP("PromotionFlag", d.PromotionFlag);
+            Db.AddStrP("PromotionSheet", d.PromotionSheet);
+            Db.AddFloatP("TaxRate", BaseUtil.VarToFloat(d.TaxRate));
+            Db.AddStrP("Memo", d.Memo);
+            Db.AddStrP("CommisionOper", d.CommisionOper);
+            Db.AddStrP("InvoiceFlag", d.InvoiceFlag);
+            Db.AddStrP("PickUpType", d.PickUpType);
+            Db.AddFloatP("UnitFactor", d.UnitFactor);
+            Db.AddStrP("AllPromotionSheet", d.AllPromotionSheet);
+            Db.AddStrP("FreshNeedWeighing", d.FreshNeedWeighing ? "1" : "0");
+            Db.AddFloatP("ItemIntegral", d.ItemIntegral);
+            Db.AddFloatP("UnitDiscountAmt", d.UnitDiscountAmt);
+            Db.AddStrP("YsCashGiftNo", d.YsCashGiftNo);
+            Db.AddFloatP("YsDiscountAmt", d.YsDiscountAmt);
+            Db.AddStrP("GiftDiscountNo", d.GiftDiscountNo);
+            Db.AddStrP("ComboFlag", d.ComboFlag);
+            Db.AddStrP("ComboItemId", d.ComboItemId);
+            Db.AddIntP("ComboItemSequence", d.ComboItemSequence);
+            Db.Exec(@"insert into RetailEntry(SheetId,Sequence,ItemId,Barcode,ActualQty,OriginalPrice,ActualPrice,SubAmt,AssistantId,CommissionAmt
+                ,PromotionFlag,PromotionSheet,TaxRate,Memo,CommisionOper,InvoiceFlag,PickUpType,UnitFactor,AllPromotionSheet,FreshNeedWeighing
+                ,ItemIntegral,UnitDiscountAmt,YsCashGiftNo,YsDiscountAmt,GiftDiscountNo,ComboFlag,ComboItemId,ComboItemSequence)
+                values(@SheetId,@Sequence,@ItemId,@Barcode,@ActualQty,@OriginalPrice,@ActualPrice,@SubAmt,@AssistantId,@CommissionAmt
+                ,@PromotionFlag,@PromotionSheet,@TaxRate,@Memo,@CommisionOper,@InvoiceFlag,@PickUpType,@UnitFactor,@AllPromotionSheet,@FreshNeedWeighing
+                ,@ItemIntegral,@UnitDiscountAmt,@YsCashGiftNo,@YsDiscountAmt,@GiftDiscountNo,@ComboFlag,@ComboItemId,@ComboItemSequence)", 30);
         }
 
         /// <summary>
