@@ -9,7 +9,7 @@ namespace GalvaVio.Web
     /// <summary>
     /// GalvaVio.Web 内部的通用函数（取值转换、取词、比较、计算列表达式）
     /// </summary>
-    internal class Common
+    public partial class Common
     {
         /// <summary>
         /// A string counts as empty when it is blank after trimming; any other value only when it
@@ -35,12 +35,12 @@ namespace GalvaVio.Web
             if (Common.IsEmpty(o)) return 0;
             return Convert.ToInt32(o);
         }
-        internal static double VarToFloat(object o)
+        public static double VarToFloat(object o)
         {
             if (Common.IsEmpty(o)) return 0;
             return Convert.ToDouble(o);
         }
-        internal static string VarToStr(object o)
+        public static string VarToStr(object o)
         {
             if (Common.IsEmpty(o)) return "";
             return Convert.ToString(o).Trim();
@@ -72,7 +72,7 @@ namespace GalvaVio.Web
         }
 
         #region 取字符串的第一个单词
-        internal static string GetFirstWord(string s, char c)
+        public static string GetFirstWord(string s, char c)
         {
             s = s.Trim();
             int i = s.IndexOf(c);
@@ -84,7 +84,7 @@ namespace GalvaVio.Web
         #endregion
 
         #region 取字符串的最后一个单词
-        internal static string GetLastWord(string s, char c)
+        public static string GetLastWord(string s, char c)
         {
             s = s.Trim();
             int i = s.LastIndexOf(c);

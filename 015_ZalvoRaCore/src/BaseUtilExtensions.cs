@@ -5,7 +5,7 @@ namespace ZalvoRa.Core
     /// "using static ZalvoRa.Core.BaseUtil" callers call VarToStr(x) by its plain name, which an
     /// extension method would not allow.
     /// </summary>
-    public static class BaseUtilExtensions
+    public static partial class BaseUtilExtensions
     {
         public static bool IsEmpty(this object o) { return BaseUtil.IsEmpty(o); }
 

@@ -6,7 +6,7 @@ namespace PelmeRa.Bll
     /// <summary>
     /// 多级审核模板 业务逻辑
     /// </summary>
-    public class MultipleApproveTemplateBiz : EntityBiz<MultipleApproveTemplateBiz, MultipleApproveTemplate>
+    public partial class MultipleApproveTemplateBiz : EntityBiz<MultipleApproveTemplateBiz, MultipleApproveTemplate>
     {
         /// <summary>
         /// 单据按金额所需的最终审核结点, 无模板时为 -1

@@ -6,7 +6,7 @@ namespace PelmeRa.Bll
     /// <summary>
     /// 促销单 业务逻辑
     /// </summary>
-    public class PromotionMBiz : EntityBiz<PromotionMBiz, PromotionM>
+    public partial class PromotionMBiz : EntityBiz<PromotionMBiz, PromotionM>
     {
         /// <summary>
         /// 生成券活动

@@ -5,37 +5,37 @@ namespace PelmeRa.Bll
     /// <summary>
     /// 采购订单 业务逻辑
     /// </summary>
-    public class PurchaseOrderBiz : EntityBiz<PurchaseOrderBiz, PurchaseOrder> { }
+    public partial class PurchaseOrderBiz : EntityBiz<PurchaseOrderBiz, PurchaseOrder> { }
 
     /// <summary>
     /// 进货验收单 业务逻辑
     /// </summary>
-    public class ReceivingNoteBiz : EntityBiz<ReceivingNoteBiz, ReceivingNote> { }
+    public partial class ReceivingNoteBiz : EntityBiz<ReceivingNoteBiz, ReceivingNote> { }
 
     /// <summary>
     /// 供应商退货单 业务逻辑
     /// </summary>
-    public class ReturningBiz : EntityBiz<ReturningBiz, Returning> { }
+    public partial class ReturningBiz : EntityBiz<ReturningBiz, Returning> { }
 
     /// <summary>
     /// 销售订单 业务逻辑
     /// </summary>
-    public class SalesOrderBiz : EntityBiz<SalesOrderBiz, SalesOrder> { }
+    public partial class SalesOrderBiz : EntityBiz<SalesOrderBiz, SalesOrder> { }
 
     /// <summary>
     /// 销售单 业务逻辑
     /// </summary>
-    public class SalesTicketBiz : EntityBiz<SalesTicketBiz, SalesTicket> { }
+    public partial class SalesTicketBiz : EntityBiz<SalesTicketBiz, SalesTicket> { }
 
     /// <summary>
     /// 销售退货申请单 业务逻辑
     /// </summary>
-    public class SalesPreReturningBiz : EntityBiz<SalesPreReturningBiz, SalesPreReturning> { }
+    public partial class SalesPreReturningBiz : EntityBiz<SalesPreReturningBiz, SalesPreReturning> { }
 
     /// <summary>
     /// 配送退货单 业务逻辑
     /// </summary>
-    public class DeliveryReturningBiz : EntityBiz<DeliveryReturningBiz, DeliveryReturning> { }
+    public partial class DeliveryReturningBiz : EntityBiz<DeliveryReturningBiz, DeliveryReturning> { }
 
     /// <summary>
     /// 盘点忽略商品 业务逻辑
@@ -50,5 +50,5 @@ namespace PelmeRa.Bll
     /// <summary>
     /// 会员储值流水 业务逻辑
     /// </summary>
-    public class VipCashFlowBiz : EntityBiz<VipCashFlowBiz, VipCashFlow> { }
+    public partial class VipCashFlowBiz : EntityBiz<VipCashFlowBiz, VipCashFlow> { }
 }

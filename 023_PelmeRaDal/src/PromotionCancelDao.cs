@@ -12,7 +12,7 @@ namespace PelmeRa.Dal
     /// <summary>
     /// 促销取消单数据访问类
     /// </summary>
-    public class PromotionCancelDao : BaseDao
+    public partial class PromotionCancelDao : BaseDao
     {
         /// <summary>
         /// 取消時，更新原本有效的ＦＩＬＴＥＲ的値

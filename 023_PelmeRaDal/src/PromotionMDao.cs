@@ -11,7 +11,7 @@ using System.Text;
 
 namespace PelmeRa.Dal
 {
-  public  class PromotionMDao: BaseDao
+  public  partial class PromotionMDao: BaseDao
     {
 
       private static SqlParameter CreateParameter(string name, object value)

@@ -13,7 +13,6 @@ using System.Security.Cryptography;
 using System.Text;
 using System.Web;
 using System.Web.Script.Serialization;
-using ApkUtil;
 using Aspose.Cells;
 using ICSharpCode.SharpZipLib.Zip;
 using GalvaVio.Web;

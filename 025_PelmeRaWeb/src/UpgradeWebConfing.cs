@@ -40,6 +40,7 @@ namespace PelmeRa.Web
                     {
                         XmlElement xmlElement = CreateServiceActivation(xml, "PrintPriceTagService.svc", "MireLio.Realize.PrintPriceTag.PrintPriceTagService", "System.ServiceModel.Activation.WebServiceHostFactory");
                         serviceActivations.AppendChild(xmlElement);
+                        xml.Save(fileInfo.FullName);
                     }
 
                     XmlNode services = root.SelectSingleNode("//services");

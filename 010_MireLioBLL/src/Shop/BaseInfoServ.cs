@@ -13,7 +13,7 @@ namespace MireLio.BLL.Shop
 {
     /// <summary>
     /// 门店基础资料与单据数据 (the shop's data methods behind ShopWCFService and the other services of
-    /// MireLio.Realize). The class is not in the tree; its members are those the callers use, in
+    /// MireLio.Realize, and the web app's POS API). The class is not in the tree; its members are those the callers use, in
     /// the forms they call them. Those whose work follows from their callers and from the same data
     /// elsewhere in the tree (the web app's DAOs and procedures, the POS's own DAOs, the tables of
     /// PelmeRa.Model, ShopSheetServ's download procedures) run here; the others throw
@@ -88,6 +88,9 @@ namespace MireLio.BLL.Shop
 
         /// <summary>ShopService/ShopWCFService.4.cs:646 in updateOnDeliveryStatus</summary>
         public static int checkOnDeliveryOrderStatus(string Id, string type, bool isNew) { throw NotInBuild("checkOnDeliveryOrderStatus"); }
+
+        /// <summary>PosApi/Controllers/OnlineController.cs:140 in CheckOnReceiving</summary>
+        public static bool CheckOnReceiving(string o2oId) { throw NotInBuild("CheckOnReceiving"); }
 
         /// <summary>
         /// 连接测试: one round trip to the database
@@ -295,6 +298,27 @@ namespace MireLio.BLL.Shop
         /// <summary>ShopService/ShopWCFService.svc.cs:613 in GetCashierDaysum</summary>
         public static DataTable GetCashierDaysum(string OperId, string BeginDate, string EndDate, string BranchId) { throw NotInBuild("GetCashierDaysum"); }
 
+        /// <summary>PosApi/Controllers/RetailController.cs:924 in GetCashierDaysumDate</summary>
+        /// <remarks>
+        /// 班次(或营业日)的开始、结束时间: the first and last OperDate of the branch's retail sheets of
+        /// the duty day, the operator's only unless IsDaySum, as RetailDao.GetCashierDaysumDate on the POS.
+        /// </remarks>
+        public static DataTable GetCashierDaysumDate(string OperId, string DutyTime, string BranchId, bool IsDaySum)
+        {
+            Db.ClearParameters();
+            Db.AddStrP("DutyTime", DutyTime);
+            Db.AddStrP("BranchId", BranchId);
+            string sql = "select min(OperDate) as BeginWorkTime,max(OperDate) as EndWorkTime from Retail where DutyTime=@DutyTime and BranchId=@BranchId";
+            if (!IsDaySum)
+            {
+                Db.AddStrP("OperId", OperId);
+                sql += " and OperId=@OperId";
+            }
+            DataTable dt = Db.GetTable(sql);
+            Db.ClearParameters();
+            return dt;
+        }
+
         /// <summary>ShopService/ShopWCFService.svc.cs:591 in GetCashStatistics</summary>
         public static DataTable GetCashStatistics(string OperId, string BeginDate, string EndDate, string BranchId) { throw NotInBuild("GetCashStatistics"); }
 
@@ -374,6 +398,14 @@ namespace MireLio.BLL.Shop
         /// <summary>ShopService/ShopWCFService.5.cs:1306 in GetDoubleScreenFileEntity</summary>
         public static DataSet GetDoubleScreenFileEntity(int flowId, out int maxFlowId, string branchId) { return GetFlowData("WCF_Pr_Get_DoubleScreenFile", flowId, out maxFlowId, branchId); }
 
+        /// <summary>PosApi/Controllers/SysController.cs:182 in GetDownLoadItemOrClsDisplay</summary>
+        /// <remarks>快捷栏 (分类/商品显示区) as uploaded by UpLoadItemOrClsDisplay, in the columns the POS reads back.</remarks>
+        public static DataSet GetDownLoadItemOrClsDisplay()
+        {
+            Db.ClearParameters();
+            return Db.GetDateSetByText("select DispalyType,OrginType,Id,Barcode from ItemOrClsDisplay");
+        }
+
         /// <summary>ShopService/ShopWCFService.6.cs:165 in GetDownLoadPicture</summary>
         public static DataTable GetDownLoadPicture(List<string> files) { throw NotInBuild("GetDownLoadPicture"); }
 
@@ -389,8 +421,59 @@ namespace MireLio.BLL.Shop
         /// <summary>ShopService/ShopWCFService.4.cs:1075 in GetEnquiryTemplate</summary>
         public static DataTable GetEnquiryTemplate(string TemplateId, string TemplateName) { throw NotInBuild("GetEnquiryTemplate"); }
 
+        /// <summary>PosApi/Controllers/OnlineController.cs:275 in GetErrorOnlineStatus</summary>
+        public static string GetErrorOnlineStatus(string sheet_no) { throw NotInBuild("GetErrorOnlineStatus"); }
+
+        /// <summary>PosApi/Controllers/EvtatixController.cs:45 in GetEvtatixBranchSet</summary>
+        /// <remarks>门店(及POS机)的外卖设置, the columns of EvtatixBranchSetDao.GetEvtatixBranchSetData.</remarks>
+        public static DataTable GetEvtatixBranchSet(string BranchId, string POSId)
+        {
+            Db.ClearParameters();
+            Db.AddStrP("BranchId", BranchId ?? "");
+            Db.AddStrP("POSId", POSId ?? "");
+            DataTable dt = Db.GetTable(@"select BranchId,EvtatixCustID,EvtatixCustKey,EvtatixReturnKey,EvtatixBranchId,EvtatixProxyIP,EvtatixProxyPort,
+                EvtatixDefaultType,EvtatixShowUnCheap,isnull(POSId,'') as POSId,isnull(EvtatixTakeOut,'0') as EvtatixTakeOut
+                from EvtatixBranchSet where BranchId=@BranchId and isnull(POSId,'')=@POSId");
+            Db.ClearParameters();
+            return dt;
+        }
+
         /// <summary>ShopService/ShopWCFService.5.cs:1282 in GetEvtatixFullOrSoldOutByBranchId</summary>
         public static DataTable GetEvtatixFullOrSoldOutByBranchId(string branchId) { throw NotInBuild("GetEvtatixFullOrSoldOutByBranchId"); }
+
+        /// <summary>PosApi/Controllers/RetailController.cs:260 in GetEvtatixRetailEntryTableById</summary>
+        /// <remarks>外卖单明细 (EvtatixRetailEntry, keyed by the order's id), as EvtatixRetailDao.GetEvtatixRetailEntryList on the POS.</remarks>
+        public static DataSet GetEvtatixRetailEntryTableById(string EvtatixId)
+        {
+            Db.ClearParameters();
+            Db.AddStrP("Id", EvtatixId);
+            DataSet ds = Db.GetDateSetByText("select Id,appFoodCode,boxNum,boxPrice,cartId,foodName,foodProperty,price,quantity,spec,unit from EvtatixRetailEntry where Id=@Id");
+            Db.ClearParameters();
+            return ds;
+        }
+
+        /// <summary>PosApi/Controllers/RetailController.cs:300 in GetEvtatixRetailItemTableByEvtatixId</summary>
+        /// <remarks>外卖单商品 for printing, as RetailDao.GetEvtatixRetailItemTableByEvtatixId on the POS.</remarks>
+        public static DataSet GetEvtatixRetailItemTableByEvtatixId(string EvtatixId)
+        {
+            Db.ClearParameters();
+            Db.AddStrP("EvtatixId", EvtatixId);
+            DataSet ds = Db.GetDateSetByText(@"select foodName as ItemName,cast(quantity as varchar(20)) as ActualQty,cast(price as varchar(20)) as ActualPrice,quantity*price as SubAmt
+                from EvtatixRetailEntry where Id=@EvtatixId");
+            Db.ClearParameters();
+            return ds;
+        }
+
+        /// <summary>PosApi/Controllers/RetailController.cs:280 in GetEvtatixRetailTableById</summary>
+        /// <remarks>外卖单表头 (EvtatixRetail by its id).</remarks>
+        public static DataSet GetEvtatixRetailTableById(string EvtatixId)
+        {
+            Db.ClearParameters();
+            Db.AddStrP("Id", EvtatixId);
+            DataSet ds = Db.GetDateSetByText("select * from EvtatixRetail where id=@Id");
+            Db.ClearParameters();
+            return ds;
+        }
 
         /// <summary>ShopService/ShopWCFService.5.cs:1038 in GetFirstTranToXml</summary>
         public static DataSet GetFirstTranToXml(string sqlStr) { throw NotInBuild("GetFirstTranToXml"); }
@@ -553,6 +636,12 @@ namespace MireLio.BLL.Shop
         /// <summary>ShopService/ShopWCFService.3.cs:594 in GetPosFlow</summary>
         public static SysSettingEntity GetPosFlow(string branchId, string posId) { throw NotInBuild("GetPosFlow"); }
 
+        /// <summary>PosApi/Controllers/RetailController.cs:488 in GetPosHandoverClass</summary>
+        public static DataSet GetPosHandoverClass(string OperId, string DutyTime, string BranchId) { throw NotInBuild("GetPosHandoverClass"); }
+
+        /// <summary>PosApi/Controllers/RetailController.cs:475 in GetPosHandoverDay</summary>
+        public static DataSet GetPosHandoverDay(string OperId, string BeginDate, string EndDate, string BranchId) { throw NotInBuild("GetPosHandoverDay"); }
+
         /// <summary>ShopService/ShopWCFService.3.cs:470 in GetPosIdByBranchIdAndMac</summary>
         /// <remarks>The same look-up as SearchPos: the till's POS号 by branch and machine address.</remarks>
         public static string GetPosIdByBranchIdAndMac(string BranchId, string LoginIp)
@@ -620,6 +709,17 @@ namespace MireLio.BLL.Shop
         /// <summary>ShopService/ShopWCFService.5.cs:993 in GetRetailByDeposit</summary>
         public static DataTable GetRetailByDeposit(string SheetId) { throw NotInBuild("GetRetailByDeposit"); }
 
+        /// <summary>PosApi/Controllers/RetailController.cs:200 in GetRetailCustomerTableBySheet</summary>
+        /// <remarks>零售单顾客代购(收货人)信息, as RetailDao.GetRetailCustomerById on the POS.</remarks>
+        public static DataSet GetRetailCustomerTableBySheet(string SheetId)
+        {
+            Db.ClearParameters();
+            Db.AddStrP("SheetId", SheetId);
+            DataSet ds = Db.GetDateSetByText("select * from RetailCustomer where SheetId=@SheetId");
+            Db.ClearParameters();
+            return ds;
+        }
+
         /// <summary>ShopService/ShopWCFService.5.cs:762 in GetRetailItemTableBySheet</summary>
         /// <remarks>零售单明细 with the item's (or package's) name, as RetailDao.GetRetailItemTableBySheet on the POS.</remarks>
         public static DataSet GetRetailItemTableBySheet(string SheetId)
@@ -646,6 +746,13 @@ namespace MireLio.BLL.Shop
             return ds;
         }
 
+        /// <summary>PosApi/Controllers/RetailController.cs:180 in GetRetailPayTableBySheet</summary>
+        /// <remarks>零售单付款明细: the same rows as GetRetailPayListById.</remarks>
+        public static DataSet GetRetailPayTableBySheet(string SheetId)
+        {
+            return GetRetailPayListById(SheetId);
+        }
+
         /// <summary>ShopService/ShopWCFService.6.cs:214 in GetRetailSheetNo</summary>
         public static DataSet GetRetailSheetNo(string leftsheetNo, DateTime operDate) { throw NotInBuild("GetRetailSheetNo"); }
 
@@ -662,6 +769,40 @@ namespace MireLio.BLL.Shop
 
         /// <summary>ShopService/ShopWCFService.5.cs:169 in GetReturnReason</summary>
         public static DataTable GetReturnReason(string ReasonStr) { throw NotInBuild("GetReturnReason"); }
+
+        /// <summary>PosApi/Controllers/RetailController.cs:394 in GetSaleDetail</summary>
+        /// <remarks>
+        /// 商品销售明细 of the branch by sale time (Retail.OperDate), as RetailDao.RetailStatisticRetailFlow on
+        /// the POS: each line with its class and its class of level ClsLevel (BigClsId, BigClsName).
+        /// CashierId is the till operator (Retail.OperId); OperId is the one asking, not a filter;
+        /// a ComboFlag leaves out the lines carrying that flag, as on the POS.
+        /// </remarks>
+        public static DataTable GetSaleDetail(string OperId, string CashierId, string BeginDate, string EndDate, string BranchId, string ItemId, string AssistantId, string ItemClsId, string ClsLevel, string ComboFlag)
+        {
+            Db.ClearParameters();
+            Db.AddStrP("BranchId", BranchId);
+            Db.AddStrP("BeginDate", BeginDate);
+            Db.AddStrP("EndDate", EndDate);
+            Db.AddStrP("ClsLevel", ClsLevel);
+            string where = "";
+            if (!string.IsNullOrEmpty(AssistantId)) { Db.AddStrP("AssistantId", AssistantId); where += " and e.AssistantId=@AssistantId"; }
+            if (!string.IsNullOrEmpty(CashierId)) { Db.AddStrP("CashierId", CashierId); where += " and a.OperId=@CashierId"; }
+            if (!string.IsNullOrEmpty(ItemClsId)) { Db.AddStrP("ItemClsId", ItemClsId); where += " and b.ItemClsId=@ItemClsId"; }
+            if (!string.IsNullOrEmpty(ComboFlag)) { Db.AddStrP("ComboFlag", ComboFlag); where += " and e.ComboFlag!=@ComboFlag"; }
+            if (!string.IsNullOrEmpty(ItemId)) { Db.AddStrP("ItemId", ItemId); where += " and b.Id=@ItemId"; }
+            DataTable dt = Db.GetTable(@"select a.Id as SheetId,b.Id as ItemId,b.Barcode,b.Name as ItemName,e.ActualQty,e.ActualPrice,e.SubAmt,
+                c.Name as ItemClsName,c.Id as ItemClsId,(e.OriginalPrice-e.ActualPrice)*e.ActualQty as DiscountSubAmt,e.ComboFlag,
+                isnull(big.BigClsId,'') as BigClsId,isnull(big.BigClsName,'') as BigClsName
+                from Retail a inner join RetailEntry e on a.Id=e.SheetId
+                inner join Item b on e.ItemId=b.Id
+                inner join ItemCls c on b.ItemClsId=c.Id
+                inner join (select x.Id,y.Id as BigClsId,y.Name as BigClsName from ItemCls x
+                    left join (select Id,Name from ItemCls where [Level]=@ClsLevel) y on charindex(rtrim(ltrim(y.Id)),rtrim(ltrim(x.Id)))=1) big on b.ItemClsId=big.Id
+                where a.BranchId=@BranchId and a.OperDate between @BeginDate and @EndDate" + where + @"
+                order by a.OperDate desc");
+            Db.ClearParameters();
+            return dt;
+        }
 
         /// <summary>ShopService/ShopWCFService.svc.cs:653 in GetSaleSum</summary>
         public static DataTable GetSaleSum(string OperId, string CashierId, string BeginDate, string EndDate, string BranchId) { throw NotInBuild("GetSaleSum"); }
@@ -691,6 +832,30 @@ namespace MireLio.BLL.Shop
             Db.ExecByOracle("sys_pr_get_sheetno");
             result = BaseUtil.VarToStr(Db.GetOutPValue("SheetNo"));
             Db.ClearParameters();
+        }
+
+        /// <summary>PosApi/Controllers/SheetController.cs:120 in GetStockPretakingItemList</summary>
+        /// <remarks>预盘单的商品 of the branch, in the columns of PelmeRa.Model's StockPretakingEntry (its joins).</remarks>
+        public static DataTable GetStockPretakingItemList(string voucherId, string branchId)
+        {
+            Db.ClearParameters();
+            Db.AddStrP("SheetId", voucherId);
+            Db.AddStrP("BranchId", branchId);
+            DataTable dt = Db.GetTable(@"select a.Id,a.SheetId,a.ItemId,isnull(ibu.BarcodeName,b.Name) as ItemName,a.Barcode,a.UnitId,c.Name as UnitName,b.Size,
+                h.Id as ItemClsId,h.Name as ItemClsName,i.Id as ItemBrandId,i.Name as ItemBrandName,a.UnitFactor,a.ActualQty,a.PreTakingNum,a.PreTaker,
+                a.ReTakingNum,a.ReTaker,isnull(ibu.RetailPrice,isnull(e.RetailPrice,b.RetailPrice)) as RetailPrice,
+                case when ibu.Barcode is null then 0 else 1 end as UnitBarcodeFlag,s.StockQty,a.ItemShelfId
+                from StockPretakingEntry a left join Item b on b.Id=a.ItemId
+                left join Unit c on c.Id=a.UnitId
+                left join ItemCls h on h.Id=b.ItemClsId
+                left join ItemBrand i on i.Id=b.ItemBrandId
+                left join StockPretaking d on a.SheetId=d.Id
+                left join ItemBarcodeUnit ibu on a.Barcode=ibu.Barcode and a.ItemId=ibu.ItemId
+                left join ItemBranch e on e.ItemId=a.ItemId and e.BranchId=d.BranchId
+                left join Stock s on s.ItemId=a.ItemId and s.BranchId=d.BranchId
+                where a.SheetId=@SheetId and d.BranchId=@BranchId order by a.Id");
+            Db.ClearParameters();
+            return dt;
         }
 
         /// <summary>ShopService/ShopWCFService.5.cs:974 in GetSumAliedShopAdvReceiptAmt</summary>
@@ -1006,6 +1171,19 @@ namespace MireLio.BLL.Shop
         /// <summary>ShopService/ShopWCFService.6.cs:147 in GetVipPointTip</summary>
         public static string GetVipPointTip(string VipId, string BranchId) { throw NotInBuild("GetVipPointTip"); }
 
+        /// <summary>PosApi/Controllers/PromotionController.cs:114 in GetVipPromotionLimitedUsedTimes</summary>
+        /// <remarks>会员已享受该促销的次数: the member's sales sheets (SellWay A) with a line under the promotion sheet.</remarks>
+        public static int GetVipPromotionLimitedUsedTimes(string PromotionSheetId, string vipId)
+        {
+            Db.ClearParameters();
+            Db.AddStrP("PromotionSheetId", PromotionSheetId);
+            Db.AddStrP("VipId", vipId);
+            int times = BaseUtil.VarToInt(Db.GetScalar(@"select count(distinct a.Id) from Retail a inner join RetailEntry e on e.SheetId=a.Id
+                where a.VipId=@VipId and a.SellWay='A' and e.PromotionSheet=@PromotionSheetId"));
+            Db.ClearParameters();
+            return times;
+        }
+
         /// <summary>ShopService/ShopWCFService.4.cs:126 in GetVipReferComSettingEntityList</summary>
         public static DataSet GetVipReferComSettingEntityList(int flowId, out int maxFlowId) { return GetFlowData("WCF_Pr_Get_VipReferComSetting", flowId, out maxFlowId); }
 
@@ -1147,6 +1325,28 @@ namespace MireLio.BLL.Shop
             Db.ClearParameters();
             Db.AddStrP("Id", custId);
             int count = BaseUtil.VarToInt(Db.GetScalar("select count(1) from Customer where Id=@Id"));
+            Db.ClearParameters();
+            return count > 0;
+        }
+
+        /// <summary>PosApi/Controllers/RetailController.cs:239 in IsExistEvtatixRetail</summary>
+        /// <remarks>外卖单是否已上传 (EvtatixRetail by its id).</remarks>
+        public static bool IsExistEvtatixRetail(string EvtatixId)
+        {
+            Db.ClearParameters();
+            Db.AddStrP("Id", EvtatixId);
+            int count = BaseUtil.VarToInt(Db.GetScalar("select count(1) from EvtatixRetail where id=@Id"));
+            Db.ClearParameters();
+            return count > 0;
+        }
+
+        /// <summary>PosApi/Controllers/RetailController.cs:249 in IsExistEvtatixReturnRetail</summary>
+        /// <remarks>外卖退单是否已存在, as EvtatixReturnRetailDao.ExistEvtatixReturnRetail on the POS.</remarks>
+        public static bool IsExistEvtatixReturnRetail(string Id)
+        {
+            Db.ClearParameters();
+            Db.AddStrP("Id", (Id ?? "").Trim());
+            int count = BaseUtil.VarToInt(Db.GetScalar("select count(1) from EVTATIXOrderRefundVo where id=@Id"));
             Db.ClearParameters();
             return count > 0;
         }
@@ -1384,6 +1584,39 @@ namespace MireLio.BLL.Shop
             return posId;
         }
 
+        /// <summary>PosApi/Controllers/RetailController.cs:140 in SearchRetailByPrint</summary>
+        /// <remarks>
+        /// 补打小票的单据查找, as RetailDao.RePrintSheet on the POS: retail sheets (Type 0, 3 for SheetSource 2;
+        /// returns only when IsHasReturnRetail) and member recharges (Type 1) of the branch, newest first.
+        /// OnlineOrder is 1 for a sheet of the online shop (O2oOrderno), and IsOnlineOrder keeps only those;
+        /// a recharge has no till, so POSId narrows the retail sheets.
+        /// </remarks>
+        public static DataSet SearchRetailByPrint(string SheetId, string BeginDate, string EndDate, string BranchNo, bool IsHasReturnRetail, string OperId, string SheetType, bool IsOnlineOrder, string POSId)
+        {
+            string k = IsHasReturnRetail ? "" : " and SellWay!='B'";
+            string sql = @"select T1.*,T2.Name as OperName from (
+                select Id,0 as Type,VipId,Amount,OperId,OperDate,BranchId,PosId,case when isnull(O2oOrderno,'')='' then 0 else 1 end as OnlineOrder
+                from Retail where isnull(SheetSource,'')!='2'" + k + @"
+                union
+                select Id,1 as Type,VipId,PayAmt as Amount,OperId,OperDate,BranchId,null as PosId,0 as OnlineOrder from VipRecharge
+                union
+                select Id,3 as Type,VipId,Amount,OperId,OperDate,BranchId,PosId,case when isnull(O2oOrderno,'')='' then 0 else 1 end as OnlineOrder
+                from Retail where SheetSource='2'" + k + @"
+                ) as T1 inner join Operator T2 on T1.OperId=T2.Id where 1=1";
+            Db.ClearParameters();
+            if (!string.IsNullOrEmpty(SheetId)) { Db.AddStrP("SheetId", SheetId); sql += " and T1.Id=@SheetId"; }
+            if (!string.IsNullOrEmpty(BranchNo)) { Db.AddStrP("BranchId", BranchNo); sql += " and T1.BranchId=@BranchId"; }
+            if (!string.IsNullOrEmpty(OperId)) { Db.AddStrP("OperId", OperId); sql += " and T1.OperId=@OperId"; }
+            if (!string.IsNullOrEmpty(SheetType)) { Db.AddIntP("Type", BaseUtil.VarToInt(SheetType)); sql += " and T1.Type=@Type"; }
+            if (!string.IsNullOrEmpty(BeginDate)) { Db.AddStrP("StartTime", BeginDate); sql += " and T1.OperDate>=@StartTime"; }
+            if (!string.IsNullOrEmpty(EndDate)) { Db.AddStrP("EndTime", EndDate); sql += " and T1.OperDate<=@EndTime"; }
+            if (!string.IsNullOrEmpty(POSId)) { Db.AddStrP("PosId", POSId); sql += " and (T1.Type=1 or T1.PosId=@PosId)"; }
+            if (IsOnlineOrder) { sql += " and T1.OnlineOrder=1"; }
+            DataSet ds = Db.GetDateSetByText(sql + " order by T1.OperDate desc");
+            Db.ClearParameters();
+            return ds;
+        }
+
         /// <summary>ShopService/ShopWCFService.5.cs:795 in WcfSearchReturnRetail</summary>
         public static DataSet SearchReturnRetail(string RetailId, string StorageId) { throw NotInBuild("SearchReturnRetail"); }
 
@@ -1504,6 +1737,76 @@ namespace MireLio.BLL.Shop
 
         /// <summary>ShopService/ShopWCFService.5.cs:1058 in UploadDeposit</summary>
         public static bool UploadDeposit(DepositEntity depositObj) { throw NotInBuild("UploadDeposit"); }
+
+        /// <summary>PosApi/Controllers/EvtatixController.cs:23 in UpLoadEvtatixBranchSet</summary>
+        /// <remarks>
+        /// POS上传的外卖设置: the row of its branch and POS号 takes the values sent (the columns the web
+        /// page alone keeps stay as they are); a new row, under a new UniquenessStr, when there is none.
+        /// </remarks>
+        public static bool UpLoadEvtatixBranchSet(EvtatixBranchSetEntity evtatixBranchSet)
+        {
+            Db.ClearParameters();
+            Db.AddStrP("BranchId", evtatixBranchSet.BranchId ?? "");
+            Db.AddStrP("POSId", evtatixBranchSet.POSId ?? "");
+            Db.AddStrP("EvtatixCustID", evtatixBranchSet.EvtatixCustID);
+            Db.AddStrP("EvtatixCustKey", evtatixBranchSet.EvtatixCustKey);
+            Db.AddStrP("EvtatixReturnKey", evtatixBranchSet.EvtatixReturnKey);
+            Db.AddStrP("EvtatixBranchId", evtatixBranchSet.EvtatixBranchId);
+            Db.AddStrP("EvtatixProxyIP", evtatixBranchSet.EvtatixProxyIP);
+            Db.AddStrP("EvtatixProxyPort", evtatixBranchSet.EvtatixProxyPort);
+            Db.AddStrP("EvtatixDefaultType", evtatixBranchSet.EvtatixDefaultType);
+            Db.AddStrP("EvtatixShowUnCheap", evtatixBranchSet.EvtatixShowUnCheap);
+            Db.AddStrP("EvtatixTakeOut", evtatixBranchSet.EvtatixTakeOut);
+            Db.AddStrP("UniquenessStr", Guid.NewGuid().ToString());
+            int rows = Db.Exec(@"if exists(select 1 from EvtatixBranchSet where BranchId=@BranchId and isnull(POSId,'')=@POSId)
+                update EvtatixBranchSet set EvtatixCustID=@EvtatixCustID,EvtatixCustKey=@EvtatixCustKey,EvtatixReturnKey=@EvtatixReturnKey,
+                    EvtatixBranchId=@EvtatixBranchId,EvtatixProxyIP=@EvtatixProxyIP,EvtatixProxyPort=@EvtatixProxyPort,EvtatixDefaultType=@EvtatixDefaultType,
+                    EvtatixShowUnCheap=@EvtatixShowUnCheap,EvtatixTakeOut=@EvtatixTakeOut
+                where BranchId=@BranchId and isnull(POSId,'')=@POSId
+            else
+                insert into EvtatixBranchSet(UniquenessStr,BranchId,POSId,EvtatixCustID,EvtatixCustKey,EvtatixReturnKey,EvtatixBranchId,EvtatixProxyIP,
+                    EvtatixProxyPort,EvtatixDefaultType,EvtatixShowUnCheap,EvtatixTakeOut)
+                values(@UniquenessStr,@BranchId,@POSId,@EvtatixCustID,@EvtatixCustKey,@EvtatixReturnKey,@EvtatixBranchId,@EvtatixProxyIP,
+                    @EvtatixProxyPort,@EvtatixDefaultType,@EvtatixShowUnCheap,@EvtatixTakeOut)");
+            Db.ClearParameters();
+            return rows > 0;
+        }
+
+        /// <summary>PosApi/Controllers/SysController.cs:175 in UpLoadItemOrClsDisplay</summary>
+        /// <remarks>
+        /// POS上传的快捷栏 (分类/商品显示区): they take the place of those kept, in one transaction, as
+        /// SysSettingDao.InsertItemOrClsDisplayALL does on the POS; no list leaves them as they are.
+        /// </remarks>
+        public static bool UpLoadItemOrClsDisplay(List<ItemOrClsDisplay> listUpload)
+        {
+            if (listUpload == null)
+            {
+                return true;
+            }
+            try
+            {
+                Db.BeginTrans();
+                Db.ClearParameters();
+                Db.Exec("delete from ItemOrClsDisplay");
+                foreach (ItemOrClsDisplay display in listUpload)
+                {
+                    Db.ClearParameters();
+                    Db.AddStrP("DispalyType", display.DispalyType);
+                    Db.AddStrP("OrginType", display.OrginType);
+                    Db.AddStrP("Id", display.Id);
+                    Db.AddStrP("Barcode", display.Barcode);
+                    Db.Exec("insert into ItemOrClsDisplay(DispalyType,OrginType,Id,Barcode) values(@DispalyType,@OrginType,@Id,@Barcode)");
+                }
+                Db.CommitTrans();
+            }
+            catch (Exception)
+            {
+                Db.RollBackTrans();
+                throw;
+            }
+            Db.ClearParameters();
+            return true;
+        }
 
         /// <summary>ShopService/ShopWCFService.svc.cs:254 in UploadPaidVip</summary>
         public static bool UploadPaidVip(VipMEntity vip, string operId, out double VipReturnAmt, out double VipFinalAmt, out double VipReturnIntegral, out double VipFinalIntegral, out string VipGiftTicketIds) { throw NotInBuild("UploadPaidVip"); }

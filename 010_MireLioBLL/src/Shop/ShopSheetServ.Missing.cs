@@ -153,5 +153,121 @@ namespace MireLio.BLL.Shop
         {
             throw new NotSupportedException("ShopSheetServ.InsertEvtatixRetailEntity: 本版本不含此数据方法 (its insert is not in this build)");
         }
+
+        /// <summary>
+        /// 上传外卖退单 (PosApi EvtatixController.InsertEvtatixOrderRefundVoEntity): the refund with its
+        /// lines in one transaction, as EvtatixReturnRetailDao.InsertEvtatixReturnRetail keeps them on the
+        /// POS. 1 when saved or already there (the same refund is not saved twice), 0 for a refund
+        /// without id.
+        /// </summary>
+        public static int InsertEvtatixOrderRefundVoEntity(EvtatixOrderRefundVoEntity request)
+        {
+            if (request == null || string.IsNullOrEmpty(request.id))
+            {
+                return 0;
+            }
+            Db.ClearParameters();
+            Db.AddStrP("id", request.id.Trim());
+            if (BaseUtil.VarToInt(Db.GetScalar("select count(1) from EVTATIXOrderRefundVo where id=@id")) > 0)
+            {
+                Db.ClearParameters();
+                return 1;
+            }
+            try
+            {
+                Db.BeginTrans();
+                Db.ClearParameters();
+                Db.AddStrP("id", request.id);
+                Db.AddStrP("createTime", request.createTime);
+                Db.AddIntP("effective", request.effective);
+                Db.AddStrP("foodDetail", request.foodDetail);
+                Db.AddStrP("modifyTime", request.modifyTime);
+                Db.AddFloatP("money", request.money);
+                Db.AddStrP("orderId", request.orderId);
+                Db.AddStrP("reason", request.reason);
+                Db.AddStrP("shopAdminId", request.shopAdminId);
+                Db.AddStrP("shopReason", request.shopReason);
+                Db.AddFloatP("shopReceiptAmount", request.shopReceiptAmount);
+                Db.AddStrP("storeId", request.storeId);
+                Db.AddStrP("thirdOrderId", request.thirdOrderId);
+                Db.AddFloatP("total", request.total);
+                Db.AddFloatP("totalMoney", request.totalMoney);
+                Db.AddStrP("type", request.type);
+                Db.AddStrP("wmTypeId", request.wmTypeId);
+                Db.Exec(@"insert into EVTATIXOrderRefundVo(id,createTime,effective,foodDetail,modifyTime,[money],orderId,reason,shopAdminId,shopReason
+                    ,shopReceiptAmount,storeId,thirdOrderId,total,totalMoney,[type],wmTypeId)
+                    values(@id,@createTime,@effective,@foodDetail,@modifyTime,@money,@orderId,@reason,@shopAdminId,@shopReason
+                    ,@shopReceiptAmount,@storeId,@thirdOrderId,@total,@totalMoney,@type,@wmTypeId)");
+                if (request.orderItemRefundVoList != null)
+                {
+                    foreach (EvtatixOrderItemRefundVoEntity item in request.orderItemRefundVoList)
+                    {
+                        Db.ClearParameters();
+                        Db.AddStrP("id", item.id);
+                        Db.AddStrP("appSkuId", item.appSkuId);
+                        Db.AddStrP("appFoodCode", item.appFoodCode);
+                        Db.AddFloatP("boxNum", item.boxNum);
+                        Db.AddFloatP("boxPrice", item.boxPrice);
+                        Db.AddIntP("count", item.count);
+                        Db.AddStrP("foodName", item.foodName);
+                        Db.AddStrP("foodProperty", item.foodProperty);
+                        Db.AddFloatP("foodPrice", item.foodPrice);
+                        Db.AddStrP("orderId", item.orderId);
+                        Db.AddFloatP("originFoodPrice", item.originFoodPrice);
+                        Db.AddStrP("refundId", item.refundId);
+                        Db.AddFloatP("refundPrice", item.refundPrice);
+                        Db.AddStrP("skuId", item.skuId);
+                        Db.AddStrP("spec", item.spec);
+                        Db.Exec(@"insert into EVTATIXOrderItemRefundVo(id,appSkuId,appFoodCode,boxNum,boxPrice,[count],foodName,foodProperty,foodPrice
+                            ,orderId,originFoodPrice,refundId,refundPrice,skuId,spec)
+                            values(@id,@appSkuId,@appFoodCode,@boxNum,@boxPrice,@count,@foodName,@foodProperty,@foodPrice
+                            ,@orderId,@originFoodPrice,@refundId,@refundPrice,@skuId,@spec)");
+                    }
+                }
+                Db.CommitTrans();
+            }
+            catch (Exception)
+            {
+                Db.RollBackTrans();
+                throw;
+            }
+            Db.ClearParameters();
+            return 1;
+        }
+
+        /// <summary>
+        /// 外卖单的退款标志 (EvtatixRetail.EvtatixReturnFlag of the order), "" when the order is not there.
+        /// </summary>
+        public static string GetEvtatixReturnFlag(string xddid)
+        {
+            Db.ClearParameters();
+            Db.AddStrP("Id", xddid);
+            string flag = BaseUtil.VarToStr(Db.GetScalar("select EvtatixReturnFlag from EvtatixRetail where id=@Id"));
+            Db.ClearParameters();
+            return flag;
+        }
+
+        /// <summary>
+        /// 记外卖单的退款标志和退款金额 (EvtatixRetail.EvtatixReturnFlag, EvtatixReturnAmt, which the cash
+        /// reports take off the order's receipt): true when the order is there.
+        /// </summary>
+        public static bool UpdateEvtatixReturnFlag(string xddid, string EvtatixReturnFlag, double EvtatixReturnAmt)
+        {
+            Db.ClearParameters();
+            Db.AddStrP("EvtatixReturnFlag", EvtatixReturnFlag);
+            Db.AddFloatP("EvtatixReturnAmt", EvtatixReturnAmt);
+            Db.AddStrP("Id", xddid);
+            int rows = Db.Exec("update EvtatixRetail set EvtatixReturnFlag=@EvtatixReturnFlag,EvtatixReturnAmt=@EvtatixReturnAmt where id=@Id");
+            Db.ClearParameters();
+            return rows > 0;
+        }
+
+        /// <summary>
+        /// 更新送货单状态 by the retail sheet (PosApi EvtatixController.UpdateDeliveryNoteStatus)
+        /// </summary>
+        public static string UpdateDeliveryNoteStatus(string RTSheetId)
+        {
+            throw new NotSupportedException("ShopSheetServ.UpdateDeliveryNoteStatus: 本版本不含此数据方法 (its update is not in this build)");
+        }
     }
 }

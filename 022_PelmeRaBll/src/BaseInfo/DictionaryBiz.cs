@@ -3,5 +3,5 @@ namespace PelmeRa.Bll.BaseInfo
     /// <summary>
     /// 数据字典 业务逻辑
     /// </summary>
-    public class DictionaryBiz : EntityBiz<DictionaryBiz, PelmeRa.Model.BaseInfo.Dictionary> { }
+    public partial class DictionaryBiz : EntityBiz<DictionaryBiz, PelmeRa.Model.BaseInfo.Dictionary> { }
 }

@@ -4,7 +4,7 @@ using ZalvoRa.Core;
 
 namespace PelmeRa.Dal.Sale
 {
-    public class CustomerGradePriceDao : BaseDao
+    public partial class CustomerGradePriceDao : BaseDao
     {
         public IDataReader ListForTree()
         {

@@ -6,7 +6,7 @@ namespace PelmeRa.Dal.StockManage
     using System.Data.SqlClient;
     using System.Runtime.CompilerServices;
 
-    public class ItemShelfDao : BaseDao
+    public partial class ItemShelfDao : BaseDao
     {
          // Methods
         public IDataReader IsUsed(string itemShelfId, string branchId)

@@ -5,7 +5,7 @@ using PelmeRa.Model;
 using System.Data.SqlClient;
 namespace PelmeRa.Dal.StockManage
 {
-    public class ItemShelfEntryDao : BaseDao
+    public partial class ItemShelfEntryDao : BaseDao
     {
         public bool IsExistShelfIdItemId(String shelfId, String itemId, string uniquenessStr,string branchId)
         {

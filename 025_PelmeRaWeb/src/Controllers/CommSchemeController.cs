@@ -12,14 +12,10 @@ using ZalvoRa.Core;
 using PelmeRa.Bll;
 using PelmeRa.Bll.BaseInfo;
 using PelmeRa.Bll.SysManagement;
-using PelmeRa.Bll.ViewModel;
 using PelmeRa.Model;
 using PelmeRa.Model.BaseInfo;
-using PelmeRa.Model.ViewModel;
 
 
-using PelmeRa.Web.Filters;
-using PelmeRa.Web.Utility;
 
 using PelmeRa.Web.Controllers.Page;
 using PelmeRa.Web.Models;

@@ -5,9 +5,9 @@ using PelmeRa.Bll.BaseInfo;
 using PelmeRa.Bll;
 using PelmeRa.Model.BaseInfo; 
 using Quanerel.Core;
+using EntityParams = ZalvoRa.Core.EntityParams;
 using PelmeRa.Model;
 using PelmeRa.Bll.SysManagement;
-using PelmeRa.Base;
 namespace PelmeRa.Web.Controllers
 {
     public class CommonController : ApiController

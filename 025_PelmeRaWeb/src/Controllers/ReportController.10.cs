@@ -8,12 +8,9 @@ using PelmeRa.Bll.NewReport;
 using PelmeRa.Model;
 using GalvaVio.Web;
 using Newtonsoft.Json;
-using GalvaVio.Web.Extensions;
-using PelmeRa.Web.Controllers.Helpers;
 using PelmeRa.Bll;
 using GalvaVio;
 using PelmeRa.Web.Models;
-using MireLio.Common.Tools;
 using TellaVan.Model;
 using BelneFen;
 

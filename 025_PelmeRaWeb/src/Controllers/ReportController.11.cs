@@ -40,7 +40,7 @@ namespace PelmeRa.Web.Controllers
             // Preset values passed by ref, as GetReportSetupList requires.
             int columnCountPerRow = 5;
             string resultArr = "";
-            var cols = ReportDataUtil.GetReportSetupList(sysReportId, ref columnCountPerRow, ref resultArr, user.ID);
+            var cols = ReportDataUtil.GetReportSetupList(sysReportId, out columnCountPerRow, ref resultArr, user.ID);
             // Only non-calculated columns are offered as operands.
             var c2 = cols.Where(a => !a.IsCalc);
             SysReportSetup col = null;
@@ -499,7 +499,7 @@ namespace PelmeRa.Web.Controllers
             string symbol = "+-*/()";
             int totalPageCardLines = 5;
             string resultArr = "";
-            List<ReportSetup> cols = ReportDataUtil.GetReportSetupList(reportId, ref totalPageCardLines, ref resultArr).FindAll(a => !a.IsCalc);
+            List<ReportSetup> cols = ReportDataUtil.GetReportSetupList(reportId, out totalPageCardLines, ref resultArr).FindAll(a => !a.IsCalc);
             // Headers get the same "Cap2_Header" form as in GetCalcExprSetting, so names picked
             // there match here.
             cols.ForEach(a => a.ColumnHeader = string.IsNullOrEmpty(a.ColumnHeaderCap2) ? a.ColumnHeader : a.ColumnHeaderCap2 + "_" + a.ColumnHeader);

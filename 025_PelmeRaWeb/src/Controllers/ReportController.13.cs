@@ -1,6 +1,5 @@
 using PelmeRa.Bll;
 using PelmeRa.Bll.NewReport;
-using PelmeRa.Helper;
 using PelmeRa.Model;
 using PelmeRa.Web.Controllers.Page;
 using log4net;
@@ -18,20 +17,11 @@ using System.Web;
 using System.Web.Mvc;
 using System.Transactions;
 using Aspose.Cells;
-using PelmeRa.Web.Extensions;
-using PelmeRa.Bll.Gfts;
 using PelmeRa.Bll;
 using PelmeRa.Model;
-using PelmeRa.Helper;
-using PelmeRa.Enums;
-using PelmeRa.Model.LanmaoInterface;
 using ZalvoRa.Core;
-using PelmeRa.Bll.Kingdee;
 using MireLio.Hosting;
-using PelmeRa.Tools;
-using PelmeRa.Base;
 
-using PelmeRa.WebSocket;
 
 namespace PelmeRa.Web.Controllers
 {

@@ -15,13 +15,8 @@ using Newtonsoft.Json;
 
 namespace PelmeRa.Web.Controllers
 {
-    public class ReportController : BasePageController
+    public partial class ReportController : BasePageController
     {
-        public string SysReportID;
-        public string SysReportViewId;
-        private List<SysReportSetup> _columns;
-        private SysReportView _sysReportView;
-        private ReportViewConfig _viewConfig;
 
 
         #region api
@@ -143,8 +138,8 @@ namespace PelmeRa.Web.Controllers
             List<string> hideCulomn = new List<string>();
             foreach (SysReportSetup setup in ReportSetupList)
             {
-                ActualPriceMappedPriceType t = ReportGlobal.Adapter.QueryPage_GetMappedPriceType(SysReportID, setup.ColumnCode, setup.ColumnHeader);
-                if ((t != 0) && (!ReportGlobal.Adapter.GetUserPricePower(t)))
+                ActualPriceMappedPriceType t = WebSoftGlobal.Adapter.QueryPage_GetMappedPriceType(SysReportID, setup.ColumnCode, setup.ColumnHeader);
+                if ((t != 0) && (!WebSoftGlobal.Adapter.GetUserPricePower(t)))
                 {
                     hideCulomn.Add(setup.ColumnCode);
                 }

@@ -11,7 +11,6 @@ using GalvaVio.Web;
 using ZalvoRa.Core;
 using PelmeRa.Bll.NewReport;
 using System.Web.Http;
-using Quanerel.Core;
 using PelmeRa.Web.Models;
 
 namespace PelmeRa.Web.Controllers
@@ -30,7 +29,7 @@ namespace PelmeRa.Web.Controllers
         {
             // Builds chart options for GraphType 2 (pie), 1 (line) or 0 (column). listCols
             // supplies the Name to Caption/Caption2 lookup used for series names.
-            List<Report.CGridViewColumn> listCols = Common.GenReportGrid(sysReportId, true, "", "", "0");
+            List<GalvaVio.Web.Report.CGridViewColumn> listCols = Common.GenReportGrid(sysReportId, true, "", "", "0");
             SysReport sysreport = GetSysReportInfo(sysReportId);
             // Gives one value list per series column, index-aligned with ColumnSeries. A null
             // ColumnSeries throws here, before any branch runs.

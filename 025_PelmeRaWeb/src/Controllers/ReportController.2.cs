@@ -15,15 +15,13 @@ using MireLio.Hosting;
 using MireLio.BLL;
 using System.Net.Http.Headers;
 using ElleRio;
-using insc;
 using System.ComponentModel;
-using PelmeRa.Model.BillModel;
 
 using PelmeRa.Web.Controllers.Page;
 
 namespace PelmeRa.Web.Controllers
 {
-    public class ReportController :BasePageController
+    public partial class ReportController :BasePageController
     {
         #region 获取参数，序列化，共用方法
         /// <summary>

@@ -14,7 +14,7 @@ using GalvaVio.Web.Report;
 using ZalvoRa.Core;
 using System.Web.Script.Serialization;
 using Newtonsoft.Json;
-using GalvaVio.Web.Const;
+using ReportConfig = GalvaVio.Web.ReportConfig;
 
 namespace PelmeRa.Web.Controllers
 {

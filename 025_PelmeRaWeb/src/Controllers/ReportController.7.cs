@@ -3,11 +3,9 @@ using System.Collections.Generic;
 using System.Data;
 using PelmeRa.Model;
 using PelmeRa.Model.Report;
-using PelmeRa.BLL;
 using VellaVio.Web;
 using GalvaVio.Web.Report;
 using GalvaVio.Web;
-using VellaVio.Web.IF.Service;
 using PelmeRa.Web.Controllers.Page;
 using ZalvoRa.Core;
 using NPOI.HSSF.UserModel;
@@ -16,15 +14,10 @@ using System.Web.UI.WebControls;
 using System.Web.Security;
 using System.Web;
 using Newtonsoft.Json;
-using KM.Auth;
 using PelmeRa.Web.Models;
-using LanteTec.Service;
 using LanteTec.Model;
-using GalvaVio.Web.Model;
-using Config;
 using System.Web.Http;
 using ElleRio;
-using PelmeRa.Bll.aspx;
 
 namespace PelmeRa.Web.Controllers
 {

@@ -3,7 +3,6 @@ using ZalvoRa.Core;
 using PelmeRa.Bll;
 using PelmeRa.Model;
 using PelmeRa.Web.Controllers.Page;
-using PelmeRa.Web.Filters;
 using PelmeRa.Web.Global;
 using Newtonsoft.Json;
 using System;

@@ -2,16 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Web.Http;
-using MireLio.Classes.Common;
-using ZalvoRa.Web.Mvc;
 using PelmeRa.Web.Controllers.Page;
 using GalvaVio.Web.DataAdapters;
 using PelmeRa.Model;
 using System.Data;
-using PelmeRa.Web.Classes.Utils;
-using PelmeRa.Model.ReportView;
 using GalvaVio.Web;
-using PelmeRa.Bll.BasicBll;
 using PelmeRa.Web.Global;
 using PelmeRa.Bll.NewReport;
 

@@ -12,18 +12,9 @@ using GalvaVio.Web.DataAdapters;
 using MireLio.BLL;
 using PelmeRa.Bll;
 using PelmeRa.Model;
-using PelmeRa.Web.Common;
 using PelmeRa.Web.Controllers.Page;
 using ZalvoRa.Core;
 using ElleRio;
-using Quanerel.Core.Exceptions;
-using MireLio.BLL.BLLImpl;
-using GalvaVio.IService;
-using GalvaVio.IService.Parameters;
-using MireLio.Common.Result;
-using MireLio.BLL.API;
-using PelmeRa.Web.Common.Excel;
-using PelmeRa.Web.SignalRServer;
 using System.Web.Http;
 using PelmeRa.Web.CustomReportBusiness;
 using PelmeRa.Model.Report;
@@ -101,7 +92,7 @@ namespace PelmeRa.Web.Controllers {
         /// <param name="obj"></param>
         /// <returns></returns>
         [HttpPost]
-        public ReportData GetSysReportData(dynamic obj)
+        public virtual ReportData GetSysReportData(dynamic obj)
         {
             #region 5.1.0.7版本重构部分
 

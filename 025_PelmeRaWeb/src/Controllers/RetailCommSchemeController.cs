@@ -2,7 +2,6 @@ using System.Web;
 using System.Web.Mvc;
 using PelmeRa.Model;
 using PelmeRa.Bll;
-using PelmeRa.Base;
 using Quanerel.Core;
 
 namespace PelmeRa.Web.Controllers

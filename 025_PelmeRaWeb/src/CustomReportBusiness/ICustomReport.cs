@@ -1,7 +1,6 @@
 using System.Data;
 using PelmeRa.Model;
 using ZalvoRa.Core;
-using Aspose.Cells;
 
 namespace PelmeRa.Web.CustomReportBusiness
 {

@@ -111,14 +111,14 @@ namespace PelmeRa.Web.ExcelTool
                         var cell1 = row.CreateCell(j);
                         cell1.SetCellValue(conditions[p]["label"].VarToStr() + "：");
                         SetCellStyleWithBorder(cell1, sheet);
-                        cell1.CellStyle.Alignment = HorizontalAlignment.RIGHT;
+                        cell1.CellStyle.Alignment = HorizontalAlignment.Right;
                     }
                     else
                     {
                         var cell1 = row.CreateCell(j);
                         cell1.SetCellValue(conditions[p++]["value"].VarToStr());
                         SetCellStyleWithBorder(cell1, sheet);
-                        cell1.CellStyle.Alignment = HorizontalAlignment.LEFT;
+                        cell1.CellStyle.Alignment = HorizontalAlignment.Left;
                     }
                 }
                 queryCondinRowindex++;
@@ -274,12 +274,12 @@ namespace PelmeRa.Web.ExcelTool
                 StyleWithBorder = sheet.Workbook.CreateCellStyle();
             }
             ICellStyle style = StyleWithBorder;
-            style.BorderTop = BorderStyle.THIN;
-            style.BorderBottom = BorderStyle.THIN;
-            style.BorderLeft = BorderStyle.THIN;
-            style.BorderRight = BorderStyle.THIN;
-            style.VerticalAlignment = VerticalAlignment.CENTER;
-            style.Alignment = HorizontalAlignment.CENTER;
+            style.BorderTop = BorderStyle.Thin;
+            style.BorderBottom = BorderStyle.Thin;
+            style.BorderLeft = BorderStyle.Thin;
+            style.BorderRight = BorderStyle.Thin;
+            style.VerticalAlignment = VerticalAlignment.Center;
+            style.Alignment = HorizontalAlignment.Center;
             cell.CellStyle = style;
             ReSizeColumnWidth(cell, sheet);
         }
@@ -291,12 +291,12 @@ namespace PelmeRa.Web.ExcelTool
                 StyleWithBorderLeft = sheet.Workbook.CreateCellStyle();
             }
             ICellStyle style = StyleWithBorderLeft;
-            style.BorderTop = BorderStyle.THIN;
-            style.BorderBottom = BorderStyle.THIN;
-            style.BorderLeft = BorderStyle.THIN;
-            style.BorderRight = BorderStyle.THIN;
-            style.VerticalAlignment = VerticalAlignment.CENTER;
-            style.Alignment = HorizontalAlignment.LEFT;
+            style.BorderTop = BorderStyle.Thin;
+            style.BorderBottom = BorderStyle.Thin;
+            style.BorderLeft = BorderStyle.Thin;
+            style.BorderRight = BorderStyle.Thin;
+            style.VerticalAlignment = VerticalAlignment.Center;
+            style.Alignment = HorizontalAlignment.Left;
             cell.CellStyle = style;
             ReSizeColumnWidth(cell, sheet);
         }
@@ -312,8 +312,8 @@ namespace PelmeRa.Web.ExcelTool
                 StyleMiddleCenter = sheet.Workbook.CreateCellStyle();
             }
             ICellStyle style = StyleMiddleCenter;
-            style.VerticalAlignment = VerticalAlignment.CENTER;
-            style.Alignment = HorizontalAlignment.CENTER;
+            style.VerticalAlignment = VerticalAlignment.Center;
+            style.Alignment = HorizontalAlignment.Center;
             cell.CellStyle = style;
         }
         /// <summary>

@@ -35,7 +35,7 @@ namespace PelmeRa.Web.Global
         /// <summary>
         /// 获取身体参数
         /// </summary>
-        public static object Request(this ApiController controller)
+        public static dynamic Request(this ApiController controller)
         {
             // Reads the raw body through the ASP.NET request stored under "MS_HttpContext", so
             // this needs a System.Web host, and parses it into an untyped JSON object.

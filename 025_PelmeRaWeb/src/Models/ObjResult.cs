@@ -41,6 +41,15 @@ namespace PelmeRa.Web.Models
             set { data = value; }
         }
 
+        /// <summary>
+        /// Status values: 1 succeeded, 0 failed.
+        /// </summary>
+        public static class RetCode
+        {
+            public const int Fail = 0;
+            public const int Success = 1;
+        }
+
        
     }
 }

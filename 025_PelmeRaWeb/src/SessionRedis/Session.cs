@@ -68,6 +68,18 @@ namespace SessionRedis
         }
 
         /// <summary>
+        /// Set that asks to keep the value at least <paramref name="minutes"/> minutes (the report
+        /// cache): a hash field cannot expire alone, so the session is kept that long at least.
+        /// </summary>
+        public void Set<T>(string key, T value, int minutes)
+        {
+            IDatabase db = RedisConfig.Database;
+            db.HashSet(Key, key, JsonConvert.SerializeObject(value));
+            TimeSpan keep = TimeSpan.FromMinutes(minutes);
+            db.KeyExpire(Key, keep > Timeout ? keep : Timeout);
+        }
+
+        /// <summary>
         /// 删除一个键；true when the key was there (the import pages return it to the page).
         /// </summary>
         public bool RemoveSession(string key)

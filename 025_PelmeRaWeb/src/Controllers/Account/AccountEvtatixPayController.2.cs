@@ -13,7 +13,7 @@ using Newtonsoft.Json;
 
 namespace PelmeRa.Web.Controllers.Account
 {
-    public class AccountEvtatixPayController : Page.BasePageController
+    public partial class AccountEvtatixPayController : Page.BasePageController
     {
         [HttpPost]
         public ObjResult GetPayData(dynamic obj)

@@ -13,7 +13,7 @@ using Newtonsoft.Json;
 
 namespace PelmeRa.Web.Controllers.Account
 {
-    public class AccountEvtatixPayController : PelmeRa.Web.Controllers.Page.BasePageController
+    public partial class AccountEvtatixPayController : PelmeRa.Web.Controllers.Page.BasePageController
     {
         [HttpPost]
         public PelmeRa.Web.Models.ObjResult PayBarcode(dynamic obj)

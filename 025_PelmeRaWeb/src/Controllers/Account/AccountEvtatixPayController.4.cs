@@ -3,12 +3,7 @@ using ICSharpCode.SharpZipLib.Zip;
 using ZalvoRa.Core;
 using PelmeRa.Bll;
 using PelmeRa.Bll.Account;
-using PelmeRa.Bll.Entity;
-using PelmeRa.Bll.Join;
-using PelmeRa.Bll.Oper;
-using PelmeRa.Bll.Service.DDLocat;
 using PelmeRa.Model;
-using PelmeRa.Model.Oper;
 using PelmeRa.Web.Models;
 using log4net;
 using Newtonsoft.Json;
@@ -21,7 +16,7 @@ using System.Web.Mvc;
 
 namespace PelmeRa.Web.Controllers.Account
 {
-    public class AccountEvtatixPayController : Page.BasePageController
+    public partial class AccountEvtatixPayController : Page.BasePageController
     {
         /// <summary>
         /// 享钱, 获取扫码支付结果

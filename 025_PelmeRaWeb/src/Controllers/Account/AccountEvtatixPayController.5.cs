@@ -3,7 +3,6 @@ using System.Linq;
 using System.Web;
 using System.Web.Mvc;
 using PelmeRa.Bll;
-using PelmeRa.Bll.Stocks;
 using PelmeRa.Model;
 using PelmeRa.Web.Models;
 using ZalvoRa.Core;
@@ -11,7 +10,7 @@ using PelmeRa.Bll.Account;
 
 namespace PelmeRa.Web.Controllers.Account
 {
-    public class AccountEvtatixPayController : Page.BasePageController
+    public partial class AccountEvtatixPayController : Page.BasePageController
     {
         /// <summary>
         /// 人工确认享钱支付

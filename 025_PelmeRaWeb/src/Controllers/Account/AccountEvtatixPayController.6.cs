@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using GalvaVio.Web;
 using System.Web.Mvc;
-using Quanerel.Core;
 using ZalvoRa.Core;
 using Newtonsoft.Json.Linq;
 using PelmeRa.Bll;
@@ -18,7 +17,7 @@ namespace PelmeRa.Web.Controllers.Account
     /// <summary>
     /// 生鲜点账
     /// </summary>
-    public class AccountEvtatixPayController : PelmeRa.Web.Controllers.Page.BasePageController
+    public partial class AccountEvtatixPayController : PelmeRa.Web.Controllers.Page.BasePageController
     {
         public async Task<ActionResult> IndexAsync()
         {

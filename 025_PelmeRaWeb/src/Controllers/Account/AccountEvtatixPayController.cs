@@ -12,7 +12,7 @@ using System.Web.Http;
 
 namespace PelmeRa.Web.Controllers.Account
 {
-    public class AccountEvtatixPayController : Page.BasePageController
+    public partial class AccountEvtatixPayController : Page.BasePageController
     {
         /// <summary>
         /// Validates the posted sheet and settings, then returns the payment-screen data for YH, CY

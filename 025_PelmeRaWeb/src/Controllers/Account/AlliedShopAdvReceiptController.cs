@@ -5,7 +5,6 @@ using System.Web.Mvc;
 using Newtonsoft.Json.Linq;
 using LanteTec.Bll;
 using GalvaVio.Web;
-using Quanerel.Core;
 using LanteTec.Model;
 using ZalvoRa.Core;
 using ElleRio;

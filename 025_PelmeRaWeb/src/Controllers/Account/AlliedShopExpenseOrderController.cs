@@ -107,17 +107,17 @@ namespace PelmeRa.Web.Controllers.Account
         {
             // The branch is filled only for a new order when the user has a default branch.
             // Otherwise it keeps its value.
-            if (entity.IsNewEntity && !string.IsNullOrEmpty(this.Sess.User.DefaultBranch))
+            if (entity.IsNewEntity && !string.IsNullOrEmpty(Sess.User.DefaultBranch))
             {
-                entity.BranchId = this.Sess.User.OperBranchId;
-                entity.BranchName = this.Sess.User.DefaultBranch.DecodeName();
+                entity.BranchId = Sess.User.OperBranchId;
+                entity.BranchName = Sess.User.DefaultBranch.DecodeName();
             }
             // These fields are set whether or not the entity is new.
             entity.PayDate = DateTime.Today;
             entity.OperDate = DateTime.Now;
-            entity.OperBranchId = this.Sess.User.OrganNo;
-            entity.OperId = this.Sess.User.ID;
-            entity.OperName = this.Sess.User.Name;
+            entity.OperBranchId = Sess.User.OrganNo;
+            entity.OperId = Sess.User.ID;
+            entity.OperName = Sess.User.Name;
             entity.RPFlag = 1;
         }
 
@@ -212,7 +212,7 @@ namespace PelmeRa.Web.Controllers.Account
             // Failures from Approve are returned as the result message instead of being thrown.
             try
             {
-                AlliedShopExpenseOrderBiz.Proxy.Approve(id, true, this.Sess.User.ID);
+                AlliedShopExpenseOrderBiz.Proxy.Approve(id, true, Sess.User.ID);
             }
             catch (Exception ex)
             {

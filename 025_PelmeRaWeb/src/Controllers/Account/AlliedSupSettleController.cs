@@ -7,7 +7,6 @@ using PelmeRa.Bll.Retail;
 using PelmeRa.Bll.SysManagement;
 using PelmeRa.Model;
 using PelmeRa.Model.Account;
-using PelmeRa.Model.Pos;
 using PelmeRa.Model.SysManagement;
 using PelmeRa.Web.Models;
 using PelmeRa.Web.Controllers.Page;
@@ -19,8 +18,6 @@ using System.Data.OleDb;
 using System.Linq;
 using System.Web.Http;
 using LanteTec.Model;
-using PelmeRa.Bll.Utility;
-using GalvaVio.Web.Login;
 
 namespace PelmeRa.Web.Controllers.Account
 {
@@ -182,7 +179,7 @@ namespace PelmeRa.Web.Controllers.Account
                         // A settle-days supplier is due SettleDays after the last payment date,
                         // e.g. 10 Mar plus 30 days is 9 Apr.
                         DateTime payDate = lastPayDate.Date.AddDays(supplier.SettleDays);
-                        if (DateUtil.Compare(TimeType.ToDay, payDate, DateTime.Today) > 0 && entity.PayDate < BaseUtil.VarToDate("2000-01-01"))
+                        if (DateUtil.Compare(TimeType.Day, payDate, DateTime.Today) > 0 && entity.PayDate < BaseUtil.VarToDate("2000-01-01"))
                         {
                             entity.PayDate = BaseUtil.VarToDate(payDate.ToShortDateString());
                         }
@@ -200,7 +197,7 @@ namespace PelmeRa.Web.Controllers.Account
                         int maxDay = DateTime.DaysInMonth(payDate.Year, payDate.Month);
                         int payDay = supplier.SettleDay < maxDay ? supplier.SettleDay : maxDay;
                         DateTime newPayDate = new DateTime(payDate.Year, payDate.Month, payDay);
-                        if (DateUtil.Compare(TimeType.ToDay, newPayDate, DateTime.Today) > 0 && entity.PayDate < BaseUtil.VarToDate("2000-01-01"))
+                        if (DateUtil.Compare(TimeType.Day, newPayDate, DateTime.Today) > 0 && entity.PayDate < BaseUtil.VarToDate("2000-01-01"))
                         {
                             entity.PayDate = BaseUtil.VarToDate(newPayDate.ToShortDateString());
                         }
@@ -229,7 +226,7 @@ namespace PelmeRa.Web.Controllers.Account
                 rlt.Msg = "本次结算日期不能为空";
                 return rlt;
             }
-            if (DateUtil.Compare(TimeType.ToDay, BaseUtil.VarToDate(entity.PayDate), DateTime.Today) < 0)
+            if (DateUtil.Compare(TimeType.Day, BaseUtil.VarToDate(entity.PayDate), DateTime.Today) < 0)
             {
                 rlt.Msg = "本次结算日期不能大于今天";
                 return rlt;

@@ -234,7 +234,7 @@ namespace PelmeRa.Web.Controllers.Account
                                 // SettleDays, so 30 days after the 1st of a 31-day month lands on
                                 // the 31st.
                                 DateTime tempDate = pd.AddDays(supplierFind.SettleDays);
-                                if (DateUtil.Compare(TimeType.Date, tempDate, DateTime.Today) > 0 && entity.PayDate < BaseUtil.VarToDate("2000-01-01"))
+                                if (DateUtil.Compare(TimeType.Day, tempDate, DateTime.Today) > 0 && entity.PayDate < BaseUtil.VarToDate("2000-01-01"))
                                 {
                                     entity.PayDate = BaseUtil.VarToDate(tempDate.ToShortDateString());
                                 }
@@ -263,7 +263,7 @@ namespace PelmeRa.Web.Controllers.Account
                                 int settleDay = ((supplierFind.SettleDay > dayOfNextMoth) ? dayOfNextMoth : supplierFind.SettleDay);
                                 DateTime tempDate = new DateTime(nextMoth.Year, nextMoth.Month, settleDay);
 
-                                if (DateUtil.Compare(TimeType.Date, tempDate, DateTime.Today) > 0 && entity.PayDate < BaseUtil.VarToDate("2000-01-01"))
+                                if (DateUtil.Compare(TimeType.Day, tempDate, DateTime.Today) > 0 && entity.PayDate < BaseUtil.VarToDate("2000-01-01"))
                                 {
                                     entity.PayDate = BaseUtil.VarToDate(tempDate.ToShortDateString());
                                 }
@@ -305,7 +305,7 @@ namespace PelmeRa.Web.Controllers.Account
                 result.Msg = "本次结算日期不能为空";
                 return result;
             }
-            if (DateUtil.Compare(TimeType.Date, BaseUtil.VarToDate(entity.PayDate), DateTime.Today) < 0)
+            if (DateUtil.Compare(TimeType.Day, BaseUtil.VarToDate(entity.PayDate), DateTime.Today) < 0)
             {
                 result.Msg = "本次结算日期不能大于今天";
                 return result;

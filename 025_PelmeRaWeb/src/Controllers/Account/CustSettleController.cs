@@ -14,12 +14,8 @@ using System.Text.RegularExpressions;
 using PelmeRa.Model;
 using System.Web.Http;
 using PelmeRa.Bll.Retail;
-using PelmeRa.Bll.Dao;
 using PelmeRa.Model.Retail;
 using Newtonsoft.Json.Linq;
-using PelmeRa.Model.Post;
-using PelmeRa.Bll.Sys;
-using PelmeRa.Model.Sys;
 using PelmeRa.Model.Report;
 
 namespace PelmeRa.Web.Controllers.Account

@@ -7,12 +7,10 @@ using TellaVan.Model;
 using PelmeRa.Bll;
 
 using PelmeRa.Bll.Account;
-using PelmeRa.Bll.Others;
 using PelmeRa.Model;
 using PelmeRa.Model.Account;
 using PelmeRa.Web.Controllers.Page;
 using PelmeRa.Web.Models;
-using PelmeRa.Web.Utils;
 using Newtonsoft.Json.Linq;
 
 using System;

@@ -16,7 +16,6 @@ using System.Web;
 using System.Web.Mvc;
 using PelmeRa.Model.Retail;
 using PelmeRa.Bll.Retail;
-using ZalvoRa.Web;
 using PelmeRa.Bll;
 using PelmeRa.Model;
 using PelmeRa.Model.EvtatixLedger;

@@ -5,8 +5,6 @@ using System.Web.Mvc;
 using System.Text;
 using PelmeRa.Bll;
 using PelmeRa.Model;
-using PelmeRa.Model.Extend;
-using LanteTec.Bll.Input;
 using LanteTec.Model;
 using PelmeRa.Bll.Account;
 using PelmeRa.Model.Account;

@@ -6,15 +6,12 @@ using GalvaVio.Web;
 using PelmeRa.Bll;
 using PelmeRa.Bll.Account;
 using PelmeRa.Model.Account;
-using PelmeRa.Web.DAL;
 using PelmeRa.Web.Global;
 using PelmeRa.Web.Models;
-using PelmeRa.Web.Models.Search;
 using PelmeRa.Web.Controllers.Page;
 using ZalvoRa.Core;
 using System.Web.Mvc;
 using System.Collections.Generic;
-using PelmeRa.Web.Controllers.Current.SaleOrder;
 using PelmeRa.Model;
 #endregion
 

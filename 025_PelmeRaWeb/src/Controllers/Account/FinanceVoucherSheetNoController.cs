@@ -9,10 +9,7 @@ using System.Web.Mvc;
 using System.Web.Http;
 using Newtonsoft.Json;
 using ZalvoRa.Core;
-using BelneFen.Attributes;
-using BelneFen.Model;
 using BelneFen;
-using PelmeRa.Web.Utils;
 using PelmeRa.Bll;
 using PelmeRa.Model;
 using PelmeRa.Model.Account;
@@ -30,7 +27,7 @@ namespace PelmeRa.Web.Controllers.Account
         {
             return "0985";
         }
-        protected override BelneFen.Model.PowerItem GetLoadPower()
+        protected override PowerItem GetLoadPower()
         {
             PowerItem p = base.GetLoadPower();
             // The page only lists and deletes, so inserting is turned off.

@@ -10,7 +10,6 @@ using PelmeRa.Bll.Account;
 using PelmeRa.Bll.BaseInfo;
 using PelmeRa.Web.Controllers.Page;
 using PelmeRa.Web.Controllers.Pick;
-using PelmeRa.Web.Controllers.AccessUtil;
 using PelmeRa.Web.Models;
 using BelneFen;
 
@@ -25,15 +24,8 @@ using PelmeRa.Bll;
 using System.Transactions;
 using PelmeRa.Web.Controllers.Page;
 using System.Data;
-using LanteTecLib;
-using PelmeRa.Model.Inventory;
 using PelmeRa.Model.Sales;
-using ZalvoRa.Core.Transaction;
 using PelmeRa.Web.Controllers;
-using PelmeRa.Bll.Distribution;
-using PelmeRa.BLL;
-using PelmeRa.Bll.Inventory;
-using PelmeRa.Model.JD;
 
 namespace PelmeRa.Web.Controllers.Account
 {

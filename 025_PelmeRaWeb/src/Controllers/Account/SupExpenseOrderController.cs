@@ -120,7 +120,7 @@ namespace PelmeRa.Web.Controllers.Account
         {
             // The branch is filled only for a new bill when the user has a default branch,
             // otherwise it stays as it is.
-            if (entity.IsNewEntity && !string.IsNullOrEmpty(this.Sess.User.DefaultBranch))
+            if (entity.IsNewEntity && !string.IsNullOrEmpty(Sess.User.DefaultBranch))
             {
                 entity.BranchId = Sess.User.OperBranchId;
                 entity.BranchName = Sess.User.DefaultBranch.DecodeName();

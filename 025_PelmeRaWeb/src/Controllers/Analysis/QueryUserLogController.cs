@@ -5,17 +5,12 @@ using System.Net.Http;
 using System.Web;
 using System.Web.Http;
 using GalvaVio.Web;
-using GalvaVio.Web.Controllers;
 using ElleRio;
 using ZalvoRa.Core;
 using PelmeRa.Bll;
-using PelmeRa.Bll.Common;
 using PelmeRa.Bll.Retail;
-using PelmeRa.Bll.Setting;
 using PelmeRa.Model;
 using PelmeRa.Model.Retail;
-using PelmeRa.Model.SaleData;
-using PelmeRa.Model.Setting;
 using PelmeRa.Web.Controllers.Page;
 using Newtonsoft.Json;
 

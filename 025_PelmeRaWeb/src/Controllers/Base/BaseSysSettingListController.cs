@@ -37,14 +37,14 @@ namespace PelmeRa.Web.Controllers.Base
         {
             // These dictionary tables feed the page's choices. The pickup list is limited to
             // options 0 to 3, the four methods that DoSaveEntity saves.
-            DataTable BranchRegion_LevelsTable = EntityBiz<DictTableBiz, DictTable>.Proxy.GetDict("RegionLevels", "1=1");
-            DataTable BranchRegion_LengthTable = EntityBiz<DictTableBiz, DictTable>.Proxy.GetDict("RegionLength", "1=1");
-            DataTable ItemCls_LevelsTable = EntityBiz<DictTableBiz, DictTable>.Proxy.GetDict("ItemClsLevels", "1=1");
-            DataTable Item_AutIdTypeTable = EntityBiz<DictTableBiz, DictTable>.Proxy.GetDict("ItemAutIdType", "1=1");
-            DataTable Item_PickUpTypeTable = EntityBiz<DictTableBiz, DictTable>.Proxy.GetDict("PickUpType", "OptionId IN ('0','1','2','3')");
-            DataTable Fresh_DecimalFlagTable = EntityBiz<DictTableBiz, DictTable>.Proxy.GetDict("FreshMoneyDecimalFlag", "1=1");
-            DataTable Fresh_13ScaleCodeFlagTable = EntityBiz<DictTableBiz, DictTable>.Proxy.GetDict("Fresh13ScaleCodeFlag", "1=1");
-            DataTable Fresh_18ScaleCodeFlagTable = EntityBiz<DictTableBiz, DictTable>.Proxy.GetDict("Fresh18ScaleCodeFlag", "1=1");
+            DataTable BranchRegion_LevelsTable = EntityBiz<DictTableBiz, PelmeRa.Model.DictTable>.Proxy.GetDict("RegionLevels", "1=1");
+            DataTable BranchRegion_LengthTable = EntityBiz<DictTableBiz, PelmeRa.Model.DictTable>.Proxy.GetDict("RegionLength", "1=1");
+            DataTable ItemCls_LevelsTable = EntityBiz<DictTableBiz, PelmeRa.Model.DictTable>.Proxy.GetDict("ItemClsLevels", "1=1");
+            DataTable Item_AutIdTypeTable = EntityBiz<DictTableBiz, PelmeRa.Model.DictTable>.Proxy.GetDict("ItemAutIdType", "1=1");
+            DataTable Item_PickUpTypeTable = EntityBiz<DictTableBiz, PelmeRa.Model.DictTable>.Proxy.GetDict("PickUpType", "OptionId IN ('0','1','2','3')");
+            DataTable Fresh_DecimalFlagTable = EntityBiz<DictTableBiz, PelmeRa.Model.DictTable>.Proxy.GetDict("FreshMoneyDecimalFlag", "1=1");
+            DataTable Fresh_13ScaleCodeFlagTable = EntityBiz<DictTableBiz, PelmeRa.Model.DictTable>.Proxy.GetDict("Fresh13ScaleCodeFlag", "1=1");
+            DataTable Fresh_18ScaleCodeFlagTable = EntityBiz<DictTableBiz, PelmeRa.Model.DictTable>.Proxy.GetDict("Fresh18ScaleCodeFlag", "1=1");
             ViewBaseSetting model = GetBaseSysSetting();
 
             // The three counts are returned to the page as they are. IsnotItem is also checked in
@@ -1012,7 +1012,7 @@ namespace PelmeRa.Web.Controllers.Base
                     result.Msg = "自定义属性名称不能为空。";
                     return result;
                 }
-                if (entity.ItemCustomProperty.Exists(p => !p.MaxLength.HasValue || p.MaxLength <= 0))
+                if (entity.ItemCustomProperty.Exists(p => p.MaxLength <= 0))
                 {
                     result.Msg = "自定义属性长度不能为空且必须大于0。";
                     return result;
@@ -1034,7 +1034,7 @@ namespace PelmeRa.Web.Controllers.Base
                     result.Msg = "自定义属性名称不能为空。";
                     return result;
                 }
-                if (entity.BranchCustomProperty.Exists(p => !p.MaxLength.HasValue || p.MaxLength <= 0))
+                if (entity.BranchCustomProperty.Exists(p => p.MaxLength <= 0))
                 {
                     result.Msg = "自定义属性长度不能为空且必须大于0。";
                     return result;

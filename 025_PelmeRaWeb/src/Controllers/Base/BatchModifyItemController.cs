@@ -16,22 +16,12 @@ using BelneFen;
 using PelmeRa.Bll;
 using PelmeRa.Bll.SysManagement;
 using PelmeRa.Model;
-using PelmeRa.Model.Entity;
-using PelmeRa.Model.ShopManagement.ItemManagement;
 using PelmeRa.Model.SysManagement;
 using PelmeRa.Web.ExcelTool;
 using PelmeRa.Web.Global;
 using PelmeRa.Web.Models;
-using PelmeRa.Web.Models.FormatTxt;
-using PelmeRa.Web.Models.Readers;
-using PelmeRa.Web.Models.Writers;
-using PelmeRa.Web.Utility;
 using ZalvoRa.Core;
-using ZalvoRa.Web;
 using PelmeRa.Web.Controllers.Page;
-using PelmeRa.Web.Controllers.Api;
-using PelmeRa.Model.Interface;
-using PelmeRa.Web.Controllers.Load;
 using Newtonsoft.Json;
 
 namespace PelmeRa.Web.Controllers.Base

@@ -1,7 +1,4 @@
-using Quanerel.Core;
-using Quanerel.Core.Entity;
 using ZalvoRa.Core;
-using ZalvoRa.Core.BaseBll;
 using PelmeRa.Bll;
 using PelmeRa.Bll.BaseInfo;
 using PelmeRa.Bll.DictTable;
@@ -10,7 +7,6 @@ using PelmeRa.Model.BaseInfo;
 using PelmeRa.Web.Auth;
 using PelmeRa.Web.Controllers.Page;
 using PelmeRa.Web.Models;
-using PelmeRa.Web.Utility;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
@@ -91,7 +87,7 @@ namespace PelmeRa.Web.Controllers.Base
         {
             return new
             {
-                PropertyArray = EntityBiz<DictTableBiz, DictTable>.Proxy.GetDict("Property", "1=1"),  //机构类型
+                PropertyArray = EntityBiz<DictTableBiz, PelmeRa.Model.DictTable>.Proxy.GetDict("Property", "1=1"),  //机构类型
             };
         }
 
@@ -100,7 +96,7 @@ namespace PelmeRa.Web.Controllers.Base
         /// </summary>
         protected override object OnLoadPage(Branch entity)
         {
-            var PropertyArray = EntityBiz<DictTableBiz, DictTable>.Proxy.GetDict("Property", "1=1");
+            var PropertyArray = EntityBiz<DictTableBiz, PelmeRa.Model.DictTable>.Proxy.GetDict("Property", "1=1");
             if (entity.IsNewEntity)
             {
                 if ((EntityBiz<BranchBiz, Branch>.Proxy.SearchByParams(new EntityParams { SqlFilter = " a.Property='0' " })) != null)
@@ -345,7 +341,7 @@ namespace PelmeRa.Web.Controllers.Base
             if (!entity.UseFlag)
             {
                 string msg = "";
-                if (EntityBiz<BranchBiz, Branch>.Proxy.CheckSheetStatus(entity.Id, ref msg) == 1)
+                if (EntityBiz<BranchBiz, Branch>.Proxy.CheckSheetStatus(entity.Id, out msg) == 1)
                 {
                     result.Msg = msg;
                     return result;

@@ -42,9 +42,9 @@ namespace PelmeRa.Web.Controllers.Base
 
         }
 
-        protected override LanteTec.Model.PowerItem GetLoadPower()
+        protected override PowerItem GetLoadPower()
         {
-            LanteTec.Model.PowerItem Retur = base.GetLoadPower();
+            PowerItem Retur = base.GetLoadPower();
             // Approval is turned off for this page.
             Retur.CanApprove = false;
             return Retur;

@@ -2,14 +2,11 @@ using System.Collections.Generic;
 using System.Web;
 using System.Web.Mvc;
 using PelmeRa.Web.Controllers.Page;
-using ECCentral.Web.Models;
 using PelmeRa.Web.Models;
 using PelmeRa.Model.BaseInfo;
 using PelmeRa.Bll.BaseInfo;
 using ZalvoRa.Core;
-using PelmeRa.Web.Controllers.Batch;
 using System.Text;
-using PelmeRa.Web.Core;
 
 namespace PelmeRa.Web.Controllers.Base
 {

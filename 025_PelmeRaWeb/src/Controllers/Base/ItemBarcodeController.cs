@@ -10,7 +10,6 @@ using System.Web.Http;
 using HttpDelete = System.Web.Http.HttpDeleteAttribute;
 using HttpGet = System.Web.Http.HttpGetAttribute;
 using HttpPost = System.Web.Http.HttpPostAttribute;
-using ApiUrlRouteAttribute = PelmeRa.Web.Controllers.Base.UrlRouteAttribute;
 using PelmeRa.Bll.BaseInfo;
 using PelmeRa.Model.BaseInfo;
 

@@ -11,7 +11,6 @@ using System.Web.Http;
 using HttpDelete = System.Web.Http.HttpDeleteAttribute;
 using HttpGet = System.Web.Http.HttpGetAttribute;
 using HttpPost = System.Web.Http.HttpPostAttribute;
-using ApiUrlRouteAttribute = PelmeRa.Web.Controllers.Base.UrlRouteAttribute;
 
 using PelmeRa.Model.BaseInfo;
 using PelmeRa.Bll.BaseInfo;

@@ -8,7 +8,6 @@ using PelmeRa.Model.BaseInfo;
 using PelmeRa.Web.Controllers.Page;
 
 using PelmeRa.Web.Models;
-using PelmeRa.Web.Helpers;
 using System.Web.Http;
 using ZalvoRa.Core;
 using PelmeRa.Model.SysManagement;

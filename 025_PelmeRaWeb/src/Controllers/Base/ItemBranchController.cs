@@ -7,7 +7,6 @@ using PelmeRa.Model;
 using PelmeRa.Model.BaseInfo;
 using PelmeRa.Web.Models;
 using PelmeRa.Model.SysManagement;
-using PelmeRa.Web.Helpers;
 using PelmeRa.Web.Global;
 using System.Web;
 

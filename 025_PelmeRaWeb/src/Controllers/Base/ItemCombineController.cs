@@ -4,17 +4,14 @@ using PelmeRa.Web.Models;
 using PelmeRa.Model;
 using ZalvoRa.Core;
 using System.Data;
-using ZalvoRa.Core.Database;
 using PelmeRa.Bll;
 using System;
 using System.Web.Script.Serialization;
 using BelneFen;
 using Newtonsoft.Json.Linq;
 using Microsoft.AspNet.SignalR;
-using PelmeRa.Web.Controllers.Api;
 using PelmeRa.Model.BaseInfo;
 using System.Linq;
-using ZalvoRa.Core.Extend;
 using ICSharpCode.SharpZipLib.Zip.Compression;
 using System.Text.RegularExpressions;
 

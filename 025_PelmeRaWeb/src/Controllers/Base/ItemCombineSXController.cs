@@ -1,6 +1,5 @@
 namespace PelmeRa.Web.Controllers.Base
 {
-    using Quanerel.Core;
     using ZalvoRa.Core;
     using PelmeRa.Model;
     using Newtonsoft.Json;

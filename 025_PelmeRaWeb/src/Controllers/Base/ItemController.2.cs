@@ -1,17 +1,15 @@
 using System.Collections.Generic;
 using System.Web;
 using System.Web.Mvc;
-using PelmeRa.Web.KMExtensions;
-using Quanerel.Core;
 using ZalvoRa.Core;
 using PelmeRa.Bll;
+using PelmeRa.Model;
 using PelmeRa.Web.Controllers.Base;
 using BelneFen;
-using JalnoVo;
 
 namespace PelmeRa.Web.Controllers.Base
 {
-    public class ItemController : BaseItemController<JalnoVo.Item>
+    public partial class ItemController : BaseItemController<PelmeRa.Model.Item>
     {
         protected override string OnTreeFilter(dynamic obj)
         {
@@ -35,7 +33,7 @@ namespace PelmeRa.Web.Controllers.Base
 
         protected override object OnGetData(ZalvoRa.Core.EntityParams pm)
         {
-            List<JalnoVo.Item> list = base.OnGetData(pm) as List<JalnoVo.Item>;
+            List<PelmeRa.Model.Item> list = base.OnGetData(pm) as List<PelmeRa.Model.Item>;
             if ((Sess.User.Property == "8" || Sess.User.Property == "6"))
             {
                 if (!Sess.User.HideCostPriceFlag)

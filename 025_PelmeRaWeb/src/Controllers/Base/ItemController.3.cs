@@ -8,7 +8,6 @@ namespace PelmeRa.Web.Controllers.Base {
 	using LanteTec.Model;
 	using ZalvoRa.Core;
 	using PelmeRa.Bll;
-	using PelmeRa.Model.ComplexQuery;
 	
 	public partial class ItemController : BaseItemController<Item> {
 		

@@ -5,17 +5,14 @@ using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Web.Mvc;
-using Quanerel.Core;
 using LanteTec.Model;
 using ZalvoRa.Core;
 using MireLio.BLL;
 using MireLio.Common;
 using PelmeRa.Bll;
 using PelmeRa.Bll.BaseInfo;
-using PelmeRa.Bll.Log;
 using PelmeRa.Model;
 using PelmeRa.Model.BaseInfo;
-using PelmeRa.Web.Code.Filters;
 using PelmeRa.Web.Models;
 
 namespace PelmeRa.Web.Controllers.Base
@@ -200,7 +197,7 @@ namespace PelmeRa.Web.Controllers.Base
         protected override ObjResult OnValidate(Item entity)
         {
             #region  验证
-            ObjResult result = new ObjResult() { Status = (int)ObjResultStatus.Fail, Msg = "" };
+            ObjResult result = new ObjResult() { Status = (int)ObjResult.RetCode.Fail, Msg = "" };
 
             string BottomClsId = DataBiz<MiscBiz>.Proxy.GetSystemValue("Base_Item_BottomClsId", "0");
             var clsLevelInBase = Bll.EntityBiz<SysSettingBiz, SysSetting>.Proxy.Load("Base_ItemCls_Levels");
@@ -495,7 +492,7 @@ namespace PelmeRa.Web.Controllers.Base
             // Status becomes Success only if no check added a message. Most checks append, so
             // several problems are reported together, while a few return early.
             if (result.Msg == "")
-                result.Status = (int)ObjResultStatus.Success;
+                result.Status = (int)ObjResult.RetCode.Success;
             return result;
         }
 
@@ -505,7 +502,7 @@ namespace PelmeRa.Web.Controllers.Base
         protected override ObjResult OnDeleteValidate(string id)
         {
 
-            ObjResult result = new ObjResult() { Status = (int)ObjResultStatus.Fail, Msg = "" };
+            ObjResult result = new ObjResult() { Status = (int)ObjResult.RetCode.Fail, Msg = "" };
             string Msg;
             // The deletion rules are in CheckDelete. When it refuses, its message is returned
             // unchanged.
@@ -514,7 +511,7 @@ namespace PelmeRa.Web.Controllers.Base
                 result.Msg = Msg;
                 return result;
             }
-            result.Status = (int)ObjResultStatus.Success;
+            result.Status = (int)ObjResult.RetCode.Success;
             return result;
         }
 

@@ -1,13 +1,10 @@
 using LanteTec.Model;
 using ZalvoRa.Core;
-using ZalvoRa.Core.Data;
 using TellaVan.Model;
 using PelmeRa.Bll;
 using PelmeRa.Bll.BaseInfo;
 using PelmeRa.Model;
 using PelmeRa.Model.BaseInfo;
-using PelmeRa.Web.HttpService;
-using PelmeRa.Web.Util;
 using System;
 using System.Collections.Generic;
 using System.Data;

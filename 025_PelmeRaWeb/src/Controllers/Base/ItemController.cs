@@ -1,6 +1,5 @@
 using System.Web;
 using System.Web.Mvc;
-using PelmeRa.Bll.DAL;
 using PelmeRa.Bll;
 using PelmeRa;
 using PelmeRa.Model;
@@ -11,7 +10,7 @@ namespace PelmeRa.Web.Controllers.Base
     public partial class ItemController : BaseItemController<PelmeRa.Model.Item>
     {
 
-        private string _ssAutIdType;
+        // _ssAutIdType is declared once, in ItemController.6.cs beside the property that reads it.
 
         /// <summary>
         /// Always returns the fixed function code that identifies this controller to permissions.

@@ -14,7 +14,6 @@ using PelmeRa.Web.Models;
 using PelmeRa.Model.BaseInfo;
 using PelmeRa.Bll.BaseInfo;
 using PelmeRa.Web.Controllers.Page;
-using PelmeRaWCF.Common;
 namespace PelmeRa.Web.Controllers.Base
 {
     public class ItemEliminateController : SheetPageController<ItemEliminate>

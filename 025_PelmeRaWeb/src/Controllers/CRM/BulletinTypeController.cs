@@ -5,7 +5,6 @@ using PelmeRa.Bll;
 using PelmeRa.Model;
 using PelmeRa.Web.Controllers.Page;
 using PelmeRa.Web.Models;
-using MireLio.DataEntity;
 using PelmeRa.Model.CRM;
 
 

@@ -11,7 +11,6 @@ using System.Data;
 
 using PelmeRa;
 using ZalvoRa.Core;
-using Quanerel.Core;
 using GalvaVio.Web;
 using VellaVio.Web;
 using PelmeRa.Model;

@@ -8,7 +8,6 @@ namespace PelmeRa.Web.Controllers.Delivery
     using PelmeRa.Model.Delivery;
     using PelmeRa.Web.Models;
     using PelmeRa.Web.Controllers.Page;
-    using Quanerel.Core;
     using ZalvoRa.Core;
     using Newtonsoft.Json.Linq;
     using System.Collections.Generic;

@@ -429,7 +429,7 @@ namespace PelmeRa.Web.Controllers.Delivery
             for (int i = 0; i < strArray.Length; i++)
             {
 
-                float qty = BaseUtil.VarToFloat(strArray[i].LastIndexOf('$') > 0 ? strArray[i].Substring(strArray[i].LastIndexOf('$') + 1) : "0");
+                float qty = (float)BaseUtil.VarToFloat(strArray[i].LastIndexOf('$') > 0 ? strArray[i].Substring(strArray[i].LastIndexOf('$') + 1) : "0");
                 //按条码查询
                 string strmsg = "";
                 ItemProc item = ItemBiz.Proxy.ItemByProc("YH",

@@ -3,7 +3,6 @@ using MireLio.BLL.Shop;
 using PelmeRa.Bll;
 using PelmeRa.Model;
 using PelmeRa.Web.Models;
-using PelmeRa.Web.Models.Export;
 using Newtonsoft.Json.Linq;
 using System;
 using System.Collections.Generic;
@@ -14,6 +13,7 @@ using System.Web.Mvc;
 
 namespace PelmeRa.Web.Controllers.Delivery
 {
+    using Stock = PelmeRa.Model.Stock;
     public class DeliveryNoteController : Page.SheetPageController<DeliveryNote>
     {
 

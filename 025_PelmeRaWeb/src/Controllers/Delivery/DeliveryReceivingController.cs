@@ -6,7 +6,6 @@ using System.Linq;
 using System.Text;
 using PelmeRa.Model;
 using ZalvoRa.Core;
-using PelmeRa.Untility;
 using PelmeRa.Bll;
 using PelmeRa.Web.Models;
 using System.Web.Http;
@@ -14,8 +13,6 @@ using GalvaVio.Web;
 using System.Web;
 using SessionRedis;
 using LanteTec.Model;
-using PelmeRa.Web.Models.Sheet;
-using PelmeRa.Web.Models.ReportGenerate;
 using log4net;
 
 namespace PelmeRa.Web.Controllers.Delivery
@@ -57,7 +54,7 @@ namespace PelmeRa.Web.Controllers.Delivery
             {
                 SqlUtil.AndQDoubleLike(ref strWhere, "a.VoucherId", BaseUtil.VarToStr(strVoucherId));
             }
-            strWhere += MultiStageApproveSetupBiz.Instance.GetOrderMultiSQL(EntityType, Sess.User.ID);
+            strWhere += MultiStageApproveSetupBiz.Proxy.GetOrderMultiSQL(EntityType, Sess.User.ID);
             return strWhere;
         }
 
@@ -104,7 +101,7 @@ namespace PelmeRa.Web.Controllers.Delivery
                 {
                     // DeliveryQty is re-read from the order on every load, so the stored value is
                     // never shown for sheets with a voucher.
-                    item.DeliveryQty = Biz.getOrderQty(entity.VoucherId, item.ItemId);
+                    item.DeliveryQty = PelmeRa.Bll.DictTable.DeliveryReceivingBiz.Proxy.getOrderQty(entity.VoucherId, item.ItemId);
                 }
             }
         }
@@ -134,7 +131,7 @@ namespace PelmeRa.Web.Controllers.Delivery
             if (entity.IsNewEntity)
             {
                 // 取单据号
-                entity.Id = DataBiz.GetSheetNo("DI", entity.BranchId);
+                entity.Id = DataBiz<MiscBiz>.Proxy.GetSheetNo("DI", entity.BranchId);
                 entity.Type = "DI";
             }
         }
@@ -186,7 +183,7 @@ namespace PelmeRa.Web.Controllers.Delivery
             // Status is set before Approve runs, so only an exception from Approve stops a success
             // result.
             result.Status = 1;
-            Biz.Approve(id, true, Sess.User.ID);
+            PelmeRa.Bll.DictTable.DeliveryReceivingBiz.Proxy.Approve(id, true, Sess.User.ID);
             return result;
         }
 
@@ -205,7 +202,7 @@ namespace PelmeRa.Web.Controllers.Delivery
             if (string.IsNullOrEmpty(strVouherID)) { return result; }
 
             // 根据配送单号生成一张配送验货单
-            var w_Delivery = DeliveryMasterBiz.Instance.Load(strVouherID);
+            var w_Delivery = DeliveryMasterBiz.Proxy.Load(strVouherID);
 
             // The header is copied from the delivery, including its memo, overwriting whatever the
             // client sent.
@@ -244,7 +241,7 @@ namespace PelmeRa.Web.Controllers.Delivery
 
             // 取操作员有权限的数据的物料ID
             string strWhereOperItem = " and a.Id IN (SELECT ItemId FROM DeliveryEntry WHERE SheetId=" + SqlUtil.GetSQLValue(entity.VoucherId) + ")";
-            var operItemIds = ItemBiz.Instance.SearchByOperId(Sess.User.ID, strWhereOperItem);
+            var operItemIds = ItemBiz.Proxy.SearchByOperId(Sess.User.ID, strWhereOperItem);
             foreach (DeliveryEntry entry in po.Details.Where(x => operItemIds.Contains(x.ItemId)))
             {
                 DataRow dr = table.NewRow();
@@ -281,7 +278,7 @@ namespace PelmeRa.Web.Controllers.Delivery
                 dr["ShelfLife"] = entry.ShelfLife;
 
                 // 批次管理的情况下，取批次号及失效期
-                Item itemModle = ItemBiz.Instance.Load(BaseUtil.VarToStr(entry.ItemId));
+                Item itemModle = ItemBiz.Proxy.Load(BaseUtil.VarToStr(entry.ItemId));
 
                 dr["BatchMGTFlag"] = itemModle.BatchMGTFlag ? "1" : "0"; //2013.11.14加（区分批次管理）
                     if (BaseUtil.VarToStr(dr["BatchMGTFlag"]) == "1")
@@ -304,12 +301,12 @@ namespace PelmeRa.Web.Controllers.Delivery
                 }
 
                 // Stock is totalled for the receiving branch, not the distribution centre.
-                dr["StockQty"] = ItemBiz.Instance.GetItemStockQtyTotal(entry.ItemId, SqlUtil.GetSQLValue(entity.BranchId));
+                dr["StockQty"] = ItemBiz.Proxy.GetItemStockQtyTotal(entry.ItemId, SqlUtil.GetSQLValue(entity.BranchId));
                 dr["Memo"] = entry.Memo;
                 dr["Sequence"] = entry.Sequence;
                 dr["UnitBarcodeFlag"] = entry.UnitBarcodeFlag;
                 // DeliveryQty comes from the order for this item, not from the delivery line.
-                dr["DeliveryQty"] = Biz.getOrderQty(entity.VoucherId, entry.ItemId);
+                dr["DeliveryQty"] = PelmeRa.Bll.DictTable.DeliveryReceivingBiz.Proxy.getOrderQty(entity.VoucherId, entry.ItemId);
                 dr["PieceQty"] = entry.PieceQty;
                 dr["PiecePrice"] = entry.PiecePrice;
                 dr["IndustryAmt"] = entry.IndustryAmt;
@@ -356,7 +353,7 @@ namespace PelmeRa.Web.Controllers.Delivery
                 result.Msg = strError;
                 return result;
             }
-            Item itemModle = ItemBiz.Instance.LoadByBarcode(dictItem["ItemBarcode"].Trim());
+            Item itemModle = ItemBiz.Proxy.LoadByBarcode(dictItem["ItemBarcode"].Trim());
             // Items with ValuationFlag "0" are rejected. A barcode with no item still passes here
             // and fails at the item lookup below.
             if (itemModle != null && itemModle.ValuationFlag == "0")
@@ -364,7 +361,7 @@ namespace PelmeRa.Web.Controllers.Delivery
                 result.Msg = @"请录入生鲜商品";
                 return result;
             }
-            var po = DeliveryMasterBiz.Instance.Load(entity.VoucherId);
+            var po = DeliveryMasterBiz.Proxy.Load(entity.VoucherId);
             // A missing delivery or one without details returns Status 0 with an empty message.
             if (po == null) { return result; }
             if (po.Details == null) { return result; }
@@ -397,7 +394,7 @@ namespace PelmeRa.Web.Controllers.Delivery
             w_Criteria.BranchId = strBranchId;
             w_Criteria.DCBranchName = strDCBranchId;
             w_Criteria.Barcode = dictItem["ItemBarcode"];
-            DataTable table = ItemBiz.Instance.ListItemByProc(epparams.PagerInfo, w_Criteria);
+            DataTable table = ItemBiz.Proxy.ListItemByProc(epparams.PagerInfo, w_Criteria);
             if (table == null || table.Rows.Count <= 0)
             {
                 entity.TextItemNo = string.Empty;
@@ -409,7 +406,7 @@ namespace PelmeRa.Web.Controllers.Delivery
             var itemId = table.Rows[0]["Id"].ToString().Trim();
 
             //取新生成的商品行的各项数据
-            ItemProc itemProc = ItemBiz.Instance.ItemByProc("DI", Sess.User.ID, Sess.User.OperBranchId, strDCBranchId, strBranchId, null, null, itemId, "0", 0, out strMsg, "", "");
+            ItemProc itemProc = ItemBiz.Proxy.ItemByProc("DI", Sess.User.ID, Sess.User.OperBranchId, strDCBranchId, strBranchId, null, null, itemId, "0", 0, out strMsg, "", "");
             if (!string.IsNullOrEmpty(strMsg) && strMsg.Length > 0)
             {
                 entity.TextItemNo = string.Empty;
@@ -437,7 +434,7 @@ namespace PelmeRa.Web.Controllers.Delivery
             else if (itemModle != null && itemModle.ValuationFlag == "2")
             {
                 var freshQuantityAccurate = "0";
-                var sysSettingModle = SysSettingBiz.Instance.Load("Fresh_QuantityAccurate_Flag");
+                var sysSettingModle = SysSettingBiz.Proxy.Load("Fresh_QuantityAccurate_Flag");
                 if (sysSettingModle != null && !string.IsNullOrEmpty(sysSettingModle.Value))
                 {
                     freshQuantityAccurate = sysSettingModle.Value.Trim();
@@ -461,7 +458,7 @@ namespace PelmeRa.Web.Controllers.Delivery
             // Price comes from the matching line of the referenced delivery, not from the item
             // master.
             dr["ActualPrice"] = po.Details.Where(x => x.ItemId == itemProc.Id).Select(x => x.ActualPrice).FirstOrDefault();
-            dr["RetailPrice"] = ItemBiz.Instance.GetItemBranchRetailPrice(entity.BranchId, itemProc.Id, "");
+            dr["RetailPrice"] = ItemBiz.Proxy.GetItemBranchRetailPrice(entity.BranchId, itemProc.Id, "");
             dr["CRetailSubAmt"] = BaseUtil.VarToFloat(dr["ActualQty"]) * BaseUtil.VarToFloat(dr["RetailPrice"]);
             dr["SubAmt"] = 0;
             dr["ShelfLife"] = itemProc.ShelfLife;
@@ -471,7 +468,7 @@ namespace PelmeRa.Web.Controllers.Delivery
             {
                 dr["ProductionDate"] = DateTime.Now.ToString("yyyy-MM-dd");
                 dr["ValidDate"] = DateTime.Parse(BaseUtil.VarToDate(dr["ProductionDate"]).ToString()).AddDays(BaseUtil.VarToInt(itemProc.ShelfLife));
-                dr["BatchId"] = ItemBiz.Instance.GeBatchId("Create", "", "");
+                dr["BatchId"] = ItemBiz.Proxy.GeBatchId("Create", "", "");
             }
             else
             {
@@ -483,7 +480,7 @@ namespace PelmeRa.Web.Controllers.Delivery
             dr["Memo"] = itemProc.Memo;
             // A distribution centre whose Property is "8" uses the sales tax rate. Others use the
             // purchase rate, and InTaxRate is always the purchase rate.
-            if (BranchBiz.Instance.Load(strDCBranchId).Property == "8")
+            if (BranchBiz.Proxy.Load(strDCBranchId).Property == "8")
             {
                 dr["TaxRate"] = itemProc.SalesTaxRate;
             }

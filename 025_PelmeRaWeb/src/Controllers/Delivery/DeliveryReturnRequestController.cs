@@ -1,5 +1,3 @@
-using LanteTec.Wcf.Model;
-using VellaVio.Web.Base;
 using ZalvoRa.Core;
 using GalvaVio.Web;
 using PelmeRa.Bll;
@@ -7,7 +5,6 @@ using PelmeRa.Bll.DictTable;
 using PelmeRa.Model;
 using PelmeRa.Web.Controllers.Page;
 using PelmeRa.Web.Models;
-using PelmeRa.Web.Models.Page;
 using System;
 using System.Collections.Generic;
 using System.Data;

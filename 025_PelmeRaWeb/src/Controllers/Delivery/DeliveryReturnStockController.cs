@@ -2,7 +2,6 @@ using System;
 using System.Text.RegularExpressions;
 using System.Web;
 using System.Web.Mvc;
-using TellaVan.Main;
 using PelmeRa.Bll;
 using PelmeRa.Model;
 using PelmeRa.Web.Controllers.Page;

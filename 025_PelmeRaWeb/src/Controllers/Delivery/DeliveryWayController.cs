@@ -7,7 +7,6 @@ using System.Data;
 using System.Web.Mvc;
 using ZalvoRa.Core;
 using PelmeRa.Bll.Delivery;
-using PelmeRa.Model.Base;
 using PelmeRa.Model.Delivery;
 using PelmeRa.Web.Controllers.Page;
 using PelmeRa.Web.Models;

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Web;
 using System.Web.Mvc;
 using GalvaVio.Web;
-using GalvaVio.Web.Controllers;
 using PelmeRa.Bll;
 using PelmeRa.Model;
 using Quanerel.Core;
@@ -12,8 +11,6 @@ using PelmeRa.Web.Controllers.Page;
 using PelmeRa.Web.Models;
 using Aspose.Cells;
 using System.Data;
-using LanteTec.BLL;
-using LanteTec.Extension;
 using TellaVan.Model;
 
 namespace PelmeRa.Web.Controllers.Delivery

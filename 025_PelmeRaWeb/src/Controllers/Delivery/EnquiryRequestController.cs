@@ -1,5 +1,6 @@
 using LanteTec.Model;
 using ZalvoRa.Core;
+using DbUtil = ZalvoRa.Core.DbUtil;
 using GalvaVio.Web;
 using PelmeRa.Bll;
 using PelmeRa.Model;
@@ -18,6 +19,7 @@ using PelmeRa.Bll.Purchase;
 
 namespace PelmeRa.Web.Controllers.Delivery
 {
+    using Stock = PelmeRa.Model.Stock;
     /// <summary>
     /// 要货单
     /// </summary>
@@ -202,7 +204,7 @@ namespace PelmeRa.Web.Controllers.Delivery
                 entity.DCBranchName = "["+branch.DeliveryBranchId+"]" +branch.DeliveryBranchName;
             }
             // 有效期限天数
-            string validDays = DataBiz<MiscBiz>.Proxy.GetSystemValue("Delivery_EnquiryRequest_ValidDays");
+            string validDays = DataBiz<MiscBiz>.Proxy.GetSystemValue("Delivery_EnquiryRequest_ValidDays", null);
             if (!string.IsNullOrEmpty(validDays))
             {
                 entity.ValidityDate = DateTime.Now.AddDays(BaseUtil.VarToInt(validDays));

@@ -10,7 +10,6 @@ using PelmeRa.Bll.Vip;
 using PelmeRa.Model;
 using PelmeRa.Model.Delivery;
 using PelmeRa.Model.Vip;
-using PelmeRa.Web.Common;
 using PelmeRa.Web.Controllers.Page;
 using PelmeRa.Web.Models;
 

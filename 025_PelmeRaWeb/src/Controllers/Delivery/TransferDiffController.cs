@@ -49,7 +49,7 @@ namespace PelmeRa.Web.Controllers.Delivery
                 // Only the date part is passed, so the time of day is dropped.
                 SqlUtil.AndQSmallDate(ref where, "a.operDate", startTime.ToString("yyyy-MM-dd"), endTime.ToString("yyyy-MM-dd"));
             }
-            where += MultiStageApproveSetupBiz.Proxy.GetOrderMultiSQL(EntityType, this.Sess.User.ID, new string[0]);
+            where += MultiStageApproveSetupBiz.Proxy.GetOrderMultiSQL(EntityType, Sess.User.ID, new string[0]);
             return where;
         }
 
@@ -67,8 +67,8 @@ namespace PelmeRa.Web.Controllers.Delivery
         protected override void OnNewEntity(TransferDiff entity)
         {
             entity.OperDate = DateTime.Now;
-            entity.OperId = this.Sess.User.ID;
-            entity.OperName = this.Sess.User.Name;
+            entity.OperId = Sess.User.ID;
+            entity.OperName = Sess.User.Name;
         }
 
         #endregion
@@ -151,7 +151,7 @@ namespace PelmeRa.Web.Controllers.Delivery
             var result = new ObjResult();
             result.Status = 1;
             //增加打印次数
-            Proxy.AddPrintCount(Id);
+            TransferDiffBiz.Proxy.AddPrintCount(Id);
             return result;
         }
         #endregion
@@ -160,7 +160,7 @@ namespace PelmeRa.Web.Controllers.Delivery
         protected override ObjResult OnApprove(string id)
         {
             var result = new ObjResult();
-            Proxy.Approve(id, true, Sess.User.ID);
+            TransferDiffBiz.Proxy.Approve(id, true, Sess.User.ID);
             result.Status = EntityResult.OK;
             return result;
         }

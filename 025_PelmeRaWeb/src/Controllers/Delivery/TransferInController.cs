@@ -7,6 +7,7 @@ using System.Data;
 using System.Text.RegularExpressions;
 using Newtonsoft.Json.Linq;
 using ZalvoRa.Core;
+using DbUtil = ZalvoRa.Core.DbUtil;
 using GalvaVio.Web;
 using PelmeRa.Web.Models;
 using PelmeRa.Model;

@@ -5,7 +5,7 @@ using PelmeRa.Web.Auth.Evtatix;
 using PelmeRa.Web.Auth.Evtatix.Model;
 using PelmeRa.Web.Classes;
 using PelmeRa.Web.Classes.Auth.Evtatix.Model;
-using PelmeRa.Web.Classes.HttpCleint;
+using TellaVan.HttpCleint;
 using PelmeRa.Web.Models;
 using BelneFen;
 using TellaVan.Model;

@@ -6,9 +6,7 @@ using System.Collections.Generic;
 using System.Web;
 using System.Web.Http;
 using PelmeRa.Bll;
-using PelmeRa.Bll.Share;
 using PelmeRa.Model;
-using BelneFen.Service.Model;
 using ZalvoRa.Core;
 using BelneFen;
 namespace PelmeRa.Web.Controllers.Home

@@ -17,8 +17,6 @@ using PelmeRa.Bll;
 using MireLio.Hosting;
 using MireLio.BLL;
 using System.Drawing.Printing;
-using PelmeRa.Model.Upgrade;
-using MireLio.DataEntity;
 
 namespace PelmeRa.Web.Controllers.Home
 {
@@ -44,7 +42,7 @@ namespace PelmeRa.Web.Controllers.Home
             BelneFen.AuthListAnalysis analysis = PelmeRa.Web.Auth.AuthUtil.GetAuthListAnalysis(null);
             string authCount = analysis.GetAuthCount();
 
-            EnumUtil.GetDescription(analysis.GetAuthType());
+            TellaVan.Model.EnumUtil.GetDescription(analysis.GetAuthType());
             analysis.GetModuleIds();
             string derivativeAuth = analysis.GetDerivativeAuth();
             string guestCount = "0";

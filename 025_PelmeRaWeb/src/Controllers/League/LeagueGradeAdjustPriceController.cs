@@ -10,6 +10,7 @@ using System.Data;
 using PelmeRa.Model;
 using PelmeRa.Bll.DictTable;
 using PelmeRa.Web.Models;
+using PelmeRa.Web.Controllers.Page;
 
 namespace PelmeRa.Web.Controllers.League
 {

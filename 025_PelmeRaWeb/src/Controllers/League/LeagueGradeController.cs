@@ -1,5 +1,4 @@
 using ZalvoRa.Core;
-using TellaVan.Web.Models;
 using PelmeRa.Bll;
 using PelmeRa.Web.Models;
 using PelmeRa.Web.Controllers.Page;

@@ -7,7 +7,6 @@ using PelmeRa.Web.Controllers.Page;
 using System.Collections.Generic;
 using System.Data;
 using System.Web.Mvc;
-using ZalvoRa.Web;
 using Newtonsoft.Json.Linq;
 
 namespace PelmeRa.Web.Controllers.League

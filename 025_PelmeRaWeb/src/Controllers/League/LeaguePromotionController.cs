@@ -3,14 +3,12 @@ using System.Collections.Generic;
 using PelmeRa.Model;
 using ZalvoRa.Core;
 using PelmeRa.Bll;
-using LanteTec.Utils;
 using System.Web;
 using PelmeRa.Web.Models;
 using PelmeRa.Bll.DictTable;
 using System.Linq;
 using System.Data;
 using GalvaVio.Web;
-using PelmeRa.Bll.Control;
 
 namespace PelmeRa.Web.Controllers.League
 {
@@ -308,7 +306,7 @@ namespace PelmeRa.Web.Controllers.League
             }
             else
             {
-                itemParams.SQL = str_item.GetValueToSql("cb");
+                itemParams.SQL = Share.GetValueToSql(str_item, "cb");
             }
             return ItemBiz.Proxy.ListItemByProc(ps.PagerInfo, itemParams);
         }

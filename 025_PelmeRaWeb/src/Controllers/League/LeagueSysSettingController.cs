@@ -1,19 +1,9 @@
 using MireLio.BLL;
-using MireLio.DataBase;
-using MireLio.DataProvider.Provider.BraApi;
-using MireLio.DataProvider.Provider.UserApi;
-using MireLio.Interface.BraApi;
-using MireLio.Interface.UserApi;
 using PelmeRa.Bll;
 using PelmeRa.Model;
-using PelmeRa.Model.Enum;
 using PelmeRa.Web.Controllers.Page;
 using PelmeRa.Web.Models;
-using PelmeRa.Web.Share;
-using PelmeRa.Web.Share.ServiceMgr;
-using PelmeRa.Web.Share.SessionMgr;
 using PelmeRa.Web.ViewModel.Sys;
-using PelmeRa.WebBll;
 using Newtonsoft.Json.Linq;
 using System.Linq;
 
@@ -119,7 +109,7 @@ namespace PelmeRa.Web.Controllers.League
             if (sysSet.League_Price_Type != entity.League_Price_Type)
             {
                 SysSettingBiz.Proxy.SaveSet(set);
-                PelmeRa.Web.Share.Share.InsertLog(set, sysSet.League_Price_Type, ModuleName);
+                PelmeRa.Web.Share.InsertLog(set, sysSet.League_Price_Type, ModuleName);
             }
 
             set.Id = "LeagueSheetPriceType";
@@ -128,7 +118,7 @@ namespace PelmeRa.Web.Controllers.League
             if (sysSet.LeagueSheetPriceType != entity.LeagueSheetPriceType)
             {
                 SysSettingBiz.Proxy.SaveSet(set);
-                PelmeRa.Web.Share.Share.InsertLog(set, sysSet.LeagueSheetPriceType, ModuleName);
+                PelmeRa.Web.Share.InsertLog(set, sysSet.LeagueSheetPriceType, ModuleName);
             }
 
             set.Id = "ssLeague_Branch_CreditLine_Manage";
@@ -137,7 +127,7 @@ namespace PelmeRa.Web.Controllers.League
             if (sysSet.ssLeague_Branch_CreditLine_Manage != entity.ssLeague_Branch_CreditLine_Manage)
             {
                 SysSettingBiz.Proxy.SaveSet(set);
-                PelmeRa.Web.Share.Share.InsertLog(set, sysSet.ssLeague_Branch_CreditLine_Manage == 1 ? "1" : "0", ModuleName);
+                PelmeRa.Web.Share.InsertLog(set, sysSet.ssLeague_Branch_CreditLine_Manage == 1 ? "1" : "0", ModuleName);
             }
 
 
@@ -147,7 +137,7 @@ namespace PelmeRa.Web.Controllers.League
             if (sysSet.System_HideSupplierFlag != entity.System_HideSupplierFlag)
             {
                 SysSettingBiz.Proxy.SaveSet(set);
-                PelmeRa.Web.Share.Share.InsertLog(set, sysSet.System_HideSupplierFlag == 1 ? "1" : "0", ModuleName);
+                PelmeRa.Web.Share.InsertLog(set, sysSet.System_HideSupplierFlag == 1 ? "1" : "0", ModuleName);
             }
 
 

@@ -1,11 +1,4 @@
-using PelmeRa.Bll.Entities.Dao;
 using PelmeRa.Model;
-using PelmeRa.Web.Models.BsGridPageModel;
-using PelmeRa.Web.Models.EasyUIGridPageModel;
-using PelmeRa.Web.Models.KendoUIGridPageModel;
-using PelmeRa.Web.Models.PageModel;
-using PelmeRa.Web.Models.TableOutPageModel;
-using LanteTec.Bll.Hibernate;
 using LanteTec.Model;
 using System;
 using System.Web.Mvc;
@@ -16,7 +9,7 @@ namespace PelmeRa.Web.Controllers.Page
     /// <summary>
     /// 列表显示
     /// </summary>
-    public class ListPageController<T> : ListPageController where T : Entity
+    public partial class ListPageController<T> : ListPageController where T : Entity
     {
         /// <summary>
         /// 获取页面Model实体

@@ -6,22 +6,17 @@ using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Reflection;
 using System.Web;
-using Quanerel.Core;
 using LanteTec.Model;
 using ZalvoRa.Core;
 using PelmeRa.Model;
-using PelmeRa.Model.Page;
 using PelmeRa.Web.ExcelTool;
 using PelmeRa.Web.Models;
-using PelmeRa.Web.Services;
-using PelmeRa.Web.Services.Page;
-using PelmeRa.Web.Util;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
 namespace PelmeRa.Web.Controllers.Page
 {
-    public class ListPageController<T> : ListPageController
+    public partial class ListPageController<T> : ListPageController
         where T : Entity
     {
         /// <summary>

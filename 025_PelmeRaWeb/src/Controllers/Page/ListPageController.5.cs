@@ -4,8 +4,6 @@ using PelmeRa.Web.Models;
 using PelmeRa.Model;
 using LanteTec.Model;
 using GalvaVio.Web;
-using LanteTec.Bll.Service;
-using ElleRio.Upgrade.ModelUpgrade;
 using LanteTec.Bll;
 using MireLio.BLL;
 #if CS4
@@ -21,12 +19,10 @@ using System.Reflection;
 using Newtonsoft.Json.Linq;
 using System.ComponentModel;
 using System.Net.Http.Headers;
-using LanteTec.Bll.Access;
 using System.Linq;
 using System.Linq.Expressions;
 using TellaVan.Model;
 using BelneFen;
-using PelmeRa.Bll.Dao;
 
 namespace PelmeRa.Web.Controllers.Page
 {
@@ -144,7 +140,7 @@ namespace PelmeRa.Web.Controllers.Page
                             }
                             if (!string.IsNullOrEmpty(sqlItemFilter))
                             {
-                                sqlFilter = Common.Link(sqlFilter, " and ", sqlItemFilter);
+                                sqlFilter = StrUtil.Link(sqlFilter, " and ", sqlItemFilter);
                             }
                         }
                     }

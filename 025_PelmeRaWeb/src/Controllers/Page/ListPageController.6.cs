@@ -5,7 +5,6 @@ using LanteTec.Model;
 using GalvaVio.Web;
 using Newtonsoft.Json;
 using ZalvoRa.Core;
-using ZalvoRa.Core.Data.db;
 using PelmeRa.Web.Models;
 using log4net;
 using System.Reflection;
@@ -15,7 +14,7 @@ namespace PelmeRa.Web.Controllers.Page
     /// <summary>
     /// ListPageController<T>类，
     /// </summary>
-    public class ListPageController<T> : ListPageController where T : Entity
+    public partial class ListPageController<T> : ListPageController where T : Entity
     {
 
         /// <summary>
@@ -269,7 +268,7 @@ namespace PelmeRa.Web.Controllers.Page
             if (typeof(T) != typeof(PelmeRa.Model.BranchManageScope))
             {
                 string content = string.Format("复制{0}，原单号：{1}", sheetName, oldnum);
-                PelmeRa.Web.Controllers.Share.Log(sheetName, content);
+                PelmeRa.Web.Share.Log(sheetName, content);
             }
             WebGlobal.CreateSvcClient(EntityType).Insert(entity);
             result.Status = 1;

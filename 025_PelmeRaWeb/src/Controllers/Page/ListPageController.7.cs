@@ -1,10 +1,6 @@
 using Aspose.Cells;
 using LanteTec.Model;
-using LanteTec.Utils;
 using ZalvoRa.Core;
-using ZalvoRa.Core.CodeNavigation.Browser;
-using ZalvoRa.Core.Common;
-using ZalvoRa.Core.Security;
 using PelmeRa.Model;
 using PelmeRa.Web.Auth;
 using PelmeRa.Web.ExcelTool;

@@ -1,29 +1,10 @@
 using LanteTec.Bll;
 using LanteTec.Model;
 using GalvaVio.Web;
-using BelneFen.Bll;
-using BelneFen.Model;
 using PelmeRa.Bll;
-using PelmeRa.Bll.Pos;
-using PelmeRa.Bll.Pos.Struct;
-using PelmeRa.DAL;
-using PelmeRa.Enums;
 using PelmeRa.Model;
-using PelmeRa.Web.Controllers.Payment;
 using PelmeRa.Web.Models;
-using PelmeRa.WeixinApi;
-using PelmeRaWCF.DAL.Pos;
-using PelmeRaWCF.ISV;
 using ZalvoRa.Core;
-using ZalvoRa.Core.DataAccess.DBHelper;
-using ZalvoRa.Core.Security;
-using ZalvoRa.Core.Service;
-using ZalvoRa.Core.WeiXin.Api;
-using ZalvoRa.Core.WeiXin.SNS;
-using PelmeRaWCF.DataAccess.XLinkIntf;
-using PelmeRaWCF.DAL;
-using PelmeRaWCF.Model;
-using Quanerel.Core;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -36,16 +17,11 @@ using System.Web.Mvc;
 using System.Web.Security;
 using System.Web.UI.WebControls;
 
-using GalvaVio.Web.Controllers;
-using PelmeRa.Bll.Pos.Biz;
-using PelmeRaWCF.Enums;
 using Microsoft.CSharp.RuntimeBinder;
 using System.Linq.Expressions;
 using System.Security.Policy;
 using System.Web.UI;
 using File = System.IO.File;
-using PelmeRaWCF.Realize;
-using PelmeRaWCF.BLL;
 
 namespace PelmeRa.Web.Controllers.Page
 {

@@ -7,14 +7,9 @@ using PelmeRa.Web.Models;
 using Newtonsoft.Json;
 using PelmeRa.Bll.SysManagement;
 using PelmeRa.Model;
-using PelmeRa.Bll.SockConn.MsgQueueService;
 using LanteTec.Bll;
 using PelmeRa.Bll;
 using System.Net.Http;
-using PelmeRa.Bll.WapPay;
-using Quanerel.Upgrade.Model;
-using Quanerel.Upgrade.Bll;
-using PelmeRa.Bll.WCFService;
 using PelmeRa.Web.Controllers;
 
 namespace PelmeRa.Web.Controllers.Page

@@ -1,6 +1,5 @@
 using LanteTec.Model;
 using GalvaVio.Web;
-using GalvaVio.Web.Http.Controllers;
 using ZalvoRa.Core;
 using PelmeRa.Model;
 using Newtonsoft.Json.Linq;

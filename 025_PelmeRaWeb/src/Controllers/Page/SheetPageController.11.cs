@@ -4,7 +4,6 @@ using System.Linq;
 using System.Web;
 using System.Web.Mvc;
 using LanteTec.Model;
-using PelmeRa.Web.Utils;
 using PelmeRa.Web.Models;
 using PelmeRa.Bll;
 using ZalvoRa.Core;

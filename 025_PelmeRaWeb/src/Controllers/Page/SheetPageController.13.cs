@@ -1,4 +1,3 @@
-using ZalvoRa.Core.Extensions;
 using System;
 using System.Collections.Generic;
 using System.Linq.Expressions;
@@ -12,14 +11,9 @@ using GalvaVio.Web;
 using LanteTec.Bll;
 using LanteTec.Model;
 using ZalvoRa.Core;
-using ZalvoRa.Web;
-using ZalvoRa.Web.Infrastructure;
 using PelmeRa.Bll;
 using PelmeRa.Model;
-using PelmeRa.Common;
 using System.Text.RegularExpressions;
-using PelmeRa.Web.Controllers.Service;
-using PelmeRa.Web.Controllers.Pick;
 namespace PelmeRa.Web.Controllers.Page
 {
     public partial class SheetPageController<T> : ListPageController<T> where T : LanteTec.Model.Entity

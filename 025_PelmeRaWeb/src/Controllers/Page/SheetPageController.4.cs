@@ -16,7 +16,7 @@ using Newtonsoft.Json.Linq;
 
 namespace PelmeRa.Web.Controllers.Page
 {
-    public class SheetPageController<T> : ListPageController<T> where T : Entity
+    public partial class SheetPageController<T> : ListPageController<T> where T : Entity
     {
 
 

@@ -7,8 +7,6 @@ using ZalvoRa.Core;
 using PelmeRa.Web.Controllers.Pick;
 using PelmeRa.Model;
 using LanteTec.Model;
-using LanteTec.Core;
-using PelmeRa.Web.App_Util;
 using System.Web.Mvc;
 using HssfExcel = NPOI.HSSF.UserModel;
 using XssfExcel = NPOI.XSSF.UserModel;
@@ -17,10 +15,7 @@ using NPOI.XSSF.UserModel;
 using PelmeRa.Bll;
 using System.Data.SqlClient;
 using System.Data.Common;
-using ApkUtil;
-using PelmeRa.Web.Controllers.SignalR;
 using System.Net.Http;
-using PelmeRa.Web.Controllers.Base;
 using System.Collections;
 
 namespace PelmeRa.Web.Controllers.Page

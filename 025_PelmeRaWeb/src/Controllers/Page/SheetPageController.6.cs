@@ -1,8 +1,5 @@
-using LanteTec.Bll.Authorities;
 using LanteTec.Model;
 using GalvaVio.Web;
-using GalvaVio.Web.Http.Filter;
-using GalvaVio.Web.Page;
 using System.Data;
 using System.Web;
 using System.Web.Mvc;

@@ -1,15 +1,7 @@
-using Quanerel.Core.Extend;
-using Quanerel.MvcFW;
-using LanteTec.Logging;
 using ElleRio;
-using TellaVan.Contract;
-using TellaVan.Core;
 using PelmeRa.Bll;
-using PelmeRa.Common;
 using PelmeRa.Model;
-using PelmeRa.Web.Controllers.Print;
 using PelmeRa.Web.Models;
-using ModernLibrary.Framework;
 using Newtonsoft.Json;
 using System;
 using System.Net.Http;

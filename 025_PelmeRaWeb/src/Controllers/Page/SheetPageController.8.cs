@@ -1,4 +1,3 @@
-using LanteTec.Common;
 using LanteTec.Model;
 using ZalvoRa.Core;
 using PelmeRa.Bll;
@@ -26,13 +25,10 @@ namespace PelmeRa.Web.Controllers.Page
     /// Shared base for document pages. Derived pages override the On* hooks; the defaults here do
     /// no document-specific work.
     /// </summary>
-    public class SheetPageController<T> : ListPageController<T> where T : Entity
+    public partial class SheetPageController<T> : ListPageController<T> where T : Entity
     {
-        private StringBuilder duplicateStringBuilder;
-
-        public string PageTitle { get; set; }
-        public List<EditCols> EditColList { get; set; }
-        public string ImportParam { get; set; }
+        // duplicateStringBuilder, PageTitle, EditColList and ImportParam are declared once, in
+        // SheetPageController.cs and SheetPageController.11.cs.
 
         protected virtual ObjResult OnApprove(string id)
         {

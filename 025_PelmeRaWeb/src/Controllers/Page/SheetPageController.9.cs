@@ -9,20 +9,14 @@ using System.Text;
 using ZalvoRa.Core;
 using PelmeRa.Bll;
 using PelmeRa.Model;
-using PelmeRa.Model.Upgrade;
 using PelmeRa.Model.View;
 using PelmeRa.Web.Models;
 using PelmeRa.Web.Global;
-using PelmeRa.Global;
-using PelmeRa.Web.ApiHelper;
-using BelneFen.Global;
 using System.IO;
 using LanteTec.Bll;
 using LanteTec.Model;
-using LanteTec.WebCore.ExportHelper;
 using System.Dynamic;
 using Aspose.Cells;
-using PelmeRa.Web.Filters;
 
 namespace PelmeRa.Web.Controllers.Page
 {

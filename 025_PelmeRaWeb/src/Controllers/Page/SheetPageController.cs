@@ -8,18 +8,11 @@ using System.Web;
 using System.Web.Http;
 using LanteTec.Model;
 using VellaVio.Web;
-using QuanerelShop.Web.Control;
-using QuanerelShop.Web.Function;
-using QuanerelShop.Web.Quanerel_Code;
-using QuanerelShop.Web.Utility.Helper;
-using QuanerelShop.Web.Utility.HttpFilter;
 using PelmeRa.Bll;
 using PelmeRa.Model;
 using PelmeRa.Web.Controllers.Page;
-using PelmeRa.Web.Helper;
 using PelmeRa.Web.Models;
 using PelmeRa.Web.ViewModel;
-using PelmeRaPage.Areas.Item.Models;
 using Newtonsoft.Json.Linq;
 
 namespace PelmeRa.Web.Controllers.Page {

@@ -1,7 +1,6 @@
 using PelmeRa.Model;
 using Newtonsoft.Json.Linq;
 using PelmeRa.Bll;
-using ZalvoRa.Core.Extensions;
 namespace PelmeRa.Web.Controllers.Pick
 {
     public partial class BranchPickController : Controllers.Page.PickController<Branch>

@@ -1,11 +1,9 @@
-using ZalvoRa.Web;
 using ZalvoRa.Core;
 using PelmeRa.Model;
-using ZalvoRa.Web.Extends;
 
 namespace PelmeRa.Web.Controllers.Pick
 {
-    public class BranchPickController : PelmeRa.Web.Controllers.Page.PickController<PelmeRa.Model.Branch>
+    public partial class BranchPickController : PelmeRa.Web.Controllers.Page.PickController<PelmeRa.Model.Branch>
     {
         /// <summary>
         /// Returns a SQL filter fragment for allied shops but an encoded parameter string

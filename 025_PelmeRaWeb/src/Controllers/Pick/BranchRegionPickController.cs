@@ -1,4 +1,3 @@
-using ZalvoRa.Core.Extensions;
 using PelmeRa.Bll;
 using PelmeRa.Model;
 using Newtonsoft.Json.Linq;

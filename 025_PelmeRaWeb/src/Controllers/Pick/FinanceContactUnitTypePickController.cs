@@ -4,7 +4,6 @@ using PelmeRa.Bll;
 using PelmeRa.Bll.Account;
 using PelmeRa.Model.Account;
 using PelmeRa.Web.Controllers.Page;
-using PelmeRa.Web.Vali;
 
 
 namespace PelmeRa.Web.Controllers.Pick

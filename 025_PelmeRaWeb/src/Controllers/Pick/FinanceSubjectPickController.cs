@@ -6,7 +6,6 @@ using PelmeRa.Bll;
 using PelmeRa.Bll.Account;
 using PelmeRa.Model.Account;
 using PelmeRa.Web.Controllers.Page;
-using PelmeRa.Web.Vali;
 using PelmeRa.Web.Classes;
 using System.Collections.Generic;
 

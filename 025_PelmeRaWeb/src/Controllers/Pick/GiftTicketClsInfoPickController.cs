@@ -1,11 +1,7 @@
 using System.Web.Mvc;
 using ZalvoRa;
 using ZalvoRa.Core;
-using PelmeRa.CommonHelper;
-using PelmeRa.Model.Upgrade;
-using PelmeRa.Web.Controllers.UI;
 using PelmeRa.Model.Promotion;
-using PelmeRa.Bll.Server;
 
 namespace PelmeRa.Web.Controllers.Pick
 {

@@ -1,4 +1,3 @@
-using Quanerel.Core;
 using ZalvoRa.Core;
 using PelmeRa.Bll;
 using PelmeRa.Model;

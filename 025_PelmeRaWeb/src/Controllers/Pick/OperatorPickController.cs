@@ -5,13 +5,9 @@ using System.Web.Mvc;
 
 using PelmeRa.Bll.SysManagement;
 using PelmeRa.Model;
-using PelmeRa.Web.CommonData;
 using PelmeRa.Web.Controllers.Page;
-using PelmeRa.Web.Infrastructure.Controllers;
 
 using ZalvoRa.Core;
-using PelmeRa.Web.LogicBasic;
-using ZalvoRa.Web.Controls;
 
 
 namespace PelmeRa.Web.Controllers.Pick

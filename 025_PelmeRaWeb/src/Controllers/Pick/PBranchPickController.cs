@@ -1,9 +1,7 @@
 using System;
 using System.Web;
 using System.Web.Mvc;
-using ZalvoRa.Web;
 using ZalvoRa.Core;
-using ZalvoRa.Web.Mvc;
 using GalvaVio.Web;
 using PelmeRa.Model;
 using PelmeRa.Bll;

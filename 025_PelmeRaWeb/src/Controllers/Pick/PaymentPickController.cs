@@ -4,11 +4,7 @@ using System.Web.Mvc;
 
 using PelmeRa.Bll.Retail;
 using PelmeRa.Model;
-using PelmeRa.Web.CommonData;
 using PelmeRa.Web.Controllers.Page;
-using PelmeRa.Web.Controls;
-using PelmeRa.Web.LogicBasic;
-using PelmeRa.Web.Infrastructure.Controllers;
 
 
 namespace PelmeRa.Web.Controllers.Pick

@@ -7,7 +7,6 @@ using Newtonsoft.Json;
 using PelmeRa.Model;
 using ZalvoRa.Core;
 using PelmeRa.Web.Controllers.Page;
-using ZalvoRa.Web;
 using SessionRedis;
 using PelmeRa.Model.BaseInfo;
 using PelmeRa.Model.Vip;

@@ -2,13 +2,8 @@ using System.Web;
 using System.Web.Mvc;
 
 using ZalvoRa.Core;
-using PelmeRa.Bll.SO;
 using PelmeRa.Model;
-using PelmeRa.Web.CommonData;
 using PelmeRa.Web.Controllers.Page;
-using PelmeRa.Web.Controls;
-using PelmeRa.Web.LogicBasic;
-using PelmeRa.Web.Infrastructure.Controllers;
 
 
 namespace PelmeRa.Web.Controllers.Pick

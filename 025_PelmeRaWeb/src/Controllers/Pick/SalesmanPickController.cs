@@ -6,9 +6,7 @@ using PelmeRa.Bll;
 using PelmeRa.Model;
 using PelmeRa.Web.Controllers.Page;
 using ZalvoRa.Core;
-using PelmeRa.Bll.Common;
 using PelmeRa.Bll.SysManagement;
-using PelmeRa.Bll.Finance;
 
 namespace PelmeRa.Web.Controllers.Pick
 {

@@ -2,7 +2,6 @@ using ZalvoRa.Core;
 using PelmeRa.Bll;
 using PelmeRa.Model.SMS;
 using PelmeRa.Web.Controllers.Page;
-using PelmeRa.Web.Vali;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System.Web;

@@ -1,9 +1,6 @@
 using ZalvoRa.Core;
-using ZalvoRa.Web;
-using ZalvoRa.Web.Mvc;
 using PelmeRa.Model.SMS;
 using PelmeRa.Web.Controllers.Page;
-using PelmeRa.Web.Filters;
 using Newtonsoft.Json.Linq;
 using System;
 using System.Web;

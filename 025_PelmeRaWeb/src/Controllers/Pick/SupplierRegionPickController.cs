@@ -1,6 +1,5 @@
 using PelmeRa.Model;
 using PelmeRa.Web.Controllers.Page;
-using PelmeRa.Web.Models.Page;
 using Microsoft.CSharp.RuntimeBinder;
 using Newtonsoft.Json.Linq;
 using System.Linq;

@@ -1,9 +1,7 @@
 using ZalvoRa.Core;
 using PelmeRa.Bll.BaseInfo;
-using PelmeRa.Enums;
 using PelmeRa.Model;
 using PelmeRa.Web.Controllers.Page;
-using PelmeRa.Web.Models.Page;
 using Microsoft.CSharp.RuntimeBinder;
 using System.Web;
 using System.Web.Mvc;

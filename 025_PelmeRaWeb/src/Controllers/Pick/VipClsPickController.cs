@@ -1,10 +1,8 @@
 using ZalvoRa.Core;
 using PelmeRa.Bll;
-using PelmeRa.Enums;
 using PelmeRa.Model;
 using PelmeRa.Web.Controllers.Page;
 using PelmeRa.Web.Controllers.Pick;
-using PelmeRa.Web.Models.Page;
 using Microsoft.CSharp.RuntimeBinder;
 using Newtonsoft.Json.Linq;
 using System.Web;

@@ -3,15 +3,11 @@ using PelmeRa.Bll;
 using PelmeRa.Web.Controllers.Page;
 using PelmeRa.Web.Controllers.Pick;
 using PelmeRa.Model;
-using PelmeRa.Web.Models.Page;
 using System.Web;
 using System.Web.Mvc;
 using PelmeRa.Bll.Vip;
-using PelmeRa.Enums;
 using PelmeRa.Model.View;
 using LanteTec.Bll;
-using VellaVio.Web.Controllers;
-using VellaVio.Web.Controllers.Page.GridPage;
 using Microsoft.CSharp.RuntimeBinder;
 namespace PelmeRa.Web.Controllers.Pick
 {

@@ -1,16 +1,12 @@
 using PelmeRa.Bll;
 using PelmeRa.Bll.Vip;
-using PelmeRa.Common;
 using PelmeRa.Model;
 using PelmeRa.Model.Vip;
 using PelmeRa.Web.Controllers.Page;
 using PelmeRa.Web.Models;
 using ZalvoRa.Core;
-using ZalvoRa.Web.KendoMvc;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using MireLio.Common.JsonHelper;
-using MireLio.Common.Organization.Models;
 using System.Web.Http;
 
 namespace PelmeRa.Web.Controllers.Pick

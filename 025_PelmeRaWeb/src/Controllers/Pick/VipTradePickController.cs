@@ -1,10 +1,8 @@
 using PelmeRa.Bll;
-using PelmeRa.Common;
 using PelmeRa.Model;
 using PelmeRa.Web.Controllers.Page;
 using PelmeRa.Web.Models;
 using ZalvoRa.Core;
-using ZalvoRa.Web.KendoMvc;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System.Web.Http;

@@ -1,14 +1,11 @@
 using PelmeRa.Bll;
-using PelmeRa.Common;
 using PelmeRa.Model;
 using PelmeRa.Model.Vip;
 using PelmeRa.Web.Controllers.Page;
 using PelmeRa.Web.Models;
 using ZalvoRa.Core;
-using ZalvoRa.Web.KendoMvc;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using MireLio.Common.Organization.Models;
 using PelmeRa.Bll.Vip;
 
 namespace PelmeRa.Web.Controllers.Pick

@@ -1,11 +1,9 @@
 using PelmeRa.Bll.Account;
-using PelmeRa.Common;
 using PelmeRa.Model;
 using PelmeRa.Model.Account;
 using PelmeRa.Web.Controllers.Page;
 using PelmeRa.Web.Models;
 using ZalvoRa.Core;
-using ZalvoRa.Web.KendoMvc;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 

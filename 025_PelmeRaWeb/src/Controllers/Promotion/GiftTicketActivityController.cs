@@ -6,13 +6,10 @@ using System.Linq;
 using PelmeRa.Bll;
 using PelmeRa.Bll.Account;
 using PelmeRa.Bll.Promotion;
-using PelmeRa.Bll.Sys;
-using PelmeRa.Bll.Tim;
 using PelmeRa.Model.Account;
 using PelmeRa.Model.Promotion;
 using PelmeRa.Web.Controllers.Page;
 using PelmeRa.Web.Models;
-using PelmeRa.Web.Models.Message;
 
 namespace PelmeRa.Web.Controllers.Promotion
 {

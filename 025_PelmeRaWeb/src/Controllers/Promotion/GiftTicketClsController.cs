@@ -1,5 +1,3 @@
-using Quanerel.Core;
-using Quanerel.Entity;
 using VellaVio.Web;
 using GalvaVio.Web;
 using ZalvoRa.Core;
@@ -333,7 +331,7 @@ namespace PelmeRa.Web.Controllers.Promotion
             {
                 tip = "现金券";
             }
-            this.Share.Log(tip, "[" + saveModel.entity.Id + "]保存成功。");
+            Share.Log(tip, "[" + saveModel.entity.Id + "]保存成功。");
             return result;
         }
 

@@ -228,7 +228,7 @@ namespace PelmeRa.Web.Controllers.Promotion
 
             List<BaseVipGroupEntry> entryList = null;
             List<BaseVipGroupSetting> settingList = null;
-            fromdata.GetBaseVipGroupEntry(precisionMarketingEntity.Id, out entryList, out settingList);
+            fromdata.GetBaseVipGroupEntry(precisionMarketingEntity.Id, ref entryList, ref settingList);
 
             // 新增（或修改）营销消息的同时，插入（或更新）对应的SheetEntry、SheetSetting对象,
             // 插入（或更新）相关的 SheetVipClsGrant对象及SheetBranchGrant对象

@@ -9,7 +9,7 @@ namespace PelmeRa.Web.Controllers.Promotion
 	using PelmeRa.Bll.BaseInfo;
 	using PelmeRa.Model;
     using System.Web.Http;
-    public class PromotionSheetController : PelmeRa.Web.Controllers.Page.SheetPageController<PromotionM>
+    public partial class PromotionSheetController : PelmeRa.Web.Controllers.Page.SheetPageController<PromotionM>
     {
 
         [AcceptVerbs("Post")]

@@ -6,12 +6,10 @@ using System.Web.Mvc;
 using ZalvoRa.Core;
 using PelmeRa.Bll;
 using PelmeRa.Model;
-using GarvoVio;
 using PelmeRa.Model.BaseInfo;
 using ElleRio;
 using PelmeRa.Bll.BaseInfo;
 using ElleRio.Upgrade;
-using PelmeRa.Web.Filter;
 using PelmeRa.Web.Controllers.Page;
 
 namespace PelmeRa.Web.Controllers.Promotion

@@ -1,6 +1,4 @@
 using ZalvoRa.Core;
-using ZalvoRa.Web;
-using ZalvoRa.Web.ElementModel;
 using PelmeRa.Bll;
 using PelmeRa.Model;
 using System;

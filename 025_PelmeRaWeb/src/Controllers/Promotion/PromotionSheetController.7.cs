@@ -1,8 +1,5 @@
-using GalvaVio.CoreKernel.Data;
 using GalvaVio.Web;
-using ElleRio.Biz;
 using ZalvoRa.Core;
-using BelneFen.Biz;
 using PelmeRa.Bll;
 using PelmeRa.Model;
 using PelmeRa.Web.Controllers.Page;

@@ -1,7 +1,6 @@
 using PelmeRa.Bll;
 using PelmeRa.Model;
 using PelmeRa.Web.Controllers.Page;
-using PelmeRa.Web.Controllers.Share;
 using Newtonsoft.Json.Linq;
 using System;
 using System.Collections.Generic;
@@ -22,7 +21,7 @@ namespace PelmeRa.Web.Controllers.Promotion
     /// <summary>
     /// 促销单
     /// </summary>
-    public class PromotionSheetController : SheetPageController<PromotionM>
+    public partial class PromotionSheetController : SheetPageController<PromotionM>
     {
         protected override string GetFuncId()
         {

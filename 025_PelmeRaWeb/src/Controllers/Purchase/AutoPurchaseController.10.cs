@@ -1,5 +1,4 @@
 using ZalvoRa.Core;
-using ZalvoRa.Web;
 using TellaVan.Model;
 using PelmeRa.Bll;
 using PelmeRa.Model;

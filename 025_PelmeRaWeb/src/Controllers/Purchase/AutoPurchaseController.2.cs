@@ -1,12 +1,8 @@
 using PelmeRa.Bll;
 using PelmeRa.Model;
 using PelmeRa.Web.Models;
-using PelmeRa.Yw.Bll;
-using PelmeRa.Web.CYModels;
 using ZalvoRa.Core;
-using ZalvoRa.Web.Infrastructure;
 using Newtonsoft.Json;
-using Excel = Microsoft.Office.Interop.Excel;
 using System;
 using System.Data;
 using System.Linq;

@@ -1,7 +1,4 @@
 using LanteTec.Model;
-using MireLio.BLL.Quanerel.Shop.Purchase;
-using MireLio.Common.Enum;
-using MireLio.Common.Tools;
 using ZalvoRa.Core;
 using System;
 using System.Collections.Generic;
@@ -10,21 +7,14 @@ using System.Web;
 using System.Web.Http;
 using System.Web.Mvc;
 using System.Web.SessionState;
-using ZalvoRa.Core.Extensions;
 using MireLio.Common;
 using LanteTec.Bll;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;
-using GalvaVio.Web.Model;
 using VellaVio.Web;
-using GalvaVio.Web.Framework.TreeMenu;
 using GalvaVio.Web;
-using PelmeRa.HighSql.SqlParse;
-using MireLio.BLL.Quanerel.Shop.SetUp;
 using PelmeRa.Web.Controllers.Page;
 using MireLio.BLL;
-using PelmeRa.Common;
-using GalvaVio.Web.Common;
 namespace PelmeRa.Web.Controllers.Purchase
 {
     /// <summary>

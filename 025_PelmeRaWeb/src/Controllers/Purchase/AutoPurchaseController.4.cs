@@ -1,6 +1,5 @@
 using PelmeRa.Bll;
 using PelmeRa.Model;
-using PelmeRa.Web.Common;
 using PelmeRa.Web.Controllers.Page;
 using PelmeRa.Web.Global;
 using PelmeRa.Web.Models;

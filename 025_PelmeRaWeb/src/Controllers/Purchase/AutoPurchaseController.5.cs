@@ -1,20 +1,14 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using PelmeRa.Web.Controllers.Sale;
 using Newtonsoft.Json;
 using System.Net.Http;
 using System.Web.Http;
-using PelmeRa.Enum;
-using PelmeRa.Web.Utils;
 using Newtonsoft.Json.Linq;
-using ElleRio.Entity;
 using System.Data;
 using HtmlAgilityPack;
 using PelmeRa.Web.Controllers.Pick;
-using ElleRio.Dao;
 using PelmeRa.Bll;
-using ZalvoRa.Web.Attribute;
 using ZalvoRa.Core;
 using PelmeRa.Model;
 using System.Web.Mvc;
@@ -91,7 +85,7 @@ namespace PelmeRa.Web.Controllers.Purchase
             {
                 obj.Param.IsImport = false;
             }
-            return this.OnGetDataById(this, obj.QueryParam, obj.Param);
+            return this.OnGetDataById(obj.QueryParam, obj.Param);
         }
     }
 }

@@ -13,7 +13,6 @@ using PelmeRa.Web.Controllers.Page;
 using ICSharpCode.SharpZipLib.Zip;
 using System.Security.Cryptography;
 using PelmeRa;
-using PelmeRa.Web.Controllers.Print;
 namespace PelmeRa.Web.Controllers.Purchase
 {
     public partial class AutoPurchaseController : PelmeRa.Web.Controllers.Page.BasePageController

@@ -1,6 +1,5 @@
 using ZalvoRa.Core;
 using PelmeRa.Bll;
-using PelmeRa.Web.Funcs;
 using PelmeRa.Model;
 using PelmeRa.Web.Models;
 using System;

@@ -1,17 +1,7 @@
 using ZalvoRa.Core;
-using PelmeRa.Bll.Entity;
-using PelmeRa.Bll.Interfaces;
 using PelmeRa.Model;
-using PelmeRa.Model.DB;
-using PelmeRa.Model.DTO;
-using PelmeRa.Bll.Property;
-using PelmeRa.Model.SystemSetting;
-using PelmeRa.Model.Update;
-using PelmeRa.Web.ApiModels;
-using PelmeRa.Web.Controllers.Admin;
 using PelmeRa.Web.Controllers.Page;
 using PelmeRa.Web.ExcelTool;
-using PelmeRa.Web.Filter;
 using PelmeRa.Web.Models;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;

@@ -6,7 +6,6 @@ using System.Web;
 using System.Net.Http;
 using System.Web.Http;
 using System.IO;
-using Quanerel.Core;
 using System.Data.Sql;
 using System.Data.SqlClient;
 using System.Data;
@@ -16,14 +15,12 @@ using System.Web.UI.HtmlControls;
 using System.Text;
 using PelmeRa.Model;
 using PelmeRa.Bll;
-using ZalvoRa.Web;
 using ZalvoRa.Core;
 using System.Data.OleDb;
 using System.Text.RegularExpressions;
 using PelmeRa.Web.Controllers.Page;
 using PelmeRa.Web.Models;
 using PelmeRa.Web.Global;
-using PelmeRa.Web.App_Global;
 
 namespace PelmeRa.Web.Controllers.Purchase
 {

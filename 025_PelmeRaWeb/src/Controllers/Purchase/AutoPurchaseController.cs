@@ -1,21 +1,9 @@
 namespace PelmeRa.Web.Controllers.Purchase
 {
     using PelmeRa.Bll;
-    using PelmeRa.Common;
-    using PelmeRa.Common.Item;
-    using PelmeRa.Common.MailMessageOld;
-    using PelmeRa.Com.Extension;
-    using PelmeRa.Com.KMEntities;
-    using PelmeRa.Data.ItemRelate;
     using PelmeRa.Model;
-    using PelmeRa.Servcie;
-    using PelmeRa.Web.Common;
     using PelmeRa.Web.Controllers.Page;
-    using PelmeRa.Web.Helper;
     using PelmeRa.Web.Models;
-    using PelmeRa.Web.ModelX;
-    using PelmeRa.Web.ModelX.Item;
-    using PelmeRa.Web.Resources;
     using Newtonsoft.Json;
     using Newtonsoft.Json.Linq;
     using NPOI.HSSF.UserModel;
@@ -32,7 +20,7 @@ namespace PelmeRa.Web.Controllers.Purchase
     using System.Web.Mvc;
     using System.Web.Script.Serialization;
 
-    public class AutoPurchaseController : BasePageController
+    public partial class AutoPurchaseController : BasePageController
     {
         private List<string> uploadedEntryPkList;
         public const char PROPERTY_SPLIT_CHAR = ',';

@@ -8,7 +8,6 @@ using LanteTec.Model;
 using ZalvoRa.Core;
 using PelmeRa.Bll;
 using PelmeRa.Model;
-using PelmeRa.Web.Functions;
 using PelmeRa.Web.Models;
 using System.Data;
 using Newtonsoft.Json;

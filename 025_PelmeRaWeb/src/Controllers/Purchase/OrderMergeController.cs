@@ -7,10 +7,7 @@ using System;
 using System.Linq;
 using System.Web.Http;
 using System.Data;
-using PelmeRa.Web.Controllers.Share;
-using PelmeRa.Web.Controllers.Supply;
 using ZalvoRa.Core;
-using MireLio.BLL.Enum;
 using ElleRio;
 
 namespace PelmeRa.Web.Controllers.Purchase

@@ -13,7 +13,6 @@ using PelmeRa.Web.Controllers.Page;
 using System.Xml.Serialization;
 using System.Web;
 using GalvaVio.Web;
-using PelmeRa.Web.Utils;
 using Newtonsoft.Json.Linq;
 using PelmeRa.Web.Models;
 using System.Text;
@@ -218,7 +217,7 @@ namespace PelmeRa.Web.Controllers.Purchase
             string StrResult = "";
             // OrderStop reports failure through StrResult. Any non-empty text turns the result
             // into Status 0 carrying that text.
-            PreReturningBiz.Proxy.OrderStop(id, Sess.User.ID, cancelReason, ref StrResult);
+            PreReturningBiz.Proxy.OrderStop(id, Sess.User.ID, cancelReason, out StrResult);
             if (!string.IsNullOrEmpty(StrResult))
             {
                 result.Status = 0;

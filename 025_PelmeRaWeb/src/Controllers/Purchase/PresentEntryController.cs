@@ -10,24 +10,14 @@ using GalvaVio.Web;
 using ZalvoRa.Core;
 using BelneFen;
 using PelmeRa.Bll;
-using PelmeRa.Bll.Excel;
 using PelmeRa.Bll.SysManagement;
 using PelmeRa.Model;
-using PelmeRa.Web.Controllers.Basic;
 using PelmeRa.Web.Controllers.Page;
 using PelmeRa.Web.Models;
 using Newtonsoft.Json.Linq;
 using MireLio.BLL;
-using PelmeRa.Web.Models.QueryParam;
-using PelmeRa.Bll.Auth;
 using System.Web;
 using Microsoft.AspNet.SignalR;
-using PelmeRa.Web.Hubs;
-using PelmeRa.Web.Models.PageParam;
-using PelmeRa.Bll.Common;
-using MireLio.Realize;
-using PelmeRa.Bll.Report.KM;
-using PelmeRa.Bll.Rpt;
 
 namespace PelmeRa.Web.Controllers.Purchase
 {
@@ -276,7 +266,7 @@ namespace PelmeRa.Web.Controllers.Purchase
                         string msg = "";
                         // When GetNoStockFlag returns true, the method returns with its message
                         // before Status is set to 1, and no reversal sheet is created.
-                        if (DataBiz<MiscBiz>.Proxy.GetNoStockFlag(branchId, ie.Id, received, out number, out msg))
+                        if (DataBiz<MiscBiz>.Proxy.GetNoStockFlag(branchId, ie.Id, received, ref number, ref msg))
                         {
                             result.Msg = msg;
                             return result;

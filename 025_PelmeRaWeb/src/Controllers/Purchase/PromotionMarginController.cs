@@ -7,6 +7,7 @@ using System.Web.Http;
 using System.Web.Mvc;
 using GalvaVio.Web;
 using ZalvoRa.Core;
+using DbUtil = ZalvoRa.Core.DbUtil;
 using PelmeRa.Bll;
 using PelmeRa.Bll.Promotion;
 using PelmeRa.Model;

@@ -1,9 +1,5 @@
 using Aspose.Cells;
-using ZalvoRa.BizEntity;
 using ZalvoRa.Core;
-using ZalvoRa.Web.Action;
-using ZalvoRa.Web.Action.Target;
-using ZalvoRa.Web.View;
 using PelmeRa.Bll;
 using PelmeRa.Bll.DictTable;
 using PelmeRa.Model;

@@ -107,7 +107,7 @@ namespace PelmeRa.Web.Controllers.Purchase
         {
             // This builds rows of the same shape as GetItemBySheetType, taken from the bulk import
             // list.
-            var items = ItemBiz.Proxy.GetImportItemList("PU", base.Sess.User.ID, base.Sess.User.OperBranchId, "", "", "", "",null,0, str_item, "");
+            var items = ItemBiz.Proxy.GetImportItemList("PU", Sess.User.ID, Sess.User.OperBranchId, "", "", "", "",null,0, str_item, "");
             for (int i = 0; i < items.Rows.Count; i = i + 1)
             {
                 DataRow drNew = dt.NewRow();
@@ -336,7 +336,7 @@ namespace PelmeRa.Web.Controllers.Purchase
             {
                 string dtMsg = null;
 
-                item = ItemBiz.Proxy.ItemByProc("PU", base.Sess.User.ID, base.Sess.User.OperBranchId, "", "", "", "", arrStr[i].Trim(), null, 0, out dtMsg, "", "");
+                item = ItemBiz.Proxy.ItemByProc("PU", Sess.User.ID, Sess.User.OperBranchId, "", "", "", "", arrStr[i].Trim(), null, 0, out dtMsg, "", "");
                 //找不到商品信息时
                 if (!string.IsNullOrEmpty(dtMsg) && dtMsg != "")
                 {

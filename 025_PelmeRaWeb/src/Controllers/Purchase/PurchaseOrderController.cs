@@ -15,11 +15,9 @@ using PelmeRa.Bll;
 using PelmeRa.Bll.SysManagement;
 using PelmeRa.Model;
 using PelmeRa.Web.Models;
-using Quanerel.Core;
 using LanteTec.Bll;
 using LanteTec.Model;
 using VellaVio.Web;
-using GalvaVio.Web.MVC;
 
 namespace PelmeRa.Web.Controllers.Purchase
 {

@@ -6,7 +6,6 @@ using System.Text;
 using System.Web.Mvc;
 using Newtonsoft.Json.Linq;
 
-using Quanerel.Core;
 using ZalvoRa.Core;
 
 using PelmeRa.Bll;
@@ -16,7 +15,6 @@ using PelmeRa.Web.Controllers.Page;
 
 using PelmeRa.Bll.Purchase;
 using PelmeRa.Model.Purchase;
-using PelmeRa.Web.Controllers.Report;
 
 namespace PelmeRa.Web.Controllers.Purchase
 {

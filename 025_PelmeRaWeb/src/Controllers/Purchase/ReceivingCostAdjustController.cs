@@ -1,5 +1,4 @@
 using PelmeRa.Web;
-using PelmeRa.Web.Cache;
 using System;
 using System.Collections.Generic;
 using System.Web.Http;
@@ -9,6 +8,7 @@ using PelmeRa.Model;
 using System.Data;
 using System.Text;
 using ZalvoRa.Core;
+using DbUtil = ZalvoRa.Core.DbUtil;
 using GalvaVio.Web;
 using PelmeRa.Web.Models;
 using System.Xml.Serialization;
@@ -16,6 +16,7 @@ using System.Linq;
 using System.Web;
 namespace PelmeRa.Web.Controllers.Purchase
 {
+    using Stock = PelmeRa.Model.Stock;
     public class ReceivingCostAdjustController : PelmeRa.Web.Controllers.Page.SheetPageController<PelmeRa.Model.ReceivingCostAdjust>
     {
         #region IList

@@ -7,6 +7,7 @@ using System.Web.Http;
 using System.Web.UI;
 using GalvaVio.Web;
 using ZalvoRa.Core;
+using DbUtil = ZalvoRa.Core.DbUtil;
 using PelmeRa.Bll;
 using PelmeRa.Bll.DictTable;
 using PelmeRa.Bll.SysManagement;

@@ -3,7 +3,7 @@ using PelmeRa.Model;
 
 namespace PelmeRa.Web.Controllers.Purchase
 {
-    public class SelfPurchaseItemController : PelmeRa.Web.Controllers.Page.TreePageController<PelmeRa.Model.DeliveryItemZC>
+    public partial class SelfPurchaseItemController : PelmeRa.Web.Controllers.Page.TreePageController<PelmeRa.Model.DeliveryItemZC>
     {
 
         protected override string OnSqlFilter(dynamic obj)

@@ -1,8 +1,6 @@
 using Aspose.Cells;
 using LanteTec.Model;
 using ZalvoRa.Core;
-using PelmeRa.API.Controllers;
-using PelmeRa.API.Models;
 using PelmeRa.Bll;
 using PelmeRa.Bll.Purchase;
 using PelmeRa.Model;
@@ -21,14 +19,11 @@ using System.Web.Mvc;
 using System.Web.Script.Serialization;
 using System.Xml.Serialization;
 using BelneFen;
-using Quanerel.Core;
 using System.Net.Http.Headers;
 using VellaVio.Web;
 using Newtonsoft.Json.Linq;
 using System.Web.Http;
-using PelmeRa.Utils;
 using Newtonsoft.Json;
-using PelmeRa.Web.LocalData;
 
 namespace PelmeRa.Web.Controllers.Purchase
 {
@@ -220,7 +215,7 @@ namespace PelmeRa.Web.Controllers.Purchase
         [System.Web.Http.AcceptVerbs("POST")]
         public object GetDataByIds(dynamic obj)
         {
-            obj = OnGetDataByIds(this, obj);
+            obj = OnGetDataByIds(obj);
             // The session is cleared only after the data has been taken from it.
             ClearSession();
             return obj;
@@ -234,7 +229,7 @@ namespace PelmeRa.Web.Controllers.Purchase
         [System.Web.Http.AcceptVerbs("POST")]
         public object GetEditData(dynamic obj)
         {
-            PagedList pagedList = GetPickData(this, obj);
+            PagedList pagedList = GetPickData(obj);
             // Only when exactly one record matches is the full edit data loaded. Otherwise the
             // picked list is returned as is.
             if (pagedList.TotalCount == 1)
@@ -251,7 +246,7 @@ namespace PelmeRa.Web.Controllers.Purchase
                     obj.Param.IsImport = false;
                 }
 
-                object result = OnGetDataById(this, obj.QueryParam, obj.Param);
+                object result = OnGetDataById(obj.QueryParam, obj.Param);
                 // Compares by type name, because some controllers return a DataTable instead of an
                 // Entity.
                 if (result.GetType().Name == "DataTable")  //exlchange控制器会返回table。

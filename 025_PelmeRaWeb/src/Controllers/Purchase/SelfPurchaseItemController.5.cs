@@ -1,7 +1,6 @@
 using ZalvoRa.Core;
 using PelmeRa.Bll;
 using PelmeRa.Model;
-using PelmeRa.Web.Assistant;
 using PelmeRa.Web.Controllers.Page;
 using PelmeRa.Web.Global;
 using PelmeRa.Web.Models;

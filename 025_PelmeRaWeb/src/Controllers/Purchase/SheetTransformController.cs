@@ -1,16 +1,7 @@
 using PelmeRa.Bll;
 using PelmeRa.Model;
-using PelmeRa.Model.InnerModel;
 using PelmeRa.Web.Controllers.Page;
-using PelmeRa.Web.Helpers;
 using PelmeRa.Web.Models;
-using PelmeRaEntity;
-using GarvoVio.Core;
-using GarvoVio.Core.Data;
-using GarvoVio.Core.DBManager;
-using GarvoVio.BelneFen;
-using GarvoVio.Web;
-using GarvoVio.Web.WebControl;
 using System.Data;
 using System.Web.Http;
 

@@ -1,5 +1,4 @@
 using ZalvoRa.Core;
-using ZalvoRa.Base;
 using PelmeRa.Model.BaseInfo;
 using PelmeRa.Web.Models;
 using System;
@@ -15,15 +14,7 @@ using PelmeRa.Bll.SysManagement;
 using PelmeRa.Model;
 using LanteTec.Model;
 using PelmeRa.Bll.Purchase;
-using ZalvoRa.Structure;
-using Quanerel.Core;
 using Entities = PelmeRa.Model;
-using PelmeRa.Model.Distribute;
-using PelmeRa.Comm;
-using PelmeRa.Web.Code;
-using PelmeRa.Bll.Distribute;
-using PelmeRa.Model.ViewModel;
-using PelmeRa.Bll.AppModel;
 
 namespace PelmeRa.Web.Controllers.Purchase
 {
@@ -273,7 +264,7 @@ namespace PelmeRa.Web.Controllers.Purchase
         {
             ObjResult ret = new ObjResult { Status = 0, Msg = "" };
             string err = "";
-            SupplierDeliveryBiz.Proxy.OrderStop(id, Sess.User.ID, cancelReason, ref err);
+            SupplierDeliveryBiz.Proxy.OrderStop(id, Sess.User.ID, cancelReason, out err);
             // Success is decided solely by OrderStop leaving err empty.
             if (string.IsNullOrEmpty(err))
             {

@@ -1,4 +1,3 @@
-using MireLio.Realize.Query1;
 using PelmeRa.Bll;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;

@@ -4,6 +4,7 @@ namespace PelmeRa.Web.Controllers.Report
     using ElleRio;
     using ZalvoRa.Core;
     using PelmeRa.Bll;
+    using PelmeRa.Bll.NewReport;
     using PelmeRa.Model;
     using PelmeRa.Model.NewReport;
     using PelmeRa.Web.Controllers.Page;
@@ -17,6 +18,7 @@ namespace PelmeRa.Web.Controllers.Report
     using System.Net.Http;
     using System.Web;
     using System.Web.Http;
+    using PowerItem = PelmeRa.Web.PowerItem;
 
     /// <summary>
     /// 报表自定义列表

@@ -7,7 +7,7 @@ namespace PelmeRa.Web.Controllers.Retail
     /// <summary>
     /// 收支对账Controller
     /// </summary>
-    public class AllIncomeBalanceController : BasePageController
+    public partial class AllIncomeBalanceController : BasePageController
     {
 
 

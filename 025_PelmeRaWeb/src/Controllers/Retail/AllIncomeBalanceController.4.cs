@@ -65,7 +65,7 @@ namespace PelmeRa.Web.Controllers.Retail
         {
 
             // Returns only the current operator's settings for this page.
-            var operatorID = this.Sess.User.ID;
+            var operatorID = Sess.User.ID;
             return EntityBiz<GridColumnSettingBiz, SysColSetting>.Proxy.ListBySqlParams(pageName, operatorID, null);
         }
         #endregion

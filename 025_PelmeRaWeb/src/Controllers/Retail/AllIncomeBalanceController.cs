@@ -2,17 +2,10 @@ using System;
 using System.Data;
 using System.Web;
 using PelmeRa.Bll;
-using PelmeRa.Define;
-using PelmeRa.RetailReport.Model.QueryParam;
 using PelmeRa.Web.Controllers.Page;
 using System.Web.Http;
 using PelmeRa.Bll.Retail;
-using PelmeRa.Bll.RetailReport;
-using PelmeRa.Helper;
 using PelmeRa.Model;
-using PelmeRa.Model.Const;
-using PelmeRa.Web.CommonUtil;
-using PelmeRa.Web.UDFReport;
 
 namespace PelmeRa.Web.Controllers.Retail
 {

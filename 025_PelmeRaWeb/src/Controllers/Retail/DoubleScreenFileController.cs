@@ -10,7 +10,6 @@ using PelmeRa.Model;
 using PelmeRa.Web.Controllers.Page;
 using PelmeRa.Web.Models;
 using ZalvoRa.Core;
-using PelmeRa.Web.Utility;
 using PelmeRa.Model.Retail;
 using PelmeRa.Bll;
 

@@ -1,10 +1,7 @@
 using System;
-using ZalvoRa.Web;
 using ZalvoRa.Core;
 using PelmeRa.Model;
-using Quanerel.Core;
 using System.Web.Script.Serialization;
-using ZalvoRa.Core.DataUtil;
 using PelmeRa.Bll;
 using PelmeRa.Web.Models;
 using PelmeRa.Web.Auth;

@@ -1,6 +1,5 @@
 namespace PelmeRa.Web.Controllers.Retail
 {
-    using Quanerel.Core;
     using ZalvoRa.Core;
     using PelmeRa.Bll;
     using PelmeRa.Model;
@@ -57,7 +56,7 @@ namespace PelmeRa.Web.Controllers.Retail
 
         protected override object OnGetData(EntityParams ps)
         {
-            return EntityBiz<RetailCustomerBiz, RetailCustomer>.Proxy.ListBySqlParams(ps.PagerInfo, base.Sess.User.ID, ps.SqlFilter);
+            return EntityBiz<RetailCustomerBiz, RetailCustomer>.Proxy.ListBySqlParams(ps.PagerInfo, Sess.User.ID, ps.SqlFilter);
         }
     }
 }

@@ -4,7 +4,6 @@ using System.Web.Http;
 using PelmeRa.Web.Controllers.Page;
 using PelmeRa.Bll.Retail;
 using PelmeRa.Model;
-using ElleRio.SqlSugar;
 using Quanerel.Core;
 using PelmeRa.Bll;
 

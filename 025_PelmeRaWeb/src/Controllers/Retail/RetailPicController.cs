@@ -1,7 +1,6 @@
 using System;
 using System.Web;
 using System.Web.Http;
-using ElleRio.SqlSugar;
 using Quanerel.Core;
 using System.IO;
 

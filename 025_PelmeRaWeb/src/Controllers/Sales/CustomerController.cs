@@ -2,7 +2,6 @@ using ZalvoRa.Core;
 using PelmeRa.Bll;
 using PelmeRa.Bll.DictTable;
 using PelmeRa.Model;
-using PelmeRa.Web.Code;
 using PelmeRa.Web.Controllers.Page;
 using PelmeRa.Web.Models;
 using System;

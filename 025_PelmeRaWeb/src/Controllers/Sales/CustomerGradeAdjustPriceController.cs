@@ -11,7 +11,6 @@ using System.Web.Mvc;
     using ZalvoRa.Core;
     using LanteTec.Model;
     using System.Data;
-    using PelmeRa.Web.Common;
     using PelmeRa.Web.Controllers.Page;
     using System.Linq;
 

@@ -14,7 +14,6 @@ using PelmeRa.Web.Models;
 using System.Web.Http;
 using System.Net.Http;
 using PelmeRa.Web.Global;
-using PelmeRa.Model.Finance;
 
 namespace PelmeRa.Web.Controllers.Sales
 {

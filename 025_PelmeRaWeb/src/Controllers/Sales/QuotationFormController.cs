@@ -12,7 +12,6 @@ namespace PelmeRa.Web.Controllers.Sales
     using TellaVan.Model;
     using PelmeRa.Bll;
     using PelmeRa.Bll.DictTable;
-    using PelmeRa.Bll.ReportForm;
     using PelmeRa.Model;
     using PelmeRa.Web.Controllers.Page;
     using PelmeRa.Web.Models;
@@ -97,10 +96,10 @@ namespace PelmeRa.Web.Controllers.Sales
         protected override void OnNewEntity(QuotationForm entity)
         {
             entity.OperDate = DateTime.Now;
-            entity.OperId = this.Sess.User.ID;
-            entity.OperName = this.Sess.User.Name;
-            entity.OperBranchId = this.Sess.User.OrganNo;
-            entity.BranchId = this.Sess.User.OperBranchId;
+            entity.OperId = Sess.User.ID;
+            entity.OperName = Sess.User.Name;
+            entity.OperBranchId = Sess.User.OrganNo;
+            entity.BranchId = Sess.User.OperBranchId;
 
             // Round-tripping through a date string strips the time, so 14:30 today becomes 00:00
             // today.

@@ -12,15 +12,13 @@ using PelmeRa.Bll.Account;
 
 using PelmeRa.Model;
 using PelmeRa.Model.Account;
-using PelmeRa.Model.Commons;
-using PelmeRa.Web.Caching;
-using PelmeRa.Web.Commons;
 using PelmeRa.Web.Controllers.Page;
 using PelmeRa.Web.Models;
 using Newtonsoft.Json.Linq;
 
 namespace PelmeRa.Web.Controllers.Sales
 {
+    using Stock = PelmeRa.Model.Stock;
     /// <summary>
     /// 销售订单
     /// </summary>
@@ -109,7 +107,7 @@ namespace PelmeRa.Web.Controllers.Sales
             entity.DeliverStatus = "0";//未出库
             entity.DeliverStatusName = "未发货";
             // When the setting is empty, ValidityDate keeps its default.
-            var validDate = DataBiz<MiscBiz>.Proxy.GetSystemValue("Sales_Order_ValidDays");
+            var validDate = DataBiz<MiscBiz>.Proxy.GetSystemValue("Sales_Order_ValidDays", null);
             if (!string.IsNullOrEmpty(validDate))
             {
                 entity.ValidityDate = DateTime.Now.AddDays(BaseUtil.VarToInt(validDate));

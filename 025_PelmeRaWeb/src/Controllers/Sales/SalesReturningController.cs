@@ -15,6 +15,7 @@ using PelmeRa.Bll;
 
 namespace PelmeRa.Web.Controllers.Sales
 {
+    using Stock = PelmeRa.Model.Stock;
     public class SalesReturningController : Page.SheetPageController<SalesReturning>
     {
         protected override string GetFuncId() { return "0508"; }
@@ -348,7 +349,7 @@ namespace PelmeRa.Web.Controllers.Sales
                             };
                             idQtyList.Add(itemIdQty);
                         }
-                        itemQtyList = StrUtil.EncodeParamsAddRoot(idQtyList);
+                        itemQtyList = StrUtil.EncodeParamsAddRoot(idQtyList, "IList");
                         int effectedRecords = 0;
                         string message = "";
                         bool isNoStockException = MiscBiz.Proxy.GetNoStockFlag(stockbranchid, det.Key.ItemId, itemQtyList, ref effectedRecords, ref message);

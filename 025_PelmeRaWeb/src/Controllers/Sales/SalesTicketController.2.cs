@@ -9,19 +9,19 @@ using PelmeRa.Bll.DictTable;
 using PelmeRa.Model;
 using PelmeRa.Model.Account;
 using ZalvoRa.Core;
+using DbUtil = ZalvoRa.Core.DbUtil;
 using System.Data;
 using System.Web.Script.Serialization;
 using log4net;
 using PelmeRa.Web.Models;
 using LanteTec.Model;
-using ZalvoRa.Core.Data;
 using System.Text;
 using GalvaVio.Web;
 using NPOI.HSSF.Model;
 
 namespace PelmeRa.Web.Controllers.Sales
 {
-  public class SalesTicketController:PelmeRa.Web.Controllers.Page.SheetPageController<SalesTicket>
+  public partial class SalesTicketController:PelmeRa.Web.Controllers.Page.SheetPageController<SalesTicket>
   {
 		#region "-------扩展方法"
 		
@@ -447,8 +447,8 @@ namespace PelmeRa.Web.Controllers.Sales
 				entity.OperName = Sess.User.Name;
 				// The sheet number is drawn from type SI and the branch only for a new ticket; an
 				// existing id is kept.
-				entity.Id = DataBiz<MiscBiz>.Proxy.GetSheetNo(SheetType.SI.ToString(), entity.BranchId);
-				entity.Type = SheetType.SI.ToString();
+				entity.Id = DataBiz<MiscBiz>.Proxy.GetSheetNo(SheetTypeEnum.SI.ToString(), entity.BranchId);
+				entity.Type = SheetTypeEnum.SI.ToString();
 				entity.RedState = WebConst.FLAG_ZERO;
 			}
 			// The prepaid amount is fetched again on every save, not only for new tickets.

@@ -11,7 +11,6 @@ using System.Web.Http;
 using PelmeRa.Model.Account;
 using PelmeRa.Bll.Account;
 using System.Web.SessionState;
-using ZalvoRa.SmartClient;
 
 
 namespace PelmeRa.Web.Controllers.Sales

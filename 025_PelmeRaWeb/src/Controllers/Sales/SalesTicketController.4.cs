@@ -7,9 +7,6 @@ using PelmeRa.Bll;
 using PelmeRa.Bll.Account;
 using PelmeRa.Model.Account;
 using PelmeRa.Web.Models;
-using PelmeRa.Web.Credits;
-using PelmeRa.Web.Common;
-using PelmeRa.Model.Credit;
 using PelmeRa.Web.Controllers.Page;
 
 namespace PelmeRa.Web.Controllers.Sales 

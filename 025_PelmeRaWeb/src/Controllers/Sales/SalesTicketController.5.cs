@@ -5,7 +5,6 @@ using System.Linq;
 using System.Web;
 using System.Web.Http;
 
-using ZalvoRa.Web;
 using ZalvoRa.Core;
 
 using Newtonsoft.Json;

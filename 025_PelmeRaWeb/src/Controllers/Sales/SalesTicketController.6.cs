@@ -3,7 +3,6 @@ using System.Linq;
 using System.Text;
 using System.Web;
 using System.Web.Mvc;
-using PelmeRa.Web.MC;
 using ZalvoRa.Core;
 using PelmeRa.Bll;
 using PelmeRa.Model;

@@ -7,7 +7,6 @@ using ZalvoRa.Core;
 using PelmeRa.Bll;
 using PelmeRa.Model;
 using PelmeRa.Model.BaseInfo;
-using PelmeRa.Web.Config;
 using PelmeRa.Web.Controllers.Page;
 using PelmeRa.Web.Models;
 using System.Data;
@@ -15,6 +14,7 @@ using System.Data;
 
 namespace PelmeRa.Web.Controllers.Sales
 {
+    using Stock = PelmeRa.Model.Stock;
     public partial class SalesTicketController:SheetPageController<SalesTicket>
     {
         #region 选择销售单号

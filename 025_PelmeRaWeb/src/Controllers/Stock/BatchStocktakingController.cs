@@ -13,8 +13,6 @@ using PelmeRa.Web.Models;
 using LanteTec.Bll;
 using BelneFen;
 using PelmeRa.Web.Controllers;
-using PelmeRa.Web.Controllers.Share;
-using PelmeRa.Web.Controllers.Used;
 using System.Data;
 using System.Text;
 using Newtonsoft.Json;

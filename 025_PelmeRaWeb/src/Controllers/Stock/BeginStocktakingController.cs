@@ -4,16 +4,13 @@ using System.Linq;
 using System.Web.Http;
 using LanteTec.Model;
 using GalvaVio.Web;
-using ElleRio.Security;
 using ZalvoRa.Core;
 using PelmeRa.Bll;
 using PelmeRa.Model;
 using PelmeRa.Web.Models;
 using PelmeRa.Web.Controllers.Page;
 using System.Data.SqlClient;
-using ElleRio.Exceptions;
 using System.Data;
-using PelmeRa.Web.Flow;
 using Newtonsoft.Json.Linq;
 using System.Text;
 

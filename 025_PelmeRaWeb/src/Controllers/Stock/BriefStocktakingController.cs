@@ -4,13 +4,13 @@ using System.Linq;
 using System.Text;
 using System.Web.Http;
 using ZalvoRa.Core;
+using DbUtil = ZalvoRa.Core.DbUtil;
 using LanteTec.Model;
 using PelmeRa.Model;
 using PelmeRa.Bll;
 using GalvaVio.Web;
 using PelmeRa.Web.Models;
 using System.Data;
-using PelmeRa.Web.App_Code;
 using Newtonsoft.Json.Linq;
 using PelmeRa.Web.Controllers.Page;
 

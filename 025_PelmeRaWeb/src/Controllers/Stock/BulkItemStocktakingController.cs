@@ -4,6 +4,7 @@ using PelmeRa.Web.Global;
 using PelmeRa.Web.Models;
 using GalvaVio.Web;
 using ZalvoRa.Core;
+using DbUtil = ZalvoRa.Core.DbUtil;
 using Newtonsoft.Json.Linq;
 using System;
 using System.Collections.Generic;
@@ -232,7 +233,7 @@ namespace PelmeRa.Web.Controllers.Stock
                     //1.录入条码或者商品拼音获取商品
                     string itemMsg;
                     ItemProc it = ItemBiz.Proxy.ItemByProc("SZ", Sess.User.ID, Sess.User.OperBranchId, str_branchId,
-                        null, null, null, null, strItems[i], null, 0, out itemMsg);
+                        null, null, null, strItems[i], null, 0, out itemMsg);
 
                     if (!string.IsNullOrEmpty(itemMsg))
                     {
@@ -260,7 +261,7 @@ namespace PelmeRa.Web.Controllers.Stock
                             {
                                 string bulkMsg;
                                 ItemProc itBulk = ItemBiz.Proxy.ItemByProc("SZ", Sess.User.ID, Sess.User.OperBranchId, str_branchId,
-                                    null, null, null, null, bulkRow.ItemId, null, 0, out bulkMsg);
+                                    null, null, null, bulkRow.ItemId, null, 0, out bulkMsg);
 
                                 if (!BaseUtil.IsEmpty(bulkMsg))
                                 {

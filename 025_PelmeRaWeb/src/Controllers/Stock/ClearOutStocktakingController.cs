@@ -9,7 +9,6 @@ using System.Data;
 using PelmeRa.Model;
 using PelmeRa.Bll;
 using PelmeRa.Web.Models;
-using PelmeRa.Model.KM;
 using PelmeRa.Web.Controllers.Page;
 using GalvaVio;
 using PelmeRa.Web.Controllers.Stock;

@@ -4,14 +4,11 @@ using ZalvoRa.Core;
 using PelmeRa.Bll;
 using PelmeRa.Model;
 using PelmeRa.Web.Controllers.Page;
-using PelmeRa.Bll.Common;
 using System.Data.SqlClient;
-using PelmeRa.Model.Common;
-using PelmeRa.Web.Common;
 
 namespace PelmeRa.Web.Controllers.Stock
 {
-    public class ItemShelfController : TreePageController<ItemShelf>
+    public partial class ItemShelfController : TreePageController<ItemShelf>
     {
         protected override string OnSqlFilter(dynamic obj)
         {

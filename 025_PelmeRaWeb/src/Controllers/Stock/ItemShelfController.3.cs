@@ -1,9 +1,6 @@
 using ZalvoRa.Core;
 using PelmeRa.Bll;
 using PelmeRa.Model;
-using PelmeRa.Web.Areas.Api.Controllers;
-using PelmeRa.Web.Bi;
-using PelmeRa.Web.Controllers.File;
 using PelmeRa.Web.Controllers.Page;
 using PelmeRa.Web.Models;
 using Newtonsoft.Json;
@@ -21,7 +18,7 @@ namespace PelmeRa.Web.Controllers.Stock
     /// <summary>
     /// 货架
     /// </summary>
-    public class ItemShelfController : PelmeRa.Web.Controllers.Page.TreePageController<ItemShelf>
+    public partial class ItemShelfController : PelmeRa.Web.Controllers.Page.TreePageController<ItemShelf>
     {
         public override DataTable GetTreeData(object obj)
         {

@@ -1,5 +1,3 @@
-using ZalvoRa.Core.Web.AspNet.MVC;
-using ZalvoRa.Web.AspNet.MVC;
 using System.Web.Mvc;
 using PelmeRa.Model;
 using PelmeRa.Bll;

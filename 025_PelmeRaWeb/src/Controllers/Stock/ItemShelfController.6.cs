@@ -9,21 +9,15 @@ using LanteTec.Model;
 using ZalvoRa.Core;
 using PelmeRa.Bll;
 using PelmeRa.Bll.BaseInfo;
-using PelmeRa.BllShop;
-using PelmeRa.BllShop.Interface;
-using PelmeRa.DbPrvdr;
 using PelmeRa.Model;
-using PelmeRa.Proxy;
 using PelmeRa.Web.Controllers.Page;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using ThoughtWorks.QRCode.Codec;
 using System.Dynamic;
-using System.Web.Http.Exceptions;
 
 namespace PelmeRa.Web.Controllers.Stock
 {
-    public class ItemShelfController : TreePageController<ItemShelf>
+    public partial class ItemShelfController : TreePageController<ItemShelf>
     {
         protected DataTable GetItemBySheetType(DataTable dt, string sheetType, int sectionQty, int layerQty, double shelfQty, string strItem, dynamic param)
         {

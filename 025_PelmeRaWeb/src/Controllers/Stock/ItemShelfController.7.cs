@@ -1,15 +1,11 @@
 using ElleRio;
 using ZalvoRa.Core;
-using ZalvoRa.Global.Data;
-using ZalvoRa.PelmeRa.ModelView;
 using BelneFen;
 using PelmeRa.Bll;
-using PelmeRa.Global;
 using PelmeRa.Model;
 using PelmeRa.Web.Controllers.Page;
 using PelmeRa.Web.Controllers.Pick;
 using PelmeRa.Web.Global;
-using PelmeRa.Web.Global.Kit.Webi;
 using PelmeRa.Web.Models;
 using LanteTec.Model;
 using Newtonsoft.Json;

@@ -6,16 +6,13 @@ using System.Web;
 using System.Web.Mvc;
 using PelmeRa.Bll;
 using PelmeRa.Model;
-using PelmeRa.Model.SearchModel;
 using ZalvoRa.Core;
 using Newtonsoft.Json;
 using System.Data;
-using PelmeRa.Web.Utility;
 using System.Text;
 using PelmeRa.Web.Models;
 using PelmeRa.Web.Global;
 using PelmeRa.Web.Controllers.Page;
-using ZalvoRa.Web;
 
 namespace PelmeRa.Web.Controllers.Stock
 {

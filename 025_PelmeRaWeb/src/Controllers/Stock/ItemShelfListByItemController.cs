@@ -7,12 +7,7 @@ using Newtonsoft.Json.Linq;
 using PelmeRa.Model;
 using PelmeRa.Bll;
 using ZalvoRa.Core;
-using PelmeRa.Ext;
-using Quanerel.Core;
 using BelneFen;
-using VellaVio.Web.Util;
-using VellaVio.Web.Handler;
-using PelmeRa.Web.Util;
 using PelmeRa.Web.Controllers.Page;
 
 

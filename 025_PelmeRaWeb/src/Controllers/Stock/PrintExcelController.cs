@@ -2,13 +2,11 @@ using ZalvoRa.Core;
 using System.Net.Http;
 using System.Web.Http;
 using System.Web.Http.Results;
-using PelmeRa.Bll.SysButton;
 using PelmeRa.Model;
 using PelmeRa.Bll;
 using PelmeRa.Bll.DictTable;
 using System.Data.OleDb;
 using System.Web;
-using PelmeRa.Web.Controllers.Face;
 using PelmeRa.Web.Controllers.Page;
 using PelmeRa.Web.Models;
 

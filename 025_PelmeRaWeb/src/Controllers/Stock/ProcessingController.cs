@@ -8,16 +8,13 @@ using PelmeRa.Bll;
 using PelmeRa.Model;
 using ZalvoRa.Core;
 using PelmeRa.Web.Controllers.Page;
-using PelmeRa.Web.Controllers.Sess;
 using PelmeRa.Web.Models;
 using System.Linq.Expressions;
 using Newtonsoft.Json.Linq;
 using System.Data;
 using PelmeRa.Model.BaseInfo;
-using PelmeRa.Web.Services;
 using TellaVan.Model;
 using PelmeRa.Bll.BaseInfo;
-using PelmeRa.Bll.Report;
 
 namespace PelmeRa.Web.Controllers.Stock
 {

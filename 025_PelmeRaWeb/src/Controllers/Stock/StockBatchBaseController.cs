@@ -6,7 +6,6 @@ using System.Web;
 using System.Web.Http;
 
 using PelmeRa.Bll;
-using PelmeRa.Model.Adhibition;
 using PelmeRa.Model;
 using PelmeRa.Web.Controllers.Page;
 using PelmeRa.Web.Models;
@@ -29,7 +28,7 @@ namespace PelmeRa.Web.Controllers.Stock
         {
             return new
             {
-                RangeFlag = DictTableBiz.Proxy.GetDict("RangeFlag", "1=1")
+                RangeFlag = PelmeRa.Bll.DictTable.DictTableBiz.Proxy.GetDict("RangeFlag", "1=1")
             };
         }
 
@@ -38,8 +37,8 @@ namespace PelmeRa.Web.Controllers.Stock
             // A new batch starts as a whole-shop batch, so ItemClsId is not needed until the range
             // changes.
             entity.RangeFlag = "0";
-            entity.OperId = this.Sess.User.ID;
-            entity.OperName = this.Sess.User.Name;
+            entity.OperId = Sess.User.ID;
+            entity.OperName = Sess.User.Name;
             entity.OperDate = System.DateTime.Now;
         }
 
@@ -56,7 +55,7 @@ namespace PelmeRa.Web.Controllers.Stock
                 {
                     if (entity.RangeFlag == "1")
                     {
-                        var itemCls = ItemClsBiz.Proxy.SearchById(item);
+                        var itemCls = PelmeRa.Bll.BaseInfo.ItemClsBiz.Proxy.SearchById(item);
                         if (itemCls != null)
                         {
                             ItemClsIds = ItemClsIds + itemCls.Id + ";";

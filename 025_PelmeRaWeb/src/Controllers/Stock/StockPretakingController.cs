@@ -122,7 +122,7 @@ namespace PelmeRa.Web.Controllers.Stock
                 {
                     var errMsg = string.Empty;
                     var itemTb = ItemBiz.Proxy.SelectListItemByProc("YP", Sess.User.ID, 
-                        Sess.User.OperBranchId, branchId, null,null, itemIds, ref errMsg);
+                        Sess.User.OperBranchId, branchId, null,null, itemIds, out errMsg);
                     for (int i = 0; i < itemTb.Rows.Count; i++)
                     {
                         DataRow rw = itemTb.Rows[i];

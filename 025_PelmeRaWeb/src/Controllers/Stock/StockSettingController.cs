@@ -119,10 +119,10 @@ namespace PelmeRa.Web.Controllers.Stock
         {
             SysLog log = new SysLog();
             // Missing session fields are logged as the literal text "null".
-            log.OperId = this.Sess.User.ID == null ? "null" : this.Sess.User.ID;
-            log.OperName = this.Sess.User.Name == null ? "null" : this.Sess.User.Name;
-            log.LoginIp = this.Sess.User.LoginIP == null ? "null" : this.Sess.User.LoginIP;
-            log.BranchId = this.Sess.User.OrganNo == null ? "null" : this.Sess.User.OrganNo;
+            log.OperId = Sess.User.ID == null ? "null" : Sess.User.ID;
+            log.OperName = Sess.User.Name == null ? "null" : Sess.User.Name;
+            log.LoginIp = Sess.User.LoginIP == null ? "null" : Sess.User.LoginIP;
+            log.BranchId = Sess.User.OrganNo == null ? "null" : Sess.User.OrganNo;
             log.LogType = "0";
             log.FuncName = "仓储设置-" + ss.Name;
             log.OperDate = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss.fff");

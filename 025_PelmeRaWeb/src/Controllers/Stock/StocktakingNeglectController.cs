@@ -1,5 +1,4 @@
 using PelmeRa.Bll;
-using PelmeRa.Core;
 using PelmeRa.Model;
 using PelmeRa.Web.Controllers.Page;
 using PelmeRa.Web.Models;

@@ -2,12 +2,12 @@ using System.IO;
 using System.Web;
 using System.Web.Http;
 using ZalvoRa.Core;
+using LanteTec.Model;
 using PelmeRa.Bll;
 using PelmeRa.Bll.SysManagement;
 using PelmeRa.Model;
 using PelmeRa.Model.SysManagement;
 using PelmeRa.Web.Controllers.Page;
-using LanteTec.Web;
 
 namespace PelmeRa.Web.Controllers.Sys
 {

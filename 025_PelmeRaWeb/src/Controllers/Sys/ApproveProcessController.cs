@@ -3,14 +3,12 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Web.Http;
 using PelmeRa.Bll.SysManagement;
-using PelmeRa.Common;
 using PelmeRa.Model;
 using PelmeRa.Web.Controllers.Page;
 using PelmeRa.Web.Global;
 using PelmeRa.Web.Models;
 using ZalvoRa.Core;
 using PelmeRa.Bll;
-using LanteTec.Web;
 
 namespace PelmeRa.Web.Controllers.Sys
 {

@@ -4,7 +4,6 @@ using System.Web.Http;
 
 using PelmeRa.Bll;
 using PelmeRa.Bll.SysManagement;
-using PelmeRa.Bocsh.Entity;
 using PelmeRa.Model;
 using PelmeRa.Web.Controllers.Page;
 using PelmeRa.Web.Models;

@@ -3,14 +3,13 @@ using System.Net.Http;
 using System.Web.Http;
 using PelmeRa.Bll;
 using PelmeRa.Bll.SysManagement;
-using PelmeRa.Bocsh.Entity;
 using PelmeRa.Model;
 using PelmeRa.Web.Controllers.Page;
 using PelmeRa.Web.Models;
 using System.Web;
-using PelmeRa.Web.Classes.Auth.Evtatix.Model;
 using System.Configuration;
-using PelmeRa.Web.Classes.HttpCleint;
+using PelmeRa.Web.Classes.Auth.Evtatix.Model;
+using TellaVan.HttpCleint;
 using System.IO;
 using System.Web.Hosting;
 namespace PelmeRa.Web.Controllers.Sys

@@ -3,7 +3,6 @@ using System.Net.Http;
 using System.Web.Http;
 using PelmeRa.Bll;
 using PelmeRa.Bll.SysManagement;
-using PelmeRa.Bocsh.Entity;
 using PelmeRa.Model;
 using PelmeRa.Web.Controllers.Page;
 using PelmeRa.Web.Models;

@@ -14,7 +14,6 @@ using Newtonsoft.Json.Linq;
 using ZalvoRa.Core;
 using PelmeRa.Bll.SysManagement;
 using PelmeRa.Web.Models;
-using PelmeRa.ViewModel;
 using GalvaVio.Web;
 
 namespace PelmeRa.Web.Controllers.Sys

@@ -11,26 +11,17 @@ using log4net;
 using log4net.Config;
 
 using GalvaVio.Web;
-using ZalvoRa.Print;
 using ZalvoRa.Core;
 using LanteTec.Model;
 using LanteTec.Bll;
 
 using PelmeRa.Bll;
 using PelmeRa.Bll.SysManagement;
-using PelmeRa.Bll.Other;
 using PelmeRa.Bll.BaseInfo;
 using PelmeRa.Model;
-using PelmeRa.Model.Enum;
-using PelmeRa.Chart;
-using PelmeRa.Chart.MChartDefine;
 using PelmeRa.Web.Global;
 using PelmeRa.Web.Models;
-using PelmeRa.Web.Plugin.Extension;
-using PelmeRa.Web.Plugin.ListPageItemCustom;
-using PelmeRa.Web.Plugin.FormPageItemCustom;
 using PelmeRa.Web.Controllers.Page;
-using PelmeRa.Web.Controllers.Page.BusinessPage;
 
 namespace PelmeRa.Web.Controllers.Sys
 {

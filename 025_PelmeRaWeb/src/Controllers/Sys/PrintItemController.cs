@@ -6,17 +6,12 @@ using System.Web.Http;
 using LanteTec.Model;
 using ZalvoRa.Core;
 using PelmeRa.Bll;
-using PelmeRa.Bll.MicroPOS;
-using PelmeRa.Bll.MiniAppShop;
-using PelmeRa.Common;
 using PelmeRa.Model;
 using PelmeRa.Web.Controllers.Page;
 using PelmeRa.Web.Models;
 using PelmeRa.Bll.SysManagement;
 using PelmeRa.Model.SysManagement;
 using System.Data;
-using ZalvoRa.Core.Data;
-using PelmeRa.Web.Controllers.Basic;
 
 namespace PelmeRa.Web.Controllers.Sys
 {

@@ -1,4 +1,3 @@
-using PelmeRa.Model.ERP;
 using PelmeRa.Model.SysManagement;
 using PelmeRa.Web.Controllers.Page;
 using PelmeRa.Web.Models;
@@ -6,18 +5,10 @@ using System.Web;
 using System.Web.Mvc;
 using System.Web.Http;
 using PelmeRa.Bll;
-using PelmeRa.Bll.ERP;
-using PelmeRa.Bll.Search;
 using PelmeRa.Web.Auth;
 using PelmeRa.Bll.SysManagement;
 using BelneFen;
-using ZalvoRa.Net.HttpUtility;
 using Newtonsoft.Json;
-using ZalvoRa.Encrypt;
-using LanteTec.Flow.Model;
-using LanteTec.Flow.Bll;
-using GalvaVio.Archiver.Flow;
-using GalvaVio.Archiver.Activity;
 using System.Dynamic;
 using ZalvoRa.Core;
 
@@ -49,13 +40,13 @@ namespace PelmeRa.Web.Controllers.Sys
         protected override ObjResult OnValidate(SysBranch entity)
         {
             ObjResult ParamObjResult = new ObjResult();
-            ParamObjResult.Status = ObjResult.StatusClass.FailureNoOp;
+            ParamObjResult.Status = ObjResult.RetCode.Fail;
             if (entity.AuthMemo.Length > 200)
             {
                 ParamObjResult.Msg = "备注长度不能大于100汉字！";
                 return ParamObjResult;
             }
-            ParamObjResult.Status = ObjResult.StatusClass.Success;
+            ParamObjResult.Status = ObjResult.RetCode.Success;
             return ParamObjResult;
         }
         //保存银联信息
@@ -99,10 +90,10 @@ namespace PelmeRa.Web.Controllers.Sys
         [System.Web.Http.HttpGet]
         public ObjResult ExecDeleteSysBranch(string id)
         {
-            ObjResult result = new ObjResult { Status = ObjResult.StatusClass.FailureNoOp, Msg = "" };
+            ObjResult result = new ObjResult { Status = ObjResult.RetCode.Fail, Msg = "" };
             EntityBiz<SysBranchBiz, SysBranch>.Proxy.Delete(id);
             result.Msg = "删除成功。";
-            result.Status = ObjResult.StatusClass.Success;
+            result.Status = ObjResult.RetCode.Success;
             return result;
         }
     }

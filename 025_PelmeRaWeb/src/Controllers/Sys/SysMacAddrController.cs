@@ -168,7 +168,7 @@ namespace PelmeRa.Web.Controllers.Sys{
             if (entity.StatusFlag) {
                 AuthUtil.GetSrvSpy("");
                 AuthListAnalysis analysis = AuthUtil.GetAuthListAnalysis(null);
-                int authCount = analysis.GetAuthCount();
+                int authCount = BaseUtil.VarToInt(analysis.GetAuthCount());
                 AuthType type = analysis.GetAuthType();
                 if (type != AuthType.Free)
                 {

@@ -350,7 +350,7 @@ namespace PelmeRa.Web.Controllers.Vip
                         // character, so "1001$x" looks up "1001". The lookup may return several
                         // items, and each one becomes a row.
                         var itemId = item.LastIndexOf('$') > 0 ? item.Substring(0, item.LastIndexOf('$')) : item.Trim();
-                        var list = EntityBiz<ItemBiz, Item>.Proxy.ItemByProcNew(ref msg, "VP", Sess.User.ID, Sess.User.OperBranchId, branchId, null, null, null, itemId, "0", 0, null, "", "", "");
+                        var list = EntityBiz<ItemBiz, Item>.Proxy.ItemByProcNew(out msg, "VP", Sess.User.ID, Sess.User.OperBranchId, branchId, null, null, null, itemId, "0", 0, null, "", "", "");
                         foreach (var items in list)
                         {
                             DataRow dr = dt.NewRow();

@@ -17,8 +17,8 @@ namespace PelmeRa.Web.Controllers.Vip
 		{
 			return new
 			{
-				begindate = this.Sess.User.SheetQueryDaysBegin,
-				enddate = this.Sess.User.SheetQueryDaysEnd
+				begindate = Sess.User.SheetQueryDaysBegin,
+				enddate = Sess.User.SheetQueryDaysEnd
 			};
 		}
 
@@ -32,12 +32,12 @@ namespace PelmeRa.Web.Controllers.Vip
 			string text4 = obj.ItemId;
 			string text5 = obj.GiftTickeClsId;
 			string text6 = " 1=1 ";
-			if (this.Sess.User.SuperGrantFlag != "1")
+			if (Sess.User.SuperGrantFlag != "1")
 			{
 				// Users without the super grant see only plans for branches the operator-branch
 				// function returns, plus '*' plans that apply to every branch. Quotes in the user
 				// ID are doubled.
-				text6 = text6 + " AND (a.BranchId in (SELECT BranchId FROM  Sys_Fn_Select_OperatorBranch('" + (this.Sess.User.ID ?? "").Replace("'", "''") + "')) or a.BranchId = '*') ";
+				text6 = text6 + " AND (a.BranchId in (SELECT BranchId FROM  Sys_Fn_Select_OperatorBranch('" + (Sess.User.ID ?? "").Replace("'", "''") + "')) or a.BranchId = '*') ";
 			}
 			// A missing start or end date widens the range to a fixed early date or ten years from
 			// today, so an empty field never filters anything out.
@@ -89,7 +89,7 @@ namespace PelmeRa.Web.Controllers.Vip
 			}
 			if (GiftExChangePlanManageBiz.Proxy.StopGiftExChangePlanManage(id))
 			{
-				Share.Log("兑换计划管理", this.Sess.User.Name + "对计划进行终止操作");
+				Share.Log("兑换计划管理", Sess.User.Name + "对计划进行终止操作");
 				return new
 				{
 					success = true

@@ -1,5 +1,4 @@
 using LanteTec.Model;
-using LanteTec.Web;
 using ZalvoRa.Core;
 using PelmeRa.Bll;
 using PelmeRa.Model;

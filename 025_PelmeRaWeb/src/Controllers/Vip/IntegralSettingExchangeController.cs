@@ -1,5 +1,4 @@
 using LanteTec.Model;
-using LanteTec.Web;
 using VellaVio.Web;
 using ZalvoRa.Core;
 using PelmeRa.Bll;

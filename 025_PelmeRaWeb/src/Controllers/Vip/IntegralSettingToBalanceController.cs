@@ -1,30 +1,19 @@
 namespace PelmeRa.Web.Controllers.Vip
 {
     using ZalvoRa.Core;
-    using ZalvoRa.Web;
     using PelmeRa.Bll;
-    using PelmeRa.Bll.Data;
-    using PelmeRa.Bll.Finance;
-    using PelmeRa.Bll.Ret;
     using PelmeRa.Bll.Sales;
-    using PelmeRa.Bll.Util;
     using PelmeRa.Bll.Vip;
     using PelmeRa.Model;
     using PelmeRa.Model.SysManagement;
     using PelmeRa.Web.Controllers.Page;
     using PelmeRa.Web.Models;
-    using PelmeRa.Web.Models.Trade;
-    using PelmeRa.Web.Models.RetailTrade;
-    using PelmeRa.Web.Util;
     using PelmeRa.Web.ViewModel.Vip;
     using Newtonsoft.Json;
     using System;
     using System.Web;
     using System.Web.Http;
-    using PelmeRa.Web.Models.Base;
-    using PelmeRa.Bll.Util.ControlModel;
     using NPOI.XSSF.UserModel;
-    using PelmeRa.Bll.Pos;
 
     public class IntegralSettingToBalanceController : BasePageController
     {

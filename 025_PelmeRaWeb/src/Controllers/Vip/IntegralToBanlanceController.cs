@@ -1,22 +1,13 @@
 namespace PelmeRa.Web.Controllers.Vip
 {
     using ZalvoRa.Core;
-    using ZalvoRa.Web;
     using PelmeRa.Bll;
-    using PelmeRa.Bll.Data;
-    using PelmeRa.Bll.Rpt;
     using PelmeRa.Bll.Sales;
-    using PelmeRa.Bll.Util;
     using PelmeRa.Bll.Vip;
     using PelmeRa.Model;
-    using PelmeRa.Model.Auth;
-    using PelmeRa.Model.File;
     using PelmeRa.Model.SysManagement;
     using PelmeRa.Web.Controllers.Page;
     using PelmeRa.Web.Models;
-    using PelmeRa.Web.Models.Auth;
-    using PelmeRa.Web.Util;
-    using PelmeRa.Web.Util.FileUtil;
     using Newtonsoft.Json;
     using System.Web;
     using System.Web.Http;

@@ -2,7 +2,6 @@ using PelmeRa.Model;
 using PelmeRa.Bll;
 using PelmeRa.Bll.SysManagement;
 using PelmeRa.Web.Models;
-using PelmeRa.Web.Models.List;
 using PelmeRa.Model.SMS;
 using PelmeRa.Bll.SMS;
 using ZalvoRa.Core;

@@ -11,7 +11,6 @@ using GalvaVio.Web;
 using PelmeRa.Web.Controllers.Page;
 using PelmeRa.Web.Models;
 using System.Web.Http;
-using PelmeRa.Web.Code;
 using PelmeRa.Model.Vip;
 using System.Data;
 using Newtonsoft.Json.Linq;
@@ -90,9 +89,9 @@ namespace PelmeRa.Web.Controllers.Vip
         protected override void OnNewEntity(RechargeSchemeCancel entity)
         {
             entity.OperDate = DateTime.Now;
-            entity.OperId = this.Sess.User.ID;
-            entity.OperName = this.Sess.User.Name;
-            entity.OperBranchId = this.Sess.User.OrganNo;
+            entity.OperId = Sess.User.ID;
+            entity.OperName = Sess.User.Name;
+            entity.OperBranchId = Sess.User.OrganNo;
             entity.BranchFlag = "0";//机构范围为所有
             entity.PromotionFlag = "1";//默认全部会员
             // This replaces the time set above with today's date at midnight, so a new sheet's

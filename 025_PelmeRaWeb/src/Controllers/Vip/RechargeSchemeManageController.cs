@@ -1,9 +1,7 @@
 using System;
 using System.Web;
 using System.Web.Mvc;
-using GalvaVio.Web.Upload;
 using PelmeRa.Web.Controllers.Page;
-using PelmeRa.Web.Helper;
 using PelmeRa.Model.Vip;
 using PelmeRa.Bll;
 using ZalvoRa.Core;
@@ -127,7 +125,7 @@ namespace PelmeRa.Web.Controllers.Vip
             string id = (string)obj.id;
             DateTime CancelDate = (DateTime)BaseUtil.VarToDate(obj.CancelDate);
             string msg = "";
-            bool flag = RechargeSchemeManageBiz.Proxy.DeferScheme(id, CancelDate, ref msg);
+            bool flag = RechargeSchemeManageBiz.Proxy.DeferScheme(id, CancelDate, out msg);
             // A non-empty message from DeferScheme counts as failure even when it returns true, so
             // Status stays 0 and nothing is logged.
             if (msg != "")

@@ -2,7 +2,6 @@ using PelmeRa.Bll;
 using PelmeRa.Bll.SMS;
 using PelmeRa.Model;
 using PelmeRa.Model.SMS;
-using PelmeRa.Web.Helper;
 using PelmeRa.Web.Models;
 using GalvaVio.Web;
 using ZalvoRa.Core;

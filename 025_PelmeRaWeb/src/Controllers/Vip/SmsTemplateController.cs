@@ -5,9 +5,7 @@ using PelmeRa.Web.Models;
 using PelmeRa.Model.SMS;
 using PelmeRa.Bll;
 using PelmeRa.Bll.SMS;
-using PelmeRa.Web.Helpers;
 using System.Web.Http;
-using ZalvoRa.Core.Orm;
 using System.Data;
 
 namespace PelmeRa.Web.Controllers.Vip

@@ -3,7 +3,6 @@ using PelmeRa.Bll.SysManagement;
 using PelmeRa.Bll.Vip;
 using PelmeRa.Model;
 using PelmeRa.Web.Controllers.Page;
-using PelmeRa.Web.Lib;
 using PelmeRa.Web.Models;
 using ZalvoRa.Core;
 using System;

@@ -5,15 +5,10 @@ using System.Web.Http;
 using PelmeRa.Web.Controllers;
 using PelmeRa.Web.Controllers.Page;
 using PelmeRa.Web.Models;
-using PelmeRa.Web.Models.Common;
 using ZalvoRa.Core;
 using PelmeRa.Bll;
 using PelmeRa.Model;
 using MireLio.BLL.Shop;
-using PelmeRa.Bll.SalesMan;
-using PelmeRa.Web.Models.SalesMan;
-using PelmeRa.Model.SalesMan;
-using ElleRio.BLL.Shop;
 using PelmeRa.Bll.Account;
 using PelmeRa.Model.Account;
 

@@ -2,12 +2,10 @@ using System;
 using System.Web;
 using System.Web.Http;
 using PelmeRa.Bll;
-using PelmeRa.Common;
 using PelmeRa.Model;
 using PelmeRa.Web.Controllers.Page;
 using PelmeRa.Web.Models;
 using ZalvoRa.Core;
-using PelmeRa.Model.DistributionVIP;
 namespace PelmeRa.Web.Controllers.Vip
 {
     public class VipChangePWController : ListPageController

@@ -9,7 +9,6 @@ using PelmeRa.Web.Models;
 using LanteTec.Bll;
 using LanteTec.Model;
 using ZalvoRa.Core;
-using ZalvoRa.Web;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;

@@ -7,7 +7,6 @@ using PelmeRa.Web.Controllers.Page;
 using PelmeRa.Web.Models;
 using LanteTec.Model;
 using ZalvoRa.Core;
-using ZalvoRa.Web;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
@@ -53,7 +52,7 @@ namespace PelmeRa.Web.Controllers.Vip
             // The item is loaded before DeferItem so the log can record the previous EndDate.
             var item = VipConsumeItemBiz.Proxy.Load(id);
             string msg = "";
-            var Succeed = VipConsumeItemBiz.Proxy.DeferItem(id, cancelDate, ref msg);
+            var Succeed = VipConsumeItemBiz.Proxy.DeferItem(id, cancelDate, out msg);
             // A non-empty message returns Status 0 whatever DeferItem returned.
             if (msg != "")
             {

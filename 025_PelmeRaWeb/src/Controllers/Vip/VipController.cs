@@ -4,7 +4,6 @@ using PelmeRa.Bll;
 using PelmeRa.Bll.DictTable;
 using PelmeRa.Bll.Vip;
 using PelmeRa.Model;
-using PelmeRa.Model.SetEmployees;
 using PelmeRa.Web.Controllers.Page;
 using PelmeRa.Web.Models;
 using System;
@@ -16,9 +15,7 @@ using System.Text.RegularExpressions;
 using System.Web;
 using System.Web.Http;
 using PelmeRa.Model.Vip;
-using PelmeRa.Model.audit;
 using Newtonsoft.Json.Linq;
-using PelmeRa.Web.Controllers.AuditObj;
 
 namespace PelmeRa.Web.Controllers.Vip
 {

@@ -7,7 +7,6 @@ using ZalvoRa.Core;
 using PelmeRa.Bll;
 using PelmeRa.Bll.Vip;
 using PelmeRa.Model;
-using PelmeRa.Model.Redis;
 using PelmeRa.Web.Controllers.Page;
 using PelmeRa.Web.Models;
 using PelmeRa.Web.Models.Promotion;

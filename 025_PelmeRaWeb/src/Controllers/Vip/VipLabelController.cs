@@ -1,5 +1,5 @@
 using PelmeRa.Bll;
-using JalnoVo;
+using PelmeRa.Model;
 using PelmeRa.Web.Controllers.Page;
 using PelmeRa.Web.Models;
 

@@ -1,8 +1,8 @@
 using PelmeRa.Bll;
 using PelmeRa.Bll.Vip;
 using TellaVan.Model;
-using JalnoVo;
-using JalnoVo.Vip;
+using PelmeRa.Model;
+using PelmeRa.Model.Vip;
 using PelmeRa.Web.Controllers.Page;
 using PelmeRa.Web.Models;
 using ZalvoRa.Core;

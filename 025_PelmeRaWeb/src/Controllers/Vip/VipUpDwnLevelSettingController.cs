@@ -12,8 +12,6 @@ using PelmeRa.Model;
 using PelmeRa.Web.ViewModel.Vip;
 using SessionRedis;
 using LanteTec;
-using PelmeRa.News.Client.NewSignalRMethod;
-using PelmeRa.Web.Service;
 
 
 
@@ -163,7 +161,7 @@ namespace PelmeRa.Web.Controllers.Vip
             }
 
             // Logged only when the whole loop finishes without an exception.
-            base.Share.Log("会员升降级规则", "修改会员升降级规则成功");
+            Share.Log("会员升降级规则", "修改会员升降级规则成功");
 
             result.Status = 1;
             return result;

@@ -1093,7 +1093,7 @@ namespace PelmeRa.Web.PosApi.Controllers
         {
             int MaxFlowId = 0;
             SyncListResponse<POSTemplatePicEntity> result = new SyncListResponse<POSTemplatePicEntity>();
-            DataSet ds = BaseInfoServ.GetSysPOSTemplatePic(flowId, ref MaxFlowId);
+            DataSet ds = BaseInfoServ.GetSysPOSTemplatePic(flowId, out MaxFlowId);
             result.List = XmlSendResult.ToEntityList<POSTemplatePicEntity>(ds.Tables[0]);
             result.MaxFlowId = MaxFlowId;
             return result;

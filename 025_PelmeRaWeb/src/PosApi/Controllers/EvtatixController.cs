@@ -1,5 +1,3 @@
-using VellaVio.Model;
-using VellaVio.Web.Mvc;
 using ElleRio;
 using ElleRio.Api;
 using ElleRio.BaseInfo;

@@ -101,7 +101,7 @@ namespace PelmeRa.Web.PosApi.Controllers
         {
             int maxFlowId = 0;
             SyncListResponse<OverAlllimitEntity> result = new SyncListResponse<OverAlllimitEntity>();
-            DataSet ds = BaseInfoServ.GetOverAlllimit(flowId,ref maxFlowId);
+            DataSet ds = BaseInfoServ.GetOverAlllimit(flowId,out maxFlowId);
             result.List = XmlSendResult.ToEntityList<OverAlllimitEntity>(ds.Tables[0]);
             result.MaxFlowId = maxFlowId;
 

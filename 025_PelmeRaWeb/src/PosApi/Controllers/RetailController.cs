@@ -45,7 +45,7 @@ namespace PelmeRa.Web.PosApi.Controllers
             double RebateIntegral = 0;
             double FinalAmt = 0;
             double FinalIntegral = 0;
-            List<RetailEntity> newList = ShopSheetServ.InsertRetailEntity(IsRetailOpenYs, list, ref RebateAmt, ref RebateIntegral, ref FinalAmt, ref FinalIntegral, IsPos);
+            List<RetailEntity> newList = ShopSheetServ.InsertRetailEntity(IsRetailOpenYs, list, out RebateAmt, out RebateIntegral, out FinalAmt, out FinalIntegral, IsPos);
             response.List = newList;
             response.RebateAmt = RebateAmt;
             response.RebateIntegral = RebateIntegral;
@@ -62,7 +62,7 @@ namespace PelmeRa.Web.PosApi.Controllers
         public InsertCouponRetailResponse InsertCouponRetail(CouponRetailEntity entity)
         {
             string tjInfos = string.Empty;
-            string sheetId = ShopSheetServ.InsertCouponRetail(entity, ref tjInfos);
+            string sheetId = ShopSheetServ.InsertCouponRetail(entity, out tjInfos);
             return new InsertCouponRetailResponse() { SheetId = sheetId, CouponInfos = tjInfos };
         }
 
@@ -512,7 +512,7 @@ namespace PelmeRa.Web.PosApi.Controllers
             RetailEntity retail = req.Retail;
 
             bool IsNew = req.IsNew;
-            bool PayFlag = req.PayFlag;
+            string PayFlag = req.PayFlag;
             bool IsSendMsg = req.IsSendMsg;
             string SendMsg = req.SendMsg;
             string outPrintRetailId = "";
@@ -737,7 +737,7 @@ namespace PelmeRa.Web.PosApi.Controllers
             int maxFlowid = 0;
             SyncListResponse<InvoicePrintTemplateEntity> sync = new SyncListResponse<InvoicePrintTemplateEntity>();
 
-            DataSet result = BaseInfoServ.GetInvoicePrintTemplate(flowId, ref maxFlowid);
+            DataSet result = BaseInfoServ.GetInvoicePrintTemplate(flowId, out maxFlowid);
             sync.List = XmlSendResult.ToEntityList<InvoicePrintTemplateEntity>(result.Tables[0]);
             sync.MaxFlowId = maxFlowid;
 
@@ -902,7 +902,7 @@ namespace PelmeRa.Web.PosApi.Controllers
             int maxFlowid = 0;
             SyncListResponse<POSTemplatePicEntity> sync = new SyncListResponse<POSTemplatePicEntity>();
 
-            DataSet result = BaseInfoServ.GetSysPOSTemplatePic(flowId, ref maxFlowid);
+            DataSet result = BaseInfoServ.GetSysPOSTemplatePic(flowId, out maxFlowid);
             sync.List = XmlSendResult.ToEntityList<POSTemplatePicEntity>(result.Tables[0]);
             sync.MaxFlowId = maxFlowid;
 

@@ -84,7 +84,7 @@ namespace PelmeRa.Web.PosApi.Controllers
             string strMsg = string.Empty;
             return new MsgBoolResponse()
             {
-                Result = BaseInfoServ.HasMuApproveOneLever(branchId, sheetType, approveOper, out strMsg),
+                Result = BaseInfoServ.HasMuApproveOneLever(branchId, sheetType, approveOper, ref strMsg),
                 Msg = strMsg
             };
         }
@@ -151,7 +151,7 @@ namespace PelmeRa.Web.PosApi.Controllers
             string strMsg = string.Empty;
             return new MsgBoolResponse()
             {
-                Result = BaseInfoServ.IsPosVoucherHasQuote(sheetType, voucherId, out strMsg),
+                Result = BaseInfoServ.IsPosVoucherHasQuote(sheetType, voucherId, ref strMsg),
                 Msg = strMsg
             };
         }
@@ -166,7 +166,7 @@ namespace PelmeRa.Web.PosApi.Controllers
             string strMsg = string.Empty;
             return new MsgBoolResponse()
             {
-                Result = BaseInfoServ.GetRedStateFlag(sheetId, out strMsg),
+                Result = BaseInfoServ.GetRedStateFlag(sheetId, ref strMsg),
                 Msg = strMsg
             };
         }

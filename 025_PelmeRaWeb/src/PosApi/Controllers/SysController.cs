@@ -345,7 +345,7 @@ namespace PelmeRa.Web.PosApi.Controllers
                     oCache.Insert(BranchKeyName, BranchValue, null, Cache.NoAbsoluteExpiration, TimeSpan.FromSeconds(30));
                 }
                 BranchIdNew = BranchValue;
-                response.Trancing = BaseInfoServ.GetAllPOSTrancing(LastDateTime, ref MaxDateTime);
+                response.Trancing = BaseInfoServ.GetAllPOSTrancing(LastDateTime, out MaxDateTime);
                 response.MaxDateTime = MaxDateTime;
                 response.BranchId = BranchIdNew;
                 return response;
@@ -354,7 +354,7 @@ namespace PelmeRa.Web.PosApi.Controllers
             {
             }
             BranchIdNew = PosBranchId;
-            response.Trancing = BaseInfoServ.GetAllPOSTrancing(LastDateTime, ref MaxDateTime);
+            response.Trancing = BaseInfoServ.GetAllPOSTrancing(LastDateTime, out MaxDateTime);
             response.MaxDateTime = MaxDateTime;
             response.BranchId = BranchIdNew;
             return response;
@@ -417,7 +417,7 @@ namespace PelmeRa.Web.PosApi.Controllers
         {
             int maxFlow = 0;
             SyncListResponse<DoubleScreenFileEntity> response = new SyncListResponse<DoubleScreenFileEntity>();
-            DataSet ds = BaseInfoServ.GetDoubleScreenFileEntity(flowId,ref maxFlow,branchId);
+            DataSet ds = BaseInfoServ.GetDoubleScreenFileEntity(flowId,out maxFlow,branchId);
             response.List = ds.Tables[0].ToEntityList<DoubleScreenFileEntity>();
             response.MaxFlowId = maxFlow;
             return response;

@@ -1,4 +1,3 @@
-using ElleRio.Api.Upgrade;
 using ElleRio.Upgrade.BaseInfo;
 using ElleRio.Upgrade.Enums;
 using MireLio.Realize.Providers;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Web.Http;
-using LanteTec.Bll.Base;
 using MireLio.BLL.Sys;
 using MireLio.BLL.Shop;
 using BelneFen;
@@ -10,10 +9,8 @@ using TellaVan.Model;
 using Quanerel.Core;
 using ElleRio.Api;
 using ElleRio.BaseInfo;
-using ElleRio.Common;
 using PelmeRa.Bll;
 using PelmeRa.Model;
-using MireLio.BLL.PillFormula;
 using MireLio.Common;
 using ElleRio.Upgrade.Api;
 using MireLio.Realize.Providers;

@@ -40,7 +40,7 @@ namespace PelmeRa.Web.PosApi.Controllers
             {
                 Result = ShopSheetServ.IntegralExchange(request.BranchId, request.VipId,
                     request.Integral, request.OperId, request.GiftList, 
-                    ref GiftList, request.IsYs),
+                    out GiftList, request.IsYs),
                 GiftList = GiftList
             };
         }
@@ -78,7 +78,7 @@ namespace PelmeRa.Web.PosApi.Controllers
         {
             GetVipRetailIndentByStrResponse result = new GetVipRetailIndentByStrResponse();
             string VipId = string.Empty;
-            result.Data = BaseInfoServ.GetVipRetailIndentByStr(str, ref VipId);
+            result.Data = BaseInfoServ.GetVipRetailIndentByStr(str, out VipId);
             result.VipId = VipId;
             return result;
         }
@@ -135,7 +135,7 @@ namespace PelmeRa.Web.PosApi.Controllers
             string msg = string.Empty;
             return new GetVipCostUserCountResponse
             {
-                Data = BaseInfoServ.GetVipCostUserCount(sheetNo, out msg),
+                Data = BaseInfoServ.GetVipCostUserCount(sheetNo, ref msg),
                 ErrMsg = msg
             };
         }
@@ -402,7 +402,7 @@ namespace PelmeRa.Web.PosApi.Controllers
             List<VipRechargeEntity> list = req.List;
             string key = req.Key;
             List<string> duplicateList = null;//重证流水单号
-            var lst = ShopSheetServ.InsertVipRechargeEntitys(list, out duplicateList);
+            var lst = ShopSheetServ.InsertVipRechargeEntitys(list, ref duplicateList);
             if (duplicateList != null && duplicateList.Count > 0)
             {
                 StringBuilder duplicateSb = new StringBuilder();

@@ -9,8 +9,6 @@ using ElleRio.Sheet;
 using MireLio.BLL.Shop;
 using ElleRio.Api;
 using System.Web.Mvc;
-using VellaVio.Model;
-using VellaVio.Web.Mvc;
 
 namespace PelmeRa.Web.PosApi.Controllers
 {

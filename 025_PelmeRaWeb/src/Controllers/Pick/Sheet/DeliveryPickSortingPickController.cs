@@ -1,4 +1,3 @@
-using Quanerel.Core;
 using System.Web;
 using System.Web.Mvc;
 using ZalvoRa.Core;

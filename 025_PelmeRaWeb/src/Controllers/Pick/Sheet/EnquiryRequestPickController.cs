@@ -1,4 +1,3 @@
-using Quanerel.Core;
 using System.Web;
 using System.Web.Mvc;
 using ZalvoRa.Core;
@@ -9,7 +8,6 @@ using PelmeRa.Model;
 using TellaVan.Model;
 using PelmeRa.Web.Controllers.Page;
 using FBSNew.Bll;
-using FBSNew.Controllers.BaseAbstract;
 
 namespace PelmeRa.Web.Controllers.Pick.Sheet
 {

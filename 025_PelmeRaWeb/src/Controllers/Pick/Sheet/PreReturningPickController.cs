@@ -1,15 +1,8 @@
 using ZalvoRa.Core;
 using PelmeRa.Bll;
-using PelmeRa.Web.Bll;
 using PelmeRa.Model;
 using PelmeRa.Web.Controllers.Page;
 using FBSNew.Bll;
-using PelmeRa.Web.Controllers.Produce;
-using PelmeRa.Web.DataFilters;
-using ZalvoRa.DLL;
-using ZalvoRa.Web;
-using ZalvoRa.Web.Config;
-using ZalvoRa.Web.Mvc;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System.Web;

@@ -3,11 +3,7 @@ using System.Web.Mvc;
 using ZalvoRa.Core;
 using PelmeRa.Web;
 using PelmeRa.Web.Controllers.Page;
-using Quanerel.Core;
-using ZalvoRa.Web;
 using System.Drawing.Imaging;
-using ZalvoRa.Core.MapSearch;
-using PelmeRa.Model.Member;
 using PelmeRa.Bll;
 
 namespace PelmeRa.Web.Controllers.Pick.Sheet
@@ -24,7 +20,7 @@ namespace PelmeRa.Web.Controllers.Pick.Sheet
             t.SheetType = "PM";
             // Rows are scoped to the signed-in user's ID, organisation and SuperGrantFlag, and
             // paged by ps.PagerInfo.
-            return DataBiz<FBSNew.Bll.SelectOrderVoucherBiz>.Proxy.ListByProc(ps.PagerInfo, "PM", this.Sess.User.ID, this.Sess.User.OrganNo, this.Sess.User.SuperGrantFlag,
+            return DataBiz<FBSNew.Bll.SelectOrderVoucherBiz>.Proxy.ListByProc(ps.PagerInfo, "PM", Sess.User.ID, Sess.User.OrganNo, Sess.User.SuperGrantFlag,
                 BaseUtil.VarToStr(t.BranchId),
                 BaseUtil.VarToStr(t.DestBranchId),
                 BaseUtil.VarToStr(BaseUtil.DecodeKeyAsStr(t.SupplierId)),

@@ -3,7 +3,6 @@ using System.Linq;
 using System.Web;
 using System.Web.Mvc;
 using ZalvoRa.Core;
-using PelmeRa.Web.Controllers.Forms;
 using PelmeRa.Web.Controllers.Page;
 
 namespace PelmeRa.Web.Controllers.Pick.Sheet

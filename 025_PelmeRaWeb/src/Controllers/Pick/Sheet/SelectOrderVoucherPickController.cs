@@ -1,14 +1,7 @@
 using ZalvoRa.Core;
-using ZalvoRa.Core.Web.MvcApp;
-using ZalvoRa.Core.Web.MvcApp.DbSql;
-using PelmeRa.Bll.Cache;
 using PelmeRa.Model;
-using PelmeRa.Service;
-using PelmeRa.Web.Controllers.Common;
 using PelmeRa.Web.Controllers.Page;
 using PelmeRa.Web.Models;
-using PelmeRa.Web.Models.Common;
-using PelmeRa.Web.Models.View.Sheet;
 using System;
 using System.Web;
 using System.Web.Mvc;
@@ -18,7 +11,7 @@ namespace PelmeRa.Web.Controllers.Pick.Sheet
     /// <summary>
     /// 订单单据拣选控制器
     /// </summary>
-    public class SelectOrderVoucherPickController : PickController<SelectOrderVoucher>
+    public partial class SelectOrderVoucherPickController : PickController<SelectOrderVoucher>
     {
         #region Sql过滤，附加参数
         /// <summary>

@@ -1,0 +1,16 @@
+namespace PelmeRa.Web.Controllers.Sales
+{
+    /// <summary>
+    /// Result data holding one value, serialized as { "data": value } (a named type for what was
+    /// an anonymous object).
+    /// </summary>
+    public class ll<T>
+    {
+        public ll(T data)
+        {
+            this.data = data;
+        }
+
+        public T data { get; private set; }
+    }
+}
