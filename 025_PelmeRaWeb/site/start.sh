@@ -18,7 +18,8 @@ stop() {
   [ -f "$RUN/nginx.pid" ] && kill "$(cat "$RUN/nginx.pid")" 2>/dev/null || true
   [ -f "$RUN/fastcgi.pid" ] && kill "$(cat "$RUN/fastcgi.pid")" 2>/dev/null || true
   [ -f "$RUN/redis.pid" ] && kill "$(cat "$RUN/redis.pid")" 2>/dev/null || true
-  rm -f "$RUN/nginx.pid" "$RUN/fastcgi.pid" "$RUN/redis.pid"
+  [ -f "$RUN/licence.pid" ] && kill "$(cat "$RUN/licence.pid")" 2>/dev/null || true
+  rm -f "$RUN/nginx.pid" "$RUN/fastcgi.pid" "$RUN/redis.pid" "$RUN/licence.pid"
   echo "stopped"
 }
 
@@ -36,6 +37,13 @@ start() {
   if ! redis-cli -h 127.0.0.1 -p 6379 ping >/dev/null 2>&1; then
     redis-server --bind 127.0.0.1 --port 6379 --daemonize yes --dir "$RUN" \
       --pidfile "$RUN/redis.pid" --logfile "$RUN/redis.log"
+  fi
+
+  # The licence server stand-in (AuthAddr in Web.config, 127.0.0.1:8091): it refuses every request.
+  LIC="$ROOT/stubs/LicenceServer/bin/${CONF:-Debug}/net48/LicenceServer.exe"
+  if [ -f "$LIC" ]; then
+    setsid mono "$LIC" 8091 </dev/null >"$RUN/licence.log" 2>&1 &
+    echo $! > "$RUN/licence.pid"
   fi
 
   # Mono maps the code's backslash paths (Logs\Error, bin\...) onto the file system.
