@@ -7,7 +7,7 @@ namespace ZalvoRa.Core
     /// <summary>
     /// 图片工具类
     /// </summary>
-    public class ImageUtil
+    public partial class ImageUtil
     {
         protected ImageUtil()
         {

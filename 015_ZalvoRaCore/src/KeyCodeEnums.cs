@@ -17,6 +17,12 @@ namespace ZalvoRa.Core
 
         /// <summary> 原大小剪切，没有指定宽高时不剪 </summary>
         CutMode,  //DI
+
+        /// <summary> 保持原图比例缩放：宽高都指定时缩入其内，只指定一边(另一边为0)时另一边按比例 </summary>
+        MaintainImageAspectRatio,
+
+        /// <summary> 按指定宽高缩放；为0的一边按原图比例由另一边算出 </summary>
+        Custom,
     }
 
     /// <summary>模糊匹配的运算方式</summary>

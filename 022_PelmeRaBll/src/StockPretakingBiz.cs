@@ -3,7 +3,7 @@ using PelmeRa.Model;
 namespace PelmeRa.Bll
 {
     /// <summary>
-    /// StockPretaking 业务逻辑
+    /// 预盘单 业务逻辑
     /// </summary>
     public partial class StockPretakingBiz : EntityBiz<StockPretakingBiz, StockPretaking>
     {

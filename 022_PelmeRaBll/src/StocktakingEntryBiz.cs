@@ -3,7 +3,7 @@ using PelmeRa.Model;
 namespace PelmeRa.Bll
 {
     /// <summary>
-    /// StocktakingEntry 业务逻辑
+    /// 盘点录入单明细 业务逻辑
     /// </summary>
     public partial class StocktakingEntryBiz : EntityBiz<StocktakingEntryBiz, StocktakingEntry>
     {

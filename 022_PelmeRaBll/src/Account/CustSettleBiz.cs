@@ -3,7 +3,7 @@ using PelmeRa.Model.Account;
 namespace PelmeRa.Bll.Account
 {
     /// <summary>
-    /// CustSettle 业务逻辑
+    /// 客户结算单 业务逻辑
     /// </summary>
     public partial class CustSettleBiz : EntityBiz<CustSettleBiz, CustSettle>
     {

@@ -21,6 +21,7 @@ using ZalvoRa.Core;
 
 namespace PelmeRa.Web.Controllers.Base
 {
+    using Stock = PelmeRa.Model.Stock;
     public class BaseItemController<T> : PelmeRa.Web.Controllers.Page.ListPageController<T> where T : LanteTec.Model.Entity
     {
         [HttpPost]

@@ -27,7 +27,7 @@ namespace PelmeRa.Web.Controllers.Purchase
         {
             // A row whose ParentId equals its own Id is left out, so it is never listed as its own
             // child.
-            string where = string.Format(" AND A.ParentId ='{0}' AND A.ID<>'{0}' ", SqlUtil.GetSQLValue(id));
+            string where = string.Format(" AND A.ParentId ={0} AND A.ID<>{0} ", SqlUtil.GetSQLValue(id));
             return EntityBiz<SupplierRegionBiz, SupplierRegion>.Proxy.ListForTree(where);
         }
 

@@ -21,6 +21,7 @@ using LanteTec.Bll;
 
 namespace PelmeRa.Web.Controllers.Vip
 {
+    using Stock = PelmeRa.Model.Stock;
     public class IntegralExChangeController : SheetPageController<IntegralExChange>
     {
         protected override string GetFuncId() { return "0687"; }
