@@ -296,7 +296,30 @@ namespace MireLio.BLL.Shop
         }
 
         /// <summary>ShopService/ShopWCFService.svc.cs:613 in GetCashierDaysum</summary>
-        public static DataTable GetCashierDaysum(string OperId, string BeginDate, string EndDate, string BranchId) { throw NotInBuild("GetCashierDaysum"); }
+        /// <remarks>
+        /// 收银日汇总: per cashier and duty day of the branch (with its POS storages, Property 9) the takings
+        /// by payment (Retail{付款方式}{币种}, change 'D' taken off as RetailDao.GetCashierDaysum does on the
+        /// POS) and the sheet and return counts, duty days BeginDate..EndDate (2000-01-01..now when
+        /// empty); OperId narrows it to one cashier.
+        /// </remarks>
+        public static DataTable GetCashierDaysum(string OperId, string BeginDate, string EndDate, string BranchId)
+        {
+            List<string> payIds = PosPayIds();
+            Db.ClearParameters();
+            Db.AddStrP("BeginDate", string.IsNullOrEmpty(BeginDate) ? "2000-01-01" : BeginDate);
+            Db.AddStrP("EndDate", string.IsNullOrEmpty(EndDate) ? DateTime.Now.ToString("yyyy-MM-dd HH:mm") : EndDate);
+            Db.AddStrP("BranchId", BranchId);
+            Db.AddStrP("OperId", OperId ?? "");
+            string where = " where r.DutyTime between @BeginDate and @EndDate and (@OperId='' or r.OperId=@OperId) and r." + ShiftBranchIn
+                + " group by r.BranchId,r.OperId,convert(char(10),r.DutyTime,120)";
+            DataTable dt = Db.GetTable("select t1.*,t2.RetailRetailCount,t2.RetailReturnCount from (select r.BranchId as RBranchId,r.OperId,convert(char(10),r.DutyTime,120) as DutyTime"
+                + PaySums(payIds, "Retail", "rtrim(p.PayWay)+p.CoinId", "p.SellWay", "p.PayAmt", "") + " from Retail r inner join RetailPay p on r.Id=p.SheetId" + where
+                + @") t1 left join (select r.BranchId,r.OperId,convert(char(10),r.DutyTime,120) as DutyTime,count(r.Id) as RetailRetailCount,
+                sum(case when r.SellWay='B' then 1 else 0 end) as RetailReturnCount from Retail r" + where
+                + ") t2 on t2.BranchId=t1.RBranchId and t2.OperId=t1.OperId and t2.DutyTime=t1.DutyTime order by t1.DutyTime,t1.OperId");
+            Db.ClearParameters();
+            return dt;
+        }
 
         /// <summary>PosApi/Controllers/RetailController.cs:924 in GetCashierDaysumDate</summary>
         /// <remarks>
@@ -410,10 +433,39 @@ namespace MireLio.BLL.Shop
         public static DataTable GetDownLoadPicture(List<string> files) { throw NotInBuild("GetDownLoadPicture"); }
 
         /// <summary>ShopService/ShopWCFService.6.cs:340 in GetDownLoadSysSetting</summary>
-        public static DataSet GetDownLoadSysSetting() { throw NotInBuild("GetDownLoadSysSetting"); }
+        /// <remarks>
+        /// 下传给POS的系统参数: the settings the tills keep in step (SysSetting.IsCanUpLoad '1', the flag
+        /// the POS's own SysSetting carries since its upgrade 10.13.7), in the columns the POS's
+        /// SysSettingDao.DownLoadSyssetting reads.
+        /// </remarks>
+        public static DataSet GetDownLoadSysSetting()
+        {
+            Db.ClearParameters();
+            return Db.GetDateSetByText("select Id,Name,Value,ModifiableFlag,Description from SysSetting where IsCanUpLoad='1' order by Id");
+        }
 
         /// <summary>ShopService/ShopWCFService.5.cs:1149 in GetDutyTimeBeginEndDate</summary>
-        public static DataTable GetDutyTimeBeginEndDate(string BeginDutyTime, string EndDutyTime, string OperId, string BranchId) { throw NotInBuild("GetDutyTimeBeginEndDate"); }
+        /// <remarks>
+        /// 按班次取时间段: the first and last OperDate (BeginWorkTime, EndWorkTime, as GetCashierDaysumDate
+        /// gives them) of the branch's retail sheets of the duty days BeginDutyTime..EndDutyTime, the
+        /// cashier's only when OperId is given.
+        /// </remarks>
+        public static DataTable GetDutyTimeBeginEndDate(string BeginDutyTime, string EndDutyTime, string OperId, string BranchId)
+        {
+            Db.ClearParameters();
+            Db.AddStrP("BeginDutyTime", BeginDutyTime);
+            Db.AddStrP("EndDutyTime", EndDutyTime);
+            Db.AddStrP("BranchId", BranchId);
+            string sql = "select min(OperDate) as BeginWorkTime,max(OperDate) as EndWorkTime from Retail where DutyTime between @BeginDutyTime and @EndDutyTime and BranchId=@BranchId";
+            if (!string.IsNullOrEmpty(OperId))
+            {
+                Db.AddStrP("OperId", OperId);
+                sql += " and OperId=@OperId";
+            }
+            DataTable dt = Db.GetTable(sql);
+            Db.ClearParameters();
+            return dt;
+        }
 
         /// <summary>ShopService/ShopWCFService.4.cs:1172 in GetEnquiryRequestRecord</summary>
         public static bool GetEnquiryRequestRecord(Dictionary<string, string> searchParam) { throw NotInBuild("GetEnquiryRequestRecord"); }
@@ -695,7 +747,19 @@ namespace MireLio.BLL.Shop
         }
 
         /// <summary>ShopService/ShopWCFService.6.cs:454 in GetRechargeStagingLimitFlow</summary>
-        public static DataSet GetRechargeStagingLimitFlow(string vipId) { throw NotInBuild("GetRechargeStagingLimitFlow"); }
+        /// <remarks>
+        /// 会员最近一次充值的分期赠送: the periods of the member's latest staged top-up
+        /// (RechargeStagingLimitFlow) not yet given (Status '0', as RechargeSchemeDao reads the open ones).
+        /// </remarks>
+        public static DataSet GetRechargeStagingLimitFlow(string vipId)
+        {
+            Db.ClearParameters();
+            Db.AddStrP("VipId", vipId);
+            DataSet ds = Db.GetDateSetByText(@"select * from RechargeStagingLimitFlow where VipId=@VipId and Status='0'
+                and RechargeId=(select top 1 RechargeId from RechargeStagingLimitFlow where VipId=@VipId order by FlowId desc) order by Staging");
+            Db.ClearParameters();
+            return ds;
+        }
 
         /// <summary>ShopService/ShopWCFService.5.cs:1159 in GetRedStateFlag</summary>
         public static bool GetRedStateFlag(string sheetId, ref string msg) { throw NotInBuild("GetRedStateFlag"); }
@@ -704,7 +768,16 @@ namespace MireLio.BLL.Shop
         public static DataTable GetRequestItemList(string ItemId, string Page, string operId) { throw NotInBuild("GetRequestItemList"); }
 
         /// <summary>ShopService/ShopWCFService.5.cs:924 in GetRetailBranch</summary>
-        public static DataTable GetRetailBranch(string where) { throw NotInBuild("GetRetailBranch"); }
+        /// <remarks>
+        /// 零售门店: the branches in use that sell through POS (POS storages, Property 9, left out), in the
+        /// columns of BranchDao.getRetailBranchById; where is the caller's extra condition.
+        /// </remarks>
+        public static DataTable GetRetailBranch(string where)
+        {
+            Db.ClearParameters();
+            return Db.GetTable("select Id as BranchId,Name,ReceiptPrintFlag,PosPrintTemplate,DefaultPOSStorage from Branch where Property<>'9' and POSFlag='1' and UseFlag='1' "
+                + where + " order by Id");
+        }
 
         /// <summary>ShopService/ShopWCFService.5.cs:993 in GetRetailByDeposit</summary>
         public static DataTable GetRetailByDeposit(string SheetId) { throw NotInBuild("GetRetailByDeposit"); }
@@ -805,10 +878,25 @@ namespace MireLio.BLL.Shop
         }
 
         /// <summary>ShopService/ShopWCFService.svc.cs:653 in GetSaleSum</summary>
-        public static DataTable GetSaleSum(string OperId, string CashierId, string BeginDate, string EndDate, string BranchId) { throw NotInBuild("GetSaleSum"); }
+        /// <remarks>
+        /// 销售汇总(按收银员), RetailDao.GetSaleSum of the POS over the server's sheets: per branch and
+        /// cashier the sold (A), returned (B, F) and given (C) quantities and amounts of the duty days
+        /// BeginDate..EndDate (2000-01-01..today when empty); CashierId picks cashiers by id or name.
+        /// </remarks>
+        public static DataTable GetSaleSum(string OperId, string CashierId, string BeginDate, string EndDate, string BranchId)
+        {
+            return SaleSum("CashierName", "Operator.Id=Retail.OperId", CashierId, BeginDate, EndDate, BranchId);
+        }
 
         /// <summary>ShopService/ShopWCFService.svc.cs:677 in GetSaleSumByAssistant</summary>
-        public static DataTable GetSaleSumByAssistant(string OperId, string CashierId, string BeginDate, string EndDate, string BranchId) { throw NotInBuild("GetSaleSumByAssistant"); }
+        /// <remarks>
+        /// 销售汇总(按营业员), RetailDao.GetSaleSumByAssistant of the POS: the same sums per line assistant
+        /// (RetailEntry.AssistantId); like the POS's it takes no cashier.
+        /// </remarks>
+        public static DataTable GetSaleSumByAssistant(string OperId, string CashierId, string BeginDate, string EndDate, string BranchId)
+        {
+            return SaleSum("AssistantName", "rtrim(Operator.Id)=rtrim(RetailEntry.AssistantId)", "", BeginDate, EndDate, BranchId);
+        }
 
         /// <summary>OnMobine/MobileService.cs:242 in GetSaveItemList</summary>
         public static DataTable GetSaveItemList(string operId) { throw NotInBuild("GetSaveItemList"); }
@@ -960,7 +1048,51 @@ namespace MireLio.BLL.Shop
         public static DataSet GetUnit(int flowId, out int maxFlowId) { return GetFlowData("WCF_Pr_Get_Unit", flowId, out maxFlowId); }
 
         /// <summary>ShopService/ShopWCFService.5.cs:1002 in GetUserClassInfo</summary>
-        public static DataSet GetUserClassInfo(string BranchId, string StorageId, string DutyTime, string OperId) { throw NotInBuild("GetUserClassInfo"); }
+        /// <remarks>
+        /// 收银员本班信息, RetailDao.GetUserClassInfo of the POS over the server's sheets of the cashier's
+        /// duty day: (0) takings by payment (Retail…), sheet and return counts, coupon sales (CouponAmt),
+        /// the non-business balance (NonBusinessAmt) and a column per takeaway platform (Retail+wmCode);
+        /// (1) card top-ups by payment (Vip…); (2) the member cash flow sums (ZAmt…PaidVipSum); (3) the
+        /// member settlements by payment (GZ…; the server's VipSettle keeps OperBranchId and OperDate).
+        /// The POS's fifth table (its card payments, VipCardPay) has no table on the server; StorageId
+        /// is not used, as on the POS.
+        /// </remarks>
+        public static DataSet GetUserClassInfo(string BranchId, string StorageId, string DutyTime, string OperId)
+        {
+            List<string> payIds = PosPayIds();
+            Db.ClearParameters();
+            Db.AddStrP("DutyTime", DutyTime);
+            Db.AddStrP("BranchId", BranchId);
+            Db.AddStrP("OperId", OperId);
+            DataSet ds = Db.GetDateSetByText("select * from (select max(r.OperId) as OperId" + PaySums(payIds, "Retail", "rtrim(p.PayWay)+p.CoinId", "p.SellWay", "p.PayAmt", "")
+                + " from Retail r inner join RetailPay p on r.Id=p.SheetId where r.DutyTime=@DutyTime and r.OperId=@OperId and r." + ShiftBranchIn + @") t1
+                left join (select count(Id) as RetailRetailCount,sum(case when SellWay='B' then 1 else 0 end) as RetailReturnCount from Retail
+                    where DutyTime=@DutyTime and OperId=@OperId and " + ShiftBranchIn + @") t2 on 1=1
+                left join (select sum(PayAmt) as CouponAmt from CouponRetail where DutyTime=@DutyTime and BranchId=@BranchId and OperId=@OperId) tcp on 1=1
+                left join (select sum(case IOFlag when 1 then Amount else -1*Amount end) as NonBusinessAmt from NonBusinessFlow
+                    where OperId=@OperId and DutyTime=@DutyTime and BranchId=@BranchId) tnb on 1=1;
+                select max(a.OperId) as OperId" + PaySums(payIds, "Vip", "rtrim(b.PayWay)+b.CoinId", "b.SellWay", "b.PayAmt", "'ERMB','SRMB','TRMB','VRMB','NRMB','URMB','WRMB','YRMB','XRMB'")
+                + @" from VipRecharge a inner join VipRechargeEntry b on a.Id=b.SheetId where a.DutyTime=@DutyTime and a.BranchId=@BranchId and a.OperId=@OperId;
+                select sum(case Type when '0' then isnull(AcqtualAmt-PayAmt,0) else 0 end) as ZAmt,
+                sum(case when Type='3' and PayAmt<0 then isnull(PayAmt,0) else 0 end) as YAmt,sum(case Type when '6' then isnull(PayAmt,0) else 0 end) as TAmt,
+                sum(case Type when '9' then isnull(PayAmt,0) else 0 end) as HAmt,sum(case Type when '4' then isnull(PayAmt,0) else 0 end) as CAmt,
+                sum(case Type when '7' then isnull(PayAmt,0) else 0 end) as TWAmt,sum(case Type when '10' then isnull(PayAmt,0) else 0 end) as PaidVipSum
+                from VipCashFlow where DutyTime=@DutyTime and BranchId=@BranchId and Type in ('0','3','6','9','4','7') and OperId=@OperId;
+                select max(OperId) as OperId" + PaySums(payIds, "GZ", "rtrim(PayWay)+'RMB'", null, "SettleAmt", "'SRMB','GRMB','GHKD','GUSD','ERMB','TRMB','NRMB','URMB','VRMB','WRMB','YRMB','XRMB'")
+                + @" from VipSettle where datediff(day,OperDate,@DutyTime)=0 and OperBranchId=@BranchId and OperId=@OperId;
+                select 'Retail'+e.wmCode as wmCode,sum(e.shopReceiptAmount) as shopReceiptAmount from EvtatixRetail e
+                inner join Retail r on e.id=r.UniquenessStr where not exists(select 1 from Retail r2 where r2.VoucherId=r.Id and r2.SellWay='F')
+                and e.payType=2 and r.DutyTime=@DutyTime and r.BranchId=@BranchId and r.OperId=@OperId group by e.wmCode");
+            Db.ClearParameters();
+            DataTable takeaway = ds.Tables[4];
+            ds.Tables.Remove(takeaway);
+            foreach (DataRow row in takeaway.Rows)
+            {
+                ds.Tables[0].Columns.Add(BaseUtil.VarToStr(row["wmCode"]));
+                ds.Tables[0].Rows[0][BaseUtil.VarToStr(row["wmCode"])] = BaseUtil.VarToStr(row["shopReceiptAmount"]);
+            }
+            return ds;
+        }
 
         /// <summary>ShopService/ShopWCFService.cs:566 in GetVipEntityList</summary>
         public static DataSet GetVip(int flowId, out int maxFlowId) { return GetFlowData("WCF_Pr_Get_Vip", flowId, out maxFlowId); }
@@ -1618,7 +1750,36 @@ namespace MireLio.BLL.Shop
         }
 
         /// <summary>ShopService/ShopWCFService.5.cs:795 in WcfSearchReturnRetail</summary>
-        public static DataSet SearchReturnRetail(string RetailId, string StorageId) { throw NotInBuild("SearchReturnRetail"); }
+        /// <remarks>
+        /// 退货查原单: the lines of the retail sheet with what was already returned against it (the B sheets
+        /// naming it as VoucherId), as RetailDao.searchReturnRetail reads them on the POS, here over the
+        /// server's sheets (those of every till); a sheet paid by 'S' gives none. The server's lines keep
+        /// no weight (ActualWeight null); StorageId is not used, as on the POS.
+        /// </remarks>
+        public static DataSet SearchReturnRetail(string RetailId, string StorageId)
+        {
+            Db.ClearParameters();
+            Db.AddStrP("RetailId", RetailId);
+            DataSet ds = Db.GetDateSetByText(@"select A.SellWay,A.VipId,A.Amount,A.IntegralFlow,B.FlowId,B.UnitFactor
+                ,case when E.FlowId is null then '0' else '1' end as IsItemBarcodeUnit,C.Id as ItemId
+                ,case when E.Barcode is null then C.Name else case when E.BarcodeName='' then C.Name+'('+F.Name+')' else E.BarcodeName end end as ItemName
+                ,case when B.Barcode is null then C.Barcode else B.Barcode end as Barcode,case when E.Barcode is null then D.Name else F.Name end as UnitName
+                ,B.FreshNeedWeighing,null as ActualWeight,B.ActualQty
+                ,(select sum(RetailEntry.ActualQty) from RetailEntry,Retail where Retail.Id=RetailEntry.SheetId and Retail.VoucherId=@RetailId
+                    and RetailEntry.ItemId=C.Id and RetailEntry.Barcode=B.Barcode and Retail.SellWay='B') as ReturnActualQty
+                ,(select count(*) from RetailPay where SheetId=A.Id and PayWay='E') as isHasVip
+                ,B.OriginalPrice,B.ActualPrice,G.Id as AssistantId,G.Name as AssistantName,B.PickUpType,C.POSSwapFlag,C.POSDiscountFlag,C.POSBargainingFlag
+                ,B.PromotionSheet,B.AllPromotionSheet,B.ComboFlag,B.ComboItemSequence,B.ComboItemId
+                ,(select top 1 1 from Retail where SellWay='F' and VoucherId=@RetailId) as IsReturnAmt,'' as IndentState,B.PromotionFlag,A.SheetSource,B.SubAmt,B.ItemIntegral
+                ,(select sum(RetailEntry.SubAmt) from RetailEntry,Retail where Retail.Id=RetailEntry.SheetId and Retail.VoucherId=@RetailId
+                    and RetailEntry.ItemId=C.Id and RetailEntry.Barcode=B.Barcode and Retail.SellWay='B') as ReturnSubAmt
+                from Retail A inner join RetailEntry B on A.Id=B.SheetId inner join Item C on B.ItemId=C.Id inner join Unit D on C.UnitId=D.Id
+                left join ItemBarcodeUnit E on B.ItemId=E.ItemId and B.Barcode=E.Barcode left join Unit F on E.UnitId=F.Id
+                left join Operator G on B.AssistantId=G.Id
+                where A.Id=@RetailId and A.Id not in (select SheetId from RetailPay where PayWay='S')");
+            Db.ClearParameters();
+            return ds;
+        }
 
         /// <summary>ShopService/ShopWCFService.4.cs:171 in SelectOperId</summary>
         /// <remarks>收银员验证: the operator's id when id and password match, else "".</remarks>
@@ -1824,7 +1985,39 @@ namespace MireLio.BLL.Shop
         }
 
         /// <summary>ShopService/ShopWCFService.6.cs:329 in UpLoadSysSetting</summary>
-        public static bool UpLoadSysSetting(List<SysSettingEntity> listUpload) { throw NotInBuild("UpLoadSysSetting"); }
+        /// <remarks>
+        /// POS上传的系统参数 (those its SysSettingDao.GetUpLoadSysSetting marks IsCanUpLoad): each one takes
+        /// the values of the setting of its id, or is added, marked for download to the tills, in one
+        /// transaction.
+        /// </remarks>
+        public static bool UpLoadSysSetting(List<SysSettingEntity> listUpload)
+        {
+            try
+            {
+                Db.BeginTrans();
+                foreach (SysSettingEntity setting in listUpload)
+                {
+                    Db.ClearParameters();
+                    Db.AddStrP("Id", (setting.Id ?? "").Trim());
+                    Db.AddStrP("Name", setting.Name);
+                    Db.AddStrP("Value", setting.Value);
+                    Db.AddStrP("ModifiableFlag", setting.ModifiableFlag);
+                    Db.AddStrP("Description", setting.Description);
+                    Db.Exec(@"if exists(select 1 from SysSetting where Id=@Id)
+                        update SysSetting set Name=@Name,Value=@Value,ModifiableFlag=@ModifiableFlag,Description=@Description,IsCanUpLoad='1' where Id=@Id
+                    else
+                        insert into SysSetting(Id,Name,Value,ModifiableFlag,Description,IsCanUpLoad) values(@Id,@Name,@Value,@ModifiableFlag,@Description,'1')");
+                }
+                Db.CommitTrans();
+            }
+            catch (Exception)
+            {
+                Db.RollBackTrans();
+                throw;
+            }
+            Db.ClearParameters();
+            return true;
+        }
 
         /// <summary>ShopService/ShopWCFService.5.cs:1272 in ValidateRechargeScheme</summary>
         public static bool ValidateRechargeScheme(string RechargeSchemeId) { throw NotInBuild("ValidateRechargeScheme"); }
@@ -1944,6 +2137,82 @@ namespace MireLio.BLL.Shop
         {
             string value;
             return searchParam != null && searchParam.TryGetValue(key, out value) ? value : "";
+        }
+
+        /// <summary>The branch and its POS storages (Property 9), as the POS's shift reports take them.</summary>
+        private const string ShiftBranchIn = "BranchId in (select Id from Branch where Id=@BranchId or (ParentId=@BranchId and Property='9'))";
+
+        /// <summary>
+        /// The sums of GetSaleSum and GetSaleSumByAssistant (RetailDao's on the POS), the operator joined by
+        /// operJoin; SQLite's integer casts are 64-bit, hence bigint.
+        /// </summary>
+        private static DataTable SaleSum(string nameColumn, string operJoin, string cashierId, string beginDate, string endDate, string branchId)
+        {
+            Db.ClearParameters();
+            Db.AddStrP("BeginDate", string.IsNullOrEmpty((beginDate ?? "").Trim()) ? "2000-01-01" : beginDate);
+            Db.AddStrP("EndDate", string.IsNullOrEmpty((endDate ?? "").Trim()) ? DateTime.Today.ToString("yyyy-MM-dd") : endDate);
+            string sql = "select Retail.BranchId as BranchId,Branch.Name as BranchName,rtrim(Operator.Id) as CashierID,rtrim(Operator.Name) as " + nameColumn + @"
+                ,cast(sum((case Retail.SellWay when 'A' then 1.00 else 0 end)*RetailEntry.ActualQty*1000) as bigint)/1000.000 as SalesQty
+                ,cast(sum((case Retail.SellWay when 'A' then 1.00 else 0 end)*RetailEntry.SubAmt*100) as bigint)/100.00 as SalesAmt
+                ,cast(sum((case Retail.SellWay when 'B' then -1.00 when 'F' then -1 else 0 end)*RetailEntry.ActualQty*1000) as bigint)/1000.000 as ReturnQty
+                ,cast(sum((case Retail.SellWay when 'B' then -1.00 when 'F' then -1 else 0 end)*RetailEntry.SubAmt*100) as bigint)/100.00 as ReturnAmt
+                ,cast(sum((case Retail.SellWay when 'C' then 1.00 else 0 end)*RetailEntry.ActualQty*1000) as bigint)/1000.000 as PresentQty
+                ,cast(sum((case when Retail.SellWay in ('A','B','C','F') then 1.00 else 0 end)*RetailEntry.ActualQty*1000) as bigint)/1000.000 as SubQty
+                ,cast(sum((case when Retail.SellWay in ('A','B','C','F') then 1.00 else 0 end)*RetailEntry.SubAmt*100) as bigint)/100.00 as SubAmt
+                from Retail inner join RetailEntry on Retail.Id=RetailEntry.SheetId inner join Branch on Retail.BranchId=Branch.Id
+                inner join Item on RetailEntry.ItemId=Item.Id inner join Operator on " + operJoin + @"
+                where Retail.DutyTime between @BeginDate and @EndDate";
+            if (!string.IsNullOrEmpty((branchId ?? "").Trim()))
+            {
+                Db.AddStrP("BranchId", branchId.Trim());
+                sql += " and ltrim(rtrim(Retail.BranchId))=@BranchId";
+            }
+            if (!string.IsNullOrEmpty((cashierId ?? "").Trim()))
+            {
+                Db.AddStrP("CashierId", cashierId.Trim());
+                sql += " and (Retail.OperId like '%'+@CashierId+'%' or Operator.Name like '%'+@CashierId+'%')";
+            }
+            DataTable dt = Db.GetTable(sql + " group by Retail.BranchId,Branch.Name,rtrim(Operator.Id),rtrim(Operator.Name)");
+            Db.ClearParameters();
+            return dt;
+        }
+
+        /// <summary>
+        /// The POS's payments with their currency ("ARMB", "GUSD", ...), as its PaymentDao.loadPayMent lists
+        /// them for the shift reports: foreign currencies go with payment 'G' only.
+        /// </summary>
+        private static List<string> PosPayIds()
+        {
+            Db.ClearParameters();
+            List<string> ids = new List<string>();
+            foreach (DataRow row in Db.GetTable(@"select rtrim(a.Id)+isnull(rtrim(b.Id),'RMB') as PayId from Payment a
+                left join Currency b on a.Id='G' and b.Id<>'RMB' where a.PosFlag='1' order by a.orderNum").Rows)
+            {
+                ids.Add(BaseUtil.VarToStr(row["PayId"]));
+            }
+            return ids;
+        }
+
+        /// <summary>
+        /// The per-payment columns of the POS's shift reports (prefix + pay id): amt summed where payKey is
+        /// the pay id, less twice the change rows (sellWay 'D') when sellWay is given. The ids go in as
+        /// @{prefix}Pay0..., so that several sets can share one batch; those named in skip get no column.
+        /// </summary>
+        private static string PaySums(List<string> payIds, string prefix, string payKey, string sellWay, string amt, string skip)
+        {
+            string sums = "";
+            for (int i = 0; i < payIds.Count; i++)
+            {
+                if (skip.Contains("'" + payIds[i] + "'"))
+                {
+                    continue;
+                }
+                Db.AddStrP(prefix + "Pay" + i, payIds[i]);
+                sums += string.Format(",sum(case when {0}=@{3}Pay{1} then {2} else 0 end)", payKey, i, amt, prefix)
+                    + (sellWay == null ? "" : string.Format("-2*sum(case when {0}='D' and {1}=@{4}Pay{2} then {3} else 0 end)", sellWay, payKey, i, amt, prefix))
+                    + " as [" + prefix + payIds[i].Replace("]", "") + "]";
+            }
+            return sums;
         }
 
         private static NotSupportedException NotInBuild(string member)

@@ -147,11 +147,93 @@ namespace MireLio.BLL.Shop
         }
 
         /// <summary>
-        /// 新增外卖单 (ShopWCFService.InsertEvtatixRetailEntity)
+        /// 新增外卖单 (ShopWCFService.InsertEvtatixRetailEntity): the orders with their lines in one
+        /// transaction, in the columns EvtatixRetailDao.InsertEvtatixRetail keeps them on the POS. An
+        /// order id already saved is a repeated order: null, which the service reports, and none is
+        /// saved.
         /// </summary>
         public static List<EvtatixRetailEntity> InsertEvtatixRetailEntity(List<EvtatixRetailEntity> list)
         {
-            throw new NotSupportedException("ShopSheetServ.InsertEvtatixRetailEntity: 本版本不含此数据方法 (its insert is not in this build)");
+            foreach (EvtatixRetailEntity e in list)
+            {
+                Db.ClearParameters();
+                Db.AddStrP("id", e.id.ToString());
+                if (BaseUtil.VarToInt(Db.GetScalar("select count(1) from EvtatixRetail where id=@id")) > 0)
+                {
+                    Db.ClearParameters();
+                    return null;
+                }
+            }
+            try
+            {
+                Db.BeginTrans();
+                foreach (EvtatixRetailEntity e in list)
+                {
+                    Db.ClearParameters();
+                    Db.AddFloatP("actPlatformFee", e.actPlatformFee);
+                    Db.AddFloatP("actShopFee", e.actShopFee);
+                    Db.AddStrP("caution", e.caution);
+                    Db.AddStrP("createDate", e.createDate);
+                    Db.AddStrP("distance", e.distance);
+                    Db.AddStrP("id", e.id.ToString());
+                    Db.AddIntP("isThirdShipping", e.isThirdShipping);
+                    Db.AddFloatP("originalPrice", e.originalPrice);
+                    Db.AddFloatP("packingFee", e.packingFee);
+                    Db.AddIntP("packingNum", e.packingNum);
+                    Db.AddIntP("payType", e.payType);
+                    Db.AddFloatP("platformServiceFee", e.platformServiceFee);
+                    Db.AddStrP("recipientAddress", e.recipientAddress);
+                    Db.AddStrP("recipientName", e.recipientName);
+                    Db.AddStrP("recipientPhone", e.recipientPhone);
+                    Db.AddIntP("serialNumber", e.serialNumber);
+                    Db.AddFloatP("shippingFee", e.shippingFee);
+                    Db.AddFloatP("shopReceiptAmount", e.shopReceiptAmount);
+                    Db.AddStrP("specifiedDeliveryTime", e.specifiedDeliveryTime);
+                    Db.AddIntP("status", e.status);
+                    Db.AddStrP("taxerId", e.taxerId);
+                    Db.AddStrP("thirdDaySeq", e.thirdDaySeq);
+                    Db.AddStrP("thirdOrderId", e.thirdOrderId);
+                    Db.AddFloatP("Total", e.Total);
+                    Db.AddStrP("wmCode", e.wmCode);
+                    Db.AddStrP("Sheet_status", e.Sheet_status);
+                    Db.AddStrP("wmName", e.wmName);
+                    Db.AddStrP("type", e.type);
+                    Db.AddFloatP("platformBearTotal", e.platformBearTotal);
+                    Db.AddFloatP("platformMarkupTotal", e.platformMarkupTotal);
+                    Db.AddStrP("OfflineMemo", e.OfflineMemo);
+                    Db.Exec(@"insert into EvtatixRetail(actPlatformFee,actShopFee,caution,createDate,distance,id,isThirdShipping,originalPrice,packingFee,packingNum
+                        ,payType,platformServiceFee,recipientAddress,recipientName,recipientPhone,serialNumber,shippingFee,shopReceiptAmount,specifiedDeliveryTime
+                        ,status,taxerId,thirdDaySeq,thirdOrderId,Total,wmCode,Sheet_status,wmName,[type],platformBearTotal,platformMarkupTotal,OfflineMemo)
+                        values(@actPlatformFee,@actShopFee,@caution,@createDate,@distance,@id,@isThirdShipping,@originalPrice,@packingFee,@packingNum
+                        ,@payType,@platformServiceFee,@recipientAddress,@recipientName,@recipientPhone,@serialNumber,@shippingFee,@shopReceiptAmount,@specifiedDeliveryTime
+                        ,@status,@taxerId,@thirdDaySeq,@thirdOrderId,@Total,@wmCode,@Sheet_status,@wmName,@type,@platformBearTotal,@platformMarkupTotal,@OfflineMemo)");
+                    foreach (EvtatixRetailEntryEntity item in e.orderItems ?? new List<EvtatixRetailEntryEntity>())
+                    {
+                        Db.ClearParameters();
+                        Db.AddStrP("Id", e.id.ToString());
+                        Db.AddStrP("appFoodCode", item.appFoodCode);
+                        Db.AddIntP("boxNum", item.boxNum);
+                        Db.AddFloatP("boxPrice", item.boxPrice);
+                        Db.AddIntP("cartId", item.cartId);
+                        Db.AddStrP("foodName", item.foodName);
+                        Db.AddStrP("foodProperty", item.foodProperty);
+                        Db.AddFloatP("price", item.price);
+                        Db.AddIntP("Quantity", item.quantity);
+                        Db.AddStrP("Spec", item.spec);
+                        Db.AddStrP("unit", item.unit);
+                        Db.Exec(@"insert into EvtatixRetailEntry(Id,appFoodCode,boxNum,boxPrice,cartId,foodName,foodProperty,price,Quantity,Spec,unit)
+                            values(@Id,@appFoodCode,@boxNum,@boxPrice,@cartId,@foodName,@foodProperty,@price,@Quantity,@Spec,@unit)");
+                    }
+                }
+                Db.CommitTrans();
+            }
+            catch (Exception)
+            {
+                Db.RollBackTrans();
+                throw;
+            }
+            Db.ClearParameters();
+            return list;
         }
 
         /// <summary>
