@@ -85,6 +85,13 @@ NGINX
     (exec 3<>/dev/tcp/127.0.0.1/${FCGI#*:}) 2>/dev/null && break
     sleep 1
   done
+  # The first request runs Application_Start (Global.asax keeps IIS's once); say how it ended.
+  for i in $(seq 1 60); do
+    code=$(curl -s -m 120 -o "$RUN/start.html" -w '%{http_code}' "http://127.0.0.1:$PORT/api/ServerStatus/index") || true
+    [ "$code" != 502 ] && [ "$code" != 000 ] && break
+    sleep 1
+  done
+  echo "Application_Start: HTTP $code $(sed -n 's/.*\(System\.[A-Za-z.]*Exception\).*/\1/p' "$RUN/start.html" | head -1)"
   echo "site $SITE: http://127.0.0.1:$PORT/ (logs in $RUN and $SITE/Logs; stop: bash $0 stop)"
 }
 
