@@ -154,12 +154,12 @@ namespace Quanerel.Core
             }
         }
 
-        public void BeginTrans()
+        public virtual void BeginTrans()
         {
             trans = Connection.BeginTransaction();
         }
 
-        public void CommitTrans()
+        public virtual void CommitTrans()
         {
             if (trans != null)
             {
@@ -168,7 +168,7 @@ namespace Quanerel.Core
             }
         }
 
-        public void RollBackTrans()
+        public virtual void RollBackTrans()
         {
             if (trans != null)
             {
@@ -201,10 +201,8 @@ namespace Quanerel.Core
 
         private SqlCommand NewCommand(string text, CommandType type, IEnumerable<SqlParameter> ps)
         {
-            SqlCommand cmd = Connection.CreateCommand();
-            cmd.CommandText = text;
+            SqlCommand cmd = new SqlCommand(text);
             cmd.CommandType = type;
-            cmd.Transaction = trans;
             foreach (SqlParameter p in ps)
             {
                 cmd.Parameters.Add(p);
@@ -230,8 +228,23 @@ namespace Quanerel.Core
             }
         }
 
-        private DataSet Fill(SqlCommand cmd)
+        /// <summary>
+        /// The three ways a command reaches the server: each opens the connection and joins the
+        /// transaction first. A DbOpr that records its commands (tests) overrides them.
+        /// </summary>
+        protected virtual int ExecuteNonQuery(SqlCommand cmd)
         {
+            return Attach(cmd).ExecuteNonQuery();
+        }
+
+        protected virtual object ExecuteScalar(SqlCommand cmd)
+        {
+            return Attach(cmd).ExecuteScalar();
+        }
+
+        protected virtual DataSet Fill(SqlCommand cmd)
+        {
+            Attach(cmd);
             DataSet ds = new DataSet();
             using (SqlDataAdapter adapter = new SqlDataAdapter(cmd))
             {
@@ -241,6 +254,13 @@ namespace Quanerel.Core
             return ds;
         }
 
+        private SqlCommand Attach(SqlCommand cmd)
+        {
+            cmd.Connection = Connection;
+            cmd.Transaction = trans;
+            return cmd;
+        }
+
         #endregion
 
         #region 执行
@@ -248,7 +268,7 @@ namespace Quanerel.Core
         /// <summary>执行SQL语句，返回影响的行数。</summary>
         public int Exec(string sql)
         {
-            return Run(NewCommand(sql, CommandType.Text, parameters), c => c.ExecuteNonQuery());
+            return Run(NewCommand(sql, CommandType.Text, parameters), ExecuteNonQuery);
         }
 
         /// <summary>执行SQL语句，timeout 为超时秒数。</summary>
@@ -256,18 +276,18 @@ namespace Quanerel.Core
         {
             SqlCommand cmd = NewCommand(sql, CommandType.Text, parameters);
             cmd.CommandTimeout = timeout;
-            return Run(cmd, c => c.ExecuteNonQuery());
+            return Run(cmd, ExecuteNonQuery);
         }
 
         /// <summary>执行存储过程（参数为当前参数表），返回影响的行数。</summary>
         public int ExecByOracle(string procName)
         {
-            return Run(NewCommand(procName, CommandType.StoredProcedure, parameters), c => c.ExecuteNonQuery());
+            return Run(NewCommand(procName, CommandType.StoredProcedure, parameters), ExecuteNonQuery);
         }
 
         public object GetScalar(string sql)
         {
-            return Run(NewCommand(sql, CommandType.Text, parameters), c => c.ExecuteScalar());
+            return Run(NewCommand(sql, CommandType.Text, parameters), ExecuteScalar);
         }
 
         public DataTable GetTable(string sql)
@@ -292,7 +312,7 @@ namespace Quanerel.Core
         public IDataReader GetReader(string sql)
         {
             SqlCommand cmd = NewCommand(sql, CommandType.Text, parameters);
-            IDataReader reader = cmd.ExecuteReader();
+            IDataReader reader = Attach(cmd).ExecuteReader();
             cmd.Parameters.Clear();
             return reader;
         }

@@ -19,11 +19,8 @@ namespace MireLio.BLL.Shop
     /// PelmeRa.Model, ShopSheetServ's download procedures) run here; the others throw
     /// NotSupportedException naming the member, because nothing in the tree says what they read.
     /// </summary>
-    public class BaseInfoServ : BaseServ
+    public partial class BaseInfoServ : BaseServ
     {
-        /// <summary>ShopService/ShopWCFService.4.cs:188 in AddMacAddReq</summary>
-        public static string AddMacAddReq(string macAddr, string operId, string branchId, string branchName) { throw NotInBuild("AddMacAddReq"); }
-
         /// <summary>ShopService/ShopWCFService.svc.cs:510 in ChangeOperPwd</summary>
         /// <remarks>修改操作员密码 (as OperatorDAO.ChangeOperPwd on the POS): true when the operator exists.</remarks>
         public static bool ChangeOperPwd(string OperId, string newPW)
@@ -55,9 +52,6 @@ namespace MireLio.BLL.Shop
             return 1;
         }
 
-        /// <summary>ShopService/ShopWCFService.svc.cs:564 in ChangeVipCardByBak</summary>
-        public static int ChangeVipCardByBak(string NewVipId, string OldVipId, string Integral, string DispenseBranch, string OperId, string BalanceAmt, string Num1) { throw NotInBuild("ChangeVipCardByBak"); }
-
         /// <summary>ShopService/ShopWCFService.svc.cs:489 in ChangeVipPwd</summary>
         /// <remarks>修改会员密码 (as VipDao.UpdatePsw): true when the card exists.</remarks>
         public static bool ChangeVipPwd(string vipId, string newPW)
@@ -83,15 +77,6 @@ namespace MireLio.BLL.Shop
             return count > 0;
         }
 
-        /// <summary>ShopService/ShopWCFService.4.cs:634 in updateOnDeliveryStatus</summary>
-        public static int checkOnDelivery(string VoucherId) { throw NotInBuild("checkOnDelivery"); }
-
-        /// <summary>ShopService/ShopWCFService.4.cs:646 in updateOnDeliveryStatus</summary>
-        public static int checkOnDeliveryOrderStatus(string Id, string type, bool isNew) { throw NotInBuild("checkOnDeliveryOrderStatus"); }
-
-        /// <summary>PosApi/Controllers/OnlineController.cs:140 in CheckOnReceiving</summary>
-        public static bool CheckOnReceiving(string o2oId) { throw NotInBuild("CheckOnReceiving"); }
-
         /// <summary>
         /// 连接测试: one round trip to the database
         /// </summary>
@@ -99,12 +84,6 @@ namespace MireLio.BLL.Shop
         {
             Db.GetScalar("select 1");
         }
-
-        /// <summary>ShopService/ShopWCFService.4.cs:876 in CutoverVipInfo</summary>
-        public static string CutoverVipInfo(string key) { throw NotInBuild("CutoverVipInfo"); }
-
-        /// <summary>ShopService/ShopWCFService.5.cs:685 in DeletePosSheetInfo</summary>
-        public static bool DeletePosSheetInfo(string sheetType, string SheetId) { throw NotInBuild("DeletePosSheetInfo"); }
 
         /// <summary>ShopService/ShopWCFService.svc.cs:402 in DeleteVipPhotoInfo</summary>
         /// <remarks>删除会员照片.</remarks>
@@ -124,12 +103,6 @@ namespace MireLio.BLL.Shop
             return ExecVipStatusProc("Vip_Pr_DeleteLostStatus", vipId, OperId, BranchId, Reason);
         }
 
-        /// <summary>OnMobine/MobileService.cs:253 in DelSaveItemList</summary>
-        public static int DelSaveItemList(string operId, string ItemId) { throw NotInBuild("DelSaveItemList"); }
-
-        /// <summary>Finance/FinanceService.cs:47 in doOFSql</summary>
-        public static System.IO.Stream doOFSql(FinanceEntity entity) { throw NotInBuild("doOFSql"); }
-
         /// <summary>
         /// 执行SQL语句
         /// </summary>
@@ -137,9 +110,6 @@ namespace MireLio.BLL.Shop
         {
             Db.Exec(sql);
         }
-
-        /// <summary>ShopService/ShopWCFService.5.cs:1087 in ExistsApproveReceiving</summary>
-        public static bool ExistsApproveReceiving(string deliveryId) { throw NotInBuild("ExistsApproveReceiving"); }
 
         /// <summary>ShopService/ShopWCFService.6.cs:442 in ExistsRechargeStagingLimitFlow</summary>
         /// <remarks>会员是否有充值分期申请 (RechargeStagingLimitFlow).</remarks>
@@ -151,15 +121,6 @@ namespace MireLio.BLL.Shop
             Db.ClearParameters();
             return count > 0;
         }
-
-        /// <summary>ShopService/ShopWCFService.5.cs:227 in ExistsVoucherId</summary>
-        public static bool ExistsVoucherId(string table, string voucherId, string SheetId) { throw NotInBuild("ExistsVoucherId"); }
-
-        /// <summary>ShopService/ShopWCFService.4.cs:273 in GetCheckAccountFlag</summary>
-        public static bool GetAccountFlag(string BranchId, string OperId, string Datetime) { throw NotInBuild("GetAccountFlag"); }
-
-        /// <summary>ShopService/ShopWCFService.5.cs:952 in GetAlliedShopSheetNeedPayAmt</summary>
-        public static double GetAlliedShopSheetNeedPayAmt(string banchId, string operId) { throw NotInBuild("GetAlliedShopSheetNeedPayAmt"); }
 
         /// <summary>ShopService/ShopWCFService.svc.cs:322 in GetAllPOSTrancing</summary>
         /// <remarks>
@@ -185,18 +146,6 @@ namespace MireLio.BLL.Shop
 
         /// <summary>ShopService/ShopWCFService.cs:44 in GetAssistantEntityList</summary>
         public static DataSet GetAssistant(int flowId, out int maxFlowId, string branchId) { return GetFlowData("WCF_Pr_Get_Assistant", flowId, out maxFlowId, branchId); }
-
-        /// <summary>ShopService/ShopWCFService.6.cs:408 in GetAuthOperatorByType</summary>
-        public static DataTable GetAuthOperatorByType(string type, string branchId, string operId) { throw NotInBuild("GetAuthOperatorByType"); }
-
-        /// <summary>ShopService/ShopWCFService.5.cs:1017 in GetAutoReplementList</summary>
-        public static DataTable GetAutoReplementList(string BranchId, string Mode, string BeginDate, string EndDate) { throw NotInBuild("GetAutoReplementList"); }
-
-        /// <summary>PrintPriceTag/PrintPriceTagService.cs:51 in GetPriceTagItemListByParame</summary>
-        public static Stream GetBarcodeItemListByParame(string operId, string branchId, string specFlag, string SpecDate) { throw NotInBuild("GetBarcodeItemListByParame"); }
-
-        /// <summary>ShopService/ShopWCFService.6.cs:386 in GetBarcodePrintDataBrServices</summary>
-        public static string GetBarcodePrintDataBrServices(string itemIdList, string branchId, string sheetId) { throw NotInBuild("GetBarcodePrintDataBrServices"); }
 
         /// <summary>ShopService/ShopWCFService.5.cs:1246 in GetBaseInfoByIdOrName</summary>
         /// <remarks>
@@ -231,26 +180,8 @@ namespace MireLio.BLL.Shop
             return ds;
         }
 
-        /// <summary>ShopService/ShopWCFService.4.cs:899 in GetBatchListByParam</summary>
-        public static DataTable GetBatchListByParam(string operId, string beginDate, string endDate, string branchId, string sheetType) { throw NotInBuild("GetBatchListByParam"); }
-
-        /// <summary>ShopService/ShopWCFService.4.cs:910 in GetBatchListItemId</summary>
-        public static DataTable GetBatchListItemId(string sheetId) { throw NotInBuild("GetBatchListItemId"); }
-
-        /// <summary>ShopService/ShopWCFService.5.cs:149 in GetBOM</summary>
-        public static DataTable GetBOM(string Id, string BranchId) { throw NotInBuild("GetBOM"); }
-
-        /// <summary>ShopService/ShopWCFService.5.cs:186 in GetBOMEntry</summary>
-        public static DataTable GetBOMEntry(string Id) { throw NotInBuild("GetBOMEntry"); }
-
         /// <summary>ShopService/ShopWCFService.cs:110 in GetBranchEntityList</summary>
         public static DataSet GetBranch(int flowId, out int maxFlowId) { return GetFlowData("WCF_Pr_Get_Branch", flowId, out maxFlowId); }
-
-        /// <summary>ShopService/O2OShopWCFService.cs:63 in getCustomInfo</summary>
-        public static DataTable getbranchCustomInfo(string macAddr) { throw NotInBuild("getbranchCustomInfo"); }
-
-        /// <summary>ShopService/ShopWCFService.3.cs:411 in GetBranchEntityListByAround</summary>
-        public static DataSet GetBranchEntityByAround(string posStorageId, string BranchId, string BranchName) { throw NotInBuild("GetBranchEntityByAround"); }
 
         /// <summary>ShopService/ShopWCFService.3.cs:236 in GetBranchItemShelfName</summary>
         /// <remarks>商品在门店的货架名称 (ItemShelfEntry of a shelf of the branch, linked by UniquenessStr), "" when none.</remarks>
@@ -274,9 +205,6 @@ namespace MireLio.BLL.Shop
 
         /// <summary>ShopService/ShopWCFService.6.cs:37 in GetBulkItemEntryEntityList</summary>
         public static DataSet GetBulkItemEntryEntityList(int flowId, out int maxFlowId) { return GetFlowData("WCF_Pr_Get_BulkItemEntry", flowId, out maxFlowId); }
-
-        /// <summary>ShopService/ShopWCFService.6.cs:237 in GetBulkItemStocktInfo</summary>
-        public static List<BulkItemStocktakingEntryEntity> GetBulkItemStocktInfo(string operId, string branchId, List<BulkItemStocktakingEntryEntity> bulkItems, DateTime OperDate, ref List<string> messages) { throw NotInBuild("GetBulkItemStocktInfo"); }
 
         /// <summary>ShopService/ShopWCFService.5.cs:1022 in GetBulletinContent</summary>
         /// <remarks>
@@ -342,12 +270,6 @@ namespace MireLio.BLL.Shop
             return dt;
         }
 
-        /// <summary>ShopService/ShopWCFService.svc.cs:591 in GetCashStatistics</summary>
-        public static DataTable GetCashStatistics(string OperId, string BeginDate, string EndDate, string BranchId) { throw NotInBuild("GetCashStatistics"); }
-
-        /// <summary>OnMobine/MobileService.cs:282 in GetClsToItemList</summary>
-        public static DataTable GetClsToItemList(string ItemClsId, string operId, string Page) { throw NotInBuild("GetClsToItemList"); }
-
         /// <summary>ShopService/ShopWCFService.cs:134 in GetCurrencyEntityList</summary>
         public static DataSet GetCurrency(int flowId, out int maxFlowId) { return GetFlowData("WCF_Pr_Get_Currency", flowId, out maxFlowId); }
 
@@ -389,21 +311,6 @@ namespace MireLio.BLL.Shop
             return dt;
         }
 
-        /// <summary>ShopService/ShopWCFService.4.cs:1000 in GetDCBranchListByParam</summary>
-        public static DataTable GetDCBranchListByParam(string operId, string operBranchId, string BranchId, string sheetType, Dictionary<string, string> searchParam) { throw NotInBuild("GetDCBranchListByParam"); }
-
-        /// <summary>OnMobine/MobileService.cs:323 in GetDelivery</summary>
-        public static DataTable GetDelivery(string operId, string Id) { throw NotInBuild("GetDelivery"); }
-
-        /// <summary>ShopService/ShopWCFService.5.cs:964 in GetDeliveryAmtByList</summary>
-        public static double GetDeliveryAmtByList(string BranchId, string DestBranchId, List<SheetDetail> sheetDetailList, string SheetType) { throw NotInBuild("GetDeliveryAmtByList"); }
-
-        /// <summary>OnMobine/MobileService.cs:334 in GetDeliveryEntry</summary>
-        public static DataTable GetDeliveryEntry(string operId, string Id) { throw NotInBuild("GetDeliveryEntry"); }
-
-        /// <summary>OnMobine/MobileService.cs:80 in LoginIn</summary>
-        public static string GetDeliverySetting() { throw NotInBuild("GetDeliverySetting"); }
-
         /// <summary>ShopService/ShopWCFService.cs:158 in GetDictTableEntityList</summary>
         public static DataSet GetDictTable(int flowId, out int maxFlowId) { return GetFlowData("WCF_Pr_Get_DictTable", flowId, out maxFlowId); }
 
@@ -428,9 +335,6 @@ namespace MireLio.BLL.Shop
             Db.ClearParameters();
             return Db.GetDateSetByText("select DispalyType,OrginType,Id,Barcode from ItemOrClsDisplay");
         }
-
-        /// <summary>ShopService/ShopWCFService.6.cs:165 in GetDownLoadPicture</summary>
-        public static DataTable GetDownLoadPicture(List<string> files) { throw NotInBuild("GetDownLoadPicture"); }
 
         /// <summary>ShopService/ShopWCFService.6.cs:340 in GetDownLoadSysSetting</summary>
         /// <remarks>
@@ -467,15 +371,6 @@ namespace MireLio.BLL.Shop
             return dt;
         }
 
-        /// <summary>ShopService/ShopWCFService.4.cs:1172 in GetEnquiryRequestRecord</summary>
-        public static bool GetEnquiryRequestRecord(Dictionary<string, string> searchParam) { throw NotInBuild("GetEnquiryRequestRecord"); }
-
-        /// <summary>ShopService/ShopWCFService.4.cs:1075 in GetEnquiryTemplate</summary>
-        public static DataTable GetEnquiryTemplate(string TemplateId, string TemplateName) { throw NotInBuild("GetEnquiryTemplate"); }
-
-        /// <summary>PosApi/Controllers/OnlineController.cs:275 in GetErrorOnlineStatus</summary>
-        public static string GetErrorOnlineStatus(string sheet_no) { throw NotInBuild("GetErrorOnlineStatus"); }
-
         /// <summary>PosApi/Controllers/EvtatixController.cs:45 in GetEvtatixBranchSet</summary>
         /// <remarks>门店(及POS机)的外卖设置, the columns of EvtatixBranchSetDao.GetEvtatixBranchSetData.</remarks>
         public static DataTable GetEvtatixBranchSet(string BranchId, string POSId)
@@ -489,9 +384,6 @@ namespace MireLio.BLL.Shop
             Db.ClearParameters();
             return dt;
         }
-
-        /// <summary>ShopService/ShopWCFService.5.cs:1282 in GetEvtatixFullOrSoldOutByBranchId</summary>
-        public static DataTable GetEvtatixFullOrSoldOutByBranchId(string branchId) { throw NotInBuild("GetEvtatixFullOrSoldOutByBranchId"); }
 
         /// <summary>PosApi/Controllers/RetailController.cs:260 in GetEvtatixRetailEntryTableById</summary>
         /// <remarks>外卖单明细 (EvtatixRetailEntry, keyed by the order's id), as EvtatixRetailDao.GetEvtatixRetailEntryList on the POS.</remarks>
@@ -527,47 +419,14 @@ namespace MireLio.BLL.Shop
             return ds;
         }
 
-        /// <summary>ShopService/ShopWCFService.5.cs:1038 in GetFirstTranToXml</summary>
-        public static DataSet GetFirstTranToXml(string sqlStr) { throw NotInBuild("GetFirstTranToXml"); }
-
-        /// <summary>PrintPriceTag/PrintPriceTagService.cs:156 in GetFreshItemInfo</summary>
-        public static DataTable GetFreshItemInfo(string BranchId, string ItemClsId, string SupplierId, string BarCode) { throw NotInBuild("GetFreshItemInfo"); }
-
-        /// <summary>PrintPriceTag/PrintPriceTagService.cs:145 in GetFreshItemInfoByType</summary>
-        public static DataTable GetFreshItemInfo(string BranchId, string ItemClsId, string SupplierId, string BarCode, string Type) { throw NotInBuild("GetFreshItemInfo"); }
-
-        /// <summary>PrintPriceTag/PrintPriceTagService.cs:141 in GetFreshItemInfoByType</summary>
-        public static DataTable GetFreshItemInfoBySheet(string BarCode, string BranchId) { throw NotInBuild("GetFreshItemInfoBySheet"); }
-
-        /// <summary>ShopService/ShopWCFService.3.cs:430 in GetGiftCertificateEntity</summary>
-        public static DataSet GetGiftCertificateEntity(string GiftCardNo, string GiftTicketType) { throw NotInBuild("GetGiftCertificateEntity"); }
-
-        /// <summary>ShopService/ShopWCFService.5.cs:1222 in GetGiftTicket</summary>
-        public static List<GiftTicketClsEntity> GetGiftTicket(string VipId, string BranchId) { throw NotInBuild("GetGiftTicket"); }
-
         /// <summary>ShopService/ShopWCFService.cs:645 in GetGiftTicketClsEntityList</summary>
         public static DataSet GetGiftTicketCls(int flowId, out int maxFlowId) { return GetFlowData("WCF_Pr_Get_GiftTicketCls", flowId, out maxFlowId); }
-
-        /// <summary>ShopService/O2OShopWCFService.cs:80 in getCustomInfo</summary>
-        public static DataTable getheadCustomInfo() { throw NotInBuild("getheadCustomInfo"); }
-
-        /// <summary>OnMobine/MobileService.cs:214 in GetHotItemList</summary>
-        public static DataTable GetHotItemList(string Page, string operId) { throw NotInBuild("GetHotItemList"); }
-
-        /// <summary>Finance/FinanceService.cs:38 in getinterfacedata</summary>
-        public static System.IO.Stream getinterfacedata(string branchNo, string endDate, string memo, string mode, string sheetno, string sheetType, string startDate) { throw NotInBuild("getinterfacedata"); }
 
         /// <summary>ShopService/ShopWCFService.2.cs:311 in GetInvoicePrintTemplateEntityList</summary>
         public static DataSet GetInvoicePrintTemplate(int flowId, out int maxFlowId) { return GetFlowData("WCF_Pr_Get_InvoicePrintTemplate", flowId, out maxFlowId); }
 
-        /// <summary>OnMobine/MobileService.cs:70 in LoginIn</summary>
-        public static string GetIsHasGrant(string Id, ref string Error) { throw NotInBuild("GetIsHasGrant"); }
-
         /// <summary>ShopService/ShopWCFService.cs:182 in GetItemEntityList</summary>
         public static DataSet GetItem(int flowId, out int maxFlowId, string branchId) { return GetFlowData("WCF_Pr_Get_Item", flowId, out maxFlowId, branchId); }
-
-        /// <summary>PrintPriceTag/PrintPriceTagService.cs:271 in GetItemAttributeList</summary>
-        public static Stream GetItemAttributeList(string flag) { throw NotInBuild("GetItemAttributeList"); }
 
         /// <summary>ShopService/ShopWCFService.cs:248 in GetItemBarcodeEntityList</summary>
         public static DataSet GetItemBarcode(int flowId, out int maxFlowId) { return GetFlowData("WCF_Pr_Get_ItemBarcode", flowId, out maxFlowId); }
@@ -586,15 +445,6 @@ namespace MireLio.BLL.Shop
 
         /// <summary>ShopService/ShopWCFService.cs:419 in GetItemClsEntityList</summary>
         public static DataSet GetItemCls(int flowId, out int maxFlowId) { return GetFlowData("WCF_Pr_Get_ItemCls", flowId, out maxFlowId); }
-
-        /// <summary>OnMobine/MobileService.cs:167 in GetItemClsLevels</summary>
-        public static string GetItemClsLevels() { throw NotInBuild("GetItemClsLevels"); }
-
-        /// <summary>OnMobine/MobileService.cs:269 in GetItemClsList</summary>
-        public static string GetItemClsLevelsSet() { throw NotInBuild("GetItemClsLevelsSet"); }
-
-        /// <summary>OnMobine/MobileService.cs:270 in GetItemClsList</summary>
-        public static DataTable GetItemClsList(string ItemClsLevels) { throw NotInBuild("GetItemClsList"); }
 
         /// <summary>ShopService/ShopWCFService.6.cs:297 in GetItemDeliveryPrice</summary>
         /// <remarks>配送价 through Dm_Pr_Get_Item_DeliveryPrice (022's DeliveryPrice procedure).</remarks>
@@ -630,20 +480,8 @@ namespace MireLio.BLL.Shop
             return price;
         }
 
-        /// <summary>ShopService/ShopWCFService.5.cs:411 in GetItemSalesPrice</summary>
-        public static double GetItemSalesPrice(string sheetType, string customerId, string branchId, string itemId, string barCode) { throw NotInBuild("GetItemSalesPrice"); }
-
         /// <summary>ShopService/ShopWCFService.cs:320 in GetItemSupEntityList</summary>
         public static DataSet GetItemSup(int flowId, out int maxFlowId) { return GetFlowData("WCF_Pr_Get_ItemSup", flowId, out maxFlowId); }
-
-        /// <summary>OnMobine/MobileService.cs:190 in GetLatelyDate</summary>
-        public static DataTable GetLatelyDate(string operId) { throw NotInBuild("GetLatelyDate"); }
-
-        /// <summary>OnMobine/MobileService.cs:202 in GetLatelyItemList</summary>
-        public static DataTable GetLatelyItemList(string Year, string operId) { throw NotInBuild("GetLatelyItemList"); }
-
-        /// <summary>PrintPriceTag/PrintPriceTagService.cs:283 in GetllBalanceDate</summary>
-        public static Stream GetllBalanceDate(string ls_now, string ls_LastBalanceDatetime, string BranchNo) { throw NotInBuild("GetllBalanceDate"); }
 
         /// <summary>ShopService/ShopWCFService.svc.cs:551 in GetNoneMatterCardBranchVip</summary>
         public static DataSet GetNoneMatterCardBranchVip(int flowId, out int maxFlowId) { return GetFlowData("WCF_Pr_Get_NoneMatterCardBranchVip", flowId, out maxFlowId); }
@@ -664,35 +502,14 @@ namespace MireLio.BLL.Shop
             return flag == 1;
         }
 
-        /// <summary>ShopService/ShopWCFService.6.cs:536 in GetObnoRioAIItem</summary>
-        public static DataTable GetObnoRioAIItem(string branchId) { throw NotInBuild("GetObnoRioAIItem"); }
-
-        /// <summary>ShopService/ShopWCFService.4.cs:500 in GetOnLineCount</summary>
-        public static void GetOnLineCount(string BranchId, string OperDate, ref int orderCount, ref int returnOrderCount) { throw NotInBuild("GetOnLineCount"); }
-
         /// <summary>ShopService/ShopWCFService.cs:468 in GetOperatorEntityList</summary>
         public static DataSet GetOperator(int flowId, out int maxFlowId, string branchId) { return GetFlowData("WCF_Pr_Get_Operator", flowId, out maxFlowId, branchId); }
 
         /// <summary>ShopService/ShopWCFService.2.cs:281 in GetOverAlllimitEntityList</summary>
         public static DataSet GetOverAlllimit(int flowId, out int maxFlowId) { return GetFlowData("WCF_Pr_Get_OverAlllimit", flowId, out maxFlowId); }
 
-        /// <summary>ShopService/ShopWCFService.svc.cs:274 in GetOverAlllimitFlag</summary>
-        public static bool GetOverAlllimitFlag(string LastDateTime) { throw NotInBuild("GetOverAlllimitFlag"); }
-
         /// <summary>ShopService/ShopWCFService.cs:492 in GetPaymentEntityList</summary>
         public static DataSet GetPayment(int flowId, out int maxFlowId) { return GetFlowData("WCF_Pr_Get_Payment", flowId, out maxFlowId); }
-
-        /// <summary>ShopService/ShopWCFService.3.cs:248 in GetPosBranchAndDeliveryStock</summary>
-        public static double GetPosBranchAndDeliveryStock(String ItemId, String BranchId, ref double DeliveryQty) { throw NotInBuild("GetPosBranchAndDeliveryStock"); }
-
-        /// <summary>ShopService/ShopWCFService.3.cs:594 in GetPosFlow</summary>
-        public static SysSettingEntity GetPosFlow(string branchId, string posId) { throw NotInBuild("GetPosFlow"); }
-
-        /// <summary>PosApi/Controllers/RetailController.cs:488 in GetPosHandoverClass</summary>
-        public static DataSet GetPosHandoverClass(string OperId, string DutyTime, string BranchId) { throw NotInBuild("GetPosHandoverClass"); }
-
-        /// <summary>PosApi/Controllers/RetailController.cs:475 in GetPosHandoverDay</summary>
-        public static DataSet GetPosHandoverDay(string OperId, string BeginDate, string EndDate, string BranchId) { throw NotInBuild("GetPosHandoverDay"); }
 
         /// <summary>ShopService/ShopWCFService.3.cs:470 in GetPosIdByBranchIdAndMac</summary>
         /// <remarks>The same look-up as SearchPos: the till's POS号 by branch and machine address.</remarks>
@@ -713,21 +530,6 @@ namespace MireLio.BLL.Shop
             }
             return ids;
         }
-
-        /// <summary>ShopService/ShopWCFService.6.cs:156 in GetPosTransInfo</summary>
-        public static string GetPosTransInfo() { throw NotInBuild("GetPosTransInfo"); }
-
-        /// <summary>PrintPriceTag/PrintPriceTagService.cs:61 in GetPriceTagItemCBS</summary>
-        public static Stream GetPriceTagItemCBS(string specFlag) { throw NotInBuild("GetPriceTagItemCBS"); }
-
-        /// <summary>PrintPriceTag/PrintPriceTagService.cs:47 in GetPriceTagItemListByParame</summary>
-        public static Stream GetPriceTagItemListALL(string operId, string branchId, string specFlag, string SpecDate) { throw NotInBuild("GetPriceTagItemListALL"); }
-
-        /// <summary>ShopService/ShopWCFService.5.cs:127 in GetPurchaseOrderStatus</summary>
-        public static string GetPurchaseOrderStatus(string Id) { throw NotInBuild("GetPurchaseOrderStatus"); }
-
-        /// <summary>OnMobine/MobileService.cs:113 in LoginIn</summary>
-        public static string GetPwdStr(string operId) { throw NotInBuild("GetPwdStr"); }
 
         /// <summary>ShopService/ShopWCFService.6.cs:479 in GetRechargeLimitSummary</summary>
         /// <remarks>
@@ -761,12 +563,6 @@ namespace MireLio.BLL.Shop
             return ds;
         }
 
-        /// <summary>ShopService/ShopWCFService.5.cs:1159 in GetRedStateFlag</summary>
-        public static bool GetRedStateFlag(string sheetId, ref string msg) { throw NotInBuild("GetRedStateFlag"); }
-
-        /// <summary>OnMobine/MobileService.cs:293 in GetRequestItemList</summary>
-        public static DataTable GetRequestItemList(string ItemId, string Page, string operId) { throw NotInBuild("GetRequestItemList"); }
-
         /// <summary>ShopService/ShopWCFService.5.cs:924 in GetRetailBranch</summary>
         /// <remarks>
         /// 零售门店: the branches in use that sell through POS (POS storages, Property 9, left out), in the
@@ -778,9 +574,6 @@ namespace MireLio.BLL.Shop
             return Db.GetTable("select Id as BranchId,Name,ReceiptPrintFlag,PosPrintTemplate,DefaultPOSStorage from Branch where Property<>'9' and POSFlag='1' and UseFlag='1' "
                 + where + " order by Id");
         }
-
-        /// <summary>ShopService/ShopWCFService.5.cs:993 in GetRetailByDeposit</summary>
-        public static DataTable GetRetailByDeposit(string SheetId) { throw NotInBuild("GetRetailByDeposit"); }
 
         /// <summary>PosApi/Controllers/RetailController.cs:200 in GetRetailCustomerTableBySheet</summary>
         /// <remarks>零售单顾客代购(收货人)信息, as RetailDao.GetRetailCustomerById on the POS.</remarks>
@@ -826,9 +619,6 @@ namespace MireLio.BLL.Shop
             return GetRetailPayListById(SheetId);
         }
 
-        /// <summary>ShopService/ShopWCFService.6.cs:214 in GetRetailSheetNo</summary>
-        public static DataSet GetRetailSheetNo(string leftsheetNo, DateTime operDate) { throw NotInBuild("GetRetailSheetNo"); }
-
         /// <summary>ShopService/ShopWCFService.5.cs:778 in GetRetailTableBySheet</summary>
         /// <remarks>零售单表头 with the operator's name, as RetailDao.GetRetailTableBySheet on the POS.</remarks>
         public static DataSet GetRetailTableBySheet(string SheetId)
@@ -839,9 +629,6 @@ namespace MireLio.BLL.Shop
             Db.ClearParameters();
             return ds;
         }
-
-        /// <summary>ShopService/ShopWCFService.5.cs:169 in GetReturnReason</summary>
-        public static DataTable GetReturnReason(string ReasonStr) { throw NotInBuild("GetReturnReason"); }
 
         /// <summary>PosApi/Controllers/RetailController.cs:394 in GetSaleDetail</summary>
         /// <remarks>
@@ -898,9 +685,6 @@ namespace MireLio.BLL.Shop
             return SaleSum("AssistantName", "rtrim(Operator.Id)=rtrim(RetailEntry.AssistantId)", "", BeginDate, EndDate, BranchId);
         }
 
-        /// <summary>OnMobine/MobileService.cs:242 in GetSaveItemList</summary>
-        public static DataTable GetSaveItemList(string operId) { throw NotInBuild("GetSaveItemList"); }
-
         /// <summary>
         /// 服务器日期 (the database server time, yyyy-MM-dd HH:mm:ss)
         /// </summary>
@@ -945,9 +729,6 @@ namespace MireLio.BLL.Shop
             Db.ClearParameters();
             return dt;
         }
-
-        /// <summary>ShopService/ShopWCFService.5.cs:974 in GetSumAliedShopAdvReceiptAmt</summary>
-        public static double GetSumAliedShopAdvReceiptAmt(string BranchId, string DCBranchId) { throw NotInBuild("GetSumAliedShopAdvReceiptAmt"); }
 
         /// <summary>ShopService/ShopWCFService.cs:369 in GetSupplierEntityList</summary>
         public static DataSet GetSupplier(int flowId, out int maxFlowId) { return GetFlowData("WCF_Pr_Get_Supplier", flowId, out maxFlowId); }
@@ -1016,9 +797,6 @@ namespace MireLio.BLL.Shop
             message = "未获取到软件授权信息";
             return false;
         }
-
-        /// <summary>ShopService/ShopWCFService.5.cs:50 in GetTableBySql</summary>
-        public static DataTable GetTableBySql(Dictionary<string, string> searchParam) { throw NotInBuild("GetTableBySql"); }
 
         /// <summary>ShopService/ShopWCFService.5.cs:1188 in GetTkRetailPayListById</summary>
         /// <remarks>退货单的付款明细: RetailPay of the sheets returning sheet id, as RetailDao.GetTkRetailPayListById.</remarks>
@@ -1121,9 +899,6 @@ namespace MireLio.BLL.Shop
         /// <summary>ShopService/ShopWCFService.4.cs:103 in GetVipBaseIntegralEntityList</summary>
         public static DataSet GetVipBaseIntegralEntityList(int flowId, out int maxFlowId) { return GetFlowData("WCF_Pr_Get_VipBaseIntegral", flowId, out maxFlowId); }
 
-        /// <summary>ShopService/ShopWCFService.4.cs:835 in GetVipByInputStr</summary>
-        public static DataTable GetVipByInputStr(string key, bool isIdentity, bool isNotByName, string Retail_Vip_ReaderCardFlag, string arg) { throw NotInBuild("GetVipByInputStr"); }
-
         /// <summary>ShopService/ShopWCFService.svc.cs:478 in GetEntityListMaxFlowIds</summary>
         /// <remarks>会员交易流水 of one card between two dates, in VipCashFlowEntity's columns.</remarks>
         public static DataTable GetVipCashFlow(string BeginDate, string EndDate, string operId, string VipId)
@@ -1219,20 +994,8 @@ namespace MireLio.BLL.Shop
             return dt;
         }
 
-        /// <summary>ShopService/ShopWCFService.svc.cs:700 in GetVipConsumeItemDaySum</summary>
-        public static int GetVipConsumeItemDaySum(string VipId, string ItemId) { throw NotInBuild("GetVipConsumeItemDaySum"); }
-
-        /// <summary>ShopService/ShopWCFService.5.cs:1365 in GetVipCostUserCount</summary>
-        public static DataTable GetVipCostUserCount(string sheetNo, ref string errorStr) { throw NotInBuild("GetVipCostUserCount"); }
-
         /// <summary>ShopService/ShopWCFService.4.cs:81 in GetVipCreditBranchGrantEntityList</summary>
         public static DataSet GetVipCreditBranchGrant(int flowId, out int maxFlowId) { return GetFlowData("WCF_Pr_Get_VipCreditBranchGrant", flowId, out maxFlowId); }
-
-        /// <summary>ShopService/ShopWCFService.5.cs:1027 in GetVipDayMonthRetailNum</summary>
-        public static void GetVipDayMonthRetailNum(bool isGift, string ItemId, string Barcode, string VipId, string PromotionId, out double VipDayLimitNum, out double VipMonthLimitNum, out double VipBetweenLimitNum, out int LimitedTimes) { throw NotInBuild("GetVipDayMonthRetailNum"); }
-
-        /// <summary>ShopService/ShopWCFService.5.cs:998 in GetVipDepositFlow</summary>
-        public static DataTable GetVipDepositFlow(string BranchId, string str, string dtStart, string dtEnd) { throw NotInBuild("GetVipDepositFlow"); }
 
         /// <summary>ShopService/ShopWCFService.cs:201 in GetVipGradientIntegralList</summary>
         /// <remarks>会员梯度积分 (VipGradientIntegral), lowest limit first.</remarks>
@@ -1251,9 +1014,6 @@ namespace MireLio.BLL.Shop
         {
             return GetVipRows("a.Id=@Key", VipId);
         }
-
-        /// <summary>ShopService/ShopWCFService.3.cs:532 in GetVipInfoByIdInBak</summary>
-        public static DataTable GetVipInfoByIdInBak(string VipId) { throw NotInBuild("GetVipInfoByIdInBak"); }
 
         /// <summary>ShopService/ShopWCFService.3.cs:559 in GetVipInfoByMobile</summary>
         /// <remarks>会员资料 by mobile number (the argument carries the number), in VipMEntity's columns.</remarks>
@@ -1274,14 +1034,8 @@ namespace MireLio.BLL.Shop
             return ds;
         }
 
-        /// <summary>ShopService/ShopWCFService.5.cs:1241 in GetVipList</summary>
-        public static DataSet GetVipList(string where) { throw NotInBuild("GetVipList"); }
-
         /// <summary>ShopService/ShopWCFService.4.cs:148 in GetVipMultipleIntegralEntityList</summary>
         public static DataSet GetVipMultipleIntegral(int flowId, out int maxFlowId) { return GetFlowData("WCF_Pr_Get_VipMultipleIntegral", flowId, out maxFlowId); }
-
-        /// <summary>ShopService/ShopWCFService.4.cs:858 in GetVipOldByInputStr</summary>
-        public static DataTable GetVipOldByInputStr(string key) { throw NotInBuild("GetVipOldByInputStr"); }
 
         /// <summary>ShopService/ShopWCFService.cs:590 in GetVipPhotoEntityList</summary>
         public static DataSet GetVipPhoto(int flowId, out int maxFlowId) { return GetFlowData("WCF_Pr_Get_VipPhoto", flowId, out maxFlowId); }
@@ -1296,12 +1050,6 @@ namespace MireLio.BLL.Shop
             Db.ClearParameters();
             return dt;
         }
-
-        /// <summary>ShopService/ShopWCFService.6.cs:116 in GetVipPointList</summary>
-        public static DataSet GetVipPoint(string VipId, string BranchId) { throw NotInBuild("GetVipPoint"); }
-
-        /// <summary>ShopService/ShopWCFService.6.cs:147 in GetVipPointTip</summary>
-        public static string GetVipPointTip(string VipId, string BranchId) { throw NotInBuild("GetVipPointTip"); }
 
         /// <summary>PosApi/Controllers/PromotionController.cs:114 in GetVipPromotionLimitedUsedTimes</summary>
         /// <remarks>会员已享受该促销的次数: the member's sales sheets (SellWay A) with a line under the promotion sheet.</remarks>
@@ -1319,12 +1067,6 @@ namespace MireLio.BLL.Shop
         /// <summary>ShopService/ShopWCFService.4.cs:126 in GetVipReferComSettingEntityList</summary>
         public static DataSet GetVipReferComSettingEntityList(int flowId, out int maxFlowId) { return GetFlowData("WCF_Pr_Get_VipReferComSetting", flowId, out maxFlowId); }
 
-        /// <summary>ShopService/ShopWCFService.5.cs:988 in GetVipRetailIndentByStr</summary>
-        public static DataTable GetVipRetailIndentByStr(string str, out string VipId) { throw NotInBuild("GetVipRetailIndentByStr"); }
-
-        /// <summary>ShopService/ShopWCFService.svc.cs:705 in GetVipTimesOnRechargeScheme</summary>
-        public static int GetVipTimesOnRechargeScheme(string VipId, string ItemId) { throw NotInBuild("GetVipTimesOnRechargeScheme"); }
-
         /// <summary>
         /// 执行SQL语句, 返回结果表
         /// </summary>
@@ -1332,15 +1074,6 @@ namespace MireLio.BLL.Shop
         {
             return Db.GetTable(SQL);
         }
-
-        /// <summary>ShopService/ShopWCFService.4.cs:1154 in GetVoucherListByParam</summary>
-        public static DataTable GetVoucherListByParam(Dictionary<string, string> searchParam) { throw NotInBuild("GetVoucherListByParam"); }
-
-        /// <summary>ShopService/ShopWCFService.5.cs:67 in GetVoucherTable</summary>
-        public static DataTable GetVoucherTable(Dictionary<string, string> selectParam) { throw NotInBuild("GetVoucherTable"); }
-
-        /// <summary>ShopService/ShopWCFService.6.cs:190 in GetWXReturnPayInfo</summary>
-        public static DataSet GetWXReturnPayInfo(string sheetId) { throw NotInBuild("GetWXReturnPayInfo"); }
 
         /// <summary>ShopService/ShopWCFService.5.cs:1172 in GetZFBRetailEntry</summary>
         /// <remarks>扫码支付明细 of a sheet and pay type, as RetailDao.GetZFBRetailEntry on the POS.</remarks>
@@ -1353,18 +1086,6 @@ namespace MireLio.BLL.Shop
             Db.ClearParameters();
             return ds;
         }
-
-        /// <summary>ShopService/ShopWCFService.5.cs:880 in GiftUseById</summary>
-        public static string GiftUseById(List<string> GiftList, string VipId, string retailSheetId) { throw NotInBuild("GiftUseById"); }
-
-        /// <summary>ShopService/ShopWCFService.6.cs:366 in HasMuApproveOneLever</summary>
-        public static bool HasMuApproveOneLever(string branchId, string sheetType, string approveOper, ref string errorMsg) { throw NotInBuild("HasMuApproveOneLever"); }
-
-        /// <summary>PrintPriceTag/PrintPriceTagService.cs:125 in ImportItemInfo</summary>
-        public static Stream ImportItemInfo(string ItemList) { throw NotInBuild("ImportItemInfo"); }
-
-        /// <summary>ShopService/ShopWCFService.5.cs:390 in InsertCustSettle</summary>
-        public static bool InsertCustSettle(SalesTicket salesTicket, List<ElleRio.Sheet.RetailPayEntity> listPay, ZFBRetailEntryEntity evtatixInfo) { throw NotInBuild("InsertCustSettle"); }
 
         /// <summary>ShopService/ShopWCFService.5.cs:1126 in InsertEvtatixRefundQuestionEntity</summary>
         /// <remarks>上传享钱退款异常 (the POS's EvtatixRefundQuestion rows); the saved ones come back.</remarks>
@@ -1444,12 +1165,6 @@ namespace MireLio.BLL.Shop
             return rows > 0;
         }
 
-        /// <summary>ShopService/ShopWCFService.5.cs:890 in IsCredit</summary>
-        public static bool IsCredit(string vipId, string operId) { throw NotInBuild("IsCredit"); }
-
-        /// <summary>ShopService/ShopWCFService.4.cs:1133 in IsEffectiveBatch</summary>
-        public static bool IsEffectiveBatch(string batchId) { throw NotInBuild("IsEffectiveBatch"); }
-
         /// <summary>APPService/APPWCFService.cs:78 in GetAPPXML</summary>
         /// <remarks>客户是否存在 (Customer).</remarks>
         public static bool IsExistCustId(string custId)
@@ -1496,9 +1211,6 @@ namespace MireLio.BLL.Shop
             return count > 0;
         }
 
-        /// <summary>ShopService/ShopWCFService.5.cs:849 in IsExistRetailId</summary>
-        public static string IsExistRetailId(string sheetId, double Amount, string VipId) { throw NotInBuild("IsExistRetailId"); }
-
         /// <summary>
         /// 是否首次充值: no cash flow names the member yet (as VipDao.isFirstDeposit)
         /// </summary>
@@ -1511,21 +1223,12 @@ namespace MireLio.BLL.Shop
             return count == 0;
         }
 
-        /// <summary>ShopService/ShopWCFService.5.cs:1154 in IsPosVoucherHasQuote</summary>
-        public static bool IsPosVoucherHasQuote(string sheetType, string voucherId, ref string msg) { throw NotInBuild("IsPosVoucherHasQuote"); }
-
-        /// <summary>ShopService/ShopWCFService.4.cs:285 in updateBranchMac</summary>
-        public static bool isUpdateBranchMac(string macAddr, string BranchId) { throw NotInBuild("isUpdateBranchMac"); }
-
         /// <summary>ShopService/ShopWCFService.svc.cs:494 in ChangeOperPwd</summary>
         /// <remarks>是否检查弱口令: SysSetting System_Oper_WeakPwdCheck is "1" (as the web login reads it).</remarks>
         public static bool IsWeakPwd()
         {
             return SysSettingValue("System_Oper_WeakPwdCheck") == "1";
         }
-
-        /// <summary>ShopService/ShopWCFService.5.cs:1074 in ItemReceive</summary>
-        public static bool ItemReceive(string BranchId, string POSStorageId, string OperId, Dictionary<string, double> dic) { throw NotInBuild("ItemReceive"); }
 
         /// <summary>PrintPriceTag/PrintPriceTagService.cs:71 in TestConn</summary>
         /// <remarks>操作员的密码 (as stored; "" for an unknown operator): callers compare it with what was typed.</remarks>
@@ -1538,18 +1241,12 @@ namespace MireLio.BLL.Shop
             return pwd;
         }
 
-        /// <summary>ShopService/ShopWCFService.4.cs:199 in MacAddrIsApproving</summary>
-        public static string MacAddrIsApproving(string localMacAddrList) { throw NotInBuild("MacAddrIsApproving"); }
-
         /// <summary>ShopService/ShopWCFService.svc.cs:244 in MakeLost</summary>
         /// <remarks>挂失 through Vip_Pr_LostStatus, as VipMBiz.MakeLost does.</remarks>
         public static bool MakeLost(string vipId, string OperId, string BranchId, string Reason)
         {
             return ExecVipStatusProc("Vip_Pr_LostStatus", vipId, OperId, BranchId, Reason);
         }
-
-        /// <summary>ShopService/ShopWCFService.svc.cs:239 in MergeVipCard</summary>
-        public static int MergeVipCard(string MainVipId, string MainVipBalance, string ChildVipIds, string BranchId, string OperId, string DutyTime) { throw NotInBuild("MergeVipCard"); }
 
         /// <summary>ShopService/ShopWCFService.5.cs:904 in NowMaxGiftId</summary>
         /// <remarks>
@@ -1568,15 +1265,6 @@ namespace MireLio.BLL.Shop
             return max;
         }
 
-        /// <summary>ShopService/ShopWCFService.svc.cs:264 in OpenNoneMatterCard</summary>
-        public static VipMEntity OpenNoneMatterCard(VipMEntity Vip, string PaidFlag, string operId, out double ReturnAmt, out double FinalAmt, out double ReturnIntegral, out double FinalIntegral, out string GiftTicketIds, out double VipReturnAmt, out double VipFinalAmt, out double VipReturnIntegral, out double VipFinalIntegral, out string VipGiftTicketIds) { throw NotInBuild("OpenNoneMatterCard"); }
-
-        /// <summary>ShopService/ShopWCFService.svc.cs:259 in OpenVipCard</summary>
-        public static bool OpenVipCard(VipMEntity Vip, string PaidFlag, string operId, out double ReturnAmt, out double FinalAmt, out double ReturnIntegral, out double FinalIntegral, out string GiftTicketIds, out double VipReturnAmt, out double VipFinalAmt, out double VipReturnIntegral, out double VipFinalIntegral, out string VipGiftTicketIds) { throw NotInBuild("OpenVipCard"); }
-
-        /// <summary>PrintPriceTag/PrintPriceTagService.cs:34 in PriceTagDataType</summary>
-        public static Stream PriceTagDataType() { throw NotInBuild("PriceTagDataType"); }
-
         /// <summary>ShopService/ShopWCFService.svc.cs:388 in ReturnCard</summary>
         /// <remarks>退卡 through Vip_Pr_ReturnCard (the procedure of 022's VipReturnCard, same arguments; it takes no duty day).</remarks>
         public static bool ReturnCard(string vipId, double deposit, double balanceAmt, double returnPayAmt, double integral, double totalConsAmt, string operId, string operBranchId, string DutyTime)
@@ -1594,72 +1282,6 @@ namespace MireLio.BLL.Shop
             Db.ClearParameters();
             return true;
         }
-
-        /// <summary>ShopService/ShopWCFService.5.cs:1262 in ReturnVipConsumeItem</summary>
-        public static bool ReturnVipConsumeItem(string VipId, string OperId, string OperBranchId, List<VipConsumeItemEntity> returnList) { throw NotInBuild("ReturnVipConsumeItem"); }
-
-        /// <summary>ShopService/ShopWCFService.4.cs:956 in SaveAndApproveBriefStockTaking</summary>
-        public static bool SaveAndApproveBriefStockTaking(BriefStockTaking briefStockTaking, List<SheetDetail> itemAndItemQty) { throw NotInBuild("SaveAndApproveBriefStockTaking"); }
-
-        /// <summary>ShopService/ShopWCFService.6.cs:255 in SaveAndApproveBulkItemStocktaking</summary>
-        public static bool SaveAndApproveBulkItemStocktaking(BulkItemStocktakingEntity bulkItemSheet) { throw NotInBuild("SaveAndApproveBulkItemStocktaking"); }
-
-        /// <summary>ShopService/ShopWCFService.4.cs:976 in SaveAndApproveClearOutStockTaking</summary>
-        public static bool SaveAndApproveClearOutStockTaking(ClearOutStockTaking clearOutStockTaking, List<SheetDetail> itemAndItemQty) { throw NotInBuild("SaveAndApproveClearOutStockTaking"); }
-
-        /// <summary>ShopService/ShopWCFService.5.cs:246 in SaveAndApproveDeliveryReceiving</summary>
-        public static bool SaveAndApproveDeliveryReceiving(DeliveryReceiving deliveryReceiving, List<ElleRio.Sheet.SheetDetail> sheetDetailList) { throw NotInBuild("SaveAndApproveDeliveryReceiving"); }
-
-        /// <summary>ShopService/ShopWCFService.5.cs:308 in SaveAndApproveDeliveryReturning</summary>
-        public static bool SaveAndApproveDeliveryReturning(DeliveryReturning deliveryReturning, List<ElleRio.Sheet.SheetDetail> sheetDetailList) { throw NotInBuild("SaveAndApproveDeliveryReturning"); }
-
-        /// <summary>ShopService/ShopWCFService.5.cs:350 in SaveAndApproveDeliveryReturnRequest</summary>
-        public static bool SaveAndApproveDeliveryReturnRequest(DeliveryReturnRequest deliveryReturnRequest, List<ElleRio.Sheet.SheetDetail> sheetDetailList) { throw NotInBuild("SaveAndApproveDeliveryReturnRequest"); }
-
-        /// <summary>ShopService/ShopWCFService.4.cs:1095 in SaveAndApproveEnquiryRequest</summary>
-        public static bool SaveAndApproveEnquiryRequest(EnquiryRequest enquiryRequest, List<SheetDetail> itemAndItemQty, List<RetailPayEntity> listPay, ZFBRetailEntryEntity evtatixInfo) { throw NotInBuild("SaveAndApproveEnquiryRequest"); }
-
-        /// <summary>ShopService/ShopWCFService.5.cs:662 in SaveAndApprovePriceAdjust</summary>
-        public static bool SaveAndApprovePriceAdjust(PriceAdjust priceAdjust, List<ElleRio.BaseInfo.ItemBranchEntity> itemBranchEntityList) { throw NotInBuild("SaveAndApprovePriceAdjust"); }
-
-        /// <summary>ShopService/ShopWCFService.5.cs:203 in SaveAndApproveProcessing</summary>
-        public static string SaveAndApproveProcessing(ElleRio.Sheet.ProcessingEntity Pro) { throw NotInBuild("SaveAndApproveProcessing"); }
-
-        /// <summary>ShopService/ShopWCFService.5.cs:373 in SaveAndApproveSalesTicket</summary>
-        public static bool SaveAndApproveSalesTicket(ref SalesTicket salesTicket, List<SheetDetail> sheetDetailList) { throw NotInBuild("SaveAndApproveSalesTicket"); }
-
-        /// <summary>ShopService/ShopWCFService.5.cs:598 in SaveAndApproveStockAdjust</summary>
-        public static bool SaveAndApproveStockAdjust(StockAdjust stockAdjust, List<ElleRio.Sheet.SheetDetail> sheetDetailList) { throw NotInBuild("SaveAndApproveStockAdjust"); }
-
-        /// <summary>ShopService/ShopWCFService.4.cs:936 in SaveAndApproveStockTaking</summary>
-        public static bool SaveAndApproveStockTaking(StockTaking stockTaking, List<SheetDetail> itemAndItemQty) { throw NotInBuild("SaveAndApproveStockTaking"); }
-
-        /// <summary>ShopService/ShopWCFService.5.cs:267 in SaveAndApproveSupplierDeliveryReceiving</summary>
-        public static bool SaveAndApproveSupplierDeliveryReceiving(ReceivingNote receivingNote, List<ElleRio.Sheet.SheetDetail> sheetDetailList, string PurchasePriceFlag, out string itemIds) { throw NotInBuild("SaveAndApproveSupplierDeliveryReceiving"); }
-
-        /// <summary>ShopService/ShopWCFService.5.cs:286 in SaveAndApproveSupplierDeliveryReturning</summary>
-        public static bool SaveAndApproveSupplierDeliveryReturning(Returning returning, List<ElleRio.Sheet.SheetDetail> sheetDetailList, out string itemIds) { throw NotInBuild("SaveAndApproveSupplierDeliveryReturning"); }
-
-        /// <summary>ShopService/ShopWCFService.5.cs:565 in SaveAndApproveTransferIn</summary>
-        public static bool SaveAndApproveTransferIn(TransferIn transferIn, List<ElleRio.Sheet.SheetDetail> sheetDetailList) { throw NotInBuild("SaveAndApproveTransferIn"); }
-
-        /// <summary>ShopService/ShopWCFService.5.cs:504 in SaveAndApproveTransferOut</summary>
-        public static bool SaveAndApproveTransferOut(TransferOut transferOut, List<ElleRio.Sheet.SheetDetail> sheetDetailList) { throw NotInBuild("SaveAndApproveTransferOut"); }
-
-        /// <summary>ShopService/ShopWCFService.5.cs:331 in SaveAndApproveTransferRequest</summary>
-        public static bool SaveAndApproveTransferRequest(TransferRequest transferRequest, List<ElleRio.Sheet.SheetDetail> sheetDetailList) { throw NotInBuild("SaveAndApproveTransferRequest"); }
-
-        /// <summary>OnMobine/MobileService.cs:345 in SaveDeliveryReceiving</summary>
-        public static bool SaveDeliveryReceiving(List<string> itemList, string operId, string VoucherId) { throw NotInBuild("SaveDeliveryReceiving"); }
-
-        /// <summary>OnMobine/MobileService.cs:306 in SaveEnquiryRequest</summary>
-        public static bool SaveEnquiryRequest(List<string> itemList, string operId, out string key) { throw NotInBuild("SaveEnquiryRequest"); }
-
-        /// <summary>ShopService/ShopWCFService.5.cs:869 in saveGiftTicketActivityEntry</summary>
-        public static bool saveGiftTicketActivityEntry(List<PromotionGiftEntity> pGiftEntityList, List<RetailEntryEntity> retailEntityList, string flag) { throw NotInBuild("saveGiftTicketActivityEntry"); }
-
-        /// <summary>ShopService/ShopWCFService.5.cs:1256 in SaveNewItemApplyEntity</summary>
-        public static bool SaveNewItemApplyEntity(NewItemApplyEntity newItem, ref string errMsg) { throw NotInBuild("SaveNewItemApplyEntity"); }
 
         /// <summary>ShopService/ShopWCFService.3.cs:488 in SavePos</summary>
         /// <remarks>
@@ -1793,33 +1415,12 @@ namespace MireLio.BLL.Shop
             return id;
         }
 
-        /// <summary>ShopService/ShopWCFService.4.cs:412 in SelectRetailIndent</summary>
-        public static DataTable SelectRetailIndent(string O2OId, string BranchIds) { throw NotInBuild("SelectRetailIndent"); }
-
-        /// <summary>ShopService/ShopWCFService.4.cs:431 in SelectRetailIndentEntry</summary>
-        public static DataTable SelectRetailIndentEntry(string SheetId) { throw NotInBuild("SelectRetailIndentEntry"); }
-
-        /// <summary>ShopService/ShopWCFService.6.cs:431 in SendAuthCode</summary>
-        public static int SendAuthCode(string OperId, string VipId, string VerCode, string BranchName, string MessageType, string OperateTypeName) { throw NotInBuild("SendAuthCode"); }
-
         /// <summary>ShopService/ShopWCFService.5.cs:1012 in ServerMultiVersion_Type</summary>
         /// <remarks>服务器账套版本标识: SysSetting System_MultiVersion_Ident (as ShopSheetServ.GetSqlMultiVersionService).</remarks>
         public static string ServerMultiVersion_Type()
         {
             return SysSettingValue("System_MultiVersion_Ident");
         }
-
-        /// <summary>OnMobine/MobileService.cs:178 in SetItemClsLevels</summary>
-        public static void SetItemClsLevels(string Levels) { throw NotInBuild("SetItemClsLevels"); }
-
-        /// <summary>OnMobine/MobileService.cs:225 in SetSaveItemList</summary>
-        public static int SetSaveItemList(string operId, string ItemId) { throw NotInBuild("SetSaveItemList"); }
-
-        /// <summary>ShopService/ShopWCFService.4.cs:819 in TestPrintPriceTag</summary>
-        public static string TestPrintPriceTag(string operId, string BranchId) { throw NotInBuild("TestPrintPriceTag"); }
-
-        /// <summary>ShopService/ShopWCFService.5.cs:1293 in UpdateEvtatixItemStockFlag</summary>
-        public static bool UpdateEvtatixItemStockFlag(string branchId, string itemId) { throw NotInBuild("UpdateEvtatixItemStockFlag"); }
 
         /// <summary>
         /// 更新订单状态, 并记下各行已完成数量 (as RetailIndentDao.UpdateIndentState)
@@ -1832,18 +1433,6 @@ namespace MireLio.BLL.Shop
             Db.Exec("update RetailIndent set State=@State,PickUpDate=getdate() where Id=@Id update RetailIndentEntry set lastFinishQty=ActualQty where SheetId=@Id");
             Db.ClearParameters();
         }
-
-        /// <summary>OnMobine/MobileService.cs:97 in LoginIn</summary>
-        public static string UpdateLoginStr(string OperId) { throw NotInBuild("UpdateLoginStr"); }
-
-        /// <summary>ShopService/ShopWCFService.4.cs:659 in updateOnDeliveryStatus</summary>
-        public static string updateOnDeliveryStatus(RetailEntity Retail, ref string outPrintRetailId, bool isSendMsg, string SendMsg, bool isNew) { throw NotInBuild("updateOnDeliveryStatus"); }
-
-        /// <summary>ShopService/ShopWCFService.4.cs:738 in updateOnLineStatus</summary>
-        public static bool updateOnLineStatus(string Ids, string Flag, string BranchMo, bool isNew, ref string retailId, string Memo, string PosId) { throw NotInBuild("updateOnLineStatus"); }
-
-        /// <summary>ShopService/ShopWCFService.4.cs:806 in updatePayment</summary>
-        public static bool updatePayment(string Ids) { throw NotInBuild("updatePayment"); }
 
         /// <summary>OnMobine/MobileService.cs:151 in UpdatePwd</summary>
         /// <remarks>修改密码 only when the old one matches: the rows changed (0 for a wrong password).</remarks>
@@ -1858,18 +1447,12 @@ namespace MireLio.BLL.Shop
             return rows;
         }
 
-        /// <summary>ShopService/ShopWCFService.4.cs:750 in updateRefundOnLineStatus</summary>
-        public static bool updateRefundOnLineStatus(string Ids, string Flag, string BranchMo) { throw NotInBuild("updateRefundOnLineStatus"); }
-
         /// <summary>Shop/ShopSheetServ.8.cs:118 in UpdateStateByReturnId</summary>
         /// <remarks>ShopSheetServ.UpdateStateByReturnId does this.</remarks>
         public static void UpdateStateByReturnId(string ReturnAmtIdNum)
         {
             ShopSheetServ.UpdateStateByReturnId(ReturnAmtIdNum);
         }
-
-        /// <summary>ShopService/ShopWCFService.svc.cs:575 in UpdateVipBalanceByIC</summary>
-        public static void UpdateVipBalanceByIC(string vipId, double Balance, string Ebalance) { throw NotInBuild("UpdateVipBalanceByIC"); }
 
         /// <summary>ShopService/ShopWCFService.svc.cs:423 in UpdateVipFaceId</summary>
         /// <remarks>会员人脸标识 (Vip.FaceId, VipMEntity.FaceId).</remarks>
@@ -1895,9 +1478,6 @@ namespace MireLio.BLL.Shop
             Db.ClearParameters();
             return rows > 0;
         }
-
-        /// <summary>ShopService/ShopWCFService.5.cs:1058 in UploadDeposit</summary>
-        public static bool UploadDeposit(DepositEntity depositObj) { throw NotInBuild("UploadDeposit"); }
 
         /// <summary>PosApi/Controllers/EvtatixController.cs:23 in UpLoadEvtatixBranchSet</summary>
         /// <remarks>
@@ -1969,9 +1549,6 @@ namespace MireLio.BLL.Shop
             return true;
         }
 
-        /// <summary>ShopService/ShopWCFService.svc.cs:254 in UploadPaidVip</summary>
-        public static bool UploadPaidVip(VipMEntity vip, string operId, out double VipReturnAmt, out double VipFinalAmt, out double VipReturnIntegral, out double VipFinalIntegral, out string VipGiftTicketIds) { throw NotInBuild("UploadPaidVip"); }
-
         /// <summary>ShopService/ShopWCFService.5.cs:859 in UpLoadPosVersion</summary>
         /// <remarks>上传POS版本: POS.PosVersion of the till.</remarks>
         public static void UpLoadPosVersion(string branchId, string posId, string currentVersion)
@@ -2018,33 +1595,6 @@ namespace MireLio.BLL.Shop
             Db.ClearParameters();
             return true;
         }
-
-        /// <summary>ShopService/ShopWCFService.5.cs:1272 in ValidateRechargeScheme</summary>
-        public static bool ValidateRechargeScheme(string RechargeSchemeId) { throw NotInBuild("ValidateRechargeScheme"); }
-
-        /// <summary>ShopService/ShopWCFService.svc.cs:516 in ValidateUnDepositItem</summary>
-        public static bool ValidateUnDepositItem(string SchemeId, string BranchId, string VipId) { throw NotInBuild("ValidateUnDepositItem"); }
-
-        /// <summary>ShopService/ShopWCFService.svc.cs:692 in ValidateVipRetailByItem</summary>
-        public static int ValidateVipRetailByItem(string VipId, string ItemId) { throw NotInBuild("ValidateVipRetailByItem"); }
-
-        /// <summary>ShopService/ShopWCFService.4.cs:512 in ValiteItemMaxEnquiryQty</summary>
-        public static bool ValiteItemMaxEnquiryQty(EnquiryRequest enquiryRequest, List<SheetDetail> sheetDetailList, out string ErroMsg) { throw NotInBuild("ValiteItemMaxEnquiryQty"); }
-
-        /// <summary>APPService/APPWCFService.cs:542 in VipOpenCardByPaidFlag</summary>
-        public static void VipOpenCardByPaidFlag(VipMEntity vipMEntity, string OperId, string today, ref double vipReturnAmt, ref double vipFinalAmt, ref double VipReturnIntegral, ref double vipFinalIntegral, ref string vipGiftTicketIds) { throw NotInBuild("VipOpenCardByPaidFlag"); }
-
-        /// <summary>ShopService/ShopWCFService.6.cs:101 in VipPointExchange</summary>
-        public static bool VipPointExchange(string VipId, string BranchId, string OperId, VipPointPromotionEntity PromotionObj, string RTSheetId, List<GiftItem> gift) { throw NotInBuild("VipPointExchange"); }
-
-        /// <summary>ShopService/ShopWCFService.5.cs:1007 in VipProInfoById</summary>
-        public static Dictionary<string,string> VipProInfoById(string VipId) { throw NotInBuild("VipProInfoById"); }
-
-        /// <summary>ShopService/ShopWCFService.5.cs:1048 in VipSettleExec</summary>
-        public static bool VipSettleExec(XElement VipSettleXml) { throw NotInBuild("VipSettleExec"); }
-
-        /// <summary>ShopService/ShopWCFService.5.cs:940 in WcfIsExistsNoUseSheet</summary>
-        public static bool WcfIsExistsNoUseSheet(string BranchId) { throw NotInBuild("WcfIsExistsNoUseSheet"); }
 
         /// <summary>
         /// 增量下载: the rows changed after flowId, through the data's WCF_Pr_Get_ procedure, as
