@@ -11,7 +11,7 @@ using ElleRio.Stock;
 
 namespace MireLio.BLL.Shop
 {
-    /// <summary>BaseInfoServ: items, branches, POS flows and handovers, online orders, price tags, operators.</summary>
+    /// <summary>BaseInfoServ: branches and MAC addresses, operators, POS flows and handovers, online orders, SQL sent by the POS.</summary>
     public partial class BaseInfoServ
     {
         /// <summary>ShopService/ShopWCFService.4.cs:188 in AddMacAddReq</summary>
@@ -23,53 +23,26 @@ namespace MireLio.BLL.Shop
         /// <summary>ShopService/ShopWCFService.6.cs:408 in GetAuthOperatorByType</summary>
         public static DataTable GetAuthOperatorByType(string type, string branchId, string operId) { throw NotInBuild("GetAuthOperatorByType"); }
 
-        /// <summary>PrintPriceTag/PrintPriceTagService.cs:51 in GetPriceTagItemListByParame</summary>
-        public static Stream GetBarcodeItemListByParame(string operId, string branchId, string specFlag, string SpecDate) { throw NotInBuild("GetBarcodeItemListByParame"); }
-
-        /// <summary>ShopService/ShopWCFService.6.cs:386 in GetBarcodePrintDataBrServices</summary>
-        public static string GetBarcodePrintDataBrServices(string itemIdList, string branchId, string sheetId) { throw NotInBuild("GetBarcodePrintDataBrServices"); }
-
         /// <summary>ShopService/O2OShopWCFService.cs:63 in getCustomInfo</summary>
         public static DataTable getbranchCustomInfo(string macAddr) { throw NotInBuild("getbranchCustomInfo"); }
 
         /// <summary>ShopService/ShopWCFService.3.cs:411 in GetBranchEntityListByAround</summary>
         public static DataSet GetBranchEntityByAround(string posStorageId, string BranchId, string BranchName) { throw NotInBuild("GetBranchEntityByAround"); }
 
-        /// <summary>ShopService/ShopWCFService.6.cs:237 in GetBulkItemStocktInfo</summary>
-        public static List<BulkItemStocktakingEntryEntity> GetBulkItemStocktInfo(string operId, string branchId, List<BulkItemStocktakingEntryEntity> bulkItems, DateTime OperDate, ref List<string> messages) { throw NotInBuild("GetBulkItemStocktInfo"); }
-
         /// <summary>ShopService/ShopWCFService.svc.cs:591 in GetCashStatistics</summary>
         public static DataTable GetCashStatistics(string OperId, string BeginDate, string EndDate, string BranchId) { throw NotInBuild("GetCashStatistics"); }
-
-        /// <summary>OnMobine/MobileService.cs:282 in GetClsToItemList</summary>
-        public static DataTable GetClsToItemList(string ItemClsId, string operId, string Page) { throw NotInBuild("GetClsToItemList"); }
 
         /// <summary>ShopService/ShopWCFService.4.cs:1000 in GetDCBranchListByParam</summary>
         public static DataTable GetDCBranchListByParam(string operId, string operBranchId, string BranchId, string sheetType, Dictionary<string, string> searchParam) { throw NotInBuild("GetDCBranchListByParam"); }
 
-        /// <summary>ShopService/ShopWCFService.6.cs:165 in GetDownLoadPicture</summary>
-        public static DataTable GetDownLoadPicture(List<string> files) { throw NotInBuild("GetDownLoadPicture"); }
-
         /// <summary>PosApi/Controllers/OnlineController.cs:275 in GetErrorOnlineStatus</summary>
         public static string GetErrorOnlineStatus(string sheet_no) { throw NotInBuild("GetErrorOnlineStatus"); }
-
-        /// <summary>ShopService/ShopWCFService.5.cs:1282 in GetEvtatixFullOrSoldOutByBranchId</summary>
-        public static DataTable GetEvtatixFullOrSoldOutByBranchId(string branchId) { throw NotInBuild("GetEvtatixFullOrSoldOutByBranchId"); }
 
         /// <summary>ShopService/ShopWCFService.5.cs:1038 in GetFirstTranToXml</summary>
         public static DataSet GetFirstTranToXml(string sqlStr) { throw NotInBuild("GetFirstTranToXml"); }
 
-        /// <summary>PrintPriceTag/PrintPriceTagService.cs:156 in GetFreshItemInfo</summary>
-        public static DataTable GetFreshItemInfo(string BranchId, string ItemClsId, string SupplierId, string BarCode) { throw NotInBuild("GetFreshItemInfo"); }
-
-        /// <summary>PrintPriceTag/PrintPriceTagService.cs:145 in GetFreshItemInfoByType</summary>
-        public static DataTable GetFreshItemInfo(string BranchId, string ItemClsId, string SupplierId, string BarCode, string Type) { throw NotInBuild("GetFreshItemInfo"); }
-
         /// <summary>ShopService/O2OShopWCFService.cs:80 in getCustomInfo</summary>
         public static DataTable getheadCustomInfo() { throw NotInBuild("getheadCustomInfo"); }
-
-        /// <summary>OnMobine/MobileService.cs:214 in GetHotItemList</summary>
-        public static DataTable GetHotItemList(string Page, string operId) { throw NotInBuild("GetHotItemList"); }
 
         /// <summary>Finance/FinanceService.cs:38 in getinterfacedata</summary>
         public static System.IO.Stream getinterfacedata(string branchNo, string endDate, string memo, string mode, string sheetno, string sheetType, string startDate) { throw NotInBuild("getinterfacedata"); }
@@ -77,29 +50,8 @@ namespace MireLio.BLL.Shop
         /// <summary>OnMobine/MobileService.cs:70 in LoginIn</summary>
         public static string GetIsHasGrant(string Id, ref string Error) { throw NotInBuild("GetIsHasGrant"); }
 
-        /// <summary>PrintPriceTag/PrintPriceTagService.cs:271 in GetItemAttributeList</summary>
-        public static Stream GetItemAttributeList(string flag) { throw NotInBuild("GetItemAttributeList"); }
-
-        /// <summary>OnMobine/MobileService.cs:167 in GetItemClsLevels</summary>
-        public static string GetItemClsLevels() { throw NotInBuild("GetItemClsLevels"); }
-
-        /// <summary>OnMobine/MobileService.cs:269 in GetItemClsList</summary>
-        public static string GetItemClsLevelsSet() { throw NotInBuild("GetItemClsLevelsSet"); }
-
-        /// <summary>OnMobine/MobileService.cs:270 in GetItemClsList</summary>
-        public static DataTable GetItemClsList(string ItemClsLevels) { throw NotInBuild("GetItemClsList"); }
-
-        /// <summary>ShopService/ShopWCFService.5.cs:411 in GetItemSalesPrice</summary>
-        public static double GetItemSalesPrice(string sheetType, string customerId, string branchId, string itemId, string barCode) { throw NotInBuild("GetItemSalesPrice"); }
-
         /// <summary>OnMobine/MobileService.cs:190 in GetLatelyDate</summary>
         public static DataTable GetLatelyDate(string operId) { throw NotInBuild("GetLatelyDate"); }
-
-        /// <summary>OnMobine/MobileService.cs:202 in GetLatelyItemList</summary>
-        public static DataTable GetLatelyItemList(string Year, string operId) { throw NotInBuild("GetLatelyItemList"); }
-
-        /// <summary>ShopService/ShopWCFService.6.cs:536 in GetObnoRioAIItem</summary>
-        public static DataTable GetObnoRioAIItem(string branchId) { throw NotInBuild("GetObnoRioAIItem"); }
 
         /// <summary>ShopService/ShopWCFService.4.cs:500 in GetOnLineCount</summary>
         public static void GetOnLineCount(string BranchId, string OperDate, ref int orderCount, ref int returnOrderCount) { throw NotInBuild("GetOnLineCount"); }
@@ -116,17 +68,8 @@ namespace MireLio.BLL.Shop
         /// <summary>ShopService/ShopWCFService.6.cs:156 in GetPosTransInfo</summary>
         public static string GetPosTransInfo() { throw NotInBuild("GetPosTransInfo"); }
 
-        /// <summary>PrintPriceTag/PrintPriceTagService.cs:61 in GetPriceTagItemCBS</summary>
-        public static Stream GetPriceTagItemCBS(string specFlag) { throw NotInBuild("GetPriceTagItemCBS"); }
-
-        /// <summary>PrintPriceTag/PrintPriceTagService.cs:47 in GetPriceTagItemListByParame</summary>
-        public static Stream GetPriceTagItemListALL(string operId, string branchId, string specFlag, string SpecDate) { throw NotInBuild("GetPriceTagItemListALL"); }
-
         /// <summary>ShopService/ShopWCFService.5.cs:1159 in GetRedStateFlag</summary>
         public static bool GetRedStateFlag(string sheetId, ref string msg) { throw NotInBuild("GetRedStateFlag"); }
-
-        /// <summary>ShopService/ShopWCFService.5.cs:169 in GetReturnReason</summary>
-        public static DataTable GetReturnReason(string ReasonStr) { throw NotInBuild("GetReturnReason"); }
 
         /// <summary>ShopService/ShopWCFService.5.cs:50 in GetTableBySql</summary>
         public static DataTable GetTableBySql(Dictionary<string, string> searchParam) { throw NotInBuild("GetTableBySql"); }
@@ -140,9 +83,6 @@ namespace MireLio.BLL.Shop
         /// <summary>ShopService/ShopWCFService.4.cs:199 in MacAddrIsApproving</summary>
         public static string MacAddrIsApproving(string localMacAddrList) { throw NotInBuild("MacAddrIsApproving"); }
 
-        /// <summary>PrintPriceTag/PrintPriceTagService.cs:34 in PriceTagDataType</summary>
-        public static Stream PriceTagDataType() { throw NotInBuild("PriceTagDataType"); }
-
         /// <summary>ShopService/ShopWCFService.4.cs:412 in SelectRetailIndent</summary>
         public static DataTable SelectRetailIndent(string O2OId, string BranchIds) { throw NotInBuild("SelectRetailIndent"); }
 
@@ -151,15 +91,6 @@ namespace MireLio.BLL.Shop
 
         /// <summary>ShopService/ShopWCFService.6.cs:431 in SendAuthCode</summary>
         public static int SendAuthCode(string OperId, string VipId, string VerCode, string BranchName, string MessageType, string OperateTypeName) { throw NotInBuild("SendAuthCode"); }
-
-        /// <summary>OnMobine/MobileService.cs:178 in SetItemClsLevels</summary>
-        public static void SetItemClsLevels(string Levels) { throw NotInBuild("SetItemClsLevels"); }
-
-        /// <summary>ShopService/ShopWCFService.4.cs:819 in TestPrintPriceTag</summary>
-        public static string TestPrintPriceTag(string operId, string BranchId) { throw NotInBuild("TestPrintPriceTag"); }
-
-        /// <summary>ShopService/ShopWCFService.5.cs:1293 in UpdateEvtatixItemStockFlag</summary>
-        public static bool UpdateEvtatixItemStockFlag(string branchId, string itemId) { throw NotInBuild("UpdateEvtatixItemStockFlag"); }
 
         /// <summary>OnMobine/MobileService.cs:97 in LoginIn</summary>
         public static string UpdateLoginStr(string OperId) { throw NotInBuild("UpdateLoginStr"); }
