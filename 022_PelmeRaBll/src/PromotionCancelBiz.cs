@@ -1,8 +1,10 @@
 using System;
 using System.Collections.Generic;
+using System.Data;
 using LanteTec.Bll;
 using PelmeRa.Dal;
 using PelmeRa.Model;
+using ZalvoRa.Core;
 
 namespace PelmeRa.Bll
 {
@@ -79,6 +81,26 @@ namespace PelmeRa.Bll
             Session.Insert(cancel);
             Get<PromotionCancelDao>().UpdateApprove(cancel.Id, operId);
             return cancel.Id;
+        }
+
+        /// <summary>
+        /// 促销单选择 (Bi_Pr_Select_Promotion), paged by the pager when one is given.
+        /// </summary>
+        public virtual List<PromotionM> ListByProc(IPagerInfo info, string operId, string operBranchId, string operSuperGrantFlag, string promotionId)
+        {
+            PromotionProc proc = new PromotionProc();
+            proc.OperId = operId;
+            proc.OperBranchId = operBranchId;
+            proc.OperSuperGrantFlag = operSuperGrantFlag;
+            proc.PromotionId = promotionId;
+            proc.CurrentPage = info != null ? info.GetActiveIndex() + 1 : 0;
+            proc.PageSize = info != null ? info.GetPageSize() : 0;
+            DataTable dt = Session.GetProcDataTable(proc);
+            if (info != null)
+            {
+                info.SetRecordCount(proc.TotalSize);
+            }
+            return Session.ListFromTable<PromotionM>(dt);
         }
     }
 }
