@@ -347,9 +347,18 @@ namespace MireLio.BLL.Shop
         /// <summary>
         /// 更新送货单状态 by the retail sheet (PosApi EvtatixController.UpdateDeliveryNoteStatus)
         /// </summary>
+        /// <remarks>
+        /// The retail sheet's delivery notes (DeliveryNote.VoucherId) are marked delivered (Status '3');
+        /// one delivered already is left as it is, as DeliveryNoteDao.UpdateFlag does. "1" when a note
+        /// was marked, else "0".
+        /// </remarks>
         public static string UpdateDeliveryNoteStatus(string RTSheetId)
         {
-            throw new NotSupportedException("ShopSheetServ.UpdateDeliveryNoteStatus: 本版本不含此数据方法 (its update is not in this build)");
+            Db.ClearParameters();
+            Db.AddStrP("VoucherId", RTSheetId);
+            int rows = Db.Exec("update DeliveryNote set Status='3' where VoucherId=@VoucherId and isnull(Status,'0')<>'3'");
+            Db.ClearParameters();
+            return rows > 0 ? "1" : "0";
         }
     }
 }
