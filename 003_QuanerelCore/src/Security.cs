@@ -1,9 +1,8 @@
 namespace Quanerel.Core
 {
     /// <summary>
-    /// DES of the project's hidden strings (connection-string parts, passwords). The project's own
-    /// cipher is not in this build: these hand on to ZalvoRa.Core.StreamUtil, so a plain string
-    /// passes DecryptDES unchanged and encrypted text, like EncryptDES, is refused.
+    /// DES of the project's data (connection-string parts, passwords): these hand on to
+    /// ZalvoRa.Core.StreamUtil.
     /// </summary>
     public static class Security
     {

@@ -1,42 +1,59 @@
 namespace ZalvoRa.Core
 {
     using System;
+    using System.Security.Cryptography;
     using System.Text;
     using System.Text.RegularExpressions;
 
     /// <summary>
-    /// 加密处理。The project's own cipher (DES with a system key) is not in this build: text in
-    /// the form that cipher writes is refused, never decoded, and nothing is encrypted. MD5 is a
-    /// plain hash and is computed.
+    /// 加密处理: the DES of the project's data (balances, passwords, tickets, POS requests, the
+    /// {...} parts of connection strings) under the key that the caller names, in the form of the
+    /// project's own DES (PelmeRa.Web OnlineController.Encrypt): the key made 8 characters (a
+    /// character other than a letter or digit as '$', padded with '@'), its ASCII bytes both key and
+    /// IV, the text's Unicode bytes in, Base64 out. MD5 is a plain hash.
     /// </summary>
     public class StreamUtil
     {
-        // Base64 of whole 8-byte DES blocks, or a {...} part of a connection string.
-        private static readonly Regex Base64Text = new Regex("^[A-Za-z0-9+/]+={0,2}$");
-        private static readonly Regex EncryptedPart = new Regex("{[\\S]*?}");
-
         /// <summary>
-        /// DES解密: a plain string comes back unchanged; encrypted text is refused.
+        /// DES解密: the text that Encrypt made under the same key. An empty value stays empty; any
+        /// other text (plain text, another key's cipher) throws FormatException or
+        /// CryptographicException, so the callers that catch refuse it (a plain ticket gets 401).
         /// </summary>
         public static string Decrypt(string source_str, string flag)
         {
-            if (IsEncrypted(source_str))
-            {
-                throw new NotSupportedException("加密内容不能解密：本版本不含该加密算法 (encrypted text is not decoded in this build)");
-            }
-            return source_str;
+            if (string.IsNullOrEmpty(source_str))
+                return source_str;
+            byte[] data = Convert.FromBase64String(source_str);
+            return Encoding.Unicode.GetString(Des(flag, false).TransformFinalBlock(data, 0, data.Length));
         }
 
-        /// <summary>DES加密: refused, no cipher in this build.</summary>
+        /// <summary>DES加密</summary>
         public static string Encrypt(string source_str, string flag)
         {
-            throw new NotSupportedException("不能加密：本版本不含该加密算法 (no cipher in this build)");
+            byte[] data = Encoding.Unicode.GetBytes(source_str);
+            return Convert.ToBase64String(Des(flag, true).TransformFinalBlock(data, 0, data.Length));
         }
 
-        /// <summary>TEXT加密方法: refused, no cipher in this build.</summary>
+        private static ICryptoTransform Des(string flag, bool encrypt)
+        {
+            byte[] key = Encoding.ASCII.GetBytes(Regex.Replace(flag, "[^0-9a-zA-Z]", "$").PadRight(8, '@').Substring(0, 8));
+            DES des = new DESCryptoServiceProvider();
+            return encrypt ? des.CreateEncryptor(key, key) : des.CreateDecryptor(key, key);
+        }
+
+        /// <summary>
+        /// TEXT加密方法 (as DataProtection.f_encrypt_str of the POS and GalvaVio.Web): each character
+        /// gives the last digit of 256 + the key's character at its place (the key repeated) - it.
+        /// </summary>
         public static string f_encrypt_str(string source_str, string as_key)
         {
-            throw new NotSupportedException("不能加密：本版本不含该加密算法 (no cipher in this build)");
+            StringBuilder result = new StringBuilder();
+            for (int i = 0; i < source_str.Length; i++)
+            {
+                string digits = Convert.ToString(256 + as_key[i % as_key.Length] - source_str[i]);
+                result.Append(digits[digits.Length - 1]);
+            }
+            return result.ToString();
         }
 
         /// <summary>MD5 of the UTF-8 bytes, 32 upper-case hex digits.</summary>
@@ -47,18 +64,6 @@ namespace ZalvoRa.Core
                 byte[] hash = md5.ComputeHash(Encoding.UTF8.GetBytes(source_str ?? ""));
                 return BitConverter.ToString(hash).Replace("-", "");
             }
-        }
-
-        private static bool IsEncrypted(string text)
-        {
-            if (string.IsNullOrEmpty(text))
-                return false;
-            if (EncryptedPart.IsMatch(text))
-                return true;
-            if (text.Length % 4 != 0 || !Base64Text.IsMatch(text))
-                return false;
-            int bytes = text.Length / 4 * 3 - (text.Length - text.TrimEnd('=').Length);
-            return bytes % 8 == 0;
         }
     }
 }

@@ -69,7 +69,7 @@ namespace WebShopInstaller
         {
             get
             {
-                return Security.EncryptDES(ConstConfig.DbPwd, "<encryption-key>");
+                return ZalvoRa.Core.StreamUtil.Encrypt(ConstConfig.DbPwd, "YOUR_KEY");
             }
         }
 

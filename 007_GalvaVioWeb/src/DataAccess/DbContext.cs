@@ -81,7 +81,7 @@ namespace GalvaVio.Web.DataAccess
 			Regex regx = new Regex("{[\\S]*?}");
 
 			connectionString = regx.Replace(connectionString, (Match m) =>
-			{ return SysUtil.Decrypt(m.Value.Substring(1, m.Value.Length - 2), "CONN_DECRYPT_KEY_PLACEHOLDER"); });
+			{ return SysUtil.Decrypt(m.Value.Substring(1, m.Value.Length - 2), "YOUR_KEY"); });
 
 			_Connection = _Driver.CreateConnection(connectionString);
 		}

@@ -1,15 +1,22 @@
 namespace MireLio.Realize.SAPService
 {
     /// <summary>
-    /// 服务参数校验: the SAP caller sends a hash of the item id made with the service key, and the
-    /// service goes on only when it checks out. The cipher is not in this build, so no hash is
-    /// checked as good: the check stays in force and refuses.
+    /// 服务参数校验: the SAP caller sends the item id encrypted with the service key (WcfHashKey),
+    /// and the service goes on only when it decrypts to that id; a text that does not decrypt under
+    /// the key is refused.
     /// </summary>
     internal static class CipherHelper
     {
         internal static bool ServiceDecrypt(string hashCode, string text, string key)
         {
-            return false;
+            try
+            {
+                return Quanerel.Core.StreamUtil.Decrypt(hashCode, key) == text;
+            }
+            catch (System.Exception)
+            {
+                return false;
+            }
         }
     }
 }

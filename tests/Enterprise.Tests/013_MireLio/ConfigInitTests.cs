@@ -42,22 +42,18 @@ namespace Enterprise.Tests.MireLioHostingTests
             }
         }
 
+        // The password is kept encrypted (the site's Web.config: "sa_password" under the
+        // connection-string key) and Init decrypts it; a string without one is kept.
         [Theory]
-        [InlineData("Data Source=127.0.0.1;Initial Catalog=MireLio;User ID=sa;Password=sa_pass;")]
-        [InlineData("Data Source=127.0.0.1;User ID=sa;PASSWORD=sa_pass")]
-        [InlineData("Data Source=127.0.0.1;Integrated Security=true;")]
-        public void PlainPasswordIsKeptAndKindRead(string connectionString)
+        [InlineData("Data Source=127.0.0.1;Initial Catalog=MireLio;User ID=sa;Password=Zq4WeDr7/QyEYVmLenBfAoyYfoDI2Zyr;", "Data Source=127.0.0.1;Initial Catalog=MireLio;User ID=sa;Password=sa_password;")]
+        [InlineData("Data Source=127.0.0.1;User ID=sa;PASSWORD=Zq4WeDr7/QyEYVmLenBfAoyYfoDI2Zyr", "Data Source=127.0.0.1;User ID=sa;PASSWORD=sa_password")]
+        [InlineData("Data Source=127.0.0.1;Integrated Security=true;", "Data Source=127.0.0.1;Integrated Security=true;")]
+        public void PasswordIsDecryptedAndKindRead(string connectionString, string expected)
         {
             string[] result = InitWith(connectionString);
 
-            Assert.Equal(connectionString, result[0]);
+            Assert.Equal(expected, result[0]);
             Assert.Equal("MIS", result[1]);
-        }
-
-        [Fact]
-        public void EncryptedPasswordIsRefusedNotDecoded()
-        {
-            Assert.Throws<NotSupportedException>(() => InitWith("Data Source=127.0.0.1;User ID=sa;Password=q83vEjRWeJA=;"));
         }
     }
 }

@@ -53,6 +53,8 @@ namespace Enterprise.Tests.WebShopInstallerTests
             Assert.Equal("Provider=SQLOLEDB.1;Password=" + ConstConfig.EncryDbPwdWithBracket + ";User ID=webshop;Initial Catalog="
                 + catalog + ";Data Source=127.0.0.1;", settings["ConnectionString"]);
             Assert.DoesNotContain(ConstConfig.DbPwd, settings["ConnectionString"]);
+            // the web app decrypts it (GalvaVio.Web/ZalvoRa.Core FileOperUtil.DecryConnString)
+            Assert.Contains("Password=" + ConstConfig.DbPwd + ";", ZalvoRa.Core.FileOperUtil.DecryConnString(settings["ConnectionString"]));
             Assert.Equal(virDir, settings["webShopVirFolderName"]);
             Assert.EndsWith(":8080:Shop" + postfix + "_wcf", settings["wcfPort"]);
             Assert.Equal(Path.Combine(target, @"Pos\InstallPack"), settings["posInstallPackDir"]);
