@@ -165,7 +165,7 @@ namespace PelmeRa.Bll
                         // Load is not checked for null, so an unknown CardId throws here or on the
                         // CardFlag check. double.Parse throws if the decrypted text is not a
                         // number.
-                        dbalance = double.Parse(StreamUtil.Decrypt(vip.EncryptBalance, "BALANCE_KEY_PLACEHOLDER")) - obj.Details2[index].PayAmt;
+                        dbalance = double.Parse(StreamUtil.Decrypt(vip.EncryptBalance, "12345679")) - obj.Details2[index].PayAmt;
                     }
 
                     #region 增加初始积分
@@ -183,7 +183,7 @@ namespace PelmeRa.Bll
                     #endregion
                     // The plain balance and its encrypted form are written together, so both
                     // always come from the same dbalance value.
-                    string strbalance = StreamUtil.Encrypt(dbalance.ToString(), "BALANCE_KEY_PLACEHOLDER");
+                    string strbalance = StreamUtil.Encrypt(dbalance.ToString(), "12345679");
                     // The present balance is stored with two decimals. For example, 20 is written
                     // as "20.00".
                     EntityBiz<VipMBiz, VipM>.Proxy.UpdateBalance(obj.Details2[index].CardId, dbalance.ToString(), strbalance, presbal.ToString("f2"));

@@ -1108,7 +1108,7 @@ namespace PelmeRa.Bll
                     Vip_Pr_VipDepositClear event1 = new Vip_Pr_VipDepositClear();
                     event1.OperId = operId;
                     event1.BranchId = branchId;
-                    event1.EncryptBalance = StreamUtil.Decrypt("0", "12345679");
+                    event1.EncryptBalance = StreamUtil.Encrypt("0", "12345679");
                     this.Session.ExecProc(event1);
                 }
             }

@@ -348,7 +348,7 @@ namespace PelmeRa.Model
                 // An empty or null EncryptBalance reads as 0; otherwise a decrypted text that does
                 // not parse also leaves 0, since TryParse sets ret to 0 on failure, so a bad
                 // ciphertext cannot be told apart from a zero balance here.
-                double.TryParse(ZalvoRa.Core.StreamUtil.Decrypt(EncryptBalance, "<BALANCE_KEY>"), out ret);
+                double.TryParse(ZalvoRa.Core.StreamUtil.Decrypt(EncryptBalance, "12345679"), out ret);
 
                 return ret;
             }
@@ -377,7 +377,7 @@ namespace PelmeRa.Model
 
                 // SmallChange is decrypted with the same key as the balance; an unparsable result
                 // yields 0, the same as an empty field.
-                double.TryParse(ZalvoRa.Core.StreamUtil.Decrypt(SmallChange, "<BALANCE_KEY>"), out ret);
+                double.TryParse(ZalvoRa.Core.StreamUtil.Decrypt(SmallChange, "12345679"), out ret);
 
                 return ret;
             }

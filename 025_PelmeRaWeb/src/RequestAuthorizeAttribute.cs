@@ -86,7 +86,7 @@ namespace PelmeRa.Web
             {
                 //解密Ticket
 
-                string strTicket = StreamUtil.Decrypt(encryptTicket, "YOUR-KEY");
+                string strTicket = StreamUtil.Decrypt(encryptTicket, "CHANGEME");
                 string[] splitValues = strTicket.Split('&');
                 string userName = splitValues[0]; //用户登陆帐户
                 string userID = splitValues[1];  //用户登陆ID

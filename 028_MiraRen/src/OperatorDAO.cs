@@ -89,7 +89,7 @@ namespace MiraRen
                 Oper.Name = GetString(Opertable.Rows[0]["Name"]);
                 Oper.Status = GetString(Opertable.Rows[0]["Status"]);
                 Oper.BranchId = GetString(Opertable.Rows[0]["BranchId"]);
-                Oper.Password = StreamUtil.Decrypt((Opertable.Rows[0]["Password"]).ToString(), "12345679"); ;
+                Oper.Password = StreamUtil.Decrypt((Opertable.Rows[0]["Password"]).ToString(), "CHANGEME"); ;
                 Oper.SuperGrantFlag = GetString(Opertable.Rows[0]["SuperGrantFlag"]);
                 Oper.SubordinateGrantFlag = GetString(Opertable.Rows[0]["SubordinateGrantFlag"]);
                 Oper.ParticularGrantFlag = GetString(Opertable.Rows[0]["ParticularGrantFlag"]);
@@ -167,7 +167,7 @@ namespace MiraRen
                 Oper.Name = GetString(Opertable.Rows[0]["Name"]);
                 Oper.Status = GetString(Opertable.Rows[0]["Status"]);
                 Oper.BranchId = GetString(Opertable.Rows[0]["BranchId"]);
-                Oper.Password = StreamUtil.Decrypt((Opertable.Rows[0]["Password"]).ToString(), "12345679"); ;
+                Oper.Password = StreamUtil.Decrypt((Opertable.Rows[0]["Password"]).ToString(), "CHANGEME"); ;
                 Oper.SuperGrantFlag = GetString(Opertable.Rows[0]["SuperGrantFlag"]);
                 Oper.SubordinateGrantFlag = GetString(Opertable.Rows[0]["SubordinateGrantFlag"]);
                 Oper.ParticularGrantFlag = GetString(Opertable.Rows[0]["ParticularGrantFlag"]);
@@ -230,7 +230,7 @@ namespace MiraRen
                 Oper.Name = GetString(Opertable.Rows[0]["Name"]);
                 Oper.Status = GetString(Opertable.Rows[0]["Status"]);
                 Oper.BranchId = GetString(Opertable.Rows[0]["BranchId"]);
-                Oper.Password = StreamUtil.Decrypt((Opertable.Rows[0]["Password"]).ToString(), "12345679"); ;
+                Oper.Password = StreamUtil.Decrypt((Opertable.Rows[0]["Password"]).ToString(), "CHANGEME"); ;
                 Oper.SuperGrantFlag = GetString(Opertable.Rows[0]["SuperGrantFlag"]);
                 Oper.SubordinateGrantFlag = GetString(Opertable.Rows[0]["SubordinateGrantFlag"]);
                 Oper.ParticularGrantFlag = GetString(Opertable.Rows[0]["ParticularGrantFlag"]);

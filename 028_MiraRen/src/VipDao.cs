@@ -69,7 +69,7 @@ namespace MiraRen
                     // The stored password is decrypted on read. ChangeVipPwd and InsertVip write
                     // the value as given, so what they receive must already be in the form this
                     // decryption expects.
-                    vip.Password = StreamUtil.Decrypt(dr["Password"].ToString(), "<decode-key>");
+                    vip.Password = StreamUtil.Decrypt(dr["Password"].ToString(), "12345679");
                     // Balances are not read from the store here and are always reported as 0.
                     vip.EncryptBalance = 0;
                     vip.Balance = 0;
@@ -164,7 +164,7 @@ namespace MiraRen
                     vip.TradeId2 = dr["TradeId2"].ToString();
                     vip.TradeId3 = dr["TradeId3"].ToString();
                     vip.VipClsCardFlag = dr["VipClsCardFlag"].ToString();
-                    vip.Password = StreamUtil.Decrypt(dr["Password"].ToString(), "<decode-key>");
+                    vip.Password = StreamUtil.Decrypt(dr["Password"].ToString(), "12345679");
                     vip.PresentBalance = 0;
                     vip.PaidTotalConsAmt = BaseUtil.VarToFloat(dr["PaidTotalConsAmt"].ToString());
                     vip.Other3 = GetString(dr["Other3"]).Trim();
@@ -309,7 +309,7 @@ namespace MiraRen
                     vip.TradeId2 = dr["TradeId2"].ToString();
                     vip.TradeId3 = dr["TradeId3"].ToString();
                     vip.VipClsCardFlag = dr["VipClsCardFlag"].ToString();
-                    vip.Password = StreamUtil.Decrypt(dr["Password"].ToString(), "<decode-key>");
+                    vip.Password = StreamUtil.Decrypt(dr["Password"].ToString(), "12345679");
                     vip.PresentBalance = 0;
                     vip.PaidTotalConsAmt = BaseUtil.VarToFloat(dr["PaidTotalConsAmt"].ToString());
                     vips.Add(vip);

@@ -110,7 +110,7 @@ namespace MireLio.BLL.Shop
                             {
                                 // Stored alongside the plain Balance; both must describe the same
                                 // value.
-                                var CurEncryptBalance = StreamUtil.Encrypt(Balance.ToString(), "CHANGEME"); //余额
+                                var CurEncryptBalance = StreamUtil.Encrypt(Balance.ToString(), "12345679"); //余额
                                 FinalPresentBalance = PresentBalance;
                                 if (detail.SellWay == "B")
                                 {
@@ -203,7 +203,7 @@ namespace MireLio.BLL.Shop
                                 // while SmallChange above subtracts PayAmt as given.
                                 PaySmall = Math.Abs(BaseUtil.VarToFloat(detail.PayAmt)) * -1;
                             }
-                            var EncryptSmallChange = StreamUtil.Encrypt(SmallChange.ToString(), "CHANGEME"); //余额
+                            var EncryptSmallChange = StreamUtil.Encrypt(SmallChange.ToString(), "12345679"); //余额
                             balance.Sequence = OutVipBalanceList.Count();
                             balance.VipId = detail.CardId;
                             balance.Flag = "1";

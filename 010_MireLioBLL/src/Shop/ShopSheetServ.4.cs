@@ -12,7 +12,7 @@ namespace MireLio.BLL.Shop
     public partial class ShopSheetServ : BaseServ
     {
         //会员余额加密密钥
-        private const string BalanceEncryptKey = "YOUR_KEY";
+        private const string BalanceEncryptKey = "12345679";
 
         /// <summary>
         /// 插入付款流水

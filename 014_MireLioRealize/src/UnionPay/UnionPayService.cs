@@ -18,7 +18,7 @@ namespace MireLio.Realize.UnionPay
     [AspNetCompatibilityRequirements(RequirementsMode = AspNetCompatibilityRequirementsMode.Allowed)]
     public class UnionPayService:IUnionPayService
     {
-        private const string CardEncryptKey = "YOUR_ENCRYPTION_KEY";
+        private const string CardEncryptKey = "12345679";
 
         /// <summary>
         /// 执行服务中的方法，捕获异常，

@@ -114,10 +114,10 @@ namespace PelmeRa.Dal.Vip
                 //非专项赠送
                 if (!isLimit)
                 {
-                    double balance = BaseUtil.VarToFloat(StreamUtil.Decrypt(vipInfo.EncryptBalance, "BALANCE_KEY_PLACEHOLDER"), 2);
+                    double balance = BaseUtil.VarToFloat(StreamUtil.Decrypt(vipInfo.EncryptBalance, "12345679"), 2);
                     double presentbalance = vipInfo.PresentBalance + staging.PresentStagingAmount;
                     double newbalance = balance + staging.PresentStagingAmount;
-                    string encryptstr = StreamUtil.Encrypt(newbalance.ToString(), "BALANCE_KEY_PLACEHOLDER");
+                    string encryptstr = StreamUtil.Encrypt(newbalance.ToString(), "12345679");
 
                     String text;
                     text = String.Format(@" update vip set balance={0},EncryptBalance=@EncryptBalance,PresentBalance={1} where id=@Id; ",

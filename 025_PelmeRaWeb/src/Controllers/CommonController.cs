@@ -31,7 +31,7 @@ namespace PelmeRa.Web.Controllers
         public bool Check9001Password(string password)
         {
             string psStr = EntityBiz<OperatorBiz, Operator>.Proxy.SearchByKey("9001").Password;
-            return  (psStr == StreamUtil.Encrypt(password, "YOUR_KEY"));
+            return  (psStr == StreamUtil.Encrypt(password, "CHANGEME"));
         }
 
        

@@ -109,17 +109,17 @@ namespace PelmeRa.Web.Import
             if (dr.Table.Columns.Contains("卡密码"))
             {
                 if (dr["卡密码"].ToString().Trim() != "")
-                    dr["卡密码加密"] = StreamUtil.Encrypt(dr["卡密码"].ToString().Trim(), "KEY_HERE");
+                    dr["卡密码加密"] = StreamUtil.Encrypt(dr["卡密码"].ToString().Trim(), "12345679");
             }
             if (dr.Table.Columns.Contains("卡余额"))
             {
                 if (dr["卡余额"].ToString().Trim() != "")
-                    dr["卡余额加密"] = StreamUtil.Encrypt(dr["卡余额"].ToString().Trim(), "KEY_HERE");
+                    dr["卡余额加密"] = StreamUtil.Encrypt(dr["卡余额"].ToString().Trim(), "12345679");
             }
             if (dr.Table.Columns.Contains("电子零钱"))
             {
                 if (dr["电子零钱"].ToString().Trim() != "")
-                    dr["电子零钱加密"] = StreamUtil.Encrypt(dr["电子零钱"].ToString().Trim(), "KEY_HERE");
+                    dr["电子零钱加密"] = StreamUtil.Encrypt(dr["电子零钱"].ToString().Trim(), "12345679");
             }
         }
     }

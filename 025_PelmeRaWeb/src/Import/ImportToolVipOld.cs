@@ -99,12 +99,12 @@ namespace PelmeRa.Web.Import
             if (dr.Table.Columns.Contains("卡密码"))
             {
                 if (dr["卡密码"].ToString().Trim() != "")
-                    dr["卡密码加密"] = StreamUtil.Encrypt(dr["卡密码"].ToString().Trim(), "KEY_HERE");
+                    dr["卡密码加密"] = StreamUtil.Encrypt(dr["卡密码"].ToString().Trim(), "12345679");
             }
             if (dr.Table.Columns.Contains("卡余额"))
             {
                 if (dr["卡余额"].ToString().Trim() != "")
-                    dr["卡余额加密"] = StreamUtil.Encrypt(dr["卡余额"].ToString().Trim(), "KEY_HERE");
+                    dr["卡余额加密"] = StreamUtil.Encrypt(dr["卡余额"].ToString().Trim(), "12345679");
             }
         }
     }

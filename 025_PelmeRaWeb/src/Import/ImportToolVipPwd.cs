@@ -54,7 +54,7 @@ namespace PelmeRa.Web.Import
             // sheets that lack 卡密码.
             if (dr.Table.Columns.Contains("卡密码") && dr["卡密码"].ToString().Trim() != "")
             {
-                dr["卡密码加密"] = StreamUtil.Encrypt(dr["卡密码"].ToString().Trim(), "YOUR_KEY");
+                dr["卡密码加密"] = StreamUtil.Encrypt(dr["卡密码"].ToString().Trim(), "12345679");
             }
         }
     }

@@ -186,7 +186,7 @@ namespace PelmeRa.Web.Controllers.Page
                     {
                         //密码加密
                         val2 = StreamUtil.Encrypt(val2.ToString().Trim(),
-                        "<DESKEY>");
+                        "CHANGEME");
                     }
                     if (EntityType == typeof(PelmeRa.Model.Operator) && p.Name == "RoleId")
                     {

@@ -51,12 +51,12 @@ namespace PelmeRa.Web.Controllers.Sys
                 Operator eOper = OperatorBiz.Proxy.Load(Sess.User.ID);
 
                 string psw = eOper.Password;
-                if (StreamUtil.Encrypt(entity.OldPwd, "KEY_HERE") != psw.Trim())
+                if (StreamUtil.Encrypt(entity.OldPwd, "CHANGEME") != psw.Trim())
                 {
                     result.Msg = "原有密码填写不正确。";
                     return result;
                 }
-                string newpsw = StreamUtil.Encrypt(entity.NewPwd, "KEY_HERE");
+                string newpsw = StreamUtil.Encrypt(entity.NewPwd, "CHANGEME");
 
                 OperatorBiz.Proxy.UpdatePsw(Sess.User.ID, newpsw);
                 Share.Log("修改密码", "[" + Sess.User.ID + "]" + Sess.User.Name + "修改密码成功");

@@ -105,7 +105,7 @@ namespace PelmeRa.Web.Controllers.Sys
             }
 
             
-            entity.Password = StreamUtil.Decrypt(entity.Password, "<password-key>");
+            entity.Password = StreamUtil.Decrypt(entity.Password, "CHANGEME");
             entity.PurchasePriceRaiseRate = BaseUtil.VarToFloat(entity.PurchasePriceRaiseRate.ToString("f2"));
             entity.SalesPriceLowerRate    = BaseUtil.VarToFloat(entity.SalesPriceLowerRate.ToString("f2"));
 
@@ -326,7 +326,7 @@ namespace PelmeRa.Web.Controllers.Sys
         protected override void OnSaveEntity(Operator entity)
         {
             entity.CashierGrant = "1" + entity.CashierGrant;
-            entity.Password = StreamUtil.Encrypt(entity.Password.Trim(), "<password-key>");
+            entity.Password = StreamUtil.Encrypt(entity.Password.Trim(), "CHANGEME");
             #region 新的分类授权逻辑
             entity.GrantItemClsFlag = string.IsNullOrWhiteSpace(entity.GrantItemCls);
             #endregion

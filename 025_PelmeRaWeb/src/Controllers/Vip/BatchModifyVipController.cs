@@ -310,7 +310,7 @@ namespace PelmeRa.Web.Controllers.Vip
                 case "Password":
                     // Password has no blank check of its own. Only the general empty check below
                     // applies, and it runs on the encrypted value.
-                    newValue = StreamUtil.Encrypt(model.Password.VarToStr(), "ENCRYPTION_KEY_PLACEHOLDER");
+                    newValue = StreamUtil.Encrypt(model.Password.VarToStr(), "12345679");
                     break;
 
                 default:

@@ -47,7 +47,7 @@ namespace PelmeRa.Web.Controllers.Vip
 			// have to change together.
 			sysSetting.Id = "Vip_ICCard_InitPassword";
 			sysSetting.Name = "初始化IC密码";
-			sysSetting.Value = StreamUtil.Encrypt(entity.Password, "CHANGEME");
+			sysSetting.Value = StreamUtil.Encrypt(entity.Password, "12345679");
 			SysSettingBiz.Proxy.SaveSet(sysSetting);
 			// The same SysSetting instance is reused. Id, Name and Value are all overwritten after
 			// the first save.
@@ -73,7 +73,7 @@ namespace PelmeRa.Web.Controllers.Vip
 			// A missing or empty stored value gives an empty password and is never decrypted.
 			if (sysSetting != null && sysSetting.Value != "")
 			{
-				string password = StreamUtil.Decrypt(BaseUtil.VarToStr(sysSetting.Value), "CHANGEME");
+				string password = StreamUtil.Decrypt(BaseUtil.VarToStr(sysSetting.Value), "12345679");
 				initICCardModel.Password = password;
 			}
 			else

@@ -207,7 +207,7 @@ namespace PelmeRa.Web.Controllers.Vip
                 VipM vipM = VipList[i];
                 vipM.LoginAccount = vipM.Id;
                 vipM.LoginPassword = (vipM.Id.Length > 4) ? vipM.Id.Substring(vipM.Id.Length - 4, 4) : vipM.Id;
-                vipM.LoginPassword = StreamUtil.Encrypt(vipM.LoginPassword, "CHANGE_ME");
+                vipM.LoginPassword = StreamUtil.Encrypt(vipM.LoginPassword, "12345679");
                 vipM.VipCreditBranchGrantFlag = "0";
 
                 if (vipM.Status == "1") {

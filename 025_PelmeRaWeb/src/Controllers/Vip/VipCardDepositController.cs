@@ -16,7 +16,7 @@ namespace PelmeRa.Web.Controllers.Vip
 {
     public class VipCardDepositController : ListPageController
     {
-        private const string CryptKey = "<secret-key>";
+        private const string CryptKey = "12345679";
 
         protected override string GetFuncId()
         {
@@ -47,7 +47,7 @@ namespace PelmeRa.Web.Controllers.Vip
         {
             ObjResult re = new ObjResult { Status = 0, Msg = "" };
             PassWord = HttpUtility.UrlDecode(PassWord);
-            PassWord = StreamUtil.Encrypt(PassWord.Trim(), CryptKey);
+            PassWord = StreamUtil.Encrypt(PassWord.Trim(), "CHANGEME");
             Operator o = new Operator();
             o = OperatorBiz.Proxy.Load(Sess.User.ID);
             if (PassWord != o.Password.Trim())

@@ -75,7 +75,7 @@ namespace PelmeRa.Web.Controllers.Vip
             }
             else if (string.IsNullOrEmpty(entity.OldPwd)
                 ? !string.IsNullOrEmpty(vip.Password)
-                : StreamUtil.Encrypt(entity.OldPwd, "CHANGEME") != vip.Password)
+                : StreamUtil.Encrypt(entity.OldPwd, "12345679") != vip.Password)
             {
                 result.Msg = "原有密码填写不正确！";
             }
@@ -89,7 +89,7 @@ namespace PelmeRa.Web.Controllers.Vip
             }
             else
             {
-                VipMBiz.Proxy.UpdatePsw(vip.Id, StreamUtil.Encrypt(entity.NewPwd, "CHANGEME"));
+                VipMBiz.Proxy.UpdatePsw(vip.Id, StreamUtil.Encrypt(entity.NewPwd, "12345679"));
                 Share.Log("修改密码", "会员[" + vip.Id + "]" + vip.Name + "修改密码成功");
                 result.Msg = "修改密码成功！";
                 result.Status = 0;

@@ -413,7 +413,7 @@ namespace PelmeRa.Web.Controllers.Vip
             {
                 entity.LoginAccount = entity.Id;
                 entity.LoginPassword = entity.Id.Length > 4 ? entity.Id.Substring(entity.Id.Length - 4, 4) : entity.Id;
-                entity.LoginPassword = StreamUtil.Encrypt(entity.LoginPassword, "<password-encryption-key>");
+                entity.LoginPassword = StreamUtil.Encrypt(entity.LoginPassword, "12345679");
                 entity.VipCreditBranchGrantFlag = string.IsNullOrEmpty(entity.VipCreditBranchGrantFlag) ? "0" : entity.VipCreditBranchGrantFlag;
                 var vipCreateFlag = SysSettingBiz.Proxy
                 .LoadByKey("Vip_DispenseVip_Valid_Flag", Sess.User.OrganNo);

@@ -28,7 +28,7 @@ namespace PelmeRa.Web.PosApi.Controllers
 {
     public class AppController : ApiController
     {
-        private const string RequestKey = "YOUR_KEY";
+        private const string RequestKey = "12345679";
 
         [HttpGet]
         public HttpResponseMessage yyceshi()

@@ -31,7 +31,7 @@ namespace PelmeRa.Web.PosApi.Controllers
             if (BaseInfoServ.IsWeakPwd())
             {
                 // 解密密码
-                string pw = StreamUtil.Decrypt(request.NewPW, "KEY_PLACEHOLDER");
+                string pw = StreamUtil.Decrypt(request.NewPW, "CHANGEME");
                 // 判断是否弱密码
                 if (StrUtil.IsWeakPwd(pw))
                 {

@@ -32,7 +32,7 @@ namespace PelmeRa.Web.PosApi.Controllers
                 for (int i = 0; i < keys; i++)
                 {
                     var keyValue = searchParam.ElementAt(i);
-                    searchParam[keyValue.Key] = StreamUtil.Decrypt(keyValue.Value, "<DECRYPT_KEY>");
+                    searchParam[keyValue.Key] = StreamUtil.Decrypt(keyValue.Value, "CHANGEME");
                 }
                 return BaseInfoServ.GetTableBySql(searchParam);
             }
