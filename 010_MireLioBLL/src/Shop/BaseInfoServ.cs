@@ -14,10 +14,11 @@ namespace MireLio.BLL.Shop
     /// <summary>
     /// 门店基础资料与单据数据 (the shop's data methods behind ShopWCFService and the other services of
     /// MireLio.Realize, and the web app's POS API). The class is not in the tree; its members are those the callers use, in
-    /// the forms they call them. Those whose work follows from their callers and from the same data
+    /// the forms they call them, each doing its work from its callers and from the same data
     /// elsewhere in the tree (the web app's DAOs and procedures, the POS's own DAOs, the tables of
-    /// PelmeRa.Model, ShopSheetServ's download procedures) run here; the others throw
-    /// NotSupportedException naming the member, because nothing in the tree says what they read.
+    /// PelmeRa.Model, ShopSheetServ's download procedures). The members are split by area: VIP
+    /// (BaseInfoServ.Vip.cs), sheet look-ups (.Sheet.cs), sheet saves (.SheetSave.cs), items
+    /// (.Item.cs), branches, operators, POS flows and online orders (.Pos.cs).
     /// </summary>
     public partial class BaseInfoServ : BaseServ
     {
@@ -1448,10 +1449,10 @@ namespace MireLio.BLL.Shop
         }
 
         /// <summary>Shop/ShopSheetServ.8.cs:118 in UpdateStateByReturnId</summary>
-        /// <remarks>ShopSheetServ.UpdateStateByReturnId does this.</remarks>
+        /// <remarks>返款状态 (o2o): the online return order ReturnAmtIdNum refunded, its PayFlag set as updatePayment sets it.</remarks>
         public static void UpdateStateByReturnId(string ReturnAmtIdNum)
         {
-            ShopSheetServ.UpdateStateByReturnId(ReturnAmtIdNum);
+            updatePayment(ReturnAmtIdNum);
         }
 
         /// <summary>ShopService/ShopWCFService.svc.cs:423 in UpdateVipFaceId</summary>
@@ -1763,11 +1764,6 @@ namespace MireLio.BLL.Shop
                     + " as [" + prefix + payIds[i].Replace("]", "") + "]";
             }
             return sums;
-        }
-
-        private static NotSupportedException NotInBuild(string member)
-        {
-            return new NotSupportedException("BaseInfoServ." + member + ": 本版本不含此数据方法 (its query is not in this build)");
         }
     }
 }
