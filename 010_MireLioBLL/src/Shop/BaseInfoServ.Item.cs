@@ -45,7 +45,7 @@ namespace MireLio.BLL.Shop
         {
             Db.ClearParameters();
             Db.AddStrP("SheetId", sheetId);
-            string items = ItemListParams("Item", (itemIdList ?? "").Split(',').Select(s => s.Trim().Trim('\'').Replace("''", "'")));
+            string items = InParams("Item", (itemIdList ?? "").Split(',').Select(s => s.Trim().Trim('\'').Replace("''", "'")));
             string sheetNo = sheetId.Length > 4 ? sheetId.Substring(sheetId.Length - 4, 4) : sheetId;
             DataTable dt = PriceTagRows("convert(varchar(20),b.ActualQty)", "b.Barcode", "@SheetNo",
                 "Retail a inner join RetailEntry b on b.SheetId=a.Id inner join Item i on i.Id=b.ItemId",
@@ -90,7 +90,7 @@ namespace MireLio.BLL.Shop
             if (bulkItems.Count > 0)
             {
                 Db.ClearParameters();
-                string ids = ItemListParams("Item", bulkItems.Select(e => (e.ItemId ?? "").Trim()));
+                string ids = InParams("Item", bulkItems.Select(e => (e.ItemId ?? "").Trim()));
                 foreach (DataRow row in Db.GetTable("select BulkItemId,ItemId from BulkItemEntry where BulkItemId in (select BulkItemId from BulkItemEntry where ItemId in ("
                     + ids + ")) and ItemId not in (" + ids + ")").Rows)
                 {
@@ -123,7 +123,7 @@ namespace MireLio.BLL.Shop
             }
             Db.ClearParameters();
             DataTable dt = Db.GetTable("select FlowId,ItemId,ItemPicture,Memo,'0' as Func,HTMLPric as PicturePath from ItemPic where ItemId in ("
-                + ItemListParams("File", files) + ")");
+                + InParams("File", files) + ")");
             Db.ClearParameters();
             return dt;
         }
@@ -441,20 +441,6 @@ namespace MireLio.BLL.Shop
                 outer apply (select top 1 case e.PromotionFlag when '1' then e.ReferReatailPrice*e.Discount else e.PromotionPrice end as PromotionPrice,m.BeginDate,m.EndDate
                     from Promotion m inner join PromotionEntry e on m.Id=e.SheetId where e.ItemId=i.Id and m.Type='ps' and m.ApproveFlag='1' and m.EffectFlag='1'
                     and getdate() between m.BeginDate and m.EndDate and (m.BranchFlag='0' or charindex(','+rtrim(@BranchId)+',',m.BranchId)>0) order by m.OperDate desc) sp";
-
-        /// <summary>
-        /// Adds one parameter per value (@prefix0, @prefix1, ...) and gives their names for an "in (...)".
-        /// </summary>
-        private static string ItemListParams(string prefix, IEnumerable<string> values)
-        {
-            List<string> names = new List<string>();
-            foreach (string value in values)
-            {
-                Db.AddStrP(prefix + names.Count, value);
-                names.Add("@" + prefix + names.Count);
-            }
-            return names.Count == 0 ? "''" : string.Join(",", names);
-        }
 
         /// <summary>
         /// 手机端商品 in the phone's columns: the operator's branch price and delivery price, the picture's

@@ -3,9 +3,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.IO;
 using System.Linq;
-using System.Text;
 using System.Xml.Linq;
-using Newtonsoft.Json;
 using Quanerel.Core;
 using ElleRio;
 using ElleRio.BaseInfo;
@@ -553,7 +551,7 @@ namespace MireLio.BLL.Shop
         {
             List<string> ids = SplitIds(Ids);
             Db.ClearParameters();
-            int rows = ids.Count == 0 ? 0 : Db.Exec("update OnLineOrder set PayFlag='1' where Id in (" + IdParams(ids) + ")");
+            int rows = ids.Count == 0 ? 0 : Db.Exec("update OnLineOrder set PayFlag='1' where Id in (" + InParams("Id", ids) + ")");
             Db.ClearParameters();
             return rows > 0;
         }
@@ -578,24 +576,8 @@ namespace MireLio.BLL.Shop
             Db.AddStrP("Flag", flag);
             Db.AddStrP("BranchId", branchId);
             int rows = Db.Exec("update OnLineOrder set Status=@Flag" + set + " where BranchId=@BranchId and isnull(Status,'0')<>'2' and "
-                + keyColumn + " in (" + IdParams(ids) + ")");
+                + keyColumn + " in (" + InParams("Id", ids) + ")");
             return rows >= ids.Count;
-        }
-
-        /// <summary>The ids of a list the POS sends (',' or ';' separated), trimmed, empty ones left out.</summary>
-        private static List<string> SplitIds(string ids)
-        {
-            return (ids ?? "").Split(',', ';').Select(i => i.Trim()).Where(i => i != "").ToList();
-        }
-
-        /// <summary>Adds ids as @Id0, @Id1, ... and gives the list of their names for an "in (...)".</summary>
-        private static string IdParams(List<string> ids)
-        {
-            for (int i = 0; i < ids.Count; i++)
-            {
-                Db.AddStrP("Id" + i, ids[i]);
-            }
-            return string.Join(",", ids.Select((id, i) => "@Id" + i));
         }
 
         /// <summary>The orders of a download (its first table) created on operDate whose Status is the one asked for.</summary>
@@ -716,12 +698,6 @@ namespace MireLio.BLL.Shop
             {
                 Db.AddStrPOut(name);
             }
-        }
-
-        /// <summary>value as UTF-8 JSON, for the finance service's Stream answers.</summary>
-        private static Stream JsonStream(object value)
-        {
-            return new MemoryStream(Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(value)));
         }
     }
 }

@@ -5,9 +5,7 @@ using System.Data;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Text;
 using System.Xml.Linq;
-using Newtonsoft.Json;
 using Quanerel.Core;
 using ElleRio;
 using ElleRio.BaseInfo;
@@ -37,7 +35,7 @@ namespace MireLio.BLL.Shop
             DataTable dt = Db.GetTable(@"select a.Id as ItemId,a.Barcode,a.Name as ItemName,a.Size,a.UnitId,u.Name as UnitName,a.ProductPlace,a.RetailPrice,a.VipPrice
                 from Item a left join Unit u on u.Id=a.UnitId where a.Id in (" + inList + ") or a.Barcode in (" + inList + ") order by a.Id");
             Db.ClearParameters();
-            return new MemoryStream(Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(dt)));
+            return JsonStream(dt);
         }
 
         /// <summary>ShopService/ShopWCFService.5.cs:390 in InsertCustSettle</summary>

@@ -275,7 +275,7 @@ namespace MireLio.BLL.Shop
         /// <remarks>会员资料共享同步: the Vip rows of the cards named in where (',' or ';' separated).</remarks>
         public static DataSet GetVipList(string where)
         {
-            List<string> ids = VipIdList(where);
+            List<string> ids = SplitIds(where);
             Db.ClearParameters();
             string inList = "''";
             for (int i = 0; i < ids.Count; i++)
@@ -447,7 +447,7 @@ namespace MireLio.BLL.Shop
         /// </remarks>
         public static int MergeVipCard(string MainVipId, string MainVipBalance, string ChildVipIds, string BranchId, string OperId, string DutyTime)
         {
-            List<string> children = VipIdList(ChildVipIds);
+            List<string> children = SplitIds(ChildVipIds);
             children.Remove(MainVipId);
             double moved = 0, present = 0, integral = 0;
             VipInTrans(() =>
@@ -935,20 +935,6 @@ namespace MireLio.BLL.Shop
             left join GiftExChangePlan p on p.Id=m.SheetId
             where m.EffectFlag='1' and m.PlanFlag='0' and convert(varchar(10),getdate(),120) between m.BeginDate and m.EndDate
             and (isnull(m.VipClsId,'')='' or charindex(isnull(v.VipClsId,'')+',',m.VipClsId)>0) and (m.BranchId='*' or m.BranchId=@BranchId)";
-
-        /// <summary>Card numbers in a ',' or ';' separated list, each once.</summary>
-        private static List<string> VipIdList(string ids)
-        {
-            List<string> list = new List<string>();
-            foreach (string id in (ids ?? "").Split(',', ';').Select(s => s.Trim()))
-            {
-                if (id != "" && !list.Contains(id))
-                {
-                    list.Add(id);
-                }
-            }
-            return list;
-        }
 
         /// <summary>work in one transaction: committed when it ends, rolled back (the error passed on) when it throws.</summary>
         private static void VipInTrans(Action work)

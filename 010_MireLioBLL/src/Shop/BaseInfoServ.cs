@@ -2,7 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.IO;
+using System.Linq;
+using System.Text;
 using System.Xml.Linq;
+using Newtonsoft.Json;
 using Quanerel.Core;
 using ElleRio;
 using ElleRio.BaseInfo;
@@ -1764,6 +1767,32 @@ namespace MireLio.BLL.Shop
                     + " as [" + prefix + payIds[i].Replace("]", "") + "]";
             }
             return sums;
+        }
+
+        /// <summary>The ids of a list the POS sends (',' or ';' separated), trimmed, each once, empty ones left out.</summary>
+        private static List<string> SplitIds(string ids)
+        {
+            return (ids ?? "").Split(',', ';').Select(i => i.Trim()).Where(i => i != "").Distinct().ToList();
+        }
+
+        /// <summary>
+        /// Adds one parameter per value (@prefix0, @prefix1, ...) and gives their names for an "in (...)".
+        /// </summary>
+        private static string InParams(string prefix, IEnumerable<string> values)
+        {
+            List<string> names = new List<string>();
+            foreach (string value in values)
+            {
+                Db.AddStrP(prefix + names.Count, value);
+                names.Add("@" + prefix + names.Count);
+            }
+            return names.Count == 0 ? "''" : string.Join(",", names);
+        }
+
+        /// <summary>value as UTF-8 JSON, for the members that answer a Stream.</summary>
+        private static Stream JsonStream(object value)
+        {
+            return new MemoryStream(Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(value)));
         }
     }
 }
