@@ -17,12 +17,11 @@ namespace MireLio.BLL.Shop
     /// <summary>BaseInfoServ: items, item classes, price tags, pictures.</summary>
     public partial class BaseInfoServ
     {
-        /// <summary>PrintPriceTag/PrintPriceTagService.cs:51 in GetPriceTagItemListByParame</summary>
-        /// <remarks>
+        /// <summary>
         /// 价签单商品: the lines of the branch's approved price-tag sheets (PriceTag/PriceTagEntry, as
         /// the web app's PriceTagController saves them) of type specFlag made on the day SpecDate,
         /// each with its print count, in the label columns (see PriceTagRows) as a GB2312 XML stream.
-        /// </remarks>
+        /// </summary>
         public static Stream GetBarcodeItemListByParame(string operId, string branchId, string specFlag, string SpecDate)
         {
             Db.ClearParameters();
@@ -34,13 +33,12 @@ namespace MireLio.BLL.Shop
             return XmlStream(dt, "PriceTag");
         }
 
-        /// <summary>ShopService/ShopWCFService.6.cs:386 in GetBarcodePrintDataBrServices</summary>
-        /// <remarks>
+        /// <summary>
         /// 零售单下载标打印, RetailDao.GetBarcodePrintData of the POS over the server's sheets: a label line
         /// (tab-separated, see PriceTagLine) for each line of the branch's retail sheet sheetId whose
         /// item is in itemIdList (the POS's quoted list, 'A','B'); item_other3 is the sheet number's
         /// last four characters.
-        /// </remarks>
+        /// </summary>
         public static string GetBarcodePrintDataBrServices(string itemIdList, string branchId, string sheetId)
         {
             Db.ClearParameters();
@@ -53,15 +51,14 @@ namespace MireLio.BLL.Shop
             return PriceTagText(dt);
         }
 
-        /// <summary>ShopService/ShopWCFService.6.cs:237 in GetBulkItemStocktInfo</summary>
-        /// <remarks>
+        /// <summary>
         /// 散装商品盘点的库存, as the web app's BulkItemStocktakingController fills a line: each item's
         /// stock of the day through Bi_Pr_Select_BulkItemStock (last count, in, out; cost price the
         /// stock amount over the stock quantity when both are above 0), then its actual quantity
         /// (counted × factor), sold quantity (last + in − out − actual) and retail amount. A component
         /// of a counted bulk item that is not counted itself gets a message, as the web app's approval
         /// gives it.
-        /// </remarks>
+        /// </summary>
         public static List<BulkItemStocktakingEntryEntity> GetBulkItemStocktInfo(string operId, string branchId, List<BulkItemStocktakingEntryEntity> bulkItems, DateTime OperDate, ref List<string> messages)
         {
             foreach (BulkItemStocktakingEntryEntity e in bulkItems)
@@ -101,8 +98,9 @@ namespace MireLio.BLL.Shop
             return bulkItems;
         }
 
-        /// <summary>OnMobine/MobileService.cs:282 in GetClsToItemList</summary>
-        /// <remarks>手机端分类商品: the items of the class and its sub-classes (class codes begin with their parent's), one page at a time (see MobileItems).</remarks>
+        /// <summary>
+        /// 手机端分类商品: the items of the class and its sub-classes (class codes begin with their parent's), one page at a time (see MobileItems).
+        /// </summary>
         public static DataTable GetClsToItemList(string ItemClsId, string operId, string Page)
         {
             Db.ClearParameters();
@@ -110,11 +108,10 @@ namespace MireLio.BLL.Shop
             return MobileItems("", "i.ItemClsId like @ItemClsId+'%'", "i.Id", operId, BaseUtil.VarToInt(Page));
         }
 
-        /// <summary>ShopService/ShopWCFService.6.cs:165 in GetDownLoadPicture</summary>
-        /// <remarks>
+        /// <summary>
         /// 商品图片 of the items named in files (ItemPic, the picture itself and its path, as APPServ.SaveItemPic
         /// writes it), in ItemPicEntity's columns with Func '0' (merge); no names, no rows.
-        /// </remarks>
+        /// </summary>
         public static DataTable GetDownLoadPicture(List<string> files)
         {
             if (files == null || files.Count == 0)
@@ -128,13 +125,12 @@ namespace MireLio.BLL.Shop
             return dt;
         }
 
-        /// <summary>ShopService/ShopWCFService.5.cs:1282 in GetEvtatixFullOrSoldOutByBranchId</summary>
-        /// <remarks>
+        /// <summary>
         /// 外卖估清: each take-out item (EVTATIXFlag) with the branch's stock and its take-out minimum stock
         /// (EVTATIXLimitStockQty); SoldOutFlag '1' where the stock is at or below it. Only while the head
         /// office keeps the take-out stock (setting EvtatixItemStockFlag, TakeOutItemController's 统一管理库存)
         /// is anything sold out.
-        /// </remarks>
+        /// </summary>
         public static DataTable GetEvtatixFullOrSoldOutByBranchId(string branchId)
         {
             string soldOut = SysSettingValue("EvtatixItemStockFlag") == "1" ? EvtatixSoldOut : "1=0";
@@ -147,13 +143,12 @@ namespace MireLio.BLL.Shop
             return dt;
         }
 
-        /// <summary>PrintPriceTag/PrintPriceTagService.cs:156 in GetFreshItemInfo</summary>
-        /// <remarks>
+        /// <summary>
         /// 送磅秤的生鲜商品 (ValuationFlag 1 or 2), as SendScaleServ.GetItemPluFromMssql reads them, with shelf
         /// life and unit, in the columns PrintPriceTagService.SendScaleStream reads; the branch's
         /// price, the special price in force; class (with its sub-classes), supplier and barcode (or
         /// item id) narrow it when given.
-        /// </remarks>
+        /// </summary>
         public static DataTable GetFreshItemInfo(string BranchId, string ItemClsId, string SupplierId, string BarCode)
         {
             string where = "";
@@ -185,15 +180,17 @@ namespace MireLio.BLL.Shop
             return dt;
         }
 
-        /// <summary>PrintPriceTag/PrintPriceTagService.cs:145 in GetFreshItemInfoByType</summary>
-        /// <remarks>The same items: Type only tells the service a sheet's items (SheetNo) from these.</remarks>
+        /// <summary>
+        /// The same items: Type only tells the service a sheet's items (SheetNo) from these.
+        /// </summary>
         public static DataTable GetFreshItemInfo(string BranchId, string ItemClsId, string SupplierId, string BarCode, string Type)
         {
             return GetFreshItemInfo(BranchId, ItemClsId, SupplierId, BarCode);
         }
 
-        /// <summary>OnMobine/MobileService.cs:214 in GetHotItemList</summary>
-        /// <remarks>手机端热销商品: the items most sold (sales sheets, SellWay A) in the last 30 days, most first, one page at a time.</remarks>
+        /// <summary>
+        /// 手机端热销商品: the items most sold (sales sheets, SellWay A) in the last 30 days, most first, one page at a time.
+        /// </summary>
         public static DataTable GetHotItemList(string Page, string operId)
         {
             Db.ClearParameters();
@@ -201,12 +198,11 @@ namespace MireLio.BLL.Shop
                 where r.SellWay='A' and r.OperDate>=dateadd(day,-30,getdate()) group by e.ItemId) h on h.ItemId=i.Id", "1=1", "h.SaleQty desc,i.Id", operId, BaseUtil.VarToInt(Page));
         }
 
-        /// <summary>PrintPriceTag/PrintPriceTagService.cs:271 in GetItemAttributeList</summary>
-        /// <remarks>
+        /// <summary>
         /// 商品属性 (flag 1: the items' six attributes Property1..6, those that have any), 故事导航 (flag 2:
         /// the recommended items on shelf with their pictures and text, ItemCommend) and, flag 3, the
         /// same for the fresh items taken by self pick-up (PickUpType set); a GB2312 XML stream.
-        /// </remarks>
+        /// </summary>
         public static Stream GetItemAttributeList(string flag)
         {
             string sql;
@@ -223,22 +219,25 @@ namespace MireLio.BLL.Shop
             return XmlStream(Db.GetTable(sql), "ItemAttribute");
         }
 
-        /// <summary>OnMobine/MobileService.cs:167 in GetItemClsLevels</summary>
-        /// <remarks>商品类别的级数 (setting Base_ItemCls_Levels, set at the system's first run).</remarks>
+        /// <summary>
+        /// 商品类别的级数 (setting Base_ItemCls_Levels, set at the system's first run).
+        /// </summary>
         public static string GetItemClsLevels()
         {
             return SysSettingValue("Base_ItemCls_Levels");
         }
 
-        /// <summary>OnMobine/MobileService.cs:269 in GetItemClsList</summary>
-        /// <remarks>手机端显示的类别级别, as SetItemClsLevels keeps it (setting Mobile_ItemCls_Levels); "" when never set.</remarks>
+        /// <summary>
+        /// 手机端显示的类别级别, as SetItemClsLevels keeps it (setting Mobile_ItemCls_Levels); "" when never set.
+        /// </summary>
         public static string GetItemClsLevelsSet()
         {
             return SysSettingValue(MobileClsLevels);
         }
 
-        /// <summary>OnMobine/MobileService.cs:270 in GetItemClsList</summary>
-        /// <remarks>商品类别 of that level (ItemCls.Level), in their sort order.</remarks>
+        /// <summary>
+        /// 商品类别 of that level (ItemCls.Level), in their sort order.
+        /// </summary>
         public static DataTable GetItemClsList(string ItemClsLevels)
         {
             Db.ClearParameters();
@@ -248,12 +247,11 @@ namespace MireLio.BLL.Shop
             return dt;
         }
 
-        /// <summary>ShopService/ShopWCFService.5.cs:411 in GetItemSalesPrice</summary>
-        /// <remarks>
+        /// <summary>
         /// 单据的商品价格: the business price (ActualPrice) of Bi_Pr_Get_Item for the sheet type, branch and
         /// customer, as ItemBiz.ItemByProc asks it; without an item id the barcode finds the item through
         /// Bi_Pr_Get_ItemBarcodeUnitPrice, as ItemBarcodeUnitBiz does. 0 when either answers a message.
-        /// </remarks>
+        /// </summary>
         public static double GetItemSalesPrice(string sheetType, string customerId, string branchId, string itemId, string barCode)
         {
             if (string.IsNullOrEmpty(itemId) && !string.IsNullOrEmpty(barCode))
@@ -296,8 +294,9 @@ namespace MireLio.BLL.Shop
             return found ? BaseUtil.VarToFloat(ds.Tables[0].Rows[0]["ActualPrice"]) : 0;
         }
 
-        /// <summary>OnMobine/MobileService.cs:202 in GetLatelyItemList</summary>
-        /// <remarks>手机端新品: the items made (Item.OperDate) in the period Year names ("2019", "2019-05" or a day), newest first.</remarks>
+        /// <summary>
+        /// 手机端新品: the items made (Item.OperDate) in the period Year names ("2019", "2019-05" or a day), newest first.
+        /// </summary>
         public static DataTable GetLatelyItemList(string Year, string operId)
         {
             Db.ClearParameters();
@@ -305,12 +304,11 @@ namespace MireLio.BLL.Shop
             return MobileItems("", "convert(char(10),i.OperDate,120) like @Year+'%'", "i.OperDate desc,i.Id", operId, 0);
         }
 
-        /// <summary>ShopService/ShopWCFService.6.cs:536 in GetObnoRioAIItem</summary>
-        /// <remarks>
+        /// <summary>
         /// 优优AI识别的商品: the fresh items (ValuationFlag 1 or 2) in the form 016's KM_ScaleAutoGetItem sends
         /// them: plu_code "1" + item id, price in hundredths at the branch's price, price_type the
         /// valuation, the branch's stock, is_on 0 for a stopped item.
-        /// </remarks>
+        /// </summary>
         public static DataTable GetObnoRioAIItem(string branchId)
         {
             Db.ClearParameters();
@@ -324,19 +322,19 @@ namespace MireLio.BLL.Shop
             return dt;
         }
 
-        /// <summary>PrintPriceTag/PrintPriceTagService.cs:61 in GetPriceTagItemCBS</summary>
-        /// <remarks>The price tags of kind specFlag (see GetPriceTagItemListALL) as of today, at the head office's prices.</remarks>
+        /// <summary>
+        /// The price tags of kind specFlag (see GetPriceTagItemListALL) as of today, at the head office's prices.
+        /// </summary>
         public static Stream GetPriceTagItemCBS(string specFlag)
         {
             return GetPriceTagItemListALL("", "", specFlag, DateTime.Today.ToString("yyyy-MM-dd"));
         }
 
-        /// <summary>PrintPriceTag/PrintPriceTagService.cs:47 in GetPriceTagItemListByParame</summary>
-        /// <remarks>
+        /// <summary>
         /// 价签商品 by kind, at the branch's prices: 0 every item on sale, C those changed (ModifyDate) since
         /// SpecDate, B those made (OperDate) since, S those whose special price in force began since,
         /// F the fresh items; a GB2312 XML stream of the label columns.
-        /// </remarks>
+        /// </summary>
         public static Stream GetPriceTagItemListALL(string operId, string branchId, string specFlag, string SpecDate)
         {
             string where;
@@ -354,12 +352,11 @@ namespace MireLio.BLL.Shop
             return XmlStream(PriceTagRows("'1'", "i.Barcode", "''", "Item i", where, branchId), "PriceTag");
         }
 
-        /// <summary>ShopService/ShopWCFService.5.cs:169 in GetReturnReason</summary>
-        /// <remarks>
+        /// <summary>
         /// 原因 of the kinds named by the digits in ReasonStr, each its dictionary (DictTable): 0 流程管理
         /// (Reason), 1 销售退单 (SalesReturn), 2 供应商退货 (PurchaseReturn), 3 仓库退货 (DeliveryReturn); Type is
         /// the digit. No kind, no rows.
-        /// </remarks>
+        /// </summary>
         public static DataTable GetReturnReason(string ReasonStr)
         {
             string[] dicts = { "Reason", "SalesReturn", "PurchaseReturn", "DeliveryReturn" };
@@ -375,16 +372,18 @@ namespace MireLio.BLL.Shop
             return dt;
         }
 
-        /// <summary>PrintPriceTag/PrintPriceTagService.cs:34 in PriceTagDataType</summary>
-        /// <remarks>价签类型, the dictionary PriceTagDataType (Id, Name), as a GB2312 XML stream.</remarks>
+        /// <summary>
+        /// 价签类型, the dictionary PriceTagDataType (Id, Name), as a GB2312 XML stream.
+        /// </summary>
         public static Stream PriceTagDataType()
         {
             Db.ClearParameters();
             return XmlStream(Db.GetTable("select OptionId as Id,OptionName as Name from DictTable where DictType='PriceTagDataType' order by OptionId"), "PriceTagDataType");
         }
 
-        /// <summary>OnMobine/MobileService.cs:178 in SetItemClsLevels</summary>
-        /// <remarks>Keeps the class level the phone shows (setting Mobile_ItemCls_Levels, added the first time).</remarks>
+        /// <summary>
+        /// Keeps the class level the phone shows (setting Mobile_ItemCls_Levels, added the first time).
+        /// </summary>
         public static void SetItemClsLevels(string Levels)
         {
             Db.ClearParameters();
@@ -395,20 +394,20 @@ namespace MireLio.BLL.Shop
             Db.ClearParameters();
         }
 
-        /// <summary>ShopService/ShopWCFService.4.cs:819 in TestPrintPriceTag</summary>
-        /// <remarks>打印价签测试: the label line (as GetBarcodePrintDataBrServices gives it) of the branch's first item on sale, "" when none.</remarks>
+        /// <summary>
+        /// 打印价签测试: the label line (as GetBarcodePrintDataBrServices gives it) of the branch's first item on sale, "" when none.
+        /// </summary>
         public static string TestPrintPriceTag(string operId, string BranchId)
         {
             Db.ClearParameters();
             return PriceTagText(PriceTagRows("'1'", "i.Barcode", "''", "(select top 1 * from Item where ItemStatus in ('0','3') order by Id) i", "1=1", BranchId));
         }
 
-        /// <summary>ShopService/ShopWCFService.5.cs:1293 in UpdateEvtatixItemStockFlag</summary>
-        /// <remarks>
+        /// <summary>
         /// 发单时的估清: whether the take-out item is sold out at the branch once the order is taken
         /// (SoldOutFlag of GetEvtatixFullOrSoldOutByBranchId, read in one statement); never while the
         /// tills keep their own take-out stock.
-        /// </remarks>
+        /// </summary>
         public static bool UpdateEvtatixItemStockFlag(string branchId, string itemId)
         {
             if (SysSettingValue("EvtatixItemStockFlag") != "1")

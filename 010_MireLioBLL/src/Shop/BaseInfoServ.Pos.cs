@@ -15,12 +15,11 @@ namespace MireLio.BLL.Shop
     /// <summary>BaseInfoServ: branches and MAC addresses, operators, POS flows and handovers, online orders, SQL sent by the POS.</summary>
     public partial class BaseInfoServ
     {
-        /// <summary>ShopService/ShopWCFService.4.cs:188 in AddMacAddReq</summary>
-        /// <remarks>
+        /// <summary>
         /// 申请MAC地址授权, as the login page's ApplyAuthLogin does for the web app: a new SysMacAddr row
         /// (ApproveFlag '0') for the administrator to approve. A request for an address that already waits
         /// (MacAddrIsApproving) is refused and nothing is written. The answer is the message for the till.
-        /// </remarks>
+        /// </summary>
         public static string AddMacAddReq(string macAddr, string operId, string branchId, string branchName)
         {
             if (MacAddrIsApproving(macAddr) == "1")
@@ -37,14 +36,13 @@ namespace MireLio.BLL.Shop
             return "您的申请已通知管理员，请耐心等待。";
         }
 
-        /// <summary>Finance/FinanceService.cs:47 in doOFSql</summary>
-        /// <remarks>
+        /// <summary>
         /// 导入数据: each statement of sqlStr (its first element) runs as given, once for each value set of
         /// inParamesValue, with the parameters named by inParamesName and typed by dataTypes (int, float or
         /// double or decimal or number, date or datetime, else text), and the output parameters of
         /// backParames typed by backDataTypes; all in one transaction. The answer is JSON: the output
         /// values of each run ({name: value}), in order.
-        /// </remarks>
+        /// </summary>
         public static System.IO.Stream doOFSql(FinanceEntity entity)
         {
             List<Dictionary<string, object>> back = new List<Dictionary<string, object>>();
@@ -81,14 +79,13 @@ namespace MireLio.BLL.Shop
             return JsonStream(back);
         }
 
-        /// <summary>ShopService/ShopWCFService.6.cs:408 in GetAuthOperatorByType</summary>
-        /// <remarks>
+        /// <summary>
         /// 有权限的操作员 (授权员) of the branch, in OperatorEntity's columns: those whose data reaches it (its
         /// own, SuperGrantFlag, or an OperatorBranchGrant row) and one of whose roles grants the right of
         /// the type (0 保存, 1 审核 (批审), 2 取消 (取消批审), 3 作废) on some function: the grant string's
         /// place of that right in the function's captions is '1', as SysFuncBiz.GetFuncGrant reads it.
         /// operId is the operator asking, not a filter.
-        /// </remarks>
+        /// </summary>
         public static DataTable GetAuthOperatorByType(string type, string branchId, string operId)
         {
             string[] rights = { "保存", "审核", "取消", "作废" };
@@ -125,8 +122,9 @@ namespace MireLio.BLL.Shop
             return granted;
         }
 
-        /// <summary>ShopService/O2OShopWCFService.cs:63 in getCustomInfo</summary>
-        /// <remarks>部署的门店 bound to this machine address (Branch.MacAdr, as updateBranchMac sets it): Id, Name.</remarks>
+        /// <summary>
+        /// 部署的门店 bound to this machine address (Branch.MacAdr, as updateBranchMac sets it): Id, Name.
+        /// </summary>
         public static DataTable getbranchCustomInfo(string macAddr)
         {
             Db.ClearParameters();
@@ -136,12 +134,11 @@ namespace MireLio.BLL.Shop
             return dt;
         }
 
-        /// <summary>ShopService/ShopWCFService.3.cs:411 in GetBranchEntityListByAround</summary>
-        /// <remarks>
+        /// <summary>
         /// 有效半径内的门店 (AroundBranchSetting) of the till's branch posStorageId (a POS storage,
         /// Property 9, takes its parent's, as ShopSheetServ's stock search does), in BranchEntity's
         /// columns; BranchId narrows by id prefix, BranchName by a part of the name.
-        /// </remarks>
+        /// </summary>
         public static DataSet GetBranchEntityByAround(string posStorageId, string BranchId, string BranchName)
         {
             Db.ClearParameters();
@@ -155,12 +152,11 @@ namespace MireLio.BLL.Shop
             return ds;
         }
 
-        /// <summary>ShopService/ShopWCFService.svc.cs:591 in GetCashStatistics</summary>
-        /// <remarks>
+        /// <summary>
         /// 实收统计: per cashier and payment (PayWay, CoinId) what the branch (with its POS storages)
         /// took on the duty days BeginDate..EndDate (2000-01-01..now when empty, as GetCashierDaysum),
         /// change ('D') taken off, and on how many sheets; OperId narrows it to one cashier.
-        /// </remarks>
+        /// </summary>
         public static DataTable GetCashStatistics(string OperId, string BeginDate, string EndDate, string BranchId)
         {
             AddDutyRange(OperId, BeginDate, EndDate, BranchId);
@@ -173,13 +169,12 @@ namespace MireLio.BLL.Shop
             return dt;
         }
 
-        /// <summary>ShopService/ShopWCFService.4.cs:1000 in GetDCBranchListByParam</summary>
-        /// <remarks>
+        /// <summary>
         /// 配送单需要配送的门店 of the distribution centre BranchId: the branches in use it delivers to
         /// (Branch.DeliveryBranchId, or DCBranchEntry under its DCBranchRelation), by the POS's search
         /// (searchBranchId: id prefix, searchBranchName: part of the name). The sheet type and the operator
         /// do not narrow it.
-        /// </remarks>
+        /// </summary>
         public static DataTable GetDCBranchListByParam(string operId, string operBranchId, string BranchId, string sheetType, Dictionary<string, string> searchParam)
         {
             Db.ClearParameters();
@@ -194,8 +189,9 @@ namespace MireLio.BLL.Shop
             return dt;
         }
 
-        /// <summary>PosApi/Controllers/OnlineController.cs:275 in GetErrorOnlineStatus</summary>
-        /// <remarks>线上订单的当前状态 (OnLineOrder.Status: 0 未接收, 1 已接收, 2 撤单), "" when there is no such order.</remarks>
+        /// <summary>
+        /// 线上订单的当前状态 (OnLineOrder.Status: 0 未接收, 1 已接收, 2 撤单), "" when there is no such order.
+        /// </summary>
         public static string GetErrorOnlineStatus(string sheet_no)
         {
             Db.ClearParameters();
@@ -205,29 +201,30 @@ namespace MireLio.BLL.Shop
             return status;
         }
 
-        /// <summary>ShopService/ShopWCFService.5.cs:1038 in GetFirstTranToXml</summary>
-        /// <remarks>一键生鲜: the query the POS sends (the service decodes it), run as given; all its result sets.</remarks>
+        /// <summary>
+        /// 一键生鲜: the query the POS sends (the service decodes it), run as given; all its result sets.
+        /// </summary>
         public static DataSet GetFirstTranToXml(string sqlStr)
         {
             Db.ClearParameters();
             return Db.GetDateSetByText(sqlStr);
         }
 
-        /// <summary>ShopService/O2OShopWCFService.cs:80 in getCustomInfo</summary>
-        /// <remarks>总部 (the branch of Property '0', as BranchDao.GetHeadBranch): Id, Name.</remarks>
+        /// <summary>
+        /// 总部 (the branch of Property '0', as BranchDao.GetHeadBranch): Id, Name.
+        /// </summary>
         public static DataTable getheadCustomInfo()
         {
             Db.ClearParameters();
             return Db.GetTable("select Id,Name from Branch where Property='0'");
         }
 
-        /// <summary>Finance/FinanceService.cs:38 in getinterfacedata</summary>
-        /// <remarks>
+        /// <summary>
         /// 财务接口数据 through the web app's voucher procedures, as JSON: for a sheet number its voucher
         /// data (Ac_Pr_Get_VoucherData), else the sheets of the period startDate..endDate
         /// (Ac_Pr_Get_VoucherSheetNo); branchNo is the store list, mode the procedure's option
         /// (OneDateFlag, FinanceTime). memo is not used.
-        /// </remarks>
+        /// </summary>
         public static System.IO.Stream getinterfacedata(string branchNo, string endDate, string memo, string mode, string sheetno, string sheetType, string startDate)
         {
             Db.ClearParameters();
@@ -251,11 +248,10 @@ namespace MireLio.BLL.Shop
             return JsonStream(ds.Tables.Count > 0 ? ds.Tables[0] : new DataTable());
         }
 
-        /// <summary>OnMobine/MobileService.cs:70 in LoginIn</summary>
-        /// <remarks>
+        /// <summary>
         /// 移动端权限: the operator's POS rights (Operator.CashierGrant, as the web app's batch operator
         /// page writes them); an operator without them gets "-1" and the reason in Error.
-        /// </remarks>
+        /// </summary>
         public static string GetIsHasGrant(string Id, ref string Error)
         {
             Db.ClearParameters();
@@ -270,8 +266,9 @@ namespace MireLio.BLL.Shop
             return grant;
         }
 
-        /// <summary>OnMobine/MobileService.cs:190 in GetLatelyDate</summary>
-        /// <remarks>最新品的日期: the last 30 days on which items were created (Item.OperDate), newest first, with the count of each.</remarks>
+        /// <summary>
+        /// 最新品的日期: the last 30 days on which items were created (Item.OperDate), newest first, with the count of each.
+        /// </summary>
         public static DataTable GetLatelyDate(string operId)
         {
             Db.ClearParameters();
@@ -279,13 +276,12 @@ namespace MireLio.BLL.Shop
                 where OperDate is not null group by convert(char(10),OperDate,120) order by convert(char(10),OperDate,120) desc");
         }
 
-        /// <summary>ShopService/ShopWCFService.4.cs:500 in GetOnLineCount</summary>
-        /// <remarks>
+        /// <summary>
         /// 线上订单数: the orders and the return orders that the download procedures (ShopSheetServ.
         /// GetOnLineOrder, GetRefundOnLineOrder) give the branch, created on OperDate (yyyy-MM-dd) and
         /// in the state each count asks for: 0 on the way in counts those not yet received, 1 those
         /// received (OnLineOrder.Status).
-        /// </remarks>
+        /// </summary>
         public static void GetOnLineCount(string BranchId, string OperDate, ref int orderCount, ref int returnOrderCount)
         {
             Db.ClearParameters();
@@ -295,11 +291,10 @@ namespace MireLio.BLL.Shop
             Db.ClearParameters();
         }
 
-        /// <summary>ShopService/ShopWCFService.3.cs:594 in GetPosFlow</summary>
-        /// <remarks>
+        /// <summary>
         /// POS机配置流水号: the till's registration (POS of the branch and POS号, as SavePos writes it) as a
         /// setting: Id the POS号, Name the machine, Value its FlowId ("" when the till is not registered).
-        /// </remarks>
+        /// </summary>
         public static SysSettingEntity GetPosFlow(string branchId, string posId)
         {
             Db.ClearParameters();
@@ -317,30 +312,31 @@ namespace MireLio.BLL.Shop
             };
         }
 
-        /// <summary>PosApi/Controllers/RetailController.cs:488 in GetPosHandoverClass</summary>
-        /// <remarks>收银交接表(按班次): the handover sums of GetPosHandoverDay for the cashier's duty DutyTime.</remarks>
+        /// <summary>
+        /// 收银交接表(按班次): the handover sums of GetPosHandoverDay for the cashier's duty DutyTime.
+        /// </summary>
         public static DataSet GetPosHandoverClass(string OperId, string DutyTime, string BranchId)
         {
             AddDutyRange(OperId, DutyTime, DutyTime, BranchId);
             return HandoverSums();
         }
 
-        /// <summary>PosApi/Controllers/RetailController.cs:475 in GetPosHandoverDay</summary>
-        /// <remarks>
+        /// <summary>
         /// 收银交接表(按营业日): per duty day and payment (PayWay, CoinId) of the branch with its POS storages,
         /// over all cashiers unless OperId names one, duty days BeginDate..EndDate (2000-01-01..now when
         /// empty): what the tills took (SalePayAmt, change 'D' taken off), what was handed in at the
         /// handovers (PayAndCheckAccountFlow: PayAmt, FactAmt) and the difference (DiffAmt = PayAmt -
         /// SalePayAmt). A payment handed in but not taken, or taken but not handed in, still has its row.
-        /// </remarks>
+        /// </summary>
         public static DataSet GetPosHandoverDay(string OperId, string BeginDate, string EndDate, string BranchId)
         {
             AddDutyRange(OperId, BeginDate, EndDate, BranchId);
             return HandoverSums();
         }
 
-        /// <summary>ShopService/ShopWCFService.6.cs:156 in GetPosTransInfo</summary>
-        /// <remarks>最新的零售单: its sale time (yyyy-MM-dd HH:mm:ss), operator and branch, joined by ','; "" when there is none.</remarks>
+        /// <summary>
+        /// 最新的零售单: its sale time (yyyy-MM-dd HH:mm:ss), operator and branch, joined by ','; "" when there is none.
+        /// </summary>
         public static string GetPosTransInfo()
         {
             Db.ClearParameters();
@@ -352,12 +348,11 @@ namespace MireLio.BLL.Shop
             return string.Join(",", BaseUtil.VarToDate(row["OperDate"]).ToString("yyyy-MM-dd HH:mm:ss"), BaseUtil.VarToStr(row["OperId"]).Trim(), BaseUtil.VarToStr(row["BranchId"]).Trim());
         }
 
-        /// <summary>ShopService/ShopWCFService.5.cs:1159 in GetRedStateFlag</summary>
-        /// <remarks>
+        /// <summary>
         /// 是否可以红冲: the sheet, in the master table its type names (SysSheetTemplate, as
         /// MiscDao.GetSheetTableNameBySheetId finds it), must be there and be neither reversed (RedState
         /// '1') nor a reversal itself ('2'); msg says why not.
-        /// </remarks>
+        /// </summary>
         public static bool GetRedStateFlag(string sheetId, ref string msg)
         {
             string id = BaseUtil.VarToStr(sheetId).Trim();
@@ -378,16 +373,18 @@ namespace MireLio.BLL.Shop
             return msg == "";
         }
 
-        /// <summary>ShopService/ShopWCFService.5.cs:50 in GetTableBySql</summary>
-        /// <remarks>The query the POS sends under the key Sql (the POS API decodes it), run as given.</remarks>
+        /// <summary>
+        /// The query the POS sends under the key Sql (the POS API decodes it), run as given.
+        /// </summary>
         public static DataTable GetTableBySql(Dictionary<string, string> searchParam)
         {
             Db.ClearParameters();
             return Db.GetTable(ParamOf(searchParam, "Sql"));
         }
 
-        /// <summary>ShopService/ShopWCFService.6.cs:190 in GetWXReturnPayInfo</summary>
-        /// <remarks>小票的微信支付明细 for its return: the sheet's scan-pay rows of WeChat (ZFBRetailEntry.PayType '2', as the POS's RetailBLL writes them).</remarks>
+        /// <summary>
+        /// 小票的微信支付明细 for its return: the sheet's scan-pay rows of WeChat (ZFBRetailEntry.PayType '2', as the POS's RetailBLL writes them).
+        /// </summary>
         public static DataSet GetWXReturnPayInfo(string sheetId)
         {
             Db.ClearParameters();
@@ -397,8 +394,9 @@ namespace MireLio.BLL.Shop
             return ds;
         }
 
-        /// <summary>ShopService/ShopWCFService.4.cs:285 in updateBranchMac</summary>
-        /// <remarks>门店绑定的MAC地址 (Branch.MacAdr, BranchEntity.MacAdr): true when the branch exists.</remarks>
+        /// <summary>
+        /// 门店绑定的MAC地址 (Branch.MacAdr, BranchEntity.MacAdr): true when the branch exists.
+        /// </summary>
         public static bool isUpdateBranchMac(string macAddr, string BranchId)
         {
             Db.ClearParameters();
@@ -409,12 +407,11 @@ namespace MireLio.BLL.Shop
             return rows > 0;
         }
 
-        /// <summary>ShopService/ShopWCFService.4.cs:199 in MacAddrIsApproving</summary>
-        /// <remarks>
+        /// <summary>
         /// MAC地址是否在审核中: "1" when a request waiting for approval (SysMacAddr.ApproveFlag '0') matches
         /// the till's addresses, else "0". A request matches when each of its ';'-separated addresses is
         /// among the till's, as the POS's SysMacAddrBLL matches the approved ones.
-        /// </remarks>
+        /// </summary>
         public static string MacAddrIsApproving(string localMacAddrList)
         {
             Db.ClearParameters();
@@ -431,12 +428,11 @@ namespace MireLio.BLL.Shop
             return "0";
         }
 
-        /// <summary>ShopService/ShopWCFService.4.cs:412 in SelectRetailIndent</summary>
-        /// <remarks>
+        /// <summary>
         /// 零售订单(o2o): the orders (RetailIndent) of the retail sheet of the online order O2OId
         /// (Retail.O2oOrderno, as ShopSheetServ.RetailIndentO2OInfo finds them) in the branches BranchIds
         /// (';'-separated).
-        /// </remarks>
+        /// </summary>
         public static DataTable SelectRetailIndent(string O2OId, string BranchIds)
         {
             Db.ClearParameters();
@@ -450,8 +446,9 @@ namespace MireLio.BLL.Shop
             return dt;
         }
 
-        /// <summary>ShopService/ShopWCFService.4.cs:431 in SelectRetailIndentEntry</summary>
-        /// <remarks>零售订单明细 with the item's name, barcode and unit (the lines of RetailIndentO2OInfo) and what was picked up.</remarks>
+        /// <summary>
+        /// 零售订单明细 with the item's name, barcode and unit (the lines of RetailIndentO2OInfo) and what was picked up.
+        /// </summary>
         public static DataTable SelectRetailIndentEntry(string SheetId)
         {
             Db.ClearParameters();
@@ -463,14 +460,13 @@ namespace MireLio.BLL.Shop
             return dt;
         }
 
-        /// <summary>ShopService/ShopWCFService.6.cs:431 in SendAuthCode</summary>
-        /// <remarks>
+        /// <summary>
         /// 发送验证码 to the member's mobile through the SMS queue the web app sends by
         /// (Sms_Pr_SendMessage_Group, as MsgToTempBiz.isSendMessageGroup, receiver type 1 会员): 1 when
         /// handed over. 0 when nothing is sent: a mail (MessageType 1; the tree sends no mail), SMS not
         /// open (Sms_AllowSend_Flag 0 unregistered, 2 no balance, as the message page refuses), or a
         /// member without mobile.
-        /// </remarks>
+        /// </summary>
         public static int SendAuthCode(string OperId, string VipId, string VerCode, string BranchName, string MessageType, string OperateTypeName)
         {
             string allow = SysSettingValue("Sms_AllowSend_Flag");
@@ -496,12 +492,11 @@ namespace MireLio.BLL.Shop
             return 1;
         }
 
-        /// <summary>OnMobine/MobileService.cs:97 in LoginIn</summary>
-        /// <remarks>
+        /// <summary>
         /// 移动端登录串: "operator;time" encrypted with the key the mobile service decrypts it with, kept as
         /// the operator's current login (Operator.LoginStr, which GetPwdStr gives back) so that an older
         /// one no longer passes; the new string goes back to the phone.
-        /// </remarks>
+        /// </summary>
         public static string UpdateLoginStr(string OperId)
         {
             string loginStr = StreamUtil.Encrypt(OperId + ";" + DateTime.Now.ToString("yyyyMMddHHmmssfff"), "YOUR_KEY");
@@ -513,14 +508,13 @@ namespace MireLio.BLL.Shop
             return loginStr;
         }
 
-        /// <summary>ShopService/ShopWCFService.4.cs:738 in updateOnLineStatus</summary>
-        /// <remarks>
+        /// <summary>
         /// 更新线上订单状态 (Flag 1 已接收, 2 撤单) of the branch's orders: see SetOnLineStatus. With isNew (the
         /// push interface) Ids are the orders' own numbers and retailId becomes the retail sheet made from
         /// the first (Retail.O2oOrderno); else Ids are the retail sheets, whose orders are those naming them
         /// (VoucherId), and retailId the first of them. Memo, when given, replaces the order's; the till
         /// (PosId) is not kept.
-        /// </remarks>
+        /// </summary>
         public static bool updateOnLineStatus(string Ids, string Flag, string BranchMo, bool isNew, ref string retailId, string Memo, string PosId)
         {
             List<string> ids = SplitIds(Ids);
@@ -545,8 +539,9 @@ namespace MireLio.BLL.Shop
             return moved;
         }
 
-        /// <summary>ShopService/ShopWCFService.4.cs:806 in updatePayment</summary>
-        /// <remarks>线上订单结算标志 (OnLineOrder.PayFlag '1') of the orders Ids (',' or ';' separated): true when any was marked.</remarks>
+        /// <summary>
+        /// 线上订单结算标志 (OnLineOrder.PayFlag '1') of the orders Ids (',' or ';' separated): true when any was marked.
+        /// </summary>
         public static bool updatePayment(string Ids)
         {
             List<string> ids = SplitIds(Ids);
@@ -556,8 +551,9 @@ namespace MireLio.BLL.Shop
             return rows > 0;
         }
 
-        /// <summary>ShopService/ShopWCFService.4.cs:750 in updateRefundOnLineStatus</summary>
-        /// <remarks>更新线上退货订单状态 (Flag 1 已接收, 2 撤单) of the branch's return orders Ids, by their own numbers: see SetOnLineStatus.</remarks>
+        /// <summary>
+        /// 更新线上退货订单状态 (Flag 1 已接收, 2 撤单) of the branch's return orders Ids, by their own numbers: see SetOnLineStatus.
+        /// </summary>
         public static bool updateRefundOnLineStatus(string Ids, string Flag, string BranchMo)
         {
             List<string> ids = SplitIds(Ids);

@@ -16,12 +16,11 @@ namespace MireLio.BLL.Shop
     /// <summary>BaseInfoServ: sheet, delivery, receiving, enquiry, batch and settlement look-ups and checks.</summary>
     public partial class BaseInfoServ
     {
-        /// <summary>ShopService/ShopWCFService.4.cs:634 in updateOnDeliveryStatus</summary>
-        /// <remarks>
+        /// <summary>
         /// 线上订单的未处理退款申请数: the online refund orders (kmmicro_t_order_master, as
         /// DeliveryNoteDao.updateO2OStatus names it) that point back at this order and are still open
         /// (status 0); the callers refuse the delivery while there are any.
-        /// </remarks>
+        /// </summary>
         public static int checkOnDelivery(string VoucherId)
         {
             Db.ClearParameters();
@@ -31,14 +30,13 @@ namespace MireLio.BLL.Shop
             return count;
         }
 
-        /// <summary>ShopService/ShopWCFService.4.cs:646 in updateOnDeliveryStatus</summary>
-        /// <remarks>
+        /// <summary>
         /// 已完成的线上单数: type "0" the delivery notes already delivered (DeliveryNote.Status 3, the
         /// state DeliveryNoteDao.UpdateFlag will not leave), by their id or, isNew (前置仓), by the
         /// order's O2oOrderno on its retail sheet, where a picked-up order (RetailIndent.State 1)
         /// counts as well; type "1" the pick-up order itself once picked up (State 1, as
         /// UpdateIndentState sets it).
-        /// </remarks>
+        /// </summary>
         public static int checkOnDeliveryOrderStatus(string Id, string type, bool isNew)
         {
             string sql;
@@ -62,8 +60,9 @@ namespace MireLio.BLL.Shop
             return count;
         }
 
-        /// <summary>PosApi/Controllers/OnlineController.cs:140 in CheckOnReceiving</summary>
-        /// <remarks>线上退订单是否仍可收货(删除): true while no retail sheet has been made for the order (Retail.O2oOrderno).</remarks>
+        /// <summary>
+        /// 线上退订单是否仍可收货(删除): true while no retail sheet has been made for the order (Retail.O2oOrderno).
+        /// </summary>
         public static bool CheckOnReceiving(string o2oId)
         {
             Db.ClearParameters();
@@ -73,12 +72,11 @@ namespace MireLio.BLL.Shop
             return count == 0;
         }
 
-        /// <summary>ShopService/ShopWCFService.5.cs:685 in DeletePosSheetInfo</summary>
-        /// <remarks>
+        /// <summary>
         /// 删除POS关闭后留下的单据: the sheet of table sheetType and its lines (sheetType+"Entry"),
         /// while it is not approved, in one transaction (the table name checked as DeliverySheetDao
         /// checks its own); true when the sheet was deleted.
-        /// </remarks>
+        /// </summary>
         public static bool DeletePosSheetInfo(string sheetType, string SheetId)
         {
             if (!System.Text.RegularExpressions.Regex.IsMatch(sheetType ?? "", "^[A-Za-z]+$"))
@@ -104,8 +102,9 @@ namespace MireLio.BLL.Shop
             return rows > 0;
         }
 
-        /// <summary>OnMobine/MobileService.cs:253 in DelSaveItemList</summary>
-        /// <remarks>取消收藏: the operator's saved item (OperatorSaveItem); the rows removed.</remarks>
+        /// <summary>
+        /// 取消收藏: the operator's saved item (OperatorSaveItem); the rows removed.
+        /// </summary>
         public static int DelSaveItemList(string operId, string ItemId)
         {
             Db.ClearParameters();
@@ -116,8 +115,9 @@ namespace MireLio.BLL.Shop
             return rows;
         }
 
-        /// <summary>ShopService/ShopWCFService.5.cs:1087 in ExistsApproveReceiving</summary>
-        /// <remarks>配送单是否已确认收货: an approved DeliveryReceiving takes it as its VoucherId.</remarks>
+        /// <summary>
+        /// 配送单是否已确认收货: an approved DeliveryReceiving takes it as its VoucherId.
+        /// </summary>
         public static bool ExistsApproveReceiving(string deliveryId)
         {
             Db.ClearParameters();
@@ -127,12 +127,11 @@ namespace MireLio.BLL.Shop
             return count > 0;
         }
 
-        /// <summary>ShopService/ShopWCFService.4.cs:273 in GetCheckAccountFlag</summary>
-        /// <remarks>
+        /// <summary>
         /// 本门店当天是否已经交班(对账): a row of the day in PayAndCheckAccountFlow of the branch already
         /// checked (CheckAccountFlag 1, the flag ShopSheetServ.HasAccount reads per cashier); OperId
         /// is the one asking.
-        /// </remarks>
+        /// </summary>
         public static bool GetAccountFlag(string BranchId, string OperId, string Datetime)
         {
             Db.ClearParameters();
@@ -144,13 +143,12 @@ namespace MireLio.BLL.Shop
             return count > 0;
         }
 
-        /// <summary>ShopService/ShopWCFService.5.cs:952 in GetAlliedShopSheetNeedPayAmt</summary>
-        /// <remarks>
+        /// <summary>
         /// 加盟商未付金额: Σ(SheetAmt-PaidAmt) of its open sheets (AlliedShopSheetStatus, PayStatus 0/1,
         /// no 红冲) in the operator's branches, as EnquiryRequestController sums
         /// AlliedShopSheetStatusDao.ListByAlliedShopId; with System_Business_Instead on, the shops
         /// under it (Branch.Relation) count too.
-        /// </remarks>
+        /// </summary>
         public static double GetAlliedShopSheetNeedPayAmt(string banchId, string operId)
         {
             bool instead = BaseUtil.VarToInt(SysSettingValue("System_Business_Instead")) != 0;
@@ -167,12 +165,11 @@ namespace MireLio.BLL.Shop
             return amt;
         }
 
-        /// <summary>ShopService/ShopWCFService.5.cs:1017 in GetAutoReplementList</summary>
-        /// <remarks>
+        /// <summary>
         /// 智能要货 for the branch from its delivery centre (Branch.DeliveryBranchId) through
         /// Dm_Pr_Build_AutoReplement, as EnquiryRequestBiz.Create_AutoReplement runs it for the web
         /// app; the lines of the requests it made (SheetId: ids joined by ';'), none when it made none.
-        /// </remarks>
+        /// </summary>
         public static DataTable GetAutoReplementList(string BranchId, string Mode, string BeginDate, string EndDate)
         {
             Db.ClearParameters();
@@ -204,12 +201,11 @@ namespace MireLio.BLL.Shop
             return dt;
         }
 
-        /// <summary>ShopService/ShopWCFService.4.cs:899 in GetBatchListByParam</summary>
-        /// <remarks>
+        /// <summary>
         /// 盘点批次 of the branch made between the two days (of Type sheetType when given) and still
         /// open (not approved, not destroyed, as StocktakingBatchDao.GetStocktakingBatchInfo takes
         /// them); operId is the one asking.
-        /// </remarks>
+        /// </summary>
         public static DataTable GetBatchListByParam(string operId, string beginDate, string endDate, string branchId, string sheetType)
         {
             Db.ClearParameters();
@@ -225,8 +221,9 @@ namespace MireLio.BLL.Shop
             return dt;
         }
 
-        /// <summary>ShopService/ShopWCFService.4.cs:910 in GetBatchListItemId</summary>
-        /// <remarks>盘点批次的商品 (StocktakingBatchEntry), one ItemId each (text, as the callers read it).</remarks>
+        /// <summary>
+        /// 盘点批次的商品 (StocktakingBatchEntry), one ItemId each (text, as the callers read it).
+        /// </summary>
         public static DataTable GetBatchListItemId(string sheetId)
         {
             Db.ClearParameters();
@@ -236,8 +233,9 @@ namespace MireLio.BLL.Shop
             return dt;
         }
 
-        /// <summary>ShopService/ShopWCFService.5.cs:149 in GetBOM</summary>
-        /// <remarks>物料单(BOM)的原料与成品, with the branch's stock, as BOMDao.GetEntryinfoBySheetId.</remarks>
+        /// <summary>
+        /// 物料单(BOM)的原料与成品, with the branch's stock, as BOMDao.GetEntryinfoBySheetId.
+        /// </summary>
         public static DataTable GetBOM(string Id, string BranchId)
         {
             Db.ClearParameters();
@@ -251,8 +249,9 @@ namespace MireLio.BLL.Shop
             return dt;
         }
 
-        /// <summary>ShopService/ShopWCFService.5.cs:186 in GetBOMEntry</summary>
-        /// <remarks>物料单(BOM)明细 in BOMEntry's columns (PelmeRa.Model's joins).</remarks>
+        /// <summary>
+        /// 物料单(BOM)明细 in BOMEntry's columns (PelmeRa.Model's joins).
+        /// </summary>
         public static DataTable GetBOMEntry(string Id)
         {
             Db.ClearParameters();
@@ -263,11 +262,10 @@ namespace MireLio.BLL.Shop
             return dt;
         }
 
-        /// <summary>OnMobine/MobileService.cs:323 in GetDelivery</summary>
-        /// <remarks>
+        /// <summary>
         /// 进货单列表 for the phone: the approved deliveries (Delivery) to the operator's branch not yet
         /// received (no DeliveryReceiving takes them as VoucherId), those whose id starts with Id.
-        /// </remarks>
+        /// </summary>
         public static DataTable GetDelivery(string operId, string Id)
         {
             Db.ClearParameters();
@@ -281,8 +279,9 @@ namespace MireLio.BLL.Shop
             return dt;
         }
 
-        /// <summary>ShopService/ShopWCFService.5.cs:964 in GetDeliveryAmtByList</summary>
-        /// <remarks>配送金额 of the lines: each quantity at its delivery price (GetItemDeliveryPrice).</remarks>
+        /// <summary>
+        /// 配送金额 of the lines: each quantity at its delivery price (GetItemDeliveryPrice).
+        /// </summary>
         public static double GetDeliveryAmtByList(string BranchId, string DestBranchId, List<SheetDetail> sheetDetailList, string SheetType)
         {
             double amt = 0;
@@ -293,8 +292,9 @@ namespace MireLio.BLL.Shop
             return amt;
         }
 
-        /// <summary>OnMobine/MobileService.cs:334 in GetDeliveryEntry</summary>
-        /// <remarks>进货单明细 (DeliveryEntry) of a delivery to the operator's branch.</remarks>
+        /// <summary>
+        /// 进货单明细 (DeliveryEntry) of a delivery to the operator's branch.
+        /// </summary>
         public static DataTable GetDeliveryEntry(string operId, string Id)
         {
             Db.ClearParameters();
@@ -308,15 +308,17 @@ namespace MireLio.BLL.Shop
             return dt;
         }
 
-        /// <summary>OnMobine/MobileService.cs:80 in LoginIn</summary>
-        /// <remarks>收货数量设置 (SysSetting Delivery_DeliveryReceiving_QtyFlag of the web's 配送设置) handed to the phone at login.</remarks>
+        /// <summary>
+        /// 收货数量设置 (SysSetting Delivery_DeliveryReceiving_QtyFlag of the web's 配送设置) handed to the phone at login.
+        /// </summary>
         public static string GetDeliverySetting()
         {
             return SysSettingValue("Delivery_DeliveryReceiving_QtyFlag");
         }
 
-        /// <summary>ShopService/ShopWCFService.4.cs:1172 in GetEnquiryRequestRecord</summary>
-        /// <remarks>是否已有此要货单: an EnquiryRequest of the given Id and BranchId (a key left out matches any).</remarks>
+        /// <summary>
+        /// 是否已有此要货单: an EnquiryRequest of the given Id and BranchId (a key left out matches any).
+        /// </summary>
         public static bool GetEnquiryRequestRecord(Dictionary<string, string> searchParam)
         {
             Db.ClearParameters();
@@ -327,8 +329,9 @@ namespace MireLio.BLL.Shop
             return count > 0;
         }
 
-        /// <summary>ShopService/ShopWCFService.4.cs:1075 in GetEnquiryTemplate</summary>
-        /// <remarks>要货模板 whose id starts with, and whose name holds, what was typed.</remarks>
+        /// <summary>
+        /// 要货模板 whose id starts with, and whose name holds, what was typed.
+        /// </summary>
         public static DataTable GetEnquiryTemplate(string TemplateId, string TemplateName)
         {
             Db.ClearParameters();
@@ -339,12 +342,11 @@ namespace MireLio.BLL.Shop
             return dt;
         }
 
-        /// <summary>PrintPriceTag/PrintPriceTagService.cs:141 in GetFreshItemInfoByType</summary>
-        /// <remarks>
+        /// <summary>
         /// 调价单上的生鲜商品 to send to the scales (BarCode holds the sheet number): the weighed and
         /// counted items (ValuationFlag 1, 2) of PriceAdjustEntry, in the columns SendScaleStream reads,
         /// priced for the branch as SendScaleServ prices them.
-        /// </remarks>
+        /// </summary>
         public static DataTable GetFreshItemInfoBySheet(string BarCode, string BranchId)
         {
             Db.ClearParameters();
@@ -360,11 +362,10 @@ namespace MireLio.BLL.Shop
             return dt;
         }
 
-        /// <summary>PrintPriceTag/PrintPriceTagService.cs:283 in GetllBalanceDate</summary>
-        /// <remarks>
+        /// <summary>
         /// 日结: the count (ll) of the branch's retail sheets made after the last day-close time up to
         /// ls_now, as text (0 when none).
-        /// </remarks>
+        /// </summary>
         public static Stream GetllBalanceDate(string ls_now, string ls_LastBalanceDatetime, string BranchNo)
         {
             Db.ClearParameters();
@@ -376,11 +377,10 @@ namespace MireLio.BLL.Shop
             return new MemoryStream(Encoding.UTF8.GetBytes(count.ToString()));
         }
 
-        /// <summary>ShopService/ShopWCFService.svc.cs:274 in GetOverAlllimitFlag</summary>
-        /// <remarks>
+        /// <summary>
         /// 全场限购有无新数据: a promotion (the header of the OverAlllimit rows) approved after
         /// LastDateTime with a line carrying an overall limit (PromotionEntry.OverAlllimitQty).
-        /// </remarks>
+        /// </summary>
         public static bool GetOverAlllimitFlag(string LastDateTime)
         {
             Db.ClearParameters();
@@ -391,8 +391,9 @@ namespace MireLio.BLL.Shop
             return count > 0;
         }
 
-        /// <summary>ShopService/ShopWCFService.3.cs:248 in GetPosBranchAndDeliveryStock</summary>
-        /// <remarks>门店库存 (ShopSheetServ.GetItemStock), DeliveryQty the stock of its delivery centre (Branch.DeliveryBranchId), 0 without one.</remarks>
+        /// <summary>
+        /// 门店库存 (ShopSheetServ.GetItemStock), DeliveryQty the stock of its delivery centre (Branch.DeliveryBranchId), 0 without one.
+        /// </summary>
         public static double GetPosBranchAndDeliveryStock(String ItemId, String BranchId, ref double DeliveryQty)
         {
             Db.ClearParameters();
@@ -403,8 +404,9 @@ namespace MireLio.BLL.Shop
             return ShopSheetServ.GetItemStock(ItemId, BranchId);
         }
 
-        /// <summary>ShopService/ShopWCFService.5.cs:127 in GetPurchaseOrderStatus</summary>
-        /// <remarks>采购订单的收货状态 (PurchaseOrder.ReceiveStatus, the codes of ReceiveStatus_Pm), "" for an unknown order.</remarks>
+        /// <summary>
+        /// 采购订单的收货状态 (PurchaseOrder.ReceiveStatus, the codes of ReceiveStatus_Pm), "" for an unknown order.
+        /// </summary>
         public static string GetPurchaseOrderStatus(string Id)
         {
             Db.ClearParameters();
@@ -414,8 +416,9 @@ namespace MireLio.BLL.Shop
             return status;
         }
 
-        /// <summary>OnMobine/MobileService.cs:293 in GetRequestItemList</summary>
-        /// <remarks>相关推荐商品: the recommended items (ItemCommend) of the item's class, ten a page.</remarks>
+        /// <summary>
+        /// 相关推荐商品: the recommended items (ItemCommend) of the item's class, ten a page.
+        /// </summary>
         public static DataTable GetRequestItemList(string ItemId, string Page, string operId)
         {
             int page = Math.Max(BaseUtil.VarToInt(Page), 1);
@@ -430,8 +433,9 @@ namespace MireLio.BLL.Shop
             return dt;
         }
 
-        /// <summary>ShopService/ShopWCFService.6.cs:214 in GetRetailSheetNo</summary>
-        /// <remarks>同一前缀的当天小票 (Retail ids starting with leftsheetNo made that day), the latest number first.</remarks>
+        /// <summary>
+        /// 同一前缀的当天小票 (Retail ids starting with leftsheetNo made that day), the latest number first.
+        /// </summary>
         public static DataSet GetRetailSheetNo(string leftsheetNo, DateTime operDate)
         {
             Db.ClearParameters();
@@ -443,8 +447,9 @@ namespace MireLio.BLL.Shop
             return ds;
         }
 
-        /// <summary>OnMobine/MobileService.cs:242 in GetSaveItemList</summary>
-        /// <remarks>收藏的商品 of the operator (OperatorSaveItem), the latest first.</remarks>
+        /// <summary>
+        /// 收藏的商品 of the operator (OperatorSaveItem), the latest first.
+        /// </summary>
         public static DataTable GetSaveItemList(string operId)
         {
             Db.ClearParameters();
@@ -455,8 +460,9 @@ namespace MireLio.BLL.Shop
             return dt;
         }
 
-        /// <summary>ShopService/ShopWCFService.5.cs:974 in GetSumAliedShopAdvReceiptAmt</summary>
-        /// <remarks>加盟商预收款未核销金额: Σ(PayAmt-PaidAmt) of the approved AlliedShopAdvReceipt lines of the shop at the delivery centre.</remarks>
+        /// <summary>
+        /// 加盟商预收款未核销金额: Σ(PayAmt-PaidAmt) of the approved AlliedShopAdvReceipt lines of the shop at the delivery centre.
+        /// </summary>
         public static double GetSumAliedShopAdvReceiptAmt(string BranchId, string DCBranchId)
         {
             Db.ClearParameters();
@@ -468,13 +474,12 @@ namespace MireLio.BLL.Shop
             return amt;
         }
 
-        /// <summary>ShopService/ShopWCFService.6.cs:366 in HasMuApproveOneLever</summary>
-        /// <remarks>
+        /// <summary>
         /// 单据类型是否启用多级审核: the open template (MultipleApproveTemplate) of sheetType for the
         /// branch (or its parent for a POS storage), as MultipleApproveTemplateDao picks it (one naming
         /// the branch before one for all); errorMsg then names its first stage and whether
         /// approveOper may pass it (MultipleApproveFlowOper, by operator or role).
-        /// </remarks>
+        /// </summary>
         public static bool HasMuApproveOneLever(string branchId, string sheetType, string approveOper, ref string errorMsg)
         {
             Db.ClearParameters();
@@ -499,12 +504,11 @@ namespace MireLio.BLL.Shop
             return true;
         }
 
-        /// <summary>ShopService/ShopWCFService.5.cs:890 in IsCredit</summary>
-        /// <remarks>
+        /// <summary>
         /// 会员是否有未结清的挂账: the card's open credit sheets (VipCreditStatus, PayStatus 0/1) in the
         /// operator's branches or its open opening balance (BeginAccountSettings, AccountFlag 2), the
         /// rows of VipCreditStatusDao.ListByVipId.
-        /// </remarks>
+        /// </summary>
         public static bool IsCredit(string vipId, string operId)
         {
             Db.ClearParameters();
@@ -517,8 +521,9 @@ namespace MireLio.BLL.Shop
             return count > 0;
         }
 
-        /// <summary>ShopService/ShopWCFService.4.cs:1133 in IsEffectiveBatch</summary>
-        /// <remarks>盘点批次是否仍可用: it is there, not approved and not destroyed (StocktakingBatchDao's open batches).</remarks>
+        /// <summary>
+        /// 盘点批次是否仍可用: it is there, not approved and not destroyed (StocktakingBatchDao's open batches).
+        /// </summary>
         public static bool IsEffectiveBatch(string batchId)
         {
             Db.ClearParameters();
@@ -528,11 +533,10 @@ namespace MireLio.BLL.Shop
             return count > 0;
         }
 
-        /// <summary>ShopService/ShopWCFService.5.cs:849 in IsExistRetailId</summary>
-        /// <remarks>
+        /// <summary>
         /// 按单号与金额查会员: the card on the sale or return sheetId of that amount ("" when it has
         /// none), "-1" when there is no such sheet.
-        /// </remarks>
+        /// </summary>
         public static string IsExistRetailId(string sheetId, double Amount, string VipId)
         {
             Db.ClearParameters();
@@ -543,8 +547,9 @@ namespace MireLio.BLL.Shop
             return dt.Rows.Count == 0 ? "-1" : BaseUtil.VarToStr(dt.Rows[0]["VipId"]).Trim();
         }
 
-        /// <summary>OnMobine/MobileService.cs:225 in SetSaveItemList</summary>
-        /// <remarks>收藏商品 (OperatorSaveItem): 1 when added, 0 when it was saved already.</remarks>
+        /// <summary>
+        /// 收藏商品 (OperatorSaveItem): 1 when added, 0 when it was saved already.
+        /// </summary>
         public static int SetSaveItemList(string operId, string ItemId)
         {
             Db.ClearParameters();
@@ -555,14 +560,13 @@ namespace MireLio.BLL.Shop
             return rows;
         }
 
-        /// <summary>ShopService/ShopWCFService.4.cs:659 in updateOnDeliveryStatus</summary>
-        /// <remarks>
+        /// <summary>
         /// 完成线上送货 in one transaction, as DeliveryNoteBiz.DeliveryNoteDone for the web app: per
         /// delivery note the in-transit stock released (Dm_Pr_Update_SalesTransitOutQty "SendCancel"),
         /// the note set delivered (Status 3) unless it is already, then Dm_Pr_Balance_DeliveryNodeDone;
         /// the payments recorded (ShopSheetServ.InsertPayInfo) when there are any. "1" when done,
         /// else the error's message (all rolled back); outPrintRetailId is the sale to print.
-        /// </remarks>
+        /// </summary>
         public static string updateOnDeliveryStatus(RetailEntity Retail, ref string outPrintRetailId, bool isSendMsg, string SendMsg, bool isNew)
         {
             try
@@ -609,12 +613,11 @@ namespace MireLio.BLL.Shop
             return "1";
         }
 
-        /// <summary>ShopService/ShopWCFService.4.cs:512 in ValiteItemMaxEnquiryQty</summary>
-        /// <remarks>
+        /// <summary>
         /// 要货数量受配送中心库存控制 (SysSetting EnquiryNotAllowed_When_QtyNotEnough_OnCenter "1"): a
         /// stock-managed item's quantity over all the lines may not pass the delivery centre's stock, as
         /// EnquiryRequestController.OnValidate checks it; ErroMsg names the first item over it.
-        /// </remarks>
+        /// </summary>
         public static bool ValiteItemMaxEnquiryQty(EnquiryRequest enquiryRequest, List<SheetDetail> sheetDetailList, out string ErroMsg)
         {
             ErroMsg = "";
@@ -639,8 +642,9 @@ namespace MireLio.BLL.Shop
             return true;
         }
 
-        /// <summary>ShopService/ShopWCFService.5.cs:940 in WcfIsExistsNoUseSheet</summary>
-        /// <remarks>是否有未完成的要货单: an approved, effective EnquiryRequest of the branch not yet received (ReceiveStatus other than 3, 已收货).</remarks>
+        /// <summary>
+        /// 是否有未完成的要货单: an approved, effective EnquiryRequest of the branch not yet received (ReceiveStatus other than 3, 已收货).
+        /// </summary>
         public static bool WcfIsExistsNoUseSheet(string BranchId)
         {
             Db.ClearParameters();

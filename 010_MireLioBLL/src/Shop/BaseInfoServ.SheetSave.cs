@@ -17,11 +17,10 @@ namespace MireLio.BLL.Shop
     /// <summary>BaseInfoServ: sheet saves and approvals (stocktaking, transfers, deliveries and returns, receiving, enquiries, processing, price adjust, sales tickets, stock adjust, settlements).</summary>
     public partial class BaseInfoServ
     {
-        /// <summary>PrintPriceTag/PrintPriceTagService.cs:125 in ImportItemInfo</summary>
-        /// <remarks>
+        /// <summary>
         /// 导入商品信息 for the price-tag tool: ItemList names the items by id or barcode (a JSON array
         /// of them, or separated by commas or lines); their tag data comes back as a JSON table (UTF-8).
-        /// </remarks>
+        /// </summary>
         public static Stream ImportItemInfo(string ItemList)
         {
             string[] keys = (ItemList ?? "").Split(new char[] { '[', ']', '"', ',', '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries)
@@ -38,13 +37,12 @@ namespace MireLio.BLL.Shop
             return JsonStream(dt);
         }
 
-        /// <summary>ShopService/ShopWCFService.5.cs:390 in InsertCustSettle</summary>
-        /// <remarks>
+        /// <summary>
         /// 客户结算 of a sales ticket the POS saved, as SalesTicketController.SaveApproveSettle makes one:
         /// a CS sheet (CustSettleId, else a new number) of the ticket's Amount, one line taking the
         /// ticket's open account (CustSheetStatus), the POS's payments under the settle sheet, then
         /// approved with Ac_Pr_Approve_CustSettle; one transaction.
-        /// </remarks>
+        /// </summary>
         public static bool InsertCustSettle(SalesTicket salesTicket, List<ElleRio.Sheet.RetailPayEntity> listPay, ZFBRetailEntryEntity evtatixInfo)
         {
             Dictionary<string, object> head = SheetRow("Id", salesTicket.CustSettleId, "CustomerId", salesTicket.CustomerId, "BranchId", salesTicket.BranchId,
@@ -63,12 +61,11 @@ namespace MireLio.BLL.Shop
                 }) != null;
         }
 
-        /// <summary>ShopService/ShopWCFService.5.cs:1074 in ItemReceive</summary>
-        /// <remarks>
+        /// <summary>
         /// 报溢验收确认: the items taken in at the POS storage (the branch when none) as an approved
         /// inbound stock adjust (OO, IOFlag 1), one line per item and quantity, posted by
         /// St_Pr_Approve_StockAdjust as StockAdjustBiz.Approve does.
-        /// </remarks>
+        /// </summary>
         public static bool ItemReceive(string BranchId, string POSStorageId, string OperId, Dictionary<string, double> dic)
         {
             Dictionary<string, object> head = SheetRow("BranchId", string.IsNullOrEmpty(POSStorageId) ? BranchId : POSStorageId, "IOFlag", "1",
@@ -77,16 +74,18 @@ namespace MireLio.BLL.Shop
                 "ItemId,ActualQty", "St_Pr_Approve_StockAdjust") != null;
         }
 
-        /// <summary>ShopService/ShopWCFService.4.cs:956 in SaveAndApproveBriefStockTaking</summary>
-        /// <remarks>简易盘点单 (PQ), posted by St_Pr_Approve_BriefStockingBatch as BriefStocktakingBiz.Approve does.</remarks>
+        /// <summary>
+        /// 简易盘点单 (PQ), posted by St_Pr_Approve_BriefStockingBatch as BriefStocktakingBiz.Approve does.
+        /// </summary>
         public static bool SaveAndApproveBriefStockTaking(BriefStockTaking briefStockTaking, List<SheetDetail> itemAndItemQty)
         {
             return SaveAndApproveSheet("BriefStocktaking", "PQ", SheetFields(briefStockTaking), "Id,Type,BranchId,OperId,OperDate,OperBranchId,Memo,StageId,VoucherId,IsPosCreate",
                 itemAndItemQty, "ItemId,ItemName,Barcode,UnitId,UnitFactor,StocktakingQty=ItemQty,ActualQty,PieceQty,Memo", "St_Pr_Approve_BriefStockingBatch") != null;
         }
 
-        /// <summary>ShopService/ShopWCFService.6.cs:255 in SaveAndApproveBulkItemStocktaking</summary>
-        /// <remarks>散装商品盘点单 (SZ) with its Details, posted by St_Pr_Approve_BulkItemStocktaking as BulkItemStocktakingBiz.Approve does.</remarks>
+        /// <summary>
+        /// 散装商品盘点单 (SZ) with its Details, posted by St_Pr_Approve_BulkItemStocktaking as BulkItemStocktakingBiz.Approve does.
+        /// </summary>
         public static bool SaveAndApproveBulkItemStocktaking(BulkItemStocktakingEntity bulkItemSheet)
         {
             return SaveAndApproveSheet("BulkItemStocktaking", "SZ", SheetFields(bulkItemSheet), "Id,Type,BranchId,OperId,OperDate,OperBranchId,Memo,StageId,PrintCount",
@@ -94,16 +93,18 @@ namespace MireLio.BLL.Shop
                 "St_Pr_Approve_BulkItemStocktaking") != null;
         }
 
-        /// <summary>ShopService/ShopWCFService.4.cs:976 in SaveAndApproveClearOutStockTaking</summary>
-        /// <remarks>清货盘点单 (CQ), posted by St_Pr_Approve_ClearOutStocktaking as ClearOutStocktakingBiz.Approve does.</remarks>
+        /// <summary>
+        /// 清货盘点单 (CQ), posted by St_Pr_Approve_ClearOutStocktaking as ClearOutStocktakingBiz.Approve does.
+        /// </summary>
         public static bool SaveAndApproveClearOutStockTaking(ClearOutStockTaking clearOutStockTaking, List<SheetDetail> itemAndItemQty)
         {
             return SaveAndApproveSheet("ClearOutStocktaking", "CQ", SheetFields(clearOutStockTaking), "Id,Type,BranchId,OperId,OperDate,OperBranchId,Memo,StageId,ClearOutZeroFlag",
                 itemAndItemQty, "ItemId,UnitId,UnitFactor,StocktakingQty=ItemQty,ActualQty,Memo", "St_Pr_Approve_ClearOutStocktaking") != null;
         }
 
-        /// <summary>ShopService/ShopWCFService.5.cs:246 in SaveAndApproveDeliveryReceiving</summary>
-        /// <remarks>配送收货单 (DI), posted by Dm_Pr_Approve_DeliveryReceiving as DeliveryReceivingBiz.Approve does.</remarks>
+        /// <summary>
+        /// 配送收货单 (DI), posted by Dm_Pr_Approve_DeliveryReceiving as DeliveryReceivingBiz.Approve does.
+        /// </summary>
         public static bool SaveAndApproveDeliveryReceiving(DeliveryReceiving deliveryReceiving, List<ElleRio.Sheet.SheetDetail> sheetDetailList)
         {
             return SaveAndApproveSheet("DeliveryReceiving", "DI", SheetFields(deliveryReceiving), DeliveryReceivingHead, sheetDetailList,
@@ -111,8 +112,9 @@ namespace MireLio.BLL.Shop
                 "Dm_Pr_Approve_DeliveryReceiving") != null;
         }
 
-        /// <summary>ShopService/ShopWCFService.5.cs:308 in SaveAndApproveDeliveryReturning</summary>
-        /// <remarks>配送退货单 (DR), posted by Dm_Pr_Approve_DeliveryReturning as DeliveryReturningBiz.Approve does.</remarks>
+        /// <summary>
+        /// 配送退货单 (DR), posted by Dm_Pr_Approve_DeliveryReturning as DeliveryReturningBiz.Approve does.
+        /// </summary>
         public static bool SaveAndApproveDeliveryReturning(DeliveryReturning deliveryReturning, List<ElleRio.Sheet.SheetDetail> sheetDetailList)
         {
             return SaveAndApproveSheet("DeliveryReturning", "DR", SheetFields(deliveryReturning),
@@ -121,8 +123,9 @@ namespace MireLio.BLL.Shop
                 "Dm_Pr_Approve_DeliveryReturning") != null;
         }
 
-        /// <summary>ShopService/ShopWCFService.5.cs:350 in SaveAndApproveDeliveryReturnRequest</summary>
-        /// <remarks>配送退货申请单 (DQ): approved and in effect (EffectFlag), as DeliveryReturnRequestBiz.Approve; no stock is posted.</remarks>
+        /// <summary>
+        /// 配送退货申请单 (DQ): approved and in effect (EffectFlag), as DeliveryReturnRequestBiz.Approve; no stock is posted.
+        /// </summary>
         public static bool SaveAndApproveDeliveryReturnRequest(DeliveryReturnRequest deliveryReturnRequest, List<ElleRio.Sheet.SheetDetail> sheetDetailList)
         {
             return SaveAndApproveSheet("DeliveryReturnRequest", "DQ", SheetFields(deliveryReturnRequest),
@@ -130,11 +133,10 @@ namespace MireLio.BLL.Shop
                 "ItemId,Barcode,UnitId,ReturnQty=ItemQty,UnitFactor,ActualQty,ActualPrice,SubAmt,Memo,RetailPrice", null, true) != null;
         }
 
-        /// <summary>ShopService/ShopWCFService.4.cs:1095 in SaveAndApproveEnquiryRequest</summary>
-        /// <remarks>
+        /// <summary>
         /// 要货单 (YH) with the POS's payments for it (RetailPay, ZFBRetailEntry), approved and in effect,
         /// then Dm_Pr_Approve_EnquiryRequest, as EnquiryRequestBiz.Approve does.
-        /// </remarks>
+        /// </summary>
         public static bool SaveAndApproveEnquiryRequest(EnquiryRequest enquiryRequest, List<SheetDetail> itemAndItemQty, List<RetailPayEntity> listPay, ZFBRetailEntryEntity evtatixInfo)
         {
             return SaveAndApproveSheet("EnquiryRequest", "YH", SheetFields(enquiryRequest),
@@ -142,11 +144,10 @@ namespace MireLio.BLL.Shop
                 EnquiryLine, "Dm_Pr_Approve_EnquiryRequest", true, id => InsertSheetPays(id, listPay, evtatixInfo)) != null;
         }
 
-        /// <summary>ShopService/ShopWCFService.5.cs:662 in SaveAndApprovePriceAdjust</summary>
-        /// <remarks>
+        /// <summary>
         /// 售价调整单 (PA): each item's prices as the new prices of its line; Bi_Pr_Approve_PriceAdjust
         /// applies those the header's PriceType names, as PriceAdjustBiz.Approve does.
-        /// </remarks>
+        /// </summary>
         public static bool SaveAndApprovePriceAdjust(PriceAdjust priceAdjust, List<ElleRio.BaseInfo.ItemBranchEntity> itemBranchEntityList)
         {
             return SaveAndApproveSheet("PriceAdjust", "PA", SheetFields(priceAdjust),
@@ -156,16 +157,18 @@ namespace MireLio.BLL.Shop
                 "Bi_Pr_Approve_PriceAdjust") != null;
         }
 
-        /// <summary>ShopService/ShopWCFService.5.cs:203 in SaveAndApproveProcessing</summary>
-        /// <remarks>加工单 (JG) with its Details, posted by St_Pr_Approve_Processing as ProcessingBiz.Approve does: the sheet's id ("" when it was approved before).</remarks>
+        /// <summary>
+        /// 加工单 (JG) with its Details, posted by St_Pr_Approve_Processing as ProcessingBiz.Approve does: the sheet's id ("" when it was approved before).
+        /// </summary>
         public static string SaveAndApproveProcessing(ElleRio.Sheet.ProcessingEntity Pro)
         {
             return SaveAndApproveSheet("Processing", "JG", SheetFields(Pro), "Id,Type,BranchId,BOMId,OperId,OperDate,Memo", Pro.Details,
                 "ItemId,ProcessingQty,RetailPrice,Flag", "St_Pr_Approve_Processing") ?? "";
         }
 
-        /// <summary>ShopService/ShopWCFService.5.cs:373 in SaveAndApproveSalesTicket</summary>
-        /// <remarks>销售单 (SI), posted by Sm_Pr_Approve_SalesTicket as SalesTicketBiz.Approve does; the ticket comes back with its id.</remarks>
+        /// <summary>
+        /// 销售单 (SI), posted by Sm_Pr_Approve_SalesTicket as SalesTicketBiz.Approve does; the ticket comes back with its id.
+        /// </summary>
         public static bool SaveAndApproveSalesTicket(ref SalesTicket salesTicket, List<SheetDetail> sheetDetailList)
         {
             string id = SaveAndApproveSheet("SalesTicket", "SI", SheetFields(salesTicket),
@@ -177,19 +180,19 @@ namespace MireLio.BLL.Shop
             return id != null;
         }
 
-        /// <summary>ShopService/ShopWCFService.5.cs:598 in SaveAndApproveStockAdjust</summary>
-        /// <remarks>库存调整单 (OO), posted by St_Pr_Approve_StockAdjust as StockAdjustBiz.Approve does.</remarks>
+        /// <summary>
+        /// 库存调整单 (OO), posted by St_Pr_Approve_StockAdjust as StockAdjustBiz.Approve does.
+        /// </summary>
         public static bool SaveAndApproveStockAdjust(StockAdjust stockAdjust, List<ElleRio.Sheet.SheetDetail> sheetDetailList)
         {
             return SaveAndApproveSheet("StockAdjust", "OO", SheetFields(stockAdjust), StockAdjustHead, sheetDetailList,
                 "ItemId,ActualQty,PieceQty,ActualPrice,SubAmt,RetailPrice,RetailAmt=RetailSubAmt,Memo", "St_Pr_Approve_StockAdjust") != null;
         }
 
-        /// <summary>ShopService/ShopWCFService.4.cs:936 in SaveAndApproveStockTaking</summary>
-        /// <remarks>
+        /// <summary>
         /// 盘点录入单 (PD) of a stocktaking batch: approved only, as StocktakingBiz.Approve does; its
         /// differences are posted when the batch is approved.
-        /// </remarks>
+        /// </summary>
         public static bool SaveAndApproveStockTaking(StockTaking stockTaking, List<SheetDetail> itemAndItemQty)
         {
             return SaveAndApproveSheet("Stocktaking", "PD", SheetFields(stockTaking),
@@ -197,12 +200,11 @@ namespace MireLio.BLL.Shop
                 "ItemId,ItemName,Barcode,UnitId,UnitFactor,StocktakingQty=ItemQty,ActualQty,PieceQty,RetailPrice,Memo", null) != null;
         }
 
-        /// <summary>ShopService/ShopWCFService.5.cs:267 in SaveAndApproveSupplierDeliveryReceiving</summary>
-        /// <remarks>
+        /// <summary>
         /// 供应商验收单 (PI), posted by Pm_Pr_Approve_ReceivingNote as ReceivingNoteBiz.Approve does;
         /// itemIds are the sheet's items (',') whose stock the POS then reads again. The lines carry
         /// their prices as the POS worked them out, so PurchasePriceFlag is not stored.
-        /// </remarks>
+        /// </summary>
         public static bool SaveAndApproveSupplierDeliveryReceiving(ReceivingNote receivingNote, List<ElleRio.Sheet.SheetDetail> sheetDetailList, string PurchasePriceFlag, out string itemIds)
         {
             bool saved = SaveAndApproveSheet("ReceivingNote", "PI", SheetFields(receivingNote), SupplierSheetHead, sheetDetailList,
@@ -212,8 +214,9 @@ namespace MireLio.BLL.Shop
             return saved;
         }
 
-        /// <summary>ShopService/ShopWCFService.5.cs:286 in SaveAndApproveSupplierDeliveryReturning</summary>
-        /// <remarks>供应商退货单 (RO), posted by Pm_Pr_Approve_Returning as ReturningBiz.Approve does; itemIds as for receiving.</remarks>
+        /// <summary>
+        /// 供应商退货单 (RO), posted by Pm_Pr_Approve_Returning as ReturningBiz.Approve does; itemIds as for receiving.
+        /// </summary>
         public static bool SaveAndApproveSupplierDeliveryReturning(Returning returning, List<ElleRio.Sheet.SheetDetail> sheetDetailList, out string itemIds)
         {
             bool saved = SaveAndApproveSheet("Returning", "RO", SheetFields(returning), SupplierSheetHead + ",ReasonId", sheetDetailList,
@@ -223,24 +226,27 @@ namespace MireLio.BLL.Shop
             return saved;
         }
 
-        /// <summary>ShopService/ShopWCFService.5.cs:565 in SaveAndApproveTransferIn</summary>
-        /// <remarks>调入单 (TR), posted by Dm_Pr_Approve_TransferIn as TransferInBiz.Approve does.</remarks>
+        /// <summary>
+        /// 调入单 (TR), posted by Dm_Pr_Approve_TransferIn as TransferInBiz.Approve does.
+        /// </summary>
         public static bool SaveAndApproveTransferIn(TransferIn transferIn, List<ElleRio.Sheet.SheetDetail> sheetDetailList)
         {
             return SaveAndApproveSheet("TransferIn", "TR", SheetFields(transferIn), TransferHead, sheetDetailList,
                 string.Format(TransferLine, "TransferInQty"), "Dm_Pr_Approve_TransferIn") != null;
         }
 
-        /// <summary>ShopService/ShopWCFService.5.cs:504 in SaveAndApproveTransferOut</summary>
-        /// <remarks>调出单 (TB), posted by Dm_Pr_Approve_TransferOut as TransferOutBiz.Approve does.</remarks>
+        /// <summary>
+        /// 调出单 (TB), posted by Dm_Pr_Approve_TransferOut as TransferOutBiz.Approve does.
+        /// </summary>
         public static bool SaveAndApproveTransferOut(TransferOut transferOut, List<ElleRio.Sheet.SheetDetail> sheetDetailList)
         {
             return SaveAndApproveSheet("TransferOut", "TB", SheetFields(transferOut), TransferHead, sheetDetailList,
                 string.Format(TransferLine, "TransferOutQty"), "Dm_Pr_Approve_TransferOut") != null;
         }
 
-        /// <summary>ShopService/ShopWCFService.5.cs:331 in SaveAndApproveTransferRequest</summary>
-        /// <remarks>调拨申请单 (TA): approved and in effect (EffectFlag), as TransferRequestBiz.Approve; no stock is posted.</remarks>
+        /// <summary>
+        /// 调拨申请单 (TA): approved and in effect (EffectFlag), as TransferRequestBiz.Approve; no stock is posted.
+        /// </summary>
         public static bool SaveAndApproveTransferRequest(TransferRequest transferRequest, List<ElleRio.Sheet.SheetDetail> sheetDetailList)
         {
             return SaveAndApproveSheet("TransferRequest", "TA", SheetFields(transferRequest),
@@ -248,13 +254,12 @@ namespace MireLio.BLL.Shop
                 "ItemId,Barcode,ItemName,UnitId,TransferQty=ItemQty,UnitFactor,ActualQty,ActualPrice,SubAmt,Memo,RetailPrice", null, true) != null;
         }
 
-        /// <summary>OnMobine/MobileService.cs:345 in SaveDeliveryReceiving</summary>
-        /// <remarks>
+        /// <summary>
         /// 手机收货: the delivery VoucherId received at its branch as an approved delivery receiving
         /// (DI, Dm_Pr_Approve_DeliveryReceiving); itemList holds "ItemId,Qty" each, a line takes the
         /// delivery line's barcode, unit and prices. False when the delivery is not there or a step
         /// fails (rolled back).
-        /// </remarks>
+        /// </summary>
         public static bool SaveDeliveryReceiving(List<string> itemList, string operId, string VoucherId)
         {
             try
@@ -281,13 +286,12 @@ namespace MireLio.BLL.Shop
             }
         }
 
-        /// <summary>OnMobine/MobileService.cs:306 in SaveEnquiryRequest</summary>
-        /// <remarks>
+        /// <summary>
         /// 手机要货: an enquiry request (YH) of the operator's branch to its delivery centre
         /// (Branch.DeliveryBranchId), saved for approval in the back office; itemList holds "ItemId,Qty"
         /// each, a line takes the item's unit and delivery price. key is the new sheet's id, or why it
         /// was not saved (false).
-        /// </remarks>
+        /// </summary>
         public static bool SaveEnquiryRequest(List<string> itemList, string operId, out string key)
         {
             try
@@ -310,12 +314,11 @@ namespace MireLio.BLL.Shop
             }
         }
 
-        /// <summary>ShopService/ShopWCFService.5.cs:1256 in SaveNewItemApplyEntity</summary>
-        /// <remarks>
+        /// <summary>
         /// 新品申请, as NewItemApplyBiz.Insert keeps it: refused (errMsg) when the item id is already an
         /// item; else saved under the next FlowId (NewItemApplyDao.GetFlowId), its barcode the id when
         /// it has none, for approval in the back office.
-        /// </remarks>
+        /// </summary>
         public static bool SaveNewItemApplyEntity(NewItemApplyEntity newItem, ref string errMsg)
         {
             Db.ClearParameters();

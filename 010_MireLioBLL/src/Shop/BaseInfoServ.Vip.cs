@@ -16,12 +16,11 @@ namespace MireLio.BLL.Shop
     /// <summary>BaseInfoServ: VIP, cards, points, gift tickets, vouchers, deposits.</summary>
     public partial class BaseInfoServ
     {
-        /// <summary>ShopService/ShopWCFService.svc.cs:564 in ChangeVipCardByBak</summary>
-        /// <remarks>
+        /// <summary>
         /// 换卡(备份数据): the old card's balance, points and Num1 come from the POS (read from the main
         /// server): Vip_Pr_ChangeVipCard with that balance (the plain amount, as VipMBiz.MakeChange passes
         /// it), then the new card takes the points and Num1, in one transaction; 1 when done.
-        /// </remarks>
+        /// </summary>
         public static int ChangeVipCardByBak(string NewVipId, string OldVipId, string Integral, string DispenseBranch, string OperId, string BalanceAmt, string Num1)
         {
             VipInTrans(() =>
@@ -42,12 +41,11 @@ namespace MireLio.BLL.Shop
             return 1;
         }
 
-        /// <summary>ShopService/ShopWCFService.4.cs:876 in CutoverVipInfo</summary>
-        /// <remarks>
+        /// <summary>
         /// 老会员转入: the old-system member (VipOld, as Import_Pr_VipOld fills it) found by card number,
         /// mobile or original card number moves into Vip as a normal card (Status 2) with the columns the
         /// two tables share, in one transaction. The card number, or "" when no old member matches.
-        /// </remarks>
+        /// </summary>
         public static string CutoverVipInfo(string key)
         {
             Db.ClearParameters();
@@ -68,8 +66,9 @@ namespace MireLio.BLL.Shop
             return id;
         }
 
-        /// <summary>ShopService/ShopWCFService.5.cs:227 in ExistsVoucherId</summary>
-        /// <remarks>凭证号是否重复: another sheet of the table (named by the caller) carries this VoucherId.</remarks>
+        /// <summary>
+        /// 凭证号是否重复: another sheet of the table (named by the caller) carries this VoucherId.
+        /// </summary>
         public static bool ExistsVoucherId(string table, string voucherId, string SheetId)
         {
             Db.ClearParameters();
@@ -80,11 +79,10 @@ namespace MireLio.BLL.Shop
             return count > 0;
         }
 
-        /// <summary>ShopService/ShopWCFService.3.cs:430 in GetGiftCertificateEntity</summary>
-        /// <remarks>
+        /// <summary>
         /// 礼券信息 by its number: type "0" a paper certificate (GiftCertificate), any other a ticket
         /// (GiftTicket) with its class's face value and type.
-        /// </remarks>
+        /// </summary>
         public static DataSet GetGiftCertificateEntity(string GiftCardNo, string GiftTicketType)
         {
             Db.ClearParameters();
@@ -95,12 +93,11 @@ namespace MireLio.BLL.Shop
             return ds;
         }
 
-        /// <summary>ShopService/ShopWCFService.5.cs:1222 in GetGiftTicket</summary>
-        /// <remarks>
+        /// <summary>
         /// 会员可抵用的礼券: the member's tickets not yet used (GiftTicketActivityEntry Status 1) and valid
         /// today, of enabled classes usable at the branch (BranchFlag 1 limits them to BranchIds, ';'
         /// separated); TicketId is the ticket's number, the rest its class.
-        /// </remarks>
+        /// </summary>
         public static List<GiftTicketClsEntity> GetGiftTicket(string VipId, string BranchId)
         {
             Db.ClearParameters();
@@ -117,11 +114,10 @@ namespace MireLio.BLL.Shop
             return dt.Rows.Cast<DataRow>().Select(VipEntityOf<GiftTicketClsEntity>).ToList();
         }
 
-        /// <summary>OnMobine/MobileService.cs:113 in LoginIn</summary>
-        /// <remarks>
+        /// <summary>
         /// 手机端登录串: the one UpdateLoginStr gave the operator at his last login (Operator.LoginStr);
         /// the service compares it with what the phone sends.
-        /// </remarks>
+        /// </summary>
         public static string GetPwdStr(string operId)
         {
             Db.ClearParameters();
@@ -131,12 +127,11 @@ namespace MireLio.BLL.Shop
             return loginStr;
         }
 
-        /// <summary>ShopService/ShopWCFService.5.cs:993 in GetRetailByDeposit</summary>
-        /// <remarks>
+        /// <summary>
         /// 订金单转零售: the reserved lines of the deposit (by its number or UniquenessStr, as UploadDeposit
         /// keeps them) with the item's (or package's) name, and the deposit's member and amount, for the
         /// POS to ring up.
-        /// </remarks>
+        /// </summary>
         public static DataTable GetRetailByDeposit(string SheetId)
         {
             Db.ClearParameters();
@@ -150,14 +145,13 @@ namespace MireLio.BLL.Shop
             return dt;
         }
 
-        /// <summary>ShopService/ShopWCFService.4.cs:835 in GetVipByInputStr</summary>
-        /// <remarks>
+        /// <summary>
         /// 按输入查会员, as VipDao.GetVipByIdOrMobile on the POS, in VipMEntity's columns: the card
         /// reader's separators dropped; by identity card when isIdentity; a key over 20 characters is the
         /// card's serial (Sn; one of 28 or more encrypted as VipMBiz.Sn_Encrypt does, unless SysSetting
         /// Vip_UseOld_SNCard is 1); a card read (Retail_Vip_ReaderCardFlag 1) matches the card number only;
         /// else card number, mobile or (unless isNotByName) name. A mobile given (arg) looks up by mobile.
-        /// </remarks>
+        /// </summary>
         public static DataTable GetVipByInputStr(string key, bool isIdentity, bool isNotByName, string Retail_Vip_ReaderCardFlag, string arg)
         {
             if (!string.IsNullOrEmpty(arg))
@@ -180,8 +174,9 @@ namespace MireLio.BLL.Shop
             return GetVipRows(Retail_Vip_ReaderCardFlag == "1" ? "a.Id=@Key" : isNotByName ? "(a.Id=@Key or a.Mobile=@Key)" : "(a.Id=@Key or a.Mobile=@Key or a.Name=@Key)", k);
         }
 
-        /// <summary>ShopService/ShopWCFService.svc.cs:700 in GetVipConsumeItemDaySum</summary>
-        /// <remarks>会员当天零售此商品的数量: sold (A) less returned (B) on the member's sheets of today.</remarks>
+        /// <summary>
+        /// 会员当天零售此商品的数量: sold (A) less returned (B) on the member's sheets of today.
+        /// </summary>
         public static int GetVipConsumeItemDaySum(string VipId, string ItemId)
         {
             Db.ClearParameters();
@@ -193,11 +188,10 @@ namespace MireLio.BLL.Shop
             return qty;
         }
 
-        /// <summary>ShopService/ShopWCFService.5.cs:1365 in GetVipCostUserCount</summary>
-        /// <remarks>
+        /// <summary>
         /// 计次消费次数 of a retail sheet (for 计次商品退货): per member and item the counts the sheet used
         /// (VipCashFlow.UseCounter, less those already given back); errorStr says so when none is left.
-        /// </remarks>
+        /// </summary>
         public static DataTable GetVipCostUserCount(string sheetNo, ref string errorStr)
         {
             Db.ClearParameters();
@@ -213,14 +207,13 @@ namespace MireLio.BLL.Shop
             return dt;
         }
 
-        /// <summary>ShopService/ShopWCFService.5.cs:1027 in GetVipDayMonthRetailNum</summary>
-        /// <remarks>
+        /// <summary>
         /// 会员换购商品已购数量, against the member limits of PromotionEntry (VipDayLimitQty,
         /// VipMonthLimitQty, VipStageQty): the quantity of the item and barcode on the member's sheets (A
         /// less B) today, this month and within the promotion's dates; a gift line (isGift) counts only
         /// lines under the promotion. PromotionId is the promotion sheet, '-' and the line. LimitedTimes:
         /// the member's sales sheets with a line under it, as GetVipPromotionLimitedUsedTimes counts them.
-        /// </remarks>
+        /// </summary>
         public static void GetVipDayMonthRetailNum(bool isGift, string ItemId, string Barcode, string VipId, string PromotionId, out double VipDayLimitNum, out double VipMonthLimitNum, out double VipBetweenLimitNum, out int LimitedTimes)
         {
             const string qty = "(case r.SellWay when 'B' then -e.ActualQty else e.ActualQty end)";
@@ -242,11 +235,10 @@ namespace MireLio.BLL.Shop
             LimitedTimes = row == null ? 0 : BaseUtil.VarToInt(row["LimitedTimes"]);
         }
 
-        /// <summary>ShopService/ShopWCFService.5.cs:998 in GetVipDepositFlow</summary>
-        /// <remarks>
+        /// <summary>
         /// 订金流水 of the branch between two days (Deposit, as UploadDeposit keeps it) with the member's
         /// name, those of one deposit, card or mobile when str is given; newest first.
-        /// </remarks>
+        /// </summary>
         public static DataTable GetVipDepositFlow(string BranchId, string str, string dtStart, string dtEnd)
         {
             Db.ClearParameters();
@@ -261,18 +253,18 @@ namespace MireLio.BLL.Shop
             return dt;
         }
 
-        /// <summary>ShopService/ShopWCFService.3.cs:532 in GetVipInfoByIdInBak</summary>
-        /// <remarks>
+        /// <summary>
         /// 会员资料 asked of the backup server: the POS asks it when the main server does not answer, and
         /// this service's database is then that server's, so the same rows as GetVipInfoById.
-        /// </remarks>
+        /// </summary>
         public static DataTable GetVipInfoByIdInBak(string VipId)
         {
             return GetVipRows("a.Id=@Key", VipId);
         }
 
-        /// <summary>ShopService/ShopWCFService.5.cs:1241 in GetVipList</summary>
-        /// <remarks>会员资料共享同步: the Vip rows of the cards named in where (',' or ';' separated).</remarks>
+        /// <summary>
+        /// 会员资料共享同步: the Vip rows of the cards named in where (',' or ';' separated).
+        /// </summary>
         public static DataSet GetVipList(string where)
         {
             List<string> ids = SplitIds(where);
@@ -288,8 +280,9 @@ namespace MireLio.BLL.Shop
             return ds;
         }
 
-        /// <summary>ShopService/ShopWCFService.4.cs:858 in GetVipOldByInputStr</summary>
-        /// <remarks>老会员 (VipOld, not yet moved over by CutoverVipInfo) by card number, mobile or original card number.</remarks>
+        /// <summary>
+        /// 老会员 (VipOld, not yet moved over by CutoverVipInfo) by card number, mobile or original card number.
+        /// </summary>
         public static DataTable GetVipOldByInputStr(string key)
         {
             Db.ClearParameters();
@@ -299,14 +292,13 @@ namespace MireLio.BLL.Shop
             return dt;
         }
 
-        /// <summary>ShopService/ShopWCFService.6.cs:116 in GetVipPointList</summary>
-        /// <remarks>
+        /// <summary>
         /// 会员可兑换积分的列表: the integral exchange plans in force for the member's class and the branch
         /// (GiftExChangePlanManage, item plans, as ShopSheetServ.GetVipOnGiftNumberHasExchange reads them),
         /// as the three tables the service joins by SheetId: (0) a plan each, its lowest points as
         /// ThresholdAmt and IsConvertible when the member's points reach them; (1) the items to buy,
         /// none for a plan; (2) the gifts with their plan quantity.
-        /// </remarks>
+        /// </summary>
         public static DataSet GetVipPoint(string VipId, string BranchId)
         {
             Db.ClearParameters();
@@ -321,8 +313,9 @@ namespace MireLio.BLL.Shop
             return ds;
         }
 
-        /// <summary>ShopService/ShopWCFService.6.cs:147 in GetVipPointTip</summary>
-        /// <remarks>积分兑换提示: how many gifts of the plans in force (as GetVipPoint) the member's points reach; "" when none.</remarks>
+        /// <summary>
+        /// 积分兑换提示: how many gifts of the plans in force (as GetVipPoint) the member's points reach; "" when none.
+        /// </summary>
         public static string GetVipPointTip(string VipId, string BranchId)
         {
             Db.ClearParameters();
@@ -334,8 +327,9 @@ namespace MireLio.BLL.Shop
             return reachable == 0 ? "" : string.Format("会员当前积分{0}，可兑换礼品{1}种", BaseUtil.VarToFloat(row["Integral"]), reachable);
         }
 
-        /// <summary>ShopService/ShopWCFService.5.cs:988 in GetVipRetailIndentByStr</summary>
-        /// <remarks>会员未提货的订单 (RetailIndent State 0) of the member found by card number or mobile; VipId is his card, "" when none.</remarks>
+        /// <summary>
+        /// 会员未提货的订单 (RetailIndent State 0) of the member found by card number or mobile; VipId is his card, "" when none.
+        /// </summary>
         public static DataTable GetVipRetailIndentByStr(string str, out string VipId)
         {
             Db.ClearParameters();
@@ -348,8 +342,9 @@ namespace MireLio.BLL.Shop
             return dt;
         }
 
-        /// <summary>ShopService/ShopWCFService.svc.cs:705 in GetVipTimesOnRechargeScheme</summary>
-        /// <remarks>会员在此充值方案下已充值的次数: his recharge sheets (VipRecharge) of the scheme with an amount.</remarks>
+        /// <summary>
+        /// 会员在此充值方案下已充值的次数: his recharge sheets (VipRecharge) of the scheme with an amount.
+        /// </summary>
         public static int GetVipTimesOnRechargeScheme(string VipId, string ItemId)
         {
             Db.ClearParameters();
@@ -360,32 +355,29 @@ namespace MireLio.BLL.Shop
             return times;
         }
 
-        /// <summary>ShopService/ShopWCFService.4.cs:1154 in GetVoucherListByParam</summary>
-        /// <remarks>
+        /// <summary>
         /// 单据存档查询: the sheets of one type (SheetType, its table from SysSheetTemplate) with their
         /// voucher numbers, by BranchId, SheetId and VoucherId (by prefix) and BeginDate..EndDate.
-        /// </remarks>
+        /// </summary>
         public static DataTable GetVoucherListByParam(Dictionary<string, string> searchParam)
         {
             return VipVoucherSheets(searchParam, "Id as SheetId,VoucherId,BranchId,OperId,OperDate,ApproveFlag,Memo", "");
         }
 
-        /// <summary>ShopService/ShopWCFService.5.cs:67 in GetVoucherTable</summary>
-        /// <remarks>
+        /// <summary>
         /// 可作凭证的单据: the approved sheets of one type (SheetType) whole, by the same conditions as
         /// GetVoucherListByParam, for a POS sheet to take as its voucher.
-        /// </remarks>
+        /// </summary>
         public static DataTable GetVoucherTable(Dictionary<string, string> selectParam)
         {
             return VipVoucherSheets(selectParam, "*", " and ApproveFlag='1'");
         }
 
-        /// <summary>ShopService/ShopWCFService.5.cs:880 in GiftUseById</summary>
-        /// <remarks>
+        /// <summary>
         /// 会员使用礼券: each ticket, unused and not expired, becomes used (Status 2) by this member, in one
         /// transaction; "" when all were, else which were not (and none is used). The retail sheet keeps
         /// the tickets in its pay lines.
-        /// </remarks>
+        /// </summary>
         public static string GiftUseById(List<string> GiftList, string VipId, string retailSheetId)
         {
             string msg = "";
@@ -421,8 +413,9 @@ namespace MireLio.BLL.Shop
             return msg;
         }
 
-        /// <summary>ShopService/ShopWCFService.5.cs:1154 in IsPosVoucherHasQuote</summary>
-        /// <remarks>单据是否已被引用: a sheet of this type names voucherId as its VoucherId; msg names it.</remarks>
+        /// <summary>
+        /// 单据是否已被引用: a sheet of this type names voucherId as its VoucherId; msg names it.
+        /// </summary>
         public static bool IsPosVoucherHasQuote(string sheetType, string voucherId, ref string msg)
         {
             string table = VipSheetTable(sheetType);
@@ -437,14 +430,13 @@ namespace MireLio.BLL.Shop
             return true;
         }
 
-        /// <summary>ShopService/ShopWCFService.svc.cs:239 in MergeVipCard</summary>
-        /// <remarks>
+        /// <summary>
         /// 合卡: in one transaction, each child card (',' or ';' separated; only normal cards, Status 2)
         /// in turn gives up its balance, gift balance and points, becomes invalid (Status 3) and has its
         /// balance moving out in VipCashFlow; then the main card takes them on top of MainVipBalance (its
         /// balance as the POS read it, an IC card keeping its own) and records them coming in. The
         /// number of cards merged.
-        /// </remarks>
+        /// </summary>
         public static int MergeVipCard(string MainVipId, string MainVipBalance, string ChildVipIds, string BranchId, string OperId, string DutyTime)
         {
             List<string> children = SplitIds(ChildVipIds);
@@ -482,8 +474,9 @@ namespace MireLio.BLL.Shop
             return children.Count;
         }
 
-        /// <summary>ShopService/ShopWCFService.svc.cs:264 in OpenNoneMatterCard</summary>
-        /// <remarks>无实体卡开卡: opened as OpenVipCard does; the member as the database then has him (the entity given when it has none).</remarks>
+        /// <summary>
+        /// 无实体卡开卡: opened as OpenVipCard does; the member as the database then has him (the entity given when it has none).
+        /// </summary>
         public static VipMEntity OpenNoneMatterCard(VipMEntity Vip, string PaidFlag, string operId, out double ReturnAmt, out double FinalAmt, out double ReturnIntegral, out double FinalIntegral, out string GiftTicketIds, out double VipReturnAmt, out double VipFinalAmt, out double VipReturnIntegral, out double VipFinalIntegral, out string VipGiftTicketIds)
         {
             OpenVipCard(Vip, PaidFlag, operId, out ReturnAmt, out FinalAmt, out ReturnIntegral, out FinalIntegral, out GiftTicketIds, out VipReturnAmt, out VipFinalAmt, out VipReturnIntegral, out VipFinalIntegral, out VipGiftTicketIds);
@@ -491,13 +484,12 @@ namespace MireLio.BLL.Shop
             return dt.Rows.Count > 0 ? VipEntityOf<VipMEntity>(dt.Rows[0]) : Vip;
         }
 
-        /// <summary>ShopService/ShopWCFService.svc.cs:259 in OpenVipCard</summary>
-        /// <remarks>
+        /// <summary>
         /// 开卡 through Vip_Pr_OpenCard with the fields VipMBiz.DispenseVip gives it (dates as yyyy-MM-dd,
         /// an unset one as 1900-01-01 as DispenseVipByIC sends it); a paid card (PaidFlag 1) then gets its
         /// class's package (VipOpenCardByPaidFlag), the only amounts, points and tickets the opening gives:
         /// both sets of outs carry them. True when done.
-        /// </remarks>
+        /// </summary>
         public static bool OpenVipCard(VipMEntity Vip, string PaidFlag, string operId, out double ReturnAmt, out double FinalAmt, out double ReturnIntegral, out double FinalIntegral, out string GiftTicketIds, out double VipReturnAmt, out double VipFinalAmt, out double VipReturnIntegral, out double VipFinalIntegral, out string VipGiftTicketIds)
         {
             Db.ClearParameters();
@@ -534,13 +526,12 @@ namespace MireLio.BLL.Shop
             return true;
         }
 
-        /// <summary>ShopService/ShopWCFService.5.cs:1262 in ReturnVipConsumeItem</summary>
-        /// <remarks>
+        /// <summary>
         /// 退卡返还计次商品, in one transaction: each item's remaining count (RemainCounter of the entry)
         /// comes off the member's VipConsumeItem, and its worth (count × ActualPrice, 2 decimals) is
         /// recorded going out in a card-return flow (VipCashFlow Type 3, no payment, so the shift report's
         /// deposit refunds stay as they are). True when done.
-        /// </remarks>
+        /// </summary>
         public static bool ReturnVipConsumeItem(string VipId, string OperId, string OperBranchId, List<VipConsumeItemEntity> returnList)
         {
             VipInTrans(() =>
@@ -563,12 +554,11 @@ namespace MireLio.BLL.Shop
             return true;
         }
 
-        /// <summary>ShopService/ShopWCFService.5.cs:869 in saveGiftTicketActivityEntry</summary>
-        /// <remarks>
+        /// <summary>
         /// 提交赠票单, in one transaction: the tickets the POS gave (each of GiftIdList, once: one already
         /// there stays as it is) as ShopSheetServ's recharge upload writes them, sent from branch flag;
         /// then the discount tickets the sale's lines took (GiftDiscountNo) become used (Status 2).
-        /// </remarks>
+        /// </summary>
         public static bool saveGiftTicketActivityEntry(List<PromotionGiftEntity> pGiftEntityList, List<RetailEntryEntity> retailEntityList, string flag)
         {
             VipInTrans(() =>
@@ -605,8 +595,9 @@ namespace MireLio.BLL.Shop
             return true;
         }
 
-        /// <summary>ShopService/ShopWCFService.svc.cs:575 in UpdateVipBalanceByIC</summary>
-        /// <remarks>IC卡余额同步: the card's balance and its encrypted copy, as the POS (which read the IC card) sends them.</remarks>
+        /// <summary>
+        /// IC卡余额同步: the card's balance and its encrypted copy, as the POS (which read the IC card) sends them.
+        /// </summary>
         public static void UpdateVipBalanceByIC(string vipId, double Balance, string Ebalance)
         {
             Db.ClearParameters();
@@ -617,11 +608,10 @@ namespace MireLio.BLL.Shop
             Db.ClearParameters();
         }
 
-        /// <summary>ShopService/ShopWCFService.5.cs:1058 in UploadDeposit</summary>
-        /// <remarks>
+        /// <summary>
         /// 订金上传: the deposit (Deposit) and its reserved lines (DepositEntry, by DepositUniquenessStr)
         /// in one transaction; one already uploaded (its UniquenessStr there) is not written twice. True.
-        /// </remarks>
+        /// </summary>
         public static bool UploadDeposit(DepositEntity depositObj)
         {
             VipInTrans(() =>
@@ -658,13 +648,12 @@ namespace MireLio.BLL.Shop
             return true;
         }
 
-        /// <summary>ShopService/ShopWCFService.svc.cs:254 in UploadPaidVip</summary>
-        /// <remarks>
+        /// <summary>
         /// 升级为付费会员: in one transaction the member takes the paid class, the change is kept in
         /// VipChangeFlow (as VipDao.InseretVipChangeFlow writes it) and the class's fee (VipCls.VipFee) in
         /// a dues flow (VipCashFlow Type 10, summed as PaidVipSum in the shift report); then the class's
         /// package (VipOpenCardByPaidFlag) gives the outs. True when done.
-        /// </remarks>
+        /// </summary>
         public static bool UploadPaidVip(VipMEntity vip, string operId, out double VipReturnAmt, out double VipFinalAmt, out double VipReturnIntegral, out double VipFinalIntegral, out string VipGiftTicketIds)
         {
             VipInTrans(() =>
@@ -686,8 +675,9 @@ namespace MireLio.BLL.Shop
             return true;
         }
 
-        /// <summary>ShopService/ShopWCFService.5.cs:1272 in ValidateRechargeScheme</summary>
-        /// <remarks>充值方案是否可用: it is in force today (RechargeSchemeManage, EffectFlag 1, BeginDate..EndDate).</remarks>
+        /// <summary>
+        /// 充值方案是否可用: it is in force today (RechargeSchemeManage, EffectFlag 1, BeginDate..EndDate).
+        /// </summary>
         public static bool ValidateRechargeScheme(string RechargeSchemeId)
         {
             Db.ClearParameters();
@@ -698,12 +688,11 @@ namespace MireLio.BLL.Shop
             return count > 0;
         }
 
-        /// <summary>ShopService/ShopWCFService.svc.cs:516 in ValidateUnDepositItem</summary>
-        /// <remarks>
+        /// <summary>
         /// 可否反充, as VipDao.IsCanUnDeposit on the POS: the member's latest top-up (VipCashFlow Type 0)
         /// was made under this scheme (its recharge sheet's RechargeSchemeId) and for an amount. Any
         /// branch may take it back, as on the POS.
-        /// </remarks>
+        /// </summary>
         public static bool ValidateUnDepositItem(string SchemeId, string BranchId, string VipId)
         {
             Db.ClearParameters();
@@ -714,11 +703,10 @@ namespace MireLio.BLL.Shop
             return row != null && BaseUtil.VarToStr(row["RechargeSchemeId"]) == BaseUtil.VarToStr(SchemeId) && BaseUtil.VarToFloat(row["AcqtualAmt"]) > 0;
         }
 
-        /// <summary>ShopService/ShopWCFService.svc.cs:692 in ValidateVipRetailByItem</summary>
-        /// <remarks>
+        /// <summary>
         /// 会员限购经营权限: 1 when the member's class may buy the item (it grants no item classes, or one
         /// that is the item's class or above it, VipClsItemClsGrant), else 0; 1 for an unknown card.
-        /// </remarks>
+        /// </summary>
         public static int ValidateVipRetailByItem(string VipId, string ItemId)
         {
             Db.ClearParameters();
@@ -731,8 +719,7 @@ namespace MireLio.BLL.Shop
             return allowed;
         }
 
-        /// <summary>APPService/APPWCFService.cs:542 in VipOpenCardByPaidFlag</summary>
-        /// <remarks>
+        /// <summary>
         /// 付费会员开卡礼包, for a paid class only (VipCls.PaidFlag 1), in one transaction: the card is
         /// normal (Status 2) from today, until today plus the class's Validity months when it has one (as
         /// VipMBiz.DispenseVip dates a paid card); with the package on (OpenCardGiftFlag) it gets the
@@ -740,7 +727,7 @@ namespace MireLio.BLL.Shop
         /// (PresentIntegralFlag) and the tickets (PresentGiftFlag: PaidVipSendGift of SendType 0).
         /// The outs tell what was given and what the card then holds; one not given keeps the caller's
         /// value, as in ShopSheetServ.VipCostReturnCash.
-        /// </remarks>
+        /// </summary>
         public static void VipOpenCardByPaidFlag(VipMEntity vipMEntity, string OperId, string today, ref double vipReturnAmt, ref double vipFinalAmt, ref double VipReturnIntegral, ref double vipFinalIntegral, ref string vipGiftTicketIds)
         {
             Db.ClearParameters();
@@ -801,14 +788,13 @@ namespace MireLio.BLL.Shop
             Db.ClearParameters();
         }
 
-        /// <summary>ShopService/ShopWCFService.6.cs:101 in VipPointExchange</summary>
-        /// <remarks>
+        /// <summary>
         /// 积分兑换礼品: the gifts (gift, else the plan's GiftItems) each priced by its plan in force for
         /// the member (GetVipPoint's plans, that plan only when one is given): plan points × quantity ÷
         /// plan quantity; their sum becomes an approved exchange sheet through ShopSheetServ.IntegralExchange
         /// (Vip_Pr_Approve_IntegralExChange takes the points off). A gift no plan offers stops it. The
         /// retail sheet (RTSheetId) carries the gifts itself.
-        /// </remarks>
+        /// </summary>
         public static bool VipPointExchange(string VipId, string BranchId, string OperId, VipPointPromotionEntity PromotionObj, string RTSheetId, List<GiftItem> gift)
         {
             List<GiftItem> gifts = gift != null && gift.Count > 0 ? gift : PromotionObj == null ? null : PromotionObj.GiftItems;
@@ -847,8 +833,9 @@ namespace MireLio.BLL.Shop
             return ShopSheetServ.IntegralExchange(BranchId, VipId, total, OperId, lines, out tickets);
         }
 
-        /// <summary>ShopService/ShopWCFService.5.cs:1007 in VipProInfoById</summary>
-        /// <remarks>会员项目信息 (VipProInfo, as saveVipProEntityInfo keeps it): column name → value of the member's row, empty when none.</remarks>
+        /// <summary>
+        /// 会员项目信息 (VipProInfo, as saveVipProEntityInfo keeps it): column name → value of the member's row, empty when none.
+        /// </summary>
         public static Dictionary<string,string> VipProInfoById(string VipId)
         {
             Db.ClearParameters();
@@ -866,15 +853,14 @@ namespace MireLio.BLL.Shop
             return info;
         }
 
-        /// <summary>ShopService/ShopWCFService.5.cs:1048 in VipSettleExec</summary>
-        /// <remarks>
+        /// <summary>
         /// 会员结算 as the web app's VipSettle page saves and approves one: the XML names VipId, PayWay,
         /// OperId, BranchId and Memo, and a VipSettleEntry each for the credit sheets paid (VoucherId,
         /// RPFlag, CreditAmt, PaidAmt, PayAmt, SmallAmt, PayDate, Memo), as child elements or attributes.
         /// A line paying nothing against a credit is dropped (false when none is left); SettleAmt is the
         /// sum of PayAmt + SmallAmt. A GZ sheet, its lines and the approval (Ac_Pr_Approve_VipSettle) in
         /// one transaction; true when done.
-        /// </remarks>
+        /// </summary>
         public static bool VipSettleExec(XElement VipSettleXml)
         {
             List<XElement> entries = VipSettleXml.Descendants("VipSettleEntry")

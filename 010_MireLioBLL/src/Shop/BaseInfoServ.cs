@@ -25,8 +25,9 @@ namespace MireLio.BLL.Shop
     /// </summary>
     public partial class BaseInfoServ : BaseServ
     {
-        /// <summary>ShopService/ShopWCFService.svc.cs:510 in ChangeOperPwd</summary>
-        /// <remarks>修改操作员密码 (as OperatorDAO.ChangeOperPwd on the POS): true when the operator exists.</remarks>
+        /// <summary>
+        /// 修改操作员密码 (as OperatorDAO.ChangeOperPwd on the POS): true when the operator exists.
+        /// </summary>
         public static bool ChangeOperPwd(string OperId, string newPW)
         {
             Db.ClearParameters();
@@ -37,11 +38,10 @@ namespace MireLio.BLL.Shop
             return rows > 0;
         }
 
-        /// <summary>ShopService/ShopWCFService.svc.cs:230 in ChangeVipCard</summary>
-        /// <remarks>
+        /// <summary>
         /// 换卡 through Vip_Pr_ChangeVipCard with the old card's balance, as VipMBiz does it for the web
         /// app (1 when done). The procedure takes no fee or duty day.
-        /// </remarks>
+        /// </summary>
         public static int ChangeVipCard(string NewVipId, string OldVipId, string DispenseBranch, string OperId, string Poundage, string DutyTime)
         {
             double balance = BaseUtil.VarToFloat(StreamUtil.Decrypt(GetVipBalance(OldVipId), "12345679"));
@@ -56,8 +56,9 @@ namespace MireLio.BLL.Shop
             return 1;
         }
 
-        /// <summary>ShopService/ShopWCFService.svc.cs:489 in ChangeVipPwd</summary>
-        /// <remarks>修改会员密码 (as VipDao.UpdatePsw): true when the card exists.</remarks>
+        /// <summary>
+        /// 修改会员密码 (as VipDao.UpdatePsw): true when the card exists.
+        /// </summary>
         public static bool ChangeVipPwd(string vipId, string newPW)
         {
             Db.ClearParameters();
@@ -68,8 +69,9 @@ namespace MireLio.BLL.Shop
             return rows > 0;
         }
 
-        /// <summary>ShopService/ShopWCFService.4.cs:1187 in CheckBranchItemIdByZC</summary>
-        /// <remarks>门店商品是否走直采 (ZC) delivery, as DeliveryItemZCDao.CheckBranchItemIdByZC (keys BranchId, ItemId).</remarks>
+        /// <summary>
+        /// 门店商品是否走直采 (ZC) delivery, as DeliveryItemZCDao.CheckBranchItemIdByZC (keys BranchId, ItemId).
+        /// </summary>
         public static bool CheckBranchItemIdByZC(Dictionary<string, string> searchParam)
         {
             Db.ClearParameters();
@@ -89,8 +91,9 @@ namespace MireLio.BLL.Shop
             Db.GetScalar("select 1");
         }
 
-        /// <summary>ShopService/ShopWCFService.svc.cs:402 in DeleteVipPhotoInfo</summary>
-        /// <remarks>删除会员照片.</remarks>
+        /// <summary>
+        /// 删除会员照片.
+        /// </summary>
         public static bool DeleteVipPhotoInfo(string VipId)
         {
             Db.ClearParameters();
@@ -100,8 +103,9 @@ namespace MireLio.BLL.Shop
             return rows > 0;
         }
 
-        /// <summary>ShopService/ShopWCFService.svc.cs:249 in DeLost</summary>
-        /// <remarks>解除挂失 through Vip_Pr_DeleteLostStatus, as VipMBiz.MakeResume does.</remarks>
+        /// <summary>
+        /// 解除挂失 through Vip_Pr_DeleteLostStatus, as VipMBiz.MakeResume does.
+        /// </summary>
         public static bool DeLost(string vipId, string OperId, string BranchId, string Reason)
         {
             return ExecVipStatusProc("Vip_Pr_DeleteLostStatus", vipId, OperId, BranchId, Reason);
@@ -115,8 +119,9 @@ namespace MireLio.BLL.Shop
             Db.Exec(sql);
         }
 
-        /// <summary>ShopService/ShopWCFService.6.cs:442 in ExistsRechargeStagingLimitFlow</summary>
-        /// <remarks>会员是否有充值分期申请 (RechargeStagingLimitFlow).</remarks>
+        /// <summary>
+        /// 会员是否有充值分期申请 (RechargeStagingLimitFlow).
+        /// </summary>
         public static bool ExistsRechargeStagingLimitFlow(string vipId)
         {
             Db.ClearParameters();
@@ -126,12 +131,11 @@ namespace MireLio.BLL.Shop
             return count > 0;
         }
 
-        /// <summary>ShopService/ShopWCFService.svc.cs:322 in GetAllPOSTrancing</summary>
-        /// <remarks>
+        /// <summary>
         /// 信息交换跟踪: the kinds (POSTrancing.TranType, one row each, as FleckServer.SendMsgToAll and
         /// SysSettingDao.SavePosTrans write them) changed after LastDateTime, joined by ','. MaxDateTime is
         /// the latest change, or LastDateTime when nothing changed.
-        /// </remarks>
+        /// </summary>
         public static string GetAllPOSTrancing(string LastDateTime, out string MaxDateTime)
         {
             Db.ClearParameters();
@@ -148,15 +152,16 @@ namespace MireLio.BLL.Shop
             return string.Join(",", kinds);
         }
 
-        /// <summary>ShopService/ShopWCFService.cs:44 in GetAssistantEntityList</summary>
+        /// <summary>
+        /// 增量下载营业员
+        /// </summary>
         public static DataSet GetAssistant(int flowId, out int maxFlowId, string branchId) { return GetFlowData("WCF_Pr_Get_Assistant", flowId, out maxFlowId, branchId); }
 
-        /// <summary>ShopService/ShopWCFService.5.cs:1246 in GetBaseInfoByIdOrName</summary>
-        /// <remarks>
+        /// <summary>
         /// 基础资料查找, as CommonDao.GetBaseInfoByIdOrName on the POS: type is a TableType (Cls, Brand,
         /// Supplier, Unit, VipCls, by name or number); state 0 matches id or name, 1 the id, else the name,
         /// each by prefix; where is the caller's extra condition.
-        /// </remarks>
+        /// </summary>
         public static DataSet GetBaseInfoByIdOrName(string type, string filter, string state, string where)
         {
             string sql;
@@ -184,11 +189,14 @@ namespace MireLio.BLL.Shop
             return ds;
         }
 
-        /// <summary>ShopService/ShopWCFService.cs:110 in GetBranchEntityList</summary>
+        /// <summary>
+        /// 增量下载分店
+        /// </summary>
         public static DataSet GetBranch(int flowId, out int maxFlowId) { return GetFlowData("WCF_Pr_Get_Branch", flowId, out maxFlowId); }
 
-        /// <summary>ShopService/ShopWCFService.3.cs:236 in GetBranchItemShelfName</summary>
-        /// <remarks>商品在门店的货架名称 (ItemShelfEntry of a shelf of the branch, linked by UniquenessStr), "" when none.</remarks>
+        /// <summary>
+        /// 商品在门店的货架名称 (ItemShelfEntry of a shelf of the branch, linked by UniquenessStr), "" when none.
+        /// </summary>
         public static String GetBranchItemShelfName(String ItemId, String BranchId)
         {
             Db.ClearParameters();
@@ -200,21 +208,23 @@ namespace MireLio.BLL.Shop
             return name;
         }
 
-        /// <summary>ShopService/ShopWCFService.3.cs:242 in GetBranchStockNum</summary>
-        /// <remarks>门店库存: ShopSheetServ.GetItemStock reads it.</remarks>
+        /// <summary>
+        /// 门店库存: ShopSheetServ.GetItemStock reads it.
+        /// </summary>
         public static double GetBranchStockNum(String ItemId, String BranchId)
         {
             return ShopSheetServ.GetItemStock(ItemId, BranchId);
         }
 
-        /// <summary>ShopService/ShopWCFService.6.cs:37 in GetBulkItemEntryEntityList</summary>
+        /// <summary>
+        /// 增量下载散货包装
+        /// </summary>
         public static DataSet GetBulkItemEntryEntityList(int flowId, out int maxFlowId) { return GetFlowData("WCF_Pr_Get_BulkItemEntry", flowId, out maxFlowId); }
 
-        /// <summary>ShopService/ShopWCFService.5.cs:1022 in GetBulletinContent</summary>
-        /// <remarks>
+        /// <summary>
         /// 公告: those newer than MaxFlowId meant for every branch (BranchFlag 0) or naming this one
         /// in their BranchId list (';' or ',' separated, as BulletinContentController saves it).
-        /// </remarks>
+        /// </summary>
         public static DataTable GetBulletinContent(string BranchId, int MaxFlowId)
         {
             Db.ClearParameters();
@@ -227,13 +237,12 @@ namespace MireLio.BLL.Shop
             return dt;
         }
 
-        /// <summary>ShopService/ShopWCFService.svc.cs:613 in GetCashierDaysum</summary>
-        /// <remarks>
+        /// <summary>
         /// 收银日汇总: per cashier and duty day of the branch (with its POS storages, Property 9) the takings
         /// by payment (Retail{付款方式}{币种}, change 'D' taken off as RetailDao.GetCashierDaysum does on the
         /// POS) and the sheet and return counts, duty days BeginDate..EndDate (2000-01-01..now when
         /// empty); OperId narrows it to one cashier.
-        /// </remarks>
+        /// </summary>
         public static DataTable GetCashierDaysum(string OperId, string BeginDate, string EndDate, string BranchId)
         {
             List<string> payIds = PosPayIds();
@@ -253,11 +262,10 @@ namespace MireLio.BLL.Shop
             return dt;
         }
 
-        /// <summary>PosApi/Controllers/RetailController.cs:924 in GetCashierDaysumDate</summary>
-        /// <remarks>
+        /// <summary>
         /// 班次(或营业日)的开始、结束时间: the first and last OperDate of the branch's retail sheets of
         /// the duty day, the operator's only unless IsDaySum, as RetailDao.GetCashierDaysumDate on the POS.
-        /// </remarks>
+        /// </summary>
         public static DataTable GetCashierDaysumDate(string OperId, string DutyTime, string BranchId, bool IsDaySum)
         {
             Db.ClearParameters();
@@ -274,11 +282,14 @@ namespace MireLio.BLL.Shop
             return dt;
         }
 
-        /// <summary>ShopService/ShopWCFService.cs:134 in GetCurrencyEntityList</summary>
+        /// <summary>
+        /// 增量下载币种
+        /// </summary>
         public static DataSet GetCurrency(int flowId, out int maxFlowId) { return GetFlowData("WCF_Pr_Get_Currency", flowId, out maxFlowId); }
 
-        /// <summary>ShopService/ShopWCFService.3.cs:347 in GetCusInfoByMobile</summary>
-        /// <remarks>零售单收货人资料 last used with this mobile number (RetailCustomer.ConMobile).</remarks>
+        /// <summary>
+        /// 零售单收货人资料 last used with this mobile number (RetailCustomer.ConMobile).
+        /// </summary>
         public static DataSet GetCusInfoByMobile(string Mobile)
         {
             Db.ClearParameters();
@@ -289,14 +300,15 @@ namespace MireLio.BLL.Shop
             return ds;
         }
 
-        /// <summary>ShopService/ShopWCFService.cs:344 in GetCustomerEntityList</summary>
+        /// <summary>
+        /// 增量下载客户
+        /// </summary>
         public static DataSet GetCustomer(int flowId, out int maxFlowId) { return GetFlowData("WCF_Pr_Get_Customer", flowId, out maxFlowId); }
 
-        /// <summary>ShopService/ShopWCFService.4.cs:1020 in GetCustomerListByParam</summary>
-        /// <remarks>
+        /// <summary>
         /// 客户列表 by the POS's search (CustomerId, CustomerName, Mobile: by prefix); an operator without
         /// super grant (SuperGrantFlag) sees the customers of his branch and those of no branch.
-        /// </remarks>
+        /// </summary>
         public static DataTable GetCustomerListByParam(string operId, string operBranchId, string BranchId, string sheetType, Dictionary<string, string> searchParam)
         {
             Db.ClearParameters();
@@ -315,11 +327,14 @@ namespace MireLio.BLL.Shop
             return dt;
         }
 
-        /// <summary>ShopService/ShopWCFService.cs:158 in GetDictTableEntityList</summary>
+        /// <summary>
+        /// 增量下载字典表
+        /// </summary>
         public static DataSet GetDictTable(int flowId, out int maxFlowId) { return GetFlowData("WCF_Pr_Get_DictTable", flowId, out maxFlowId); }
 
-        /// <summary>ShopService/ShopWCFService.5.cs:1251 in GetDictTableByType</summary>
-        /// <remarks>数据字典 of one type (DictTable: OptionId as Id, OptionName as Name, as VipDao reads it).</remarks>
+        /// <summary>
+        /// 数据字典 of one type (DictTable: OptionId as Id, OptionName as Name, as VipDao reads it).
+        /// </summary>
         public static DataSet GetDictTableByType(string type)
         {
             Db.ClearParameters();
@@ -329,35 +344,36 @@ namespace MireLio.BLL.Shop
             return ds;
         }
 
-        /// <summary>ShopService/ShopWCFService.5.cs:1306 in GetDoubleScreenFileEntity</summary>
+        /// <summary>
+        /// 增量下载双屏轮播文件
+        /// </summary>
         public static DataSet GetDoubleScreenFileEntity(int flowId, out int maxFlowId, string branchId) { return GetFlowData("WCF_Pr_Get_DoubleScreenFile", flowId, out maxFlowId, branchId); }
 
-        /// <summary>PosApi/Controllers/SysController.cs:182 in GetDownLoadItemOrClsDisplay</summary>
-        /// <remarks>快捷栏 (分类/商品显示区) as uploaded by UpLoadItemOrClsDisplay, in the columns the POS reads back.</remarks>
+        /// <summary>
+        /// 快捷栏 (分类/商品显示区) as uploaded by UpLoadItemOrClsDisplay, in the columns the POS reads back.
+        /// </summary>
         public static DataSet GetDownLoadItemOrClsDisplay()
         {
             Db.ClearParameters();
             return Db.GetDateSetByText("select DispalyType,OrginType,Id,Barcode from ItemOrClsDisplay");
         }
 
-        /// <summary>ShopService/ShopWCFService.6.cs:340 in GetDownLoadSysSetting</summary>
-        /// <remarks>
+        /// <summary>
         /// 下传给POS的系统参数: the settings the tills keep in step (SysSetting.IsCanUpLoad '1', the flag
         /// the POS's own SysSetting carries since its upgrade 10.13.7), in the columns the POS's
         /// SysSettingDao.DownLoadSyssetting reads.
-        /// </remarks>
+        /// </summary>
         public static DataSet GetDownLoadSysSetting()
         {
             Db.ClearParameters();
             return Db.GetDateSetByText("select Id,Name,Value,ModifiableFlag,Description from SysSetting where IsCanUpLoad='1' order by Id");
         }
 
-        /// <summary>ShopService/ShopWCFService.5.cs:1149 in GetDutyTimeBeginEndDate</summary>
-        /// <remarks>
+        /// <summary>
         /// 按班次取时间段: the first and last OperDate (BeginWorkTime, EndWorkTime, as GetCashierDaysumDate
         /// gives them) of the branch's retail sheets of the duty days BeginDutyTime..EndDutyTime, the
         /// cashier's only when OperId is given.
-        /// </remarks>
+        /// </summary>
         public static DataTable GetDutyTimeBeginEndDate(string BeginDutyTime, string EndDutyTime, string OperId, string BranchId)
         {
             Db.ClearParameters();
@@ -375,8 +391,9 @@ namespace MireLio.BLL.Shop
             return dt;
         }
 
-        /// <summary>PosApi/Controllers/EvtatixController.cs:45 in GetEvtatixBranchSet</summary>
-        /// <remarks>门店(及POS机)的外卖设置, the columns of EvtatixBranchSetDao.GetEvtatixBranchSetData.</remarks>
+        /// <summary>
+        /// 门店(及POS机)的外卖设置, the columns of EvtatixBranchSetDao.GetEvtatixBranchSetData.
+        /// </summary>
         public static DataTable GetEvtatixBranchSet(string BranchId, string POSId)
         {
             Db.ClearParameters();
@@ -389,8 +406,9 @@ namespace MireLio.BLL.Shop
             return dt;
         }
 
-        /// <summary>PosApi/Controllers/RetailController.cs:260 in GetEvtatixRetailEntryTableById</summary>
-        /// <remarks>外卖单明细 (EvtatixRetailEntry, keyed by the order's id), as EvtatixRetailDao.GetEvtatixRetailEntryList on the POS.</remarks>
+        /// <summary>
+        /// 外卖单明细 (EvtatixRetailEntry, keyed by the order's id), as EvtatixRetailDao.GetEvtatixRetailEntryList on the POS.
+        /// </summary>
         public static DataSet GetEvtatixRetailEntryTableById(string EvtatixId)
         {
             Db.ClearParameters();
@@ -400,8 +418,9 @@ namespace MireLio.BLL.Shop
             return ds;
         }
 
-        /// <summary>PosApi/Controllers/RetailController.cs:300 in GetEvtatixRetailItemTableByEvtatixId</summary>
-        /// <remarks>外卖单商品 for printing, as RetailDao.GetEvtatixRetailItemTableByEvtatixId on the POS.</remarks>
+        /// <summary>
+        /// 外卖单商品 for printing, as RetailDao.GetEvtatixRetailItemTableByEvtatixId on the POS.
+        /// </summary>
         public static DataSet GetEvtatixRetailItemTableByEvtatixId(string EvtatixId)
         {
             Db.ClearParameters();
@@ -412,8 +431,9 @@ namespace MireLio.BLL.Shop
             return ds;
         }
 
-        /// <summary>PosApi/Controllers/RetailController.cs:280 in GetEvtatixRetailTableById</summary>
-        /// <remarks>外卖单表头 (EvtatixRetail by its id).</remarks>
+        /// <summary>
+        /// 外卖单表头 (EvtatixRetail by its id).
+        /// </summary>
         public static DataSet GetEvtatixRetailTableById(string EvtatixId)
         {
             Db.ClearParameters();
@@ -423,35 +443,54 @@ namespace MireLio.BLL.Shop
             return ds;
         }
 
-        /// <summary>ShopService/ShopWCFService.cs:645 in GetGiftTicketClsEntityList</summary>
+        /// <summary>
+        /// 增量下载礼券类型
+        /// </summary>
         public static DataSet GetGiftTicketCls(int flowId, out int maxFlowId) { return GetFlowData("WCF_Pr_Get_GiftTicketCls", flowId, out maxFlowId); }
 
-        /// <summary>ShopService/ShopWCFService.2.cs:311 in GetInvoicePrintTemplateEntityList</summary>
+        /// <summary>
+        /// 增量下载电脑小票打印模板
+        /// </summary>
         public static DataSet GetInvoicePrintTemplate(int flowId, out int maxFlowId) { return GetFlowData("WCF_Pr_Get_InvoicePrintTemplate", flowId, out maxFlowId); }
 
-        /// <summary>ShopService/ShopWCFService.cs:182 in GetItemEntityList</summary>
+        /// <summary>
+        /// 增量下载商品
+        /// </summary>
         public static DataSet GetItem(int flowId, out int maxFlowId, string branchId) { return GetFlowData("WCF_Pr_Get_Item", flowId, out maxFlowId, branchId); }
 
-        /// <summary>ShopService/ShopWCFService.cs:248 in GetItemBarcodeEntityList</summary>
+        /// <summary>
+        /// 增量下载条码
+        /// </summary>
         public static DataSet GetItemBarcode(int flowId, out int maxFlowId) { return GetFlowData("WCF_Pr_Get_ItemBarcode", flowId, out maxFlowId); }
 
-        /// <summary>ShopService/ShopWCFService.cs:272 in GetItemBarcodeUnitEntityList</summary>
+        /// <summary>
+        /// 增量下载条码单位
+        /// </summary>
         public static DataSet GetItemBarcodeUnit(int flowId, out int maxFlowId) { return GetFlowData("WCF_Pr_Get_ItemBarcodeUnit", flowId, out maxFlowId); }
 
-        /// <summary>ShopService/ShopWCFService.cs:296 in GetItemBarcodeUnitBranchEntityList</summary>
+        /// <summary>
+        /// 增量下载条码分店单位价格
+        /// </summary>
         public static DataSet GetItemBarcodeUnitBranch(int flowId, out int maxFlowId, string branchId) { return GetFlowData("WCF_Pr_Get_ItemBarcodeUnitBranch", flowId, out maxFlowId, branchId); }
 
-        /// <summary>ShopService/ShopWCFService.cs:224 in GetItemBranchEntityList</summary>
+        /// <summary>
+        /// 增量下载分店库存
+        /// </summary>
         public static DataSet GetItemBranch(int flowId, out int maxFlowId, string branchId) { return GetFlowData("WCF_Pr_Get_ItemBranch", flowId, out maxFlowId, branchId); }
 
-        /// <summary>ShopService/ShopWCFService.cs:393 in GetItemBrandEntityList</summary>
+        /// <summary>
+        /// 增量下载商品品牌
+        /// </summary>
         public static DataSet GetItemBrand(int flowId, out int maxFlowId) { return GetFlowData("WCF_Pr_Get_ItemBrand", flowId, out maxFlowId); }
 
-        /// <summary>ShopService/ShopWCFService.cs:419 in GetItemClsEntityList</summary>
+        /// <summary>
+        /// 增量下载商品类别
+        /// </summary>
         public static DataSet GetItemCls(int flowId, out int maxFlowId) { return GetFlowData("WCF_Pr_Get_ItemCls", flowId, out maxFlowId); }
 
-        /// <summary>ShopService/ShopWCFService.6.cs:297 in GetItemDeliveryPrice</summary>
-        /// <remarks>配送价 through Dm_Pr_Get_Item_DeliveryPrice (022's DeliveryPrice procedure).</remarks>
+        /// <summary>
+        /// 配送价 through Dm_Pr_Get_Item_DeliveryPrice (022's DeliveryPrice procedure).
+        /// </summary>
         public static double GetItemDeliveryPrice(string sheetType, string branchId, string dcBranchId, string itemId, string barCode)
         {
             Db.ClearParameters();
@@ -467,11 +506,14 @@ namespace MireLio.BLL.Shop
             return price;
         }
 
-        /// <summary>ShopService/ShopWCFService.cs:445 in GetItemPicEntityList</summary>
+        /// <summary>
+        /// 增量下载商品图片
+        /// </summary>
         public static DataSet GetItemPic(int flowId, out int maxFlowId) { return GetFlowData("WCF_Pr_Get_ItemPic", flowId, out maxFlowId); }
 
-        /// <summary>ShopService/ShopWCFService.5.cs:433 in GetItemPurchasePrice</summary>
-        /// <remarks>进价: the supplier's (ItemSup), else the package's, else the item's, as ItemDao.GetPurchasePrice.</remarks>
+        /// <summary>
+        /// 进价: the supplier's (ItemSup), else the package's, else the item's, as ItemDao.GetPurchasePrice.
+        /// </summary>
         public static double GetItemPurchasePrice(string sheetType, string supplierId, string branchId, string itemId, string barCode)
         {
             Db.ClearParameters();
@@ -484,14 +526,19 @@ namespace MireLio.BLL.Shop
             return price;
         }
 
-        /// <summary>ShopService/ShopWCFService.cs:320 in GetItemSupEntityList</summary>
+        /// <summary>
+        /// 增量下载商品供应商
+        /// </summary>
         public static DataSet GetItemSup(int flowId, out int maxFlowId) { return GetFlowData("WCF_Pr_Get_ItemSup", flowId, out maxFlowId); }
 
-        /// <summary>ShopService/ShopWCFService.svc.cs:551 in GetNoneMatterCardBranchVip</summary>
+        /// <summary>
+        /// 增量下载无实物卡分店授权
+        /// </summary>
         public static DataSet GetNoneMatterCardBranchVip(int flowId, out int maxFlowId) { return GetFlowData("WCF_Pr_Get_NoneMatterCardBranchVip", flowId, out maxFlowId); }
 
-        /// <summary>ShopService/ShopWCFService.5.cs:982 in GetNoStockFlag</summary>
-        /// <remarks>即时库存不足 through ma_pr_GetNoStockFlag, as MiscBiz.GetNoStockFlag (item and quantity as 商品编码_数量).</remarks>
+        /// <summary>
+        /// 即时库存不足 through ma_pr_GetNoStockFlag, as MiscBiz.GetNoStockFlag (item and quantity as 商品编码_数量).
+        /// </summary>
         public static bool GetNoStockFlag(string BranchId, string ItemId, double ActualQty)
         {
             Db.ClearParameters();
@@ -506,24 +553,32 @@ namespace MireLio.BLL.Shop
             return flag == 1;
         }
 
-        /// <summary>ShopService/ShopWCFService.cs:468 in GetOperatorEntityList</summary>
+        /// <summary>
+        /// 增量下载操作员
+        /// </summary>
         public static DataSet GetOperator(int flowId, out int maxFlowId, string branchId) { return GetFlowData("WCF_Pr_Get_Operator", flowId, out maxFlowId, branchId); }
 
-        /// <summary>ShopService/ShopWCFService.2.cs:281 in GetOverAlllimitEntityList</summary>
+        /// <summary>
+        /// 增量下载门店总限额
+        /// </summary>
         public static DataSet GetOverAlllimit(int flowId, out int maxFlowId) { return GetFlowData("WCF_Pr_Get_OverAlllimit", flowId, out maxFlowId); }
 
-        /// <summary>ShopService/ShopWCFService.cs:492 in GetPaymentEntityList</summary>
+        /// <summary>
+        /// 增量下载收款方式
+        /// </summary>
         public static DataSet GetPayment(int flowId, out int maxFlowId) { return GetFlowData("WCF_Pr_Get_Payment", flowId, out maxFlowId); }
 
-        /// <summary>ShopService/ShopWCFService.3.cs:470 in GetPosIdByBranchIdAndMac</summary>
-        /// <remarks>The same look-up as SearchPos: the till's POS号 by branch and machine address.</remarks>
+        /// <summary>
+        /// The same look-up as SearchPos: the till's POS号 by branch and machine address.
+        /// </summary>
         public static string GetPosIdByBranchIdAndMac(string BranchId, string LoginIp)
         {
             return SearchPos(BranchId, LoginIp);
         }
 
-        /// <summary>ShopService/ShopWCFService.5.cs:1032 in GetPosPayMentList</summary>
-        /// <remarks>要传给POS的支付方式: the ids of the payments marked for the POS (Payment.PosFlag).</remarks>
+        /// <summary>
+        /// 要传给POS的支付方式: the ids of the payments marked for the POS (Payment.PosFlag).
+        /// </summary>
         public static List<string> GetPosPayMentList()
         {
             Db.ClearParameters();
@@ -535,12 +590,11 @@ namespace MireLio.BLL.Shop
             return ids;
         }
 
-        /// <summary>ShopService/ShopWCFService.6.cs:479 in GetRechargeLimitSummary</summary>
-        /// <remarks>
+        /// <summary>
         /// 会员充值限额: the member's RechargeLimitSummaryFlow rows (all, or only those with an amount
         /// left), then the item limits of their schemes (RechargeAmountLimit), the two tables the service
         /// joins by RechargeSchemeId.
-        /// </remarks>
+        /// </summary>
         public static DataSet GetRechargeLimitSummary(string vipId, bool isSelectAll)
         {
             Db.ClearParameters();
@@ -552,11 +606,10 @@ namespace MireLio.BLL.Shop
             return ds;
         }
 
-        /// <summary>ShopService/ShopWCFService.6.cs:454 in GetRechargeStagingLimitFlow</summary>
-        /// <remarks>
+        /// <summary>
         /// 会员最近一次充值的分期赠送: the periods of the member's latest staged top-up
         /// (RechargeStagingLimitFlow) not yet given (Status '0', as RechargeSchemeDao reads the open ones).
-        /// </remarks>
+        /// </summary>
         public static DataSet GetRechargeStagingLimitFlow(string vipId)
         {
             Db.ClearParameters();
@@ -567,11 +620,10 @@ namespace MireLio.BLL.Shop
             return ds;
         }
 
-        /// <summary>ShopService/ShopWCFService.5.cs:924 in GetRetailBranch</summary>
-        /// <remarks>
+        /// <summary>
         /// 零售门店: the branches in use that sell through POS (POS storages, Property 9, left out), in the
         /// columns of BranchDao.getRetailBranchById; where is the caller's extra condition.
-        /// </remarks>
+        /// </summary>
         public static DataTable GetRetailBranch(string where)
         {
             Db.ClearParameters();
@@ -579,8 +631,9 @@ namespace MireLio.BLL.Shop
                 + where + " order by Id");
         }
 
-        /// <summary>PosApi/Controllers/RetailController.cs:200 in GetRetailCustomerTableBySheet</summary>
-        /// <remarks>零售单顾客代购(收货人)信息, as RetailDao.GetRetailCustomerById on the POS.</remarks>
+        /// <summary>
+        /// 零售单顾客代购(收货人)信息, as RetailDao.GetRetailCustomerById on the POS.
+        /// </summary>
         public static DataSet GetRetailCustomerTableBySheet(string SheetId)
         {
             Db.ClearParameters();
@@ -590,8 +643,9 @@ namespace MireLio.BLL.Shop
             return ds;
         }
 
-        /// <summary>ShopService/ShopWCFService.5.cs:762 in GetRetailItemTableBySheet</summary>
-        /// <remarks>零售单明细 with the item's (or package's) name, as RetailDao.GetRetailItemTableBySheet on the POS.</remarks>
+        /// <summary>
+        /// 零售单明细 with the item's (or package's) name, as RetailDao.GetRetailItemTableBySheet on the POS.
+        /// </summary>
         public static DataSet GetRetailItemTableBySheet(string SheetId)
         {
             Db.ClearParameters();
@@ -605,8 +659,9 @@ namespace MireLio.BLL.Shop
             return ds;
         }
 
-        /// <summary>ShopService/ShopWCFService.5.cs:1203 in GetRetailPayListById</summary>
-        /// <remarks>零售单付款明细 (RetailPay of the sheet).</remarks>
+        /// <summary>
+        /// 零售单付款明细 (RetailPay of the sheet).
+        /// </summary>
         public static DataSet GetRetailPayListById(string id)
         {
             Db.ClearParameters();
@@ -616,15 +671,17 @@ namespace MireLio.BLL.Shop
             return ds;
         }
 
-        /// <summary>PosApi/Controllers/RetailController.cs:180 in GetRetailPayTableBySheet</summary>
-        /// <remarks>零售单付款明细: the same rows as GetRetailPayListById.</remarks>
+        /// <summary>
+        /// 零售单付款明细: the same rows as GetRetailPayListById.
+        /// </summary>
         public static DataSet GetRetailPayTableBySheet(string SheetId)
         {
             return GetRetailPayListById(SheetId);
         }
 
-        /// <summary>ShopService/ShopWCFService.5.cs:778 in GetRetailTableBySheet</summary>
-        /// <remarks>零售单表头 with the operator's name, as RetailDao.GetRetailTableBySheet on the POS.</remarks>
+        /// <summary>
+        /// 零售单表头 with the operator's name, as RetailDao.GetRetailTableBySheet on the POS.
+        /// </summary>
         public static DataSet GetRetailTableBySheet(string SheetId)
         {
             Db.ClearParameters();
@@ -634,13 +691,12 @@ namespace MireLio.BLL.Shop
             return ds;
         }
 
-        /// <summary>PosApi/Controllers/RetailController.cs:394 in GetSaleDetail</summary>
-        /// <remarks>
+        /// <summary>
         /// 商品销售明细 of the branch by sale time (Retail.OperDate), as RetailDao.RetailStatisticRetailFlow on
         /// the POS: each line with its class and its class of level ClsLevel (BigClsId, BigClsName).
         /// CashierId is the till operator (Retail.OperId); OperId is the one asking, not a filter;
         /// a ComboFlag leaves out the lines carrying that flag, as on the POS.
-        /// </remarks>
+        /// </summary>
         public static DataTable GetSaleDetail(string OperId, string CashierId, string BeginDate, string EndDate, string BranchId, string ItemId, string AssistantId, string ItemClsId, string ClsLevel, string ComboFlag)
         {
             Db.ClearParameters();
@@ -668,22 +724,20 @@ namespace MireLio.BLL.Shop
             return dt;
         }
 
-        /// <summary>ShopService/ShopWCFService.svc.cs:653 in GetSaleSum</summary>
-        /// <remarks>
+        /// <summary>
         /// 销售汇总(按收银员), RetailDao.GetSaleSum of the POS over the server's sheets: per branch and
         /// cashier the sold (A), returned (B, F) and given (C) quantities and amounts of the duty days
         /// BeginDate..EndDate (2000-01-01..today when empty); CashierId picks cashiers by id or name.
-        /// </remarks>
+        /// </summary>
         public static DataTable GetSaleSum(string OperId, string CashierId, string BeginDate, string EndDate, string BranchId)
         {
             return SaleSum("CashierName", "Operator.Id=Retail.OperId", CashierId, BeginDate, EndDate, BranchId);
         }
 
-        /// <summary>ShopService/ShopWCFService.svc.cs:677 in GetSaleSumByAssistant</summary>
-        /// <remarks>
+        /// <summary>
         /// 销售汇总(按营业员), RetailDao.GetSaleSumByAssistant of the POS: the same sums per line assistant
         /// (RetailEntry.AssistantId); like the POS's it takes no cashier.
-        /// </remarks>
+        /// </summary>
         public static DataTable GetSaleSumByAssistant(string OperId, string CashierId, string BeginDate, string EndDate, string BranchId)
         {
             return SaleSum("AssistantName", "rtrim(Operator.Id)=rtrim(RetailEntry.AssistantId)", "", BeginDate, EndDate, BranchId);
@@ -697,8 +751,9 @@ namespace MireLio.BLL.Shop
             return BaseUtil.VarToStr(Db.GetScalar("select convert(varchar(19), getdate(), 120)"));
         }
 
-        /// <summary>ShopService/ShopWCFService.4.cs:326 in GetSheetNo</summary>
-        /// <remarks>新单号 through sys_pr_get_sheetno, as MiscBiz.GetSheetNo.</remarks>
+        /// <summary>
+        /// 新单号 through sys_pr_get_sheetno, as MiscBiz.GetSheetNo.
+        /// </summary>
         public static void GetSheetNo(string sheetType, string OperBranchId, out string result)
         {
             Db.ClearParameters();
@@ -710,8 +765,9 @@ namespace MireLio.BLL.Shop
             Db.ClearParameters();
         }
 
-        /// <summary>PosApi/Controllers/SheetController.cs:120 in GetStockPretakingItemList</summary>
-        /// <remarks>预盘单的商品 of the branch, in the columns of PelmeRa.Model's StockPretakingEntry (its joins).</remarks>
+        /// <summary>
+        /// 预盘单的商品 of the branch, in the columns of PelmeRa.Model's StockPretakingEntry (its joins).
+        /// </summary>
         public static DataTable GetStockPretakingItemList(string voucherId, string branchId)
         {
             Db.ClearParameters();
@@ -734,11 +790,14 @@ namespace MireLio.BLL.Shop
             return dt;
         }
 
-        /// <summary>ShopService/ShopWCFService.cs:369 in GetSupplierEntityList</summary>
+        /// <summary>
+        /// 增量下载供应商
+        /// </summary>
         public static DataSet GetSupplier(int flowId, out int maxFlowId) { return GetFlowData("WCF_Pr_Get_Supplier", flowId, out maxFlowId); }
 
-        /// <summary>ShopService/ShopWCFService.4.cs:1056 in GetSupplier</summary>
-        /// <remarks>供应商 whose id starts with, and whose name holds, what was typed (GetSupplierResponse's selectSupplierId/Name).</remarks>
+        /// <summary>
+        /// 供应商 whose id starts with, and whose name holds, what was typed (GetSupplierResponse's selectSupplierId/Name).
+        /// </summary>
         public static DataTable GetSupplier(string selectBranchId, string selectBranchName)
         {
             Db.ClearParameters();
@@ -749,8 +808,9 @@ namespace MireLio.BLL.Shop
             return dt;
         }
 
-        /// <summary>ShopService/ShopWCFService.5.cs:102 in GetSupplierSalesman</summary>
-        /// <remarks>供应商业务员 (Supplier.SalesMan).</remarks>
+        /// <summary>
+        /// 供应商业务员 (Supplier.SalesMan).
+        /// </summary>
         public static string GetSupplierSalesman(string supplierId)
         {
             Db.ClearParameters();
@@ -760,8 +820,9 @@ namespace MireLio.BLL.Shop
             return salesMan;
         }
 
-        /// <summary>ShopService/ShopWCFService.2.cs:199 in GetSysHotKeyConfigEntityList</summary>
-        /// <remarks>POS快捷键设置 (SysHotKeyConfig).</remarks>
+        /// <summary>
+        /// POS快捷键设置 (SysHotKeyConfig).
+        /// </summary>
         public static List<SysHotKeyConfigEntity> GetSysHotKeyConfigEntityList()
         {
             Db.ClearParameters();
@@ -780,16 +841,24 @@ namespace MireLio.BLL.Shop
             return list;
         }
 
-        /// <summary>ShopService/ShopWCFService.2.cs:226 in GetSysMacAddrEntityList</summary>
+        /// <summary>
+        /// 增量下载POS机与门店
+        /// </summary>
         public static DataSet GetSysMacAddr(int flowId, out int maxFlowId) { return GetFlowData("WCF_Pr_Get_SysMacAddr", flowId, out maxFlowId); }
 
-        /// <summary>ShopService/ShopWCFService.2.cs:254 in GetPOSTemplateEntityList</summary>
+        /// <summary>
+        /// 增量下载POS小票打印模板
+        /// </summary>
         public static DataSet GetSysPOSTemplate(int flowId, out int maxFlowId) { return GetFlowData("WCF_Pr_Get_SysPOSTemplate", flowId, out maxFlowId); }
 
-        /// <summary>ShopService/ShopWCFService.5.cs:1137 in GetPOSTemplatePicEntityList</summary>
+        /// <summary>
+        /// 增量下载POS小票图片
+        /// </summary>
         public static DataSet GetSysPOSTemplatePic(int flowId, out int maxFlowId) { return GetFlowData("WCF_Pr_Get_SysPOSTemplatePic", flowId, out maxFlowId); }
 
-        /// <summary>ShopService/ShopWCFService.cs:516 in GetSysSettingEntityList</summary>
+        /// <summary>
+        /// 增量下载系统设置
+        /// </summary>
         public static DataSet GetSysSetting(int flowId, out int maxFlowId) { return GetFlowData("WCF_Pr_Get_SysSetting", flowId, out maxFlowId); }
 
         /// <summary>
@@ -802,8 +871,9 @@ namespace MireLio.BLL.Shop
             return false;
         }
 
-        /// <summary>ShopService/ShopWCFService.5.cs:1188 in GetTkRetailPayListById</summary>
-        /// <remarks>退货单的付款明细: RetailPay of the sheets returning sheet id, as RetailDao.GetTkRetailPayListById.</remarks>
+        /// <summary>
+        /// 退货单的付款明细: RetailPay of the sheets returning sheet id, as RetailDao.GetTkRetailPayListById.
+        /// </summary>
         public static DataSet GetTkRetailPayListById(string id)
         {
             Db.ClearParameters();
@@ -813,8 +883,9 @@ namespace MireLio.BLL.Shop
             return ds;
         }
 
-        /// <summary>ShopService/ShopWCFService.4.cs:1039 in GetTransferBranch</summary>
-        /// <remarks>调拨门店: the other branches whose id starts with, and whose name holds, what was typed.</remarks>
+        /// <summary>
+        /// 调拨门店: the other branches whose id starts with, and whose name holds, what was typed.
+        /// </summary>
         public static DataTable GetTransferBranch(string BranchId, string SelectBranchId, string SelectBranchName)
         {
             Db.ClearParameters();
@@ -826,11 +897,12 @@ namespace MireLio.BLL.Shop
             return dt;
         }
 
-        /// <summary>ShopService/ShopWCFService.cs:542 in GetUnitEntityList</summary>
+        /// <summary>
+        /// 增量下载单位
+        /// </summary>
         public static DataSet GetUnit(int flowId, out int maxFlowId) { return GetFlowData("WCF_Pr_Get_Unit", flowId, out maxFlowId); }
 
-        /// <summary>ShopService/ShopWCFService.5.cs:1002 in GetUserClassInfo</summary>
-        /// <remarks>
+        /// <summary>
         /// 收银员本班信息, RetailDao.GetUserClassInfo of the POS over the server's sheets of the cashier's
         /// duty day: (0) takings by payment (Retail…), sheet and return counts, coupon sales (CouponAmt),
         /// the non-business balance (NonBusinessAmt) and a column per takeaway platform (Retail+wmCode);
@@ -838,7 +910,7 @@ namespace MireLio.BLL.Shop
         /// member settlements by payment (GZ…; the server's VipSettle keeps OperBranchId and OperDate).
         /// The POS's fifth table (its card payments, VipCardPay) has no table on the server; StorageId
         /// is not used, as on the POS.
-        /// </remarks>
+        /// </summary>
         public static DataSet GetUserClassInfo(string BranchId, string StorageId, string DutyTime, string OperId)
         {
             List<string> payIds = PosPayIds();
@@ -876,7 +948,9 @@ namespace MireLio.BLL.Shop
             return ds;
         }
 
-        /// <summary>ShopService/ShopWCFService.cs:566 in GetVipEntityList</summary>
+        /// <summary>
+        /// 增量下载会员
+        /// </summary>
         public static DataSet GetVip(int flowId, out int maxFlowId) { return GetFlowData("WCF_Pr_Get_Vip", flowId, out maxFlowId); }
 
         /// <summary>
@@ -891,8 +965,9 @@ namespace MireLio.BLL.Shop
             return result;
         }
 
-        /// <summary>ShopService/ShopWCFService.3.cs:319 in GetVipBaseInfo</summary>
-        /// <remarks>会员资料 by card number, as a set (the service reads its first table).</remarks>
+        /// <summary>
+        /// 会员资料 by card number, as a set (the service reads its first table).
+        /// </summary>
         public static DataSet GetVipBaseInfo(string VipId)
         {
             DataSet ds = new DataSet();
@@ -900,11 +975,14 @@ namespace MireLio.BLL.Shop
             return ds;
         }
 
-        /// <summary>ShopService/ShopWCFService.4.cs:103 in GetVipBaseIntegralEntityList</summary>
+        /// <summary>
+        /// 增量下载会员基础积分控制
+        /// </summary>
         public static DataSet GetVipBaseIntegralEntityList(int flowId, out int maxFlowId) { return GetFlowData("WCF_Pr_Get_VipBaseIntegral", flowId, out maxFlowId); }
 
-        /// <summary>ShopService/ShopWCFService.svc.cs:478 in GetEntityListMaxFlowIds</summary>
-        /// <remarks>会员交易流水 of one card between two dates, in VipCashFlowEntity's columns.</remarks>
+        /// <summary>
+        /// 会员交易流水 of one card between two dates, in VipCashFlowEntity's columns.
+        /// </summary>
         public static DataTable GetVipCashFlow(string BeginDate, string EndDate, string operId, string VipId)
         {
             Db.ClearParameters();
@@ -919,8 +997,9 @@ namespace MireLio.BLL.Shop
             return dt;
         }
 
-        /// <summary>ShopService/ShopWCFService.svc.cs:628 in GetVipChangeFlow</summary>
-        /// <remarks>会员卡变动流水 (VipChangeFlow, as VipDao.InseretVipChangeFlow writes it) between two days, of one branch when given.</remarks>
+        /// <summary>
+        /// 会员卡变动流水 (VipChangeFlow, as VipDao.InseretVipChangeFlow writes it) between two days, of one branch when given.
+        /// </summary>
         public static DataTable GetVipChangeFlow(string VipId, string BeginDate, string EndDate, string BranchId, string OperId)
         {
             Db.ClearParameters();
@@ -935,14 +1014,19 @@ namespace MireLio.BLL.Shop
             return dt;
         }
 
-        /// <summary>ShopService/ShopWCFService.cs:614 in GetVipClsEntityList</summary>
+        /// <summary>
+        /// 增量下载会员类型
+        /// </summary>
         public static DataSet GetVipCls(int flowId, out int maxFlowId) { return GetFlowData("WCF_Pr_Get_VipCls", flowId, out maxFlowId); }
 
-        /// <summary>ShopService/ShopWCFService.svc.cs:1021 in GetVipClsBranchGrantEntityList</summary>
+        /// <summary>
+        /// 增量下载会员分类分店授权
+        /// </summary>
         public static DataSet GetVipClsBranchGrant(int flowId, out int maxFlowId) { return GetFlowData("WCF_Pr_Get_VipClsBranchGrant", flowId, out maxFlowId); }
 
-        /// <summary>ShopService/ShopWCFService.5.cs:752 in GetVipClsCardFlagName</summary>
-        /// <remarks>卡类型名称 from the VipClsCardFlag dictionary (DictTable, as VipDao.GetVipCardInfo reads it).</remarks>
+        /// <summary>
+        /// 卡类型名称 from the VipClsCardFlag dictionary (DictTable, as VipDao.GetVipCardInfo reads it).
+        /// </summary>
         public static string GetVipClsCardFlagName(string vipClsCardFlag)
         {
             Db.ClearParameters();
@@ -952,8 +1036,9 @@ namespace MireLio.BLL.Shop
             return name;
         }
 
-        /// <summary>ShopService/ShopWCFService.cs:618 in GetVipClsEntityList</summary>
-        /// <remarks>会员类别的类别/品牌折扣 (VipClsDiscount).</remarks>
+        /// <summary>
+        /// 会员类别的类别/品牌折扣 (VipClsDiscount).
+        /// </summary>
         public static DataSet GetVipClsDiscountEntity(string VipClsId)
         {
             Db.ClearParameters();
@@ -963,11 +1048,14 @@ namespace MireLio.BLL.Shop
             return ds;
         }
 
-        /// <summary>ShopService/ShopWCFService.4.cs:59 in GetVipClsItemClsGrantEntityList</summary>
+        /// <summary>
+        /// 增量下载会员分类类型控制
+        /// </summary>
         public static DataSet GetVipClsItemClsGrant(int flowId, out int maxFlowId) { return GetFlowData("WCF_Pr_Get_VipClsItemClsGrant", flowId, out maxFlowId); }
 
-        /// <summary>ShopService/ShopWCFService.svc.cs:466 in GetEntityListMaxFlowIds</summary>
-        /// <remarks>会员消费明细 (RetailEntityS's columns): the lines of the member's sheets between two days, of one branch when given.</remarks>
+        /// <summary>
+        /// 会员消费明细 (RetailEntityS's columns): the lines of the member's sheets between two days, of one branch when given.
+        /// </summary>
         public static DataTable GetVipConsumeDetailEntity(string VipId, string begindate, string EndDate, string BranchId, string OperId)
         {
             Db.ClearParameters();
@@ -985,8 +1073,9 @@ namespace MireLio.BLL.Shop
             return dt;
         }
 
-        /// <summary>ShopService/ShopWCFService.svc.cs:524 in GetVipConsumeItem</summary>
-        /// <remarks>会员计次商品 with counts left (as VipDao.GetVipConsumeItemById reads them), in VipConsumeItemEntity's columns.</remarks>
+        /// <summary>
+        /// 会员计次商品 with counts left (as VipDao.GetVipConsumeItemById reads them), in VipConsumeItemEntity's columns.
+        /// </summary>
         public static DataTable GetVipConsumeItem(string VipId)
         {
             Db.ClearParameters();
@@ -998,36 +1087,44 @@ namespace MireLio.BLL.Shop
             return dt;
         }
 
-        /// <summary>ShopService/ShopWCFService.4.cs:81 in GetVipCreditBranchGrantEntityList</summary>
+        /// <summary>
+        /// 增量下载授信额度控制
+        /// </summary>
         public static DataSet GetVipCreditBranchGrant(int flowId, out int maxFlowId) { return GetFlowData("WCF_Pr_Get_VipCreditBranchGrant", flowId, out maxFlowId); }
 
-        /// <summary>ShopService/ShopWCFService.cs:201 in GetVipGradientIntegralList</summary>
-        /// <remarks>会员梯度积分 (VipGradientIntegral), lowest limit first.</remarks>
+        /// <summary>
+        /// 会员梯度积分 (VipGradientIntegral), lowest limit first.
+        /// </summary>
         public static DataTable GetVipGradientIntegralList()
         {
             Db.ClearParameters();
             return Db.GetTable("select FlowId,PointLimit,Point from VipGradientIntegral order by PointLimit");
         }
 
-        /// <summary>ShopService/ShopWCFService.4.cs:38 in GetVipGroupRelationEntityList</summary>
+        /// <summary>
+        /// 增量下载会员组关系
+        /// </summary>
         public static DataSet GetVipGroupRelation(int flowId, out int maxFlowId) { return GetFlowData("WCF_Pr_Get_VipGroupRelation", flowId, out maxFlowId); }
 
-        /// <summary>ShopService/ShopWCFService.3.cs:504 in GetVipInfoById</summary>
-        /// <remarks>会员资料 by card number, in VipMEntity's columns.</remarks>
+        /// <summary>
+        /// 会员资料 by card number, in VipMEntity's columns.
+        /// </summary>
         public static DataTable GetVipInfoById(string VipId)
         {
             return GetVipRows("a.Id=@Key", VipId);
         }
 
-        /// <summary>ShopService/ShopWCFService.3.cs:559 in GetVipInfoByMobile</summary>
-        /// <remarks>会员资料 by mobile number (the argument carries the number), in VipMEntity's columns.</remarks>
+        /// <summary>
+        /// 会员资料 by mobile number (the argument carries the number), in VipMEntity's columns.
+        /// </summary>
         public static DataTable GetVipInfoByMobile(string VipId)
         {
             return GetVipRows("a.Mobile=@Key", VipId);
         }
 
-        /// <summary>ShopService/ShopWCFService.6.cs:512 in GetVipLimitCashFlow</summary>
-        /// <remarks>年度限额支付流水 of a sheet (VipLimitCashFlow, as InsertRetailPayInfo writes it).</remarks>
+        /// <summary>
+        /// 年度限额支付流水 of a sheet (VipLimitCashFlow, as InsertRetailPayInfo writes it).
+        /// </summary>
         public static DataSet GetVipLimitCashFlow(string retailId)
         {
             Db.ClearParameters();
@@ -1038,14 +1135,19 @@ namespace MireLio.BLL.Shop
             return ds;
         }
 
-        /// <summary>ShopService/ShopWCFService.4.cs:148 in GetVipMultipleIntegralEntityList</summary>
+        /// <summary>
+        /// 增量下载会员倍增积分控制
+        /// </summary>
         public static DataSet GetVipMultipleIntegral(int flowId, out int maxFlowId) { return GetFlowData("WCF_Pr_Get_VipMultipleIntegral", flowId, out maxFlowId); }
 
-        /// <summary>ShopService/ShopWCFService.cs:590 in GetVipPhotoEntityList</summary>
+        /// <summary>
+        /// 增量下载会员照片
+        /// </summary>
         public static DataSet GetVipPhoto(int flowId, out int maxFlowId) { return GetFlowData("WCF_Pr_Get_VipPhoto", flowId, out maxFlowId); }
 
-        /// <summary>ShopService/ShopWCFService.svc.cs:394 in GetVipPhotoInfo</summary>
-        /// <remarks>会员照片 (VipPhoto), newest first.</remarks>
+        /// <summary>
+        /// 会员照片 (VipPhoto), newest first.
+        /// </summary>
         public static DataTable GetVipPhotoInfo(string VipId)
         {
             Db.ClearParameters();
@@ -1055,8 +1157,9 @@ namespace MireLio.BLL.Shop
             return dt;
         }
 
-        /// <summary>PosApi/Controllers/PromotionController.cs:114 in GetVipPromotionLimitedUsedTimes</summary>
-        /// <remarks>会员已享受该促销的次数: the member's sales sheets (SellWay A) with a line under the promotion sheet.</remarks>
+        /// <summary>
+        /// 会员已享受该促销的次数: the member's sales sheets (SellWay A) with a line under the promotion sheet.
+        /// </summary>
         public static int GetVipPromotionLimitedUsedTimes(string PromotionSheetId, string vipId)
         {
             Db.ClearParameters();
@@ -1068,7 +1171,9 @@ namespace MireLio.BLL.Shop
             return times;
         }
 
-        /// <summary>ShopService/ShopWCFService.4.cs:126 in GetVipReferComSettingEntityList</summary>
+        /// <summary>
+        /// 增量下载会员推荐门店控制
+        /// </summary>
         public static DataSet GetVipReferComSettingEntityList(int flowId, out int maxFlowId) { return GetFlowData("WCF_Pr_Get_VipReferComSetting", flowId, out maxFlowId); }
 
         /// <summary>
@@ -1079,8 +1184,9 @@ namespace MireLio.BLL.Shop
             return Db.GetTable(SQL);
         }
 
-        /// <summary>ShopService/ShopWCFService.5.cs:1172 in GetZFBRetailEntry</summary>
-        /// <remarks>扫码支付明细 of a sheet and pay type, as RetailDao.GetZFBRetailEntry on the POS.</remarks>
+        /// <summary>
+        /// 扫码支付明细 of a sheet and pay type, as RetailDao.GetZFBRetailEntry on the POS.
+        /// </summary>
         public static DataSet GetZFBRetailEntry(string SheetId, string PayType)
         {
             Db.ClearParameters();
@@ -1091,8 +1197,9 @@ namespace MireLio.BLL.Shop
             return ds;
         }
 
-        /// <summary>ShopService/ShopWCFService.5.cs:1126 in InsertEvtatixRefundQuestionEntity</summary>
-        /// <remarks>上传享钱退款异常 (the POS's EvtatixRefundQuestion rows); the saved ones come back.</remarks>
+        /// <summary>
+        /// 上传享钱退款异常 (the POS's EvtatixRefundQuestion rows); the saved ones come back.
+        /// </summary>
         public static List<EvtatixRefundQuestionEntity> InsertEvtatixRefundQuestionEntity(List<EvtatixRefundQuestionEntity> list)
         {
             foreach (EvtatixRefundQuestionEntity q in list)
@@ -1108,8 +1215,9 @@ namespace MireLio.BLL.Shop
             return list;
         }
 
-        /// <summary>ShopService/ShopWCFService.5.cs:1121 in InsertSysLogEntity</summary>
-        /// <remarks>上传POS系统日志 into SysLog; the saved ones come back.</remarks>
+        /// <summary>
+        /// 上传POS系统日志 into SysLog; the saved ones come back.
+        /// </summary>
         public static List<SysLogEntity> InsertSysLogEntity(List<SysLogEntity> list)
         {
             foreach (SysLogEntity log in list)
@@ -1127,12 +1235,11 @@ namespace MireLio.BLL.Shop
             return list;
         }
 
-        /// <summary>ShopService/ShopWCFService.5.cs:737 in WcfInsertUserLog</summary>
-        /// <remarks>
+        /// <summary>
         /// 上传用户日志 (UserLog) for the branch: the POS's row (funid, operid, operdate, loginfo, sum, Sole,
         /// DutyTime as its UserLogDao writes them, names in any case). A row whose Sole is already there
         /// is not written twice.
-        /// </remarks>
+        /// </summary>
         public static bool InsertUserLog(Dictionary<string, string> data, string BranchId)
         {
             Dictionary<string, string> row = new Dictionary<string, string>(data, StringComparer.OrdinalIgnoreCase);
@@ -1149,15 +1256,17 @@ namespace MireLio.BLL.Shop
             return true;
         }
 
-        /// <summary>ShopService/ShopWCFService.5.cs:720 in InsertVipCashFlowAndUpdateBalance</summary>
-        /// <remarks>ShopSheetServ.InsertVipCashFlowEntity writes the flow and brings the account up to date (Vip_Pr_VipCashFlowUpLoad).</remarks>
+        /// <summary>
+        /// ShopSheetServ.InsertVipCashFlowEntity writes the flow and brings the account up to date (Vip_Pr_VipCashFlowUpLoad).
+        /// </summary>
         public static void InsertVipCashFlowAndUpdateBalance(VipCashFlowEntity vipCashFlow)
         {
             ShopSheetServ.InsertVipCashFlowEntity(new List<VipCashFlowEntity> { vipCashFlow });
         }
 
-        /// <summary>ShopService/ShopWCFService.svc.cs:407 in InsertVipPhotoInfo</summary>
-        /// <remarks>新增会员照片.</remarks>
+        /// <summary>
+        /// 新增会员照片.
+        /// </summary>
         public static bool InsertVipPhotoInfo(VipPhotoEntity VipId)
         {
             Db.ClearParameters();
@@ -1169,8 +1278,9 @@ namespace MireLio.BLL.Shop
             return rows > 0;
         }
 
-        /// <summary>APPService/APPWCFService.cs:78 in GetAPPXML</summary>
-        /// <remarks>客户是否存在 (Customer).</remarks>
+        /// <summary>
+        /// 客户是否存在 (Customer).
+        /// </summary>
         public static bool IsExistCustId(string custId)
         {
             Db.ClearParameters();
@@ -1180,8 +1290,9 @@ namespace MireLio.BLL.Shop
             return count > 0;
         }
 
-        /// <summary>PosApi/Controllers/RetailController.cs:239 in IsExistEvtatixRetail</summary>
-        /// <remarks>外卖单是否已上传 (EvtatixRetail by its id).</remarks>
+        /// <summary>
+        /// 外卖单是否已上传 (EvtatixRetail by its id).
+        /// </summary>
         public static bool IsExistEvtatixRetail(string EvtatixId)
         {
             Db.ClearParameters();
@@ -1191,8 +1302,9 @@ namespace MireLio.BLL.Shop
             return count > 0;
         }
 
-        /// <summary>PosApi/Controllers/RetailController.cs:249 in IsExistEvtatixReturnRetail</summary>
-        /// <remarks>外卖退单是否已存在, as EvtatixReturnRetailDao.ExistEvtatixReturnRetail on the POS.</remarks>
+        /// <summary>
+        /// 外卖退单是否已存在, as EvtatixReturnRetailDao.ExistEvtatixReturnRetail on the POS.
+        /// </summary>
         public static bool IsExistEvtatixReturnRetail(string Id)
         {
             Db.ClearParameters();
@@ -1227,15 +1339,17 @@ namespace MireLio.BLL.Shop
             return count == 0;
         }
 
-        /// <summary>ShopService/ShopWCFService.svc.cs:494 in ChangeOperPwd</summary>
-        /// <remarks>是否检查弱口令: SysSetting System_Oper_WeakPwdCheck is "1" (as the web login reads it).</remarks>
+        /// <summary>
+        /// 是否检查弱口令: SysSetting System_Oper_WeakPwdCheck is "1" (as the web login reads it).
+        /// </summary>
         public static bool IsWeakPwd()
         {
             return SysSettingValue("System_Oper_WeakPwdCheck") == "1";
         }
 
-        /// <summary>PrintPriceTag/PrintPriceTagService.cs:71 in TestConn</summary>
-        /// <remarks>操作员的密码 (as stored; "" for an unknown operator): callers compare it with what was typed.</remarks>
+        /// <summary>
+        /// 操作员的密码 (as stored; "" for an unknown operator): callers compare it with what was typed.
+        /// </summary>
         public static string Login(string operId)
         {
             Db.ClearParameters();
@@ -1245,18 +1359,18 @@ namespace MireLio.BLL.Shop
             return pwd;
         }
 
-        /// <summary>ShopService/ShopWCFService.svc.cs:244 in MakeLost</summary>
-        /// <remarks>挂失 through Vip_Pr_LostStatus, as VipMBiz.MakeLost does.</remarks>
+        /// <summary>
+        /// 挂失 through Vip_Pr_LostStatus, as VipMBiz.MakeLost does.
+        /// </summary>
         public static bool MakeLost(string vipId, string OperId, string BranchId, string Reason)
         {
             return ExecVipStatusProc("Vip_Pr_LostStatus", vipId, OperId, BranchId, Reason);
         }
 
-        /// <summary>ShopService/ShopWCFService.5.cs:904 in NowMaxGiftId</summary>
-        /// <remarks>
+        /// <summary>
         /// 当前最大赠券号 of this till and day (ids "0"+sysId+nowDate+posId+..., 16 long for a one-character
         /// POS号, 17 for two), as GiftTicketActivityEntryDAO.NowMaxGiftId on the POS.
-        /// </remarks>
+        /// </summary>
         public static string NowMaxGiftId(string sysId, string posId, string nowDate)
         {
             string sql = "select max(GiftTicketId) from GiftTicketActivityEntry where GiftTicketId like @GiftIdPrefix";
@@ -1269,8 +1383,9 @@ namespace MireLio.BLL.Shop
             return max;
         }
 
-        /// <summary>ShopService/ShopWCFService.svc.cs:388 in ReturnCard</summary>
-        /// <remarks>退卡 through Vip_Pr_ReturnCard (the procedure of 022's VipReturnCard, same arguments; it takes no duty day).</remarks>
+        /// <summary>
+        /// 退卡 through Vip_Pr_ReturnCard (the procedure of 022's VipReturnCard, same arguments; it takes no duty day).
+        /// </summary>
         public static bool ReturnCard(string vipId, double deposit, double balanceAmt, double returnPayAmt, double integral, double totalConsAmt, string operId, string operBranchId, string DutyTime)
         {
             Db.ClearParameters();
@@ -1287,12 +1402,11 @@ namespace MireLio.BLL.Shop
             return true;
         }
 
-        /// <summary>ShopService/ShopWCFService.3.cs:488 in SavePos</summary>
-        /// <remarks>
+        /// <summary>
         /// 登记POS (SavePosResponse: 0 加载, 1 添加): a machine already registered in the branch keeps its
         /// POS号 (0); a new one gets the POS号 asked for, or the next free one when another machine holds
         /// it (1). POSId2 is the POS号 the till is to use.
-        /// </remarks>
+        /// </summary>
         public static int SavePos(string BranchId, string POSId, string MachineName, string LoginIp, out string POSId2)
         {
             POSId2 = SearchPos(BranchId, LoginIp);
@@ -1317,8 +1431,9 @@ namespace MireLio.BLL.Shop
             return 1;
         }
 
-        /// <summary>ShopService/ShopWCFService.5.cs:1320 in SearchOperatorByWeixinId</summary>
-        /// <remarks>按微信标识查营业员, in OperatorEntity's columns (as OperatorDAO.SearchByWeixinId on the POS).</remarks>
+        /// <summary>
+        /// 按微信标识查营业员, in OperatorEntity's columns (as OperatorDAO.SearchByWeixinId on the POS).
+        /// </summary>
         public static DataTable SearchOperatorByWeixinId(string WeixinId)
         {
             Db.ClearParameters();
@@ -1330,8 +1445,9 @@ namespace MireLio.BLL.Shop
             return dt;
         }
 
-        /// <summary>ShopService/ShopWCFService.3.cs:455 in SearchPos</summary>
-        /// <remarks>POS号 registered for this branch and machine address (POS.LoginIP), "" when none.</remarks>
+        /// <summary>
+        /// POS号 registered for this branch and machine address (POS.LoginIP), "" when none.
+        /// </summary>
         public static String SearchPos(string BranchId, string LoginIp)
         {
             Db.ClearParameters();
@@ -1342,13 +1458,12 @@ namespace MireLio.BLL.Shop
             return posId;
         }
 
-        /// <summary>PosApi/Controllers/RetailController.cs:140 in SearchRetailByPrint</summary>
-        /// <remarks>
+        /// <summary>
         /// 补打小票的单据查找, as RetailDao.RePrintSheet on the POS: retail sheets (Type 0, 3 for SheetSource 2;
         /// returns only when IsHasReturnRetail) and member recharges (Type 1) of the branch, newest first.
         /// OnlineOrder is 1 for a sheet of the online shop (O2oOrderno), and IsOnlineOrder keeps only those;
         /// a recharge has no till, so POSId narrows the retail sheets.
-        /// </remarks>
+        /// </summary>
         public static DataSet SearchRetailByPrint(string SheetId, string BeginDate, string EndDate, string BranchNo, bool IsHasReturnRetail, string OperId, string SheetType, bool IsOnlineOrder, string POSId)
         {
             string k = IsHasReturnRetail ? "" : " and SellWay!='B'";
@@ -1375,13 +1490,12 @@ namespace MireLio.BLL.Shop
             return ds;
         }
 
-        /// <summary>ShopService/ShopWCFService.5.cs:795 in WcfSearchReturnRetail</summary>
-        /// <remarks>
+        /// <summary>
         /// 退货查原单: the lines of the retail sheet with what was already returned against it (the B sheets
         /// naming it as VoucherId), as RetailDao.searchReturnRetail reads them on the POS, here over the
         /// server's sheets (those of every till); a sheet paid by 'S' gives none. The server's lines keep
         /// no weight (ActualWeight null); StorageId is not used, as on the POS.
-        /// </remarks>
+        /// </summary>
         public static DataSet SearchReturnRetail(string RetailId, string StorageId)
         {
             Db.ClearParameters();
@@ -1407,8 +1521,9 @@ namespace MireLio.BLL.Shop
             return ds;
         }
 
-        /// <summary>ShopService/ShopWCFService.4.cs:171 in SelectOperId</summary>
-        /// <remarks>收银员验证: the operator's id when id and password match, else "".</remarks>
+        /// <summary>
+        /// 收银员验证: the operator's id when id and password match, else "".
+        /// </summary>
         public static string SelectOperId(string OperId, string Password)
         {
             Db.ClearParameters();
@@ -1419,8 +1534,9 @@ namespace MireLio.BLL.Shop
             return id;
         }
 
-        /// <summary>ShopService/ShopWCFService.5.cs:1012 in ServerMultiVersion_Type</summary>
-        /// <remarks>服务器账套版本标识: SysSetting System_MultiVersion_Ident (as ShopSheetServ.GetSqlMultiVersionService).</remarks>
+        /// <summary>
+        /// 服务器账套版本标识: SysSetting System_MultiVersion_Ident (as ShopSheetServ.GetSqlMultiVersionService).
+        /// </summary>
         public static string ServerMultiVersion_Type()
         {
             return SysSettingValue("System_MultiVersion_Ident");
@@ -1438,8 +1554,9 @@ namespace MireLio.BLL.Shop
             Db.ClearParameters();
         }
 
-        /// <summary>OnMobine/MobileService.cs:151 in UpdatePwd</summary>
-        /// <remarks>修改密码 only when the old one matches: the rows changed (0 for a wrong password).</remarks>
+        /// <summary>
+        /// 修改密码 only when the old one matches: the rows changed (0 for a wrong password).
+        /// </summary>
         public static int UpdatePwd(string operId, string OldPwd, string NewPwd)
         {
             Db.ClearParameters();
@@ -1451,15 +1568,17 @@ namespace MireLio.BLL.Shop
             return rows;
         }
 
-        /// <summary>Shop/ShopSheetServ.8.cs:118 in UpdateStateByReturnId</summary>
-        /// <remarks>返款状态 (o2o): the online return order ReturnAmtIdNum refunded, its PayFlag set as updatePayment sets it.</remarks>
+        /// <summary>
+        /// 返款状态 (o2o): the online return order ReturnAmtIdNum refunded, its PayFlag set as updatePayment sets it.
+        /// </summary>
         public static void UpdateStateByReturnId(string ReturnAmtIdNum)
         {
             updatePayment(ReturnAmtIdNum);
         }
 
-        /// <summary>ShopService/ShopWCFService.svc.cs:423 in UpdateVipFaceId</summary>
-        /// <remarks>会员人脸标识 (Vip.FaceId, VipMEntity.FaceId).</remarks>
+        /// <summary>
+        /// 会员人脸标识 (Vip.FaceId, VipMEntity.FaceId).
+        /// </summary>
         public static bool UpdateVipFaceId(string vipId, string faceId)
         {
             Db.ClearParameters();
@@ -1470,8 +1589,9 @@ namespace MireLio.BLL.Shop
             return rows > 0;
         }
 
-        /// <summary>ShopService/ShopWCFService.svc.cs:412 in UpdateVipPhotoInfo</summary>
-        /// <remarks>更换会员照片: the picture str for the card's photo rows.</remarks>
+        /// <summary>
+        /// 更换会员照片: the picture str for the card's photo rows.
+        /// </summary>
         public static bool UpdateVipPhotoInfo(VipPhotoEntity vipPhoto, byte[] str)
         {
             Db.ClearParameters();
@@ -1483,11 +1603,10 @@ namespace MireLio.BLL.Shop
             return rows > 0;
         }
 
-        /// <summary>PosApi/Controllers/EvtatixController.cs:23 in UpLoadEvtatixBranchSet</summary>
-        /// <remarks>
+        /// <summary>
         /// POS上传的外卖设置: the row of its branch and POS号 takes the values sent (the columns the web
         /// page alone keeps stay as they are); a new row, under a new UniquenessStr, when there is none.
-        /// </remarks>
+        /// </summary>
         public static bool UpLoadEvtatixBranchSet(EvtatixBranchSetEntity evtatixBranchSet)
         {
             Db.ClearParameters();
@@ -1517,11 +1636,10 @@ namespace MireLio.BLL.Shop
             return rows > 0;
         }
 
-        /// <summary>PosApi/Controllers/SysController.cs:175 in UpLoadItemOrClsDisplay</summary>
-        /// <remarks>
+        /// <summary>
         /// POS上传的快捷栏 (分类/商品显示区): they take the place of those kept, in one transaction, as
         /// SysSettingDao.InsertItemOrClsDisplayALL does on the POS; no list leaves them as they are.
-        /// </remarks>
+        /// </summary>
         public static bool UpLoadItemOrClsDisplay(List<ItemOrClsDisplay> listUpload)
         {
             if (listUpload == null)
@@ -1553,8 +1671,9 @@ namespace MireLio.BLL.Shop
             return true;
         }
 
-        /// <summary>ShopService/ShopWCFService.5.cs:859 in UpLoadPosVersion</summary>
-        /// <remarks>上传POS版本: POS.PosVersion of the till.</remarks>
+        /// <summary>
+        /// 上传POS版本: POS.PosVersion of the till.
+        /// </summary>
         public static void UpLoadPosVersion(string branchId, string posId, string currentVersion)
         {
             Db.ClearParameters();
@@ -1565,12 +1684,11 @@ namespace MireLio.BLL.Shop
             Db.ClearParameters();
         }
 
-        /// <summary>ShopService/ShopWCFService.6.cs:329 in UpLoadSysSetting</summary>
-        /// <remarks>
+        /// <summary>
         /// POS上传的系统参数 (those its SysSettingDao.GetUpLoadSysSetting marks IsCanUpLoad): each one takes
         /// the values of the setting of its id, or is added, marked for download to the tills, in one
         /// transaction.
-        /// </remarks>
+        /// </summary>
         public static bool UpLoadSysSetting(List<SysSettingEntity> listUpload)
         {
             try
