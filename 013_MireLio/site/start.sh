@@ -8,6 +8,7 @@
 set -e
 HERE=$(cd "$(dirname "$0")" && pwd)
 ROOT=$(cd "$HERE/../.." && pwd)
+. "$ROOT/site-serve.sh"
 BIN013=${BIN013:-$ROOT/013_MireLio/bin/${CONF:-Debug}/net48}
 BIN014=${BIN014:-$ROOT/014_MireLioRealize/bin/${CONF:-Debug}/net48}
 SITE=${SITE:-/tmp/mirelio-site}
@@ -16,9 +17,7 @@ PORT=${PORT:-8090}
 FCGI=${FCGI:-127.0.0.1:9001}
 
 stop() {
-  [ -f "$RUN/nginx.pid" ] && kill "$(cat "$RUN/nginx.pid")" 2>/dev/null || true
-  [ -f "$RUN/fastcgi.pid" ] && kill "$(cat "$RUN/fastcgi.pid")" 2>/dev/null || true
-  rm -f "$RUN/nginx.pid" "$RUN/fastcgi.pid"
+  stop_site
   echo "stopped"
 }
 
@@ -34,45 +33,7 @@ start() {
   (cd "$HERE" && find . -name '*.svc' -exec cp --parents {} "$SITE/" \;)
   for d in UpgradePack UpThegradePack AndroidUpgradePack; do mkdir -p "$SITE/Pos/$d"; done
 
-  # Mono maps the code's paths (Web.Config, Logs\...) onto the file system.
-  MONO_IOMAP=all setsid fastcgi-mono-server4 /applications=/:"$SITE" /socket=tcp:$FCGI \
-    /logfile="$RUN/fastcgi.log" /loglevels=Standard </dev/null >"$RUN/fastcgi.out" 2>&1 &
-  echo $! > "$RUN/fastcgi.pid"
-
-  mkdir -p "$RUN/tmp/body" "$RUN/tmp/fastcgi" "$RUN/tmp/proxy" "$RUN/tmp/uwsgi" "$RUN/tmp/scgi"
-  chmod -R 777 "$RUN/tmp"
-  cat > "$RUN/nginx.conf" <<NGINX
-worker_processes 1;
-pid $RUN/nginx.pid;
-error_log $RUN/nginx-error.log;
-events { worker_connections 256; }
-http {
-  access_log $RUN/nginx-access.log;
-  client_body_temp_path $RUN/tmp/body;
-  fastcgi_temp_path $RUN/tmp/fastcgi;
-  proxy_temp_path $RUN/tmp/proxy;
-  uwsgi_temp_path $RUN/tmp/uwsgi;
-  scgi_temp_path $RUN/tmp/scgi;
-  client_max_body_size 100m;
-  server {
-    listen 127.0.0.1:$PORT;
-    root $SITE;
-    location / {
-      include /etc/nginx/fastcgi_params;
-      fastcgi_param PATH_INFO "";
-      fastcgi_param SCRIPT_FILENAME \$document_root\$fastcgi_script_name;
-      fastcgi_read_timeout 300s;
-      fastcgi_pass $FCGI;
-    }
-  }
-}
-NGINX
-  nginx -c "$RUN/nginx.conf"
-
-  for i in $(seq 1 30); do
-    (exec 3<>/dev/tcp/127.0.0.1/${FCGI#*:}) 2>/dev/null && break
-    sleep 1
-  done
+  serve_site
   echo "site $SITE: http://127.0.0.1:$PORT/ (logs in $RUN; stop: bash $0 stop)"
 }
 
