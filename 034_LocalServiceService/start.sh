@@ -13,12 +13,21 @@ mkdir -p "$ICCARD_DIR"
 cp "$HERE/log4net.config" /log4net.config
 # The Web API listens on https://localhost:19238: Mono's HttpListener takes the port's certificate
 # from ~/.config/.mono/httplistener (httpcfg); a self-signed one is made once.
+# Mono hands the key's numbers to its TLS library at full length, and that refuses one that starts
+# with a zero byte (a short exponent or coefficient, about one key in a hundred) and resets every
+# connection: such a key is made again, and one already there is replaced.
 CERTS=$HOME/.config/.mono/httplistener
-if [ ! -f "$CERTS/19238.cer" ]; then
+# The top byte of exponent1, exponent2, coefficient and private exponent in the .pvk (a 2048-bit
+# PRIVATEKEYBLOB, little-endian)
+short_key() { for o in 683 811 939 1195; do [ "$(od -An -tu1 -j$o -N1 "$1")" -ne 0 ] || return 0; done; return 1; }
+if [ ! -f "$CERTS/19238.cer" ] || short_key "$CERTS/19238.pvk"; then
+  rm -f "$CERTS"/19238.*
   T=$(mktemp -d)
-  openssl req -x509 -newkey rsa:2048 -nodes -keyout "$T/k.pem" -out "$T/c.pem" -days 3650 -subj "/CN=localhost" 2>/dev/null
+  until [ -f "$T/k.pvk" ] && ! short_key "$T/k.pvk"; do
+    openssl req -x509 -newkey rsa:2048 -nodes -keyout "$T/k.pem" -out "$T/c.pem" -days 3650 -subj "/CN=localhost" 2>/dev/null
+    openssl rsa -in "$T/k.pem" -outform PVK -pvk-none -out "$T/k.pvk" 2>/dev/null
+  done
   openssl x509 -in "$T/c.pem" -outform DER -out "$T/c.cer"
-  openssl rsa -in "$T/k.pem" -outform PVK -pvk-none -out "$T/k.pvk" 2>/dev/null
   httpcfg -add -port 19238 -cert "$T/c.cer" -pvk "$T/k.pvk" >/dev/null
   rm -rf "$T"
 fi
