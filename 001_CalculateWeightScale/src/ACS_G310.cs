@@ -158,11 +158,10 @@ namespace CalculateWeightScale
         {
             try
             {
-                // A new SerialPort is created on every call, even when a port is already open. The
-                // check below then skips opening it.
-                SerialPortCurrentInstance = new System.IO.Ports.SerialPort(PortName, BaudRate, MyParity, DataBits, StopBits);
+                // A new SerialPort is created and opened only when no port is open yet.
                 if (!IsOpened)
                 {
+                    SerialPortCurrentInstance = new System.IO.Ports.SerialPort(PortName, BaudRate, MyParity, DataBits, StopBits);
                     SerialPortCurrentInstance.Open();
                     IsOpened = SerialPortCurrentInstance.IsOpen;
                 }
