@@ -152,10 +152,10 @@ namespace CalculateWeightScale
         {
             try
             {
-                // Recreated on each call, even when already open.
-                SerialPortCurrentInstance = new SerialPort(PortName, BaudRate, MyParity, DataBits, StopBits);
+                // Created only when the port is not already open.
                 if (!IsOpened)
                 {
+                    SerialPortCurrentInstance = new SerialPort(PortName, BaudRate, MyParity, DataBits, StopBits);
                     SerialPortCurrentInstance.Open();
                     IsOpened = SerialPortCurrentInstance.IsOpen;
                 }
@@ -188,7 +188,7 @@ namespace CalculateWeightScale
         /// <summary>
         /// Takes the first 7 characters, trims them, and inserts a decimal point three digits from
         /// the right. "1250" becomes 1.250 and "12500" becomes 12.500. Any other trimmed length
-        /// returns 0. Input shorter than 7 characters throws in Substring and also returns 0.
+        /// returns 0. Input shorter than 7 characters is taken whole.
         /// </summary>
         private decimal GetWeight(string resultByte)
         {
@@ -200,7 +200,7 @@ namespace CalculateWeightScale
             string strData = string.Empty;
             try
             {
-                strData = resultByte.Substring(0, 7).Trim();
+                strData = resultByte.Substring(0, Math.Min(7, resultByte.Length)).Trim();
 
                 if (strData.Length == 4)
                 {
