@@ -269,6 +269,7 @@ namespace CalculateWeightScale
             catch (Exception ex)
             {
                 Log.WriteLog("DaHua_30AB", "1111: " + ex.ToString(), null);
+                throw;
             }
 
             return ret;
@@ -286,7 +287,7 @@ namespace CalculateWeightScale
                 if (!string.IsNullOrEmpty(strReturn) && strReturn.Length >= 19)
                 {
                     WeightOut = GetWeight(strReturn);
-                    // Any complete frame is reported as stable; the zero, tare and load flags are
+                    // Any complete frame that parses is reported as stable; the zero, tare and load flags are
                     // never set here.
                     IsStable = true;
                 }
@@ -297,6 +298,7 @@ namespace CalculateWeightScale
             catch (Exception ex)
             {
                 Log.WriteLog("DaHua_30AB", "GetScaleReturnParams: " + ex.ToString(), null);
+                IsStable = false;
             }
             dictParams.Add("IsStable", IsStable.ToString());
             dictParams.Add("IsZero", IsZero.ToString());
