@@ -348,7 +348,7 @@ namespace CalculateWeightScale
             }
 
 
-            buf = System.Text.Encoding.Default.GetBytes(printInfo);
+            buf = System.Text.Encoding.Default.GetBytes(printInfo + "\0");
 
             try
             {
@@ -427,7 +427,7 @@ namespace CalculateWeightScale
 
                 if (printStr != "")
                 {
-                    buf = System.Text.Encoding.Default.GetBytes(printStr);
+                    buf = System.Text.Encoding.Default.GetBytes(printStr + "\0");
                     int read2Return = PrintText(buf, 24);
                 }
             }
@@ -436,7 +436,7 @@ namespace CalculateWeightScale
                 // Four blank lines of charWidth spaces feed the paper before BeginPrint flushes
                 // the queued text.
                 string strBlank = new string(' ', charWidth);
-                buf1 = System.Text.Encoding.Default.GetBytes(strBlank);
+                buf1 = System.Text.Encoding.Default.GetBytes(strBlank + "\0");
                 int readReturn = PrintText(buf1, 24);
                 readReturn = PrintText(buf1, 24);
                 readReturn = PrintText(buf1, 24);
