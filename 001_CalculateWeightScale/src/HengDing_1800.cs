@@ -198,13 +198,17 @@ namespace CalculateWeightScale
         {
             if (SerialPortCurrentInstance.IsOpen)
             {
-                // Drains everything buffered. If several frames have piled up, only the one
-                // starting at byte 0 is parsed.
+                // Drains everything buffered. If several frames have piled up, the newest
+                // complete one is parsed.
                 byte[] arrTemp = new byte[SerialPortCurrentInstance.BytesToRead];
-                SerialPortCurrentInstance.Read(arrTemp, 0, arrTemp.Length);
-                if (arrTemp.Length >= 16)
+                int count = SerialPortCurrentInstance.Read(arrTemp, 0, arrTemp.Length);
+                for (int i = count - 16; i >= 0; i--)
                 {
-                    GetWeight(arrTemp);
+                    if (arrTemp[i] == 0x01 && arrTemp[i + 1] == 0x02)
+                    {
+                        GetWeight(arrTemp.Skip(i).Take(16).ToArray());
+                        break;
+                    }
                 }
             }
             dictParams = new Dictionary<string, string>();
