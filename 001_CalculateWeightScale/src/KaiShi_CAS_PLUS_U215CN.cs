@@ -196,11 +196,10 @@ namespace CalculateWeightScale
             try
             {
               
-                // As in the ACS-AB driver, a fresh port object replaces the old one even when
-                // IsOpened is already true.
-                SerialPortCurrentInstance = new SerialPort(PortName, BaudRate, MyParity, DataBits, StopBits);
+                // A fresh port object is made only when the port is not already open.
                 if (!this.IsOpened)
                 {
+                    SerialPortCurrentInstance = new SerialPort(PortName, BaudRate, MyParity, DataBits, StopBits);
                     SerialPortCurrentInstance.Open();
                     this.IsOpened = SerialPortCurrentInstance.IsOpen;
                 }
