@@ -185,11 +185,10 @@ namespace CalculateWeightScale
         {
             try
             {
-                // A new SerialPort is created on every call, but it is opened only while IsOpened
-                // is false.
-                SerialPortCurrentInstance = new SerialPort(PortName, BaudRate, MyParity, DataBits, StopBits);
+                // A new SerialPort is created and opened only while IsOpened is false.
                 if (!IsOpened)
                 {
+                    SerialPortCurrentInstance = new SerialPort(PortName, BaudRate, MyParity, DataBits, StopBits);
                     SerialPortCurrentInstance.Open();
                     // IsOpened follows the port's real state after Open, not the request.
                     IsOpened = SerialPortCurrentInstance.IsOpen;
@@ -294,6 +293,9 @@ namespace CalculateWeightScale
                 // Split on '\n' and scan from the last element backwards, so the newest complete
                 // frame in the buffer sets the weight and flags and older frames are ignored.
                 string[] values = resultValue.Split('\n');
+                // The text after the last '\n' is a frame not yet ended; it is kept so the next
+                // read starts with it.
+                SaveData = values[values.Length - 1];
                 for (int i = values.Length - 1; i >= 0; i--)
                 {
                     // A frame must hold a comma and be at least 15 characters. For example,
@@ -315,7 +317,7 @@ namespace CalculateWeightScale
                         IsStable = IsStale == "ST" ? true : false;
                         // The zero flag comes from the parsed value, not from a status code. Text
                         // that is not numeric throws here, and GetWeight then returns 0.
-                        IsZero = Convert.ToDecimal(result) == 0 ? true : false;
+                        IsZero = Convert.ToDecimal(result.Replace(" ", "")) == 0 ? true : false;
                         IsSuttle = suttleFlag == "NT" ? true : false;
                         if (!string.IsNullOrEmpty(result))//判断result结果是否为空
                         {
@@ -328,17 +330,8 @@ namespace CalculateWeightScale
                             weight = Convert.ToDecimal(result);
                         }
                         #endregion
-                        // When the matched frame is the last element, (values.Length - i) is 1,
-                        // and the loop stops without storing it in SaveData.
-                        if ((values.Length - i) <= 1)
-                        {
-                            break;
-                        }
-                        // The matched frame is kept so the next read starts with it.
-                        SaveData = values[i];  //将数组中的内容赋值给SaveData
                         break;
                     }
-                    SaveData = values.ToString();
                 }
                 Log.WriteLog("GetWeight", " SaveData保存: " + SaveData);
 
