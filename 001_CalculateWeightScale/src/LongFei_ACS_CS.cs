@@ -5,6 +5,7 @@ using System.Text;
 using System.Drawing.Printing;
 using System.Xml;
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace CalculateWeightScale
 {
@@ -147,12 +148,12 @@ namespace CalculateWeightScale
                             stateShow += "\n Tare_weight：" + Encoding.Default.GetString(dataBuffer, 9, 7);//皮重
 
                             string aaa = Encoding.Default.GetString(dataBuffer, 1, 7);
-                            // Convert.ToDecimal uses the current culture and throws on text it
+                            // Convert.ToDecimal uses the invariant culture and throws on text it
                             // cannot read; the catch then logs the raw buffer and the last good
                             // values are reported.
-                            weightOut = Convert.ToDecimal(aaa);//净重
+                            weightOut = Convert.ToDecimal(aaa, CultureInfo.InvariantCulture);//净重
                             string bbb = Encoding.Default.GetString(dataBuffer, 9, 7);
-                            tareWeight = Convert.ToDecimal(bbb);//皮重
+                            tareWeight = Convert.ToDecimal(bbb, CultureInfo.InvariantCulture);//皮重
                             break;
                         default: stateShow = "失败"; break;
                     }
