@@ -128,13 +128,13 @@ namespace CalculateWeightScale
 
                 int iret = ReadWeight(ref dWeight, ref iWeightStatus);
                 // 240 is the success code. On any other return WeightOut keeps its last value, so
-                // a failed read looks stable and repeats the old weight.
+                // a failed read repeats the old weight but is not reported as stable.
                 if (iret == 240)
                 {
                     WeightOut = Convert.ToDecimal(dWeight);
                 }
                 //返回数据是否是稳定状态
-                if (oldWeight == WeightOut)
+                if (iret == 240 && oldWeight == WeightOut)
                 {
                     bStable = true;
                 }
