@@ -37,11 +37,11 @@ namespace CalculateWeightScale
         {
             try
             {
-                sdlinft = new SdlSP();
-                if (sdlinft.IsOpen == true)
+                if (sdlinft != null && sdlinft.IsOpen == true)
                 {
                     sdlinft.Close();
                 }
+                sdlinft = new SdlSP();
                 // Any earlier connection is closed first so Open can be called again without
                 // failing on an already open port.
                 sdlinft.Open(this.PortName, this.BaudRate);
@@ -70,7 +70,7 @@ namespace CalculateWeightScale
                 // If creating or opening the scale fails, the printer port is never opened, and
                 // Print will then throw and log instead of writing.
                 Log.WriteLog("\n请求打开端口过程出错。\n" +
-                        "错误原因：" + ex.Message + "sdlinft.isopen:" + sdlinft.IsOpen, "", null);
+                        "错误原因：" + ex.Message + "sdlinft.isopen:" + (sdlinft != null && sdlinft.IsOpen), "", null);
                 return;
             }
         }
