@@ -18,6 +18,9 @@ namespace CalculateWeightScale
         public static string ScaleTip = "1、端口默认为COM1，可根据情况自行选择\r\n2、波特率：9600\r\n3、数据位：8位\r\n4、停止位：1个\r\n5、奇偶校验：无";
         public OHAUS_R2000() { }
 
+        // Received characters that do not yet form a complete line-terminated frame.
+        private string frameBuffer = "";
+
         public static Dictionary<string, string> defaultArguments()
         {
             Dictionary<string, string> defaultArgu = new Dictionary<string, string>();
@@ -74,7 +77,15 @@ namespace CalculateWeightScale
         {
             j = 0;
             //读取串口数据
-            string resultString = this.SerialPortCurrentInstance.ReadExisting();
+            this.frameBuffer += this.SerialPortCurrentInstance.ReadExisting();
+            int end = this.frameBuffer.LastIndexOf('\n');
+            if (end < 0)
+            {
+                return;
+            }
+            int start = end > 0 ? this.frameBuffer.LastIndexOf('\n', end - 1) + 1 : 0;
+            string resultString = this.frameBuffer.Substring(start, end - start);
+            this.frameBuffer = this.frameBuffer.Substring(end + 1);
             try
             {
                 //超重
