@@ -164,17 +164,16 @@ namespace CalculateWeightScale
 
 
         /// <summary>
-        /// A new SerialPort is built on every call, even when already open, so the field then
-        /// points to an unopened instance while the old one stays open.
+        /// A new SerialPort is built only when the port is not already open; otherwise the
+        /// current instance is kept.
         /// </summary>
         public override void Open()
         {
             try
             {
-                SerialPortCurrentInstance = new System.IO.Ports.SerialPort(PortName, BaudRate, MyParity, DataBits, StopBits);
-
                 if (!IsOpened)
                 {
+                    SerialPortCurrentInstance = new System.IO.Ports.SerialPort(PortName, BaudRate, MyParity, DataBits, StopBits);
                     SerialPortCurrentInstance.Open();
                     IsOpened = SerialPortCurrentInstance.IsOpen;
                 }
@@ -259,9 +258,9 @@ namespace CalculateWeightScale
 
 
 
-                        // The first full-length fragment sets this step off, but the 42 characters
-                        // cut here come from the whole joined string starting at offset 1.
-                        resultByte = resultByte.Substring(1, 42);
+                        // The 42 characters cut here come from that full-length fragment starting
+                        // at offset 1.
+                        resultByte = mvarDA[i].Substring(1, 42);
                         Log.WriteLog("普瑞逊-AW100-PC秤", "取1-42位: " + resultByte);
 
                         #region   //把十六进制字符串转换成字节数组
@@ -327,6 +326,10 @@ namespace CalculateWeightScale
              
 
 
+                if (temp == null)
+                {
+                    weight = WeightOut;
+                }
                 Log.WriteLog("普瑞逊-AW100-PC秤", "重量: " + weight.ToString() +" 皮重："+ tareWeight.ToString()+"稳定位："+ (temp != null ? temp[1] : "")+ "零位："+ (temp != null ? temp[0] : ""));
 
             }
