@@ -181,6 +181,7 @@ namespace CalculateWeightScale
                 // Going through a double before Convert.ToDecimal can add rounding at the last
                 // digit.
                 resultValue = Convert.ToDecimal(result_w * 0.001);
+                translatedValue = Convert.ToDecimal(result_m * 0.001);
                 // For this set of status codes the magnitude is negated, so 1234 becomes -1.234.
                 if(sign_Weight == 116 || sign_Weight == 117 || sign_Weight == 100 || sign_Weight == 101 || sign_Weight == 102 || sign_Weight == 103 )
                 {
@@ -227,7 +228,7 @@ namespace CalculateWeightScale
             dictParams.Add("IsOverLoad", overLoad.ToString());       //超重STEF
             dictParams.Add("IsBelowLoad", belowLoad.ToString());      //失重STEF
             // Weight and tare are formatted with three decimals to match the thousandths
-            // resolution. Tare is always 0.000 because translatedValue is never assigned.
+            // resolution. Tare comes from the value read into result_m.
             dictParams.Add("Weight", resultValue.ToString("f3"));        //当前净重
             dictParams.Add("TareWeight", translatedValue.ToString("f3"));      //皮重
             dictParams.Add("ErrorMessage", this.MessageOut);      //错误信息输出
