@@ -99,7 +99,7 @@ namespace CalculateWeightScale
                 switch (sStopBits)
                 {
                     case "0":
-                        this.StopBits = System.IO.Ports.StopBits.None;
+                        this.StopBits = System.IO.Ports.StopBits.One;
                         break;
                     case "1":
                         this.StopBits = System.IO.Ports.StopBits.One;
@@ -111,7 +111,7 @@ namespace CalculateWeightScale
                         this.StopBits = System.IO.Ports.StopBits.OnePointFive;
                         break;
                     default:
-                        this.StopBits = System.IO.Ports.StopBits.None;
+                        this.StopBits = System.IO.Ports.StopBits.One;
                         break;
                 }
                 switch (sMyParity)
@@ -149,9 +149,9 @@ namespace CalculateWeightScale
         {
             try
             {
-                this.SerialPortCurrentInstance = new System.IO.Ports.SerialPort(this.PortName, this.BaudRate, this.MyParity, this.DataBits, this.StopBits);
                 if (!this.IsOpened)
                 {
+                    this.SerialPortCurrentInstance = new System.IO.Ports.SerialPort(this.PortName, this.BaudRate, this.MyParity, this.DataBits, this.StopBits);
                     this.SerialPortCurrentInstance.Open();
                     this.IsOpened = this.SerialPortCurrentInstance.IsOpen;
                 }
@@ -269,7 +269,7 @@ namespace CalculateWeightScale
                         }
                         // The weight is converted here before the empty check below. An empty or
                         // non-numeric field therefore throws and returns 0.
-                        if ((Convert.ToDecimal(weights) == 0))
+                        if ((Convert.ToDecimal(weights.Replace(" ", "")) == 0))
                         {
                             this.IsZero = true;
                         }
