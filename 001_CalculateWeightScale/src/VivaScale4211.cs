@@ -62,8 +62,8 @@ namespace CalculateWeightScale
             dictArguments.Add("BaudRate", "9600");
             dictArguments.Add("DataLength", "7");
             dictArguments.Add("StopLength", "1");
-            // Under the codes in ScaleInit, "2" maps to Parity.Even.
-            dictArguments.Add("OddEven", "2");
+            // Under the codes in ScaleInit, "1" maps to Parity.Odd.
+            dictArguments.Add("OddEven", "1");
             return dictArguments;
         }
 
@@ -109,16 +109,21 @@ namespace CalculateWeightScale
         {
             try
             {
-                // A new port object is built on every call, but it is opened only when IsOpened is
-                // false.
+                // A new port object is built on every call; a port that is still open is closed
+                // first, and the new one is opened only when IsOpened is false.
+                if (IsOpened)
+                {
+                    SerialPortCurrentInstance.Close();
+                    IsOpened = SerialPortCurrentInstance.IsOpen;
+                }
                 SerialPortCurrentInstance = new SerialPort(PortName, BaudRate, MyParity, DataBits, StopBits);
                 //设置buffer阀值
                 SerialPortCurrentInstance.ReceivedBytesThreshold = 18;
                 //为串口绑定事件处理函数
                 SerialPortCurrentInstance.DataReceived += new SerialDataReceivedEventHandler(SerialPortCurrentInstance_DataReceived);
 
-                // When a port is already marked open, the new instance stays closed, and later
-                // writes and closes go through this unopened instance.
+                // The previous port has been closed above, so the new instance is opened here and
+                // later writes and closes go through it.
                 if (!IsOpened)
                 {
                     SerialPortCurrentInstance.Open();
