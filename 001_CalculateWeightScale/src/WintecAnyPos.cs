@@ -87,8 +87,8 @@ namespace CalculateWeightScale
         public static extern int CutPaper();
 
         /// <summary>
-        /// Last return value from read_standard. Once it equals 0xFF, polling stops reading for the
-        /// lifetime of this instance, and every later call reports zero weight.
+        /// Last return value from read_standard. When it equals 0xFF, the next poll skips the read
+        /// and reports zero weight, and reading resumes on the poll after that.
         /// </summary>
         public int returnValues = 0;
         public override void UIControl(Dictionary<string, string> ControlParams)
@@ -199,6 +199,10 @@ namespace CalculateWeightScale
                                 break;
                         }
                     }
+                }
+                else
+                {
+                    returnValues = 0;
                 }
             }
             catch (Exception ex)
@@ -350,7 +354,7 @@ namespace CalculateWeightScale
 
             // Encoded with the system default code page so that Chinese text reaches the printer.
             // This replaces the 40 KB buffer allocated earlier.
-            printDataByte = System.Text.Encoding.Default.GetBytes(printInfo);
+            printDataByte = System.Text.Encoding.Default.GetBytes(printInfo + "\0");
             try
             {
                 retPrintText = PrintText(printDataByte, fontSize);
