@@ -72,11 +72,10 @@ namespace CalculateWeightScale
 
             try
             {
-                // A new SerialPort is built on every call; if IsOpened is already true the new
-                // instance is never opened and later writes go to it.
-                SerialPortCurrentInstance = new SerialPort(PortName, BaudRate, MyParity, DataBits, StopBits);
+                // A new SerialPort is built only when IsOpened is false; an open port is kept.
                 if (!IsOpened)
                 {
+                    SerialPortCurrentInstance = new SerialPort(PortName, BaudRate, MyParity, DataBits, StopBits);
                     SerialPortCurrentInstance.Open();
                     IsOpened = SerialPortCurrentInstance.IsOpen;
                 }
@@ -194,7 +193,7 @@ namespace CalculateWeightScale
             // earlier poll, so values lag by one cycle.
             byte[] bufSend = { 0x11 };
             SendDataToScale(bufSend);
-            string resultByte = SerialPortCurrentInstance.ReadExisting();
+            string resultByte = (SerialPortCurrentInstance != null && SerialPortCurrentInstance.IsOpen) ? SerialPortCurrentInstance.ReadExisting() : "";
             if (!string.IsNullOrWhiteSpace(resultByte))
             {
                 WeightOut = GetWeight(resultByte);
