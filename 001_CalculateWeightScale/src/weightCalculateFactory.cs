@@ -24,8 +24,8 @@ namespace CalculateWeightScale
         }
 
         /// <summary>
-        /// Never assigned in the shown code, so GetWeightFromScale hands back its default (null)
-        /// when no scale could be made.
+        /// Set by GetInstance when making the scale fails; GetWeightFromScale hands it back when no
+        /// scale could be made.
         /// </summary>
         private static String ErrorMessage { get; set; }
 
@@ -121,9 +121,15 @@ namespace CalculateWeightScale
             }
             catch (Exception ex)
             {
-                // On failure only the message is logged and the method goes on to return scales,
-                // which can still be null or can be an instance that did not open fully.
+                // On failure the message is logged and kept for GetWeightFromScale, and a scale
+                // that did not open fully is closed and dropped, so the method returns null.
                 Log.WriteLog("GetInstance 获取称对象异常:", ex.Message.ToString(), null);
+                ErrorMessage = ex.Message;
+                if (scales != null)
+                {
+                    try { scales.Close(); } catch (Exception) { }
+                    scales = null;
+                }
             }
             return scales;
         }
@@ -296,9 +302,13 @@ namespace CalculateWeightScale
         static public void ScalePrintInfo(String weightScaleType, string[] comParams, string[] scaleParams, string printInfo, string[] printParams, out string messageOut)
         {
             messageOut = string.Empty;
-            // No null check here, unlike the other helpers; if no scale can be created, the next
-            // line throws NullReferenceException.
+            // If no scale can be created, messageOut reports it and nothing is sent.
             CalulateWeight scale = GetInstance(weightScaleType, null);
+            if (scale == null)
+            {
+                messageOut = "选择的称重设备无效,请检查设置项。";
+                return;
+            }
             scale.ScalePrintInfo(comParams, scaleParams, printInfo, printParams, out messageOut);
         }
 
@@ -417,8 +427,12 @@ namespace CalculateWeightScale
         public static void GetScaleReturnParams(string weightScaleType, out Dictionary<string, string> dictParams)
         {
             dictParams = new Dictionary<string, string>();
-            // Same as ScalePrintInfo: there is no null check on scale before it is used.
+            // As in ScalePrintInfo, nothing is read when no scale can be created.
             CalulateWeight scale = GetInstance(weightScaleType, null);
+            if (scale == null)
+            {
+                return;
+            }
             scale.GetScaleReturnParams(out dictParams);
             if (Pos_Scale_KGtoG
                && dictParams != null
