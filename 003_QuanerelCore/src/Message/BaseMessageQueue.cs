@@ -58,7 +58,7 @@ namespace Quanerel.Core.Message
                     return;
                 // Count is read outside the lock only as a cheap check; the item itself is taken
                 // inside the lock.
-                if (list.Count > 0)
+                if (list.Count > 0 && this.messageNotifyEvent != null)
                 {
                     try
                     {
@@ -66,23 +66,23 @@ namespace Quanerel.Core.Message
                         {
                             T message = default(T);
                             message = list.First();
+                            // The item is removed before mapping, so a failure there is reported
+                            // once and the next item is taken on the following pass.
+                            list.RemoveAt(0);
                             // The subscriber gets a copy made by an XML round trip, so T must be
                             // XML-serializable or every item reports an error.
                             T newmessage = DataMapper(message);
-                            // The item is removed only after mapping succeeds; a failure there
-                            // leaves it at the head, so it is retried and reported on every pass.
-                            list.RemoveAt(0);
                             // Subscribers run while the lock is held, so Enqueue blocks until they
                             // return, and a subscriber that enqueues from another thread and waits
                             // on it would deadlock.
-                            this.messageNotifyEvent(newmessage, "");
+                            this.messageNotifyEvent?.Invoke(newmessage, "");
                         }
                     }
                     catch (Exception objErr)
                     {
                         // Failures are reported through the same event with a default message and
                         // the error text instead of ending the loop.
-                        this.messageNotifyEvent(default(T), objErr.Message + "\r\n" + objErr.StackTrace);
+                        this.messageNotifyEvent?.Invoke(default(T), objErr.Message + "\r\n" + objErr.StackTrace);
                     }
                 }
                 // Polls every 100 ms, so at most one message is delivered per interval.
@@ -144,6 +144,10 @@ namespace Quanerel.Core.Message
         {
             if (this.fTokenSource != null)
             {
+                if (!this.fTokenSource.IsCancellationRequested)
+                {
+                    this.fTokenSource.Cancel();
+                }
                 this.fTokenSource.Dispose();
             }
         }
