@@ -73,9 +73,9 @@ namespace LanteTec.Bll
             for (int i = 0; i < _BizObjects.Count; i++)
             {
                 BizObject avalue = _BizObjects[i];
-                // A cached proxy is matched with IsSubclassOf because proxies derive from the
-                // business type. On a miss, one proxy is created and cached per type.
-                if (avalue != null && avalue.GetType() != null && avalue.GetType().IsSubclassOf(bizType))
+                // A cached proxy is matched by its base type because proxies derive directly from
+                // the business type. On a miss, one proxy is created and cached per type.
+                if (avalue != null && avalue.GetType() != null && avalue.GetType().BaseType == bizType)
                 {
                     bObj = avalue;
                     break;
@@ -102,14 +102,22 @@ namespace LanteTec.Bll
             // method picks the database; otherwise the empty name goes to Open.
             DaoProvider dp = Activator.CreateInstance(_DaoProviderType) as DaoProvider;
             string databaseName = string.Empty;
-            DataSoureAttribute ta = Attribute.GetCustomAttribute(context.BizType.GetMethod(context.BizMethod.Name), typeof(DataSoureAttribute)) as DataSoureAttribute;
+            DataSoureAttribute ta = Attribute.GetCustomAttribute(context.BizMethod, typeof(DataSoureAttribute)) as DataSoureAttribute;
             if (ta != null)
             {
                 databaseName = ta.DbName;
             }
             dp.Open(databaseName);
             context.DaoProvider = dp;
-            DoBeforeDispatch(context);
+            try
+            {
+                DoBeforeDispatch(context);
+            }
+            catch
+            {
+                dp.Close();
+                throw;
+            }
         }
 
         internal void InternalDoAfterDispatch(BizContext context)
