@@ -29,9 +29,9 @@ namespace LanteTec.Bll
     {
         public override string GetAutoInc(string sourceTable)
         {
-            // IDENT_CURRENT returns the last identity generated for that table in any session or
-            // scope.
-            return string.Format("select IDENT_CURRENT('{0}')", sourceTable);
+            // @@IDENTITY returns the last identity generated on the current connection, so the
+            // table name is not used.
+            return "select @@IDENTITY";
         }
         public override string GetJoinTable(string joinMode, string sourceTable, string destTable, string condition)
         {
