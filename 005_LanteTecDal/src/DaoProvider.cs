@@ -72,7 +72,7 @@ namespace LanteTec.Dal
         {
             BaseDao newDao=null;            
             // Only types derived from BaseDao are created and cached. For an interface the
-            // looked-up name is not used and null is returned.
+            // registered implementation type is created and cached under the interface.
             if (!_ActiveDaos.TryGetValue(daoType, out newDao))
             {
                 if (daoType.IsSubclassOf(typeof(BaseDao)))
@@ -84,7 +84,10 @@ namespace LanteTec.Dal
                 }
                 else if (daoType.IsInterface)
                 {
-                    DaoGlobal.Current.GetDaoType(typeof(BaseDao));
+                    Type implType = Type.GetType(DaoGlobal.Current.GetDaoType(daoType));
+                    newDao = Activator.CreateInstance(implType) as BaseDao;
+                    newDao._Provider = this;
+                    _ActiveDaos[daoType] = newDao;
                 }
                 else
                 {
