@@ -254,7 +254,9 @@ namespace LanteTec.Dal
                 foreach (string strSql in sqlList)
                 {
                     // The same parameter array is added to a new command for every statement.
-                    PrepareCommand(strSql, parameters).ExecuteNonQuery();
+                    IDbCommand stmtCmd = PrepareCommand(strSql, parameters);
+                    stmtCmd.ExecuteNonQuery();
+                    stmtCmd.Parameters.Clear();
                     result++;
                 }
                 CommitTrans();
@@ -278,13 +280,19 @@ namespace LanteTec.Dal
         }
         public object[] GetArray(string sql, params SqlParameter[] parameters)
         {
-            // The reader is never closed here. On a single connection it stays open until released
-            // elsewhere.
+            // The reader is closed before returning so the connection is free for the next command.
             IDataReader recordReader = GetRecordReader(sql, parameters);
             List<object> result = new List<object>();
-            while (recordReader.Read())
+            try
             {
-                result.Add(recordReader[0]);
+                while (recordReader.Read())
+                {
+                    result.Add(recordReader[0]);
+                }
+            }
+            finally
+            {
+                recordReader.Close();
             }
             return result.ToArray();
         }
@@ -373,7 +381,7 @@ namespace LanteTec.Dal
                 {// output , InputOutput
                     proc.SetValue(p.ParameterName, p.Value);
                 }
-                else if (p.Direction == ParameterDirection.ReturnValue)// Return                
+                else if (p.Direction == ParameterDirection.ReturnValue && p.Value != DBNull.Value)// Return                
                     proc._ReturnValue = Convert.ToInt32(p.Value);
             }
             return reader;
