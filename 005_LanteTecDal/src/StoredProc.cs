@@ -218,15 +218,16 @@ namespace LanteTec.Dal {
         /// <param name="paramname">参数名称</param>
         /// <returns></returns>
         protected internal override object GetValue(string paramname) {
-            // Only the requested name loses its "@". Keys are compared as stored, so a key saved
-            // as "@Id" does not match a lookup for "@Id" or "Id".
+            // Both the requested name and each stored key lose a leading "@" before comparison,
+            // so a key saved as "@Id" matches a lookup for "@Id" or "Id".
             if (paramname.Substring(0, 1) == "@") {
                 paramname = paramname.Substring(1);
             }
             object retObj = null;
             // Stops at the first key that matches ignoring case.
             foreach (KeyValuePair<string, object> kvp in this.DictParams) {
-                if (Common.SameText(kvp.Key, paramname)) {
+                string key = kvp.Key.StartsWith("@", StringComparison.Ordinal) ? kvp.Key.Substring(1) : kvp.Key;
+                if (Common.SameText(key, paramname)) {
                     retObj = kvp.Value;
                     break;
                 }
