@@ -32,8 +32,13 @@ namespace GalvaVio.Web.DataAccess
 		{
 			int size = 0;
 
-			// GetBytes only reads from a reader that is already open. The lazy Reader property is
+			// GetBytes opens the reader on first use and moves it to the first row. The lazy Reader property is
 			// the only thing that opens it.
+			if (_Reader == null && !Reader.Read())
+			{
+				_Reader.Close();
+				return size;
+			}
 			if (_Reader != null)
 			{
 				size = (int)_Reader.GetBytes(0, fieldOffset, buffer, 0, length);
