@@ -188,7 +188,9 @@ namespace GalvaVio.Web.DataAccess
 				foreach (string sql in sqlList)
 				{
 					DbGlobal.TraceSqlAndParams(sql, parameters);
-					PrepareCommand(sql, parameters).ExecuteNonQuery();
+					IDbCommand sqlCmd = PrepareCommand(sql, parameters);
+					sqlCmd.ExecuteNonQuery();
+					sqlCmd.Parameters.Clear();
 					result++;
 				}
 				CommitTrans();
@@ -313,7 +315,7 @@ namespace GalvaVio.Web.DataAccess
 				{
 					proc.SetValue(parameter.ParameterName, parameter.Value);
 				}
-				else if (parameter.Direction == ParameterDirection.ReturnValue)
+				else if (parameter.Direction == ParameterDirection.ReturnValue && !(parameter.Value is DBNull))
 				{
 					proc._ReturnValue = Convert.ToInt32(parameter.Value);
 				}
