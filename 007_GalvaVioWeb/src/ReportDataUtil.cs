@@ -532,11 +532,27 @@ for xml path('')),1,1,'')";
             }
         }
         #endregion
+        private static List<ReportSetup> GetAllReportSetups(string sysReportId)
+        {
+            using (DbContext ctx = DbFactory.CreateContext())
+            {
+                List<ReportSetup> result = new List<ReportSetup>();
+                var sql = @"select ColumnCode,ColumnHeader,DbType,CondiInfo
+                from SysReportSetup where SysReportId = @SysReportId and DisplayFlag = '1' order by SortNo";
+                IDataReader reader = ctx.GetRecordReader(sql, new[] { SqlParam("@SysReportId", sysReportId) });
+                while (reader.Read())
+                {
+                    result.Add(new ReportSetup() { ColumnCode = Common.VarToStr(reader[0]), ColumnHeader = Common.VarToStr(reader[1]), DbType = Common.VarToStr(reader[2]), CondiInfo = Common.VarToStr(reader[3]) });
+                }
+                reader.Close();
+                return result;
+            }
+        }
         public static void SyncReportCondi(string sysReportId)
         {
             int frozeCols;
             string Scope = "";
-            var setups = GetReportSetupList(sysReportId, out frozeCols, ref Scope);
+            var setups = GetAllReportSetups(sysReportId);
             var condis = GetCondiItems(sysReportId, true);
             using (DbContext dbctx = DbFactory.CreateContext())
             {
