@@ -64,9 +64,15 @@ namespace GalvaVio.Web {
         /// <returns></returns>
         public static int GetAppAutoIncID()
         {
-            int autoincid = Common.VarToInt(Context.Application["AutoIncID"]);
-            autoincid++;
-            Context.Application["AutoIncID"] = autoincid;
+            int autoincid;
+            Context.Application.Lock();
+            try {
+                autoincid = Common.VarToInt(Context.Application["AutoIncID"]);
+                autoincid++;
+                Context.Application["AutoIncID"] = autoincid;
+            } finally {
+                Context.Application.UnLock();
+            }
 
             return (autoincid);
         }
@@ -135,7 +141,7 @@ namespace GalvaVio.Web {
                 //Session为空时捕获异常
                 if (!HasSession) {
                     Context.Server.ClearError();
-                    Context.Response.Output.WriteLine("错误信息:" + emsg);
+                    Context.Response.Output.WriteLine("错误信息:" + HttpUtility.HtmlEncode(emsg));
 
                     Context.Response.End();
                 } else {
