@@ -61,8 +61,9 @@ namespace GalvaVio.Web.Utils
                             throw new InvalidOperationException("配置字符串中未找到有效的密码配置项，关键字 pwd= 或 password= ");
                         }
                         int j = conn.ConnectionString.IndexOf(';', i);
-                        // If no semicolon follows the password, j is -1, Substring throws, and the
-                        // catch returns the unmodified string. The value s is computed but never
+                        if (j < 0) j = conn.ConnectionString.Length;
+                        // If no semicolon follows the password, the value runs to the end of the
+                        // string. The value s is computed but never
                         // read.
                         string s = conn.ConnectionString.Substring(i + m, j - i - m);
 
@@ -87,7 +88,7 @@ namespace GalvaVio.Web.Utils
                             }
                         }
                         if (conn.ConnectionString.ToLower().IndexOf("multipleactiveresultsets") < 0)
-                            conn.ConnectionString = conn.ConnectionString + "MultipleActiveResultSets=true";
+                            conn.ConnectionString = conn.ConnectionString + (conn.ConnectionString.TrimEnd().EndsWith(";") ? "" : ";") + "MultipleActiveResultSets=true";
                         return conn.ConnectionString;
                     }
                 }
