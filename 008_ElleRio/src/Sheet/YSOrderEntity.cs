@@ -335,6 +335,7 @@ namespace ElleRio.Sheet
         /// <summary>
         /// 用户选择配送方式 1快递 2自提
         /// </summary>
+        [DataMember]
         public int shippingType
         {
             get { return _shippingType; }
