@@ -103,7 +103,7 @@ namespace MireLio.BLL.APP
         #region 保存菜品图片
         public static int SaveItemPic(string ItemId, string HTMLPric, byte[] bytes)
         {
-
+            bool inTrans = false;
             try
             {
                 string strSql = string.Format(@"
@@ -122,12 +122,18 @@ INSERT INTO ItemPic
                 Db.AddPBlob("@ItemPic_ItemPicture", bytes);
                 Db.AddStrP("@ItemPic_HTMLPric", HTMLPric);
                 Db.BeginTrans();
+                inTrans = true;
                 Db.Exec(strSql.ToString());
                 Db.CommitTrans();
+                inTrans = false;
                 return 0;
             }
             catch (Exception err)
             {
+                if (inTrans)
+                {
+                    Db.RollBackTrans();
+                }
                 throw err;
             }
         }
