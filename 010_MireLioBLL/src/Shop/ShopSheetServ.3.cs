@@ -132,11 +132,12 @@ namespace MireLio.BLL.Shop
                                     {
                                         double PayAmt = BaseUtil.VarToFloat(detail.PayAmt);
                                         // A negative PayAmt gives no gift; otherwise the gift is
-                                        // the smaller of PayAmt and MaxPresentAmt. With PayAmt 80,
+                                        // the smaller of PayAmt and MaxPresentAmt, or PayAmt when
+                                        // MaxPresentAmt is 0. With PayAmt 80,
                                         // MaxPresentAmt 50 and PresentBalance 20,
                                         // FinalPresentBalance would be -30, so it is clamped to 0
                                         // and PresentAmt becomes the 20 actually there.
-                                        PresentAmt = PayAmt < 0 ? 0 : MaxPresentAmt > PayAmt ? PayAmt : MaxPresentAmt;
+                                        PresentAmt = PayAmt < 0 ? 0 : (MaxPresentAmt == 0 || MaxPresentAmt > PayAmt) ? PayAmt : MaxPresentAmt;
                                         FinalPresentBalance = PresentBalance - PresentAmt;
                                         if (FinalPresentBalance < 0)
                                         {
