@@ -398,7 +398,6 @@ namespace MireLio.BLL.Shop
                                     entity.DutyTime = BaseUtil.VarToDate(entity.OperDate);
                                 }
                                 Db.AddStrP("DutyTime", entity.DutyTime.ToString("yyyy-MM-dd"));
-                                Db.AddStrP("BranchId", BaseUtil.VarToStr(entity.BranchId));
 
                                 Db.AddStrP("VipClsId", cardClsId);
                                 Db.AddStrP("OpenId", phone);
