@@ -636,9 +636,10 @@ namespace MireLio.BLL.Shop
                                        ,@ApproveFlag
                                        ,@Memo
                                        ,@PlanFlag)";
-            // No try/catch wraps this transaction, so an exception leaves it open and does not
-            // roll it back.
+            // An exception inside this transaction rolls it back and is rethrown.
             Db.BeginTrans();
+            try
+            {
             Db.ClearParameters();
             Db.AddStrP("Id", sheetNo);
             Db.AddStrP("Type", "VD");
@@ -697,8 +698,8 @@ namespace MireLio.BLL.Shop
                     TaxRate = BaseUtil.VarToFloat(tb.Rows[0][0]);
                 }
 
-                // Parameters are not cleared between iterations, so each line adds its parameters
-                // again to the collection carried over from the previous line.
+                // Parameters are cleared for each line before its own parameters are added.
+                Db.ClearParameters();
                 Db.AddStrP("SheetId", sheetNo);
                 Db.AddIntP("Sequence", sequence);
                 Db.AddStrP("ItemId", entity.ItemId);
@@ -728,6 +729,12 @@ namespace MireLio.BLL.Shop
             }
 
             Db.CommitTrans();
+            }
+            catch (Exception)
+            {
+                Db.RollBackTrans();
+                throw;
+            }
             if ("1" == vipGiftPlanFlag)
             {
                 // Gift tickets are read after the commit, so they reflect what the approve
