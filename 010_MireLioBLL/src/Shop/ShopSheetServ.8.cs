@@ -312,7 +312,7 @@ namespace MireLio.BLL.Shop
                 {
                     // FOR XML PATH('') joins the quoted ItemIds into one string of the form
                     // ,'a','b'. STUFF then drops the first character, the leading comma.
-                    sql = "select  STUFF((SELECT ',''' + rtrim(ItemId)+'''' FROM " + tracingTable + "  subTitle WHERE Func='A' AND FlowId>" + item.Value + BranchWhere + "  FOR XML PATH('')),1,1,'')";
+                    sql = "select ISNULL((select  STUFF((SELECT ',''' + rtrim(ItemId)+'''' FROM " + tracingTable + "  subTitle WHERE Func='A' AND FlowId>" + item.Value + BranchWhere + "  FOR XML PATH('')),1,1,'')),'')";
                 }
                 else
                 {
