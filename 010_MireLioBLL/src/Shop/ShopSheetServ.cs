@@ -216,6 +216,11 @@ namespace MireLio.BLL.Shop
                     tmpId = tmpId + sheetIds[i] + ",";
                 }
 
+                Db.ClearParameters();
+                if (tmpId == string.Empty)
+                {
+                    return;
+                }
                 Db.AddStrP("SheetId", tmpId);
                 Db.AddStrP("TableName", tableName);
                 Db.ExecByOracle("WCF_Pr_Reset_TransFlag");
@@ -299,6 +304,7 @@ namespace MireLio.BLL.Shop
                             int Sequence = 1;
                             foreach (DeliveryEntryEntity tmpitem in list1)
                             {
+                                Db.ClearParameters();
                                 Db.AddStrP("P_SheetId", BaseUtil.VarToStr(detailsheetId));
                                 Db.AddIntP("P_Sequence", Sequence);
                                 Db.AddStrP("P_ItemId", tmpitem.ItemId);
