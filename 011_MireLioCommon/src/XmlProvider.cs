@@ -61,10 +61,11 @@ namespace MireLio.Common
     public static class XmlProvider
     {
         /// <summary>
-        /// One document is shared by every caller. Each InitDocument call replaces it for all later
-        /// lookups.
+        /// Each thread has its own document. Each InitDocument call replaces it for later lookups
+        /// on the same thread.
         /// </summary>
-        private static XmlDocument _Document = null;
+        [ThreadStatic]
+        private static XmlDocument _Document;
 
         /// <summary>
         /// 初始化Xml文档
@@ -93,7 +94,7 @@ namespace MireLio.Common
         /// <returns></returns>
         public static XmlNodeList GetXmlNodeListByTagName(string tagName)
         {
-            // This is null only before the first InitDocument call.
+            // This is null only before the first InitDocument call on this thread.
             if (_Document == null)
                 return null;
             return _Document.GetElementsByTagName(tagName);
