@@ -18,7 +18,7 @@ namespace MireLio.Common
         /// The literals repeat XmlKeys.Head, Root, Send_Data and Send_Replace. Editing those
         /// constants leaves this template unchanged, so the two must be kept in step by hand.
         /// </summary>
-        private static string _XmlStringTemplete = string.Format("{0}<{1}><{2}>{3}</{1}></{2}>", "<?xml version=\"1.0\" encoding=\"utf-8\" ?>", "DATA", "REP_RESULT", "#Content#");
+        private static string _XmlStringTemplete = string.Format("{0}<{1}><{2}>{3}</{2}></{1}>", "<?xml version=\"1.0\" encoding=\"utf-8\" ?>", "DATA", "REP_RESULT", "#Content#");
 
         /// <summary>
         /// 将Xml字符串输出
@@ -187,7 +187,7 @@ namespace MireLio.Common
             {
                 // A DBNull cell becomes an empty string, because DBNull.ToString returns empty.
                 string value = (row[property.Properties[key]] == null ? string.Empty : row[property.Properties[key]].ToString());
-                builder.Replace(string.Format("#{0}#", key), value);
+                builder.Replace(string.Format("#{0}#", key), System.Security.SecurityElement.Escape(value));
             }
             return builder.ToString();
         }
@@ -244,7 +244,7 @@ namespace MireLio.Common
             {
                 System.Reflection.PropertyInfo info = type.GetProperty(property.Properties[key]);
                 object value = info.GetValue(item, null);
-                builder.Replace(string.Format("#{0}#", key), value == null ? string.Empty : value.ToString());
+                builder.Replace(string.Format("#{0}#", key), value == null ? string.Empty : System.Security.SecurityElement.Escape(value.ToString()));
             }
 
             return builder.ToString();
