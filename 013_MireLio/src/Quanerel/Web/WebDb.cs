@@ -34,6 +34,7 @@ namespace Quanerel.Web
     public class WebDb
     {
         private static Dictionary<string, string> custAndWCFDBConnString;
+        private static readonly object custConnLock = new object();
         /// <summary>
         /// 获取数据库连接字符串
         /// </summary>
@@ -70,31 +71,34 @@ namespace Quanerel.Web
             string decString = ZalvoRa.Core.FileOperUtil.DecryConnString(connString, true);
             // The cache is static and shared by all requests, so one lookup per customer id is
             // kept for the life of the application.
-            if (custAndWCFDBConnString == null)
+            lock (custConnLock)
             {
-                custAndWCFDBConnString = new Dictionary<string, string>();
-            }
-            if (custAndWCFDBConnString.ContainsKey(custId))
-            {
-                return custAndWCFDBConnString[custId];
-            }
-            else
-            {
-                System.Data.SqlClient.SqlConnection conn = new System.Data.SqlClient.SqlConnection(decString);
-                string sql = "select ServerLinkStr from CustomerDb where custId=@custId";
-                conn.Open();
-                System.Data.SqlClient.SqlCommand cmd = conn.CreateCommand();
-                cmd.CommandText = sql;
-                cmd.Parameters.AddWithValue("@custId", custId);
-                // A customer with no row gives an empty string, and that empty string is cached
-                // too.
-                string val = BaseUtil.VarToStr(cmd.ExecuteScalar());
-                // The OLE DB provider part is removed because SqlConnection rejects the Provider
-                // keyword.
-                val = val.Replace("Provider=SQLOLEDB.1;", "");
-                conn.Close();
-                custAndWCFDBConnString.Add(custId, val);
-                return val;
+                if (custAndWCFDBConnString == null)
+                {
+                    custAndWCFDBConnString = new Dictionary<string, string>();
+                }
+                if (custAndWCFDBConnString.ContainsKey(custId))
+                {
+                    return custAndWCFDBConnString[custId];
+                }
+                else
+                {
+                    System.Data.SqlClient.SqlConnection conn = new System.Data.SqlClient.SqlConnection(decString);
+                    string sql = "select ServerLinkStr from CustomerDb where custId=@custId";
+                    conn.Open();
+                    System.Data.SqlClient.SqlCommand cmd = conn.CreateCommand();
+                    cmd.CommandText = sql;
+                    cmd.Parameters.AddWithValue("@custId", custId);
+                    // A customer with no row gives an empty string, and that empty string is cached
+                    // too.
+                    string val = BaseUtil.VarToStr(cmd.ExecuteScalar());
+                    // The OLE DB provider part is removed because SqlConnection rejects the Provider
+                    // keyword.
+                    val = val.Replace("Provider=SQLOLEDB.1;", "");
+                    conn.Close();
+                    custAndWCFDBConnString.Add(custId, val);
+                    return val;
+                }
             }
         }
         /// <summary>
