@@ -55,6 +55,7 @@ namespace MireLio.Realize
         /// <returns></returns>
         public object AfterReceiveRequest(ref Message request, IClientChannel channel, InstanceContext instanceContext)
         {
+            string loginFlag = "0";
             if (GetHeaderValue("IsLogin") == "0")
             {
                 loginFlag = "0";
@@ -88,14 +89,15 @@ namespace MireLio.Realize
                 {
                     throw new Exception("身份验证错误。");
                 }
+                loginFlag = "1";
             }
 
-            return null;
+            return loginFlag;
         }
 
         public void BeforeSendReply(ref Message reply, object correlationState)
         {
-            MessageHeader header = MessageHeader.CreateHeader("loginFlag", "http://tempuri.org", loginFlag);
+            MessageHeader header = MessageHeader.CreateHeader("loginFlag", "http://tempuri.org", correlationState as string ?? loginFlag);
             reply.Headers.Add(header);//标记会话Session标记符  
         }
 
