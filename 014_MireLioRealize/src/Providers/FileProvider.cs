@@ -40,7 +40,7 @@ namespace MireLio.Realize.Providers
 
                     if (lUpgradeFiles.Count > 0)
                     {
-                        string lLatestUpgradeFile = lUpgradeFiles.OrderByDescending(c => c.ToString()).First();
+                        string lLatestUpgradeFile = lUpgradeFiles.OrderByDescending(c => GetPackVersion(c), StringComparer.Ordinal).ThenByDescending(c => c.ToString()).First();
                         lUpgradeFiles.Clear();
                         lUpgradeFiles.Add(lLatestUpgradeFile);
                         lTMServerInfo.Files = lUpgradeFiles;
@@ -193,7 +193,7 @@ namespace MireLio.Realize.Providers
                 
                 if (posUpgradeFiles.Length > 0)
                 {
-                    posUpgradeFiles = posUpgradeFiles.OrderByDescending(c => c.Name).ToArray();//按降序进行排序
+                    posUpgradeFiles = posUpgradeFiles.OrderByDescending(c => GetPackVersion(c.Name), StringComparer.Ordinal).ThenByDescending(c => c.Name).ToArray();//按降序进行排序
                     posUpgradePackVersion = posUpgradeFiles[0].Name.Split('_')[2];
                     posUpgradePackVersion = posUpgradePackVersion.Substring(0, posUpgradePackVersion.Length - 4);
                     if (posUpgradePackVersion.IndexOf("[") > 0)
@@ -243,6 +243,22 @@ namespace MireLio.Realize.Providers
             string fullFolder = Path.GetFullPath(folder).TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar) + Path.DirectorySeparatorChar;
             string fullPath = Path.GetFullPath(path);
             return fullPath.StartsWith(fullFolder, StringComparison.OrdinalIgnoreCase);
+        }
+
+        private static string GetPackVersion(string fileName)
+        {
+            string[] parts = Path.GetFileNameWithoutExtension(fileName).Split('_');
+            if (parts.Length < 3)
+            {
+                return string.Empty;
+            }
+            string versionText = parts[2].TrimStart('V', 'v');
+            if (versionText.IndexOf("[") >= 0)
+            {
+                versionText = versionText.Substring(0, versionText.IndexOf("["));
+            }
+            // Each number is padded, so 1.10 sorts above 1.9 whatever the count of parts (V10.2019.04.30.01 has five).
+            return string.Join(".", versionText.Split('.').Select(p => p.PadLeft(10, '0')).ToArray());
         }
 
         #endregion
