@@ -110,7 +110,7 @@ namespace MireLio.Realize.WebPosUpgradeService
         {
             using (HashAlgorithm hashAlgorithm = HashAlgorithm.Create())
             {
-                using (var fileStream = new FileStream(filePath, FileMode.Open))
+                using (var fileStream = new FileStream(filePath, FileMode.Open, FileAccess.Read, FileShare.Read))
                 {
                     return BitConverter.ToString(hashAlgorithm.ComputeHash(fileStream));
                 }
