@@ -416,12 +416,13 @@ namespace LogConfig
                     // The input stream may already have been read by the framework or the action,
                     // so it is rewound to read the whole body from the start.
                     stream.Position = 0;
-                    // Disposing the reader also disposes the request's input stream, so nothing
-                    // can read the body again after this point in the request.
-                    using (StreamReader reader = new StreamReader(stream, encoding))
+                    // The reader leaves the request's input stream open and the stream is rewound
+                    // afterwards, so the body can still be read later in the request.
+                    using (StreamReader reader = new StreamReader(stream, encoding, true, 1024, true))
                     {
                         p = reader.ReadToEnd();
                     }
+                    stream.Position = 0;
                 }
 
             }
