@@ -665,7 +665,7 @@ namespace ZalvoRa.Core
             if (li_len == 17)
             {
                 ls_plu_len = li_s2 + li_odd;
-                li_s2 = 10 - Convert.ToInt32(li_sum.ToString().Substring(ls_plu_len.ToString().Length - 1, 1));
+                li_s2 = 10 - Convert.ToInt32(ls_plu_len.ToString().Substring(ls_plu_len.ToString().Length - 1, 1));
                 if (li_s2 == 10)
                 {
                     s_plu = s_plu + s_plu.Substring(0, li_len) + "0";
