@@ -298,9 +298,9 @@ namespace Km_CalculateWeightScale
                 // "100032". Select adds the same prefix and the image code strips it.
                 aps_Recognitionitem.plu_code = "1" + item.ItemNo;
                 aps_Recognitionitem.name = item.ItemName;
-                // Price is sent in hundredths: 168.00 becomes 16800. The product's string form
-                // must be a whole number for int.Parse to accept it.
-                aps_Recognitionitem.price = int.Parse((item.SalePrice * 100).ToString());
+                // Price is sent in hundredths: 168.00 becomes 16800. The product is rounded to
+                // the nearest whole number.
+                aps_Recognitionitem.price = (int)Math.Round(item.SalePrice * 100);
                 aps_Recognitionitem.price_type = item.ItemType;
                 // Stock is always sent as 0 and every item as on sale, whatever the file says.
                 aps_Recognitionitem.stock = 0;
