@@ -139,21 +139,24 @@ namespace Km_CalculateWeightScale.Km_ScaleAll
                         // timeout in milliseconds.
                         if (s.ClaimDevice(2000) == 0)
                         {
-                            // Enabling comes first, and DeviceEnabled is read back below, because
+                            // Status notification is set before enabling, and DeviceEnabled is read back below, because
                             // setting it does not by itself prove the device accepted it.
+                            s.StatusNotify = 2;
                             s.DeviceEnabled = true;
                             s.AsyncMode = true;
                             s.ZeroValid = true;
-                            s.StatusNotify = 2;
                             isOpen = true;
                             if (!s.DeviceEnabled)
                             {
+                                s.ReleaseDevice();
+                                s.Close();
                                 MessageBox.Show("DeviceEnabled failed");
                                 isOpen = false;
                             }
                         }
                         else
                         {
+                            s.Close();
                             MessageBox.Show("ClaimDevice failed");
                             isOpen = false;
                         }
