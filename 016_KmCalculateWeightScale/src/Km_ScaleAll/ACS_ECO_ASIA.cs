@@ -203,12 +203,12 @@ namespace Km_CalculateWeightScale.Km_ScaleAll
             Returns = 1;
             try
             {
-                // A new SerialPort is built from the current settings on every call, before the
-                // IsOpened check. It must come after ScaleInit so the port name and line settings
+                // A new SerialPort is built from the current settings when the port is not open.
+                // It must come after ScaleInit so the port name and line settings
                 // are filled.
-                SerialPortCurrentInstance = new System.IO.Ports.SerialPort(PortName, BaudRate, MyParity, DataBits, StopBits);
                 if (!IsOpened)
                 {
+                    SerialPortCurrentInstance = new System.IO.Ports.SerialPort(PortName, BaudRate, MyParity, DataBits, StopBits);
                     this.SerialPortCurrentInstance.Open();
                     this.IsOpened = SerialPortCurrentInstance.IsOpen;
                 }
@@ -265,6 +265,7 @@ namespace Km_CalculateWeightScale.Km_ScaleAll
         public override void GetScaleReturnParams(out Dictionary<string, string> dictParams)
         {
             decimal outWeight = 0.000M;
+            this.IsStable = false;
             dictParams = new Dictionary<string, string>();
             try
             {
@@ -273,7 +274,7 @@ namespace Km_CalculateWeightScale.Km_ScaleAll
                 SendDataToScale(strcmd);
 
                 // ReadExisting returns only what has already arrived, without waiting. A reply
-                // that has not come yet shows up as empty, and the last weight and flags are kept.
+                // that has not come yet shows up as empty, and the last weight is kept while IsStable stays false.
                 string strR = SerialPortCurrentInstance.ReadExisting();
                 Km_ScaleLog.WriteLog("ACS_ECO_ASIA", "读取返回值: " + strR, null);
 
@@ -300,8 +301,8 @@ namespace Km_CalculateWeightScale.Km_ScaleAll
             dictParams.Add("IsSuttle", this.IsSuttle.ToString());
             dictParams.Add("IsOverLoad", this.IsOverLoad.ToString());
             dictParams.Add("IsBelowLoad", this.IsBelowLoad.ToString());
-            // outWeight is 0 unless this call parsed a reply, while IsStable keeps its last value.
-            // A failed read can therefore report 0 as stable.
+            // outWeight is 0 and IsStable is false unless this call parsed a reply.
+            // A failed read therefore reports 0 as not stable.
             dictParams.Add("Weight", outWeight.ToString());
             dictParams.Add("TareWeight", this.tareWeight.ToString());
             dictParams.Add("ErrorMessage", MessageOut);
