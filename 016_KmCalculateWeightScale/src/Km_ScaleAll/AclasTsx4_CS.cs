@@ -175,9 +175,9 @@ namespace Km_CalculateWeightScale.Km_ScaleAll
             {
                 if (isOpen)
                 {
-                    // isOpen takes close_tsx4's return value, so a successful close that returns
-                    // true would leave the driver marked open.
-                    isOpen = close_tsx4();
+                    // isOpen is cleared when close_tsx4 reports success, so a later Open reopens
+                    // the port.
+                    isOpen = !close_tsx4();
                     Km_ScaleLog.WriteLog("AclasTsx4_CS", "Close关闭成功");
                     Messages = "AclasTsx4_CS请求关闭端口成功";
                     Returns = 1;
