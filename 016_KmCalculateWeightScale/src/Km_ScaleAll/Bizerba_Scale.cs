@@ -141,6 +141,9 @@ namespace Km_CalculateWeightScale.Km_ScaleAll
                 // weight.
                 WeightOut = 0;
                 IsZero = false;
+                IsStable = false;
+                IsBelowLoad = false;
+                IsOverLoad = false;
                 if (iret == 0)
                 {
                     WeightOut = Convert.ToDecimal(w);
@@ -282,16 +285,18 @@ namespace Km_CalculateWeightScale.Km_ScaleAll
                 //初始化打印设备
                 ret = InitPrinter(1);
 
-                // The failure status set here is overwritten just below, so callers only see the
-                // failure in the log.
+                // A failure is logged and reported to the caller through Messages and Returns.
                 if (ret != 0)
                 {
                     Km_ScaleLog.WriteLog("BizScale", "OpenPrinterInit 返回打印状态：失败" + ret);
                     Messages = "BizScaleOpenPrinterInit 返回打印状态：失败" + ret;
                     Returns = -1;
                 }
-                Messages = "";
-                Returns = 1;
+                else
+                {
+                    Messages = "";
+                    Returns = 1;
+                }
             }
             catch (Exception ex)
             {
@@ -313,7 +318,7 @@ namespace Km_CalculateWeightScale.Km_ScaleAll
             {
                 //释放连接的打印机 
                 ret = Close_Printer(1);
-                // As in OpenPrinterInit, a non-zero result is logged, but Returns ends as 1.
+                // A non-zero result is logged, but Returns ends as 1.
                 if (ret != 0)
                 {
                     Km_ScaleLog.WriteLog("BizScale", "ClosePrinter 返回打印状态：失败" + ret);
