@@ -182,6 +182,7 @@ namespace Km_CalculateWeightScale.Km_ScaleAll
             try
             {
                 //定义连接到电子秤的端口
+                if (!IsOpened)
                 SerialPortCurrentInstance =
                     new SerialPort(PortName, BaudRate, MyParity, DataBits, StopBits);
                 // IsOpened is taken from the port's own IsOpen after opening, so it shows the real
@@ -257,9 +258,10 @@ namespace Km_CalculateWeightScale.Km_ScaleAll
             Messages = "";
             Returns = 1;
             decimal returnWeight = 0;
+            MessageOut = "";
+            WeightOut = 0;
             try
             {
-                Thread.Sleep(100);
                 string hexString = CharTranslateUtil.StringToHex(resultByte);
                 String scaleweight = String.Format(@"返回电子秤称重数据：{0}，十六进制数据：{1}", resultByte, hexString);
                 // These exact hex strings are matched as special frames. The warning is kept in
@@ -335,17 +337,19 @@ namespace Km_CalculateWeightScale.Km_ScaleAll
                 // The request byte is sent before reading, because in answer mode the scale only
                 // sends a weight when asked.
                 SendDataToScale(ScaleCommand);
+                Thread.Sleep(100);
                 // ReadExisting returns only what has already arrived. It does not wait for the
-                // reply.
+                // reply, so the pause above gives the scale time to answer.
                 ResultByte = SerialPortCurrentInstance.ReadExisting();
                 ScaleWeight = GetWeight(ResultByte);//截取返回值中的重量
-                // Any data counts as stable. IsStable is never set back to false here.
+                // Data counts as stable unless it is the unstable frame; no data counts as unstable.
                 if (!string.IsNullOrEmpty(ResultByte))
                 {
-                    IsStable = true;
+                    IsStable = CharTranslateUtil.StringToHex(ResultByte) != "3F3F3F3F3F";
                 }
                 else
                 {
+                    IsStable = false;
                     Thread.Sleep(1);
                 }
 
