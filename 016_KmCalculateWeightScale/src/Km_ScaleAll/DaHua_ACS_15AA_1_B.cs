@@ -182,8 +182,9 @@ namespace Km_CalculateWeightScale.Km_ScaleAll
             try
             {
                 //定义连接到电子秤的端口
-                SerialPortCurrentInstance =
-                    new SerialPort(PortName, BaudRate, MyParity, DataBits, StopBits);
+                if (!IsOpened)
+                    SerialPortCurrentInstance =
+                        new SerialPort(PortName, BaudRate, MyParity, DataBits, StopBits);
                 // IsOpened is taken from the port's own IsOpen after opening, so it shows the real
                 // state.
                 if (!IsOpened)  //已打开不再打开
@@ -257,6 +258,7 @@ namespace Km_CalculateWeightScale.Km_ScaleAll
             Messages = "";
             Returns = 1;
             decimal returnWeight = 0;
+            MessageOut = "";
             try
             {
                 Thread.Sleep(100);
@@ -340,13 +342,14 @@ namespace Km_CalculateWeightScale.Km_ScaleAll
                 // reply.
                 ResultByte = SerialPortCurrentInstance.ReadExisting();
                 ScaleWeight = GetWeight(ResultByte);//截取返回值中的重量
-                // Any data counts as stable. IsStable is never set back to false here.
+                // Data counts as stable unless it is the unstable frame; no data counts as unstable.
                 if (!string.IsNullOrEmpty(ResultByte))
                 {
-                    IsStable = true;
+                    IsStable = CharTranslateUtil.StringToHex(ResultByte) != "3F3F3F3F3F";
                 }
                 else
                 {
+                    IsStable = false;
                     Thread.Sleep(1);
                 }
 
