@@ -344,10 +344,11 @@ namespace Km_CalculateWeightScale.Km_ScaleAll
                 ValueNetWeight = GetWeight(resultByte);
                 if (!String.IsNullOrEmpty(resultByte))
                 {
-                    IsStable = true;
+                    IsStable = CharTranslateUtil.StringToHex(resultByte) != "3F3F3F3F3F";
                 }
                 else
                 {
+                    IsStable = false;
                     // Only a 1 ms pause before the next poll, far shorter than the 100 ms used by
                     // the other models.
                     System.Threading.Thread.Sleep(1);
