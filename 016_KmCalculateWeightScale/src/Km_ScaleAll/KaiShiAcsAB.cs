@@ -304,11 +304,13 @@ namespace Km_CalculateWeightScale.Km_ScaleAll
             dictParams = new Dictionary<string, string>();
             try
             {
-                string result = this.SerialPortCurrentInstance.ReadExisting();
+                SaveData += this.SerialPortCurrentInstance.ReadExisting();
+                string result = SaveData;
                 // Parsing is attempted only when at least 19 characters have arrived; otherwise
                 // the weight is left as it was and the call waits 100 ms.
                 if (!string.IsNullOrEmpty(result) && result.Length >= 19)
                 {
+                    SaveData = "";
                     WeightOut = GetWeight(result);//串口返回的数据
                 }
                 else
