@@ -245,6 +245,7 @@ namespace Km_CalculateWeightScale.Km_ScaleAll
         {
             Messages = "";
             Returns = 1;
+            MessageOut = "";
             decimal FactWeight = 0;
 
             try
@@ -325,13 +326,13 @@ namespace Km_CalculateWeightScale.Km_ScaleAll
                 weight = GetWeight(result);
                 if (!string.IsNullOrEmpty(result))
                 {
-                    // Stable is set whenever any data came back and is never set back to false in
-                    // this class.
-                    IsStable = true;
+                    // Stable is set when data came back and it is not the scale's unstable reply.
+                    IsStable = CharTranslateUtil.StringToHex(result) != "3F3F3F3F3F";
 
                 }
                 else
                 {
+                    IsStable = false;
                     System.Threading.Thread.Sleep(1);
                 }
             }
