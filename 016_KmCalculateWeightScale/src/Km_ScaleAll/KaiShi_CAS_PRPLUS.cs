@@ -71,6 +71,25 @@ namespace Km_CalculateWeightScale.Km_ScaleAll
         {
             Messages = "";
             Returns = 1;
+            try
+            {
+                if (SerialPortCurrentInstance != null)
+                {
+                    SerialPortCurrentInstance.DataReceived -= new SerialDataReceivedEventHandler(SerialPortCurrentInstance_DataReceived);
+                    if (SerialPortCurrentInstance.IsOpen)
+                    {
+                        SerialPortCurrentInstance.Close();
+                    }
+                    SerialPortCurrentInstance.Dispose();
+                    SerialPortCurrentInstance = null;
+                }
+            }
+            catch (Exception e)
+            {
+                Km_ScaleLog.WriteLog("端口关闭异常：" + e.Message.ToString(), "");
+                Messages = "KaiShi_CAS_PRPLUS端口关闭异常:" + e.Message.ToString();
+                Returns = -1;
+            }
         }
 
         /// <summary>
@@ -83,9 +102,11 @@ namespace Km_CalculateWeightScale.Km_ScaleAll
             Messages = "";
             Returns = 1;
             decimal weightOut = 0;
-            string readString = SerialPortCurrentInstance.ReadExisting();
             try
             {
+                // Read inside the try: a call still under way when Close releases the port
+                // is ignored instead of ending the process.
+                string readString = SerialPortCurrentInstance.ReadExisting();
                 // The weight is read as the 6 characters that start 23 from the end of the buffer,
                 // so only the latest frame counts. A buffer shorter than 23 characters throws and
                 // is ignored silently.
