@@ -173,15 +173,14 @@ namespace Km_CalculateWeightScale.Km_ScaleAll
                     {
                         //拆分状态码
                         string tempZt = strTemp.Substring(4, 1);
-                        // Padding with "000" before taking the last five binary digits ensures a
-                        // one-bit value such as 1 still gives "00001".
+                        // Padding with "000" before taking the last four binary digits ensures a
+                        // one-bit value such as 1 still gives "0001".
                         tempZt = "000" + Convert.ToString(Convert.ToInt32(tempZt), 2);
-                        // Takes four of the five padded bits, dropping the last one; for digit 5,
-                        // "101" pads to "000101", the last five are "00101" and the four kept are
-                        // "0010".
-                        tempZt = tempZt.Substring(tempZt.Length - 5, 4);
-                        // Stable is the fourth kept bit and zero is the third; with "0010" zero is
-                        // false and stable is false.
+                        // Takes the last four padded bits; for digit 5, "101" pads to "000101"
+                        // and the four kept are "0101".
+                        tempZt = tempZt.Substring(tempZt.Length - 4, 4);
+                        // Stable is the fourth kept bit and zero is the third; with "0101" zero is
+                        // false and stable is true.
                         tempIsStable = tempZt.Substring(3, 1) == "1";
                         tempIsZero = tempZt.Substring(2, 1) == "1";
 
