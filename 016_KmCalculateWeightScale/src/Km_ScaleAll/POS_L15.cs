@@ -144,24 +144,24 @@ namespace Km_CalculateWeightScale.Km_ScaleAll
             {
                 if (this.isOpen == false)
                 {
-                    // Defaults to port 1 when the name has no "COM" prefix, so a lowercase name
-                    // such as "com3" falls back to COM1.
+                    // Defaults to port 1 when the name has no "COM" prefix in any letter case.
                     int port = 1;
                     long result = 0;
-                    if (PortName.IndexOf("COM") >= 0)
+                    if (PortName.ToUpper().IndexOf("COM") >= 0)
                     {
-                        // Only one digit after "COM" is read, so "COM12" becomes port 1; "COM"
+                        // All digits after "COM" are read, so "COM12" becomes port 12; "COM"
                         // alone throws and is caught.
-                        port = Convert.ToInt32(PortName.Substring(3, 1));
+                        port = Convert.ToInt32(PortName.Substring(3));
                     }
                     result = th_sendPort_15(port, this.BaudRate);
                     Km_ScaleLog.WriteLog("POS_L15", "请求打开端口状态：" + PortName + this.BaudRate);
-                    // A result of 0 means the connect failed, but execution still goes on to set
-                    // the mode; that success then overwrites this failure message.
+                    // A result of 0 means the connect failed, and Open stops here without setting
+                    // the mode.
                     if (result == 0)
                     {
                         this.Messages = "POS_L15请求打开端口失败：" + PortName + this.BaudRate;
                         this.Returns = -1;
+                        return;
                     }
                     else
                     {
@@ -169,7 +169,7 @@ namespace Km_CalculateWeightScale.Km_ScaleAll
                         this.Returns = 1;
 
                     }
-                    // Mode 1 is always requested after the port call, and its result alone decides
+                    // Mode 1 is requested after a successful port call, and its result decides
                     // the final Returns.
                     result = th_SetTheModel_15(1);
                     Km_ScaleLog.WriteLog("POS_L15", "请求设置称重模式状态：" + result);
