@@ -265,9 +265,9 @@ namespace Km_CalculateWeightScale.Km_ScaleAll
                     // 0.050.
                     decWeight = Convert.ToDecimal(intNetWeight) / 1000;
                     outOfweight = Convert.ToDecimal(outWeightOfSkin) / 1000;
-                    // Stable is assumed from a successful read. The native stable, zero and tare
+                    // Stable comes from the native stable flag. The native zero and tare
                     // flags are read but not passed on.
-                    blIsStable = true;
+                    blIsStable = outWeightOfStable != 0;
                 }
                 else
                 {
