@@ -199,11 +199,11 @@ namespace Km_CalculateWeightScale.Km_ScaleAll
             Returns = 1;
             try
             {
-                // A new SerialPort is built on every call. If IsOpened is already true, the new
-                // instance is never opened, and later reads and writes go to that unopened object.
-                SerialPortCurrentInstance = new SerialPort(PortName, BaudRate, MyParity, DataBits, StopBits);
+                // A new SerialPort is built only while the port is closed. If IsOpened is already
+                // true, the open instance is kept and used for later reads and writes.
                 if (!IsOpened)//端口是关闭时候
                 {
+                    SerialPortCurrentInstance = new SerialPort(PortName, BaudRate, MyParity, DataBits, StopBits);
                     SerialPortCurrentInstance.Open();
                     // IsOpened is the only guard used by Send and Close, so it must reflect the
                     // real port state right after Open.
