@@ -275,6 +275,7 @@ namespace Km_CalculateWeightScale.Km_ScaleAll
                 {
                     tareWeight = 0;
                 }
+                IsOverLoad = false;
                 if (Off == 0)
                 {
                     IsStable = true;
