@@ -214,7 +214,7 @@ namespace Km_CalculateWeightScale.Km_ScaleAll
             // as a failure.
             decimal tempTareWeight = Convert.ToDecimal(0.000);                             //初始化皮重
             decimal CurrentWeight = Convert.ToDecimal(-1.000);                             //初始化秤重
-            int Pweight = 0;                        //电子秤称重变量初始化
+            int Pweight = -1;                        //电子秤称重变量初始化
             // Ptare starts at -1, but it is only copied out when a read completes without
             // throwing.
             int Ptare = -1;                           //电子秤皮重变量初始化
@@ -231,9 +231,9 @@ namespace Km_CalculateWeightScale.Km_ScaleAll
             {
                 //从电子秤取重
                 st_read_standard_C(ref Pweight, ref Ptare); //ref 不能掉
-                // An int's string form is never empty, so this branch runs whenever the native
-                // call returns, and stability is always reported true.
-                if (Pweight.ToString() != "")
+                // This branch runs only when the native call wrote a weight over the -1 sentinel,
+                // and then stability is reported true.
+                if (Pweight != -1)
                 {
                     CurrentWeight = Convert.ToDecimal(Pweight);
                     tempTareWeight = Convert.ToDecimal(Ptare);
