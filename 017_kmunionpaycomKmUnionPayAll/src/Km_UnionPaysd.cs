@@ -21,8 +21,13 @@ namespace km_unionpay_com.Km_UnionPayAll
           出口参数：outdata为提返回值内存指针
           返回：	0  调用情况取决于outdata
            */
-        [DllImport("C:\\gmc\\posinf.dll", CharSet = CharSet.Ansi, CallingConvention = CallingConvention.StdCall)]
-        private static extern Int32 bankall(ref string inputData, System.Text.StringBuilder outputData);
+        [DllImport("C:\\gmc\\posinf.dll", EntryPoint = "bankall", CharSet = CharSet.Ansi, CallingConvention = CallingConvention.StdCall)]
+        private static extern Int32 bankall_native(string inputData, System.Text.StringBuilder outputData);
+
+        private static Int32 bankall(ref string inputData, System.Text.StringBuilder outputData)
+        {
+            return bankall_native(inputData, outputData);
+        }
 
         #endregion
 
