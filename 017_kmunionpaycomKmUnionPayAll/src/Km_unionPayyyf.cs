@@ -494,6 +494,10 @@ namespace km_unionpay_com.Km_UnionPayAll
 			// downloads a new key on the next transaction.
 			Ini.WriteString("UNIONPAY", "yyf_publickey", "");
 			publickey = "";
+			agetId = "";
+			custId = "";
+			custLogin = "";
+			yyf_ip = "";
 			return 1;
 		}
 
