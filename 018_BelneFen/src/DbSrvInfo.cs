@@ -89,7 +89,17 @@ namespace BelneFen
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            unchecked
+            {
+                int hash = 17;
+                hash = hash * 31 + (this.DbInstanceName == null ? 0 : this.DbInstanceName.GetHashCode());
+                hash = hash * 31 + (this.DbName == null ? 0 : this.DbName.GetHashCode());
+                hash = hash * 31 + (this.HardDiskCode == null ? 0 : this.HardDiskCode.GetHashCode());
+                hash = hash * 31 + (this.MacCode == null ? 0 : this.MacCode.GetHashCode());
+                hash = hash * 31 + (this.DbSrvName == null ? 0 : this.DbSrvName.GetHashCode());
+                hash = hash * 31 + (this.DbVersion == null ? 0 : this.DbVersion.GetHashCode());
+                return hash;
+            }
         }
         public override bool Equals(object obj)
         {
