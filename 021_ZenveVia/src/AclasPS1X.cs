@@ -247,8 +247,9 @@ namespace ZenveVia
             else
             {
                 MessageBoxStr = "\n请求获取称重商品重量过程出错，请检查串口连接是否正确或电子秤类型选择正确。";
-                // Errors accumulate across failed polls, and the next successful poll clears them.
-                MessageOut += MessageBoxStr;
+                // The error is added once across failed polls, and the next successful poll clears it.
+                if (!(MessageOut ?? "").Contains(MessageBoxStr))
+                    MessageOut += MessageBoxStr;
             }
             dictParams.Add("IsStable", IsStable.ToString());
             dictParams.Add("IsZero", IsZero.ToString());
