@@ -60,13 +60,11 @@ namespace ZenveVia
         {
             try
             {
-                // A new SerialPort is built on every call, even when IsOpened is already true. In
-                // that case the new object is never opened, and later reads and writes go to it
-                // instead of the open port.
-                SerialPortCurrentInstance = new SerialPort(PortName, BaudRate);
-
+                // A new SerialPort is built only when IsOpened is false, so a port that is already
+                // open stays in use.
                 if (!IsOpened)
                 {
+                    SerialPortCurrentInstance = new SerialPort(PortName, BaudRate);
                     SerialPortCurrentInstance.Open();
                     // IsOpened is taken from the port itself rather than set to true, so it
                     // reflects whether Open really succeeded.
@@ -247,10 +245,11 @@ namespace ZenveVia
                     }
                     else
                     {
-                        // Every position that fails the match resets SaveData to the whole buffer,
-                        // so unmatched data is carried into the next poll and grows the buffer
-                        // each time.
-                        SaveData = outputbuff;
+                        // Every position that fails the match resets SaveData to the last 14 bytes
+                        // of the buffer, enough to hold the start of a split frame.
+                        int keep = Math.Min(outputbuff.Length, 14);
+                        SaveData = new byte[keep];
+                        Array.Copy(outputbuff, outputbuff.Length - keep, SaveData, 0, keep);
                     }
                 }
                 return result;
