@@ -32,13 +32,12 @@ namespace ZenveVia
         {
             try
             {
-                sdlinft = new SdlSP();
-                    if (sdlinft.IsOpen)
+                    if (sdlinft != null && sdlinft.IsOpen)
                     {
                         sdlinft.Close();
                     }
-                    // Any previously open instance is replaced without being closed, because the
-                    // IsOpen check above tests the new object, not the old one.
+                sdlinft = new SdlSP();
+                    // Any previously open instance is closed above before being replaced.
                     sdlinft.Open(this.PortName, this.BaudRate);
                     if (sdlinft.IsOpen)
                     {
