@@ -282,9 +282,9 @@ namespace ZenveVia
 
                             if (returnValues == 1)
                             {
-                                // Code 1 means unstable, yet IsStable is set to true here; callers
-                                // that rely on IsStable get true for both 0 and 1.
-                                IsStable = true;
+                                // Code 1 means unstable, so IsStable is set to false here; callers
+                                // that rely on IsStable get true only for 0.
+                                IsStable = false;
                                 errorMessage = "失败：重量不稳定";
                             }
                             if (returnValues == 2)
