@@ -46,7 +46,7 @@ namespace PelmeRa.Bll.Account
         {
             foreach (VoucherSheetConfig entity in entitys)
             {
-                this.Insert(entity);
+                this.Update(entity);
             }
         }
 
