@@ -55,7 +55,10 @@ namespace PelmeRa.Bll.Analysis
 
         public virtual DataTable ListForTree(string where = "")
         {
-            return ConvertTableFromReader(Get<OperatorMonthSalesPlanDao>().ListForTree(where));
+            using (IDataReader reader = Get<OperatorMonthSalesPlanDao>().ListForTree(where))
+            {
+                return ConvertTableFromReader(reader);
+            }
         }
 
         /// <summary>
@@ -100,7 +103,10 @@ namespace PelmeRa.Bll.Analysis
 
         public virtual DataTable ListAllBySqlParams(IPagerInfo Pager, string BranchId, string SaleMan, string Month, string BengDate, string EenDate, DataTableRef tableRef = null)
         {
-            return ConvertTableFromReader(Get<OperatorMonthSalesPlanDao>().ListAllBySqlParams(Pager, BranchId, SaleMan, Month, BengDate, EenDate, tableRef));
+            using (IDataReader reader = Get<OperatorMonthSalesPlanDao>().ListAllBySqlParams(Pager, BranchId, SaleMan, Month, BengDate, EenDate, tableRef))
+            {
+                return ConvertTableFromReader(reader);
+            }
         }
 
         public virtual void UpdateSalesPlan(OperatorMonthSalesPlan OperatorMonth, string FlowId)
