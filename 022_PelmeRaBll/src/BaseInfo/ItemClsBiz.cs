@@ -78,13 +78,15 @@ namespace PelmeRa.Bll.BaseInfo
         /// <returns></returns>
         public virtual List<string> GetAllIds()
         {
-            IDataReader reader = Get<ItemClsDao>().GetAllIds();
             List<string> myList = new List<string>();
-            while (reader.Read())
+            using (IDataReader reader = Get<ItemClsDao>().GetAllIds())
             {
-                // Ids are trimmed, so values padded in fixed-width columns compare equal to user
-                // input.
-                myList.Add(reader[0].ToString().Trim());
+                while (reader.Read())
+                {
+                    // Ids are trimmed, so values padded in fixed-width columns compare equal to user
+                    // input.
+                    myList.Add(reader[0].ToString().Trim());
+                }
             }
             return myList;
         }
