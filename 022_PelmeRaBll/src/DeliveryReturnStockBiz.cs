@@ -46,7 +46,7 @@ namespace PelmeRa.Bll
                     if (tb == null){
                         tb = new DeliveryReturnStock();
                         tb.Id = MiscBiz.Proxy.GetSheetNo("DB", rm.BranchId);
-                        tb.Amount = Math.Abs(rm.Amount);
+                        tb.Amount = 0;
                         tb.BranchId = rm.BranchId;
                         tb.DCBranchId = BranchBiz.Proxy.Load(rm.BranchId).DeliveryBranchId;
                         tb.OperBranchId = rm.OperBranchId;
@@ -67,6 +67,7 @@ namespace PelmeRa.Bll
                     e.Sequence = tb.Details.Count;
                     e.PickUpType = item.PickUpType;
                     tb.Details.Add(e);
+                    tb.Amount += e.SubAmt;
                 }
                 if (item.PickUpType == "3")
                 {
@@ -74,7 +75,7 @@ namespace PelmeRa.Bll
                     {
                         tm = new DeliveryReturnStock();
                         tm.Id = MiscBiz.Proxy.GetSheetNo("DB", rm.BranchId);
-                        tm.Amount = Math.Abs(rm.Amount);
+                        tm.Amount = 0;
                         tm.BranchId = rm.BranchId;
                         tm.DCBranchId = rm.BranchId;
                         tm.OperBranchId = rm.OperBranchId;
@@ -95,6 +96,7 @@ namespace PelmeRa.Bll
                     e.Sequence = tm.Details.Count;
                     e.PickUpType = item.PickUpType;
                     tm.Details.Add(e);
+                    tm.Amount += e.SubAmt;
                 }
             }
             if (tb != null)
