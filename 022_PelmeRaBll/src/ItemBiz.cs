@@ -2567,6 +2567,7 @@ namespace PelmeRa.Bll
             {
                 itemproc = ItemBiz.Proxy.ItemByProc(Request_SheetType, OperId, OperBranchId, Request_DCBranchId, Request_BranchId, Request_SupplierId, Request_CustomerId,
                 itemProc.Id, null, 0, out Message);
+                if (!string.IsNullOrEmpty(Message) && Message != "") { return null; }
                 itemproc.UnitBarcodeFlag = "0";
 
 
