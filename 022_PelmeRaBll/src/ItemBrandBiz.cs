@@ -22,11 +22,13 @@ namespace PelmeRa.Bll
         {
             // The reader is consumed row by row; only the first column is read and trailing spaces
             // are trimmed from each code.
-            var reader = Get<ItemBrandDao>().GetAllItemBrandIds();
             var result = new List<string>();
-            while (reader.Read())
+            using (var reader = Get<ItemBrandDao>().GetAllItemBrandIds())
             {
-                result.Add(reader[0].ToString().Trim());
+                while (reader.Read())
+                {
+                    result.Add(reader[0].ToString().Trim());
+                }
             }
             return result;
         }
