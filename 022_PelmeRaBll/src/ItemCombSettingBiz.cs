@@ -21,10 +21,10 @@ namespace PelmeRa.Bll
             parentItemId = BaseUtil.VarToStr(parentItemId);
             itemId = BaseUtil.VarToStr(itemId);
             ItemCombSetting itemCombSetting = Session.SearchBy<ItemCombSetting>("ParentItemId;ItemId", new object[]{parentItemId, itemId});
-            // A match counts only when FlowId is positive and the found ParentItemId differs
-            // case-insensitively from the one searched for.
+            // A match counts only when FlowId is positive and the found ParentItemId equals
+            // case-insensitively the one searched for.
             return itemCombSetting != null && BaseUtil.VarToFloat(itemCombSetting.FlowId) > 0
-                 && BaseUtil.VarToStr(itemCombSetting.ParentItemId).ToLower() != BaseUtil.VarToStr(parentItemId).ToLower();
+                 && BaseUtil.VarToStr(itemCombSetting.ParentItemId).ToLower() == BaseUtil.VarToStr(parentItemId).ToLower();
         }
     }
 }
