@@ -27,9 +27,8 @@ namespace PelmeRa.Bll
                 string itemId = key.Split('#')[0];
                 DataTable dt = DbUtil.ConvertTable(Get<ItemDao>().GetItemByIdBarcode(itemId, barcode));
                 List<ItemPickModel> list = Session.ListFromTable<ItemPickModel>(dt);
-                // Throws when no row matches the id and barcode, because the list is indexed
-                // without a count check.
-                return list[0];
+                // Returns null when no row matches the id and barcode.
+                return list.Count > 0 ? list[0] : null;
             }
             return null;
         }
