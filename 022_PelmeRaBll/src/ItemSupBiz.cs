@@ -190,12 +190,14 @@ namespace PelmeRa.Bll
         /// <returns></returns>
         public virtual List<ItemSupIdWithItemId> GetAllSupIdWithItemIds()
         {
-            var reader = Get<ItemSupDao>().GetAllItemSupIds();
             var result = new List<ItemSupIdWithItemId>();
-            while (reader.Read())
+            using (var reader = Get<ItemSupDao>().GetAllItemSupIds())
             {
-                // Columns are read by name, so the DAO query must return ItemId and SupplierId.
-                result.Add(new ItemSupIdWithItemId { ItemId = reader["ItemId"].ToString().Trim(), SupId = reader["SupplierId"].ToString().Trim() });
+                while (reader.Read())
+                {
+                    // Columns are read by name, so the DAO query must return ItemId and SupplierId.
+                    result.Add(new ItemSupIdWithItemId { ItemId = reader["ItemId"].ToString().Trim(), SupId = reader["SupplierId"].ToString().Trim() });
+                }
             }
             return result;
         }
