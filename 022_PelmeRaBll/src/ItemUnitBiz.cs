@@ -30,11 +30,13 @@ namespace PelmeRa.Bll
         /// <returns></returns>
         public virtual List<string> GetAllUnitIds()
         {
-            var reader = Get<ItemUnitDao>().GetAllUnitIds();
             var result = new List<string>();
-            while (reader.Read())
+            using (var reader = Get<ItemUnitDao>().GetAllUnitIds())
             {
-                result.Add(reader[0].ToString().Trim());
+                while (reader.Read())
+                {
+                    result.Add(reader[0].ToString().Trim());
+                }
             }
             return result;
         }
