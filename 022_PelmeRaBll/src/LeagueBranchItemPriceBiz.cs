@@ -75,12 +75,18 @@ namespace PelmeRa.Bll
         /// <returns></returns>
         public virtual DataTable ListForTree()
         {
-            return ConvertTableFromReader(Get<LeagueBranchItemPriceDao>().ListForTree());
+            using (IDataReader reader = Get<LeagueBranchItemPriceDao>().ListForTree())
+            {
+                return ConvertTableFromReader(reader);
+            }
         }
 
         public virtual DataTable ListForTree2()
         {
-            return ConvertTableFromReader(Get<LeagueBranchItemPriceDao>().ListForTree2());
+            using (IDataReader reader = Get<LeagueBranchItemPriceDao>().ListForTree2())
+            {
+                return ConvertTableFromReader(reader);
+            }
         }
 
         /// <summary>
