@@ -22,9 +22,9 @@ namespace PelmeRa.Bll
             sheet.ApproveFlag = isApprove;
             sheet.ApproveOper = userNo;
             sheet.ApproveDate = DateTime.Now;
-            // Approval marks the sheet effective whatever isApprove holds. All of it runs in one
+            // Approval marks the sheet effective only when isApprove holds. All of it runs in one
             // transaction.
-            sheet.EffectFlag = true;
+            sheet.EffectFlag = isApprove;
             Session.Update(sheet);
         }
     }
