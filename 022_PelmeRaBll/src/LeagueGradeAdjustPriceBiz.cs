@@ -22,8 +22,11 @@ namespace PelmeRa.Bll
         public virtual void Approve(string sheetNo, bool isApprove, string userNo)
         {
             //审核主单
-            Session.Approve<LeagueGradeAdjustPrice>(sheetNo, userNo);
-            BizShare.SetMaxStage(this, sheetNo);
+            if (isApprove)
+            {
+                Session.Approve<LeagueGradeAdjustPrice>(sheetNo, userNo);
+                BizShare.SetMaxStage(this, sheetNo);
+            }
             // The sheet is loaded after Session.Approve and SetMaxStage, so the update below
             // starts from their changes.
             LeagueGradeAdjustPrice sheet = Session.Load<LeagueGradeAdjustPrice>(sheetNo);
@@ -31,6 +34,10 @@ namespace PelmeRa.Bll
             sheet.ApproveOper = userNo;
             sheet.ApproveDate = DateTime.Now;
             Session.Update(sheet);
+            if (!isApprove)
+            {
+                return;
+            }
 
             //同一个商品在同一张单里只会有一条信息
             foreach (LeagueGradeAdjustPriceEntry entry in sheet.Details)
