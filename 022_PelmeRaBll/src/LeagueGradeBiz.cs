@@ -87,7 +87,10 @@ namespace PelmeRa.Bll
 
         public virtual DataTable ListForTree()
         {
-            return ConvertTableFromReader(Get<LeagueGradeDao>().ListForTree());
+            using (IDataReader reader = Get<LeagueGradeDao>().ListForTree())
+            {
+                return ConvertTableFromReader(reader);
+            }
         }
 
         /// <summary>
