@@ -168,7 +168,7 @@ namespace PelmeRa.Bll {
         /// <param name="ItemStr"></param>
         /// <returns></returns>
         public virtual object[] Validate_Save(string PSheetId, object[] ItemStr) {
-            object[] returnValue = null;
+            object[] returnValue = new object[ItemStr.Length];
             object[] detailItems = null;
             int recordCount = 0;
             switch (PSheetId.Substring(0, 2)) {
@@ -198,6 +198,7 @@ namespace PelmeRa.Bll {
                     recordCount++;
                 }
             }
+            Array.Resize(ref returnValue, recordCount);
             return returnValue;
         }
         public virtual object[] Validate_Approve(string SheetId, string PSheetId) {
@@ -376,10 +377,10 @@ namespace PelmeRa.Bll {
 
                     for (int j = 0; j < dt.Columns.Count; j++) {
                         if (j < dt.Columns.Count - 1) {
-                            jsonString.Append("\"" + dt.Columns[j].ColumnName.ToString() + "\":" + "\"" + dt.Rows[i][j].ToString().Trim() + "\",");
+                            jsonString.Append("\"" + dt.Columns[j].ColumnName.ToString() + "\":" + "\"" + JsonCharFilter(dt.Rows[i][j].ToString().Trim()).Replace("\"", "\\\"") + "\",");
                         }
                         else if (j == dt.Columns.Count - 1) {
-                            jsonString.Append("\"" + dt.Columns[j].ColumnName.ToString() + "\":" + "\"" + dt.Rows[i][j].ToString().Trim() + "\"");
+                            jsonString.Append("\"" + dt.Columns[j].ColumnName.ToString() + "\":" + "\"" + JsonCharFilter(dt.Rows[i][j].ToString().Trim()).Replace("\"", "\\\"") + "\"");
                         }
                     }
                     if (i == dt.Rows.Count - 1) {
@@ -391,7 +392,7 @@ namespace PelmeRa.Bll {
 
                 }
                 jsonString.Append("]");
-                return JsonCharFilter(jsonString.ToString());
+                return jsonString.ToString();
             }
             else {
                 return null;
@@ -401,11 +402,11 @@ namespace PelmeRa.Bll {
 
         public virtual string JsonCharFilter(string sourceStr) {
             sourceStr = sourceStr.Replace("\\", "\\\\");
-            sourceStr = sourceStr.Replace("\b", "\\\b");
-            sourceStr = sourceStr.Replace("\t", "\\\t");
-            sourceStr = sourceStr.Replace("\n", "\\\n");
-            sourceStr = sourceStr.Replace("\f", "\\\f");
-            sourceStr = sourceStr.Replace("\r", "\\\r");
+            sourceStr = sourceStr.Replace("\b", "\\b");
+            sourceStr = sourceStr.Replace("\t", "\\t");
+            sourceStr = sourceStr.Replace("\n", "\\n");
+            sourceStr = sourceStr.Replace("\f", "\\f");
+            sourceStr = sourceStr.Replace("\r", "\\r");
             return sourceStr;
         }
 
