@@ -54,13 +54,13 @@ namespace PelmeRa.Bll
                 {
                     PromotionItem promotionItem = new PromotionItem();
                     promotionItem.ItemId = itemId;
-                    promotionItem.ItemQuantity = promotionModel.LimitQty;
+                    promotionItem.ItemQuantity = Math.Sign(qty) * promotionModel.LimitQty;
                     promotionItem.PromotionPrice = promotionModel.PromotionPrice;
                     promotionItem.Id = promotionModel.Id;
                     plist.Add(promotionItem);
-                    // Math.Abs means a negative (return) quantity is split by size, and the
-                    // remainder is stored as positive.
-                    plist.First().ItemQuantity = Math.Abs(qty) - promotionModel.LimitQty;
+                    // Math.Abs means a negative (return) quantity is split by size, and both
+                    // slices keep the sign of qty.
+                    plist.First().ItemQuantity = Math.Sign(qty) * (Math.Abs(qty) - promotionModel.LimitQty);
                 }
                 else
                 {
@@ -69,7 +69,7 @@ namespace PelmeRa.Bll
                     plist.First().Id = promotionModel.Id;
                 }
                 // After the reverse, the promoted slice, or the only entry, comes first, and the
-                // buy-and-get-free step below works on plist.First().
+                // remainder, if any, comes last.
                 plist.Reverse();
             }
 
@@ -89,6 +89,7 @@ namespace PelmeRa.Bll
             {
                 Double shresholdAmt = Convert.ToDouble(buySendModel.ShresholdAmt);
                 Double promotionPrice = Convert.ToDouble(buySendModel.PromotionPrice);
+                promotionModel = promotionModel ?? new PromotionItem();
                 // Every ShresholdAmt-th unit is charged promotionPrice and the others sellPrice.
                 // Example: qty 5, threshold 3 gives unit 3 at promotionPrice and 4 units at
                 // sellPrice. The loop runs only for qty >= 1, so a zero or negative qty yields 0.
@@ -140,26 +141,27 @@ namespace PelmeRa.Bll
                 else//当促销方式超过一种时，还要根据买赠金额再来取舍一次
                 {
                     // This path runs only when the quantity was split by LimitQty; it looks up
-                    // buy-and-get-free again for the remaining quantity of the first entry.
-                    if (plist.Count>1&&plist.First().ItemQuantity>0)
+                    // buy-and-get-free again for the remaining quantity in the last entry.
+                    PromotionItem restItem = plist.Last();
+                    if (plist.Count>1&&restItem.ItemQuantity>0)
                     {
-                        Double tmpQty = plist.First().ItemQuantity;
+                        Double tmpQty = restItem.ItemQuantity;
                         buySendModel = GetPromotionModel(branchId, vipId, itemId, tmpQty, "5");
                         if (buySendModel != null)
                         {
                             Double tmpShresholdAmt = Convert.ToDouble(buySendModel.ShresholdAmt);
                             Convert.ToDouble(buySendModel.PromotionPrice);
-                            plist.First().ItemQuantity = 0;
-                            // Rebuilds the first entry the same way as above, but counted over
+                            restItem.ItemQuantity = 0;
+                            // Rebuilds the remainder entry the same way as above, but counted over
                             // tmpQty only.
                             for (var i = 1; i <= tmpQty; i++)
                             {
                                 if (BaseUtil.Dequal(i % tmpShresholdAmt, 0, 4))
                                 {
-                                    plist.First().ItemQuantity += 1;
-                                    plist.First().PromotionPrice = promotionPrice;
-                                    plist.First().VipDiscountFlag = promotionModel.VipDiscountFlag;
-                                    plist.First().Id = buySendModel.Id;
+                                    restItem.ItemQuantity += 1;
+                                    restItem.PromotionPrice = promotionPrice;
+                                    restItem.VipDiscountFlag = promotionModel.VipDiscountFlag;
+                                    restItem.Id = buySendModel.Id;
                                 }
                                 else
                                 {
