@@ -33,7 +33,7 @@ namespace PelmeRa.Bll.SysManagement {
                 INSERT  INTO dbo.SysAttachment
                 ( SheetType , SheetId ,FILENAME , FileServerName ,
                   FileServerPath , FileMemo ,FileExtend ,OperId ,OperName ,OperDate )
-                VALUES  ('{0}','{1}',N'{2}',N'{3}',N'{4}','{5}','{6}','{7}','{8}','{9}')";
+                VALUES  ('{0}','{1}',N'{2}',N'{3}',N'{4}',N'{5}','{6}','{7}',N'{8}','{9}')";
                 query = string.Format(query, SqlText(attach.SheetType), SqlText(attach.SheetId), SqlText(attach.FileName), SqlText(attach.FileServerName),
                                  SqlText(attach.FileServerPath), SqlText(attach.FileMemo), SqlText(attach.FileExtend), SqlText(attach.OperId),
                                  SqlText(attach.OperName), SqlText(attach.OperDate));
