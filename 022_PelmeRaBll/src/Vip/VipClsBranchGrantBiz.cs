@@ -38,7 +38,9 @@ namespace PelmeRa.Bll.Vip {
 		/// <param name="OperId"></param>
 		/// <returns></returns>
 		public virtual DataTable GetDT(string OperId) {
-            return ConvertTableFromReader(Get<VipClsBranchGrantDao>().GetDT(OperId));
+            using (IDataReader reader = Get<VipClsBranchGrantDao>().GetDT(OperId)) {
+                return ConvertTableFromReader(reader);
+            }
         }
        /// <summary>
        /// datareder->  DataTable 
