@@ -36,7 +36,9 @@ namespace PelmeRa.Bll.Vip {
 		/// <param name="OperId"></param>
 		/// <returns></returns>
 		public virtual DataTable GetDT(string OperId) {
-            return ConvertTableFromReader(Get<VipCreditBranchGrantDao>().GetDT(OperId));
+            using (IDataReader reader = Get<VipCreditBranchGrantDao>().GetDT(OperId)) {
+                return ConvertTableFromReader(reader);
+            }
         }
         /// <summary>
         /// Same reader-to-table copy as the other grant classes. A reader with no schema yields a
