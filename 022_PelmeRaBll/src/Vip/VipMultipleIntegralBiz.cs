@@ -108,13 +108,14 @@ namespace PelmeRa.Bll.Vip{
 		/// <returns></returns>
 		public virtual Dictionary<string, string> GetAlMonth() {
 			// A repeated key in column 0 throws ArgumentException from Add. Keys and values are
-			// trimmed. The reader is not closed here.
-			IDataReader result = Get<VipMultipleIntegralDao>().GettwoMonth();
+			// trimmed. The reader is closed when this method returns or throws.
+			using (IDataReader result = Get<VipMultipleIntegralDao>().GettwoMonth()) {
 			Dictionary<string, string> multiple = new Dictionary<string, string>();
 			while (result.Read()) {
 				multiple.Add(result[0].ToString().Trim(), result[1].ToString().Trim());
 			}
 			return multiple;
+			}
 		}
     }
 }
