@@ -26,8 +26,8 @@ namespace PelmeRa.Dal.Account
                 ,SUM(ISNULL(PoolAmt,0)) PoolAmt,SUM(ISNULL(SheetAmt,0)) SheetAmt,SUM(ISNULL(PaidAmt,0)) PaidAmt 
                 FROM dbo.AlliedSupplierAccount 
                 WHERE SupplierId = {0} AND CONVERT(VARCHAR(10),OperDate,120) <= {1} AND PayStatus IN ('0','1')
-                GROUP BY SupplierId,OperDate
-                ORDER BY OperDate DESC", SqlUtil.GetSQLValue(supplierId), SqlUtil.GetSQLValue(BaseUtil.VarToDate(settleDate).ToString("yyyy-MM-dd")));
+                GROUP BY SupplierId,CONVERT(VARCHAR(10),OperDate,120)
+                ORDER BY CONVERT(VARCHAR(10),OperDate,120) DESC", SqlUtil.GetSQLValue(supplierId), SqlUtil.GetSQLValue(BaseUtil.VarToDate(settleDate).ToString("yyyy-MM-dd")));
             return DbUtil.ConvertTable(Context.GetRecordReader(strSql));
         }
 
