@@ -67,7 +67,7 @@ namespace PelmeRa.Dal.BaseInfo
         {
             string delSql = "delete from ComboItemEntry where ComboItemId=@ComboItemId;" +
                             "delete from ComboItemEntryReplace where ComboItemId=@ComboItemId";
-            if (this.Context.Execute(delSql.ToString(), new SqlParameter[] { CreateParameter("@ComboItemId", item.ItemId) }) > 0)
+            this.Context.Execute(delSql.ToString(), new SqlParameter[] { CreateParameter("@ComboItemId", item.ItemId) });
             {
                 StringBuilder itemEntrySql = new StringBuilder();//子产品明细
                 StringBuilder itemEntryReplaceSql = new StringBuilder();//替代产品
