@@ -130,9 +130,9 @@ namespace PelmeRa.Dal.BaseInfo
         //根据统一识别码获取不存在该门店对应的商品列表
         public DataTable GetAllNotDCBranchIdItemList(string DCBranhcId)
         {
-            string strSql = string.Format(@"select i.*  from  DCBranchItemEntry t 
-                                                        inner join Item i on t.ItemId=i.Id
-                                         where t.DCBranchId<>'{0}' ", (DCBranhcId ?? "").Replace("'", "''"));
+            string strSql = string.Format(@"select i.*  from  Item i 
+                                         where i.Id in (select ItemId from DCBranchItemEntry)
+                                         and i.Id not in (select ItemId from DCBranchItemEntry where DCBranchId='{0}') ", (DCBranhcId ?? "").Replace("'", "''"));
 
             return this.Context.GetDataSet(strSql).Tables[0];
         }
