@@ -238,13 +238,13 @@ namespace PelmeRa.Dal.BaseInfo
         public bool UpdatePosSale(string ItemClsId,string PosSale,string StockNegative,string posKitchenPrint,string posEnquiryFlag)
         {
             string strSql = @"Update ItemCls set PosSale = @PosSale,StockNegative = @StockNegative,PosKitchenPrint = @PosKitchenPrint,EnquiryFlag = @EnquiryFlag where ParentId like @ItemClsId + '%' 
-                                        ";
-            return BaseUtil.VarToBool(Context.GetScalar(strSql,
+                                        select @@ROWCOUNT";
+            return BaseUtil.VarToInt(Context.GetScalar(strSql,
                 new SqlParameter("@PosSale", PosSale ?? ""),
                 new SqlParameter("@ItemClsId", ItemClsId ?? ""),
                 new SqlParameter("@StockNegative", StockNegative ?? ""),
                 new SqlParameter("@PosKitchenPrint", posKitchenPrint ?? ""),
-                new SqlParameter("@EnquiryFlag", posEnquiryFlag ?? "")));
+                new SqlParameter("@EnquiryFlag", posEnquiryFlag ?? ""))) > 0;
         }
         /// <summary>
         /// 根据VIP分类取相应的折扣，有一个折扣针对的是所有类别，所以按类别降序排列第一个就是要取的折扣
@@ -270,8 +270,8 @@ if(@DiscountType='2')
         public bool InsertOperatorGrantItemCls(string ItemClsId)
         {
 
-            string strSql = @"insert into OperatorItemClsGrant (OperId,ItemClsId) select id ,@ItemClsId  from Operator where GrantItemClsFlag=1  and exists(select 1 from OperatorItemClsGrant where OperId=Operator.id)";
-            return BaseUtil.VarToBool(Context.GetScalar(strSql, new SqlParameter("@ItemClsId", ItemClsId ?? "")));
+            string strSql = @"insert into OperatorItemClsGrant (OperId,ItemClsId) select id ,@ItemClsId  from Operator where GrantItemClsFlag=1  and exists(select 1 from OperatorItemClsGrant where OperId=Operator.id) select @@ROWCOUNT";
+            return BaseUtil.VarToInt(Context.GetScalar(strSql, new SqlParameter("@ItemClsId", ItemClsId ?? ""))) > 0;
         }
 
 
