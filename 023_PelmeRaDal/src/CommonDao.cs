@@ -9,7 +9,17 @@ namespace PelmeRa.Dal
     {
         public IDataReader GetPickNamesByIds(string tableName,string fieldName,string ids)
         {
-            string Sql = string.Format(@"SELECT {0} FROM {1} WHERE Id IN ({2}) Order By charindex(','+ Rtrim(Id) +',', ',{3},')", fieldName, tableName, ids, ids.Trim(new char[] { '\'' }).Replace("','", ","));
+            string[] idList = ids.Split(',');
+            string[] quotedIds = new string[idList.Length];
+            for (int i = 0; i < idList.Length; i++)
+            {
+                string id = idList[i].Trim();
+                if (id.Length > 1 && id[0] == '\'' && id[id.Length - 1] == '\'')
+                    id = id.Substring(1, id.Length - 2).Replace("''", "'");
+                idList[i] = id.Replace("'", "''");
+                quotedIds[i] = "'" + idList[i] + "'";
+            }
+            string Sql = string.Format(@"SELECT {0} FROM {1} WHERE Id IN ({2}) Order By charindex(','+ Rtrim(Id) +',', ',{3},')", fieldName, tableName, string.Join(",", quotedIds), string.Join(",", idList));
             return Context.GetRecordReader(Sql);
         }
         /// <summary>
