@@ -488,7 +488,7 @@ namespace PelmeRa.Dal
                     }
                 }
                 string paramName = "@p" + parameters.Count;
-                strUpdate.Append(" " + item.Id + "=" + paramName + ",");
+                strUpdate.Append(" [" + item.Id.Replace("]", "]]") + "]=" + paramName + ",");
                 parameters.Add(new SqlParameter(paramName, item.Value ?? string.Empty));
             }
             strUpdate.Remove(strUpdate.Length - 1, 1);
@@ -576,7 +576,7 @@ namespace PelmeRa.Dal
                     }
                 }
                 string paramName = "@p" + parameters.Count;
-                strUpdate.Append(" " + item.Id + "=" + paramName + ",");
+                strUpdate.Append(" [" + item.Id.Replace("]", "]]") + "]=" + paramName + ",");
                 parameters.Add(new SqlParameter(paramName, item.Value ?? string.Empty));
             }
             strUpdate.Remove(strUpdate.Length - 1, 1);
