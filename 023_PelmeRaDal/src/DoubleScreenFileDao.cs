@@ -23,16 +23,17 @@ namespace PelmeRa.Dal
         /// <param name="OperDate">操作时间</param>
         public string InsertDoubleScreenFile(string FileName, string FileType,string OperId,string OperDate)
         {
-            string SqlStr = "insert into DoubleScreenFile(FileName, FileType, OperId, OperDate) values(@FileName, @FileType, @OperId, @OperDate);";
-            base.Context.Execute(SqlStr, new SqlParameter[] {
+            string SqlStr = "insert into DoubleScreenFile(FileName, FileType, OperId, OperDate) values(@FileName, @FileType, @OperId, @OperDate); select SCOPE_IDENTITY();";
+            #region 获取当前插入的ID号
+            using (IDataReader reader = base.Context.GetRecordReader(SqlStr, new SqlParameter[] {
                 new SqlParameter("@FileName", FileName ?? ""),
                 new SqlParameter("@FileType", FileType ?? ""),
                 new SqlParameter("@OperId", OperId ?? ""),
                 new SqlParameter("@OperDate", OperDate ?? "")
-            });
-            #region 获取当前插入的ID号
-            SqlStr = "select max(id) from DoubleScreenFile";
-            return base.Context.GetScalar(SqlStr) + "";
+            }))
+            {
+                return reader.Read() ? reader[0] + "" : "";
+            }
             #endregion 
         }
         /// <summary>
