@@ -83,7 +83,7 @@ END";
                                   ,Title = @Title 
                                   ,ColName = @ColName
                                 ,IsPrintable = @IsPrintable
-                                WHERE PageClassName = @PageClassName and ColName = @ColName";
+                                WHERE Id = @Id";
             SqlParameter[] paras = { 
                 new SqlParameter("@PageClassName",System.Data.SqlDbType.NVarChar),
                 new SqlParameter("@GridName",System.Data.SqlDbType.NVarChar),
@@ -92,7 +92,8 @@ END";
                 new SqlParameter("@Width",System.Data.SqlDbType.Int),
                 new SqlParameter("@Title",System.Data.SqlDbType.NVarChar),
                 new SqlParameter("@ColName",System.Data.SqlDbType.NVarChar),
-                new SqlParameter("@IsPrintable",System.Data.SqlDbType.Bit)
+                new SqlParameter("@IsPrintable",System.Data.SqlDbType.Bit),
+                new SqlParameter("@Id",System.Data.SqlDbType.NVarChar)
             };
             paras[0].Value = pageClassName;
             paras[1].Value = gridName;
@@ -102,6 +103,7 @@ END";
             paras[5].Value = title;
             paras[6].Value = columnName;
             paras[7].Value = isPrintable;
+            paras[8].Value = id;
             this.Context.Execute(sql,paras);
         }
 
