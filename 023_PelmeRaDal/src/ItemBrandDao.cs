@@ -69,7 +69,7 @@ namespace PelmeRa.Dal
         public IDataReader GetItemBrandByIds(string Ids)
         {
             List<SqlParameter> parameters = new List<SqlParameter>();
-            string inList = string.Empty;
+            string inList = "NULL";
             if (!string.IsNullOrEmpty(Ids))
             {
                 inList = BuildInList(Ids, parameters);
