@@ -65,8 +65,8 @@ namespace PelmeRa.Dal
             }
             else
             {
-                activeIndex = 0;
-                pageSize = 0;
+                activeIndex = 1;
+                pageSize = int.MaxValue;
             }
             int min = (activeIndex - 1) * pageSize + 1;
             int max = (activeIndex - 1) * pageSize + pageSize;
