@@ -489,10 +489,11 @@ namespace PelmeRa.Dal
             {
                 foreach (DataRow dr in da.Rows)
                 {
-                    strSql = string.Format(" SELECT a.StockQty- b.ItemQty*{0} FROM dbo.Stock a LEFT JOIN dbo.ItemCombineEntry b ON a.ItemId = b.ItemId WHERE a.ItemId = @ItemId AND a.BranchId = @BranchId", DetractNum);
+                    strSql = string.Format(" SELECT a.StockQty- b.ItemQty*{0} FROM dbo.Stock a LEFT JOIN dbo.ItemCombineEntry b ON a.ItemId = b.ItemId AND b.CombineId = @CombineId WHERE a.ItemId = @ItemId AND a.BranchId = @BranchId", DetractNum);
                     object OBQty = base.Context.GetScalar(strSql, new SqlParameter[] {
                         new SqlParameter("@ItemId", dr["ItemId"].ToString()),
-                        new SqlParameter("@BranchId", WareHouseId ?? "")
+                        new SqlParameter("@BranchId", WareHouseId ?? ""),
+                        new SqlParameter("@CombineId", ItemId ?? "")
                     });
                     if (OBQty != null && Convert.ToDecimal(OBQty) >= 0)
                     {
@@ -525,10 +526,11 @@ namespace PelmeRa.Dal
                     }
                     else if (OBQty != null && Convert.ToDecimal(OBQty) < 0)
                     {
-                        strSql = string.Format(" SELECT a.StockQty- b.ItemQty*{0} FROM dbo.Stock a LEFT JOIN dbo.ItemCombineEntry b ON a.ItemId = b.ItemId WHERE a.ItemId = @ItemId AND a.BranchId = @BranchId", DetractNum);
+                        strSql = string.Format(" SELECT a.StockQty- b.ItemQty*{0} FROM dbo.Stock a LEFT JOIN dbo.ItemCombineEntry b ON a.ItemId = b.ItemId AND b.CombineId = @CombineId WHERE a.ItemId = @ItemId AND a.BranchId = @BranchId", DetractNum);
                         double currentstock = BaseUtil.VarToFloat(base.Context.GetScalar(strSql, new SqlParameter[] {
                             new SqlParameter("@ItemId", dr["ItemId"].ToString()),
-                            new SqlParameter("@BranchId", WareHouseId ?? "")
+                            new SqlParameter("@BranchId", WareHouseId ?? ""),
+                            new SqlParameter("@CombineId", ItemId ?? "")
                         }));
                         if (BaseUtil.VarToFloat(flag) + (BaseUtil.VarToFloat(OBQty) * -1 + currentstock * DetractNum) / currentstock > 0)
                         {
