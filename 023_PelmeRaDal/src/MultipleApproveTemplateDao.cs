@@ -38,7 +38,7 @@ namespace PelmeRa.Dal
             }
             string sqlOfSheetAmt = string.Format(sqlOfRetSheetAmt, SqlUtil.GetSQLValue(sheetId));
 
-            string sql = string.Format(@"select count(1) RowsCount from MultipleApproveFlow where TemplateId = {0} "
+            string sql = string.Format(@"select count(1) RowsCount from MultipleApproveFlow where TemplateId = {0} and (isnull(ThreasholdAmt,0) = 0 or isnull(({1}),0) > ThreasholdAmt) "
                 ,SqlUtil.GetSQLValue(templateId),sqlOfSheetAmt);
 
             DataTable dt = DbUtil.ConvertTableFromReader(Context.GetRecordReader(sql));
