@@ -59,7 +59,8 @@ namespace PelmeRa.Dal.NewReport
                                     new SqlParameter("@Width", SqlDbType.Int),
                                     new SqlParameter("@Title", SqlDbType.NVarChar),
                                     new SqlParameter("@ColName", SqlDbType.NVarChar),
-                                    new SqlParameter("@IsPrintable", SqlDbType.Bit)
+                                    new SqlParameter("@IsPrintable", SqlDbType.Bit),
+                                    new SqlParameter("@Id", SqlDbType.NVarChar)
 
                                    };
             prams[0].Value = pageClassName;
@@ -81,8 +82,9 @@ namespace PelmeRa.Dal.NewReport
                                   ,Title = @Title 
                                   ,ColName = @ColName 
                                 ,IsPrintable = @IsPrintable
-                                WHERE SysReportId = @SysReportId and ColName = @ColName";
+                                WHERE Id = @Id and SysReportId = @SysReportId and ColName = @ColName";
 
+            prams[8].Value = (object)id ?? DBNull.Value;
             Context.Execute(sql, prams);
         }
         public void InsertGridColumnSetting(string pageClassName, string gridName, int displayIndex, string columnName, bool isVisible, string title, int width, int originalDisplayIndex, int originalWidth, string originalTitle, bool isPrintable)
@@ -134,11 +136,7 @@ namespace PelmeRa.Dal.NewReport
 
                 string sql =
                     @"delete from SysReportColSetting where SysReportId = @SysReportId and ViewId= @ViewId and searchType=@SearchType and Scope = @Scope";
-                IDataReader dr = Context.GetRecordReader(sql, prams);
-                if (dr.Read())
-                {
-                    return int.Parse(dr[0].ToString()) > 0 ? true : false;
-                }
+                return Context.Execute(sql, prams) > 0 ? true : false;
             }
             else
             {
