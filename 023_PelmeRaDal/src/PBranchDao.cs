@@ -72,18 +72,23 @@ namespace PelmeRa.Dal
                 else if (splitStrs.Length > 1)
                 {
                     strBuilder.Append(" and (");
+                    bool hasCondition = false;
                     for (int i = 0; i < splitStrs.Length; i++)
                     {
+                        if (splitStrs[i].Trim().Length > 0)
+                        {
+                            if (hasCondition)
+                            {
+                                strBuilder.Append(" or ");
+                            }
+                            hasCondition = true;
+                        }
                         if (splitStrs[i] == "BranchRegion")
                         {
                             strBuilder.Append(" BranchRegion.Name like '%" + EscapeSql(fieldValue) + "%' ");
                         }
                         else if (splitStrs[i].Trim().Length > 0)
                             strBuilder.Append(" a." + QuoteColumn(splitStrs[i]) + " like '%" + EscapeSql(fieldValue) + "%'");
-                        if (i < splitStrs.Length - 1)
-                        {
-                            strBuilder.Append(" or ");
-                        }
                     }
                     strBuilder.Append(")");
                 }
