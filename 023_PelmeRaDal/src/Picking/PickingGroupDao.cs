@@ -18,8 +18,16 @@ namespace PelmeRa.Dal.Picking
         /// <returns></returns>
         public IDataReader existsPickingOper(string pickingno, string operId)
         {
-            string sqlString = @"select Picking_no,OperatoeId from PickingOperator where Picking_no<>@PickingNo and OperatoeId in ('" + operId + "')";
-            SqlParameter[] prams = { new SqlParameter("@PickingNo", pickingno ?? "") };
+            string[] operIds = (operId ?? "").Split(new string[] { "','" }, StringSplitOptions.None);
+            SqlParameter[] prams = new SqlParameter[operIds.Length + 1];
+            prams[0] = new SqlParameter("@PickingNo", pickingno ?? "");
+            string inList = "";
+            for (int i = 0; i < operIds.Length; i++)
+            {
+                inList += (i > 0 ? "," : "") + "@OperId" + i;
+                prams[i + 1] = new SqlParameter("@OperId" + i, operIds[i]);
+            }
+            string sqlString = @"select Picking_no,OperatoeId from PickingOperator where Picking_no<>@PickingNo and OperatoeId in (" + inList + ")";
             return Context.GetRecordReader(sqlString, prams);
         }
         /// <summary>
