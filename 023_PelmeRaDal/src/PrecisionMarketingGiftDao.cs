@@ -33,7 +33,7 @@ namespace PelmeRa.Dal
         public IDataReader GetCounters(string SheetId)
         {
             string sql = @"select a.CounterSchemeId,b.Name,case CardType when 0 then '计次卡' when 1 then '月卡' when 2 then '季卡' when 3 then '半年卡' when 4 then '年卡' else '无效类型' end CardTypeName,
-                                                SumRetailPrice,case CardType when 0 then TotalCount else '不限' end TotalCountStr,DefaultValidDays
+                                                SumRetailPrice,case CardType when 0 then convert(nvarchar(50),TotalCount) else '不限' end TotalCountStr,DefaultValidDays
                                                  from dbo.PrecisionMarketingGift a left join CounterScheme b on a.CounterSchemeId=b.Id
                                                 where Type='0' and sheetId=@SheetId";
             return Context.GetRecordReader(sql, new SqlParameter[] { new SqlParameter("@SheetId", SheetId ?? "") });
