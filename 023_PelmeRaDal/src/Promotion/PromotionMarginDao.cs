@@ -49,7 +49,7 @@ namespace PelmeRa.Dal.Promotion
             }
             if (!string.IsNullOrEmpty(VoucherId))
             {
-                strbranch = " and g.SheetId=@VoucherId";
+                strbranch += " and g.SheetId=@VoucherId";
                 prams.Add(new SqlParameter("@VoucherId", VoucherId));
             }
             strSQL = string.Format(strSQL, strbranch);
