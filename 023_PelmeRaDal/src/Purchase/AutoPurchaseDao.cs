@@ -142,18 +142,11 @@ namespace PelmeRa.Dal.Purchase
 			{
 				return null;
 			}
-			string itemDetailStrs = @"if exists(select 1 from sysobjects where id = object_id('TempItemList')) 
-                                begin 
-                                    truncate table TempItemList 
-                                end
-                                else
-                                begin
-                                    CREATE TABLE  [TempItemList](
+			string itemDetailStrs = @"declare @TempItemList table(
 	                                [FlowId] [int] NULL,
 	                                [Id] [varchar](30) NULL,
 	                                [Id2] [varchar](30) NULL
 )
-                                end
                                     ;";
 			int n = 0;
 			string[] itemBarid;
@@ -163,10 +156,9 @@ namespace PelmeRa.Dal.Purchase
 				itemBarid = d.Split(',');
 				if (itemBarid.Length > 1)
 				{
-					itemDetailStrs += " insert into TempItemList(FlowId,Id,Id2) values('" + n + "','" + EscapeSql(itemBarid[0]) + "','" + EscapeSql(itemBarid[1]) + "');";
+					itemDetailStrs += " insert into @TempItemList(FlowId,Id,Id2) values('" + n + "','" + EscapeSql(itemBarid[0]) + "','" + EscapeSql(itemBarid[1]) + "');";
 				}
 			}
-			Context.Execute(itemDetailStrs);
 
 			string item_SupplierId = string.Empty, item_PurchasePrice = string.Empty;
 			if (lowPricePriority == "1")
@@ -226,9 +218,9 @@ namespace PelmeRa.Dal.Purchase
 			                    left join dbo.Stock sk on sk.BranchId='{0}' and sk.ItemId=i.Id
 			                    left join dbo.Unit u on u.Id=i.UnitId
 			                    left join BranchItemDMSAnalysis bida on bida.BranchId='{0}' and bida.ItemId=i.Id and  LastStatisticsDate = CONVERT(VARCHAR(10),GETDATE()-1,120)
-                                where i.ItemStatus<>'2' ) t1 inner join TempItemList t2 on  t1.ItemId=t2.Id and t1.Barcode=t2.Id2
+                                where i.ItemStatus<>'2' ) t1 inner join @TempItemList t2 on  t1.ItemId=t2.Id and t1.Barcode=t2.Id2
                                 ", EscapeSql(branchId), item_SupplierId, item_PurchasePrice);
-			return this.Context.GetRecordReader(strSql);
+			return this.Context.GetRecordReader(itemDetailStrs + strSql);
 		}
 
 		/// <summary>
