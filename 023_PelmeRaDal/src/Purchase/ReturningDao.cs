@@ -43,8 +43,10 @@ namespace PelmeRa.Dal.Purchase
                                 FROM Returning a
                                 WHERE a.Id IN({0})";
 
-                sql = string.Format(sql, returnIds);
-                dr = Context.GetRecordReader(sql);
+                string[] ids = (returnIds ?? "").Split(',').Select(s => s.Trim().Trim('\'')).ToArray();
+                SqlParameter[] parameters = ids.Select((s, i) => new SqlParameter("@Id" + i, s)).ToArray();
+                sql = string.Format(sql, string.Join(",", parameters.Select(p => p.ParameterName).ToArray()));
+                dr = Context.GetRecordReader(sql, parameters);
             }
             catch (Exception ex)
             {
