@@ -1,6 +1,7 @@
 using System;
 using System.Data;
 using System.Data.SqlClient;
+using System.Collections.Generic;
 using LanteTec.Dal;
 using ZalvoRa.Core;
 
@@ -259,10 +260,12 @@ namespace PelmeRa.Dal.Report
 			                                and BranchId in {0}
 			                                and convert(varchar(7),sf.Operdate,121) = convert(varchar(7),@ConDate,121)       
                                    ) Data";
-            sql = string.Format(sql, BranchId);
+            List<SqlParameter> ps = new List<SqlParameter>();
+            ps.Add(new SqlParameter("@ConDate", conDateStr ?? string.Empty));
+            sql = string.Format(sql, "(" + BuildInList(BranchId, "Branch", ps) + ")");
             try
             {
-                dt = DbUtil.ConvertTableFromReader(Context.GetRecordReader(sql, new SqlParameter[] { new SqlParameter("@ConDate", conDateStr ?? string.Empty) }));
+                dt = DbUtil.ConvertTableFromReader(Context.GetRecordReader(sql, ps.ToArray()));
 
             }
             catch
@@ -366,8 +369,28 @@ namespace PelmeRa.Dal.Report
         {
             string sql = @"  delete  SysReportSetup where SysReportId =@ReportId and ColumnCode in ({0})";
 
-           Context.Execute(string.Format(sql,sqlFilter), new SqlParameter[] { new SqlParameter("@ReportId", reportId ?? string.Empty) });
+           List<SqlParameter> ps = new List<SqlParameter>();
+           ps.Add(new SqlParameter("@ReportId", reportId ?? string.Empty));
+           Context.Execute(string.Format(sql, BuildInList(sqlFilter, "Col", ps)), ps.ToArray());
 
+        }
+
+        private static string BuildInList(string list, string prefix, List<SqlParameter> ps)
+        {
+            string[] items = (list ?? string.Empty).Trim().TrimStart('(').TrimEnd(')').Split(',');
+            string names = string.Empty;
+            for (int i = 0; i < items.Length; i++)
+            {
+                string v = items[i].Trim();
+                if (v.Length >= 2 && v[0] == '\'' && v[v.Length - 1] == '\'')
+                {
+                    v = v.Substring(1, v.Length - 2).Replace("''", "'");
+                }
+                string n = "@" + prefix + i.ToString();
+                ps.Add(new SqlParameter(n, v));
+                names += (names.Length > 0 ? "," : "") + n;
+            }
+            return names;
         }
     }
 }
