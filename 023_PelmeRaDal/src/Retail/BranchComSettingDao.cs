@@ -20,7 +20,7 @@ namespace PelmeRa.Dal.Retail
         public IDataReader GetBranchdeduct(DateTime BegDate, DateTime EndDate, string branchsId,string BranchFlag)
         {
 
-            string Sql = @"select Id,Type,BranchFlag,BranchId,BeginDate,endDate  from BranchComSetting where ((@BegDate between beginDate and endDate)  or (@EndDate between beginDate and endDate) )
+            string Sql = @"select Id,Type,BranchFlag,BranchId,BeginDate,endDate  from BranchComSetting where ((@BegDate between beginDate and endDate)  or (@EndDate between beginDate and endDate) or (beginDate between @BegDate and @EndDate) )
                         and CHARINDEX(@BranchsId,rtrim(ltrim(BranchId)))>0  and BranchFlag=@BranchFlag";
             IDataReader resulView = Context.GetRecordReader(Sql, new SqlParameter[]
             {
