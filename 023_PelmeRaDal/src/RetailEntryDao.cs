@@ -772,9 +772,9 @@ namespace PelmeRa.Dal
             {
 
                 // A new row starts with zero fact amounts and CheckAccountFlag '0'. PayOperDate
-                // takes the server's current time, not Date.
+                // takes Date, with the server's current time when Date is today.
                 string query = " Insert into PayAndCheckAccountFlow(BranchId,PayOperId,PayOperDate,PayWay,CoinId,PayAmt,CardCount,FactAmt,FactCardCount,CheckAccountFlag) "+
-                               " values(@BranchId,@OperId,GetDate(),@PayWay,@CoinId,@HandInAmt,@CardNumber,'0','0','0')";
+                               " values(@BranchId,@OperId,case when @Date=convert(char(10), GetDate(), 120) then GetDate() else convert(datetime,@Date) end,@PayWay,@CoinId,@HandInAmt,@CardNumber,'0','0','0')";
                 List<SqlParameter> insertParameters = CreateFlowParameters(BranchId, OperId, Date, PayWay, CoinId);
                 insertParameters.Add(CreateParameter("@HandInAmt", HandInAmt));
                 insertParameters.Add(CreateParameter("@CardNumber", CardNumber));
