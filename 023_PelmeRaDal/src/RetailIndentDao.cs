@@ -57,7 +57,7 @@ namespace PelmeRa.Dal
             {
                 for (int i = 0; i<data.Rows.Count; i++)
                 {
-                    strSQL = strSQL + "  update RetailIndentEntry set lastFinishQty='"+ data.Rows[i]["ActualQty"]?.ToString() + "' where SheetId=@Id ";
+                    strSQL = strSQL + "  update RetailIndentEntry set lastFinishQty=ActualQty where SheetId=@Id ";
                 }
             }
             Context.Execute(strSQL, new SqlParameter[] { new SqlParameter("@State", State ?? ""), new SqlParameter("@Id", Id ?? "") });
