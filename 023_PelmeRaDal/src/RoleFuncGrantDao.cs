@@ -365,8 +365,11 @@ AND rfg.FuncGrant LIKE '%1%' AND rfg.FuncId=sf.Id) And sm.HiddenFlag!='1' order 
 
         public int GetMaxFlowIdOfRoleFuncGrant()
         {
-            IDataReader rdr = base.Context.GetRecordReader("select max(flowid) from RoleFuncGrant");
-            object v = base.Context.GetScalar("select max(flowid) from RoleFuncGrant");
+            object v;
+            using (IDataReader rdr = base.Context.GetRecordReader("select max(flowid) from RoleFuncGrant"))
+            {
+                v = rdr.Read() ? rdr.GetValue(0) : null;
+            }
             // max(flowid) is NULL on an empty table, and that case returns 0.
             if (v != null && v != DBNull.Value)
             {
