@@ -42,7 +42,7 @@ where role_no= @roleNo and left(grant_string,1)='0'
 			};
             parameters[0].Value = roleNo;
             parameters[1].Value = funcID;
-            return Context.GetScalar(strSQL, parameters).ToString();
+            return System.Convert.ToString(Context.GetScalar(strSQL, parameters));
         }
     }
 }
