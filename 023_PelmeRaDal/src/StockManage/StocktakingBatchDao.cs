@@ -288,7 +288,7 @@ namespace PelmeRa.Dal.StockManage
                             SELECT Id,BranchId,a.ItemId from CombineSplit a
                             LEFT JOIN CombineSplitEntry b
                             ON a.id=b.SheetId
-                            where a.ApproveFlag='0' and b.ItemId='{0}'
+                            where a.ApproveFlag='0' and a.ItemId='{0}'
                             UNION ALL
                             SELECT Id,BranchId,b.ItemId from IntegralExChange a
                             LEFT JOIN IntegralExChangeEntry b
