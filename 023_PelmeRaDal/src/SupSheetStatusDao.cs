@@ -80,6 +80,9 @@ namespace PelmeRa.Dal
             {
                 sql += @" and b.ReconciliationFlag = '1'";
             }
+            if (!string.IsNullOrEmpty(branchId)) { SqlUtil.AndIn(ref sql, "a.BranchId", branchId.Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries)); }
+            if (!string.IsNullOrEmpty(payDate)) { sql += " AND convert(char(10),a.OperDate,120) <=" + SqlUtil.GetSQLValue(payDate); }
+            if (data_supply_UnBusiness_Instead == 0 || data_IsSuperManager != 1) { sql += " and a.BranchId in (select branchid from Sys_Fn_Select_OperatorBranch(" + SqlUtil.GetSQLValue(operId) + ")) "; }
             sql += @"union all 
                     select '' as Sheet_Type , 	
 	                                a.*
@@ -88,6 +91,9 @@ namespace PelmeRa.Dal
                                left join dbo.ReceivingCostAdjust b on a.SheetId=b.Id
                                left join Branch d on a.BranchId=d.Id
                               where  a.sheetType='KJ' and a.PayStatus in('0','1') and a.SupplierId=" + SqlUtil.GetSQLValue(supplierId);
+            if (!string.IsNullOrEmpty(branchId)) { SqlUtil.AndIn(ref sql, "a.BranchId", branchId.Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries)); }
+            if (!string.IsNullOrEmpty(payDate)) { sql += " AND convert(char(10),a.OperDate,120) <=" + SqlUtil.GetSQLValue(payDate); }
+            if (data_supply_UnBusiness_Instead == 0 || data_IsSuperManager != 1) { sql += " and a.BranchId in (select branchid from Sys_Fn_Select_OperatorBranch(" + SqlUtil.GetSQLValue(operId) + ")) "; }
 
             sql += @"      union all
 select '' as Sheet_Type,'' as SheetId,'期初账款' as SheetType,a.BranchId as BranchId,BeginDate as OperDate,
@@ -134,7 +140,7 @@ and a.Status in('0','1') ";
             }
             SqlParameter[] para = new SqlParameter[3]{
                 new SqlParameter("@SupplierId", supplierId),
-                new SqlParameter("@PayDate", payDate),
+                new SqlParameter("@PayDate", (object)payDate ?? DBNull.Value),
                 new SqlParameter("@OperId", operId)};
             return Context.GetRecordReader(sql, para);
         }
