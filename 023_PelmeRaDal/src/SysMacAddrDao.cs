@@ -92,8 +92,9 @@ namespace PelmeRa.Dal
 
         public IDataReader GetAllInfo()
         {
-            string sql = @"  select a.FlowId as FlowId,a.OperBranchId as OperBranchId,isnull(b.Name,'-') as BranchName,a.OperId as OperId,isnull(c.Name,'-') as OperName,a.OperDate as OperDate,a.MACAddr as MACAddr,a.ApproveFlag as ApproveFlag,a.ApproveOper as ApproveOper,c.Name as ApproveOperName,a.ApproveDate as ApproveDate  from SysMacAddr a  left join Branch b on b.Id = a.OperBranchId
-                   left join Operator c on c.Id = a.OperId ";
+            string sql = @"  select a.FlowId as FlowId,a.OperBranchId as OperBranchId,isnull(b.Name,'-') as BranchName,a.OperId as OperId,isnull(c.Name,'-') as OperName,a.OperDate as OperDate,a.MACAddr as MACAddr,a.ApproveFlag as ApproveFlag,a.ApproveOper as ApproveOper,d.Name as ApproveOperName,a.ApproveDate as ApproveDate  from SysMacAddr a  left join Branch b on b.Id = a.OperBranchId
+                   left join Operator c on c.Id = a.OperId
+                   left join Operator d on d.Id = a.ApproveOper ";
             return base.Context.GetRecordReader(sql);
         }
         public IDataReader GetOneInfo(string id)
