@@ -38,7 +38,7 @@ namespace PelmeRa.Dal
             if (roleId == "" && operId != "")//命令设置部分命令需要校验Mac地址，指定角色不可用
             {
                 operId = GetOper(operId);
-                sql = "update Operator set RequireValidateMacAddr='0' where Id in(" + SqlUtil.GetSQLValue(operId) + ")";
+                sql = "update Operator set RequireValidateMacAddr='0' where Id in(" + operId + ")";
                 Context.Execute(sql);
                 isTrue = true;
             }
@@ -78,10 +78,10 @@ namespace PelmeRa.Dal
                     , string wId, string authBranchId, string authMemo)
         {
             string sql = "";
-            sql += string.Format(@" update Operator set RequireValidateMacAddr={0},AuthBelongBranchId={1},AuthMemo={2} where  Id in({3})", SqlUtil.CheckSQLStr(macType)
-                                                   , SqlUtil.CheckSQLStr(authBranchId)
-                                                   , SqlUtil.CheckSQLStr(authMemo)
-                                                   , SqlUtil.CheckSQLStr(wId));
+            sql += string.Format(@" update Operator set RequireValidateMacAddr={0},AuthBelongBranchId={1},AuthMemo={2} where  Id in({3})", SqlUtil.GetSQLValue(macType)
+                                                   , SqlUtil.GetSQLValue(authBranchId)
+                                                   , SqlUtil.GetSQLValue(authMemo)
+                                                   , SqlUtil.GetSQLValue(wId));
             Context.Execute(sql);
         }
 
