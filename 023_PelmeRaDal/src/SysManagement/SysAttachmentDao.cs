@@ -23,6 +23,7 @@ namespace PelmeRa.Dal.SysManagement
             SqlParameter[] parms = { new SqlParameter("@SheetId", sheetId ?? string.Empty) };
             IDataReader dr = base.Context.GetRecordReader(sql, parms);
             List<SysAttachment> list = new List<SysAttachment>();
+            using (dr)
             while (dr.Read())
             {
                 SysAttachment mdl = new SysAttachment();
@@ -57,7 +58,7 @@ namespace PelmeRa.Dal.SysManagement
             {
                 string sql = @"delete from SysAttachment where sheetId=@SheetId";
                 SqlParameter[] parms = { new SqlParameter("@SheetId", sheetId) };
-                base.Context.GetRecordReader(sql, parms);
+                using (IDataReader dr = base.Context.GetRecordReader(sql, parms)) { }
             }
         }
 
