@@ -46,7 +46,7 @@ namespace PelmeRa.Dal.Vip
                                    , new SqlParameter("@GiftTicketClsId", (object)entry.GiftTicketClsId ?? string.Empty)
                                    , new SqlParameter("@GiftNumber", (object)entry.GiftNumber ?? string.Empty)
                                    , new SqlParameter("@GiftValidPeriodFlag", (object)entry.GiftValidPeriodFlag ?? string.Empty)
-                                   , new SqlParameter("@GiftBeginDate", (object)entry.GiftEndDate ?? string.Empty)
+                                   , new SqlParameter("@GiftBeginDate", (object)entry.GiftBeginDate ?? string.Empty)
                                    , new SqlParameter("@GiftEndDate", (object)entry.GiftEndDate ?? string.Empty)
                                    , new SqlParameter("@GiftBeginValidDays", (object)entry.GiftBeginValidDays ?? string.Empty)
                                    , new SqlParameter("@GiftValidDays", (object)entry.GiftValidDays ?? string.Empty)
