@@ -19,9 +19,9 @@ namespace PelmeRa.Dal.Vip
                 new SqlParameter("@SchemeId", SchemeId ?? string.Empty),
                 new SqlParameter("@GiftTicketClsId", GiftTicketClsId ?? string.Empty),
                 new SqlParameter("@GiftValidPeriodFlag", GiftValidPeriodFlag ?? string.Empty),
-                new SqlParameter("@GiftBeginDate", GiftBeginDate.ToString()),
-                new SqlParameter("@GiftEndDate", GiftEndDate.ToString()),
-                new SqlParameter("@GiftBeginValidDays", GiftBeginValidDays.ToString()),
+                new SqlParameter("@GiftBeginDate", GiftBeginDate ?? string.Empty),
+                new SqlParameter("@GiftEndDate", GiftEndDate ?? string.Empty),
+                new SqlParameter("@GiftBeginValidDays", GiftBeginValidDays ?? string.Empty),
                 new SqlParameter("@GiftValidDays", GiftValidDays ?? string.Empty)
             };
             Context.Execute(text.ToString(), parameters);
