@@ -63,13 +63,13 @@ namespace PelmeRa.Dal.Vip
 
         public DataTable GetList(string vipClsId, string branchId)
         {
-            string sqlText = " select rtrim(a.SchemeId) as Id,rtrim(a.SchemeName) as Name,b.Name as VipCls,a.RechargeAmt from RechargeSchemeManage a,vipcls  b where datetime(a.BeginDate) <= datetime(current_date) and datetime(a.EndDate) >= datetime(current_date) and b.Id=a.vipclsid  and a.EffectFlag='1' and rtrim(BranchId)=@BranchId";
+            string sqlText = " select rtrim(a.SchemeId) as Id,rtrim(a.SchemeName) as Name,b.Name as VipCls,a.RechargeAmt from RechargeSchemeManage a,vipcls  b where a.BeginDate <= convert(date, getdate()) and a.EndDate >= convert(date, getdate()) and b.Id=a.vipclsid  and a.EffectFlag='1' and rtrim(BranchId)=@BranchId";
 
             if (vipClsId != "")
             {
                 sqlText = sqlText + " and b.VipClsCardFlag=@VipClsCardFlag";
             }
-            sqlText = sqlText + " group by a.SchemeId";
+            sqlText = sqlText + " group by a.SchemeId,a.SchemeName,b.Name,a.RechargeAmt";
             SqlParameter[] parameters = new SqlParameter[]{
                 new SqlParameter("@BranchId", (object)branchId ?? DBNull.Value),
                 new SqlParameter("@VipClsCardFlag", (object)vipClsId ?? DBNull.Value)
