@@ -31,9 +31,19 @@ namespace PelmeRa.Dal.Vip
             else
             {
                 Context.Execute("insert into VipClsBranchGrant(VipClsId,BranchId)  select " + SqlUtil.GetSQLValue(key) + 
-                    ",Id from Branch where id in (" + branchIds + ")");
+                    ",Id from Branch where id in (" + ToSqlInList(branchIds) + ")");
                 Context.Execute("update  VipCls set SuperBranchGrantFlag='1' where Id=@Id", new SqlParameter("@Id", key ?? ""));
             }
+        }
+
+        private static string ToSqlInList(string ids)
+        {
+            string[] parts = ids.Split(',');
+            for (int i = 0; i < parts.Length; i++)
+            {
+                parts[i] = SqlUtil.GetSQLValue(parts[i].Trim().Trim('\'').Replace("''", "'"));
+            }
+            return string.Join(",", parts);
         }
 
         public bool IsExistsVipClsBranchGrant(string vipClsId, string branchId)
