@@ -18,7 +18,9 @@ namespace PelmeRa.Dal.Vip
         public int IsApprove(string id)
         {
             string sql = "select Approveflag from VipClsChangeEntry where SheetId =@SheetId";
-            return Context.Execute(sql, new SqlParameter("@SheetId", id ?? ""));
+            int flag;
+            int.TryParse(BaseUtil.VarToStr(Context.GetScalar(sql, new SqlParameter("@SheetId", id ?? ""))), out flag);
+            return flag;
         }
 
         /// <summary>
