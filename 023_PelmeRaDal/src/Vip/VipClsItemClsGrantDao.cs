@@ -44,7 +44,12 @@ namespace PelmeRa.Dal.Vip
             }
             else
             {
-                Context.Execute("insert into VipClsItemClsGrant(VipClsId,ItemClsId)  select " + SqlUtil.GetSQLValue(key) + ",Id from ItemCls where id in (" + ItemClsIds + ")");
+                StringBuilder ids = new StringBuilder();
+                foreach (string id in ItemClsIds.Split(','))
+                {
+                    ids.Append("," + SqlUtil.GetSQLValue(id.Trim().Trim('\'').Replace("''", "'")));
+                }
+                Context.Execute("insert into VipClsItemClsGrant(VipClsId,ItemClsId)  select " + SqlUtil.GetSQLValue(key) + ",Id from ItemCls where id in (" + ids.ToString().Substring(1) + ")");
                 Context.Execute("update  VipCls set SuperItemClsGrantFlag='1' where Id=@Id", new SqlParameter("@Id", key ?? ""));
             }
         }
