@@ -159,7 +159,7 @@ namespace PelmeRa.Dal
         public string selectPsw(string vipId)
         {
             string result = "select  Password from Vip  where Id =" + SqlUtil.GetSQLValue(vipId);
-            return result;
+            return BaseUtil.VarToStr(Context.GetScalar(result));
         }
 
         /// <summary>
@@ -285,7 +285,7 @@ namespace PelmeRa.Dal
         /// <returns></returns>
         public int IsVipCount(string BengDate, string endDate)
         {
-            string sql = " select  count(*) from Vip  where  Vip.Status= 2   and  right(convert(char(10), Vip.Birthday,120),5) >= " + SqlUtil.GetSQLValue(BengDate) + "  and right(convert(char(10), Vip.Birthday,120),6) <=" + SqlUtil.GetSQLValue(endDate);
+            string sql = " select  count(*) from Vip  where  Vip.Status= 2   and  right(convert(char(10), Vip.Birthday,120),5) >= " + SqlUtil.GetSQLValue(BengDate) + "  and right(convert(char(10), Vip.Birthday,120),5) <=" + SqlUtil.GetSQLValue(endDate);
             return BaseUtil.VarToInt(Context.GetScalar(sql));
         }
         /// <summary>
@@ -342,7 +342,12 @@ namespace PelmeRa.Dal
             sql += @" and ((convert(CHAR(5),Birthday,10)<=convert(CHAR(5),GETDATE()+(select convert(int,value) from SysSetting where Id='Vip_Birthday_Remind'),10) ";
             sql += @" and convert(CHAR(5),Birthday,10)>=convert(CHAR(5),GETDATE(),10)) ";
             sql += @" or (convert(CHAR(5),LunarBirthday,10)<=convert(CHAR(5),GETDATE()+(select convert(int,value) from SysSetting where Id='Vip_Birthday_Remind'),10) ";
-            sql += @" and convert(CHAR(5),LunarBirthday,10)>=convert(CHAR(5),GETDATE(),10))) ";
+            sql += @" and convert(CHAR(5),LunarBirthday,10)>=convert(CHAR(5),GETDATE(),10)) ";
+            sql += @" or (convert(CHAR(5),GETDATE()+(select convert(int,value) from SysSetting where Id='Vip_Birthday_Remind'),10)<convert(CHAR(5),GETDATE(),10) ";
+            sql += @" and (convert(CHAR(5),Birthday,10)<=convert(CHAR(5),GETDATE()+(select convert(int,value) from SysSetting where Id='Vip_Birthday_Remind'),10) ";
+            sql += @" or convert(CHAR(5),Birthday,10)>=convert(CHAR(5),GETDATE(),10) ";
+            sql += @" or convert(CHAR(5),LunarBirthday,10)<=convert(CHAR(5),GETDATE()+(select convert(int,value) from SysSetting where Id='Vip_Birthday_Remind'),10) ";
+            sql += @" or convert(CHAR(5),LunarBirthday,10)>=convert(CHAR(5),GETDATE(),10)))) ";
 
             return Context.GetRecordReader(sql, new SqlParameter[] { new SqlParameter("@Operator", Operator ?? "") });
         }
