@@ -12,7 +12,6 @@ namespace PelmeRa.Dal
         {
             string sql = @"select VipPhoto from VipPhoto where VipId={0} ";
             sql = string.Format(sql, SqlUtil.GetSQLValue(pic_id));
-            Context.GetRecordReader(sql, null);
             object picobj = Context.GetScalar(sql);
             if (picobj != null)
             {
