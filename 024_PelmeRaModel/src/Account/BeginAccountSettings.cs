@@ -162,21 +162,21 @@ namespace PelmeRa.Model.Account
         /// other two are empty when AccountFlag is valid.
         /// </summary>
         [Calc]
-        [Derive("case when AccountFlag = '0' then Id else '' end")]
+        [Derive("case when AccountFlag = '0' then a.Id else '' end")]
         public string SupId
         {
             get;
             set;
         }
         [Calc]
-        [Derive("case when AccountFlag = '1' then Id else '' end")]
+        [Derive("case when AccountFlag = '1' then a.Id else '' end")]
         public string CustId
         {
             get;
             set;
         }
         [Calc]
-        [Derive("case when AccountFlag = '2' then Id else '' end")]
+        [Derive("case when AccountFlag = '2' then a.Id else '' end")]
         public string VipId
         {
             get;
