@@ -9,7 +9,7 @@ namespace PelmeRa.Model.Account
     /// 客户单据状态表实体类
     /// </summary>
     [Desc("客户单据状态表")]
-    [Table("SupSheetStatus")]
+    [Table("CustSheetStatus")]
     [UserFilter("a.BranchId")]
     [JoinTables(@" left join Operator b on b.Id = a.OperId 
                    left join Customer d on d.Id = a.CustomerId 
