@@ -51,7 +51,6 @@ namespace PelmeRa.Model.BaseInfo
         /// <summary>
         /// 国际条码
         /// </summary>
-        [Derive("b.Barcode")]
         [Desc("国际条码")]
         public string Barcode { get; set; }
 
