@@ -91,11 +91,11 @@ namespace PelmeRa.Model
 
         /// <summary>
         /// For PI receiving lines this is price times unsettled quantity, e.g. 2.5 × (10 − 4) = 15;
-        /// all other lines subtract PaidQty from PayQty.
+        /// all other lines subtract PaidAmt from PayAmt.
         /// </summary>
         [Desc("未付金额"),Derive(@" (case when left(a.VoucherId,2) = 'PI'     
                         then a.ActualPrice*(a.ActualQty - a.PaidQty)
-                        else a.PayQty - a.PaidQty           
+                        else a.PayAmt - a.PaidAmt           
                     end) ")]
         public double NotPaidAmt { get; set; }
     }
