@@ -208,7 +208,7 @@ namespace PelmeRa.Model
         public string ItemName { get; set; }
 
         [Desc("单位")]
-        [Derive("b.UnitId")]
+        [Derive("case when e.itemId is null then  b.UnitId else e.UnitId end")]
         public string UnitId { get; set; }
 
         [Desc("单位")]
