@@ -9,7 +9,8 @@ namespace PelmeRa.Model
     [Desc("积分清零")]
     [Table("IntegralResetPlan")]
     [JoinTables(@" left join Operator f on f.Id = a.OperId
-                   left join Operator g on g.Id = a.CancelOper ")]
+                   left join Operator g on g.Id = a.CancelOper
+                   left join Operator h on h.Id = a.ApproveOper ")]
     [OrderBy(@" a.OperDate desc ")]
     public class IntegralResetPlan : Entity
     {
@@ -155,7 +156,7 @@ namespace PelmeRa.Model
         /// <summary>
         /// 审核人姓名
         /// </summary>
-        [Desc("审核人"), Derive("f.Name")]
+        [Desc("审核人"), Derive("h.Name")]
         public string ApproveOperName { set; get; }
 
         /// <summary>
