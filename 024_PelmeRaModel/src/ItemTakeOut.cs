@@ -24,15 +24,19 @@ namespace PelmeRa.Model
         [Calc]
         public int FlowId
         {
-            // Every read of FlowId returns a new number, so reading it twice on the same object
-            // gives two different values; it is never stored on the instance.
+            // The first read of FlowId takes a new number and stores it on the instance, so
+            // later reads on the same object return the same value.
             get
             {
                 // The counter is process-wide and starts at zero, so numbers run 1, 2, 3 across
                 // all ItemTakeOut objects and restart when the process restarts.
-                return AuthFlowId.GetAuthFlowId();
+                if (flowId == null)
+                    flowId = AuthFlowId.GetAuthFlowId();
+                return flowId.Value;
             }
         }
+
+        private int? flowId;
 
         /// <summary>
         /// 商品编码
