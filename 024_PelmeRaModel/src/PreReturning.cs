@@ -19,6 +19,7 @@ namespace PelmeRa.Model
                    left join Supplier d on d.Id = a.SupplierId 
                    left join Branch e on e.Id = a.BranchId 
                    left join Operator f on f.Id = a.ApproveOper 
+                   left join Operator g on g.Id = a.CancelOper 
                    left join SysSheetTemplate z on z.SheetType = a.Type
                    left join Dict:PurchaseReturn y on y.Id = a.ReasonId
                    left join Dict:SaleWay x on x.Id = a.SaleWay 
@@ -219,7 +220,7 @@ namespace PelmeRa.Model
         /// <summary>
         /// 终止人
         /// </summary>
-        [Derive("f.Name")]
+        [Derive("g.Name")]
         [Desc("终止人")]
         public string CancelOperName { get; set; }
         /// <summary>
