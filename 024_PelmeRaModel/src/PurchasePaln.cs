@@ -25,10 +25,11 @@ namespace PelmeRa.Model
 	                    from PurchasePaln a  group by a.Id 
                    )  bn on a.Id=bn.SheetId   
                    left join (
-                        select mf.SeqNum,mf.SeqName StageName,mt.SheetType,mb.BranchId,mt.StatusFlag 
+                        select mf.SeqNum,max(mf.SeqName) StageName,mt.SheetType,max(mb.BranchId) BranchId,mt.StatusFlag 
                                from MultipleApproveFlow mf 
                                left outer join MultipleApproveTemplate mt on mf.TemplateId = mt.ID
                                left outer join MultipleApproveBranch mb on mb.TemplateId = mt.ID 
+                               group by mf.SeqNum,mt.SheetType,mt.StatusFlag 
                               ) m on m.StatusFlag = '1' and m.SeqNum = a.StageId and m.SheetType = a.Type 
                 ")]
     [OrderBy(" a.OperDate desc ")]
