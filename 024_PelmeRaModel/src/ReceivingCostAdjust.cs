@@ -187,7 +187,7 @@ namespace PelmeRa.Model
             // it.
             set
             {
-                SetChildren("Entries", value);
+                SetChildren("Details", value);
             }
         }
     }
