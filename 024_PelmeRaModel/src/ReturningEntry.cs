@@ -173,7 +173,7 @@ namespace PelmeRa.Model
         /// 零售金额
         /// </summary>
         [Desc("零售金额")]
-        [Derive("case when a.CRetailSubAmt is null then case when f.Barcode is null then ISNULL(e.RetailPrice,b.RetailPrice)*ReturnQty*a.UnitFactor else ISNULL(g.RetailPrice,f.RetailPrice)*ReturnQty*a.UnitFactor end else a.CRetailSubAmt end")]
+        [Derive("case when a.CRetailSubAmt is null then case when f.Barcode is null then ISNULL(e.RetailPrice,b.RetailPrice)*ReturnQty*a.UnitFactor else ISNULL(g.RetailPrice,f.RetailPrice)*ReturnQty end else a.CRetailSubAmt end")]
         public double CRetailSubAmt1 { get; set; }
         /// <summary>
         /// 未税金额
