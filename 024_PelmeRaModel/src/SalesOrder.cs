@@ -147,7 +147,7 @@ namespace PelmeRa.Model
                             // The comparison is by calendar day. An order whose ValidityDate is
                             // today still counts as in effect, and from tomorrow it counts as
                             // expired.
-                            if (BaseUtil.VarToDate(ValidityDate) < DateTime.Today)
+                            if (ValidityDate != DateTime.MinValue && BaseUtil.VarToDate(ValidityDate) < DateTime.Today)
                             {
                                 instatus = "已过期";
                             }
