@@ -266,19 +266,19 @@ namespace PelmeRa.Model
         [Desc("零售金额")]
         public Double RetailSubAmt
         {
-            // Retail amount at TempRetailPrice, the stored column, not at the RetailPrice
+            // Retail amount at the effective RetailPrice, including the CRetailPrice
             // fallback. With the barcode flag set, gift quantity is added to the returned
             // quantity. For example, (3 + 1) × 2.5 gives 10. Otherwise the stock-unit ActualQty is
-            // used. A row that falls back to CRetailPrice therefore shows 0 here.
+            // used. A row that falls back to CRetailPrice is priced at CRetailPrice here.
             get
             {
                 if (UnitBarcodeFlag == "1")
                 {
-                    return (ReturnQty+PresentQty) * TempRetailPrice;
+                    return (ReturnQty+PresentQty) * RetailPrice;
                 }
                 else
                 {
-                    return ActualQty * TempRetailPrice;
+                    return ActualQty * RetailPrice;
                 }
             }
         }
