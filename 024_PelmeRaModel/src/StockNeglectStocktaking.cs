@@ -97,13 +97,13 @@ namespace PelmeRa.Model
         }
     }
     /// <summary>
-    /// Lines of a quick stocktaking sheet. The join to d uses the BriefStocktaking table, not
-    /// ClearOutStocktaking, so the branch price in e depends on a row in that table.
+    /// Lines of a quick stocktaking sheet. The join to d uses the ClearOutStocktaking header
+    /// table, so the branch price in e depends on a row in that table.
     /// </summary>
     [Desc("快速盘点单子表"),Table("ClearOutStocktakingEntry")]
     [JoinTables(@" left join Item b on b.Id = a.ItemId
                    left join Unit c on c.Id = b.UnitId 
-                   left join BriefStocktaking d on d.id= a.SheetId
+                   left join ClearOutStocktaking d on d.id= a.SheetId
                    left join ItemBranch e on e.ItemId=a.itemId and e.BranchId=d.BranchId")]
     public class ClearOutStocktakingEntry:Entity
     {
