@@ -6,11 +6,12 @@ using LanteTec.Model;
 namespace PelmeRa.Model
 {
     /// <summary>
-    /// Approved computer per operator. Both joins are left joins, so a missing branch or operator
+    /// Approved computer per operator. All joins are left joins, so a missing branch or operator
     /// shows as '-' rather than dropping the row.
     /// </summary>
     [Desc("授权电脑"), Table("SysMacAddr"), JoinTables(@" left join Branch b on b.Id = a.OperBranchId
-                   left join Operator c on c.Id = a.OperId")]
+                   left join Operator c on c.Id = a.OperId
+                   left join Operator d on d.Id = a.ApproveOper")]
     public class SysMacAddr : Entity
     {
         /// <summary>
@@ -83,7 +84,7 @@ namespace PelmeRa.Model
         /// <summary>
         /// 审核人姓名
         /// </summary>
-        [Desc("审核人姓名"),Derive("c.Name")]
+        [Desc("审核人姓名"),Derive("d.Name")]
         public string ApproveOperName { get; set; }
 
         /// <summary>
