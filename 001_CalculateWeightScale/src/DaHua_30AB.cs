@@ -193,11 +193,11 @@ namespace CalculateWeightScale
         {
             try
             {
-                // A new SerialPort is built on every call, even when one is already open, so a
-                // second Open leaves the earlier port object behind.
-                SerialPortCurrentInstance = new SerialPort(PortName, BaudRate, MyParity, DataBits, StopBits);
+                // A new SerialPort is built only when none is open, so a second Open keeps the
+                // port that is already open.
                 if (!IsOpened)
                 {
+                    SerialPortCurrentInstance = new SerialPort(PortName, BaudRate, MyParity, DataBits, StopBits);
                     SerialPortCurrentInstance.Open();
                     IsOpened = SerialPortCurrentInstance.IsOpen;
                 }
