@@ -172,9 +172,9 @@ namespace CalculateWeightScale
         {
             try
             {
-                SerialPortCurrentInstance = new SerialPort(PortName, BaudRate, MyParity, DataBits, StopBits);//关联串口
                 if (!IsOpened)
                 {
+                    SerialPortCurrentInstance = new SerialPort(PortName, BaudRate, MyParity, DataBits, StopBits);//关联串口
                     SerialPortCurrentInstance.Open();//开启串口
                     // IsOpened follows the port's real state. If Open throws, it keeps its
                     // previous value.
