@@ -180,15 +180,14 @@ namespace CalculateWeightScale
         /// </summary>
         public override void Open()
         {
-            // A new SerialPort is built on every call, even when IsOpened is already true. In that
-            // case the new instance replaces the open one without being opened.
+            // A new SerialPort is built only while IsOpened is false, so an open port is kept.
             try
             {
-                //创建一个SerialPort类
-                this.SerialPortCurrentInstance = new SerialPort(this.PortName, this.BaudRate, this.MyParity, this.DataBits, this.StopBits);
                 //判断如果端口没打开
                 if (!this.IsOpened)
                 {
+                    //创建一个SerialPort类
+                    this.SerialPortCurrentInstance = new SerialPort(this.PortName, this.BaudRate, this.MyParity, this.DataBits, this.StopBits);
                     //打开端口
                     this.SerialPortCurrentInstance.Open();
                     // IsOpened mirrors the port state after Open, so a failed open leaves it false
