@@ -151,16 +151,15 @@ namespace CalculateWeightScale
         }
 
         /// <summary>
-        /// A new SerialPort is built on every call, even when IsOpened is already true. In that
-        /// case the fresh instance replaces the open one without being opened.
+        /// A new SerialPort is built only while IsOpened is false, so an open port is kept.
         /// </summary>
         public override void Open()
         {
             try
             {
-                SerialPortCurrentInstance = new SerialPort(PortName, BaudRate, MyParity, DataBits, StopBits);
                 if (!IsOpened)
                 {
+                    SerialPortCurrentInstance = new SerialPort(PortName, BaudRate, MyParity, DataBits, StopBits);
                     SerialPortCurrentInstance.Open();
                     IsOpened = SerialPortCurrentInstance.IsOpen;
                 }
