@@ -202,11 +202,10 @@ namespace CalculateWeightScale
             try
             {
               
-                // A new SerialPort is created on every call; if IsOpened is already true the new
-                // instance is left unopened while later reads use it.
-                SerialPortCurrentInstance = new SerialPort(PortName, BaudRate, MyParity, DataBits, StopBits);
+                // A new SerialPort is created only when the port is not already open.
                 if (!this.IsOpened)
                 {
+                    SerialPortCurrentInstance = new SerialPort(PortName, BaudRate, MyParity, DataBits, StopBits);
                     SerialPortCurrentInstance.Open();
                     this.IsOpened = SerialPortCurrentInstance.IsOpen;
                 }
