@@ -229,12 +229,12 @@ namespace CalculateWeightScale
               string stopBit = Convert.ToString(comParams[3].ToString());
               String statrParith = Convert.ToString(comParams[4].ToString());
 
-              // Stop bits come as a code string: "0" None, "1" One, "2" Two, "3" OnePointFive; any
-              // other value falls back to None.
+              // Stop bits come as a code string: "1" One, "2" Two, "3" OnePointFive; "0" (None,
+              // which the serial port refuses) and any other value fall back to One.
               switch (stopBit)
               {
                   case "0":
-                      StopBits = StopBits.None;
+                      StopBits = StopBits.One;
                       break;
                   case "1":
                       StopBits = StopBits.One;
@@ -246,7 +246,7 @@ namespace CalculateWeightScale
                       StopBits = StopBits.OnePointFive;
                       break;
                   default:
-                      StopBits = StopBits.None;
+                      StopBits = StopBits.One;
                       break;
               }
 
