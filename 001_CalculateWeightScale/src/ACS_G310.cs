@@ -85,12 +85,12 @@ namespace CalculateWeightScale
                 PortName = Convert.ToString(comParams[2].ToString());
                 string stop = Convert.ToString(comParams[3].ToString());
                 string odd = Convert.ToString(comParams[4].ToString());
-                // Stop-bit codes: 0 None, 1 One, 2 Two, 3 OnePointFive; anything else maps to
-                // None. SerialPort rejects None when the port is opened.
+                // Stop-bit codes: 1 One, 2 Two, 3 OnePointFive; 0 (None, which SerialPort
+                // rejects) and anything else map to One.
                 switch (stop)
                 {
                     case "0":
-                        StopBits = System.IO.Ports.StopBits.None;
+                        StopBits = System.IO.Ports.StopBits.One;
                         break;
                     case "1":
                         StopBits = System.IO.Ports.StopBits.One;
@@ -102,7 +102,7 @@ namespace CalculateWeightScale
                         StopBits = StopBits.OnePointFive;
                         break;
                     default:
-                        StopBits = System.IO.Ports.StopBits.None;
+                        StopBits = System.IO.Ports.StopBits.One;
                         break;
                 }
                 // Parity codes: 0 None, 1 Odd, 2 Even, 3 Mark, 4 Space; anything else maps to
