@@ -84,11 +84,12 @@ namespace CalculateWeightScale
                 string sStopBits = Convert.ToString(comParams[3].ToString());                     // 停止位
                 string sMyParity = Convert.ToString(comParams[4].ToString());                     // 校验位
 
-                // Stop-bit codes run from "0" to "3". Any other value falls back to StopBits.None.
+                // Stop-bit codes run from "0" to "3"; "0" (None, which the port refuses) and any
+                // other value fall back to StopBits.One.
                 switch (sStopBits)
                 {
                     case "0":
-                        this.StopBits = System.IO.Ports.StopBits.None;
+                        this.StopBits = System.IO.Ports.StopBits.One;
                         break;
                     case "1":
                         this.StopBits = System.IO.Ports.StopBits.One;
@@ -100,7 +101,7 @@ namespace CalculateWeightScale
                         this.StopBits = System.IO.Ports.StopBits.OnePointFive;
                         break;
                     default:
-                        this.StopBits = System.IO.Ports.StopBits.None;
+                        this.StopBits = System.IO.Ports.StopBits.One;
                         break;
                 }
                 // Parity codes run from "0" to "4". Any other value falls back to Parity.None.
