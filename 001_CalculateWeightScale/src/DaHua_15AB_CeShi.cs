@@ -88,7 +88,7 @@ namespace CalculateWeightScale
 
                 switch (strStopBits)
                 {
-                    case "0": StopBits = System.IO.Ports.StopBits.None;
+                    case "0": StopBits = System.IO.Ports.StopBits.One;
                         break;
                     case "1": StopBits = System.IO.Ports.StopBits.One;
                         break;
@@ -96,7 +96,7 @@ namespace CalculateWeightScale
                         break;
                     case "3": StopBits = System.IO.Ports.StopBits.OnePointFive;
                         break;
-                    default: StopBits = System.IO.Ports.StopBits.None;
+                    default: StopBits = System.IO.Ports.StopBits.One;
                         break;
                 }
 
