@@ -109,9 +109,9 @@ namespace CalculateWeightScale
                 switch (StopBit)
                 {
                     case "0":
-                        // Stop bits "0" and unknown codes map to StopBits.None, which SerialPort
-                        // rejects, so Open will then fail and log an error.
-                        StopBits = StopBits.None;
+                        // Stop bits "0" and unknown codes map to StopBits.One, as SerialPort
+                        // rejects None.
+                        StopBits = StopBits.One;
                         break;
                     case "1":
                         StopBits = StopBits.One;
@@ -123,7 +123,7 @@ namespace CalculateWeightScale
                         StopBits = StopBits.OnePointFive;
                         break;
                     default:
-                        StopBits = StopBits.None;
+                        StopBits = StopBits.One;
                         break;
                 }
 
