@@ -101,7 +101,7 @@ namespace CalculateWeightScale
                 switch (stopBit)
                 {
                     case "0":
-                        StopBits = System.IO.Ports.StopBits.None;
+                        StopBits = System.IO.Ports.StopBits.One;
                         break;
                     case "1":
                         StopBits = System.IO.Ports.StopBits.One;
@@ -112,9 +112,9 @@ namespace CalculateWeightScale
                     case "3":
                         StopBits = System.IO.Ports.StopBits.OnePointFive;
                         break;
-                    // Unknown codes fall back to None, as they do for parity.
+                    // Unknown codes fall back to One, as "0" does: the port refuses None.
                     default:
-                        StopBits = System.IO.Ports.StopBits.None;
+                        StopBits = System.IO.Ports.StopBits.One;
                         break;
                 }
                 switch (parityBit)
