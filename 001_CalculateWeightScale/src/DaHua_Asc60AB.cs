@@ -94,11 +94,12 @@ namespace CalculateWeightScale
                 this.PortName = Convert.ToString(comParams[2].ToString()); //端口名称
                 string strStopBits = Convert.ToString(comParams[3].ToString());  //停止位
                 string strMyparity = Convert.ToString(comParams[4].ToString());   //奇偶校验
-                // Unknown stop-bit codes fall back to StopBits.None, the same as code "0".
+                // Unknown stop-bit codes fall back to StopBits.One, the same as code "0" (the port
+                // refuses None).
                 switch (strStopBits)
                 {
                     case "0":
-                        this.StopBits = StopBits.None;
+                        this.StopBits = StopBits.One;
                         break;
                     case "1":
                         this.StopBits = StopBits.One;
@@ -110,7 +111,7 @@ namespace CalculateWeightScale
                         this.StopBits = StopBits.OnePointFive;
                         break;
                     default:
-                        this.StopBits = StopBits.None;
+                        this.StopBits = StopBits.One;
                         break;
                 }
                 // Codes 0 to 4 follow the order of the Parity enum. Anything else is treated as no
