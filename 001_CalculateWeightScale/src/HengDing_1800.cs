@@ -87,10 +87,11 @@ namespace CalculateWeightScale
                 String strStopBits = Convert.ToString(comParams[3].ToString());
                 String strParity = Convert.ToString(comParams[4].ToString());
 
-                // Any code outside "0" to "3" falls back to StopBits.None.
+                // "0" (None, which the port refuses) and any code outside "0" to "3" fall back to
+                // StopBits.One.
                 switch (strStopBits)
                 {
-                    case "0": StopBits = System.IO.Ports.StopBits.None;
+                    case "0": StopBits = System.IO.Ports.StopBits.One;
                         break;
                     case "1": StopBits = System.IO.Ports.StopBits.One;
                         break;
@@ -98,7 +99,7 @@ namespace CalculateWeightScale
                         break;
                     case "3": StopBits = System.IO.Ports.StopBits.OnePointFive;
                         break;
-                    default: StopBits = System.IO.Ports.StopBits.None;
+                    default: StopBits = System.IO.Ports.StopBits.One;
                         break;
                 }
 
