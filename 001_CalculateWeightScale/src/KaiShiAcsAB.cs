@@ -123,12 +123,12 @@ namespace CalculateWeightScale
                 string mStopBit = Convert.ToString(comParams[3].ToString());
                 string mParity = Convert.ToString(comParams[4].ToString());
 
-                // Stop bit codes are 0 None, 1 One, 2 Two, 3 OnePointFive; anything else becomes
-                // None, which SerialPort refuses when the port is opened.
+                // Stop bit codes are 1 One, 2 Two, 3 OnePointFive; 0 and anything else become
+                // One, as SerialPort refuses None when the port is opened.
                 switch (mStopBit)
                 {
                     case "0":
-                        this.StopBits = System.IO.Ports.StopBits.None;
+                        this.StopBits = System.IO.Ports.StopBits.One;
                         break;
                     case "1":
                         this.StopBits = System.IO.Ports.StopBits.One;
@@ -140,7 +140,7 @@ namespace CalculateWeightScale
                         this.StopBits = System.IO.Ports.StopBits.OnePointFive;
                         break;
                     default:
-                        this.StopBits = System.IO.Ports.StopBits.None;
+                        this.StopBits = System.IO.Ports.StopBits.One;
                         break;
                 }
                 // Parity codes are 0 None, 1 Odd, 2 Even, 3 Mark, 4 Space; unknown values become
