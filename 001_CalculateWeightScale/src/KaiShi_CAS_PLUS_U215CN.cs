@@ -125,7 +125,7 @@ namespace CalculateWeightScale
                 switch (mStopBit)
                 {
                     case "0":
-                        this.StopBits = System.IO.Ports.StopBits.None;
+                        this.StopBits = System.IO.Ports.StopBits.One;
                         break;
                     case "1":
                         this.StopBits = System.IO.Ports.StopBits.One;
@@ -137,7 +137,7 @@ namespace CalculateWeightScale
                         this.StopBits = System.IO.Ports.StopBits.OnePointFive;
                         break;
                     default:
-                        this.StopBits = System.IO.Ports.StopBits.None;
+                        this.StopBits = System.IO.Ports.StopBits.One;
                         break;
                 }
                 switch (mParity)
