@@ -127,12 +127,12 @@ namespace CalculateWeightScale
                 string stopSt = Convert.ToString(comParams[3].ToString());
                 string ParitySt = Convert.ToString(comParams[4].ToString());
 
-                // Stop-bit codes are 0 none, 1 one, 2 two, 3 one-and-a-half. Any other code falls
-                // back to none.
+                // Stop-bit codes are 1 one, 2 two, 3 one-and-a-half. Code 0 (none, which the port
+                // refuses) and any other code fall back to one.
                 switch (stopSt)
                 {
                     case "0":
-                        StopBits = StopBits.None;
+                        StopBits = StopBits.One;
                         break;
                     case "1":
                         StopBits = StopBits.One;
@@ -144,7 +144,7 @@ namespace CalculateWeightScale
                         StopBits = StopBits.OnePointFive;
                         break;
                     default:
-                        StopBits = StopBits.None;
+                        StopBits = StopBits.One;
                         break;
                 }
 
