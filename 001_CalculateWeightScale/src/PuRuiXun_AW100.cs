@@ -91,12 +91,12 @@ namespace CalculateWeightScale
                 PortName = Convert.ToString(comParams[2].ToString());
                 string stopBits = Convert.ToString(comParams[3].ToString());  //停止位
                 string myparity = Convert.ToString(comParams[4].ToString());  // 奇偶校验   无校验：0   1:奇校验 2:偶校验 3：标志 4：空
-                // Stop bits "0" maps to StopBits.None, and so does any unknown value; SerialPort
+                // Stop bits "0" maps to StopBits.One, and so does any unknown value; SerialPort
                 // rejects None when the port is opened.
                 switch (stopBits)
                 {
                     case "0":
-                        StopBits = System.IO.Ports.StopBits.None;
+                        StopBits = System.IO.Ports.StopBits.One;
                         break;
                     case "1":
                         StopBits = System.IO.Ports.StopBits.One;
@@ -108,7 +108,7 @@ namespace CalculateWeightScale
                         StopBits = System.IO.Ports.StopBits.OnePointFive;
                         break;
                     default:
-                        StopBits = System.IO.Ports.StopBits.None;
+                        StopBits = System.IO.Ports.StopBits.One;
                         break;
                 }
 
