@@ -178,12 +178,12 @@ namespace CalculateWeightScale
                 PortName = Convert.ToString(comParams[2].ToString());
                 string stopBitsXX = Convert.ToString(comParams[3].ToString());
                 string parityX = Convert.ToString(comParams[4].ToString());
-                // Codes are "0" None, "1" One, "2" Two, "3" OnePointFive. Unknown codes map to
-                // None.
+                // Codes are "1" One, "2" Two, "3" OnePointFive. "0" (None, which the port refuses)
+                // and unknown codes map to One.
                 switch (stopBitsXX)
                 {
                     case "0":
-                        StopBits = StopBits.None;
+                        StopBits = StopBits.One;
                         break;
                     case "1":
                         StopBits = StopBits.One;
@@ -195,7 +195,7 @@ namespace CalculateWeightScale
                         StopBits = StopBits.OnePointFive;
                         break;
                     default:
-                        StopBits = StopBits.None;
+                        StopBits = StopBits.One;
                         break;
                 }
 
