@@ -181,8 +181,8 @@ namespace CalculateWeightScale
             dictParams.Add("ErrorMessage", MessageOut);
         }
         /// <summary>
-        /// The preset tare text is ASCII-encoded and sent as is. The 32-byte array is replaced by
-        /// the encoded bytes, so its length follows the input.
+        /// The preset tare text is ASCII-encoded with a terminating zero. The 32-byte array is
+        /// replaced by the encoded bytes, so its length follows the input.
         /// </summary>
         public override void SendPreTare(string rbuf)
         {
@@ -190,7 +190,7 @@ namespace CalculateWeightScale
             try
             {
                 System.Byte[] buf = new System.Byte[32];
-                buf = Encoding.ASCII.GetBytes(rbuf);
+                buf = Encoding.ASCII.GetBytes(rbuf + "\0");
                 n = send_pre_tare(buf);
                 // The library returns 0xF0 on success; any other value is only logged.
                 if (n != 0xF0)
@@ -210,7 +210,7 @@ namespace CalculateWeightScale
             try
             {
                 System.Byte[] buf = new System.Byte[32];
-                buf = Encoding.ASCII.GetBytes(rbuf);
+                buf = Encoding.ASCII.GetBytes(rbuf + "\0");
                 // Tare goes through set_tare_bykey, with the same 0xF0 success code.
                 n = set_tare_bykey(buf);
                 if (n != 0xF0)
@@ -231,7 +231,7 @@ namespace CalculateWeightScale
             try
             {
                 System.Byte[] buf = new System.Byte[32];
-                buf = Encoding.ASCII.GetBytes(rbuf);
+                buf = Encoding.ASCII.GetBytes(rbuf + "\0");
                 n = clear_tare(buf);
                 if (n != 0xF0)
                 {		//清皮
