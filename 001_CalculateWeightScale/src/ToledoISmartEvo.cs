@@ -293,8 +293,8 @@ namespace CalculateWeightScale
         }
 
         /// <summary>
-        /// The tare string is sent as ASCII bytes; the 32-byte array made first is replaced by
-        /// GetBytes, so the buffer length is the string's length.
+        /// The tare string is sent as ASCII bytes ending in a zero; the 32-byte array made first is
+        /// replaced by GetBytes, so the buffer length is the string's length plus one.
         /// </summary>
         public override  void SendPreTare(string rbuf)
         {
@@ -302,7 +302,7 @@ namespace CalculateWeightScale
             try
             {
                 Byte[] cmd_pre_tare = new Byte[32];
-                cmd_pre_tare = Encoding.ASCII.GetBytes(rbuf);
+                cmd_pre_tare = Encoding.ASCII.GetBytes(rbuf + "\0");
                 ret = ToledoISmartEvo.send_pre_tare(cmd_pre_tare);
 
                 if (ret != 0xf0)
@@ -326,7 +326,7 @@ namespace CalculateWeightScale
             try
             {
                 Byte[] cmd_tare = new Byte[32];
-                cmd_tare = Encoding.ASCII.GetBytes(rbuf);
+                cmd_tare = Encoding.ASCII.GetBytes(rbuf + "\0");
                 ret = ToledoISmartEvo.set_tare_bykey(cmd_tare);
 
                 if (ret != 0xf0)
@@ -351,7 +351,7 @@ namespace CalculateWeightScale
             try
             {
                 Byte[] cmd_cleantare = new Byte[32];
-                cmd_cleantare = Encoding.ASCII.GetBytes(rbuf);
+                cmd_cleantare = Encoding.ASCII.GetBytes(rbuf + "\0");
                 ret = ToledoISmartEvo.clear_tare(cmd_cleantare);
 
                 if (ret != 0xf0)
