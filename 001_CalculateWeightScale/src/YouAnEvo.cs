@@ -265,10 +265,9 @@ public static  extern int Beep(int dw, int du);
             try
             {
                 Byte[] buffer = new Byte[32];
-                // The array created above is replaced by the ASCII bytes of rbuf, so its length is
-                // the length of rbuf, with no trailing zero added; a null rbuf throws and is
-                // logged.
-                buffer = System.Text.Encoding.ASCII.GetBytes(rbuf);
+                // The array created above is replaced by the ASCII bytes of rbuf and a trailing
+                // zero for the native call.
+                buffer = System.Text.Encoding.ASCII.GetBytes(rbuf + "\0");
                 ret = send_pre_tare(buffer);
                 if (ret != 0xf0)
                 {
@@ -287,7 +286,7 @@ public static  extern int Beep(int dw, int du);
             try
             {
                 Byte[] buffer = new Byte[32];
-                buffer = System.Text.Encoding.ASCII.GetBytes(rbuf);
+                buffer = System.Text.Encoding.ASCII.GetBytes(rbuf + "\0");
                 ret = set_tare_bykey(buffer);
                 if (ret != 0xf0)
                 {
@@ -305,7 +304,7 @@ public static  extern int Beep(int dw, int du);
             try
             {
                 Byte[] buffer = new Byte[32];
-                buffer = System.Text.Encoding.ASCII.GetBytes(rbuf);
+                buffer = System.Text.Encoding.ASCII.GetBytes(rbuf + "\0");
                 ret = clear_tare(buffer);
                 if (ret != 0xf0)
                 {
