@@ -190,13 +190,12 @@ namespace CalculateWeightScale
         }
 
         /// <summary>
-        /// Touches SerialPortCurrentInstance without a null check, so this must only run after Open
-        /// has created the port. If a read yields fewer than 16 bytes, the previous weight and
-        /// state fields are reported unchanged.
+        /// Reads nothing while Open has not created and opened the port. If a read yields no whole
+        /// 16-byte frame, the previous weight and state fields are reported unchanged.
         /// </summary>
         public override void GetScaleReturnParams(out Dictionary<string, string> dictParams)
         {
-            if (SerialPortCurrentInstance.IsOpen)
+            if (SerialPortCurrentInstance != null && SerialPortCurrentInstance.IsOpen)
             {
                 // Drains everything buffered. If several frames have piled up, the newest
                 // complete one is parsed.
