@@ -222,7 +222,7 @@ namespace CalculateWeightScale
             catch (Exception ex)
             {
                 Log.WriteLog("大华-ASC-15AB-试用版", "1111: " + ex.ToString(), null);
-
+                throw;
             }
             return wi;
         }
@@ -244,8 +244,8 @@ namespace CalculateWeightScale
                 if (string.IsNullOrEmpty(sTmp) == false && sTmp.Length >= 5)
                 {
                     WeightOut = GetWeight(sTmp);
-                    // Set on any parsed reading and never cleared, so stability is always true
-                    // after the first reading.
+                    // Set on any parsed reading; a reading that does not parse clears it in the
+                    // catch below.
                     IsStable = true;
                 }
                 else
@@ -256,6 +256,7 @@ namespace CalculateWeightScale
             catch (Exception ex)
             {
                 Log.WriteLog("大华-ASC-15AB-试用版", "GetScaleReturnParams: " + ex.ToString(), null);
+                IsStable = false;
             }
 
             dictParams.Add("IsStable", IsStable.ToString());
