@@ -264,6 +264,7 @@ namespace CalculateWeightScale
             catch (Exception ex)
             {
                 Log.WriteLog("大华-ASC-60AB", "1111: " + ex.ToString());
+                throw;
             }
 
             return result;
@@ -287,7 +288,8 @@ namespace CalculateWeightScale
                 if (!string.IsNullOrEmpty(resultCommand) && resultCommand.Length >= 10)
                 {
                     this.WeightOut = GetWeight(resultCommand);
-                    // Stability is latched true on the first good reply and is never cleared here.
+                    // Stability is set on each reply that parses; one that does not parse clears it
+                    // in the catch below.
                     this.IsStable = true;
                 }
                 else
@@ -299,6 +301,7 @@ namespace CalculateWeightScale
             catch (Exception ex)
             {
                 Log.WriteLog("大华-ASC-60AB", "GetScaleReturnParams: " + ex.ToString());
+                this.IsStable = false;
 
             }
             //返回给界面的参数
