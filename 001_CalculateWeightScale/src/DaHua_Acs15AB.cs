@@ -232,8 +232,8 @@ namespace CalculateWeightScale
 
                 if (!string.IsNullOrEmpty(writeString))
                 {
-                    // A reply too short for these slices throws, and the method returns 0 from the
-                    // catch.
+                    // A reply too short for these slices throws, and the caller reports the reading
+                    // as unstable.
                     string writeString1 = writeString.Substring(5, 10);
                     if (!string.IsNullOrEmpty(writeString1))
                     {
@@ -259,6 +259,7 @@ namespace CalculateWeightScale
             catch (Exception ex)
             {
                 Log.WriteLog("大华-ASC-15AB", "1111: " + ex.ToString());
+                throw;
             }
 
             return weight;
@@ -280,8 +281,8 @@ namespace CalculateWeightScale
 
                 weight = GetWeight(readDate);
 
-                // Any non-empty reply marks the weight stable. Nothing in this class sets IsStable
-                // back to false.
+                // Any non-empty reply that parses marks the weight stable; one that does not parse
+                // clears it in the catch below.
                 if (!string.IsNullOrEmpty(readDate))
                 {
                     IsStable = true;
@@ -294,6 +295,7 @@ namespace CalculateWeightScale
             catch (Exception ex)
             {
                 Log.WriteLog("大华-ASC-15AB", "GetScaleReturnParams: " + ex.ToString());
+                IsStable = false;
             }
 
             // These keys are always added, even after an exception; the weight is then 0. The
