@@ -297,6 +297,7 @@ namespace CalculateWeightScale
             catch (Exception ex)
             {
                 Log.WriteLog("KaiShiAcsAB", "1111: " + ex.ToString(), null);
+                throw;
             }
             return netWeight;
 
@@ -328,6 +329,7 @@ namespace CalculateWeightScale
             catch (Exception ex)
             {
                 Log.WriteLog("KaiShiAcsAB", "GetScaleReturnParams: " + ex.ToString(), null);
+                this.IsStable = false;
             }
             dictParams.Add("IsStable", this.IsStable.ToString());
             dictParams.Add("IsZero", this.IsZero.ToString());
