@@ -249,7 +249,7 @@ namespace CalculateWeightScale
                 string sendmsg = string.Format("返回电子秤称重数据：{0}，十六进制数据：{1}", resultByte, resultString);
 
                 // A reply of five '?' characters is reported as unstable, but parsing still goes
-                // on and the conversion below throws and is logged.
+                // on, and the slicing below throws, which the caller reports as unstable.
                 if (resultString == "3F3F3F3F3F")
                 {
                     this.MessageOut = "\n电子秤不稳定，获得称重商品的重量无效。";
@@ -264,7 +264,7 @@ namespace CalculateWeightScale
                 if (!string.IsNullOrEmpty(resultString))
                 {                  
                     // Skips the first five hex digits and takes ten; a reply shorter than 15 hex
-                    // digits throws here and 0 is returned.
+                    // digits throws here and the caller reports the reading as unstable.
                     string substr = resultString.Substring(5, 10);
                     //取得gross_bytes段子
 
@@ -296,6 +296,7 @@ namespace CalculateWeightScale
             catch (Exception ex)
             {
                 Log.WriteLog("KaiShi_CAS_PLUS_U215CN", "异常: " + ex.ToString(), null);
+                throw;
             }
 
             return netWeight;
@@ -325,8 +326,8 @@ namespace CalculateWeightScale
                 netWeight = this.GetWeight(readString);
                 if (!string.IsNullOrEmpty(readString))
                 {
-                    // Any non-empty reply marks the scale stable, and IsStable is never set back
-                    // to false afterwards.
+                    // Any non-empty reply that parses marks the scale stable; one that does not
+                    // parse sets it back to false in the catch below.
                     this.IsStable = true;
                 }
                 else
@@ -337,6 +338,7 @@ namespace CalculateWeightScale
             catch (Exception ex)
             {
                 Log.WriteLog("KaiShi_CAS_PLUS_U215CN", "GetScaleReturnParams: " + ex.ToString(), null);
+                this.IsStable = false;
             }
             Log.WriteLog("KaiShi_CAS_PLUS_U215CN", "重量: " + netWeight.ToString(), null);
             dictParams.Add("IsStable", this.IsStable.ToString());
