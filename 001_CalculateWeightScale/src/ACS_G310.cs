@@ -204,14 +204,15 @@ namespace CalculateWeightScale
                     // The whole reply must parse as a decimal, or it goes to the catch and the
                     // weight stays 0.
                     WeightIn = WeightOut = Convert.ToDecimal(sReturn);
-                    // IsStable is set once a reply arrives and is never cleared. IsZero and the
-                    // tare are never updated here.
+                    // IsStable is set when a reply parses and cleared in the catch below when one
+                    // does not. IsZero and the tare are never updated here.
                     IsStable = true;
                 }
             }
             catch (System.Exception e)
             {
                 Log.WriteLog("ACS_G310", "GetScaleReturnParams: " + e.ToString());
+                IsStable = false;
             }
 
             dictParams.Add("IsStable", IsStable.ToString());
