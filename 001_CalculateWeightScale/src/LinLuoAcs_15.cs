@@ -316,7 +316,8 @@ namespace CalculateWeightScale
                         string result = s[2].Substring(0, 8).Trim(); //+000.075  kg 重量
                         IsStable = IsStale == "ST" ? true : false;
                         // The zero flag comes from the parsed value, not from a status code. Text
-                        // that is not numeric throws here, and GetWeight then returns 0.
+                        // that is not numeric throws here, and GetWeight then returns 0 as an
+                        // unstable reading.
                         IsZero = Convert.ToDecimal(result.Replace(" ", "")) == 0 ? true : false;
                         IsSuttle = suttleFlag == "NT" ? true : false;
                         if (!string.IsNullOrEmpty(result))//判断result结果是否为空
@@ -341,6 +342,7 @@ namespace CalculateWeightScale
             catch (Exception ex)
             {
                 Log.WriteLog("LinLuoAcs_15", " GetWeight: " + ex.ToString());
+                this.IsStable = false;
                 return 0;
             }
 
