@@ -268,7 +268,7 @@ namespace CalculateWeightScale
                             this.IsStable = false;
                         }
                         // The weight is converted here before the empty check below. An empty or
-                        // non-numeric field therefore throws and returns 0.
+                        // non-numeric field therefore throws and returns 0 as an unstable reading.
                         if ((Convert.ToDecimal(weights.Replace(" ", "")) == 0))
                         {
                             this.IsZero = true;
@@ -311,6 +311,7 @@ namespace CalculateWeightScale
             catch (Exception ex)
             {
                 Log.WriteLog("TScale", "GetWeight: " + ex.ToString());
+                this.IsStable = false;
                 return 0M;
             }
 
