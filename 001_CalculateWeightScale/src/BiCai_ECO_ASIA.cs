@@ -225,7 +225,7 @@ namespace CalculateWeightScale
                         this.IsStable = result[0] == "ST";
                         // Spaces and the unit are stripped before conversion, so " 1.234kg" gives
                         // 1.234. Text that still does not parse throws, which the catch below
-                        // logs.
+                        // logs, reporting the reading as unstable.
                         this.WeightOut = Convert.ToDecimal(result[2].ToLower().Replace(" ", "").Replace("kg", ""));
                         this.IsZero = (this.WeightOut == 0);
                     }
@@ -235,6 +235,7 @@ namespace CalculateWeightScale
             catch (Exception exec)
             {
                 Log.WriteLog("BiCai_ECO_ASIA命令GetScaleReturnParams", "返回电子秤解析后的数据失败: " + exec.ToString());
+                this.IsStable = false;
             }
 
             // The dictionary is always filled, even after a failure, using the last known values.
