@@ -192,11 +192,11 @@ namespace Km_CalculateWeightScale.Km_ScaleAll
             Returns = 1;
             try
             {
-                // A new SerialPort is built on every call from the fields set by ScaleInit.
-                // ScaleInit must therefore run first.
-                SerialPortCurrentInstance = new SerialPort(PortName, BaudRate, MyParity, DataBits, StopBits);
+                // A new SerialPort is built from the fields set by ScaleInit, only while the port
+                // is closed. ScaleInit must therefore run first.
                 if (!IsOpened)
                 {
+                    SerialPortCurrentInstance = new SerialPort(PortName, BaudRate, MyParity, DataBits, StopBits);
                     SerialPortCurrentInstance.Open();
                     // IsOpened follows the port's real state after Open, and Close and
                     // SendDataToScale rely on it.
