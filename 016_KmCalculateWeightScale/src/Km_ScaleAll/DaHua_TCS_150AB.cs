@@ -186,8 +186,9 @@ namespace Km_CalculateWeightScale.Km_ScaleAll
             try
             {
                 //定义连接到电子秤的端口
-                SerialPortCurrentInstance =
-                    new SerialPort(PortName, BaudRate, MyParity, DataBits, StopBits);
+                if (!IsOpened)
+                    SerialPortCurrentInstance =
+                        new SerialPort(PortName, BaudRate, MyParity, DataBits, StopBits);
                 // IsOpened is taken from the port's own IsOpen after opening, so it shows the real
                 // state and not just the attempt.
                 if (!IsOpened)  //已打开不再打开
