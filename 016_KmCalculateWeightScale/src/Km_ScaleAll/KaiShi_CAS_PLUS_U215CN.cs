@@ -173,11 +173,10 @@ namespace Km_CalculateWeightScale.Km_ScaleAll
             Returns = 1;
             try
             {
-                // A new SerialPort is created on every call, even if IsOpened is already true; in
-                // that case the new instance is never opened.
-                this.SerialPortCurrentInstance = new System.IO.Ports.SerialPort(this.PortName, this.BaudRate, this.MyParity, this.DataBits, this.StopBits);
+                // A new SerialPort is created only while IsOpened is false; an open port is kept.
                 if (this.IsOpened == false)
                 {
+                    this.SerialPortCurrentInstance = new System.IO.Ports.SerialPort(this.PortName, this.BaudRate, this.MyParity, this.DataBits, this.StopBits);
                     SerialPortCurrentInstance.Open();
                     // IsOpened is taken from the port itself rather than assumed after Open().
                     this.IsOpened = this.SerialPortCurrentInstance.IsOpen;
@@ -250,9 +249,6 @@ namespace Km_CalculateWeightScale.Km_ScaleAll
 
             try
             {
-                // Blocks the calling poll thread for 100 ms on every parse.
-                System.Threading.Thread.Sleep(100);
-
                 string weightString = CharTranslateUtil.StringToHex(resultByte);
                 string.Format("返回电子秤称重数据：{0}，十六进制数据：{1}", resultByte, weightString);
 
@@ -319,9 +315,10 @@ namespace Km_CalculateWeightScale.Km_ScaleAll
             try
             {
                 byte[] command = { 0x50 };
-                // The poll command goes out and the port is read straight away with no wait, so
-                // the reply read here may belong to an earlier poll.
+                // The poll command goes out and the port is read after a 100 ms wait, so the
+                // reply to this poll has time to arrive.
                 this.SendDataToScale(command);
+                System.Threading.Thread.Sleep(100);
                 string result = this.SerialPortCurrentInstance.ReadExisting();
                 weight = GetWeight(result);
                 if (!string.IsNullOrEmpty(result))
