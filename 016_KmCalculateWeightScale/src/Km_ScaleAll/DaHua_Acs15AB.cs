@@ -188,10 +188,11 @@ namespace Km_CalculateWeightScale.Km_ScaleAll
             Returns = 1;
             try
             {
-                // Uses the fields from ScaleInit, so ScaleInit must run first.
-                SerialPortCurrentInstance = new SerialPort(PortName, BaudRate, MyParity, DataBits, StopBits);
+                // Uses the fields from ScaleInit, so ScaleInit must run first. Built only while
+                // the port is closed.
                 if (!IsOpened)
                 {
+                    SerialPortCurrentInstance = new SerialPort(PortName, BaudRate, MyParity, DataBits, StopBits);
                     SerialPortCurrentInstance.Open();
                     IsOpened = SerialPortCurrentInstance.IsOpen;
                 }
@@ -259,10 +260,9 @@ namespace Km_CalculateWeightScale.Km_ScaleAll
             Messages = "";
             Returns = 1;
             Decimal ValueNetWeight = 0;
+            MessageOut = "";
             try
             {
-                // This pause adds 100 ms to every poll, and the port is not read during it.
-                Thread.Sleep(100);
                 //十六进制
                 string ScaleContext = CharTranslateUtil.StringToHex(resultByte);
                 string Message = string.Format("返回电子秤称重数据：{0}，十六进制数据：{1}", resultByte, ScaleContext);
@@ -310,7 +310,8 @@ namespace Km_CalculateWeightScale.Km_ScaleAll
                     }
                 }
                 // These lines run after every successful parse, so Messages and Returns end as
-                // success even after the earlier checks set -1. MessageOut keeps its text.
+                // success even after the earlier checks set -1. MessageOut keeps this reply's
+                // warning until the next parse.
                 Messages = "";
                 Returns = 1;
                 Km_ScaleLog.WriteLog("大华-ASC-15AB", "重量: " + ValueNetWeight.ToString());
@@ -338,6 +339,8 @@ namespace Km_CalculateWeightScale.Km_ScaleAll
                 byte[] data = { 0x50 };
 
                 SendDataToScale(data);
+                // The scale answers the request; the pause lets the reply arrive before reading.
+                Thread.Sleep(100);
                 string resultByte = SerialPortCurrentInstance.ReadExisting();
                 // GetWeight is called even when the read is empty. Empty text skips the parse and
                 // returns 0.
