@@ -261,7 +261,6 @@ namespace Km_CalculateWeightScale.Km_ScaleAll
             MessageOut = "";
             try
             {
-                Thread.Sleep(100);
                 string hexString = CharTranslateUtil.StringToHex(resultByte);
                 String scaleweight = String.Format(@"返回电子秤称重数据：{0}，十六进制数据：{1}", resultByte, hexString);
                 // These exact hex strings are matched as special frames. The warning is kept in
@@ -338,8 +337,9 @@ namespace Km_CalculateWeightScale.Km_ScaleAll
                 // The request byte is sent before reading, because in answer mode the scale only
                 // sends a weight when asked.
                 SendDataToScale(ScaleCommand);
+                Thread.Sleep(100);
                 // ReadExisting returns only what has already arrived. It does not wait for the
-                // reply.
+                // reply, so the pause above gives the scale time to answer.
                 ResultByte = SerialPortCurrentInstance.ReadExisting();
                 ScaleWeight = GetWeight(ResultByte);//截取返回值中的重量
                 // Data counts as stable unless it is the unstable frame; no data counts as unstable.
