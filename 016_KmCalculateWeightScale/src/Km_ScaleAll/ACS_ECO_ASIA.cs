@@ -272,9 +272,11 @@ namespace Km_CalculateWeightScale.Km_ScaleAll
                 // This is the request that makes the scale send its net weight in BIZERB mode.
                 string strcmd = "eco000000";
                 SendDataToScale(strcmd);
+                System.Threading.Thread.Sleep(100);
 
-                // ReadExisting returns only what has already arrived, without waiting. A reply
-                // that has not come yet shows up as empty, and the last weight is kept while IsStable stays false.
+                // ReadExisting returns only what has already arrived, without waiting, so the pause
+                // above gives the scale time to answer. A reply that has not come yet shows up as
+                // empty and is reported as 0, not stable.
                 string strR = SerialPortCurrentInstance.ReadExisting();
                 Km_ScaleLog.WriteLog("ACS_ECO_ASIA", "读取返回值: " + strR, null);
 
