@@ -152,11 +152,11 @@ namespace Km_CalculateWeightScale.Km_ScaleAll
                 if (!isOpen)
                 {
                     int port = 1;
-                    // Only one digit after "COM" is used, so "COM12" opens port 1. A name without
-                    // "COM" falls back to port 1.
-                    if (PortName.IndexOf("COM") >= 0)
+                    // All digits after "COM" are used, so "COM12" opens port 12. A name without
+                    // "COM" in any letter case falls back to port 1.
+                    if (PortName.ToUpper().IndexOf("COM") >= 0)
                     {
-                        port = Convert.ToInt32(PortName.Substring(3, 1)) ;
+                        port = Convert.ToInt32(PortName.Substring(3)) ;
                     }
 
                     // The bool from the library decides isOpen directly. On failure, Messages and
