@@ -57,9 +57,9 @@ namespace Km_CalculateWeightScale.Km_ScaleAll
             string str2 = "";
             try
             {
-                // Only the single character after "COM" becomes the port number. For example,
-                // "COM1" gives 1.
-                str2 = read_port(Convert.ToInt32(this.PortName.Substring(3, 1)), "");
+                // All characters after "COM" become the port number. For example, "COM1" gives 1
+                // and "COM12" gives 12.
+                str2 = read_port(Convert.ToInt32(this.PortName.Substring(3)), "");
           
                 if (!string.IsNullOrEmpty(str2))
                 {
