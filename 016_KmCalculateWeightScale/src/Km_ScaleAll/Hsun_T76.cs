@@ -77,6 +77,26 @@ namespace Km_CalculateWeightScale.Km_ScaleAll
         {
             Messages = "";
             Returns = 1;
+            try
+            {
+                if (SerialPortCurrentInstance != null)
+                {
+                    SerialPortCurrentInstance.DataReceived -= SerialPortCurrentInstance_DataReceived;
+                    if (SerialPortCurrentInstance.IsOpen)
+                    {
+                        SerialPortCurrentInstance.Close();
+                    }
+                    SerialPortCurrentInstance.Dispose();
+                    SerialPortCurrentInstance = null;
+                    IsOpened = false;
+                }
+            }
+            catch (Exception e)
+            {
+                Km_ScaleLog.WriteLog("端口关闭异常：" + e.Message.ToString(), "");
+                Messages = "浩顺-T76端口关闭异常：" + e.Message.ToString();
+                Returns = -1;
+            }
         }
 
         /// <summary>
