@@ -37,7 +37,7 @@ namespace PelmeRa.Bll
             // Reads only the page described by info. SetRecordCount has already run, so the pager
             // knows the total first.
             IDataReader reader = Get<LeagueBranchItemPriceDao>().GetLeagueBranchItem(info, BrandId, BrandIdName, ItemId, Barcode, operId);
-            return DbUtil.ConvertTableFromReader(reader);
+            return DbUtil.ConvertTable(reader);
         }
 
         /// <summary>
