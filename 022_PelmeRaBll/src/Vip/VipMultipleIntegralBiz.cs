@@ -26,19 +26,19 @@ namespace PelmeRa.Bll.Vip{
 		/// VipBaseIntegralBiz.
 		/// </summary>
 		public virtual DataTable ListAll() {
-			return DbUtil.ConvertTableFromReader(Get<VipMultipleIntegralDao>().GetAllVipNames());
+			return DbUtil.ConvertTable(Get<VipMultipleIntegralDao>().GetAllVipNames());
 		}
 		public virtual DataTable ListAll2() {
-			return DbUtil.ConvertTableFromReader(Get<VipMultipleIntegralDao>().GetDatetime());
+			return DbUtil.ConvertTable(Get<VipMultipleIntegralDao>().GetDatetime());
 		}
 		public virtual DataTable ListAll3() {
-			return DbUtil.ConvertTableFromReader(Get<VipMultipleIntegralDao>().Getweek());
+			return DbUtil.ConvertTable(Get<VipMultipleIntegralDao>().Getweek());
 		}
 		public virtual DataTable ListAll4() {
-			return DbUtil.ConvertTableFromReader(Get<VipMultipleIntegralDao>().Getmonth());
+			return DbUtil.ConvertTable(Get<VipMultipleIntegralDao>().Getmonth());
 		}
 		public virtual DataTable ListAll5() {
-			return DbUtil.ConvertTableFromReader(Get<VipMultipleIntegralDao>().GetVipCls());
+			return DbUtil.ConvertTable(Get<VipMultipleIntegralDao>().GetVipCls());
 		}
 
 
