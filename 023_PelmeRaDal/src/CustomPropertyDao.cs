@@ -182,7 +182,7 @@ namespace PelmeRa.Dal
                 }
 
                 string paramName = "@p" + parameters.Count;
-                strUpdate.Append(" " + item.Id + "=" + paramName + ",");
+                strUpdate.Append(" [" + item.Id.Replace("]", "]]") + "]=" + paramName + ",");
                 parameters.Add(new SqlParameter(paramName, item.Value ?? string.Empty));
             }
             strUpdate.Remove(strUpdate.Length - 1, 1);
@@ -269,7 +269,7 @@ namespace PelmeRa.Dal
                 }
 
                 string paramName = "@p" + parameters.Count;
-                strUpdate.Append(" " + item.Id + "=" + paramName + ",");
+                strUpdate.Append(" [" + item.Id.Replace("]", "]]") + "]=" + paramName + ",");
                 parameters.Add(new SqlParameter(paramName, item.Value ?? string.Empty));
             }
             strUpdate.Remove(strUpdate.Length - 1, 1);
@@ -616,7 +616,7 @@ namespace PelmeRa.Dal
                     }
                 }
                 string paramName = "@p" + parameters.Count;
-                strUpdate.Append(" " + item.Id + "=" + paramName + ",");
+                strUpdate.Append(" [" + item.Id.Replace("]", "]]") + "]=" + paramName + ",");
                 parameters.Add(new SqlParameter(paramName, item.Value ?? string.Empty));
             }
             strUpdate.Remove(strUpdate.Length - 1, 1);
@@ -703,7 +703,7 @@ namespace PelmeRa.Dal
                     }
                 }
                 string paramName = "@p" + parameters.Count;
-                strUpdate.Append(" " + item.Id + "=" + paramName + ",");
+                strUpdate.Append(" [" + item.Id.Replace("]", "]]") + "]=" + paramName + ",");
                 parameters.Add(new SqlParameter(paramName, item.Value ?? string.Empty));
             }
             strUpdate.Remove(strUpdate.Length - 1, 1);
