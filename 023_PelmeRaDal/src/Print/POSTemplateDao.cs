@@ -47,9 +47,7 @@ namespace PelmeRa.Dal.Print
                                     new SqlParameter("@EvtatixTakeFlag",  string.IsNullOrWhiteSpace(evtatixTakeFlag)? "0" : evtatixTakeFlag),
                                     new SqlParameter("@PrintCartFlag",printCartFlag),
                                    };
-            Context.Execute(strSql, prams);
-
-            return BaseUtil.VarToStr(Context.GetScalar("select max(id) from PosTemplate"));
+            return BaseUtil.VarToStr(Context.GetScalar(strSql + "; select SCOPE_IDENTITY()", prams));
         }
 
 
@@ -99,10 +97,7 @@ namespace PelmeRa.Dal.Print
                                     new SqlParameter("@PicWidth", PicWidth ?? ""),
                                     new SqlParameter("@PicHeight", PicHeight ?? "")
                                    };
-            Context.Execute(sqlString, prams);
-
-            sqlString = "select max(id) from POSTemplatePic";
-            object maxId = Context.GetScalar(sqlString);
+            object maxId = Context.GetScalar(sqlString + "; select SCOPE_IDENTITY()", prams);
             return (maxId == null ? "" : maxId.ToString());
         }
 
