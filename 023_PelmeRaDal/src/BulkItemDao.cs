@@ -118,7 +118,7 @@ namespace PelmeRa.Dal
         public IDataReader GetBulkItemEntryList(string ids)
         {
             List<SqlParameter> parameters = new List<SqlParameter>();
-            string inList = string.Empty;
+            string inList = "NULL";
             if(!string.IsNullOrEmpty(ids))
             {
                 inList = BuildInList(ids, parameters);
