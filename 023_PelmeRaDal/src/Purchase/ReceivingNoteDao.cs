@@ -157,8 +157,10 @@ union select '此单据正在购销结算' as Caption from SupSettle a left join
                                 FROM ReceivingNote a
                                 WHERE a.Id IN({0})";
 
-                sql = string.Format(sql, noteIds);
-                dr = Context.GetRecordReader(sql);
+                string[] ids = (noteIds ?? "").Split(',').Select(s => s.Trim().Trim('\'')).ToArray();
+                SqlParameter[] parameters = ids.Select((s, i) => new SqlParameter("@Id" + i, s)).ToArray();
+                sql = string.Format(sql, string.Join(",", parameters.Select(p => p.ParameterName).ToArray()));
+                dr = Context.GetRecordReader(sql, parameters);
             }
             catch (Exception ex)
             {
@@ -179,8 +181,10 @@ union select '此单据正在购销结算' as Caption from SupSettle a left join
                                 FROM PurchaseOrder a
                                 WHERE a.Id IN({0})";
 
-                sql = string.Format(sql, noteIds);
-                dr = Context.GetRecordReader(sql);
+                string[] ids = (noteIds ?? "").Split(',').Select(s => s.Trim().Trim('\'')).ToArray();
+                SqlParameter[] parameters = ids.Select((s, i) => new SqlParameter("@Id" + i, s)).ToArray();
+                sql = string.Format(sql, string.Join(",", parameters.Select(p => p.ParameterName).ToArray()));
+                dr = Context.GetRecordReader(sql, parameters);
             }
             catch (Exception ex)
             {
