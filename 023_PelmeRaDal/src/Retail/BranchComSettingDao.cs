@@ -43,7 +43,7 @@ namespace PelmeRa.Dal.Retail
         public IDataReader GetBranchdeductFlag(DateTime BegDate, DateTime EndDate,string BranchFlag)
         {
 
-            string Sql = @"select Id,Type,BranchFlag,BranchId,BeginDate,endDate  from BranchComSetting where ((@BegDate between beginDate and endDate)  or (@EndDate between beginDate and endDate) )
+            string Sql = @"select Id,Type,BranchFlag,BranchId,BeginDate,endDate  from BranchComSetting where ((@BegDate between beginDate and endDate)  or (@EndDate between beginDate and endDate) or (beginDate between @BegDate and @EndDate) )
                          and BranchFlag=@BranchFlag";
             IDataReader resulView = Context.GetRecordReader(Sql, new SqlParameter[]
             {
