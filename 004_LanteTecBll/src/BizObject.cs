@@ -27,9 +27,8 @@ namespace LanteTec.Bll
 
         internal virtual void InternalDispatch()
         {
-            // Lookup is by name only, so overloads of a business method make GetMethod throw
-            // AmbiguousMatchException.
-            MethodInfo m = GetType().GetMethod(Context.BizMethod.Name);
+            // The method chosen at dispatch is used as it is, so overloads stay apart.
+            MethodInfo m = Context.BizMethod;
             //先要加载 Attribute 有则读取
             TransactionAttribute ta = Attribute.GetCustomAttribute(m, typeof(TransactionAttribute)) as TransactionAttribute;
             // An explicit attribute wins and sets the mode. Otherwise, names starting with Update,
@@ -100,8 +99,15 @@ namespace LanteTec.Bll
         protected internal object CustomDispatch(string methodName, params object[] args)
         {
             // BaseType is used because this instance is a proxy derived from the business type.
-            // The call runs a full dispatch with its own context and connection.
-            MethodInfo m = this.GetType().BaseType.GetMethod(methodName);
+            return CustomDispatch(this.GetType().BaseType.GetMethod(methodName), args);
+        }
+
+        /// <summary>
+        /// Dispatches the given method, so an overload is called as it was chosen. The call runs a
+        /// full dispatch with its own context and connection.
+        /// </summary>
+        internal object CustomDispatch(MethodInfo m, object[] args)
+        {
             object returnValue;
             _Global.DispatchBiz(this.GetType().BaseType, m, args, out returnValue);
             return returnValue;
