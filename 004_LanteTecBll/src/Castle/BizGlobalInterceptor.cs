@@ -16,9 +16,9 @@ namespace LanteTec.Bll.Castle
 
         void IInterceptor.Intercept(IInvocation invocation)
         {
-            // Every intercepted call, whatever its method, is passed by name and arguments to
+            // Every intercepted call, whatever its method, is passed with its arguments to
             // CustomDispatch.
-            invocation.ReturnValue = _Proxy.CustomDispatch(invocation.Method.Name, invocation.Arguments);
+            invocation.ReturnValue = _Proxy.CustomDispatch(invocation.Method, invocation.Arguments);
         }
 
         #endregion
