@@ -190,7 +190,7 @@ namespace MireLio.BLL.Shop
                         Db.Exec(strSqlHeader, 30);
 
                         // A null orderItemVoList throws a NullReferenceException here, which the
-                        // SqlException handler does not catch, so the transaction is left open.
+                        // last handler rolls back and rethrows.
                         foreach (YSOrderEntryEntity entryModel in model.orderItemVoList)
                         {
                             // Each line item reuses the same parameter names as the header, so
@@ -229,6 +229,11 @@ namespace MireLio.BLL.Shop
                     // The message names the first order of the list, not necessarily the one that
                     // failed.
                     throw new Exception("有数单据上传异常，" + list.First().orderId + " 原因：" + err.ToString());
+                }
+                catch (Exception)
+                {
+                    Db.RollBackTrans();
+                    throw;
                 }
             }
             // The same list is returned unchanged; the caller gets no sign of which orders were
@@ -333,8 +338,8 @@ namespace MireLio.BLL.Shop
 
                     Db.Exec(strSqlHeader, 30);
 
-                    // A null orderRefundItemVoList throws outside the SqlException handler and
-                    // leaves the transaction open.
+                    // A null orderRefundItemVoList throws outside the SqlException handler; the
+                    // last handler rolls the transaction back and rethrows.
                     foreach (YSReturnOrderEntryEntity entryModel in model.orderRefundItemVoList)
                     {
                         Db.ClearParameters();
@@ -407,6 +412,11 @@ namespace MireLio.BLL.Shop
                         // failed.
                         throw new Exception("有数退款单据上传异常，" + result.First().refundNo + " 原因：" + err.ToString());
                     }
+                }
+                catch (Exception)
+                {
+                    Db.RollBackTrans();
+                    throw;
                 }
             }
             // Null means at least one refund was dropped as a repeat; otherwise every refund in
