@@ -128,5 +128,169 @@ namespace Enterprise.Tests.CalculateWeightScaleTests
                 }
             }
         }
+
+        [Fact]
+        public void AcsG310KeepsReadingAfterASecondOpen()
+        {
+            using (var scale = Scale(new List<string>(), "1.250"))
+            using (var d = new ACS_G310())
+            {
+                d.ScaleInit(Com(scale.PortName));
+                d.Open();
+                d.Open();
+                Poll(d);
+                Assert.Equal("1.250", Poll(d)["Weight"]);
+            }
+        }
+
+        [Fact]
+        public void DaHua15ABCeShiReadsAReplyShorterThanSevenCharacters()
+        {
+            var commands = new List<string>();
+            using (var scale = Scale(commands, "1250\r\n"))
+            using (var d = new DaHua_15AB_CeShi())
+            {
+                d.ScaleInit(Com(scale.PortName));
+                d.Open();
+                Poll(d);
+                Assert.Equal("1.250", Poll(d)["Weight"]);
+                Assert.Equal("P", commands[0]);
+            }
+        }
+
+        [Fact]
+        public void DaHua30ABReportsAFrameItCannotReadAsUnstable()
+        {
+            using (var scale = new VirtualSerialScale())
+            using (var d = new DaHua_30AB())
+            {
+                Dictionary<string, string> r;
+                d.ScaleInit(Com(scale.PortName));
+                d.Open();
+                scale.Send("   1250   5000  6250");
+                Thread.Sleep(200);
+                d.GetScaleReturnParams(out r);
+                Assert.Equal(new[] { "1.250", "True" }, new[] { r["Weight"], r["IsStable"] });
+                scale.Send("  12X50   5000  6250");
+                Thread.Sleep(200);
+                d.GetScaleReturnParams(out r);
+                Assert.Equal("False", r["IsStable"]);
+            }
+        }
+
+        [Fact]
+        public void HengDingReadsTheNewestFrameOfARead()
+        {
+            using (var scale = new VirtualSerialScale())
+            using (var d = new HengDing_1800())
+            {
+                // The end of an earlier frame, then two whole frames (01 02, 'S', weight, state).
+                var bytes = new List<byte> { 0x20, 0x00 };
+                foreach (string w in new[] { " 01.000", " 01.250" })
+                {
+                    bytes.AddRange(new byte[] { 0x01, 0x02, (byte)'S' });
+                    bytes.AddRange(Encoding.ASCII.GetBytes(w + "kg   "));
+                    bytes.Add(0x00);
+                }
+                d.ScaleInit(Com(scale.PortName));
+                d.Open();
+                scale.Send(bytes.ToArray());
+                Thread.Sleep(200);
+                Dictionary<string, string> r;
+                d.GetScaleReturnParams(out r);
+                Assert.Equal(new[] { "1.250", "True" }, new[] { r["Weight"], r["IsStable"] });
+            }
+        }
+
+        [Fact]
+        public void LinLuoReadsANegativeWeightAndJoinsAFrameSplitAcrossTwoReads()
+        {
+            using (var scale = new VirtualSerialScale())
+            using (var d = new LinLuoAcs_15())
+            {
+                Dictionary<string, string> r;
+                d.ScaleInit(Com(scale.PortName));
+                d.Open();
+                scale.Send("ST,NT,- 0.075 kg,09:41:20\r\nST,NT,+0");
+                Thread.Sleep(200);
+                d.GetScaleReturnParams(out r);
+                Assert.Equal("-0.075", r["Weight"]);
+                scale.Send("00.080 kg,09:41:21\r\n");
+                Thread.Sleep(200);
+                d.GetScaleReturnParams(out r);
+                Assert.Equal("0.080", r["Weight"]);
+            }
+        }
+
+        /// <summary>The driver class is internal; the POS reaches it through the factory.</summary>
+        [Fact]
+        public void PuRuiXunReadsTheNewestOfTwoRepliesInOneRead()
+        {
+            using (var scale = new VirtualSerialScale())
+            {
+                try
+                {
+                    // Each reply: STX, "zero,stable,?,tare,weight", CR, ETX, LF.
+                    weightCalculateFactory.ScaleInit("PuRuiXun_AW100", Com(scale.PortName));
+                    scale.Send("\u00020,1,0,0.000,00001.000\r\u0003\n\u00020,1,0,0.000,00001.250\r\u0003\n");
+                    Thread.Sleep(100);
+                    Dictionary<string, string> r;
+                    weightCalculateFactory.GetScaleReturnParams("PuRuiXun_AW100", out r);
+                    Assert.Equal(new[] { "1.250", "True" }, new[] { r["Weight"], r["IsStable"] });
+                }
+                finally
+                {
+                    weightCalculateFactory.Close("PuRuiXun_AW100");
+                }
+            }
+        }
+
+        [Fact]
+        public void TScaleReadsANegativeWeightWithSpacesAfterTheSign()
+        {
+            using (var scale = new VirtualSerialScale())
+            using (var d = new TScale())
+            {
+                d.ScaleInit(Com(scale.PortName));
+                d.Open();
+                scale.Send("ST,NT,-  0.125,kg\r");
+                Thread.Sleep(200);
+                Dictionary<string, string> r;
+                d.GetScaleReturnParams(out r);
+                Assert.Equal("-0.125", r["Weight"]);
+            }
+        }
+
+        [Fact]
+        public void ZhiQiPollsWithoutThrowingWhenItsPortCannotOpen()
+        {
+            using (var d = new ZhiQi_PC())
+            {
+                d.ScaleInit(Com("/dev/no-such-scale"));
+                d.Open();
+                Dictionary<string, string> r;
+                d.GetScaleReturnParams(out r);
+                Assert.Equal("False", r["IsStable"]);
+            }
+        }
+
+        /// <summary>ACS_UAPS_T opens through its vendor library, which is not installed here, so Open throws.</summary>
+        [Fact]
+        public void FactoryDropsAScaleThatFailedToOpenAndSaysWhy()
+        {
+            try
+            {
+                decimal w, tare;
+                string msg;
+                weightCalculateFactory.ScaleInit("ACS_UAPS_T", Com("x"));
+                weightCalculateFactory.GetWeightFromScale("ACS_UAPS_T", Com("x"), null, out w, out tare, out msg);
+                Assert.Equal(-1m, w);
+                Assert.False(string.IsNullOrEmpty(msg));
+            }
+            finally
+            {
+                weightCalculateFactory.Close("ACS_UAPS_T");
+            }
+        }
     }
 }
