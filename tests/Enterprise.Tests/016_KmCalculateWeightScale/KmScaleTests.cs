@@ -36,6 +36,67 @@ namespace Enterprise.Tests.KmCalculateWeightScaleTests
             }
         }
 
+        static Dictionary<string, string> Poll(CalulateWeight d, VirtualSerialScale scale, string data)
+        {
+            Dictionary<string, string> r;
+            scale.Send(data);
+            Thread.Sleep(150);
+            d.GetScaleReturnParams(out r);
+            return r;
+        }
+
+        [Fact]
+        public void DaHuaAcsaKeepsItsPortOnASecondOpenAndReportsEachReplyOnItsOwn()
+        {
+            using (var scale = new VirtualSerialScale())
+            using (var d = new DaHua_ACSA())
+            {
+                d.ScaleInit(new[] { "9600", "8", scale.PortName, "1", "0" });
+                d.Open();
+                d.Open();
+                var r = Poll(d, scale, "\x02  1.500 KG");
+                Assert.Equal(new[] { "1.500", "True", "" }, new[] { r["Weight"], r["IsStable"], r["ErrorMessage"] });
+                r = Poll(d, scale, "?????");
+                Assert.Equal("False", r["IsStable"]);
+                Assert.NotEmpty(r["ErrorMessage"]);
+                r = Poll(d, scale, "\x02  1.250 KG");
+                Assert.Equal(new[] { "1.250", "True", "" }, new[] { r["Weight"], r["IsStable"], r["ErrorMessage"] });
+            }
+        }
+
+        [Fact]
+        public void AcsEcoAsiaReportsAFailedReadAsNotStable()
+        {
+            using (var scale = new VirtualSerialScale())
+            using (var d = new ACS_ECO_ASIA())
+            {
+                d.ScaleInit(new[] { "9600", "8", scale.PortName, "1", "0" });
+                d.Open();
+                Dictionary<string, string> r;
+                scale.Send("ST,NT,GS,0001,   1.250kg\r\n");
+                Thread.Sleep(150);
+                d.GetScaleReturnParams(out r);
+                Assert.Equal(new[] { "1.250", "True" }, new[] { r["Weight"], r["IsStable"] });
+                scale.Send("ST,NT\r\n");
+                Thread.Sleep(150);
+                d.GetScaleReturnParams(out r);
+                Assert.Equal(new[] { "0.000", "False" }, new[] { r["Weight"], r["IsStable"] });
+            }
+        }
+
+        [Fact]
+        public void KaiShiAcsAbJoinsAFrameSplitOverTwoReads()
+        {
+            using (var scale = new VirtualSerialScale())
+            using (var d = new KaiShiAcsAB())
+            {
+                d.ScaleInit(new[] { "9600", "8", scale.PortName, "1", "0" });
+                d.Open();
+                Poll(d, scale, "   1250  ");
+                Assert.Equal("1.250", Poll(d, scale, "  kg        \r\n")["Weight"]);
+            }
+        }
+
         [Fact]
         public void OpenOfAMissingPortReportsFailure()
         {
@@ -64,6 +125,25 @@ namespace Enterprise.Tests.KmCalculateWeightScaleTests
                 File.AppendAllText(itemFile, "00033,9527,x\n", Encoding.Default);
                 Assert.Null(new KM_ScaleAutoGetItem().Getitems(out err));
                 Assert.NotEmpty(err);
+            }
+            finally
+            {
+                File.Delete(ini);
+                File.Delete(itemFile);
+            }
+        }
+
+        [Fact]
+        public void PriceWithThreeDecimalsIsRoundedToCents()
+        {
+            string itemFile = Path.GetTempFileName();
+            string ini = Environment.CurrentDirectory + "\\kmjxc.ini";
+            try
+            {
+                File.WriteAllText(ini, "[YoYo]\nItemInfoPath=" + itemFile + "\n", Encoding.Default);
+                File.WriteAllText(itemFile, "00034,9528,散装果仁,散装果仁,12.346,1,100,kg\n", Encoding.Default);
+                string err;
+                Assert.Equal(1235, new KM_ScaleAutoGetItem().Getitems(out err)[0].price);
             }
             finally
             {
