@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using BelneFen;
 using Xunit;
 
@@ -12,6 +13,13 @@ namespace Enterprise.Tests.BelneFenTests
             Assert.True(a.Equals(new DbSrvInfo("inst", "db", "hd", "mac", "srv", "13")));
             Assert.False(a.Equals(new DbSrvInfo("inst", "db", "hd", "mac", "srv", "14")));
             Assert.False(a.Equals(null));
+        }
+
+        [Fact]
+        public void EqualInstancesAreOneKeyInAHashSet()
+        {
+            var set = new HashSet<DbSrvInfo> { new DbSrvInfo("inst", "db", "hd", "mac", "srv", "13") };
+            Assert.Contains(new DbSrvInfo("inst", "db", "hd", "mac", "srv", "13"), set);
         }
     }
 }

@@ -44,6 +44,19 @@ namespace Enterprise.Tests.ZenveViaTests
         }
 
         [Fact]
+        public void ASecondOpenKeepsReadingTheOpenPort()
+        {
+            using (var scale = new VirtualSerialScale())
+            using (var d = new Aclas_os2x())
+            {
+                d.ScaleInit(new[] { "9600", "8", scale.PortName, "1", "0" });
+                d.Open();
+                d.Open();
+                Assert.Equal("1.250", Read(d, scale, Frame('S', '+', "01.250"))["Weight"]);
+            }
+        }
+
+        [Fact]
         public void JoinsAFrameSplitAcrossTwoReads()
         {
             using (var scale = new VirtualSerialScale())
