@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
 using System.Linq;
@@ -7,6 +8,7 @@ using PelmeRa.Bll;
 using PelmeRa.Bll.BaseInfo;
 using PelmeRa.Bll.SysManagement;
 using PelmeRa.Model;
+using PelmeRa.Model.Promotion;
 using Xunit;
 
 namespace Enterprise.Tests.PelmeRaBllTests
@@ -86,6 +88,93 @@ namespace Enterprise.Tests.PelmeRaBllTests
             Assert.Equal(message, result);
             Assert.Equal(message == "", db.Log.Contains("Dm_Pr_Stop_DeliveryReturnRequest | @SheetId=DQ0001 @CancelOper=9 @CancelReason=why"));
         }
+
+        [Fact]
+        public void AReturnOverTheSpendAndSaveLimitIsSplitIntoTwoReturnSlices()
+        {
+            PromotionLookup("1", "Id,ItemId,PromotionPrice,LimitQty", "P1", "I1", "8", "2");
+
+            List<PromotionItem> slices = PromotionItemBiz.Proxy.GetPromotionItem("01", "", "I1", -5, 10);
+
+            Assert.Equal(new[] { -2.0, -3.0 }, slices.Select(s => s.ItemQuantity));
+            Assert.Equal(new[] { 8.0, 10.0 }, slices.Select(s => s.PromotionPrice));
+        }
+
+        [Fact]
+        public void BuyAndGetFreeAloneChargesEveryThresholdUnitItsPrice()
+        {
+            PromotionLookup("5", "Id,ItemId,PromotionPrice,ShresholdAmt", "B1", "I1", "0", "3");
+
+            List<PromotionItem> slices = PromotionItemBiz.Proxy.GetPromotionItem("01", "", "I1", 3, 10);
+
+            Assert.Equal(new[] { 0.0, 10.0, 10.0 }, slices.Select(s => s.PromotionPrice));
+            Assert.Equal(3, slices.Sum(s => s.ItemQuantity));
+        }
+
+        [Fact]
+        public void BuyAndGetFreeIsCountedOverTheRemainderLeftBySpendAndSave()
+        {
+            FakeSql db = PromotionLookup("1", "Id,ItemId,PromotionPrice,LimitQty", "P1", "I1", "1", "2");
+            Func<IDbCommand, object> spendAndSave = db.Answer;
+            db.Answer = cmd => Mode(cmd) == "5" ? FakeSql.Rows("Id,ItemId,PromotionPrice,ShresholdAmt", new object[] { "B1", "I1", "0", "3" }) : spendAndSave(cmd);
+
+            List<PromotionItem> slices = PromotionItemBiz.Proxy.GetPromotionItem("01", "", "I1", 5, 10);
+
+            // 2 at the spend-and-save price; of the other 3, the third is free.
+            Assert.Equal(new[] { 2.0, 1.0, 1.0, 1.0 }, slices.Select(s => s.ItemQuantity));
+            Assert.Equal(new[] { 1.0, 0.0, 10.0, 10.0 }, slices.Select(s => s.PromotionPrice));
+        }
+
+        // The promotion lookup (Bi_Pr_Get_Promotion_Item) answers one row for the given mode only.
+        private static FakeSql PromotionLookup(string mode, string columns, params object[] row)
+        {
+            FakeSql db = FakeSql.Start();
+            db.ProcParams["Bi_Pr_Get_Promotion_Item"] = new[] { "@PModel", "@ItemId", "@ActualQty", "@BranchId", "@VipId" };
+            db.Answer = cmd => Mode(cmd) == mode ? FakeSql.Rows(columns, row) : null;
+            return db;
+        }
+
+        private static string Mode(IDbCommand cmd)
+        {
+            return cmd.CommandText == "Bi_Pr_Get_Promotion_Item" ? Convert.ToString(((SqlParameter)cmd.Parameters["@PModel"]).Value) : null;
+        }
+
+        [Fact]
+        public void EachReturnSheetMadeFromARetailReturnCarriesTheAmountOfItsOwnLines()
+        {
+            FakeSql db = FakeSql.Start();
+            db.ProcParams["sys_pr_get_sheetno"] = new[] { "@SheetType", "@OperBranchId", "@SheetNo out" };
+            int sheets = 0;
+            db.Answer = cmd =>
+            {
+                if (cmd.CommandText == "sys_pr_get_sheetno")
+                    ((SqlParameter)cmd.Parameters["@SheetNo"]).Value = "DB000" + (++sheets);
+                if (cmd.CommandText.Contains("from Branch a"))
+                    return FakeSql.Row(cmd, "Id", "01", "DeliveryBranchId", "00");
+                if (cmd.CommandText.Contains("from Item a"))
+                    return FakeSql.Row(cmd, "Id", "I1", "UnitId", "U1");
+                return null;
+            };
+            RetailM rm = new RetailM { Id = "RT01", BranchId = "01", Amount = -35 };
+            rm.Details.Add(new RetailEntry { ItemId = "I1", PickUpType = "2", ActualQty = -1, SubAmt = -10 });
+            rm.Details.Add(new RetailEntry { ItemId = "I1", PickUpType = "3", ActualQty = -2, SubAmt = -20 });
+            rm.Details.Add(new RetailEntry { ItemId = "I1", PickUpType = "1", ActualQty = -1, SubAmt = -5 });
+
+            DeliveryReturnStockBiz.Proxy.InsertByRetail(rm);
+
+            Assert.Equal(new[] { "10", "20" }, db.Log.Where(l => l.StartsWith("insert into DeliveryReturnStock "))
+                .Select(l => System.Text.RegularExpressions.Regex.Match(l, @"@Amount=(\S+)").Groups[1].Value));
+        }
+
+        [Fact]
+        public void ATableTurnedIntoJsonKeepsQuotesBackslashesAndLineBreaksInItsValues()
+        {
+            FakeSql.Start();
+            DataTable table = FakeSql.Rows("Id,Name", new object[] { "01", "A \"B\"\r\nC\\" });
+
+            Assert.Equal("[{ \"Id\":\"01\",\"Name\":\"A \\\"B\\\"\\r\\nC\\\\\"} ]", MiscBiz.Proxy.CreateJsonParameters(table));
+        }
+
             [Theory]
         [InlineData("0", "0", 0, 30, 29, 0)]
         [InlineData("1", "0", 0, 30, 0, 0)]
