@@ -102,7 +102,7 @@ namespace Enterprise.Tests.LanteTecBllTests
                 "insert into TestSheet (Id,BranchId,OperId,ApproveFlag,SheetAmt,OperDate,Memo) values (@Id,@BranchId,@OperId,@ApproveFlag,@SheetAmt,@OperDate,@Memo)  "
                     + "| @Id=S2 @BranchId=01 @OperId=NULL @ApproveFlag=1 @SheetAmt=5 @OperDate=NULL @Memo=NULL",
                 "insert into TestSheetEntry (SheetId,ItemId,NewPrice) values (@SheetId,@ItemId,@NewPrice)  | @SheetId=S2 @ItemId=I1 @NewPrice=2",
-                "select IDENT_CURRENT('TestSheetEntry')"
+                "select @@IDENTITY"
             }, _Db.Log.GetRange(1, 3));
             Assert.Equal(41, sheet.Details[0].FlowId);
         }

@@ -6,6 +6,7 @@ using System.Linq;
 using LanteTec.Bll;
 using LanteTec.Dal;
 using PelmeRa.Model;
+using PelmeRa.Model.Account;
 using PelmeRa.Model.BaseInfo;
 using Xunit;
 
@@ -61,6 +62,33 @@ namespace Enterprise.Tests.PelmeRaModelTests
             var ps = db.Commands[1].Parameters.Cast<SqlParameter>().ToDictionary(p => p.ParameterName, p => p.Value);
             Assert.Equal("1", ps["@BottomClsFlag"]);
             Assert.Equal("0", ps["@PosSale"]);
+        }
+
+        [Fact]
+        public void ACustomerSheetStatusIsReadFromTheCustomerStatusTable()
+        {
+            var db = new RecordingDriver();
+            Session(db).Load<CustSheetStatus>("XS0001");
+
+            Assert.Contains(" from CustSheetStatus a ", db.Commands[0].CommandText);
+        }
+
+        [Fact]
+        public void CostAdjustLinesAssignedToTheSheetAreInsertedWithIt()
+        {
+            var db = new RecordingDriver();
+            var sheet = new ReceivingCostAdjust { Id = "RA0001" };
+            sheet.Details = new List<ReceivingCostAdjustEntry> { new ReceivingCostAdjustEntry { ItemId = "I1" } };
+            Session(db).Insert(sheet);
+
+            IDbCommand line = Assert.Single(db.Commands, c => c.CommandText.StartsWith("insert into ReceivingCostAdjustEntry"));
+            Assert.Equal("RA0001", ((SqlParameter)line.Parameters["@SheetId"]).Value);
+        }
+
+        [Fact]
+        public void AnApprovedSalesOrderWithoutValidityDateIsInEffect()
+        {
+            Assert.Equal("已生效", new SalesOrder { ApproveFlag = true }.TsStatus);
         }
 
         private static EntitySession Session(RecordingDriver db)
