@@ -42,6 +42,31 @@ namespace Enterprise.Tests.GalvaVioWebTests
         }
 
         [Fact]
+        public void BlobIsStreamedWhole()
+        {
+            DbContext ctx = new DbContext(new SqliteDriver());
+            ctx.SetConnection("Data Source=:memory:");
+            ctx.Open();
+            try
+            {
+                byte[] data = new byte[5000];
+                for (int i = 0; i < data.Length; i++)
+                    data[i] = (byte)i;
+                ctx.Execute("create table Pic (Id int, Data blob)");
+                ctx.Execute("insert into Pic values (1, X'" + BitConverter.ToString(data).Replace("-", "") + "')");
+                System.IO.MemoryStream strm = new System.IO.MemoryStream();
+
+                ctx.GetBlobReader("select Data from Pic where Id = 1").SaveToStream(strm);
+
+                Assert.Equal(data, strm.ToArray());
+            }
+            finally
+            {
+                ctx.Close();
+            }
+        }
+
+        [Fact]
         public void ReportProcParamsMatchDerivedNames()
         {
             DynReportStoredProc proc = new DynReportStoredProc("Sys_Pr_Report");
@@ -57,6 +82,8 @@ namespace Enterprise.Tests.GalvaVioWebTests
         [InlineData("Data Source=127.0.0.1;Initial Catalog=Shop_test;User ID=sa;Pwd=x;", false,
             "Data Source=127.0.0.1;Initial Catalog=Shop_test;User ID=sa;Pwd=x;MultipleActiveResultSets=true")]
         [InlineData("Provider=SQLOLEDB;Data Source=127.0.0.1;Initial Catalog=Shop;User ID=sa;Pwd=x;", false,
+            "Data Source=127.0.0.1;Initial Catalog=Shop;User ID=sa;Pwd=x;MultipleActiveResultSets=true")]
+        [InlineData("Data Source=127.0.0.1;Initial Catalog=Shop;User ID=sa;Pwd=x", false,
             "Data Source=127.0.0.1;Initial Catalog=Shop;User ID=sa;Pwd=x;MultipleActiveResultSets=true")]
         [InlineData("Data Source=127.0.0.1;Initial Catalog=Shop;User ID=sa", false,
             "Data Source=127.0.0.1;Initial Catalog=Shop;User ID=sa")] // no password: left as given

@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
+using System.Xml;
 using MireLio.Common;
 using MireLio.Common.Enums;
 using Xunit;
@@ -13,6 +15,13 @@ namespace Enterprise.Tests.MireLioCommonTests
             public string Id { get; set; }
             public string Name { get; set; }
             public int IsDel { get; set; }
+        }
+
+        public class ItemBrand
+        {
+            public string Id { get; set; }
+            public string Name { get; set; }
+            public string CommType { get; set; }
         }
 
         [Fact]
@@ -44,7 +53,17 @@ namespace Enterprise.Tests.MireLioCommonTests
 
             string xml = XmlSendResult.ToXmlString(SerializableType.ItemBrandEntity, dt);
 
-            Assert.Contains("<ItemBrand_INFO><Id>01</Id><Name>A&B</Name><CommType>1</CommType></ItemBrand_INFO>", xml);
+            Assert.Contains("<ItemBrand_INFO><Id>01</Id><Name>A&amp;B</Name><CommType>1</CommType></ItemBrand_INFO>", xml);
+        }
+
+        [Fact]
+        public void BrandListXmlReadsBackAsWritten()
+        {
+            string xml = XmlSendResult.ToXmlString(SerializableType.ItemBrandEntity, new List<ItemBrand> { new ItemBrand { Id = "01", Name = "A<B", CommType = "1" } });
+
+            XmlDocument doc = new XmlDocument();
+            doc.LoadXml(xml);
+            Assert.Equal("A<B", doc.SelectSingleNode("/DATA/REP_RESULT/ItemBrand_INFO/Name").InnerText);
         }
     }
 }
