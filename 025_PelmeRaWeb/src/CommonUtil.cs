@@ -981,7 +981,7 @@ namespace PelmeRa.Web
             if (ll_len == 17)
             {
                 ll_sum2_18 = ll_sum1_18 + ll_count_18;
-                ll_checkCode_18 = 10 - Convert.ToInt32(ll_sum0.ToString().Substring(ll_sum2_18.ToString().Length - 1, 1));
+                ll_checkCode_18 = 10 - Convert.ToInt32(ll_sum2_18.ToString().Substring(ll_sum2_18.ToString().Length - 1, 1));
                 if (ll_checkCode_18 == 10)
                 {
                     as_item = as_item + as_item.Substring(0, ll_len) + "0";
