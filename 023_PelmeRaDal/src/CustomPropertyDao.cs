@@ -367,7 +367,7 @@ namespace PelmeRa.Dal
                                               from CustomProperty
                                              where Id = @Id    
                              ";
-            string tableName = Context.GetScalar(query, new SqlParameter[] { new SqlParameter("@Id", Id ?? string.Empty) }).ToString();
+            string tableName = Convert.ToString(Context.GetScalar(query, new SqlParameter[] { new SqlParameter("@Id", Id ?? string.Empty) }));
             if (tableName != "")
             {
                 query = string.Format(@"if exists(select 1 from sys.columns where object_id=object_id('{0}') and name='{1}') 
