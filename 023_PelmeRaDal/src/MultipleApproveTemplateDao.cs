@@ -21,6 +21,7 @@ namespace PelmeRa.Dal
                 "(select id from MultipleApproveTemplate where StatusFlag = '1' and SheetType = {0} {1})",
                 SqlUtil.GetSQLValue(sheetType) ,
                 otherTemplateSql));
+            using (ird)
             while (ird.Read())
             {
                 includedBranchIds.Add(BaseUtil.VarToStr(ird[0]));
