@@ -34,6 +34,8 @@ namespace Enterprise.Tests.MireLioRealizeTests
             Directory.CreateDirectory(pack);
             File.WriteAllText(Path.Combine(pack, "EllaDex_Setup_V10.2020.05.01.01.zip"), "");
             File.WriteAllText(Path.Combine(pack, "EllaDex_Setup_V10.2021.03.02.01.zip"), "");
+            // Sorted as text, V9 would come after V10: the newest is chosen by number.
+            File.WriteAllText(Path.Combine(pack, "EllaDex_Setup_V9.2022.01.01.01.zip"), "");
             string config = Path.Combine(dir, "app.config");
             File.WriteAllText(config, "<configuration><appSettings><add key=\"posUpThegradePackDir\" value=\"" + pack + "\" /></appSettings></configuration>");
             AppDomain domain = AppDomain.CreateDomain("upgrade", null, new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory, ConfigurationFile = config });
@@ -46,30 +48,6 @@ namespace Enterprise.Tests.MireLioRealizeTests
 
                 Assert.Equal(new[] { UpgradeType.BravoVo.ToString(), "V10.2021.03.02.01", Path.Combine(pack, "EllaDex_Setup_V10.2021.03.02.01.zip") }, older);
                 Assert.Equal(new[] { UpgradeType.latest.ToString(), "" }, newest);
-            }
-            finally
-            {
-                AppDomain.Unload(domain);
-                Directory.Delete(dir, true);
-            }
-        }
-
-        [Fact]
-        public void NewestPackageIsChosenByNumberNotByText()
-        {
-            string dir = Path.Combine(Path.GetTempPath(), "mirelio-upgrade-" + Guid.NewGuid().ToString("N"));
-            string pack = Path.Combine(dir, "UpThegradePack");
-            Directory.CreateDirectory(pack);
-            File.WriteAllText(Path.Combine(pack, "EllaDex_Setup_V9.2021.03.02.01.zip"), "");
-            File.WriteAllText(Path.Combine(pack, "EllaDex_Setup_V10.2021.03.02.01.zip"), "");
-            string config = Path.Combine(dir, "app.config");
-            File.WriteAllText(config, "<configuration><appSettings><add key=\"posUpThegradePackDir\" value=\"" + pack + "\" /></appSettings></configuration>");
-            AppDomain domain = AppDomain.CreateDomain("upgrade", null, new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory, ConfigurationFile = config });
-            try
-            {
-                Runner runner = (Runner)domain.CreateInstanceAndUnwrap(typeof(Runner).Assembly.FullName, typeof(Runner).FullName);
-
-                Assert.Equal(new[] { UpgradeType.BravoVo.ToString(), "V10.2021.03.02.01", Path.Combine(pack, "EllaDex_Setup_V10.2021.03.02.01.zip") }, runner.Check("V9.2021.03.02.01"));
             }
             finally
             {
