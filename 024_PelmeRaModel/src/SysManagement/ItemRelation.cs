@@ -10,8 +10,8 @@ namespace PelmeRa.Model.SysManagement
     [Desc("淘宝商品表")]
     [Table("ItemRelation")]
     [JoinTables(@" right join Item b on b.Id = a.ItemIdTop 
-               left join ItemCls d on d.Id = a.ItemClsId 
-               left join Unit c on c.Id = a.UnitId ")]
+               left join ItemCls d on d.Id = b.ItemClsId 
+               left join Unit c on c.Id = b.UnitId ")]
     public class ItemRelation : Entity
     {
         [PK]
