@@ -6,7 +6,7 @@ namespace PelmeRa.Model
     /// 设置类别实体
     /// </summary>
     [Desc("设置项类别表")]
-    [Table("SysSetting")]
+    [Table("SysSettingCls")]
     public class SysSettingCls : Entity
     {
         /// <summary>
