@@ -206,18 +206,18 @@ namespace PelmeRa.Model.Vip
     
     /// <summary>
     /// Plan entry rows. Most scheme figures are derived from RechargeScheme b rather than stored
-    /// here. The join to RechargeSchemeEntry d matches on d.SheetId = a.SheetId only. A scheme
+    /// here. The join to RechargeSchemeEntry d matches on d.SheetId = a.SchemeId only. A scheme
     /// entry sheet with several rows therefore repeats this row once per match. The gift join keeps
     /// a single RechargeSchemeGifts row per scheme through the TOP 1 subquery, which has no ORDER
     /// BY, so which row is kept is not fixed.
     /// </summary>
     [Table("RechargeSchemePlanEntry")]
     [JoinTables(" left join RechargeScheme b on b.Id = a.SchemeId\r\n" +
-        "                   left join RechargeSchemeEntry d on d.SheetId=a.SheetId\r" +
+        "                   left join RechargeSchemeEntry d on d.SheetId=a.SchemeId\r" +
         "\n" +
         "                     LEFT JOIN dbo.RechargeSchemeGifts c ON a.SchemeId = c.Sc" +
         "hemeId\r\n" +
-        "                        AND c.FlowId = (SELECT TOP 1 a.FlowId FROM RechargeScheme" +
+        "                        AND c.FlowId = (SELECT TOP 1 FlowId FROM RechargeScheme" +
         "Gifts WHERE SchemeId = a.SchemeId)")]
     public class RechargeSchemePlanEntry : Entity
     {
