@@ -66,7 +66,7 @@ namespace PelmeRa.Model.Vip
         /// 单位名称
         /// </summary>
         [Desc("单位")]
-        [Derive(@" case when isnull(rtrim(f.BarcodeName),'') = '' then c.Name
+        [Derive(@" case when isnull(rtrim(f.Barcode),'') = '' then c.Name
 					else  g.Name
 						end ")]
         public string UnitName { get; set; }
