@@ -68,9 +68,9 @@ namespace PelmeRa.Web.App_Start
                 errorMessage = "缺少设置：" + Consts.System_Version_SQL;
                 return null;
             }
-            // A negative result means the stored version is newer than this program literal, so
+            // A negative result means the stored version is newer than this program version, so
             // the program is refused.
-            int result = VersionComparator.Compare("V21.39.9.20230228", platformVersion.Value);
+            int result = VersionComparator.Compare(new AppVersion().CurrentVersion, platformVersion.Value);
             if (result < 0)
             {
                 errorMessage = string.Format("数据库版本大于程序版本，请升级程序到{0}版本。", platformVersion.Value);
