@@ -55,6 +55,8 @@ namespace PelmeRa.Web.Auth
 		/// </summary>
 		private static Dictionary<string, string> authCustIdAndConnString;
 
+		private static object connStringLock = new object();
+
 		public static bool AppIsRuningOnQuaneRel
 		{
 			get
@@ -98,15 +100,18 @@ namespace PelmeRa.Web.Auth
 
 		public static string GetCityPlatFormConnString(string custId, string connString)
 		{
-			if (AuthUtil.authCustIdAndConnString == null)
+			lock (AuthUtil.connStringLock)
 			{
-				AuthUtil.authCustIdAndConnString = new Dictionary<string, string>();
-			}
-			// A hit skips the database, including for a customer id whose earlier lookup produced
-			// an empty string.
-			if (AuthUtil.authCustIdAndConnString.ContainsKey(custId))
-			{
-				return AuthUtil.authCustIdAndConnString[custId];
+				if (AuthUtil.authCustIdAndConnString == null)
+				{
+					AuthUtil.authCustIdAndConnString = new Dictionary<string, string>();
+				}
+				// A hit skips the database, including for a customer id whose earlier lookup produced
+				// an empty string.
+				if (AuthUtil.authCustIdAndConnString.ContainsKey(custId))
+				{
+					return AuthUtil.authCustIdAndConnString[custId];
+				}
 			}
 			SqlConnection sqlConnection = new SqlConnection(connString);
 			string cmdText = "select ServerLinkStr from CustomerDb where custId=@custId";
@@ -119,7 +124,10 @@ namespace PelmeRa.Web.Auth
 			// string is dropped.
 			serverLinkStr = serverLinkStr.Replace("Provider=SQLOLEDB.1;", "");
 			sqlConnection.Close();
-			AuthUtil.authCustIdAndConnString.Add(custId, serverLinkStr);
+			lock (AuthUtil.connStringLock)
+			{
+				AuthUtil.authCustIdAndConnString[custId] = serverLinkStr;
+			}
 			return serverLinkStr;
 		}
 
