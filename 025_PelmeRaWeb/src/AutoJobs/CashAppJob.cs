@@ -66,10 +66,12 @@ namespace PelmeRa.Web.AutoJobs
                 string returnValue = string.Empty;
                 if (rep.StatusCode == HttpStatusCode.OK)
                 {
-                    byte[] returnbyte = new byte[rep.ContentLength];
+                    byte[] returnbyte;
                     using (Stream stream = rep.GetResponseStream())
+                    using (MemoryStream ms = new MemoryStream())
                     {
-                        stream.Read(returnbyte, 0, returnbyte.Length);
+                        stream.CopyTo(ms);
+                        returnbyte = ms.ToArray();
                     }
                     // The body is decoded as GB2312 before JSON parsing.
                     returnValue = Encoding.GetEncoding("GB2312").GetString(returnbyte);
