@@ -63,9 +63,9 @@ namespace PelmeRa.Web.AutoJobs
                     {
                         i++;
                         root.Add(new XElement("Item", item.Name, new XAttribute("Id", item.Id),
-                            new XAttribute("Barcode", item.Barcode), new XAttribute("Name", item.Name),
-                            new XAttribute("UnitId", item.UnitId), new XAttribute("Size", item.Size),
-                            new XAttribute("ProductPlace", item.ProductPlace), new XAttribute("TracingId", i.ToString())));
+                            new XAttribute("Barcode", item.Barcode), new XAttribute("Name", item.Name ?? string.Empty),
+                            new XAttribute("UnitId", item.UnitId ?? string.Empty), new XAttribute("Size", item.Size ?? string.Empty),
+                            new XAttribute("ProductPlace", item.ProductPlace ?? string.Empty), new XAttribute("TracingId", i.ToString())));
                     }
                     root.Save(Path);
                 }
@@ -92,7 +92,7 @@ namespace PelmeRa.Web.AutoJobs
             int i = 0;
             try
             {
-                if (xlist.Count <= 0)
+                if (xlist == null || xlist.Count <= 0)
                 {
                     sjf.RemoveJob();
                     return;
