@@ -143,6 +143,7 @@ namespace PelmeRa.Web.AutoJobs
 
             string ZipFileName = string.IsNullOrEmpty(ZipedFileName) ? ZipedPath + @"\" + new FileInfo(FileToZip).Name + ".zip" : ZipedPath + @"\" + ZipedFileName + ".zip";
 
+            Exception zipError = null;
             using (FileStream ZipFile = File.Create(ZipFileName))
             {
                 using (ZipOutputStream ZipStream = new ZipOutputStream(ZipFile))
@@ -173,9 +174,10 @@ namespace PelmeRa.Web.AutoJobs
                         }
                         catch (Exception ex)
                         {
-                            // A read or write failure is only logged. The entry is still finished
-                            // and the path returned.
+                            // A read or write failure is logged; the partial zip is removed below,
+                            // so a later run zips the file again.
                             LogConfig.LogHelper.SetErrorLogAsync(ex);
+                            zipError = ex;
                         }
                         StreamToZip.Close();
                     }
@@ -183,6 +185,10 @@ namespace PelmeRa.Web.AutoJobs
                     ZipStream.Close();
                 }
                 ZipFile.Close();
+            }
+            if (zipError != null)
+            {
+                File.Delete(ZipFileName);
             }
             return ZipFileName;
         }
