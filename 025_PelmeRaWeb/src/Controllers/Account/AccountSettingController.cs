@@ -376,9 +376,13 @@ namespace PelmeRa.Web.Controllers.Account
             ObjResult ret = new ObjResult();
             ret.Status = 0;
 
-            // Parse throws on an empty or non-numeric value. That exception is not caught in this
-            // method.
-            float f = float.Parse(entity.Account_Dzwc_Value.Trim());
+            // An empty, missing or non-numeric value is rejected with a message.
+            float f;
+            if (!float.TryParse(entity.Account_Dzwc_Value, out f))
+            {
+                ret.Msg = "保存失败，对账误差值必须是数字。";
+                return ret;
+            }
             // Works on the parsed number, not the input text. "1.0" parses to 1 and prints as "1",
             // so it passes. "0.25" splits into "0" and "25", and the two-digit fraction is
             // rejected.
