@@ -122,7 +122,7 @@ namespace PelmeRa.Web.Controllers.Account
             // operator fields and dates are overwritten on every call.
             if (entity.IsNewEntity && !string.IsNullOrEmpty(Sess.User.DefaultBranch))
             {
-                entity.BranchId = Sess.User.OperBranchId;
+                entity.BranchId = Sess.User.DefaultBranch.DecodeKeyAsStr();
                 entity.BranchName = StrUtil.DecodeName(Sess.User.DefaultBranch);
             }
             entity.PayDate = DateTime.Today;
