@@ -232,7 +232,7 @@ namespace PelmeRa.Web.Controllers.Account
                 return rlt;
             }
             // " 23:59:59" makes the whole of PayDate count, not just its midnight.
-            if (AlliedSupSettleBiz.Proxy.GetAlliedSupplierAccount(entity.SupplierId, entity.PayDate.ToString("yyyy-MM-dd") + " 23:59:59", entity.BranchFlag, entity.BranchId, null).Rows.Count == 0)
+            if (AlliedSupSettleBiz.Proxy.GetAlliedSupplierAccount(entity.SupplierId, entity.PayDate.ToString("yyyy-MM-dd") + " 23:59:59", Sess.User.ID, entity.BranchFlag, entity.BranchId).Rows.Count == 0)
             {
                 rlt.Msg = "此供应商与所选机构没有账款信息或未对账，或往来账已平衡。";
                 return rlt;
@@ -270,7 +270,7 @@ namespace PelmeRa.Web.Controllers.Account
             if (status == "0")
             {
                 table = AlliedSupSettleBiz.Proxy.GetAlliedSupplierAccount(entity.SupplierId, entity.PayDate.ToString("yyyy-MM-dd") + " 23:59:59", Sess.User.ID, entity.BranchFlag, entity.BranchId);
-                table2 = SupSheetStatusBiz.Proxy.ListByAlliedSup(entity.SupplierId, Sess.User.ID, entity.BranchId, entity.PayDate.ToString("yyyy-MM-dd hh:mm:ss"));
+                table2 = SupSheetStatusBiz.Proxy.ListByAlliedSup(entity.SupplierId, Sess.User.ID, entity.BranchId, entity.PayDate.ToString("yyyy-MM-dd HH:mm:ss"));
             }
             else
             {
