@@ -249,7 +249,7 @@ namespace PelmeRa.Web.Controllers.Account
 
             #region 享钱支付
             var xqpaymentlist = entity.Details.Where(x => BaseUtil.VarToStr(x.PayWay).Trim() == "X1" || BaseUtil.VarToStr(x.PayWay).Trim() == "X2").ToList();
-            if (!Retail_OpenYs && xqpaymentlist != null && xqpaymentlist.Count > 1)
+            if (xqpaymentlist != null && xqpaymentlist.Count > 1)
             {
                 rt.Msg = "不允许使用多种享钱支付方式进行支付";
                 rt.Status = 0;
