@@ -166,6 +166,7 @@ namespace PelmeRa.Web.Controllers.Account
                     // Only "SI" and "RI" prefixes choose a table. Rows with no VoucherId skip the
                     // check.
                     strVoucherPrex = sheet.VoucherId.Substring(0, 2).ToUpper();
+                    strVoucherTalbe = string.Empty;
                     if (strVoucherPrex == "SI")
                     {
                         strVoucherTalbe = "SalesTicket";
@@ -413,6 +414,7 @@ namespace PelmeRa.Web.Controllers.Account
                 Id = MiscBiz.Proxy.GetSheetNo("CS", Sess.User.OrganNo),
                 Type = old.Type,
                 CustomerId = old.CustomerId,
+                BranchId = old.BranchId,
                 SheetAmt = isRedFlag ? -old.SheetAmt : old.SheetAmt,
                 OperId = Sess.User.ID,
                 OperDate = DateTime.Now,
