@@ -134,8 +134,7 @@ namespace PelmeRa.Web.Controllers.Account
                 //取出 [] 中的编号
                 string key = entity.AccountProType.DecodeKeyAsStr().Trim();
                 // Code and name uniqueness is checked only for new entities, so edits skip both
-                // checks. The name check strips "[key]", so with AccountProType "[01]Retail" and
-                // key "01" the name checked is "Retail".
+                // checks. The name check uses the partner name, AccountProName.
                 string id = entity.AccountProId;
                 //编号是否已经存在
                 if (AccountProjectBiz.Proxy.IsExistId(id.VarToStr(), key))
@@ -145,7 +144,7 @@ namespace PelmeRa.Web.Controllers.Account
                 }
 
                 //名称存在
-                if (AccountProjectBiz.Proxy.IsExistName(id.VarToStr(), entity.AccountProType.Replace("[" + key + "]", "")))
+                if (AccountProjectBiz.Proxy.IsExistName(id.VarToStr(), entity.AccountProName.VarToStr()))
                 {
                     r.Msg = "系统往来单位名称已经存在！";
                     return r;
