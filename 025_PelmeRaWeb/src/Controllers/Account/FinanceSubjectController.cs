@@ -187,7 +187,7 @@ namespace PelmeRa.Web.Controllers.Account
             SubjectFinance info = SubjectFinanceBiz.Proxy.Load(entity.SubParentID);
             // The parent id must be decoded before this Load call and before the length checks
             // below, because both work on the plain id.
-            entity.SubParentName = info.SubName;
+            entity.SubParentName = info != null ? info.SubName : null;
             //科目类别
 
             if (entity.SubParentID.Trim().Length==1)
@@ -235,7 +235,7 @@ namespace PelmeRa.Web.Controllers.Account
 		            {
 		            	// For interface type "1", the level is one more than the parent's stored
 		            	// level.
-		            	level = SubjectFinanceBiz.Proxy.Load(entity.SubParentID).SubLevel + 1;
+		            	level = (info != null ? info.SubLevel : 0) + 1;
 		            }
 		            else
 		            {
@@ -366,7 +366,7 @@ namespace PelmeRa.Web.Controllers.Account
                 return objR;
             }
             //验证科目名称的长度是否合法
-            if (entity.SubName.Length > 20)
+            if (entity.SubName.VarToStr().Length > 20)
             {
                 objR.Msg = "科目名称长度不能超过20位！";
                 return objR;
