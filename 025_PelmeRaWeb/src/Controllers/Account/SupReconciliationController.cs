@@ -260,13 +260,14 @@ namespace PelmeRa.Web.Controllers.Account
                             s.Sequence = Sequence++;
                             s.ItemId = noteitem.ItemId;
                             s.SupplierQty = noteitem.ActualQty;
-                            // Promotion lines use SubAmt as the price, so SystemAmt is qty ×
-                            // SubAmt: qty 2 and SubAmt 15.50 give 31.00 while SupplierAmt stays
-                            // 15.50.
-                            s.SupplierPrice = noteitem.SubAmt;
+                            // Promotion lines take the unit price as SubAmt / qty, so SystemAmt
+                            // matches SubAmt after rounding: qty 2 and SubAmt 15.50 give 7.75.
+                            s.SupplierPrice = BaseUtil.VarToFloat(noteitem.ActualQty) == 0
+                                ? BaseUtil.VarToFloat(noteitem.SubAmt)
+                                : BaseUtil.VarToFloat(noteitem.SubAmt) / BaseUtil.VarToFloat(noteitem.ActualQty);
                             s.SupplierAmt = noteitem.SubAmt;
                             s.SystemQty = noteitem.ActualQty;
-                            s.SystemPrice = noteitem.SubAmt;
+                            s.SystemPrice = s.SupplierPrice;
                             s.SystemAmt =
                                 BaseUtil.VarToFloat(
                                     (BaseUtil.VarToFloat(s.SystemQty)*BaseUtil.VarToFloat(s.SystemPrice)).ToString("f2"));
