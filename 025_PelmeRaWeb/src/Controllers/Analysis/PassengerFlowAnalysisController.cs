@@ -16,7 +16,7 @@ namespace PelmeRa.Web.Controllers.Analysis
         public object GetLoadData(string date)
         {
             string groupRoleId = "1";//1 常规模式
-            RoleBiz.Proxy.GetShowWorkSpaceWay(Sess.User.RoleNO);
+            groupRoleId = RoleBiz.Proxy.GetShowWorkSpaceWay(Sess.User.RoleNO) > 0 ? "1" : "0";
             string operId = Sess.User.ID;         // 操作员id                 
             DataTable personTable = BranchBiz.Proxy.GetBranchByOperId(operId);
             return new { code = groupRoleId, branchtbl = personTable };
