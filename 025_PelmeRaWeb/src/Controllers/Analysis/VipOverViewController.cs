@@ -57,6 +57,18 @@ namespace PelmeRa.Web.Controllers.Analysis
 
             return ret;
         }
+        private bool IsBranchAllowed(List<Branch> lbranch, string branchId)
+        {
+            string id = branchId ?? "";
+            foreach (Branch b in lbranch)
+            {
+                if (b.Id == id)
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
         /// <summary>
         /// 取门店列表
         /// </summary>
@@ -87,6 +99,8 @@ namespace PelmeRa.Web.Controllers.Analysis
         {
             string search_condition = string.Empty;
             VipPrimaryData vipPrimaryData = new VipPrimaryData();
+            // A branch outside the user's branch list leaves the section empty.
+            if (!IsBranchAllowed(GetBranch(), BranchId)) return vipPrimaryData;
             try
             {
                 // The query returns result tables in a fixed order. Tables 0 to 3 below must keep
@@ -127,6 +141,8 @@ namespace PelmeRa.Web.Controllers.Analysis
         {
             string search_condition = string.Empty;
             VipOverViewData vipOverViewData = new VipOverViewData();
+            // A branch outside the user's branch list leaves the section empty.
+            if (!IsBranchAllowed(GetBranch(), BranchId)) return vipOverViewData;
             try
             {
                 // Start and end are widened to whole days, from 00:00:00 on the first day to
@@ -242,6 +258,8 @@ namespace PelmeRa.Web.Controllers.Analysis
             // unset, not just the one being read.
             string search_condition = string.Empty;
             VipDataAnalysis vipDataAnalysis = new VipDataAnalysis();
+            // A branch outside the user's branch list leaves the section empty.
+            if (!IsBranchAllowed(GetBranch(), BranchId)) return vipDataAnalysis;
             try
             {
                 string beginDate = GetBeginDateByType(day, DateTime.Now).ToString("yyyy-MM-dd") + " 00:00:00";
