@@ -151,7 +151,7 @@ namespace PelmeRa.Web.Controllers
                                     FuncName = row["FuncName"].ToString(),
                                     FuncGrant = row["FuncGrant"].ToString(),
                                     FuncCaption = row["FuncCaption"].ToString(),
-                                    FuncSort = row["FuncSort"] != null ? int.Parse(row["FuncSort"].ToString()) : 0,
+                                    FuncSort = !row.IsNull("FuncSort") ? int.Parse(row["FuncSort"].ToString()) : 0,
                                     FuncUrl = row["FuncUrl"].ToString(),
                                     PinYin = row["FuncName"] == null ? "" : ChineseConvertor.GetChineseSpell(row["FuncName"].ToString()),
                                     RouterName = row["FuncName"] == null ? "" : ChineseConvertor.GetChineseSpell(row["FuncName"].ToString()),
