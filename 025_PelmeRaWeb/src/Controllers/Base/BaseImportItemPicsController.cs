@@ -61,6 +61,14 @@ namespace PelmeRa.Web.Controllers.Base
 
             CommonUtil.ExtractPackFile(zipFilePath, unZipFolderName, null);
             GetFileNames(unZipFolderName);
+            foreach (string f in listFileNames)
+            {
+                string entryExtension = Path.GetExtension(f).ToUpper();
+                if (entryExtension != ".JPG" && entryExtension != ".GIF" && entryExtension != ".PNG" && entryExtension != ".BMP")
+                {
+                    File.Delete(f);
+                }
+            }
             if (listFileNames.Count == 0)
             {
                 return new { code = 1, message = "没有可以导入的图片文件。" };
