@@ -103,9 +103,9 @@ namespace PelmeRa.Web.Controllers.Base
                     string url = "http://barcode.example/Service1.svc/GetBarcodeInfo/barcode=" + barcode + "/hashCode=" + str;
                     var returnValue = GetInfoByCloudBarcode(url);
                     DataTable dt = EntityBiz<UnitBiz, Unit>.Proxy.GetUnitInfo(returnValue.Unit);
-                    Name1 = returnValue.Barcode;
+                    Name1 = returnValue.Name;
                     Brand1 = returnValue.Manufacturer;
-                    HierarchyCode1 = returnValue.Name;
+                    HierarchyCode1 = "";
                     Place1 = returnValue.ProductPlace;
                     Spec1 = returnValue.Spec;
                     // The directory's unit text is replaced by the local unit's Id and Name. When
@@ -156,9 +156,13 @@ namespace PelmeRa.Web.Controllers.Base
                 string xmlStr = string.Empty;
                 if (webResponse.StatusCode == System.Net.HttpStatusCode.OK)//如果HTTP响应状态是OK
                 {
-                    byte[] bytes = new byte[webResponse.ContentLength];
+                    byte[] bytes;
                     using (Stream stream = webResponse.GetResponseStream())
-                        stream.Read(bytes, 0, bytes.Length);
+                    using (MemoryStream ms = new MemoryStream())
+                    {
+                        stream.CopyTo(ms);
+                        bytes = ms.ToArray();
+                    }
                     // The lookup reply is read as GB2312, but the upload reply is read as UTF-8.
                     xmlStr = Encoding.GetEncoding("GB2312").GetString(bytes);
                     webResponse.Close();
@@ -280,7 +284,7 @@ namespace PelmeRa.Web.Controllers.Base
             {
                 Code = Code.Substring(0, 32);
             }
-            string str = "http://barcode.example/Service1.svc/SaveBarcodeInfo/barcode=" + item.Barcode + "/hashCode=" + Code + "/Name=" + item.Name + "/Unit=" + item.UnitId + "/Spec=" + item.Size + "/ProductPlace=" + item.ProductPlace;
+            string str = "http://barcode.example/Service1.svc/SaveBarcodeInfo/barcode=" + item.Barcode + "/hashCode=" + Code + "/Name=" + Uri.EscapeDataString(item.Name) + "/Unit=" + Uri.EscapeDataString(item.UnitId) + "/Spec=" + Uri.EscapeDataString(item.Size) + "/ProductPlace=" + Uri.EscapeDataString(item.ProductPlace);
             GC.Collect();
             HttpWebRequest Hwrequest = WebRequest.Create(str) as HttpWebRequest;
             Hwrequest.Method = "GET";
@@ -292,9 +296,13 @@ namespace PelmeRa.Web.Controllers.Base
             string xmlStr = string.Empty;
             if (webResponse.StatusCode == System.Net.HttpStatusCode.OK)//如果HTTP响应状态是OK
             {
-                byte[] bytes = new byte[webResponse.ContentLength];
+                byte[] bytes;
                 using (Stream stream = webResponse.GetResponseStream())
-                    stream.Read(bytes, 0, bytes.Length);
+                using (MemoryStream ms = new MemoryStream())
+                {
+                    stream.CopyTo(ms);
+                    bytes = ms.ToArray();
+                }
                 xmlStr = Encoding.UTF8.GetString(bytes);
             }
             // Closing and aborting run whether or not the status was OK.
