@@ -639,7 +639,7 @@ namespace PelmeRa.Web.Controllers.Base
             {
                 List<BaseColMapping> baseColMappings = EntityBiz<PelmeRa.Bll.ReportBaseColMappingBiz, BaseColMapping>.Proxy.ListByParams(new EntityParams() { OrderBy = "Id", SqlFilter = "a.TableCode='ItemProInfo'" });
                 string TableName = "ItemProInfo";
-                int OrderNum = 0;
+                int OrderNum = entity.ItemCustomProperty.Where(c => c.Id != null).Select(c => BaseUtil.VarToInt(c.Id.Replace(TableName, ""))).DefaultIfEmpty(0).Max();
                 for (int i = 0; i < entity.ItemCustomProperty.Count; i++)
                 {
                     CustomProperty item = entity.ItemCustomProperty[i];
@@ -697,10 +697,9 @@ namespace PelmeRa.Web.Controllers.Base
                     else
                     {
                         // Existing Ids carry their number after the table name, so "ItemProInfo12"
-                        // gives 12. OrderNum is raised to the highest number seen so far, which
-                        // puts a new property later in the list above it: with [ItemProInfo3, new]
-                        // the new one becomes ItemProInfo4. Only existing items earlier in the
-                        // submitted list are counted.
+                        // gives 12. OrderNum already starts at the highest such number in the
+                        // submitted list, so a new property is numbered above all of them: with
+                        // [new, ItemProInfo3] the new one becomes ItemProInfo4.
                         int _id = BaseUtil.VarToInt(item.Id.Replace(TableName, ""));
                         if (_id > OrderNum)
                         {
@@ -760,13 +759,13 @@ namespace PelmeRa.Web.Controllers.Base
                 }
             }
             // Mirrors the item property block, with BranchProInfo as table name and Id prefix.
-            // With no existing Ids earlier in the list, the third new store property becomes
+            // With no existing Ids in the list, the third new store property becomes
             // "BranchProInfo3".
             if (entity.BranchCustomProperty != null && entity.BranchCustomProperty.Count > 0)
             {
                 List<BaseColMapping> baseColMappings = EntityBiz<PelmeRa.Bll.ReportBaseColMappingBiz, BaseColMapping>.Proxy.ListByParams(new EntityParams() { OrderBy = "Id", SqlFilter = "a.TableCode='BranchProInfo'" });
                 string TableName = "BranchProInfo";
-                int OrderNum = 0;
+                int OrderNum = entity.BranchCustomProperty.Where(c => c.Id != null).Select(c => BaseUtil.VarToInt(c.Id.Replace(TableName, ""))).DefaultIfEmpty(0).Max();
                 for (int i = 0; i < entity.BranchCustomProperty.Count; i++)
                 {
                     CustomProperty item = entity.BranchCustomProperty[i];
@@ -875,9 +874,10 @@ namespace PelmeRa.Web.Controllers.Base
                 }
             }
             // Report setups are removed whether or not DelRow succeeded. Any setup whose SqlExpr
-            // contains the Id as a substring is deleted.
+            // contains the Id, not followed by a further digit, is deleted.
             EntityParams strSqlparas = new EntityParams();
-            strSqlparas.SqlFilter = " SqlExpr like '%" + BaseUtil.VarToStr(Id).Replace("'", "''") + "%'";
+            string sqlId = BaseUtil.VarToStr(Id).Replace("'", "''");
+            strSqlparas.SqlFilter = " (SqlExpr like '%" + sqlId + "[^0-9]%' or SqlExpr like '%" + sqlId + "')";
             List<SysReportSetup> PreportSetup = EntityBiz<SysReportSetupBiz, SysReportSetup>.Proxy.ListByParams(strSqlparas);
             foreach (SysReportSetup setup in PreportSetup)
             {
