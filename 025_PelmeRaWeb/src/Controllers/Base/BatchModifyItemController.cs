@@ -879,8 +879,8 @@ namespace PelmeRa.Web.Controllers.Base
             return this.SessionExt().RemoveSession("ErrorItem");
         }
 
-        private static DataTable ErrorItem = null;
-        private static DataTable CheckRepeat = null;
+        private DataTable ErrorItem = null;
+        private DataTable CheckRepeat = null;
         private StringBuilder duplicateStringBuilder;
 
         /// <summary>
@@ -1458,7 +1458,10 @@ namespace PelmeRa.Web.Controllers.Base
                         var barcode = arr1.ElementAt(1);
                     }
                     Item item = ItemBiz.Proxy.Load(itemKey);
-                    data.Add(item);
+                    if (item != null)
+                    {
+                        data.Add(item);
+                    }
                 }
             }
             if (Sess.User.Property == "8" || Sess.User.Property == "6")
