@@ -190,10 +190,10 @@ namespace PelmeRa.Web.Controllers.Base
             if (!entity.IsNewEntity)
             {
                 if (BaseUtil.VarToStr(entity.RequestBeginTime) != "")
-                    entity.RequestBeginTime = entity.RequestBeginTime.Insert(2, ":");
+                    entity.RequestBeginTime = entity.RequestBeginTime.Insert(entity.RequestBeginTime.Length - 2, ":");
 
                 if (BaseUtil.VarToStr(entity.RequestEndTime) != "")
-                    entity.RequestEndTime = entity.RequestEndTime.Insert(2, ":");
+                    entity.RequestEndTime = entity.RequestEndTime.Insert(entity.RequestEndTime.Length - 2, ":");
             }
             base.OnLoadEntity(entity);
         }
