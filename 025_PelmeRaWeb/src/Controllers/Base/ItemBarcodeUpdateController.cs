@@ -42,7 +42,7 @@ namespace PelmeRa.Web.Controllers.Base
             }
             // Any string other than the literal "true" is the message shown to the user, and the
             // first failing check in OnValidate decides which one.
-            string validateResult = OnValidate(itemId, oldBarcode, newBarcode, valuationFlag, itemBarcodeUnitFlag);
+            string validateResult = OnValidate(itemId, oldBarcode, newBarcode, itemBarcodeUnitFlag, valuationFlag);
             if (validateResult != "true")
             {
                 return validateResult;
