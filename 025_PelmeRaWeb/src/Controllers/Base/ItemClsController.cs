@@ -278,10 +278,10 @@ namespace PelmeRa.Web.Controllers.Base
                     names = names + ";" + t.Name;
                 }
                 //所有门店id
-                entity.ScopeId = ids.Substring(1, ids.Length - 1);
+                entity.ScopeId = ids.Length > 0 ? ids.Substring(1, ids.Length - 1) : "";
 
                 //所有门店名称
-                entity.scopesName = names.Substring(1, names.Length - 1);
+                entity.scopesName = names.Length > 0 ? names.Substring(1, names.Length - 1) : "";
             }
         }
 
