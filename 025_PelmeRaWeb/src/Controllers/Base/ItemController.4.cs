@@ -81,19 +81,15 @@ namespace PelmeRa.Web.Controllers.Base
                             throw new Exception("已存在的数据不符合自动生成编码的规则。");
                         }
 
+                        // The serial is one more than the stored maximum n plus the attempt
+                        // index. For example, with a maximum of 37 the first candidate is 38,
+                        // then 39 on the next attempt.
+                        n += index;
                         // With a serial length of 4 and a maximum of 9999, the next value 10000
                         // has five digits, so the method throws instead of widening the code.
                         if ((n + 1).ToString().Length > BaseUtil.VarToInt(autoIdLength.Value))
                         {
                             throw new Exception("此商品类别已达到自动生成商品编码的最大值。");
-                        }
-
-                        // The serial is one more than the larger of the stored maximum n and the
-                        // attempt index. For example, with a maximum of 37 the candidate is 38,
-                        // and it stays 38 until index exceeds 37.
-                        if (index > n)
-                        {
-                            n = index;
                         }
                         // The code is the prefix, then the segment from CreateAutId, then the
                         // zero-padded serial. For example, prefix "P", segment "0102", length 4
@@ -125,14 +121,10 @@ namespace PelmeRa.Web.Controllers.Base
                             throw new Exception("已存在的数据不符合自动生成编码的规则。");
                         }
 
+                        n += index;
                         if ((n + 1).ToString().Length > BaseUtil.VarToInt(autoIdLength.Value))
                         {
                             throw new Exception("此供应商商品已达到自动生成商品编码的最大值。");
-                        }
-
-                        if (index > n)
-                        {
-                            n = index;
                         }
                         itemId = (idPrefix == null ? "" : idPrefix.Value) + CreateAutId(BaseUtil.DecodeKeyAsStr(clsid), idLenInBase) + (n + 1).ToString().PadLeft(BaseUtil.VarToInt(autoIdLength.Value), '0');
                     }
@@ -210,7 +202,7 @@ namespace PelmeRa.Web.Controllers.Base
             // The pattern is anchored and uses +, so an empty name fails. Inside the character
             // class, &-= is a range covering every character from & to =.
             const string pattern = @"^[\u4e00-\u9fa5_a-zA-Z0-9π!@#%&-=<>（） ~`/:,;''""\^\$\?\|\*\+\.\(\)\{\}\[\]\\]+$";
-            if (!Regex.IsMatch(entity.Name, pattern))
+            if (!Regex.IsMatch(entity.Name ?? "", pattern))
             {
                 result.Msg = "不能输入非键盘可见以及非英文输入状态下的符号";
                 return result;
@@ -322,7 +314,7 @@ namespace PelmeRa.Web.Controllers.Base
                 }
             }
 
-            if (barcode.Length == 13 || barcode.Length == 18)
+            if (BaseUtil.VarToStr(barcode).Length == 13 || BaseUtil.VarToStr(barcode).Length == 18)
             {
                 if (barcode.IndexOf(barcodeMark) == 0)
                 {
