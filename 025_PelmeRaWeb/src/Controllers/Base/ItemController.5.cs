@@ -38,10 +38,10 @@ namespace PelmeRa.Web.Controllers.Base
             var csList = new List<ItemColourSize>();
 
             #region 生成颜色尺寸记录
-            if ((Sess.User.MultiVersion_Type == "C" && !string.IsNullOrWhiteSpace(entity.DColour)) || !string.IsNullOrWhiteSpace(entity.DSize))
+            if (Sess.User.MultiVersion_Type == "C" && (!string.IsNullOrWhiteSpace(entity.DColour) || !string.IsNullOrWhiteSpace(entity.DSize)))
             {
-                var colourList = entity.DColour.Split(';').ToArray();
-                var sizeList = entity.DSize.Split(';').ToArray();
+                var colourList = string.IsNullOrWhiteSpace(entity.DColour) ? new string[0] : entity.DColour.Split(';').ToArray();
+                var sizeList = string.IsNullOrWhiteSpace(entity.DSize) ? new string[0] : entity.DSize.Split(';').ToArray();
 
                 #region 新增
                 if (entity.IsNewEntity)
@@ -313,6 +313,7 @@ namespace PelmeRa.Web.Controllers.Base
                 {
                     var uploadIndex = entity.SavePicUrl.IndexOf("Upload");
                     var endLocation = entity.SavePicUrl.LastIndexOf("?");
+                    if (endLocation < uploadIndex) { endLocation = entity.SavePicUrl.Length; }
                     string picUrl = entity.SavePicUrl.Substring(uploadIndex, endLocation - uploadIndex).Replace("/", "\\");
                     string picFileName = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, picUrl);
                     if (IsUnderFolder(picFileName, uploadFolder))
