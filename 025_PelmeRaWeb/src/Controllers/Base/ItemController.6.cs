@@ -153,6 +153,12 @@ namespace PelmeRa.Web.Controllers.Base
         {
             ObjResult re = new ObjResult() { Status = 1, Msg = "" };
             Supplier supplier = SupplierBiz.Proxy.Load(entity.SupplierId);
+            if (supplier == null)
+            {
+                re.Status = 0;
+                re.Msg = "供应商不存在。";
+                return new { entity, re };
+            }
 
             if (entity.IsNewEntity)
             {
@@ -288,7 +294,7 @@ namespace PelmeRa.Web.Controllers.Base
             List<BranchManageScope> ManageScopes = new List<BranchManageScope>();
             if (entity.IsNewEntity)
             {
-                if (!string.IsNullOrEmpty(entity.ItemClsId.Trim()))
+                if (!string.IsNullOrWhiteSpace(entity.ItemClsId))
                 {
                     #region 默认门店经营范围
                     ManageScopes = BranchManageScopeBiz.Proxy.SelectBranchManageScopeByItemCls(entity.ItemClsId.Trim());
