@@ -425,7 +425,7 @@ namespace PelmeRa.Web.Controllers.Base
                 entity.Barcode = entity.Id;
                 if (ssTiaoma == "0")
                 {
-                    if (ItemBiz.Proxy.IsExistItemBarcode(entity.Id.Trim(), entity.Barcode))
+                    if (ItemBiz.Proxy.IsExistItemBarcode((entity.Id ?? string.Empty).Trim(), entity.Barcode))
                     {
                         re.Msg += "已存在的国际条码，请重新输入。";
                         return re;
@@ -433,7 +433,7 @@ namespace PelmeRa.Web.Controllers.Base
                 }
                 else if (entity.ValuationFlag.Trim() == "0")
                 {
-                    if (ItemBiz.Proxy.IsExistItemBarcode(entity.Id.Trim(), entity.Barcode))
+                    if (ItemBiz.Proxy.IsExistItemBarcode((entity.Id ?? string.Empty).Trim(), entity.Barcode))
                     {
                         re.Msg += "计重商品国际条码重复，请重新输入。";
                         return re;
@@ -821,6 +821,11 @@ namespace PelmeRa.Web.Controllers.Base
             // The stored request, not the posted model, is the source for most Item fields below.
             // Only the fields assigned from model afterwards take the posted values.
             var para = NewItemApplyBiz.Proxy.Load(model.FlowId);
+            if (para.ApproveFlag)
+            {
+                re.Msg = "该申请单已审核，不能重复审核。";
+                return re;
+            }
 
 
             string itemId = string.Empty;
