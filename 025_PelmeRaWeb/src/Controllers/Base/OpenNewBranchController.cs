@@ -255,9 +255,8 @@ namespace PelmeRa.Web.Controllers.Base
         {
             string str = string.Empty;
             EntityParams entityParams = new EntityParams();
-            // fromBranchId is used here as given. CopyStockTargetFromPrimaryBranch decodes it
-            // first.
-            entityParams.SqlFilter = "a.BranchId =" + SqlUtil.GetSQLValue(fromBranchId);
+            // fromBranchId is decoded first, as CopyStockTargetFromPrimaryBranch does.
+            entityParams.SqlFilter = "a.BranchId =" + SqlUtil.GetSQLValue(BaseUtil.DecodeKeyAsStr(fromBranchId));
             List<StockTarget> targetStock = EntityBiz<StockTargetBiz, StockTarget>.Proxy.ListByParams(entityParams);
             if (targetStock.Count == 0)
             {
