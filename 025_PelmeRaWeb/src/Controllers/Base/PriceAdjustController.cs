@@ -427,7 +427,7 @@ namespace PelmeRa.Web.Controllers.Base
                     rows["ItemPurchasePrice"] = ib["PurchasePrice"];
                     rows["NewPurchasePrice"] = DBNull.Value;
                     rows["OldSalesPrice"] = ib["SalesPrice"];
-                    rows["OldRetailAmt"] = (BaseUtil.VarToFloat(ib["SalesPrice"]) * BaseUtil.VarToFloat(rows["ActualQty"]));
+                    rows["OldRetailAmt"] = (BaseUtil.VarToFloat(ib["RetailPrice"]) * BaseUtil.VarToFloat(rows["ActualQty"]));
                     rows["NewSalesPrice"] = DBNull.Value;
                     rows["OldRetailPrice"] = ib["RetailPrice"];
                     rows["NewRetailPrice"] = DBNull.Value;
@@ -661,10 +661,10 @@ namespace PelmeRa.Web.Controllers.Base
                     {
                         bList = entity.BranchId.Split(';').ToList();
                     }
-                    // BranchId may hold more than one branch in either separator form, so allow at
-                    // most two parts with the first equal to the operator's branch. "B01," splits
-                    // into "B01" and "" and passes, while "B01,B02," gives three parts and fails.
-                    if (bList.Count > 2 || bList.ElementAt(0) != Sess.User.OperBranchId.Trim())
+                    // BranchId may hold more than one branch in either separator form, so allow
+                    // only one non-empty part, equal to the operator's branch. "B01," splits
+                    // into "B01" and "" and passes, while "B01,B02," or "B01;B02" fails.
+                    if (bList.Count(b => b.Trim() != "") > 1 || bList.ElementAt(0) != Sess.User.OperBranchId.Trim())
                     {
                         oResult.Msg = "加盟店用户只能调自己门店的商品价格。";
                         return oResult;
