@@ -127,8 +127,8 @@ namespace PelmeRa.Web.Controllers.Delivery
             if (entity != null && _branch != null)
             {
                 double _UnpaidAccount = BranchBiz.Proxy.GetLeagueUnpaidAccount(entity.BranchId);
-                _unpaidAccount = _branch.LeagueCreditLine.ToString(string.Format("f{0}", user.SystemAmountPrecision));
-                _creditLine = _UnpaidAccount.ToString(string.Format("f{0}", user.SystemAmountPrecision));
+                _unpaidAccount = _UnpaidAccount.ToString(string.Format("f{0}", user.SystemAmountPrecision));
+                _creditLine = _branch.LeagueCreditLine.ToString(string.Format("f{0}", user.SystemAmountPrecision));
                 _property = _branch.Property;
             }
 
@@ -826,7 +826,7 @@ namespace PelmeRa.Web.Controllers.Delivery
                     PiecePrice = entry.PiecePrice,
                     IndustryAmt = isRedFlag ? -entry.IndustryAmt : entry.IndustryAmt,
                     CostPrice =  entry.CostPrice,
-                    CostAmt = entry.CostAmt
+                    CostAmt = isRedFlag ? -entry.CostAmt : entry.CostAmt
                 };
 
                 entity.Details.Add(detail);
@@ -975,7 +975,7 @@ namespace PelmeRa.Web.Controllers.Delivery
             dr["EnquiryStockQty"] = _itemProc.EnquiryStockQty;
             dr["RetailPrice"] = _itemProc.RetailPrice;
             dr["CRetailSubAmt"] = VarToFloat(dr["ActualQty"]) * VarToFloat(dr["RetailPrice"]);
-            if (BranchBiz.Proxy.Load(_dcBranchId).Property == "8")
+            if (BranchBiz.Proxy.Load(_branchId).Property == "8")
             {
                 dr["TaxRate"] = _itemProc.SalesTaxRate;
             }
