@@ -39,6 +39,7 @@ namespace PelmeRa.Web.Controllers.Delivery
             DateTime dtDateTo = string.IsNullOrEmpty(OperDateTo) ? DateTime.Today.AddYears(10) : BaseUtil.VarToDate(OperDateTo);
             SqlUtil.AndQSmallDate(ref sWhere, "a.operDate", dtDateFrom.ToString("yyyy-MM-dd"), dtDateTo.ToString("yyyy-MM-dd"));
             SqlUtil.AndQSame(ref sWhere, "a.ApproveFlag", BaseUtil.VarToStr(ApproveFlag));
+            SqlUtil.AndQDoubleLike(ref sWhere, "a.VoucherId", BaseUtil.VarToStr(VoucherId));
 
             // Adds the current user's multi-stage approval condition to the filter.
             sWhere += MultiStageApproveSetupBiz.Proxy.GetOrderMultiSQL(EntityType, Sess.User.ID);
