@@ -96,7 +96,7 @@ namespace PelmeRa.Web.Controllers.Delivery
                 result.Msg = "线路编码已经存在。";
                 return result;
             }
-            if (DeliveryWayBiz.Proxy.IsExistName(entity.Id, BaseUtil.VarToStr(entity.Name)))
+            if (DeliveryWayBiz.Proxy.IsExistName(entity.Id, BaseUtil.DecodeKeyAsStr(entity.Name)))
             {
                 result.Msg = "线路名称已经存在。";
                 return result;
