@@ -259,7 +259,7 @@ namespace PelmeRa.Web.Controllers.Delivery
                     addItemList.Add(item[0]);
 
                     double itemQty = 0;
-                    if (item[1].Contains("$"))
+                    if (item.Length > 1 && item[1].Contains("$"))
                     {
                         double.TryParse(item[1].Split('$')[1], out itemQty);
                     }
@@ -271,8 +271,8 @@ namespace PelmeRa.Web.Controllers.Delivery
                 var tempItemIds = id.Split(',');
                 for (int i = 0; i < tempItemIds.Length; i++)
                 {
-                    itemIds += tempItemIds[i] + ",";
-                    addItemList.Add(tempItemIds[i]);
+                    itemIds += tempItemIds[i].Split('$')[0] + ",";
+                    addItemList.Add(tempItemIds[i].Split('$')[0]);
 
                     double itemQty = 0;
                     if (tempItemIds[i].Contains("$"))
