@@ -327,6 +327,7 @@ namespace PelmeRa.Web.Controllers.Delivery
                 {
                     // 总部战略合作信用额度
                     double creditLine = 0;
+                    bool creditCheck = true;
                     if (branch.LeagueCreditLine <= 0 && branch.Property == "8")
                     {
                         // 加盟商 可用信用额度新拿的加盟商总部的信用额度
@@ -335,7 +336,7 @@ namespace PelmeRa.Web.Controllers.Delivery
                         {
                             if (parnetBranch.Id == entity.DCBranchId)
                             {
-                                return result;
+                                creditCheck = false;
                             }
                             branch = parnetBranch;
                         }
@@ -359,7 +360,7 @@ namespace PelmeRa.Web.Controllers.Delivery
                     PrepayBalanceAmt = creditLine - unFinishedOrderAmt - alreadyAmt;
 
                     //本次开单超出本次可用信用额度
-                    if (PrepayBalanceAmt < thisOrderAmt)
+                    if (creditCheck && PrepayBalanceAmt < thisOrderAmt)
                     {
                         result.Msg = "该加盟商可用信用额度不足!";
                         return result;
@@ -368,6 +369,7 @@ namespace PelmeRa.Web.Controllers.Delivery
             }
 
 
+            bool maxQtyChanged = false;
             // 新增单据，不需要处理 编辑单据才需要判断
             if (!entity.IsNewEntity)
             {
@@ -390,7 +392,7 @@ namespace PelmeRa.Web.Controllers.Delivery
                             if (!BaseUtil.Dequal(BaseUtil.VarToFloat(maxQty, 3), BaseUtil.VarToFloat(entity.Details[i].MaxEnquiryQty, 3), 4))
                             {
                                 entity.Details[i].MaxEnquiryQty = BaseUtil.VarToFloat(maxQty, 3);
-                                EntityBiz<EnquiryRequestBiz, EnquiryRequest>.Proxy.Update(entity);
+                                maxQtyChanged = true;
                             }
                             var totalActual = BaseUtil.VarToFloat(entity.Details.Where(a => a.ItemId == itemId).Sum(a => a.ActualQty), 3);
 
@@ -408,6 +410,10 @@ namespace PelmeRa.Web.Controllers.Delivery
 
             }
 
+            if (maxQtyChanged)
+            {
+                EntityBiz<EnquiryRequestBiz, EnquiryRequest>.Proxy.Update(entity);
+            }
             result.Status = 1;
             return result;
         }
@@ -581,8 +587,7 @@ namespace PelmeRa.Web.Controllers.Delivery
             DateTime timeBegin2 = DateTime.Parse(timeBegin);
             TimeSpan ts1 = timeBegin2.TimeOfDay; //弄成24小时制   
             DateTime timeEnd2 = DateTime.Parse(timeEnd);
-            timeEnd2 = timeEnd2.AddMinutes(1);
-            TimeSpan ts2 = timeEnd2.TimeOfDay; //弄成24小时制  
+            TimeSpan ts2 = timeEnd2.TimeOfDay.Add(TimeSpan.FromMinutes(1)); //弄成24小时制  
             TimeSpan ts3  = DateTime.Now.TimeOfDay;
             if (ts3>= ts1 && ts3 < ts2)
             {
@@ -764,6 +769,7 @@ namespace PelmeRa.Web.Controllers.Delivery
             for (int i = 0; i < items.Length; i++)
             {
                 string itemId = items[i] == null ? null : items[i].Trim();
+                if (itemId != null && itemId.LastIndexOf('$') > 0) itemId = itemId.Substring(0, itemId.LastIndexOf('$')).Trim();
                 double qty = BaseUtil.VarToFloat(items[i].LastIndexOf('$') > 0 ? items[i].Substring(items[i].LastIndexOf('$') + 1) : "0");
                 ItemProc it = EntityBiz<ItemBiz, Item>.Proxy.ItemByProc("YH", Sess.User.ID, Sess.User.OperBranchId, DCBranchId, BranchId, null, null, itemId, "0", 0, out string error);
                 if (!string.IsNullOrEmpty(error) && error != "")
