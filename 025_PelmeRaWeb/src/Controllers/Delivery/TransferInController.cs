@@ -162,9 +162,10 @@ namespace PelmeRa.Web.Controllers.Delivery
                 //2.不允许大于调拨出库数量
                 if (!string.IsNullOrEmpty(entity.VoucherId))
                 {
-                    // When both settings are on, CheckAmountOrderQty wins. In both branches a
-                    // nonzero outgoing quantity must equal this line's ActualQty (not
-                    // TransferInQty) to 4 decimals, and an outgoing quantity of 0 skips the check.
+                    // When both settings are on, CheckAmountOrderQty wins. A nonzero outgoing
+                    // quantity must equal this line's ActualQty (not TransferInQty) to 4 decimals,
+                    // or with CheckOrderQty only not be exceeded by it; an outgoing quantity of 0
+                    // skips the check.
                     if (bAmountOrderQty)
                     {
                         double orderQty = TransferInBiz.Proxy.getOrderQty(entity.VoucherId, tInEntry.ItemId);
@@ -178,7 +179,7 @@ namespace PelmeRa.Web.Controllers.Delivery
                     else if (bTransferInCheckOrderQty)
                     {
                         double orderQty = TransferInBiz.Proxy.getOrderQty(entity.VoucherId, tInEntry.ItemId);
-                        if (!BaseUtil.Dequal(orderQty, 0, 4) && !BaseUtil.Dequal(orderQty, tInEntry.ActualQty, 4))
+                        if (!BaseUtil.Dequal(orderQty, 0, 4) && !BaseUtil.Dequal(orderQty, tInEntry.ActualQty, 4) && tInEntry.ActualQty > orderQty)
                         {
                             r.Msg = "商品[" + tInEntry.ItemId + "]" + tInEntry.ItemName + ",调拨入库数量不允许大于调拨出库数量。";
                             return r;
@@ -259,7 +260,7 @@ namespace PelmeRa.Web.Controllers.Delivery
                 //只有加盟店需判断
                 if (alliedShop.Property == "6" || alliedShop.Property == "8")
                 {
-                    Branch currentShop = BranchBiz.Proxy.Load(alliedShopId);
+                    Branch currentShop = BranchBiz.Proxy.Load(Sess.User.OrganNo);
                     Branch parentShop = BranchBiz.Proxy.Load(alliedShop.ParentId);
                     //判断加盟商的上级是否是当前总部/分部
                     if (alliedShop.Id == currentShop.ParentId)
