@@ -329,6 +329,7 @@ namespace PelmeRa.Web.Controllers.Home
             }
             catch (Exception ex)
             {
+                httpResult.code = -1;
                 httpResult.msg = "图像识别失败，无法访问服务器";
                 LogHelper.SetErrorLogAsync(ex, 0);
             }
