@@ -92,13 +92,29 @@ namespace PelmeRa.Web.Controllers.Home
                 string Apost_Email = entity.email;
                 string Apost_OrganNo = entity.resellerId;
                 string Apost_VersionType = entity.VersionType;
-                string Apost = "{\"CustName\":\"" + Apost_CustName + "\",\"ProductionType\":\"12\",\"OrganNo\":\"" + Apost_OrganNo + "\",\"ContractName\":\"" + Apost_ContractName + "\",\"ContractPhone\":\"" + Apost_ContractPhone + "\",\"Email\":\"" + Apost_Email + "\",\"VersionType\":\"" + Apost_VersionType + "\"}";
+                string Apost = JsonConvert.SerializeObject(new
+                {
+                    CustName = Apost_CustName ?? "",
+                    ProductionType = "12",
+                    OrganNo = Apost_OrganNo ?? "",
+                    ContractName = Apost_ContractName ?? "",
+                    ContractPhone = Apost_ContractPhone ?? "",
+                    Email = Apost_Email ?? "",
+                    VersionType = Apost_VersionType ?? ""
+                });
                 Share.LogAction("注册微商城：create", Apost, Sess.User.ID, "");
                 returnInfo = GetUrlPost(getUrl, Apost);
                 string maskedReturnInfo = Regex.Replace(returnInfo ?? "", "(\"(AppSecret|AuthLoginAESKey)\"\\s*:\\s*\")[^\"]*\"", "$1***\"");
                 Share.LogAction("注册微商城返回：returnInfo", maskedReturnInfo, Sess.User.ID, "");
             }
             var result = JsonConvert.DeserializeObject<OpenOnlineJsonModel>(returnInfo);
+            if (result == null || result.data == null || result.data.CustAuthorizationInfo == null)
+            {
+                return new
+                {
+                    ApiUrl = O2OToshopAdd
+                };
+            }
             return new
             {
                 ApiUrl = O2OToshopAdd,
