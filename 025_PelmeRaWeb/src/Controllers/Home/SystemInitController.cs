@@ -124,6 +124,11 @@ namespace PelmeRa.Web.Controllers.Home
                 appKey = HttpContext.Current.Request["AppKey"];
                 custAuthKey = HttpContext.Current.Request["CustAuthKey"];
 
+                if (custId == null || string.IsNullOrEmpty(appKey) || custAuthKey == null || custAuthKey.Length < 3)
+                {
+                    return new { data = "" };
+                }
+
                 SysSetting setting = new SysSetting();
 
                 setting.Id = "online_custId";
@@ -372,7 +377,10 @@ namespace PelmeRa.Web.Controllers.Home
                     var length = SysSettingBiz.Proxy.getRegion_LevelLength();
                     var levels = SysSettingBiz.Proxy.getRegion_Levels();
                     var max = length * levels;
-                    dictList = GetIntList(length, max);
+                    if (length > 0)
+                    {
+                        dictList = GetIntList(length, max);
+                    }
                 }
                 else
                 {
