@@ -98,10 +98,6 @@ namespace PelmeRa.Web.Controllers
                     }
                     else
                     {
-                        var session = this.SessionExt();
-                        var token = $"{userName}&{password}&{session.SessionId}&{DateTime.Now.AddDays(2).ToString("yyyy-MM-dd HH:mm:ss")}";
-                        logRes.token = StreamUtil.Encrypt(token, "CHANGEME");
-                        logRes.SessUser = Share.UpdateSession(userName, session);
                         logRes.OpenYs = Bll.DataBiz<Bll.MiscBiz>.Proxy.GetSystemValue("Retail_OpenYs", "") == "1";
                         Share.Log("登录页", $"{userName}登录系统");
                     }
@@ -122,6 +118,7 @@ namespace PelmeRa.Web.Controllers
                 result.Msg = msg;
                 return result;
             }
+            userName = user.Id;
             //本地MAC地址免Token验证
             bool existsMac = new List<string> { "00-00-5E-00-53-01", "00-00-5E-00-53-02", "00-00-5E-00-53-03", "00-00-5E-00-53-04", "00-00-5E-00-53-04" }.Contains(macaddress);
             if (!existsMac)
@@ -263,6 +260,13 @@ namespace PelmeRa.Web.Controllers
                     Bll.DataBiz<Bll.CommonBiz>.Proxy.UpdateMacAddrLoginDate(macaddress);
                     LogConfig.LogHelper.SetDebugLogAsync("登陆结束");
                     Share.LogAction("登录页", $"{userName}登录系统");
+                    if (string.IsNullOrEmpty(logRes.token))
+                    {
+                        var session = this.SessionExt();
+                        var token = $"{userName}&{password}&{session.SessionId}&{DateTime.Now.AddDays(2).ToString("yyyy-MM-dd HH:mm:ss")}";
+                        logRes.token = StreamUtil.Encrypt(token, "CHANGEME");
+                        logRes.SessUser = Share.UpdateSession(userName, session);
+                    }
                 }
                 catch (Exception ex)
                 {
@@ -471,19 +475,25 @@ namespace PelmeRa.Web.Controllers
                 MyWebRequest.Timeout = 6000000;
                 MyWebRequest.ContentType = "application/x-www-form-urlencoded";
                 MyWebRequest.ContentLength = postDataStr.Length;
-                System.IO.StreamWriter MyWebRequestWriter = new System.IO.StreamWriter(MyWebRequest.GetRequestStream(), System.Text.Encoding.ASCII);
-                MyWebRequestWriter.Write(postDataStr);
-                MyWebRequestWriter.Flush();
-                HttpWebResponse MyWebResponse = (HttpWebResponse)MyWebRequest.GetResponse();
-                string encoding = MyWebResponse.ContentEncoding;
-                if (encoding == null || encoding.Length < 1)
+                using (System.IO.StreamWriter MyWebRequestWriter = new System.IO.StreamWriter(MyWebRequest.GetRequestStream(), System.Text.Encoding.ASCII))
                 {
-                    encoding = "UTF-8"; //默认编码  
+                    MyWebRequestWriter.Write(postDataStr);
+                    MyWebRequestWriter.Flush();
                 }
+                using (HttpWebResponse MyWebResponse = (HttpWebResponse)MyWebRequest.GetResponse())
+                {
+                    string encoding = MyWebResponse.ContentEncoding;
+                    if (encoding == null || encoding.Length < 1)
+                    {
+                        encoding = "UTF-8"; //默认编码  
+                    }
 
-                System.IO.StreamReader sr = new System.IO.StreamReader(MyWebResponse.GetResponseStream(), Encoding.GetEncoding(encoding)); //utf-8  
-                string code = sr.ReadToEnd();
-                return code;
+                    using (System.IO.StreamReader sr = new System.IO.StreamReader(MyWebResponse.GetResponseStream(), Encoding.GetEncoding(encoding))) //utf-8  
+                    {
+                        string code = sr.ReadToEnd();
+                        return code;
+                    }
+                }
             }
             catch
             {
