@@ -51,9 +51,9 @@ namespace PelmeRa.Web.Controllers.Page
                 // "key" and "AggrMode".
                 sumList.Add(new StatisticsFieldModel()
                 {
-                    Key = f["key"],
+                    Key = f.Value["key"],
                     Name = f.Name,
-                    AggrMode = f["AggrMode"]
+                    AggrMode = f.Value["AggrMode"]
                 });
             }
             return sumList;
