@@ -88,7 +88,7 @@ namespace PelmeRa.Web.Controllers.Page
                             }
                             else if (item.ParamType == "number" && fieldname.Contains("expression:"))
                             {
-                                sqlItemFilter = string.Format(@"{0} {1} {2}", fieldname.Replace("expression:", " "), item.Operator.ToString(), item.DefaultValue);
+                                sqlItemFilter = string.Format(@"{0} {1} '{2}'", fieldname.Replace("expression:", " "), item.Operator.ToString(), (item.DefaultValue ?? "").Replace("'", "''"));
                             }
                             else if (item.Operator.ToString() == "IS NULL" || item.Operator.ToString() == "IS NOT NULL")
                             {
