@@ -182,13 +182,13 @@ namespace PelmeRa.Web.Controllers.Page
                     Object val2 = p.GetValue(newEntity, null);//新值
                     #region 特殊处理
 
-                    if (EntityType == typeof(PelmeRa.Model.Operator) && p.Name == "Password")
+                    if (EntityType == typeof(PelmeRa.Model.Operator) && p.Name == "Password" && val2 != null)
                     {
                         //密码加密
                         val2 = StreamUtil.Encrypt(val2.ToString().Trim(),
                         "CHANGEME");
                     }
-                    if (EntityType == typeof(PelmeRa.Model.Operator) && p.Name == "RoleId")
+                    if (EntityType == typeof(PelmeRa.Model.Operator) && p.Name == "RoleId" && val2 != null)
                     {
                         val2 = val2.ToString().Trim(';');
                     }
