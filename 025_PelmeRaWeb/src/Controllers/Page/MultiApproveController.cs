@@ -136,11 +136,22 @@ namespace PelmeRa.Web.Controllers.Page
 
             string approveMemo = data.ApproveMemo;//附言
             string sheetId = data.sheetId;//单据号
-            string MaxStageId = data.MaxStageId;
+            if (!SheetIfCanApproveInFlow(sheetId))
+            {
+                result.Msg = "您没有权限审核此单据。";
+                return result;
+            }
+            MultiApprove model = GetApprvoveModel(sheetId);
+            string MaxStageId = model.MaxStageId.ToString();
             string StageId = data.StageId;
             string CurrStageId = data.CurrStageId;
 
             if (!CanOpr(sheetId, StageId, CurrStageId))
+            {
+                result.Msg = "已经有人在这个层级上审核。";
+                return result;
+            }
+            if (BaseUtil.VarToInt(StageId) != model.StageId)
             {
                 result.Msg = "已经有人在这个层级上审核。";
                 return result;
