@@ -61,7 +61,7 @@ namespace PelmeRa.Web.Controllers.Page
             {
                 foreach (KeyValuePair<string, JToken> q in (JObject)queryParam)
                 {
-                    if (!IsColumnName(q.Key))
+                    if (!IsColumnName(q.Key) || q.Key == "FieldName" || q.Key == "FieldValue")
                         continue;
                     SqlUtil.AndQDoubleLike(ref sqlFilter, "a." + q.Key, BaseUtil.VarToStr(q.Value));
                 }
