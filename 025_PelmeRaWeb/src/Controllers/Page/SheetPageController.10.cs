@@ -260,7 +260,7 @@ namespace PelmeRa.Web.Controllers.Page
                     EntryStatusDict[rowIndex] = new ItemEntryStatus(rowIndex, EntryStatus.NotExisted, "", "");
                     sb.Append(string.Format("<tr data-row-index='{0}' data-status='skip' data-value=''>", rowIndex));
                     sb.AppendFormat(tdBtn, 1, rowIndex + 1, "imdeleteIco", "商品不存在或者错误生鲜码，系统自动跳过。");
-                    sb.AppendFormat(tdItemTxt, string.Format("{0}", pk_Table), "", "", "", "", "");
+                    sb.AppendFormat(tdItemTxt, string.Format("{0}", HttpUtility.HtmlEncode(pk_Table)), "", "", "", "", "");
                     sb.Append(RetrieveEmptyCols(UploadedEntryList[rowIndex]));
                     sb.Append("</tr>");
                     DataRow row = ErrorItem.NewRow();
@@ -354,7 +354,7 @@ namespace PelmeRa.Web.Controllers.Page
                 EntryStatusDict[rowIndex] = new ItemEntryStatus(rowIndex, EntryStatus.NotExisted, "", "");
                 sb.Append(string.Format("<tr data-row-index='{0}' data-status='skip' data-value=''>", rowIndex));
                 sb.AppendFormat(tdBtn, 1, rowIndex + 1, "imdeleteIco", "商品不存在或者错误生鲜码，系统自动跳过。");
-                sb.AppendFormat(tdItemTxt, string.Format("{0}", pk), "", "", "", "", "");
+                sb.AppendFormat(tdItemTxt, string.Format("{0}", HttpUtility.HtmlEncode(pk)), "", "", "", "", "");
                 sb.Append(RetrieveEmptyCols(entry));
                 sb.Append("</tr>");
             }
