@@ -389,6 +389,8 @@ namespace PelmeRa.Web.Controllers.Page
     	                    <td rowspan='{0}'><em>{1}</em></td>
                             <td rowspan='{0}'><i  class='imselectIco' class='{2}' title='{3}'></i></td>";
                         result.AppendFormat(warntemplate, 1, rowIndex + 1, "imPonfirmIco", "状态正常，可以导入,但请注意是大包装商品:" + barcode.Trim());
+                        result.AppendFormat(itemTemplate, string.Format("", rowIndex), id, test, barcode, thirdpartyid, "");
+                        EntryStatusDict[rowIndex] = new ItemEntryStatus(rowIndex, EntryStatus.Confirmed, id, barcode);
                     }
                     else
                     {
