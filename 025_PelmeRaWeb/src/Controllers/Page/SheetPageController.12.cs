@@ -27,8 +27,8 @@ namespace PelmeRa.Web.Controllers.Page
 
                 dynamic  temObj=WebGlobal.CreateSvcClient(this.EntityType).Load( objId );
                 // ApproveFlag is read by reflection and its text is compared, so a bool true
-                // matches "True". If the entity lacks that property, the exception is swallowed
-                // below.
+                // matches "True". If the entity lacks that property, the exception is caught and
+                // reported below.
                 if (temObj.GetType().GetProperty("ApproveFlag").GetValue(temObj, null).ToString() == "True")
                 {
                     // Any expiry-tracked stock flow recorded under this id blocks voiding.
@@ -51,7 +51,8 @@ namespace PelmeRa.Web.Controllers.Page
             }
             catch (Exception)
             {
-
+                obResult.Status = 0;
+                obResult.Msg = "作废失败";
             }
             return obResult;
         }
