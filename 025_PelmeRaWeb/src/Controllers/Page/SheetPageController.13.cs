@@ -67,8 +67,11 @@ namespace PelmeRa.Web.Controllers.Page
                     mdl.Msg = "此单据还没审核，不能红冲！";
                 }
             }
-            catch (Exception)
-            { }
+            catch (Exception ex)
+            {
+                mdl.Status = 0;
+                mdl.Msg = ex.Message;
+            }
             return mdl;
         }
         /// <summary>
