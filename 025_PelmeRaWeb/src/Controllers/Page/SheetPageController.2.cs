@@ -132,9 +132,9 @@ namespace PelmeRa.Web.Controllers.Page
                     entity = OnGetDataById(obj.QueryParam, obj.Param);
                 }
 
-                // The first result fixes the result kind: its table becomes the merge target, or
-                // its entity starts the list.
-                if (i == 0)
+                // The first non-null result fixes the result kind: its table becomes the merge
+                // target, or its entity starts the list.
+                if (type == null)
                 {
                     if (entity != null)
                     {
