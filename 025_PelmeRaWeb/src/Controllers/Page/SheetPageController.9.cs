@@ -56,7 +56,6 @@ namespace PelmeRa.Web.Controllers.Page
             {
                 this.SessionExt().Set(ENTRY_PK_LIST_SESS_ID, UploadedEntryPkList);
             }
-            this.SessionExt().Set(ENTRY_PK_LIST_SESS_ID, UploadedEntryPkList);
             StringBuilder builder = new StringBuilder();
 
             foreach (string enp in UploadedEntryPkList)
@@ -181,7 +180,7 @@ namespace PelmeRa.Web.Controllers.Page
                 // Rows are removed from the highest index down so each removal leaves the lower
                 // indexes in place. Removing 2 and then 5 in ascending order would instead drop
                 // the row that was originally at 6.
-                foreach (var index in toRemovedEntryIndexList.OrderByDescending(index => index))
+                foreach (var index in toRemovedEntryIndexList.Distinct().OrderByDescending(index => index))
                 {
                     UploadedEntryStrList.RemoveAt(index);
                     // This makes the key list rebuild from the session the next time it is read.
