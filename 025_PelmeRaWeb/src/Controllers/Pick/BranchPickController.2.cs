@@ -427,7 +427,7 @@ namespace PelmeRa.Web.Controllers.Pick
                 entityParams.SqlFilter = filter;
                 entityParams.PagerInfo = ps.PagerInfo;
 
-                var branchIds = SqlUtil.GetSQLValue(sheetType.BranchId);
+                var branchIds = BaseUtil.VarToStr(sheetType.BranchId);
                 var isEmpty = string.IsNullOrEmpty(branchIds);
                 if (isEmpty || branchIds == "null")
                 {
@@ -436,7 +436,7 @@ namespace PelmeRa.Web.Controllers.Pick
                 else
                 {
                     branchIds = branchIds.TrimEnd(';');
-                    entityParams.SqlFilter += " and a.Id in ('" + branchIds.Replace(";", "','") + "') ";
+                    entityParams.SqlFilter += " and a.Id in ('" + branchIds.Replace("'", "''").Replace(";", "','") + "') ";
                 }
 
                 return BranchBiz.Proxy.ListByParams(entityParams);
