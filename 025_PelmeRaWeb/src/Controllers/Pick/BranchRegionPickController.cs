@@ -28,7 +28,7 @@ namespace PelmeRa.Web.Controllers.Pick
                     }
                     else if (item.Key == "type" && item.Value.ToString() == "Center")
                     {
-                        ret += $@" AND where a.Property=0 or a.Property=1 ";
+                        ret += $@" AND (a.Property=0 or a.Property=1) ";
                         break;
                     }
                 }
