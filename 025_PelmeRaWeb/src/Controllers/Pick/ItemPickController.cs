@@ -469,7 +469,7 @@ namespace PelmeRa.Web.Controllers.Pick
                 EntityParams ep = new EntityParams();
                 ep.PagerInfo = ps.PagerInfo;
                 // 经营中，套装与单规格商品与多规格主品与档口 。不包含套装子品 
-                ep.SqlFilter = " a.ItemStatus in ('0','1','3') and (isnull(a.ParentId,'')='' or (isnull(a.ParentId,'')<>'' null and a.GradeItemFlag = '1')) ";
+                ep.SqlFilter = " a.ItemStatus in ('0','1','3') and (isnull(a.ParentId,'')='' or (isnull(a.ParentId,'')<>'' and a.GradeItemFlag = '1')) ";
                 Branch branch = BranchBiz.Proxy.Load(Sess.User.OperBranchId);
                 if (!string.IsNullOrEmpty(branch.ManageScope))
                 {
