@@ -55,7 +55,7 @@ namespace PelmeRa.Web.Controllers.Pick
             {
                 // Stored ids are separated by semicolons, so "3;7;" becomes "3,7" for the IN list;
                 // an empty grant list adds no id limit.
-                string GrantSaleMans = loginUser.GrantSaleMans.Replace(";", ",").TrimEnd(',');
+                string GrantSaleMans = (loginUser.GrantSaleMans ?? string.Empty).Replace(";", ",").TrimEnd(',');
                 if (!string.IsNullOrEmpty(GrantSaleMans))
                 {
                     strWhere += " and  a.Id in (" + GrantSaleMans + ") ";
