@@ -112,8 +112,8 @@ namespace PelmeRa.Web.Controllers.Pick
                 }
                 return base.OnGetData(ps);
             }
-            // Without a SheetType in param, no supplier list is returned at all.
-            return null;
+            // Without a SheetType in param, the base listing is returned.
+            return base.OnGetData(ps);
         }
 
         /// <summary>
