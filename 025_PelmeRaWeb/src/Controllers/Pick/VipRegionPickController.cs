@@ -43,7 +43,7 @@ namespace PelmeRa.Web.Controllers.Pick
                     }
                     else if (item.Key == "type" && item.Value.ToString() == "Center")
                     {
-                        sqlFilter += " AND where a.Property=0 or a.Property=1 ";
+                        sqlFilter += " AND (a.Property=0 or a.Property=1) ";
                         break;
                     }
                 }
