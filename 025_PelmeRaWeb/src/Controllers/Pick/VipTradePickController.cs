@@ -43,7 +43,7 @@ namespace PelmeRa.Web.Controllers.Pick
         public void Create(TradeCreateModel model)
         {
             // Nothing is returned, so the caller cannot tell whether a row was added.
-            if (VipTradeBiz.Proxy.IsExistName(model.Id, model.TradeName))
+            if (!VipTradeBiz.Proxy.IsExistName(model.Id, model.TradeName))
             {
                 // Only Id and Name are set. Other VipTrade fields keep their defaults.
                 var trade = new VipTrade();
