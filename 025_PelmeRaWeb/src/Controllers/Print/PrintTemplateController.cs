@@ -90,8 +90,16 @@ namespace PelmeRa.Web.Controllers.Print
             model.freshNotPrint, model.PrintAutoLine, model.PrintSalePriceDecimal,
             model.XML,model.evtatixTakeFlag,model.printCartFlag);
 
-            SavePic(templateId, "Top", model.TopPicWidth, model.TopPicHeight, model.TopPicUrl);
-            SavePic(templateId, "Bottom", model.BottomPicWidth, model.BottomPicHeight, model.BottomPicUrl);
+            try
+            {
+                SavePic(templateId, "Top", model.TopPicWidth, model.TopPicHeight, model.TopPicUrl);
+                SavePic(templateId, "Bottom", model.BottomPicWidth, model.BottomPicHeight, model.BottomPicUrl);
+            }
+            catch
+            {
+                PosTemplateBiz.Proxy.Delete(templateId);
+                throw;
+            }
             return new { success = true };
         }
 
@@ -205,7 +213,7 @@ namespace PelmeRa.Web.Controllers.Print
 
             if (ds.Tables["top_empty"] != null)
             {
-                if (ds.Tables["top_empty"].Select(" name='上空行' ") != null)
+                if (ds.Tables["top_empty"].Select(" name='上空行' ").Length > 0)
                 {
                     DataRow dr = ds.Tables["top_empty"].Select(" name='上空行' ").First();
 
@@ -217,7 +225,7 @@ namespace PelmeRa.Web.Controllers.Print
                     else
                     {
                         model.top_empty_up = dr["value"].ToString();
-                        if (ds.Tables["top_empty"].Select(" name='下空行' ") != null)
+                        if (ds.Tables["top_empty"].Select(" name='下空行' ").Length > 0)
                         {
                             DataRow dr2 = ds.Tables["top_empty"].Select(" name='下空行' ").First();
                             model.top_empty_down = dr2["value"].ToString();
@@ -242,7 +250,7 @@ namespace PelmeRa.Web.Controllers.Print
 
             if (ds.Tables["bottom"] != null)
             {
-                if (ds.Tables["bottom"].Select(" name='上空行' ") != null)
+                if (ds.Tables["bottom"].Select(" name='上空行' ").Length > 0)
                 {
                     DataRow dr3 = ds.Tables["bottom"].Select(" name='上空行' ").First();
                     if (dr3["value"].ToString() == "" || dr3["value"].ToString() == "upEmpty")
@@ -253,7 +261,7 @@ namespace PelmeRa.Web.Controllers.Print
                     else
                     {
                         model.bottom_up = dr3["value"].ToString();
-                        if (ds.Tables["bottom"].Select(" name='下空行' ") != null)
+                        if (ds.Tables["bottom"].Select(" name='下空行' ").Length > 0)
                         {
                             DataRow dr4 = ds.Tables["bottom"].Select(" name='下空行' ").First();
                             model.bottom_down = dr4["value"].ToString();
