@@ -176,7 +176,7 @@ namespace PelmeRa.Web.Controllers.Promotion
                 dr["GiftTicketId"] = item.GiftTicketId;
                 dr["GiftBeginDate"] = item.GiftBeginDate;
                 dr["GiftEndDate"] = item.GiftEndDate;
-                dr["GiftTicketClsId"] = entity.GiftTicketClsId;
+                dr["GiftTicketClsId"] = BaseUtil.DecodeKeyAsStr(entity.GiftTicketClsId);
                 table.Rows.Add(dr);
             }
 
