@@ -41,11 +41,11 @@ namespace PelmeRa.Web.Controllers.Promotion
 
         #region Private member fields 
         /// <summary>
-        /// This is static, so it is shared by every request. It is set in PreviewUploadedFile and
+        /// These belong to one controller instance. It is set in PreviewUploadedFile and
         /// read in RetrieveRowIndicator.
         /// </summary>
-        private static Boolean VipICBalanceFlag = false;
-        private static DataTable ErrorVip;
+        private Boolean VipICBalanceFlag = false;
+        private DataTable ErrorVip;
         /// <summary>
         /// These instance fields last only for one controller instance. State between preview and
         /// import travels through the session.
@@ -323,17 +323,17 @@ namespace PelmeRa.Web.Controllers.Promotion
             // Entries are first padded or trimmed to EditColList.Count commas. Those normalised
             // entries are what is stored in the session.
             var newEntryList = GetUploadedEntryList(entryList);
+            VipICBalanceFlag = EntityBiz<SysSettingBiz, SysSetting>.Proxy.Load("Vip_ICBalance_Flag").Value == "0" ? true : false;
             for (int pos = 0; pos < newEntryList.Count; pos++)
             {
                 var entry = newEntryList[pos];
-                uploadResult.Append(DecorateEntryForPreview(entry, pos));
+                var rowHtml = DecorateEntryForPreview(entry, pos).ToString();
+                uploadResult.Append(rowHtml);
 
-                // The row HTML is built a second time so the skipped rows can be extracted below
+                // The row HTML is also kept separately so the skipped rows can be extracted below
                 // without touching the preview table.
-                repulicatedEntryDataRow.Append(DecorateEntryForPreview(entry, pos));
+                repulicatedEntryDataRow.Append(rowHtml);
             }
-
-            VipICBalanceFlag = EntityBiz<SysSettingBiz, SysSetting>.Proxy.Load("Vip_ICBalance_Flag").Value == "0" ? true : false;
 
             this.SessionExt().Set("BatchImportEntryList", newEntryList);
             this.SessionExt().Set("ErrorVip", ErrorVip);
