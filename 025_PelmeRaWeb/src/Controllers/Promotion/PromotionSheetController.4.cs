@@ -188,7 +188,7 @@ namespace PelmeRa.Web.Controllers.Promotion
                 itemBarcodeUnit1 = ItemBarcodeUnitBiz.Proxy.GetItemBarcodeUnitPrice(null, id, null, null, null);
                 if (itemBarcodeUnit1 != null)
                 {
-                    pam = ItemBiz.Proxy.Load(id);
+                    pam = ItemBiz.Proxy.Load(itemBarcodeUnit1.ItemId);
                     if (!string.IsNullOrEmpty(dic) && !dic.Contains(';'))
                     {
                         DataTable dt = ItemBiz.Proxy.GetItemPriceByBranch(itemBarcodeUnit1.ItemId, dic.Trim(';'));
