@@ -495,7 +495,7 @@ namespace PelmeRa.Web.Controllers.Promotion
             }
             catch
             {
-
+                throw;
             }
         }
 
