@@ -58,15 +58,15 @@ namespace PelmeRa.Web.Controllers.Purchase
                     if (BaseUtil.VarToStr(dt.Rows[i]["Iscontinue"].ToString()) == "1")
                     {
                         htmlCode.Append(string.Format("<tr data-row-index='{0}' data-status='skip' data-value=''>", ItemNumber));
-                        htmlCode.AppendFormat(checkHtml, 1, ItemNumber + 1, "imdeleteIco", BaseUtil.VarToStr(dt.Rows[i]["Message"].ToString()));
-                        htmlCode.AppendFormat(brHtml, string.Format("<input type='radio' disabled='true' checked='true' class='radioLeft' data-row-index='{0}' name='row_{0}' />", ItemNumber), itemid, name, barcode, thirdPartyId, "");
+                        htmlCode.AppendFormat(checkHtml, 1, ItemNumber + 1, "imdeleteIco", HttpUtility.HtmlEncode(BaseUtil.VarToStr(dt.Rows[i]["Message"].ToString())));
+                        htmlCode.AppendFormat(brHtml, string.Format("<input type='radio' disabled='true' checked='true' class='radioLeft' data-row-index='{0}' name='row_{0}' />", ItemNumber), HttpUtility.HtmlEncode(itemid), HttpUtility.HtmlEncode(name), HttpUtility.HtmlEncode(barcode), HttpUtility.HtmlEncode(thirdPartyId), "");
                         EntryStatusDict[ItemNumber] = new ItemEntryStatus(ItemNumber, EntryStatus.NoShow, "", "");
                     }
                     else
                     {
-                        htmlCode.Append(string.Format("<tr data-row-index='{0}' data-status='confirm' data-value='{1}'>", ItemNumber, itemid));
+                        htmlCode.Append(string.Format("<tr data-row-index='{0}' data-status='confirm' data-value='{1}'>", ItemNumber, HttpUtility.HtmlEncode(itemid)));
                         htmlCode.AppendFormat(checkHtml, 1, ItemNumber + 1, "imPonfirmIco", "状态正常，可以导入。");
-                        htmlCode.AppendFormat(brHtml, string.Format("<input type='radio' disabled='true' checked='true' class='radioLeft' data-row-index='{0}' name='row_{0}' />", ItemNumber), itemid, name, barcode, thirdPartyId, "");
+                        htmlCode.AppendFormat(brHtml, string.Format("<input type='radio' disabled='true' checked='true' class='radioLeft' data-row-index='{0}' name='row_{0}' />", ItemNumber), HttpUtility.HtmlEncode(itemid), HttpUtility.HtmlEncode(name), HttpUtility.HtmlEncode(barcode), HttpUtility.HtmlEncode(thirdPartyId), "");
                         EntryStatusDict[ItemNumber] = new ItemEntryStatus(ItemNumber, EntryStatus.Confirmed, itemid, barcode);
                     }
                     htmlCode.Append(RetrieveEmptyCols(UploadedEntryList[ItemNumber]));
@@ -91,11 +91,12 @@ namespace PelmeRa.Web.Controllers.Purchase
                             var barcode2 = dt.Rows[j]["barcode"].ToString();
                             var thirdPartyId2 = dt.Rows[j]["thirdPartyId"].ToString();
                             var radioId = string.Format("r_{0}_{1}", ItemNumber, o);
+                            itemid = itemid2; name = name2; barcode = barcode2; thirdPartyId = thirdPartyId2;
                             if (o > 0)
                             {
                                 sb2.Append(string.Format("<tr data-row-index='{0}'>", ItemNumber));
                             }
-                            sb2.AppendFormat(brHtml, string.Format("<input type='radio' id='{0}' onclick=\"onSelectItem('{2}','{1}');\" class='radioLeft' data-row-index='{1}' name='row_{1}' />", radioId, ItemNumber, itemid2), itemid2, name2, barcode2, thirdPartyId2, radioId);
+                            sb2.AppendFormat(brHtml, string.Format("<input type='radio' id='{0}' onclick=\"onSelectItem('{2}','{1}');\" class='radioLeft' data-row-index='{1}' name='row_{1}' />", radioId, ItemNumber, HttpUtility.HtmlEncode(HttpUtility.JavaScriptStringEncode(itemid2))), HttpUtility.HtmlEncode(itemid2), HttpUtility.HtmlEncode(name2), HttpUtility.HtmlEncode(barcode2), HttpUtility.HtmlEncode(thirdPartyId2), radioId);
                             sb2.Append(RetrieveEmptyCols(UploadedEntryList[ItemNumber]));
                             sb2.Append("</tr>");
                             o++;
@@ -106,8 +107,8 @@ namespace PelmeRa.Web.Controllers.Purchase
                     {
                         sb2 = new StringBuilder();
                         sb2.Append(string.Format("<tr data-row-index='{0}' data-status='skip' data-value=''>", ItemNumber));
-                        sb2.AppendFormat(checkHtml, 1, ItemNumber + 1, "imdeleteIco", BaseUtil.VarToStr(dt.Rows[i]["Message"].ToString()));
-                        sb2.AppendFormat(brHtml, string.Format("<input type='radio' disabled='true' checked='true' class='radioLeft' data-row-index='{0}' name='row_{0}' />", ItemNumber), itemid, name, barcode, thirdPartyId, "");
+                        sb2.AppendFormat(checkHtml, 1, ItemNumber + 1, "imdeleteIco", HttpUtility.HtmlEncode(BaseUtil.VarToStr(dt.Rows[i]["Message"].ToString())));
+                        sb2.AppendFormat(brHtml, string.Format("<input type='radio' disabled='true' checked='true' class='radioLeft' data-row-index='{0}' name='row_{0}' />", ItemNumber), HttpUtility.HtmlEncode(itemid), HttpUtility.HtmlEncode(name), HttpUtility.HtmlEncode(barcode), HttpUtility.HtmlEncode(thirdPartyId), "");
                         EntryStatusDict[ItemNumber] = new ItemEntryStatus(ItemNumber, EntryStatus.NoShow, "", "");
                         sb2.Append(RetrieveEmptyCols(UploadedEntryList[ItemNumber]));
                         sb2.Append("</tr>");
@@ -115,9 +116,9 @@ namespace PelmeRa.Web.Controllers.Purchase
                     if (o == 1)
                     {
                         sb2 = new StringBuilder();
-                        sb2.Append(string.Format("<tr data-row-index='{0}' data-status='confirm' data-value='{1}'>", ItemNumber, itemid));
+                        sb2.Append(string.Format("<tr data-row-index='{0}' data-status='confirm' data-value='{1}'>", ItemNumber, HttpUtility.HtmlEncode(itemid)));
                         sb2.AppendFormat(checkHtml, 1, ItemNumber + 1, "imPonfirmIco", "状态正常，可以导入。");
-                        sb2.AppendFormat(brHtml, string.Format("<input type='radio' disabled='true' checked='true' class='radioLeft' data-row-index='{0}' name='row_{0}' />", ItemNumber), itemid, name, barcode, thirdPartyId, "");
+                        sb2.AppendFormat(brHtml, string.Format("<input type='radio' disabled='true' checked='true' class='radioLeft' data-row-index='{0}' name='row_{0}' />", ItemNumber), HttpUtility.HtmlEncode(itemid), HttpUtility.HtmlEncode(name), HttpUtility.HtmlEncode(barcode), HttpUtility.HtmlEncode(thirdPartyId), "");
                         EntryStatusDict[ItemNumber] = new ItemEntryStatus(ItemNumber, EntryStatus.Confirmed, itemid, barcode);
                         sb2.Append(RetrieveEmptyCols(UploadedEntryList[ItemNumber]));
                         sb2.Append("</tr>");
@@ -279,7 +280,7 @@ namespace PelmeRa.Web.Controllers.Purchase
                     {
                         sb.Append(string.Format("<tr data-row-index='{0}'>", rowIndex));
                     }
-                    sb.AppendFormat(brHtml, string.Format("<input type='radio' id='{0}' onclick=\"onSelectItem('{2}','{1}');\" class='radioLeft' data-row-index='{1}' name='row_{1}' />", radioId, rowIndex, itemid), itemid, name, barcode, third, radioId);
+                    sb.AppendFormat(brHtml, string.Format("<input type='radio' id='{0}' onclick=\"onSelectItem('{2}','{1}');\" class='radioLeft' data-row-index='{1}' name='row_{1}' />", radioId, rowIndex, HttpUtility.HtmlEncode(HttpUtility.JavaScriptStringEncode(itemid))), HttpUtility.HtmlEncode(itemid), HttpUtility.HtmlEncode(name), HttpUtility.HtmlEncode(barcode), HttpUtility.HtmlEncode(third), radioId);
                     sb.Append(RetrieveEmptyCols(entry));
                     sb.Append("</tr>");
                     ++index;
@@ -294,36 +295,38 @@ namespace PelmeRa.Web.Controllers.Purchase
             {
                 var dr = dt.Rows[0];
                 var itemid = BaseUtil.VarToStr(dr["Id"]);
-                var name = BaseUtil.VarToStr(dr["Name"]);
+                var name = HttpUtility.HtmlEncode(BaseUtil.VarToStr(dr["Name"]));
                 var barcode = BaseUtil.VarToStr(dr["BarCode"]);
-                var third = BaseUtil.VarToStr(dr["ThirdPartyID"]);
+                var third = HttpUtility.HtmlEncode(BaseUtil.VarToStr(dr["ThirdPartyID"]));
+                var htmlItemid = HttpUtility.HtmlEncode(itemid);
+                var htmlBarcode = HttpUtility.HtmlEncode(barcode);
                 Item t = ItemBiz.Proxy.Load(itemid);
                 if (t.BulkItemFlag)
                 {
                     sb.Append(string.Format("<tr data-row-index='{0}' data-status='skip' data-value=''>", rowIndex));
                     sb.AppendFormat(checkHtml, 1, rowIndex + 1, "imdeleteIco", "商品是散装商品，系统自动跳过。");
-                    sb.AppendFormat(brHtml, string.Format("", rowIndex), itemid, name, barcode, third, "");
+                    sb.AppendFormat(brHtml, string.Format("", rowIndex), htmlItemid, name, htmlBarcode, third, "");
                     EntryStatusDict[rowIndex] = new ItemEntryStatus(rowIndex, EntryStatus.NotExisted, "", "");
                 }
                 else if (t.ItemStatus == "1" && d == "智能采购")
                 {
                     sb.Append(string.Format("<tr data-row-index='{0}' data-status='skip' data-value=''>", rowIndex));
                     sb.AppendFormat(checkHtml, 1, rowIndex + 1, "imdeleteIco", "商品是预淘汰商品，系统自动跳过。");
-                    sb.AppendFormat(brHtml, string.Format("", rowIndex), itemid, name, barcode, third, "");
+                    sb.AppendFormat(brHtml, string.Format("", rowIndex), htmlItemid, name, htmlBarcode, third, "");
                     EntryStatusDict[rowIndex] = new ItemEntryStatus(rowIndex, EntryStatus.NotExisted, "", "");
                 }
                 else if (t.ItemStatus == "2")
                 {
                     sb.Append(string.Format("<tr data-row-index='{0}' data-status='skip' data-value=''>", rowIndex));
                     sb.AppendFormat(checkHtml, 1, rowIndex + 1, "imdeleteIco", "商品是淘汰商品，系统自动跳过。");
-                    sb.AppendFormat(brHtml, string.Format("", rowIndex), itemid, name, barcode, third, "");
+                    sb.AppendFormat(brHtml, string.Format("", rowIndex), htmlItemid, name, htmlBarcode, third, "");
                     EntryStatusDict[rowIndex] = new ItemEntryStatus(rowIndex, EntryStatus.NotExisted, "", "");
                 }
                 else if (t.ItemStatus == "4")
                 {
                     sb.Append(string.Format("<tr data-row-index='{0}' data-status='skip' data-value=''>", rowIndex));
                     sb.AppendFormat(checkHtml, 1, rowIndex + 1, "imdeleteIco", "商品是预淘汰商品，系统自动跳过。");
-                    sb.AppendFormat(brHtml, string.Format("", rowIndex), itemid, name, barcode, third, "");
+                    sb.AppendFormat(brHtml, string.Format("", rowIndex), htmlItemid, name, htmlBarcode, third, "");
                     EntryStatusDict[rowIndex] = new ItemEntryStatus(rowIndex, EntryStatus.NotExisted, "", "");
 
                 }
@@ -331,28 +334,28 @@ namespace PelmeRa.Web.Controllers.Purchase
                 {
                     sb.Append(string.Format("<tr data-row-index='{0}' data-status='skip' data-value=''>", rowIndex));
                     sb.AppendFormat(checkHtml, 1, rowIndex + 1, "imdeleteIco", "商品是服务类商品，系统自动跳过。");
-                    sb.AppendFormat(brHtml, string.Format("", rowIndex), itemid, name, barcode, third, "");
+                    sb.AppendFormat(brHtml, string.Format("", rowIndex), htmlItemid, name, htmlBarcode, third, "");
                     EntryStatusDict[rowIndex] = new ItemEntryStatus(rowIndex, EntryStatus.NotExisted, "", "");
                 }
                 else if (t.SellWay.ToUpper() == "B" && !t.StockFlag&&(d == "智能采购" || d == "采购订单" || d == "验收入库单" || d == "赠送入库单" || d == "采购预退单" || d == "采购退货单" ||d=="采购计划单"|| d == "移仓单"||d == "库存调整单"))
                 {
                     sb.Append(string.Format("<tr data-row-index='{0}' data-status='skip' data-value=''>", rowIndex));
                     sb.AppendFormat(checkHtml, 1, rowIndex + 1, "imdeleteIco", "商品是联营不管库存商品，系统自动跳过。");
-                    sb.AppendFormat(brHtml, string.Format("", rowIndex), itemid, name, barcode, third, "");
+                    sb.AppendFormat(brHtml, string.Format("", rowIndex), htmlItemid, name, htmlBarcode, third, "");
                     EntryStatusDict[rowIndex] =  new ItemEntryStatus(rowIndex, EntryStatus.NotExisted, "", "");
                 }
                 else if (!string.IsNullOrEmpty(t.ParentId) && (d == "采购订单" || d == "验收入库单" || d == "直配订单" || d == "赠送入库单" || d == "采购预退单" || d == "采购退货单" || d == "调进货价单" || d == "询价单" || d == "智能采购"))
                 {
                     sb.Append(string.Format("<tr data-row-index='{0}' data-status='skip' data-value=''>", rowIndex));
                     sb.AppendFormat(checkHtml, 1, rowIndex + 1, "imdeleteIco", "商品是等级子商品，系统自动跳过。");
-                    sb.AppendFormat(brHtml, string.Format("", rowIndex), itemid, name, barcode, third, "");
+                    sb.AppendFormat(brHtml, string.Format("", rowIndex), htmlItemid, name, htmlBarcode, third, "");
                     EntryStatusDict[rowIndex] = new ItemEntryStatus(rowIndex, EntryStatus.NotExisted, "", "");
                 }
                 else if (ImportParam == null || ImportParam == "" || ImportParam == "undefined")
                 {
-                    sb.Append(string.Format("<tr data-row-index='{0}' data-status='confirm' data-value='{1}'>", rowIndex, itemid));
+                    sb.Append(string.Format("<tr data-row-index='{0}' data-status='confirm' data-value='{1}'>", rowIndex, htmlItemid));
                     sb.AppendFormat(checkHtml, 1, rowIndex + 1, "imPonfirmIco", "状态正常，可以导入。");
-                    sb.AppendFormat(brHtml, string.Format("", rowIndex), itemid, name, barcode, third, "");
+                    sb.AppendFormat(brHtml, string.Format("", rowIndex), htmlItemid, name, htmlBarcode, third, "");
                     EntryStatusDict[rowIndex] = new ItemEntryStatus(rowIndex, EntryStatus.Confirmed, itemid, barcode);
                 }
                 else
@@ -372,7 +375,7 @@ namespace PelmeRa.Web.Controllers.Purchase
                         if (!ItemSupBiz.Proxy.IsExistItemSupplier(itemid, SupId) && SupId!="") {
                             sb.Append(string.Format("<tr data-row-index='{0}' data-status='skip' data-value=''>", rowIndex));
                             sb.AppendFormat(checkHtml, 1, rowIndex + 1, "imdeleteIco", "商品与所选供应商不存在供货关系，系统自动跳过。");
-                            sb.AppendFormat(brHtml, string.Format("", rowIndex), itemid, name, barcode, third, "");
+                            sb.AppendFormat(brHtml, string.Format("", rowIndex), htmlItemid, name, htmlBarcode, third, "");
                             EntryStatusDict[rowIndex] = new ItemEntryStatus(rowIndex, EntryStatus.NotExisted, "", "");
                         }
                         else if (!string.IsNullOrEmpty(_BranchId))
@@ -384,9 +387,9 @@ namespace PelmeRa.Web.Controllers.Purchase
                                 var _ManageScope = BranchBiz.Proxy.Load(_BranchId).ManageScope;
                                 if (string.IsNullOrEmpty(_ManageScope))//当门店没有选择商品的时候
                                 {
-                                    sb.Append(string.Format("<tr data-row-index='{0}' data-status='confirm' data-value='{1}'>", rowIndex, itemid));
+                                    sb.Append(string.Format("<tr data-row-index='{0}' data-status='confirm' data-value='{1}'>", rowIndex, htmlItemid));
                                     sb.AppendFormat(checkHtml, 1, rowIndex + 1, "imPonfirmIco", "状态正常，可以导入。");
-                                    sb.AppendFormat(brHtml, string.Format("", rowIndex), itemid, name, barcode, third, "");
+                                    sb.AppendFormat(brHtml, string.Format("", rowIndex), htmlItemid, name, htmlBarcode, third, "");
                                     EntryStatusDict[rowIndex] = new ItemEntryStatus(rowIndex, EntryStatus.Confirmed, itemid, barcode);
                                 }
                                 else
@@ -399,9 +402,9 @@ namespace PelmeRa.Web.Controllers.Purchase
                                         {
                                             if (r["itemid"].ToString().Trim() == t.Id && r["id"].ToString().Trim() == _ManageScope)
                                             {
-                                                sb.Append(string.Format("<tr data-row-index='{0}' data-status='confirm' data-value='{1}'>", rowIndex, itemid));
+                                                sb.Append(string.Format("<tr data-row-index='{0}' data-status='confirm' data-value='{1}'>", rowIndex, htmlItemid));
                                                 sb.AppendFormat(checkHtml, 1, rowIndex + 1, "imPonfirmIco", "状态正常，可以导入。");
-                                                sb.AppendFormat(brHtml, string.Format("", rowIndex), itemid, name, barcode, third, "");
+                                                sb.AppendFormat(brHtml, string.Format("", rowIndex), htmlItemid, name, htmlBarcode, third, "");
                                                 EntryStatusDict[rowIndex] = new ItemEntryStatus(rowIndex, EntryStatus.Confirmed, itemid, barcode);
                                                 notConfirmed = false;
                                             }
@@ -411,16 +414,16 @@ namespace PelmeRa.Web.Controllers.Purchase
                                     {
                                         sb.Append(string.Format("<tr data-row-index='{0}' data-status='skip' data-value=''>", rowIndex));
                                         sb.AppendFormat(checkHtml, 1, rowIndex + 1, "imdeleteIco", "商品不在门店经营内，系统自动跳过。");
-                                        sb.AppendFormat(brHtml, string.Format("", rowIndex), itemid, name, barcode, third, "");
+                                        sb.AppendFormat(brHtml, string.Format("", rowIndex), htmlItemid, name, htmlBarcode, third, "");
                                         EntryStatusDict[rowIndex] = new ItemEntryStatus(rowIndex, EntryStatus.NotExisted, "", "");
                                     }
                                 }
                         }
                         else
                         {
-                            sb.Append(string.Format("<tr data-row-index='{0}' data-status='confirm' data-value='{1}'>", rowIndex, itemid));
+                            sb.Append(string.Format("<tr data-row-index='{0}' data-status='confirm' data-value='{1}'>", rowIndex, htmlItemid));
                             sb.AppendFormat(checkHtml, 1, rowIndex + 1, "imPonfirmIco", "状态正常，可以导入。");
-                            sb.AppendFormat(brHtml, string.Format("", rowIndex), itemid, name, barcode, third, "");
+                            sb.AppendFormat(brHtml, string.Format("", rowIndex), htmlItemid, name, htmlBarcode, third, "");
                             EntryStatusDict[rowIndex] = new ItemEntryStatus(rowIndex, EntryStatus.Confirmed, itemid, barcode);
                         }
                     }
@@ -435,9 +438,9 @@ namespace PelmeRa.Web.Controllers.Purchase
                                 var _ManageScope = BranchBiz.Proxy.Load(_BranchId).ManageScope;
                             if (string.IsNullOrEmpty(_ManageScope))//当门店没有选择商品的时候
                             {
-                                sb.Append(string.Format("<tr data-row-index='{0}' data-status='confirm' data-value='{1}'>", rowIndex, itemid));
+                                sb.Append(string.Format("<tr data-row-index='{0}' data-status='confirm' data-value='{1}'>", rowIndex, htmlItemid));
                                 sb.AppendFormat(checkHtml, 1, rowIndex + 1, "imPonfirmIco", "状态正常，可以导入。");
-                                sb.AppendFormat(brHtml, string.Format("", rowIndex), itemid, name, barcode, third, "");
+                                sb.AppendFormat(brHtml, string.Format("", rowIndex), htmlItemid, name, htmlBarcode, third, "");
                                 EntryStatusDict[rowIndex] = new ItemEntryStatus(rowIndex, EntryStatus.Confirmed, itemid, barcode);
                             }
                             else
@@ -450,9 +453,9 @@ namespace PelmeRa.Web.Controllers.Purchase
                                     {
                                         if (r["itemid"].ToString().Trim() == itemid && r["id"].ToString().Trim() == _ManageScope)
                                         {
-                                            sb.Append(string.Format("<tr data-row-index='{0}' data-status='confirm' data-value='{1}'>", rowIndex, itemid));
+                                            sb.Append(string.Format("<tr data-row-index='{0}' data-status='confirm' data-value='{1}'>", rowIndex, htmlItemid));
                                             sb.AppendFormat(checkHtml, 1, rowIndex + 1, "imPonfirmIco", "状态正常，可以导入。");
-                                            sb.AppendFormat(brHtml, string.Format("", rowIndex), itemid, name, barcode, third, "");
+                                            sb.AppendFormat(brHtml, string.Format("", rowIndex), htmlItemid, name, htmlBarcode, third, "");
                                             EntryStatusDict[rowIndex] = new ItemEntryStatus(rowIndex, EntryStatus.Confirmed, itemid, barcode);
                                             notConfirmed = false;
                                         }
@@ -462,16 +465,16 @@ namespace PelmeRa.Web.Controllers.Purchase
                                 {
                                     sb.Append(string.Format("<tr data-row-index='{0}' data-status='skip' data-value=''>", rowIndex));
                                     sb.AppendFormat(checkHtml, 1, rowIndex + 1, "imdeleteIco", "商品不在门店经营内，系统自动跳过。");
-                                    sb.AppendFormat(brHtml, string.Format("", rowIndex), itemid, name, barcode, third, "");
+                                    sb.AppendFormat(brHtml, string.Format("", rowIndex), htmlItemid, name, htmlBarcode, third, "");
                                     EntryStatusDict[rowIndex] = new ItemEntryStatus(rowIndex, EntryStatus.NotExisted, "", "");
                                 }
                             }
                         }
                         else
                         {
-                            sb.Append(string.Format("<tr data-row-index='{0}' data-status='confirm' data-value='{1}'>", rowIndex, itemid));
+                            sb.Append(string.Format("<tr data-row-index='{0}' data-status='confirm' data-value='{1}'>", rowIndex, htmlItemid));
                             sb.AppendFormat(checkHtml, 1, rowIndex + 1, "imPonfirmIco", "状态正常，可以导入。");
-                            sb.AppendFormat(brHtml, string.Format("", rowIndex), itemid, name, barcode, third, "");
+                            sb.AppendFormat(brHtml, string.Format("", rowIndex), htmlItemid, name, htmlBarcode, third, "");
                             EntryStatusDict[rowIndex] = new ItemEntryStatus(rowIndex, EntryStatus.Confirmed, itemid, barcode);
                         }
                     }
