@@ -116,6 +116,7 @@ namespace PelmeRa.Web.Controllers.Purchase
                         if (!dtself.AsEnumerable().Select(d => d.Field<string>("Id").Trim()).ToArray().Contains(ZalvoRa.Core.BaseUtil.VarToStr(item.Id.Trim())))
                         {
                             flag = false;
+                            return flag;
                         }
                     }
                 }
