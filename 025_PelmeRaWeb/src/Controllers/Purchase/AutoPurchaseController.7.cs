@@ -248,6 +248,7 @@ namespace PelmeRa.Web.Controllers.Purchase
                         }
                         catch (Exception)
                         {
+                            ZPdtDetail = null;
                         }
                     }
 
