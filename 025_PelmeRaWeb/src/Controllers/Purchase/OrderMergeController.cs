@@ -72,7 +72,7 @@ namespace PelmeRa.Web.Controllers.Purchase
                             } into r
                             where r.Count() > 1
                             select r;
-            var canSelectIds = dt.AsEnumerable().Where(r => queryMain.Select(s => s.Key.r1).Contains(r.Field<string>("SupplierName")) && queryMain.Select(s => s.Key.r2).Contains(r.Field<string>("BranchName"))).Select(r => r.Field<string>("Id"));
+            var canSelectIds = dt.AsEnumerable().Where(r => queryMain.Any(s => s.Key.r1 == r.Field<string>("SupplierName") && s.Key.r2 == r.Field<string>("BranchName"))).Select(r => r.Field<string>("Id"));
             var allIds = dt.AsEnumerable().Select(r => r.Field<string>("Id"));
             string canSelect = string.Join(";", allIds);
             string canSelectSplit = string.Join(";", canSelectIds);
