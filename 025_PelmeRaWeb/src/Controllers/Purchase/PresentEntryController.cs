@@ -482,7 +482,7 @@ namespace PelmeRa.Web.Controllers.Purchase
                 SupplierId = old.SupplierId,
                 Amount = isRedFlag ? -old.Amount : old.Amount,
                 SaleWay = old.SaleWay,
-                TaxAmt = old.TaxAmt,
+                TaxAmt = isRedFlag ? -old.TaxAmt : old.TaxAmt,
                 PayDate = old.PayDate,
                 SalesMan = old.SalesMan,
                 OperId = Sess.User.ID,
