@@ -217,7 +217,7 @@ namespace PelmeRa.Web.Controllers.Purchase
                             nameB = nameB + ";" + b.Name;
 
                         }
-                        entity.BranchName = nameB.Substring(1, nameB.Length - 1);
+                        entity.BranchName = nameB.Length > 0 ? nameB.Substring(1, nameB.Length - 1) : "";
                     }
                 }
             }
