@@ -181,6 +181,7 @@ namespace PelmeRa.Web.Controllers.Purchase
             // trailing separator. For example, "S1;S2" saves as SupplierId "S1;S2;" and
             // SupplierIdArray "S1,S2,". An existing trailing ';' already yields a trailing ','
             // here, so neither separator is doubled.
+            entity.SupplierId = entity.SupplierId ?? "";
             entity.SupplierIdArray = entity.SupplierId.Replace(';', ',');
 
             if (!entity.SupplierId.EndsWith(";"))
