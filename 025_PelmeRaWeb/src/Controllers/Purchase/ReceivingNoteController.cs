@@ -403,16 +403,15 @@ namespace PelmeRa.Web.Controllers.Purchase
                 case "2":
                     // With a fixed settle day, a day still ahead this month is used this month;
                     // otherwise next month is used. On the 20th, day 25 falls this month and day
-                    // 20 falls next month. This branch builds the text without zero padding,
-                    // unlike the "yyyy-MM-dd" of the other branches.
+                    // 20 falls next month. A day past the month's end falls on its last day.
                     if (settleDay > DateTime.Today.Day)
                     {
-                        payDate = DateTime.Today.Year.ToString() + "-" + DateTime.Today.Month.ToString() + "-" + settleDay.ToString();
+                        payDate = new DateTime(DateTime.Today.Year, DateTime.Today.Month, Math.Min(settleDay, DateTime.DaysInMonth(DateTime.Today.Year, DateTime.Today.Month))).ToString("yyyy-MM-dd");
                     }
                     else
                     {
                         DateTime nextMonth = DateTime.Today.AddMonths(1);
-                        payDate = nextMonth.Year.ToString() + "-" + nextMonth.Month.ToString() + "-" + settleDay.ToString();
+                        payDate = new DateTime(nextMonth.Year, nextMonth.Month, Math.Min(settleDay, DateTime.DaysInMonth(nextMonth.Year, nextMonth.Month))).ToString("yyyy-MM-dd");
                     }
                     break;
                 case "3":
