@@ -185,7 +185,7 @@ namespace PelmeRa.Web.Controllers.Purchase
             // Any other voucher, or none, is refused.
             if (sp.SellWay == "C")
             {
-                if (entity.VoucherId.Trim().Length > 0)
+                if (!string.IsNullOrEmpty(entity.VoucherId) && entity.VoucherId.Trim().Length > 0)
                 {
                     string VoucherId = entity.VoucherId;
 
@@ -1233,7 +1233,7 @@ namespace PelmeRa.Web.Controllers.Purchase
                 Amount = (isRedFlag ? -old.Amount : old.Amount),
                 IndustryAmt = (isRedFlag ? -old.IndustryAmt : old.IndustryAmt),
                 SaleWay = old.SaleWay,
-                TaxAmt = old.TaxAmt,
+                TaxAmt = (isRedFlag ? -old.TaxAmt : old.TaxAmt),
                 PayDate = old.PayDate,
                 SalesMan = old.SalesMan,
                 OperId = Sess.User.ID,
@@ -1272,7 +1272,8 @@ namespace PelmeRa.Web.Controllers.Purchase
                     CRetailSubAmt = (isRedFlag ? -item.CRetailSubAmt : item.CRetailSubAmt),
                     PieceQty = isRedFlag ? -item.PieceQty : item.PieceQty,
                     PiecePrice = item.PiecePrice,
-                    IndustryAmt = isRedFlag ? -item.IndustryAmt : item.IndustryAmt
+                    IndustryAmt = isRedFlag ? -item.IndustryAmt : item.IndustryAmt,
+                    BatchId = item.BatchId
                 };
                 newEntity.Details.Add(entry);
             }
