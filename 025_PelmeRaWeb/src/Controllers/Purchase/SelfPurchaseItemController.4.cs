@@ -81,7 +81,7 @@ namespace PelmeRa.Web.Controllers.Purchase
 				string tempId = ids[i];
 				obj.QueryParam.Id = tempId;
 				// Marks the load as an import whenever the session entry list has entries.
-				obj.Param.IsImport = entryList.Count > 0;
+				obj.Param.IsImport = entryList != null && entryList.Count > 0;
 
 				var tempObj = OnGetDataById(obj.QueryParam, obj.Param);
 				// The type of the first result decides how every later id is handled, so all ids
