@@ -98,7 +98,11 @@ namespace PelmeRa.Web.Controllers.Purchase
                 {
                     // The pk is written to the first status whose RowIndex matches the imported
                     // row.
-                    entryStatusDict.FirstOrDefault(t => t.Value.RowIndex == cIndex).Value.FinalItemIdValue = pk;
+                    ItemEntryStatus matchedStatus = entryStatusDict.FirstOrDefault(t => t.Value.RowIndex == cIndex).Value;
+                    if (matchedStatus != null)
+                    {
+                        matchedStatus.FinalItemIdValue = pk;
+                    }
                 }
             }
             // Stored back because the dictionary may be a new empty one that is not yet in the
