@@ -144,7 +144,7 @@ namespace PelmeRa.Web.Controllers.Purchase
                         // empty or unloaded list leaves the item allowed. It is loaded only for
                         // branches of property 6, 7 or 8.
                         if (!(itemdt.AsEnumerable().Select(d => { return d.Field<string>("Id").Trim(); })).ToArray().Contains(BaseUtil.VarToStr(item.Id.Trim())))//此表是查询自动补货表中所有商品的id
-                        { isok = false; }
+                        { isok = false; return isok; }
                     }
                 }
                 if (pagetitle == "成本调整单")
@@ -428,6 +428,7 @@ namespace PelmeRa.Web.Controllers.Purchase
                     rect.Append(string.Format("<tr data-row-index='{0}' data-status='duplicate' data-value=''>", flowid));
                     rect.AppendFormat(pattern1, Count, flowid + 1, "imselectIco", "查询到多个匹配商品，请选择其中一个。");
                     int c = 0;
+                    string oneId = Id, oneName = Name, oneBarcode = Barcode, oneThirdPartyId = thirdPartyId;
                     for (int n = i; n < i + Count; n++)
                     {
                         // Candidates flagged Iscontinue = 1 are left out, so c counts only the
@@ -440,6 +441,7 @@ namespace PelmeRa.Web.Controllers.Purchase
                         string Namep = dt.Rows[n]["name"].ToString();
                         string Barcodep = dt.Rows[n]["barcode"].ToString();
                         string thirdPartyIdp = dt.Rows[n]["thirdPartyId"].ToString();
+                        oneId = Idp; oneName = Namep; oneBarcode = Barcodep; oneThirdPartyId = thirdPartyIdp;
 
                         string radioName = string.Format("r_{0}_{1}", flowid, c);
                         // The first candidate shares the header row that holds the rowspan cells;
@@ -473,10 +475,10 @@ namespace PelmeRa.Web.Controllers.Purchase
                     if (c == 1)
                     {
                         rect = new StringBuilder();
-                        rect.Append(string.Format("<tr data-row-index='{0}' data-status='confirm' data-value='{1}'>", flowid, htmlId));
+                        rect.Append(string.Format("<tr data-row-index='{0}' data-status='confirm' data-value='{1}'>", flowid, HttpUtility.HtmlEncode(oneId)));
                         rect.AppendFormat(pattern1, 1, flowid + 1, "imPonfirmIco", "状态正常，可以导入。");
-                        rect.AppendFormat(pattern2, string.Format("", flowid), htmlId, htmlName, htmlBarcode, htmlThirdPartyId, "");
-                        EntryStatusDict[flowid] = new ItemEntryStatus(flowid, EntryStatus.Confirmed, Id, Barcode);
+                        rect.AppendFormat(pattern2, string.Format("", flowid), HttpUtility.HtmlEncode(oneId), HttpUtility.HtmlEncode(oneName), HttpUtility.HtmlEncode(oneBarcode), HttpUtility.HtmlEncode(oneThirdPartyId), "");
+                        EntryStatusDict[flowid] = new ItemEntryStatus(flowid, EntryStatus.Confirmed, oneId, oneBarcode);
                         rect.Append(RetrieveEmptyCols(UploadedEntryList[flowid]));
                         rect.Append("</tr>");
                     }
