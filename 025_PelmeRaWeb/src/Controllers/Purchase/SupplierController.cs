@@ -324,7 +324,7 @@ namespace PelmeRa.Web.Controllers.Purchase
                 var dbSupplier = SupplierBiz.Proxy.Load(id);
                 // Checks run only when the requested mode differs from the stored one.
                 // Resubmitting the same mode always returns Status 1.
-                if (sellWay != dbSupplier.SellWay)
+                if (dbSupplier != null && sellWay != dbSupplier.SellWay)
                 {
                     if (sellWay == "A")
                     {
