@@ -32,7 +32,8 @@ namespace PelmeRa.Web.Controllers
             {
                 var userId = user.ID;
                 List<SysReportColSetting> model = JsonConvert.DeserializeObject<List<SysReportColSetting>>(obj.configData.ToString());
-                int viewId = int.Parse(obj.viewId.Value.ToString() ?? "0");
+                string viewIdText = obj.viewId?.Value?.ToString();
+                int viewId = int.Parse(string.IsNullOrWhiteSpace(viewIdText) ? "0" : viewIdText);
                 string searchType = obj.searchType.Value.ToString();
                 if (viewId > 0)
                 {
