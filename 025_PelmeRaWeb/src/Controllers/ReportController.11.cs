@@ -148,7 +148,7 @@ namespace PelmeRa.Web.Controllers
                                     ColumnHeader = colName,
                                     DisplayFlag = true,
                                     PrintFlag = true,
-                                    CalcExpr = calcExpr,
+                                    CalcExpr = calcExprCol,
                                     CalcExprCode = calcExprCode
                                 });
                         }
@@ -187,7 +187,7 @@ namespace PelmeRa.Web.Controllers
                                 Fontsize = "",
                                 Alignment = "0",
                                 IsCalc = true,
-                                CalcExpr = calcExpr,
+                                CalcExpr = calcExprCol,
                                 SqlExpr = sqlCalcExpr,
                                 CalcExprArr = calcExprArr,
                                 CalcExprs = calcExprs
@@ -229,7 +229,7 @@ namespace PelmeRa.Web.Controllers
                                     ColumnHeader = colName,
                                     DisplayFlag = true,
                                     PrintFlag = true,
-                                    CalcExpr = calcExpr,
+                                    CalcExpr = calcExprCol,
                                     CalcExprCode = calcExprCode
                                 });
                         }
