@@ -122,10 +122,9 @@ namespace PelmeRa.Web.Controllers
                     bool ifIncrease = true;
                     foreach (BaseColMapping b in baseCols)
                     {
-                        // A saved column is kept only if both its MapKey and its primaryKey match
-                        // a chosen column, so the same MapKey under another primary key still
-                        // counts as removed.
-                        if (b.MapKey == col.ColumnCode && b.primaryKey == col.PrimaryKey)
+                        // A saved column is kept if a chosen column has its MapKey, the same match
+                        // that skips the insert above.
+                        if (b.MapKey == col.ColumnCode)
                         {
                             ifIncrease = false;
                         }
