@@ -40,7 +40,8 @@ namespace PelmeRa.Web.Controllers
             // instead of returning Status 0.
             string pageName = obj.pageName.Value;
             // A null or empty ViewId becomes 0.
-            int viewId = int.Parse((obj.ViewId ?? "") == "" ? "0" : obj.ViewId.ToString());
+            string viewIdText = (obj.ViewId ?? "").ToString();
+            int viewId = int.Parse(viewIdText == "" ? "0" : viewIdText);
             string searchType = obj.searchType.Value.ToString();
             string currScope = obj.currScope.Value.ToString();
             try
