@@ -153,7 +153,7 @@ namespace PelmeRa.Web.Controllers
             {
                 GraphConfig = this.GraphConfig,
                 SysReportGraph = this.SysReportGraph,
-                ColumnsX = this.ColumnsY,
+                ColumnsX = this.ColumnsX,
                 ColumnsY = this.ColumnsY,
                 ColumnsSeries = this.ColumnsX,
 
