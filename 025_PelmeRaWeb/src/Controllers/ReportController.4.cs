@@ -22,7 +22,7 @@ namespace PelmeRa.Web.Controllers
         {
             ExportData eData = new ExportData();
             ReportData dataSource = new ReportData();
-            List<ExportColumn> cols = null;
+            List<ExportColumn> cols = new List<ExportColumn>();
             // A view id of 0 selects the system report. Any other id reads a saved view, which
             // supplies its own rows and columns.
             if (int.Parse(obj.viewId.ToString()) == 0)
@@ -259,7 +259,7 @@ namespace PelmeRa.Web.Controllers
                                 // TotalData holds a single row of totals, keyed by the same column
                                 // names as the data.
                                 foot = Common.VarToStr(frData.Rows[0][col.Name]);
-                                if (!string.IsNullOrEmpty(col.FormatString))
+                                if (!string.IsNullOrEmpty(col.FormatString) && col.FormatString != "None")
                                 {
                                     foot = Common.VarToFloat(frData.Rows[0][col.Name]).ToString(col.FormatString);
                                 }
