@@ -173,11 +173,19 @@ namespace PelmeRa.Web.Controllers
                         else if (condi.ParamType == "DateSpan")
                         {
                             var tmpMate = condi.DefaultValue.Trim().Split(';');
-                            if (condi.DefaultValue != ";")
+                            var dateFrom = tmpMate[0].Trim();
+                            var dateTo = tmpMate.Length > 1 ? tmpMate[1].Trim() : "";
+                            if (dateFrom != "")
                             {
-                                tmpMate[0] = tmpMate[0] + " 00:00:00";
-                                tmpMate[1] = tmpMate[1] + " 23:59:59";
-                                itemStr = string.Format("({0}>='{1}' and {0}<='{2}')", lp, EscapeSqlText(tmpMate[0]), EscapeSqlText(tmpMate[1]));
+                                itemStr = string.Format("{0}>='{1}'", lp, EscapeSqlText(dateFrom + " 00:00:00"));
+                            }
+                            if (dateTo != "")
+                            {
+                                itemStr = Common.Link(itemStr, " and ", string.Format("{0}<='{1}'", lp, EscapeSqlText(dateTo + " 23:59:59")));
+                            }
+                            if (!string.IsNullOrEmpty(itemStr))
+                            {
+                                itemStr = "(" + itemStr + ")";
                             }
                         }
                         else if (condi.ParamType == "DropDown")
