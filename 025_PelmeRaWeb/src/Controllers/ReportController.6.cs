@@ -43,6 +43,7 @@ namespace PelmeRa.Web.Controllers
                     {
                         // Skips all type handling for this item only, so its stored ParamInfo and
                         // DefaultValue are left untouched.
+                        item.IsShow = false;
                         continue;
                     }
                 }
