@@ -526,15 +526,26 @@ namespace PelmeRa.Web.Controllers
                     gv.SetTotal(ReportDataUtil.GetCustomReportData(totaldiy));
                 }
 
-                System.Data.DataSet ds = (viewTable as DataTable).DataSet;
-                DataTable dt1 = ds.Tables[0];
-                DataTable dt2 = ds.Tables[1];
                 ReportData rd = new ReportData();
-                rd.TotalCount = dt1.Rows.Count;
-                // Only this large-result path lowercases column names and returns VisibleColumns.
-                // The other path keeps the names as returned and sends all Columns.
-                rd.DataList = DataTableUtil.ColumnNameConvertToLower(dt1);
-                rd.TotalData = DataTableUtil.ColumnNameConvertToLower(dt2);
+                if (viewTable is DataTable)
+                {
+                    System.Data.DataSet ds = (viewTable as DataTable).DataSet;
+                    DataTable dt1 = ds.Tables[0];
+                    DataTable dt2 = ds.Tables[1];
+                    rd.TotalCount = dt1.Rows.Count;
+                    // Only this large-result path lowercases column names and returns VisibleColumns.
+                    // The other path keeps the names as returned and sends all Columns.
+                    rd.DataList = DataTableUtil.ColumnNameConvertToLower(dt1);
+                    rd.TotalData = DataTableUtil.ColumnNameConvertToLower(dt2);
+                }
+                else
+                {
+                    // A SQL result is read here: its rows, and its totals unless that part is "NULL".
+                    rd.DataList = DataTableUtil.ColumnNameConvertToLower(ReportDataUtil.GetCustomReportData(viewTable as string));
+                    rd.TotalCount = rd.DataList.Rows.Count;
+                    if (!String.IsNullOrEmpty(totaldiy) && totaldiy != "NULL")
+                        rd.TotalData = DataTableUtil.ColumnNameConvertToLower(ReportDataUtil.GetCustomReportData(totaldiy));
+                }
                 return new ExportData()
                 {
                     Columns = JsonConvert.DeserializeObject<List<ExportColumn>>(JsonConvert.SerializeObject(gv.VisibleColumns)),
