@@ -259,7 +259,8 @@ namespace PelmeRa.Web.Controllers
                 string statColumn2 = statColumn;
                 if (setupItem != null && setupItem.DbType == "date")
                     statColumn2 = "convert(varchar(10)," + statColumn + ",120)";
-                string selectCol2 = GetStatWayExpr(statWay, statColumn2) + " as " + statColumn;
+                string statExpr = GetStatWayExpr(statWay, statColumn2);
+                string selectCol2 = string.IsNullOrEmpty(statExpr) ? null : statExpr + " as " + statColumn;
                 if (!string.IsNullOrEmpty(selectCol2))
                 {
                     selectCol.Append("," + selectCol2);
@@ -483,9 +484,23 @@ namespace PelmeRa.Web.Controllers
                             }
                         }
 
+                        else if (item.Len > 0)
+                        {
+                            // A prefix group on another type compares the same cut text that
+                            // forms the key.
+                            string s1 = r1[item.FieldIndex].ToString();
+                            string s2 = r2[item.FieldIndex].ToString();
+                            s1 = s1.Substring(0, (s1.Length > item.Len ? item.Len : s1.Length));
+                            s2 = s2.Substring(0, (s2.Length > item.Len ? item.Len : s2.Length));
+                            int i = string.CompareOrdinal(s1, s2);
+                            if (i != 0)
+                            {
+                                return i;
+                            }
+                        }
                         else
                         {
-                            // Any other type compares as double.
+                            // Any other type without a prefix length compares as double.
                             double f1 = r1[item.FieldIndex].VarToFloat();
                             double f2 = r2[item.FieldIndex].VarToFloat();
                             int i = f1.CompareTo(f2);
@@ -742,14 +757,26 @@ namespace PelmeRa.Web.Controllers
                         else if (statWay == "MAX")
                         {
                             // The first value of a group always sets the running MAX/MIN.
-                            if (resultA[j] == null || (Common.VarToDecimal(rowItem[statColumn]) > Common.VarToDecimal(resultA[j])))
+                            if (rowItem.Table.Columns[statColumn].DataType == typeof(DateTime))
+                            {
+                                DateTime dv = rowItem[statColumn] is DBNull ? DateTime.MinValue : Convert.ToDateTime(rowItem[statColumn]);
+                                if (resultA[j] == null || dv > Convert.ToDateTime(resultA[j]))
+                                    resultA[j] = dv;
+                            }
+                            else if (resultA[j] == null || (Common.VarToDecimal(rowItem[statColumn]) > Common.VarToDecimal(resultA[j])))
                             {
                                 resultA[j] = Common.VarToDecimal(rowItem[statColumn]);
                             }
                         }
                         else if (statWay == "MIN")
                         {
-                            if (resultA[j] == null || (Common.VarToDecimal(rowItem[statColumn]) < Common.VarToDecimal(resultA[j])))
+                            if (rowItem.Table.Columns[statColumn].DataType == typeof(DateTime))
+                            {
+                                DateTime dv = rowItem[statColumn] is DBNull ? DateTime.MinValue : Convert.ToDateTime(rowItem[statColumn]);
+                                if (resultA[j] == null || dv < Convert.ToDateTime(resultA[j]))
+                                    resultA[j] = dv;
+                            }
+                            else if (resultA[j] == null || (Common.VarToDecimal(rowItem[statColumn]) < Common.VarToDecimal(resultA[j])))
                             {
                                 resultA[j] = Common.VarToDecimal(rowItem[statColumn]);
                             }
@@ -880,11 +907,11 @@ namespace PelmeRa.Web.Controllers
                     }
                     else if (statWay == "MAX")
                     {
-                        dr[statColumn] = Convert.ToDecimal(resultA[resultIndex]);
+                        dr[statColumn] = resultA[resultIndex] is DateTime ? resultA[resultIndex] : Convert.ToDecimal(resultA[resultIndex]);
                     }
                     else if (statWay == "MIN")
                     {
-                        dr[statColumn] = Convert.ToDecimal(resultA[resultIndex]);
+                        dr[statColumn] = resultA[resultIndex] is DateTime ? resultA[resultIndex] : Convert.ToDecimal(resultA[resultIndex]);
                     }
                 }
 
