@@ -141,10 +141,12 @@ namespace PelmeRa.Web.Controllers
                    });
 
                 var count = drs.Count();
-                if (count > 0 && count <= 2000 * 10)
+                if (count == 0)
+                    rdt = rdt.Clone();
+                else if (count <= 2000 * 10)
                     rdt = drs.CopyToDataTable();
             }
-            catch { }
+            catch { throw; }
             return rdt;
         }
 
