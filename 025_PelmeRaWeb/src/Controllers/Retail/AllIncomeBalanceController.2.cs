@@ -84,6 +84,7 @@ namespace PelmeRa.Web.Controllers.Retail
 
             // Counts the subtotal groups written.
             int subtotalCount=0;//小计组数
+            string shownGroup = "";//最近显示行的部门、收款人、日期
 
             // Grouping compares each row with the row before and after it. Rows must come back
             // ordered by BranchId, OperId and OperDate, or one group splits into several groups
@@ -123,7 +124,7 @@ namespace PelmeRa.Web.Controllers.Retail
                     dt.Rows[i]["EndDutyTime"] = endebegintime;//修改为条件内最后一个下班时间
                 }
 
-                // Name, date and duty times are filled only on the first row of a
+                // Name, date and duty times are filled only on the first displayed row of a
                 // branch/cashier/date group, so repeated rows show blank heading cells.
                 if (i == 0)//第一行数据
                 {
@@ -135,7 +136,7 @@ namespace PelmeRa.Web.Controllers.Retail
                     dr["BeginDutyTime"] = ((dt.Rows[i]["BeginDutyTime"].ToString() == "") || (dt.Rows[i]["BeginDutyTime"].ToString().Substring(0, 4) == "1900")) ? "" : dt.Rows[i]["BeginDutyTime"];//赋值上班时间
                     dr["EndDutyTime"] = ((dt.Rows[i]["EndDutyTime"].ToString() == "") || (dt.Rows[i]["EndDutyTime"].ToString().Substring(0, 4) == "1900")) ? "" : dt.Rows[i]["EndDutyTime"];//赋值下班时间
                 }
-                else if (dt.Rows[i]["BranchId"].ToString().Trim() != dt.Rows[i - 1]["BranchId"].ToString().Trim() || dt.Rows[i]["OperId"].ToString().Trim() != dt.Rows[i - 1]["OperId"].ToString().Trim() || dt.Rows[i]["OperDate"].ToString().Trim() != dt.Rows[i - 1]["OperDate"].ToString().Trim())//上下行日期、收款人、部门不同，即是新的一组数据
+                else if ((dt.Rows[i]["BranchId"].ToString().Trim() + "\t" + dt.Rows[i]["OperId"].ToString().Trim() + "\t" + dt.Rows[i]["OperDate"].ToString().Trim()) != shownGroup)//上下行日期、收款人、部门不同，即是新的一组数据
                 {
                     dr["BranchName"] = dt.Rows[i]["BranchName"];//赋值部门名称
                     dr["Operator"] = dt.Rows[i]["OperName"];//赋值姓名
@@ -228,16 +229,15 @@ namespace PelmeRa.Web.Controllers.Retail
                     }
                     else
                     {
-                        // An excluded row that is not the last row continues past the totals and
-                        // the subtotal flush. On the last row, flag = 1 skips only the totals, so
-                        // the pending subtotal is still written out.
+                        // An excluded row sets flag = 1, which skips only the totals, so the
+                        // pending subtotal is still written out when its group ends.
                         if (i == dt.Rows.Count - 1)
                         {
                             flag = 1;
                         }
                         else
                         {
-                            continue;
+                            flag = 1;
                         }
                     }
                 }
@@ -255,13 +255,17 @@ namespace PelmeRa.Web.Controllers.Retail
                         }
                         else
                         {
-                            continue;
+                            flag = 1;
                         }
                     }
                 }
                 else
                 {
                     dtModel.Rows.Add(dr);//日结数据添加至结果集
+                }
+                if (flag == 0)
+                {
+                    shownGroup = dt.Rows[i]["BranchId"].ToString().Trim() + "\t" + dt.Rows[i]["OperId"].ToString().Trim() + "\t" + dt.Rows[i]["OperDate"].ToString().Trim();
                 }
                 #endregion
 
