@@ -55,9 +55,9 @@ namespace PelmeRa.Web.Controllers.Retail
             // with its own message.
             entStore.Status = 0;
 
-            // LoginIP and POSId must not be null here, since both are trimmed before the duplicate
-            // lookups within the branch.
-            if (PosBiz.Proxy.IsExitsIp(BaseUtil.VarToStr(entity.FlowId), entity.LoginIP.Trim(), entity.BranchId))
+            // POSId must not be null here, since it is trimmed before the duplicate lookup within
+            // the branch; a null LoginIP is treated as empty.
+            if (PosBiz.Proxy.IsExitsIp(BaseUtil.VarToStr(entity.FlowId), (entity.LoginIP ?? string.Empty).Trim(), entity.BranchId))
             {
                 entStore.Msg = "硬件标识在此机构中已经存在！";
                 return entStore;
