@@ -88,7 +88,7 @@ namespace PelmeRa.Web.Controllers.Sales
                 // On edit, the chosen parent must not have this region as its own parent, which
                 // stops two regions from becoming each other's parent.
                 CustomerRegion chile = CustomerRegionBiz.Proxy.SearchById(BaseUtil.VarToStr(entity.ParentId));
-                if (chile != null && chile.ParentId == entity.Id)
+                if (BaseUtil.VarToStr(entity.ParentId) == BaseUtil.VarToStr(entity.Id) || (chile != null && chile.ParentId == entity.Id))
                 {
                     obj.Msg = "该客户区域上级编码不能为：" + entity.ParentId;
                     return obj;
