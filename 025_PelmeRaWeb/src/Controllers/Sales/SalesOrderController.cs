@@ -149,7 +149,7 @@ namespace PelmeRa.Web.Controllers.Sales
                 }
                 if (creditline - receivable < temp_sumamt)
                 {
-                    rslt.Status = 1;
+                    rslt.Status = 0;
                     rslt.Msg = "该客户可用信用额度不足!";
                     return rslt;
                 }
