@@ -100,6 +100,7 @@ namespace PelmeRa.Web.Controllers.Sales
                 if (ItemBiz.Proxy.GetItemStatus(detail.ItemId) == "2")
                 {
                     result.Msg = string.Format("商品[{0}]{1}是淘汰商品。", detail.ItemId, detail.ItemName);
+                    return result;
                 }
             }
 
