@@ -68,7 +68,7 @@ namespace PelmeRa.Web.Controllers.Sales
             if (BaseUtil.VarToStr(EffectFlag) == "1")//已生效
             {
                 SqlUtil.AndQSame(ref sqlFilter, "a.EffectFlag", BaseUtil.VarToStr(EffectFlag));
-                sqlFilter += string.Format(" and a.BeginDate>='{0}'", DateTime.Now.Date);
+                sqlFilter += string.Format(" and a.BeginDate<='{0}' and a.EndDate>='{0}'", DateTime.Now.Date);
             }
             return sqlFilter;
         }
