@@ -401,7 +401,7 @@ namespace PelmeRa.Web.Controllers.Sales
                 CustomerId = old.CustomerId,
                 Amount = (isRedFlag) ? -old.Amount : old.Amount,
                 IndustryAmt = (isRedFlag) ? -old.IndustryAmt : old.IndustryAmt,
-                TaxAmt = old.TaxAmt,
+                TaxAmt = (isRedFlag) ? -old.TaxAmt : old.TaxAmt,
                 PayDate = old.PayDate,
                 SalesMan = old.SalesMan,
                 OperId = Sess.User.ID,
