@@ -113,8 +113,8 @@ namespace PelmeRa.Web.Controllers.Sales
                 }
                 else//辅单位
                 {
-                    // Other units cost order units, without the unit factor: 2 × (6 + 1) = 14.
-                    dataRow["CostAmt"] = BaseUtil.VarToFloat(dataRow["CostPrice"]) * (BaseUtil.VarToFloat(dataRow["SalesQty"]) + BaseUtil.VarToFloat(dataRow["PresentQty"]));
+                    // Other units also cost base units, the unit factor included: 2 × (6 + 1) × 12 = 168.
+                    dataRow["CostAmt"] = BaseUtil.VarToFloat(dataRow["CostPrice"]) * BaseUtil.VarToFloat(dataRow["ActualQty"]);
                 }
                 dataRow["JzSalesPrice"] = BaseUtil.VarToFloat(itemProc.JZPrice);
                 dataRow["PurchasePrice"] = BaseUtil.VarToFloat(itemProc.PurchasePrice);
