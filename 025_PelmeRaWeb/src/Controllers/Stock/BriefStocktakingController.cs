@@ -160,8 +160,8 @@ namespace PelmeRa.Web.Controllers.Stock
                     else
                     {
                         var stockInfo = EntityBiz<StockBiz, PelmeRa.Model.Stock>.Proxy.LoadByItemBranch(item.ItemId, entity.BranchId);
-                        item.SystemQty = stockInfo.StockQty;
-                        item.BalanceQty = item.ActualQty - stockInfo.StockQty;
+                        item.SystemQty = stockInfo != null ? stockInfo.StockQty : 0;
+                        item.BalanceQty = item.ActualQty - (stockInfo != null ? stockInfo.StockQty : 0);
                         item.BalanceAmount = item.BalanceQty * item.CostPrice;
                     }
                 }
@@ -215,11 +215,11 @@ namespace PelmeRa.Web.Controllers.Stock
             foreach (var item in entity.Details)
             {
 
-                // Each line must satisfy BalanceQty = StocktakingQty − SystemQty after rounding
-                // both sides to 3 decimals. For example, counted 10 with system 7 needs a balance
+                // Each line must satisfy BalanceQty = ActualQty − SystemQty after rounding
+                // both sides to 3 decimals. For example, actual 10 with system 7 needs a balance
                 // of 3. The first line that does not match ends validation with status 0 and
                 // replaces any earlier message.
-                if (!BaseUtil.Dequal(BaseUtil.VarToFloat(item.BalanceQty, 3), BaseUtil.VarToFloat(item.StocktakingQty - item.SystemQty, 3), 4))
+                if (!BaseUtil.Dequal(BaseUtil.VarToFloat(item.BalanceQty, 3), BaseUtil.VarToFloat(item.ActualQty - item.SystemQty, 3), 4))
                 {
                     objResult.Msg = "商品：" + BaseUtil.VarToStr(item.ItemId, "").Trim() + "["
                              + BaseUtil.VarToStr(item.ItemName, "").Trim() + "]盘点数量与系统库存、盈亏数量不符,请重新输入数量！";
@@ -373,7 +373,7 @@ namespace PelmeRa.Web.Controllers.Stock
                         sbErrorMsg.Append(errorMsg);
                         continue;
                     }
-                    var stockInfo = EntityBiz<StockBiz, PelmeRa.Model.Stock>.Proxy.LoadByItemBranch(strcode, allocateBranchId);
+                    var stockInfo = EntityBiz<StockBiz, PelmeRa.Model.Stock>.Proxy.LoadByItemBranch(itemInfo.Id, allocateBranchId);
                     DataRow newrow = dt.NewRow();
                     newrow["ItemId"] = itemInfo.Id;
                     newrow["Barcode"] = itemInfo.Barcode;
