@@ -218,7 +218,7 @@ namespace PelmeRa.Web.Controllers.Stock
 
             // 保存前处理
             // 计算表头金额合计
-            entity.ActualPrice = entity.Details.Sum(p => p.ActualPrice);
+            entity.ActualPrice = entity.Details.Sum(p => p.ActualPrice * p.Factor);
             entity.Amount = entity.ActualPrice * entity.ActualQty;
 
             //从商品档案里获取税率，根据组合拆分标志确定是“进项”or“销项”税率进行赋值。
@@ -421,10 +421,10 @@ namespace PelmeRa.Web.Controllers.Stock
                         //获取当前组合商品信息
                         string szMsgPar;
                         ItemProc itemPar = ItemBiz.Proxy.ItemByProc("SC", Sess.User.ID, Sess.User.OperBranchId, entity.BranchId, null,
-                            null, null, entity.ItemId, null, 0, out szMsgPar);
+                            null, null, szParentItemId, null, 0, out szMsgPar);
 
                         //获取该组合商品的子商品信息
-                        DataTable dt = ItemCombineEntryBiz.Proxy.GetChildItems(entity.ItemId);
+                        DataTable dt = ItemCombineEntryBiz.Proxy.GetChildItems(szParentItemId);
 
                         //商品的总售价
                         double retailPriceTotal = 0;
