@@ -39,6 +39,7 @@ namespace PelmeRa.Web.Controllers.Stock
             for (var i = 0; i < strList.Count(); i++)
             {
                 //--替换默认值
+                obj2 = null;
                 obj.QueryParam.Id = strList[i];
                 obj.Param.IsImport = oldVal.Count > 0;
                 //判断临时区是否有暂存数据
