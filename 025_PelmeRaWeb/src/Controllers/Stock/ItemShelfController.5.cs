@@ -41,7 +41,7 @@ namespace PelmeRa.Web.Controllers.Stock
                     layerQty = BaseUtil.VarToInt(layerQty_);
                 }
                 // The shelf count is kept as a double, but only whole-number text reaches it.
-                if (reg.IsMatch(shelfQty_))
+                if (shelfQty_ != null && reg.IsMatch(shelfQty_))
                 {
                     shelfQty = BaseUtil.VarToFloat(shelfQty_);
                 }
