@@ -61,14 +61,14 @@ namespace PelmeRa.Web.Controllers.Stock
                     {
                         entriesHtml.Append(string.Format("<tr data-row-index='{0}' data-status='skip' data-value=''>", rowIndex));
                         entriesHtml.AppendFormat(rowIndicatorTempl, 1, rowIndex + 1, "imdeleteIco", BaseUtil.VarToStr(dt.Rows[i]["Message"].ToString()));
-                        entriesHtml.AppendFormat(rowPropTempl, string.Format("", rowIndex), itemId, itemName, barCode, thirdPartyId, "");
+                        entriesHtml.AppendFormat(rowPropTempl, string.Format("", rowIndex), HttpUtility.HtmlEncode(itemId), HttpUtility.HtmlEncode(itemName), HttpUtility.HtmlEncode(barCode), HttpUtility.HtmlEncode(thirdPartyId), "");
                         this.EntryStatusDict[rowIndex] = new ItemEntryStatus(rowIndex, EntryStatus.NoShow, "", "");
                     }
                     else
                     {
-                        entriesHtml.Append(string.Format("<tr data-row-index='{0}' data-status='confirm' data-value='{1}'>", rowIndex, itemId));
+                        entriesHtml.Append(string.Format("<tr data-row-index='{0}' data-status='confirm' data-value='{1}'>", rowIndex, HttpUtility.HtmlEncode(itemId)));
                         entriesHtml.AppendFormat(rowIndicatorTempl, 1, rowIndex + 1, "imPonfirmIco", "状态正常，可以导入。");
-                        entriesHtml.AppendFormat(rowPropTempl, string.Format("", rowIndex), itemId, itemName, barCode, thirdPartyId, "");
+                        entriesHtml.AppendFormat(rowPropTempl, string.Format("", rowIndex), HttpUtility.HtmlEncode(itemId), HttpUtility.HtmlEncode(itemName), HttpUtility.HtmlEncode(barCode), HttpUtility.HtmlEncode(thirdPartyId), "");
                         this.EntryStatusDict[rowIndex] = new ItemEntryStatus(rowIndex, EntryStatus.Confirmed, itemId, barCode);
                     }
                     entriesHtml.Append(this.RetrieveEmptyCols(UploadedEntryList[rowIndex]));
@@ -85,6 +85,7 @@ namespace PelmeRa.Web.Controllers.Stock
                     duplicateEntryHtml.Append(string.Format("<tr data-row-index='{0}' data-status='duplicate' data-value=''>", rowIndex));
                     duplicateEntryHtml.AppendFormat(rowIndicatorTempl, number, rowIndex + 1, "imselectIco", "查询到多个匹配商品，请选择其中一个。");
                     int duplicateRadioIndex = 0;
+                    int lastValidRow = i;
                     for (var j = i; j < i + number; j++)
                     {
                        if (BaseUtil.VarToStr(dt.Rows[j]["Iscontinue"].ToString()) == "1")
@@ -102,10 +103,11 @@ namespace PelmeRa.Web.Controllers.Stock
                            {
                                duplicateEntryHtml.Append(string.Format("<tr data-row-index='{0}'>", rowIndex));
                            }
-                           duplicateEntryHtml.AppendFormat(rowPropTempl, string.Format("<input type='radio' id='{0}' onclick=\"onSelectItem('{2}','{1}');\" class='radioLeft' data-row-index='{1}' name='row_{1}' />", duplicateRadioId, rowIndex, innerItemId), innerItemId, innerItemName, innerBarCode, innerthirdPartyId, duplicateRadioId);
+                           duplicateEntryHtml.AppendFormat(rowPropTempl, string.Format("<input type='radio' id='{0}' onclick=\"onSelectItem('{2}','{1}');\" class='radioLeft' data-row-index='{1}' name='row_{1}' />", duplicateRadioId, rowIndex, HttpUtility.HtmlEncode(HttpUtility.JavaScriptStringEncode(innerItemId))), HttpUtility.HtmlEncode(innerItemId), HttpUtility.HtmlEncode(innerItemName), HttpUtility.HtmlEncode(innerBarCode), HttpUtility.HtmlEncode(innerthirdPartyId), duplicateRadioId);
                            duplicateEntryHtml.Append(this.RetrieveEmptyCols(UploadedEntryList[rowIndex]));
                            duplicateEntryHtml.Append("</tr>");
                            duplicateRadioIndex++;
+                           lastValidRow = j;
                        }
                     }
                     this.EntryStatusDict[rowIndex] = new ItemEntryStatus(rowIndex, EntryStatus.Duplicate, "", "");
@@ -114,17 +116,21 @@ namespace PelmeRa.Web.Controllers.Stock
                         duplicateEntryHtml = new StringBuilder();
                         duplicateEntryHtml.Append(string.Format("<tr data-row-index='{0}' data-status='skip' data-value=''>", rowIndex));
                         duplicateEntryHtml.AppendFormat(rowIndicatorTempl, 1, rowIndex + 1, "imdeleteIco", BaseUtil.VarToStr(dt.Rows[i]["Message"].ToString()));
-                        duplicateEntryHtml.AppendFormat(rowPropTempl, string.Format("", rowIndex), itemId, itemName, barCode, thirdPartyId, "");
+                        duplicateEntryHtml.AppendFormat(rowPropTempl, string.Format("", rowIndex), HttpUtility.HtmlEncode(itemId), HttpUtility.HtmlEncode(itemName), HttpUtility.HtmlEncode(barCode), HttpUtility.HtmlEncode(thirdPartyId), "");
                         this.EntryStatusDict[rowIndex] = new ItemEntryStatus(rowIndex, EntryStatus.NoShow, "", "");
                         duplicateEntryHtml.Append(this.RetrieveEmptyCols(UploadedEntryList[rowIndex]));
                         duplicateEntryHtml.Append("</tr>");
                     }
                     if (duplicateRadioIndex == 1)
                     {
+                        itemId = BaseUtil.VarToStr(dt.Rows[lastValidRow]["ItemId"].ToString());
+                        itemName = BaseUtil.VarToStr(dt.Rows[lastValidRow]["name"].ToString());
+                        barCode = BaseUtil.VarToStr(dt.Rows[lastValidRow]["barcode"].ToString());
+                        thirdPartyId = BaseUtil.VarToStr(dt.Rows[lastValidRow]["thirdPartyId"].ToString());
                         duplicateEntryHtml = new StringBuilder();
-                        duplicateEntryHtml.Append(string.Format("<tr data-row-index='{0}' data-status='confirm' data-value='{1}'>", rowIndex, itemId));
+                        duplicateEntryHtml.Append(string.Format("<tr data-row-index='{0}' data-status='confirm' data-value='{1}'>", rowIndex, HttpUtility.HtmlEncode(itemId)));
                         duplicateEntryHtml.AppendFormat(rowIndicatorTempl, 1, rowIndex + 1, "imPonfirmIco", "状态正常，可以导入。");
-                        duplicateEntryHtml.AppendFormat(rowPropTempl, string.Format("", rowIndex), itemId, itemName, barCode, thirdPartyId, "");
+                        duplicateEntryHtml.AppendFormat(rowPropTempl, string.Format("", rowIndex), HttpUtility.HtmlEncode(itemId), HttpUtility.HtmlEncode(itemName), HttpUtility.HtmlEncode(barCode), HttpUtility.HtmlEncode(thirdPartyId), "");
                         this.EntryStatusDict[rowIndex] = new ItemEntryStatus(rowIndex, EntryStatus.Confirmed, itemId, barCode);
                         duplicateEntryHtml.Append(this.RetrieveEmptyCols(UploadedEntryList[rowIndex]));
                         duplicateEntryHtml.Append("</tr>");
@@ -443,6 +449,7 @@ namespace PelmeRa.Web.Controllers.Stock
                         if (!dt.AsEnumerable().Select(d => d.Field<string>("Id").Trim()).ToArray().Contains(BaseUtil.VarToStr(obj_Item.Id.Trim())))
                         {
                             isExistItem = false;
+                            return isExistItem;
                         }
                     }
                 }
