@@ -73,14 +73,30 @@ namespace PelmeRa.Web.Controllers.Stock
                     else if (entity.RangeFlag == "2")
                     {
                         var supplier = SupplierBiz.Proxy.Find(item);
-                        ItemClsIds = ItemClsIds + supplier.Id + ";";
-                        ItemClsNames = ItemClsNames + supplier.Name + ";";
+                        if (supplier != null)
+                        {
+                            ItemClsIds = ItemClsIds + supplier.Id + ";";
+                            ItemClsNames = ItemClsNames + supplier.Name + ";";
+                        }
+                        else
+                        {
+                            ItemClsIds = ItemClsIds + item + ";";
+                            ItemClsNames = ItemClsNames + "已删除;";
+                        }
                     }
                     else if (entity.RangeFlag == "3")
                     {
-                        var brand = ItemBrandBiz.Proxy.SearchById(item)[0];
-                        ItemClsIds = ItemClsIds + brand.Id + ";";
-                        ItemClsNames = ItemClsNames + brand.Name + ";";
+                        var brand = ItemBrandBiz.Proxy.SearchById(item).FirstOrDefault();
+                        if (brand != null)
+                        {
+                            ItemClsIds = ItemClsIds + brand.Id + ";";
+                            ItemClsNames = ItemClsNames + brand.Name + ";";
+                        }
+                        else
+                        {
+                            ItemClsIds = ItemClsIds + item + ";";
+                            ItemClsNames = ItemClsNames + "已删除;";
+                        }
                     }
                 }
             }
@@ -178,7 +194,7 @@ namespace PelmeRa.Web.Controllers.Stock
                 }
 
 
-                // Each pending batch of the branch is checked. A whole-shop batch on either side
+                // Each other pending batch of the branch is checked. A whole-shop batch on either side
                 // blocks creation. Batches of the same range type conflict only on shared ids.
                 // Different non-whole-shop range types never conflict.
                 DataTable dtStockBatch = StocktakingBatchBiz.Proxy.GetStocktakingBatchInfo(entity.BranchId);
@@ -188,6 +204,10 @@ namespace PelmeRa.Web.Controllers.Stock
                     string[] idList = entity.ItemClsId.Trim(',').Split(',');
                     foreach (DataRow dr in dtStockBatch.Rows)
                     {
+                        if (!string.IsNullOrEmpty(entity.Id) && dr["Id"].ToString() == entity.Id)
+                        {
+                            continue;
+                        }
                         if (dr["RangeFlag"].ToString() == "0")
                         {
                             stockBatchMsg = "存在未审核的全店盘点批次，不能新建批次";
@@ -276,6 +296,12 @@ namespace PelmeRa.Web.Controllers.Stock
                 }
                 else
                 {
+                    var currentStockBatch = StocktakingBatchBiz.Proxy.Load(Id);
+                    if (currentStockBatch != null && currentStockBatch.ApproveFlag)
+                    {
+                        result.Msg = "盘点单已审核，不允许修改";
+                        return new { Result = result };
+                    }
                     StocktakingBatchBiz.Proxy.Update(stockBatch);
                     LogAction("保存盘点计划",stockBatch.Id);
                 }
