@@ -93,7 +93,8 @@ namespace PelmeRa.Web.Controllers.Stock
                 msg = msg + entity.BranchName + "已经设此商品的库存指标，不能重复设置！";
             }
 
-            if (ItemBiz.Proxy.Load(entity.ItemId).BulkItemFlag == true)
+            var item = ItemBiz.Proxy.Load(entity.ItemId);
+            if (item != null && item.BulkItemFlag == true)
             {
                 msg += "库存指标不能设置散装商品！<br />";
             }
