@@ -669,7 +669,7 @@ namespace PelmeRa.Web.Controllers.Stock
         {
             DataTable dt = new DataTable()
             {
-                Columns = { "ItemId", "Barcode", "ItemName", "UnitId", "UnitName", "Size", "ItemClsName", "ItemBrandName", "StocktakingQty", "UnitFactor", "CostPrice", "CRetailPrice", "PieceQty", "Memo","SellWay", "ActualQty", "UnitBarcodeFlag", "CRetailSubAmt","DiffQty","CheckDateTime" }
+                Columns = { "ItemId", "Barcode", "ItemName", "UnitId", "UnitName", "Size", "ItemClsName", "ItemBrandName", "StocktakingQty", "UnitFactor", "CostPrice", "CRetailPrice", "PieceQty", "Memo","SellWay", "ActualQty", "UnitBarcodeFlag", "CRetailSubAmt","DiffQty","CheckDateTime","OldStocktakingQty" }
             };
 
             return dt;
