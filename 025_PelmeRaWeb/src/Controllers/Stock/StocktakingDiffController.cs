@@ -157,7 +157,7 @@ namespace PelmeRa.Web.Controllers.Stock
 
             var objResult = new ObjResult { Status = 0, Msg = "" };
 
-            if (string.IsNullOrEmpty(batchId))
+            if (string.IsNullOrEmpty(batchId) || string.IsNullOrEmpty(itemids))
             {
                 return objResult;
             }
