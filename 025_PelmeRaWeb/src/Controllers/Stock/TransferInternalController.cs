@@ -289,9 +289,9 @@ namespace PelmeRa.Web.Controllers.Stock
                 // ActualQty is recomputed from TransferQty and UnitFactor, e.g. 3 × 12 = 36, so
                 // any posted ActualQty is overwritten.
                 item.ActualQty = item.TransferQty * BaseUtil.VarToFloat(item.UnitFactor);
-                // SubAmt is rounded to 2 places from TransferQty and ActualPrice, e.g. 3 × 4.1234
-                // = 12.3702 → 12.37.
-                item.SubAmt = Math.Round(item.TransferQty * item.ActualPrice, 2);
+                // SubAmt is rounded to 2 places from ActualQty and ActualPrice, e.g. 36 × 4.1234
+                // = 148.4424 → 148.44.
+                item.SubAmt = Math.Round(item.ActualQty * item.ActualPrice, 2);
             }
         }
 
