@@ -83,11 +83,11 @@ namespace PelmeRa.Web.Controllers.Sys
                 {
                     // The same Id value is matched both as a sheet type and as a module id. This
                     // lets a module node also list its enabled approval sheet types.
-                    filter = " and  (a.SheetType='" + param.Value.GetSQLValue() + "'";
+                    filter = " and  (a.SheetType=" + param.Value.GetSQLValue();
                     //如果单据类型模板没有启用，则查询该模块下启用的单据类型
                     filter += @" or a.SheetType in (select  n.SheetType  from SysFunc m,SysSheetTemplate n where
                           m.Name=n.SheetName and FuncCaption like '%审核%' and n.SheetType
-                          not in( 'VR','PT','RA','RT','DA','RM','ZP','HT','PH','PC','YP') and m.ModuleId='" + param.Value.GetSQLValue() + "'))";
+                          not in( 'VR','PT','RA','RT','DA','RM','ZP','HT','PH','PC','YP') and m.ModuleId=" + param.Value.GetSQLValue() + "))";
                 }
             }
             return filter;
