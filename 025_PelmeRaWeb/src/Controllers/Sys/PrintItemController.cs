@@ -189,6 +189,7 @@ namespace PelmeRa.Web.Controllers.Sys
                     {
                         // An id without '@' after its first character is read as a label, and the
                         // whole token is kept as its id.
+                        p[0] = p[0].Replace("\"", "");
                         printItem.printItemId =  p[0].IndexOf("@") > 0 ? p[0].Split('@')[1] : p[0];
                         printItem.printItemType = p[0].IndexOf("@") > 0 ? p[0].Split('@')[0] : "LabelCalss";
                         printItem.value = p[5].Replace("\"", "");
