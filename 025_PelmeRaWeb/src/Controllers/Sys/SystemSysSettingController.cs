@@ -277,6 +277,14 @@ namespace PelmeRa.Web.Controllers.Sys {
                 Share.InsertLog(sysSet, newStr, operateTypeName);
             }
 
+            sysSet.Id = "System_Sheet_RepeatItemMergePrint";
+            sysSet.Name = "单据打印时重复商品合并打印";
+            sysSet.Value = entity.System_Sheet_RepeatItemMergePrint == 1 ? "1" : "0";
+            if (sys_base.System_Sheet_RepeatItemMergePrint != entity.System_Sheet_RepeatItemMergePrint) {
+                SysSettingBiz.Proxy.SaveSet(sysSet);
+                Share.InsertLog(sysSet, sys_base.System_Sheet_RepeatItemMergePrint == 1 ? "1" : "0", operateTypeName);
+            }
+
             sysSet.Id = "System_Sheet_RedFlag";
             sysSet.Name = "允许红冲";
             sysSet.Value = entity.System_Sheet_RedFlag == 1 ? "1" : "0";
