@@ -89,7 +89,7 @@ namespace PelmeRa.Web.Controllers.Sys
             //实例化ObjResult对象，用来存储结果信息
             ObjResult ret = new ObjResult();
             // Either empty or up to 11 digits passes; letters, spaces or a twelfth digit fail.
-            if (!Regex.IsMatch(entity.Mobile, "^\\d{0,11}$"))
+            if (!Regex.IsMatch(entity.Mobile ?? "", "^\\d{0,11}$"))
             {
                 ret.Msg = "请输入真实的手机号码。";
                 return ret;
@@ -101,7 +101,7 @@ namespace PelmeRa.Web.Controllers.Sys
                 return ret;
             }
             // A blank mobile skips the uniqueness check, so several operators may all have none.
-            if (!string.IsNullOrEmpty(entity.Mobile.Trim()))
+            if (!string.IsNullOrEmpty((entity.Mobile ?? "").Trim()))
             {
                 if (OperatorBiz.Proxy.IsExistsMobile(Sess.User.ID, entity.Mobile.Trim()))
                 {
