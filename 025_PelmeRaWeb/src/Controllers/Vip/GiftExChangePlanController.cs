@@ -370,7 +370,7 @@ namespace PelmeRa.Web.Controllers.Vip
                     else//礼品券调出
                     {
                         var itemId = item.LastIndexOf('#') > 0 ? item.Substring(0, item.LastIndexOf('#')) : item.Trim();
-                        var items = EntityBiz<GiftTicketClsInfoMBiz, GiftTicketClsInfoM>.Proxy.Load(item);
+                        var items = EntityBiz<GiftTicketClsInfoMBiz, GiftTicketClsInfoM>.Proxy.Load(itemId);
                         DataRow dr = dt.NewRow();
                         dr["ItemId"] = items.Id;
                         dr["Barcode"] = "";
