@@ -22,6 +22,11 @@ namespace PelmeRa.Web.Controllers.Vip
   
             var result = new ObjResult() {Status=0,Msg="" };
             var vip = ((EntityBiz<VipMBiz, VipM>)EntityBiz<VipMBiz, VipM>.Proxy).Load(entity.VipId);
+            if (vip == null)
+            {
+                result.Msg = "会员不存在。";
+                return result;
+            }
             var viptype = ((EntityBiz<VipClsBiz, VipCls>)EntityBiz<VipClsBiz, VipCls>.Proxy).Load(vip.VipClsId);
             if (!viptype.IntegralFlag)
             {
