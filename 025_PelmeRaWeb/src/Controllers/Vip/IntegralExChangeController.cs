@@ -287,6 +287,7 @@ namespace PelmeRa.Web.Controllers.Vip
                     dr["Size"] = ip.Size;
                     dr["ItemQty"] = ip.ItemQty;
                     dr["LimitQty"] = ip.LimitQty;
+                    dr["ItemOnPlanQty"] = ip.ItemQty;
                     dr["Integral"] = ip.Integral;
                     dr["TotalIntegral"] =BaseUtil.VarToFloat(dr["ItemQty"])*BaseUtil.VarToFloat(dr["Integral"])/BaseUtil.VarToFloat(dr["ItemOnPlanQty"]);
                     dr["ShelfLife"] = ip.ShelfLife;
