@@ -234,7 +234,7 @@ namespace PelmeRa.Web.Controllers.Vip
                 // A stored value of 2000-12-31 is the placeholder that OnSaveEntity writes when no
                 // begin date is given, so it counts as unset here, as does DateTime.MinValue.
                 // Neither date nor time is required when MessageWay is "2".
-                if (BaseUtil.VarToDate(entity.BeginDate).ToString().Contains("0001-01-01") || BaseUtil.VarToDate(entity.BeginDate).ToString().Contains("2000-12-31"))
+                if (BaseUtil.VarToDate(entity.BeginDate).ToString("yyyy-MM-dd").Contains("0001-01-01") || BaseUtil.VarToDate(entity.BeginDate).ToString("yyyy-MM-dd").Contains("2000-12-31"))
                 {
                     objRet.Msg = "请选择通知发送日期";
                     return objRet;
@@ -273,7 +273,7 @@ namespace PelmeRa.Web.Controllers.Vip
             // The first notice moment is the begin day plus SendTime (leading spaces trimmed), and
             // it must be strictly earlier than ResetDate. For example, with begin day equal to the
             // reset day, sending at 10:00 against a reset at 10:00 is rejected.
-            if (BaseUtil.VarToDate(BaseUtil.VarToDate(entity.BeginDate).ToString("yyyy-MM-dd") + ' ' + entity.SendTime.TrimStart()) >= BaseUtil.VarToDate(entity.ResetDate.ToString("yyyy-MM-dd HH:mm:ss")))
+            if (BaseUtil.VarToDate(BaseUtil.VarToDate(entity.BeginDate).ToString("yyyy-MM-dd") + ' ' + (entity.SendTime ?? "").TrimStart()) >= BaseUtil.VarToDate(entity.ResetDate.ToString("yyyy-MM-dd HH:mm:ss")))
             {
                 objRet.Msg = "开始发送时间必须小于执行清零时间。";
                 return objRet;
