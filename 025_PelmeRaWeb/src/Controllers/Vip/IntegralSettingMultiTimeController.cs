@@ -12,6 +12,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Web.Http;
 using System.Data;
+using System.Transactions;
 using PelmeRa.Web.Controllers.Page;
 
 namespace PelmeRa.Web.Controllers.Vip
@@ -128,11 +129,15 @@ namespace PelmeRa.Web.Controllers.Vip
             {
                 // The whole table is emptied before inserting, so each save must carry every rule
                 // to keep, not just the changed ones.
+                using (var scope = new TransactionScope())
+                {
                 EntityBiz<VipMultipleIntegralBiz, VipMultipleIntegral>.Proxy.TrunCateVipMultipleIntegral();
                 foreach (VipMultipleIntegral m in item)
                 {
                     EntityBiz<VipMultipleIntegralBiz, VipMultipleIntegral>.Proxy.Insert(m);
                     InsertMultipleIntegralLog(m.Type, m.BeginTime, m.EndTime, m.BeginDate, m.EndDate, m.WeekdayStr, m.Monthday, m.IntegralMulti, m.BranchId);
+                }
+                scope.Complete();
                 }
 
             }
