@@ -142,7 +142,7 @@ namespace PelmeRa.Web.Controllers.Vip
             objRes.Status = 0;
 
             //积分转储1元所需积分
-            if (BaseUtil.VarToFloat(entity.Vip_Intergral_ToBalance) < 0)
+            if (BaseUtil.VarToFloat(entity.Vip_Intergral_ToBalance) <= 0)
             {
                 objRes.Msg = "积分转储兑现规则必须大于0";
                 return objRes;
