@@ -504,7 +504,8 @@ namespace PelmeRa.Web.Controllers.Vip
                             // 60 and ActualPrice 60 / 3 = 20. B gets 0.4, so SubAmt 40 and
                             // ActualPrice 40.
                             var aa = one.ReferReatailPrice * BaseUtil.VarToFloat(one.UseCounter) / sumreferreatailprice;
-                            one.ActualPrice = BaseUtil.VarToFloat(rechargeamt * aa / BaseUtil.VarToFloat(one.UseCounter));
+                            if (BaseUtil.VarToFloat(one.UseCounter) != 0)
+                                one.ActualPrice = BaseUtil.VarToFloat(rechargeamt * aa / BaseUtil.VarToFloat(one.UseCounter));
                             one.SubAmt = BaseUtil.VarToFloat(rechargeamt * aa);
                         }
                     }
@@ -540,7 +541,8 @@ namespace PelmeRa.Web.Controllers.Vip
                         string keyvalue = BaseUtil.VarToStr(one.KeyValue);
 
                         Item returnitem = ItemBiz.Proxy.Load(keyvalue);
-                        one.KeyValueBarcode = returnitem.Barcode;
+                        if (returnitem != null)
+                            one.KeyValueBarcode = returnitem.Barcode;
                     }
                 }
             }
