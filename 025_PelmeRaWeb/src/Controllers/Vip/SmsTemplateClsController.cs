@@ -56,7 +56,7 @@ namespace PelmeRa.Web.Controllers.Vip
             }
             else
             {
-                filter = " 1=1 ";
+                filter = " and 1=1 ";
             }
             filter += this.OpenYs();
             return PelmeRa.Bll.EntityBiz<SmsTemplateClsBiz, PelmeRa.Model.SMS.SmsTemplateCls>.Proxy
