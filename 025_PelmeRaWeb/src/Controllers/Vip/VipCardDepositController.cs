@@ -111,7 +111,7 @@ namespace PelmeRa.Web.Controllers.Vip
             else
             {
                 //有效期判断
-                if (vip.EndDate.ToString("yyyy-MM-dd") == "1999-1-1 0:00:00")
+                if (vip.EndDate.ToString("yyyy-MM-dd") != "1999-01-01")
                 {
                     //有效期判断
                     if (vip.EndDate < DateTime.Now)
