@@ -110,11 +110,11 @@ namespace PelmeRa.Web.Controllers.Vip
             SysSetting vipMode = EntityBiz<SysSettingBiz, SysSetting>.Proxy.LoadByKey("Vip_VipManageMode_Type", user.OrganNo);
             if (vipMode.Value == "1")
             {
-                sqlwhere = sqlwhere + " 1=2 or a.BranchId ='" + Sess.User.OperBranchId + "'";
+                sqlwhere = " 1=2 or a.BranchId ='" + Sess.User.OperBranchId + "'";
             }
             if (vipMode.Value == "2")
             {
-                sqlwhere = sqlwhere + " 1=2 or a.BranchId ='" + Sess.User.OperBranchId + "'";
+                sqlwhere = " 1=2 or a.BranchId ='" + Sess.User.OperBranchId + "'";
                 // A property "8" branch whose parent has property "6" also sees the parent's cards
                 // and those of the parent's other children.
                 if (Sess.User.OperBranchProperty == "8")
