@@ -39,7 +39,7 @@ namespace PelmeRa.Web.Controllers.Vip
             }
             if (vip.EndDate.ToString("yyyy-MM-dd") != "0001-01-01")
             {
-                if (vip.EndDate.ToString("yyyy-MM-dd") == "1999-1-1 0:00:00" && vip.EndDate < DateTime.Now)
+                if (vip.EndDate < DateTime.Now)
                 {
                     result.Msg = "此储值卡已过期。";
                     return new { result, data = cardModel };
@@ -53,7 +53,7 @@ namespace PelmeRa.Web.Controllers.Vip
             cardModel.VipClsName = vip.VipClsName;
             cardModel.CardFlagName = vip.CardFlagName;
             cardModel.VipState = vip.StatusName;
-            cardModel.Password = vip.Password;
+            cardModel.Password = null;
             result.Status = 1;
             return new { result, data = cardModel };
         }
