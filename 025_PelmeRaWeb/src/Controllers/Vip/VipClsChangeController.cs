@@ -600,8 +600,7 @@ namespace PelmeRa.Web.Controllers.Vip
         /// </summary>
         private string PreviewUploadedFile(List<string> entryList, string pageTitle, out string errorDataHtml)
         {
-            // ErrorVip is static, so every preview replaces it for the whole process; the session
-            // keeps the table built here.
+            // ErrorVip belongs to this controller instance; the session keeps the table built here.
             ErrorVip = new System.Data.DataTable();
             ErrorVip.Columns.Add("Status");
             ErrorVip.Columns.Add("VipId");  
@@ -612,15 +611,16 @@ namespace PelmeRa.Web.Controllers.Vip
             builder.AppendFormat("<tr>{0}</tr>", RetrieveTitleRow());
             invalidBuilder.AppendFormat("<tr>{0}</tr>", RetrieveTitleRow());
             List<string> uploadedEntrys = GetUploadedEntryList(entryList);
+
+            //会员余额是否允许为IC卡充值
+            VipICBalanceFlag =   EntityBiz<SysSettingBiz, SysSetting>.Proxy.Load("Vip_ICBalance_Flag").Value == "0" ? true : false;
+
             for (int i = 0; i < uploadedEntrys.Count; i++)
             {
                 String entry = uploadedEntrys[i];
                 builder.Append(DecorateEntryForPreview(entry, i));
                 validBuilder.Append(DecorateEntryForPreview(entry, i));
             }
-
-            //会员余额是否允许为IC卡充值
-            VipICBalanceFlag =   EntityBiz<SysSettingBiz, SysSetting>.Proxy.Load("Vip_ICBalance_Flag").Value == "0" ? true : false;
 
             this.SessionExt().Set<List<string>>("BatchImportEntryList", uploadedEntrys);
             this.SessionExt().Set<DataTable>("ErrorVip", ErrorVip);
@@ -974,7 +974,7 @@ namespace PelmeRa.Web.Controllers.Vip
 
         private Dictionary<int, ItemEntryStatus> _entryStatusDict;
 
-        private static System.Data.DataTable ErrorVip;
+        private System.Data.DataTable ErrorVip;
 
         //true：会员余额设置为真实余额的为IC卡充值不允许，false：会员余额设置为业务余额时为IC卡充值允许
         private static Boolean VipICBalanceFlag = false;
