@@ -197,7 +197,7 @@ namespace PelmeRa.Web.Controllers.Vip
                         {
                             proList[i].Value = BaseUtil.VarToDate(voucherCode).ToString("yyyy-MM-dd");
                         }
-                        if (proList[i].DataType == "文本")//如果是文本
+                        else if (proList[i].DataType == "文本")//如果是文本
                         {
                             proList[i].Value = BaseUtil.VarToStr(voucherCode);
                         }
@@ -653,6 +653,8 @@ namespace PelmeRa.Web.Controllers.Vip
                 var fileName = Path.GetFileName(fileCol[0].FileName);
                 int head = fileName.LastIndexOf('.') + 1;
                 string fileType = fileName.Substring(head, fileName.Length - head);
+                if (!Regex.IsMatch(fileType, "^(jpg|jpeg|png|gif|bmp)$", RegexOptions.IgnoreCase))
+                    return new { code = 1, msg = "请选择图片文件。" };
 
                 string newFileName = fileName.Substring(0, head - 1) + DateTime.Now.ToString("yyyyMMddHHmmssffff") + "." + fileType;
                 var r = new byte[fileCol[0].ContentLength];
