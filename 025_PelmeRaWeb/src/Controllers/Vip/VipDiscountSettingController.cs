@@ -10,6 +10,7 @@ using PelmeRa.Web.Controllers.Page;
 using PelmeRa.Model;
 using ZalvoRa.Core;
 using PelmeRa.Bll;
+using System.Transactions;
 
 namespace PelmeRa.Web.Controllers.Vip
 {
@@ -63,6 +64,7 @@ namespace PelmeRa.Web.Controllers.Vip
             List<VipClsDiscount> vipBrandDiscountList = new List<VipClsDiscount>();
             vipBrandDiscountList.AddRange(entity.VipBrandDiscountList);
 
+            using (TransactionScope scope = new TransactionScope())
             try
             {
                 // Stored rules are replaced as a whole: the table is emptied and every member
@@ -88,6 +90,7 @@ namespace PelmeRa.Web.Controllers.Vip
                     VipClsBiz.Proxy.SetVipclsDiscount(vipCls);
                     VipDiscountSettingBiz.Proxy.Insert(item);
                 }
+                scope.Complete();
             }
             catch (Exception ex)
             {
