@@ -50,7 +50,7 @@ namespace PelmeRa.Web.Controllers.Vip
                 // The collapse to a single rule with a blank category happens only when every
                 // entry matches on all five fields, VipClsId included. Two categories with
                 // identical rules but different ids stay as two entries.
-                if (giftAmtRuleList.Select(x => new { x.GiftAmtRuleType, x.GiftAmtRuleFull, x.GiftAmtRulePct, x.GiftAmtRuleGive, x.VipClsId }).Distinct().Count() == 1)
+                if (giftAmtRuleList.Count > 1 && giftAmtRuleList.Select(x => new { x.GiftAmtRuleType, x.GiftAmtRuleFull, x.GiftAmtRulePct, x.GiftAmtRuleGive, x.VipClsId }).Distinct().Count() == 1)
                 {
                     var rulelist = new List<GiftAmtRule>();
                     var rule = giftAmtRuleList.ElementAt(0);
