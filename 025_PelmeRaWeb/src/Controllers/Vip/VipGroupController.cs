@@ -270,7 +270,7 @@ namespace PelmeRa.Web.Controllers.Vip
 
             VipGroupSettingCondiModel condi = new VipGroupSettingCondiModel();
 
-            bool canDelete = false;//允许删除
+            bool canDelete = true;//允许删除
             bool canEdit = true;//允许修改
             if (!entity.IsNewEntity)
             {
