@@ -68,6 +68,7 @@ namespace PelmeRa.Web.Controllers.Vip
                     if (dt.AsEnumerable().Where(x => x["flag"].ToString() == "1").ToList().Count <= 0) {
                         obj.QueryParam.Id = dt.Rows[0]["Id"];
                     }
+                    data = new ItemPickController().GetListData(obj);
                 }
                 else
                 {
