@@ -180,13 +180,13 @@ namespace PelmeRa.Web.Controllers.Vip
                 string id = "";
                 for (int num = 1; num < 100; num++)
                 {
-                    id += num;
+                    id = parentId + num.ToString().PadLeft(levelLength, '0');
                     if (!VipRegionBiz.Proxy.IsExistId(BaseUtil.VarToStr(id)))
                     {
-                        id = VipRegionBiz.Proxy.GetMaxId(parentId, levelLength);
+                        break;
                     }
                 }
-                if (id.Substring(0, levelLength) != parentId)
+                if (!id.StartsWith(parentId, StringComparison.Ordinal))
                 {
                     id = parentId;
                 }
