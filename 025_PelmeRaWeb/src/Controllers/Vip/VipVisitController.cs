@@ -308,7 +308,7 @@ namespace PelmeRa.Web.Controllers.Vip
                 for (int i = 0; i < keyPoints.Count; i++)
                 {
                     string keyValue = "";
-                    if (visitEntrys != null && visitEntrys.Count > 0)
+                    if (visitEntrys != null && visitEntrys.Count > i)
                     {
                         keyValue = visitEntrys.ElementAt(i).KeyPointResult;
                     }
