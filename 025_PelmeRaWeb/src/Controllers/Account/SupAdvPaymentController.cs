@@ -105,7 +105,7 @@ namespace PelmeRa.Web.Controllers.Account
             {
                 if (!String.IsNullOrEmpty(Sess.User.DefaultBranch))
                 {
-                    entity.BranchId = Sess.User.OperBranchId;
+                    entity.BranchId = Sess.User.DefaultBranch.DecodeKeyAsStr();
                     entity.BranchName = StrUtil.DecodeName(Sess.User.DefaultBranch);
                 }
             }
