@@ -109,7 +109,7 @@ namespace PelmeRa.Web.Controllers.Account
             // Otherwise it keeps its value.
             if (entity.IsNewEntity && !string.IsNullOrEmpty(Sess.User.DefaultBranch))
             {
-                entity.BranchId = Sess.User.OperBranchId;
+                entity.BranchId = Sess.User.DefaultBranch.DecodeKeyAsStr();
                 entity.BranchName = Sess.User.DefaultBranch.DecodeName();
             }
             // These fields are set whether or not the entity is new.
