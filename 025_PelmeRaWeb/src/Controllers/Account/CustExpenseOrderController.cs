@@ -83,7 +83,7 @@ namespace PelmeRa.Web.Controllers.Account
             // fields below are set on every call.
             if (entity.IsNewEntity && !string.IsNullOrEmpty(Sess.User.DefaultBranch))
             {
-                entity.BranchId = Sess.User.OperBranchId;
+                entity.BranchId = Sess.User.DefaultBranch.DecodeKeyAsStr();
                 entity.BranchName = StrUtil.DecodeName(Sess.User.DefaultBranch);
             }
             entity.PayDate = System.DateTime.Today;
