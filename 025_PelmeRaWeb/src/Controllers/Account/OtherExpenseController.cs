@@ -113,7 +113,7 @@ namespace PelmeRa.Web.Controllers.Account
             {
                 if (!string.IsNullOrEmpty(Sess.User.DefaultBranch))
                 {
-                    entity.BranchId = Sess.User.OperBranchId;
+                    entity.BranchId = Sess.User.DefaultBranch.DecodeKeyAsStr();
                     entity.BranchName = StrUtil.DecodeName(Sess.User.DefaultBranch);
                 }
             }
