@@ -122,7 +122,7 @@ namespace PelmeRa.Web.Controllers.Account
             // otherwise it stays as it is.
             if (entity.IsNewEntity && !string.IsNullOrEmpty(Sess.User.DefaultBranch))
             {
-                entity.BranchId = Sess.User.OperBranchId;
+                entity.BranchId = Sess.User.DefaultBranch.DecodeKeyAsStr();
                 entity.BranchName = Sess.User.DefaultBranch.DecodeName();
             }
 
