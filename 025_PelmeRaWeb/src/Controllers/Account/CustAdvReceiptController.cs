@@ -100,7 +100,7 @@ namespace PelmeRa.Web.Controllers.Account
             //对于新增单据，如果用户设置了默认门店，则设在单据上(对于总部用户，操作门店就是总部)
             if (entity.IsNewEntity && !string.IsNullOrEmpty(Sess.User.DefaultBranch))
             {
-                entity.BranchId = Sess.User.OperBranchId;
+                entity.BranchId = Sess.User.DefaultBranch.DecodeKeyAsStr();
                 entity.BranchName = ZalvoRa.Core.StrUtil.DecodeName(Sess.User.DefaultBranch);
             }
 
