@@ -294,7 +294,7 @@ namespace PelmeRa.Web.Controllers.Sys
                 result.Msg = "用户编码已存在。";
                 return result;
             }
-            if (!string.IsNullOrEmpty(entity.Mobile.Trim()) && OperatorBiz.Proxy.IsExistsMobile(entity.Id, entity.Mobile.Trim()))
+            if (!string.IsNullOrEmpty((entity.Mobile ?? "").Trim()) && OperatorBiz.Proxy.IsExistsMobile(entity.Id, entity.Mobile.Trim()))
             {
                 result.Msg = "手机号码已存在,请更换。";
                 return result;
