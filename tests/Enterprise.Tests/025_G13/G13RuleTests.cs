@@ -10,6 +10,7 @@ using PelmeRa.Web.Controllers.Account;
 using PelmeRa.Web.Controllers.Promotion;
 using PelmeRa.Web.Controllers.Vip;
 using PelmeRa.Web.Models;
+using PelmeRa.Web.ViewModel;
 using PelmeRa.Web.ViewModel.Vip;
 using Xunit;
 
@@ -43,6 +44,11 @@ namespace Enterprise.Tests.PelmeRaWebG13Tests
         private class ShopSettle : AlliedShopSettleController
         {
             public ObjResult Check(AlliedShopSettle e) { return OnValidate(e); }
+        }
+
+        private class AccountSettings : AccountSettingController
+        {
+            public ObjResult Check(ViewAccountSetting e) { return OnValidate(e); }
         }
 
         [Theory]
@@ -124,6 +130,14 @@ namespace Enterprise.Tests.PelmeRaWebG13Tests
             ObjResult r = c.Check(unpaid);
             Assert.Equal(0, r.Status);
             Assert.Equal("请至少填写一笔实付金额。", r.Msg);
+        }
+
+        [Fact]
+        public void EmptyReconcileToleranceIsRefusedWithAMessage()
+        {
+            ObjResult r = new AccountSettings().Check(new ViewAccountSetting { Account_Dzwc_Value = "" });
+            Assert.Equal(0, r.Status);
+            Assert.Equal("保存失败，对账误差值必须是数字。", r.Msg);
         }
     }
 
