@@ -414,14 +414,13 @@ namespace PelmeRa.Web.Controllers.Purchase
                 case "2":
                     // Flag "2" pays on day settleDay. If settleDay is 10 and today is the 5th,
                     // that is the 10th of this month. From the 10th on, it is the 10th of next
-                    // month. The text is built as year-month-day without zero padding, unlike the
-                    // yyyy-MM-dd of the other branches.
+                    // month. A day past the month's end falls on its last day.
                     if (settleDay > DateTime.Today.Day)
-                        payDate = DateTime.Today.Year + "-" + DateTime.Today.Month + "-" + settleDay;
+                        payDate = new DateTime(DateTime.Today.Year, DateTime.Today.Month, Math.Min(settleDay, DateTime.DaysInMonth(DateTime.Today.Year, DateTime.Today.Month))).ToString("yyyy-MM-dd");
                     else
                     {
                         var date = DateTime.Today.AddMonths(1);
-                        payDate = date.Year + "-" + date.Month + "-" + settleDay;
+                        payDate = new DateTime(date.Year, date.Month, Math.Min(settleDay, DateTime.DaysInMonth(date.Year, date.Month))).ToString("yyyy-MM-dd");
                     }
 
                     break;
