@@ -1573,8 +1573,8 @@ namespace PelmeRa.Web.Controllers.Purchase
         {
             bool isLastRedFlag = old.RedState == "2";//是否进行了红冲的过程
             // The new id comes from the operator's OrganNo, while a normal save numbers by the
-            // note's BranchId. Quantities, amounts and piece quantities are negated when isRedFlag
-            // is set; prices, tax rates and TaxAmt are not. A line of 24 units at 1.50 with SubAmt
+            // note's BranchId. Quantities, amounts, TaxAmt and piece quantities are negated when
+            // isRedFlag is set; prices and tax rates are not. A line of 24 units at 1.50 with SubAmt
             // 36 becomes -24 units at 1.50 with SubAmt -36. RedState "2" and RedSheetId mark the
             // reversal and link it to the original.
             ReceivingNote newEntity = new ReceivingNote()
@@ -1588,7 +1588,7 @@ namespace PelmeRa.Web.Controllers.Purchase
                 IndustryAmt = isRedFlag ? -old.IndustryAmt : old.IndustryAmt,
                 SumReceiveQty = isRedFlag ? -old.SumReceiveQty : old.SumReceiveQty,
                 SaleWay = old.SaleWay,
-                TaxAmt = old.TaxAmt,
+                TaxAmt = isRedFlag ? -old.TaxAmt : old.TaxAmt,
                 PayDate = old.PayDate,
                 SalesMan = old.SalesMan,
                 OperId = Sess.User.ID,
