@@ -517,7 +517,8 @@ namespace PelmeRa.Web.Controllers.Purchase
                     ValidDate = d.ValidDate,
                     Barcode = d.Barcode,
                     RetailPrice = d.RetailPrice,
-                    RetailAmt = isRedFlag ? -d.RetailAmt : d.RetailAmt
+                    RetailAmt = isRedFlag ? -d.RetailAmt : d.RetailAmt,
+                    BatchId = d.BatchId
                 };
                 entity.Details.Add(e);
             }
