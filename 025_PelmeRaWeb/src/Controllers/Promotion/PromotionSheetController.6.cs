@@ -26,7 +26,7 @@ namespace PelmeRa.Web.Controllers.Promotion
             Type tableType = null;
             DataTable objTable = new System.Data.DataTable();
             List<object> objList = new List<object>();
-            var dgList = this.SessionExt().Get<List<string>>(ENTRY_LIST_SESS_ID);
+            var dgList = this.SessionExt().Get<List<string>>(ENTRY_LIST_SESS_ID) ?? new List<string>();
 
             var colsList = this.SessionExt().Get<List<PelmeRa.Web.Models.EditCols>>("EditColList");
 
