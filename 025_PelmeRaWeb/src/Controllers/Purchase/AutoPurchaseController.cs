@@ -27,7 +27,7 @@ namespace PelmeRa.Web.Controllers.Purchase
         public const char PROPERTY_SPLIT_CHAR_SUBSTITUTE = '`';
         public const char ENTRY_SPLIT_CHAR = ';';
         public const string fileToReadPath = "";
-        private static DataTable ErrorItem;
+        private DataTable ErrorItem;
         private Dictionary<int, ItemEntryStatus> _entryStatusDict;
         private ItemBiz _itemLoader;
         public const string ENTRY_LIST_SESS_ID = "BatchImportEntryList";
