@@ -63,7 +63,7 @@ namespace PelmeRa.Web.Controllers.Purchase
         public const string COL_HELPERS_REQUEST_ID = "cols";
         public const string PAGETITLE = "PAGETITLE";
 
-        static DataTable ErrorItem = null;
+        DataTable ErrorItem = null;
 
         private Dictionary<int, ItemEntryStatus> _entryStatusDict;
 
