@@ -142,10 +142,13 @@ namespace PelmeRa.Web.Controllers.Purchase
                     if (IsImportItem(_itemId, EntityBiz<ItemBiz, Item>.Proxy.Load(_itemId).Barcode, PageTitle, ImportParam))
                     {
                         {
-                            // Rows are matched by RowIndex rather than by dictionary key. Every
-                            // index sent by the client must have a status entry with that
-                            // RowIndex.
-                            statusDict.FirstOrDefault(t => t.Value.RowIndex == index).Value.FinalItemIdValue = _itemId;
+                            // Rows are matched by RowIndex rather than by dictionary key. An
+                            // index without a status entry with that RowIndex is skipped.
+                            ItemEntryStatus matchedStatus = statusDict.FirstOrDefault(t => t.Value.RowIndex == index).Value;
+                            if (matchedStatus != null)
+                            {
+                                matchedStatus.FinalItemIdValue = _itemId;
+                            }
                         }
                     }
                 }
@@ -351,8 +354,9 @@ namespace PelmeRa.Web.Controllers.Purchase
                 // Blank rows are skipped in the preview but stay in the saved list. Preview row i
                 // therefore keeps its list position.
                 if (fieldArr.Length == 0 || string.IsNullOrEmpty(fieldArr[0].Trim())) continue;
-                html.Append(this.DecorateEntryForPreview(entry,i));
-                rowsHtml.Append(this.DecorateEntryForPreview(entry, i));
+                string rowHtml = this.DecorateEntryForPreview(entry, i).ToString();
+                html.Append(rowHtml);
+                rowsHtml.Append(rowHtml);
             }
 
             // Saved together with the status dictionary so both keep the same row order.
