@@ -169,14 +169,18 @@ namespace PelmeRa.Web.Controllers.Promotion
             {
                 if (!string.IsNullOrEmpty(row))
                 {
-                    // Each non-empty pair needs a ':'. Its rowIndex must be present in the status
-                    // dictionary, or the Value lookup fails.
+                    // Each non-empty pair needs a ':'. A rowIndex missing from the status
+                    // dictionary is skipped.
                     var rowIndex = BaseUtil.VarToInt(row.Split(':')[0]);
                     var vipid = ZalvoRa.Core.BaseUtil.VarToStr(row.Split(':')[1]);
                    
                     // An override is applied only when a member with that id loads.
                     if (IsImportItem(vipid) ) {
-                        entryStatusDict.FirstOrDefault(t => t.Value.RowIndex == rowIndex).Value.FinalItemIdValue = vipid;
+                        ItemEntryStatus matchedStatus = entryStatusDict.FirstOrDefault(t => t.Value.RowIndex == rowIndex).Value;
+                        if (matchedStatus != null)
+                        {
+                            matchedStatus.FinalItemIdValue = vipid;
+                        }
                     }
                 }
             }
