@@ -286,8 +286,9 @@ namespace PelmeRa.Web.Controllers.Purchase
 
             List<string> UploadedEntryList = GetUploadedEntryList(entryList);
 
-            // This pass skips entries whose first column is blank; it feeds only the error list
-            // below, not the preview table.
+            // This pass skips entries whose first column is blank; it feeds the error list below,
+            // and the legacy preview reuses its rows.
+            string[] rowHtml = new string[UploadedEntryList.Count];
             for (int i = 0; i < UploadedEntryList.Count; i++)
             {
                 string entry = UploadedEntryList[i];
@@ -298,7 +299,8 @@ namespace PelmeRa.Web.Controllers.Purchase
                     continue;
                 }
 
-                bd.Append(DecorateEntryForPreview(entry, i));
+                rowHtml[i] = DecorateEntryForPreview(entry, i).ToString();
+                bd.Append(rowHtml[i]);
             }
             if (ImportParam == null || ImportParam == ""||ImportParam=="undefined")//不启动新版本导入
             {
@@ -307,7 +309,7 @@ namespace PelmeRa.Web.Controllers.Purchase
                 for (int i = 0; i < UploadedEntryList.Count; i++)
                 {
                     string entry = UploadedEntryList[i];
-                    StringBuilder entryView = DecorateEntryForPreview(entry, i);
+                    StringBuilder entryView = rowHtml[i] != null ? new StringBuilder(rowHtml[i]) : DecorateEntryForPreview(entry, i);
 
                     rect.Append(entryView);
                 }
