@@ -6,6 +6,7 @@ using Newtonsoft.Json.Linq;
 using PelmeRa.Bll;
 using PelmeRa.Bll.DictTable;
 using PelmeRa.Model;
+using PelmeRa.Model.Promotion;
 using PelmeRa.Web.Controllers.Purchase;
 using Xunit;
 
@@ -109,6 +110,41 @@ namespace Enterprise.Tests.PelmeRaWebG12Tests
             Assert.Contains(DateTime.Today.AddYears(10).ToString("yyyy-MM-dd"), sql);
             Assert.Contains("a.ApproveFlag", sql);
             Assert.DoesNotContain("a.BranchId", sql);
+        }
+
+        [Fact]
+        public void AFixedSettleDayGivesAPayDateInTheFormsFormat()
+        {
+            // Day 1 always falls in next month.
+            string pay = new ReceivingNoteController().GetPayDate(new Supplier { SettleFlag = "2", SettleDay = 1 });
+
+            Assert.Equal(new DateTime(DateTime.Today.AddMonths(1).Year, DateTime.Today.AddMonths(1).Month, 1).ToString("yyyy-MM-dd"), pay);
+        }
+
+        [Fact]
+        public void ASellWayCheckForASupplierNotYetStoredPasses()
+        {
+            FakeSql.Start();
+
+            Assert.Equal(1, new SupplierController().CheckChangeSellWay("A", "S404").Status);
+        }
+
+        private class PriceSheet : PromotionPurchasePriceController
+        {
+            public void Open(PromotionPurchasePriceM sheet) { OnLoadEntity(sheet); }
+        }
+
+        [Fact]
+        public void APromotionPriceSheetWhoseGrantedBranchIsGoneStillOpens()
+        {
+            FakeSql db = FakeSql.Start();
+            db.Answer = cmd => cmd.CommandText.Contains("from SheetBranchGrant a") ? FakeSql.Row(cmd, "SheetId", "PB001", "BranchId", "B9") : null;
+            PromotionPurchasePriceM sheet = new PromotionPurchasePriceM { Id = "PB001", BranchFlag = "1" };
+
+            new PriceSheet().Open(sheet);
+
+            Assert.Equal("B9", sheet.BranchId);
+            Assert.Equal("", sheet.BranchName);
         }
     }
 }
