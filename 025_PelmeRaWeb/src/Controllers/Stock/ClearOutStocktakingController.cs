@@ -258,7 +258,7 @@ namespace PelmeRa.Web.Controllers.Stock
                     //匹配库存
                     if (barcode.IndexOf('#') > 0)
                         barcode = barcode.Split('#')[0];
-                    Model.Stock st = EntityBiz<StockBiz, Model.Stock>.Proxy.LoadByItemBranch(barcode, BranchId);
+                    Model.Stock st = EntityBiz<StockBiz, Model.Stock>.Proxy.LoadByItemBranch(row.Id, BranchId);
                     var newRow = dt.NewRow();
                     newRow["ItemId"] = row.Id;
                     newRow["Barcode"] = row.Barcode;
