@@ -29,6 +29,11 @@ namespace Enterprise.Tests.PelmeRaWebG11Tests
             {
                 return new AutoPriceAdjust { Id = key, ApproveFlag = Approved };
             }
+
+            public System.Collections.IList ListByParams(EntityParams ps)
+            {
+                return new List<AutoPriceAdjust> { new AutoPriceAdjust { Id = "S1" } };
+            }
         }
 
         public class MemorySvcClient : SvcClient
@@ -128,6 +133,37 @@ namespace Enterprise.Tests.PelmeRaWebG11Tests
             var power = new PelmeRa.Web.PowerItem();
             setBtnPower.Invoke(null, new object[] { power, admin, "浏览,新增,删除".Split(','), grant.ToCharArray() });
             Assert.Equal(new[] { browse, insert, delete }, new[] { power.CanBrowse, power.CanInsert, power.CanDelete });
+        }
+
+        private class CenterRegionPick : BranchRegionPickController
+        {
+            public string Filter;
+
+            protected override object OnGetData(EntityParams pm)
+            {
+                Filter = pm.SqlFilter;
+                return null;
+            }
+        }
+
+        [Fact]
+        public void CenterRegionPickLimitsToCenterPropertiesInValidSql()
+        {
+            CenterRegionPick pick = new CenterRegionPick();
+            pick.GetListData(JObject.Parse("{\"ActiveIndex\":1,\"PageSize\":20,\"QueryParam\":{},\"Param\":{\"type\":\"Center\"}}"));
+            Assert.Equal(" 1=1  AND (a.Property=0 or a.Property=1) ", pick.Filter);
+        }
+
+        private class SupplierList : SupplierPickController
+        {
+            public object Data(EntityParams pm) { return OnGetData(pm); }
+        }
+
+        [Fact]
+        public void SupplierPickWithoutSheetTypeListsSuppliers()
+        {
+            var data = new SupplierList().Data(new EntityParams { PagerInfo = new PagerInfo() }) as System.Collections.IList;
+            Assert.Equal(1, data.Count);
         }
     }
 }

@@ -146,5 +146,50 @@ namespace Enterprise.Tests.PelmeRaWebG12Tests
             Assert.Equal("B9", sheet.BranchId);
             Assert.Equal("", sheet.BranchName);
         }
+
+        private class Brief : PelmeRa.Web.Controllers.Stock.BriefStocktakingController
+        {
+            public int Check(BriefStocktaking e) { return OnValidate(e).Status; }
+        }
+
+        [Fact]
+        public void BriefStocktakingBalanceIsCountedInStockUnits()
+        {
+            var sheet = new BriefStocktaking { Memo = "" };
+            // 2 cases of 12 = 24 pieces against 20 in stock: 4 over.
+            sheet.Details.Add(new BriefStocktakingEntry { StocktakingQty = 2, UnitFactor = 12, ActualQty = 24, SystemQty = 20, BalanceQty = 4 });
+            Assert.Equal(1, new Brief().Check(sheet));
+        }
+
+        private class Combine : PelmeRa.Web.Controllers.Stock.CombineSplitController
+        {
+            public void Save(CombineSplit e) { OnSaveEntity(e); }
+        }
+
+        [Fact]
+        public void CombinedParentCostsItsChildrenTimesTheirQuantityPerParent()
+        {
+            FakeSql.Start();
+            var sheet = new CombineSplit { ItemId = "P1", CombineSplitFlag = "0", ActualQty = 2 };
+            sheet.Details.Add(new CombineSplitEntry { ActualPrice = 15, Factor = 1 });
+            sheet.Details.Add(new CombineSplitEntry { ActualPrice = 7.5, Factor = 2 });
+            new Combine().Save(sheet);
+            Assert.Equal(30, sheet.ActualPrice);
+            Assert.Equal(60, sheet.Amount);
+        }
+
+        private class Transfer : PelmeRa.Web.Controllers.Stock.TransferInternalController
+        {
+            public void Save(TransferInternal e) { OnSaveEntity(e); }
+        }
+
+        [Fact]
+        public void InternalTransferLineAmountIsPiecesTimesPiecePrice()
+        {
+            var sheet = new TransferInternal();
+            sheet.Details.Add(new TransferInternalEntry { TransferQty = 3, UnitFactor = 12, ActualPrice = 2.5 });
+            new Transfer().Save(sheet);
+            Assert.Equal(90, sheet.Details[0].SubAmt);
+        }
     }
 }
