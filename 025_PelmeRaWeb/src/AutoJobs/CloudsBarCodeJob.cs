@@ -151,10 +151,12 @@ namespace PelmeRa.Web.AutoJobs
             string result = string.Empty;
             if (rep.StatusCode == HttpStatusCode.OK)
             {
-                byte[] returnbyte = new byte[rep.ContentLength];
+                byte[] returnbyte;
                 using (Stream stream = rep.GetResponseStream())
+                using (MemoryStream ms = new MemoryStream())
                 {
-                    stream.Read(returnbyte, 0, returnbyte.Length);
+                    stream.CopyTo(ms);
+                    returnbyte = ms.ToArray();
                 }
                 result = Encoding.UTF8.GetString(returnbyte);
 
