@@ -1154,10 +1154,12 @@ namespace PelmeRa.Web.PosApi.Controllers
                     string cookieHeader = string.Empty;
                     if (response.StatusCode == HttpStatusCode.OK)
                     {
-                        byte[] bytes = new byte[response.ContentLength];
+                        byte[] bytes;
                         using (Stream resStream = response.GetResponseStream())
+                        using (MemoryStream ms = new MemoryStream())
                         {
-                            resStream.Read(bytes, 0, bytes.Length);
+                            resStream.CopyTo(ms);
+                            bytes = ms.ToArray();
                         }
                         WXInterfaceReturnInfo WXResultEntity = DeserializeXML<WXInterfaceReturnInfo>(System.Text.Encoding.UTF8.GetString(bytes), "utf-8");
                         return WXResultEntity;
