@@ -249,10 +249,12 @@ namespace PelmeRa.Bll.Delivery
                 {
                     if (response.StatusCode == HttpStatusCode.OK)
                     {
-                        byte[] buffer = new byte[response.ContentLength];
+                        byte[] buffer;
                         using (Stream stream = response.GetResponseStream())
+                        using (MemoryStream ms = new MemoryStream())
                         {
-                            stream.Read(buffer, 0, buffer.Length);
+                            stream.CopyTo(ms);
+                            buffer = ms.ToArray();
                         }
                         result = Encoding.UTF8.GetString(buffer);
                     }
