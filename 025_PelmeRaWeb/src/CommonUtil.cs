@@ -477,6 +477,7 @@ namespace PelmeRa.Web
                         break;
                     case "Boolean":
                         //布尔  
+                        dbfFile.Header.AddColumn(new DbfColumn(columnName, DbfColumn.DbfColumnType.Character, 200, 0));
                         break;
                     default:
                         dbfFile.Header.AddColumn(new DbfColumn(columnName, DbfColumn.DbfColumnType.Character, 200, 0));
@@ -950,7 +951,7 @@ namespace PelmeRa.Web
                     //偶数位求和
                     if (ll_i != 8) //第8位不在计算范围内
                     {
-                        ll_count = ll_count + Convert.ToInt32(as_item.Substring((2 * ll_i - 1), 1)) * 3;
+                        ll_count = ll_count + (2 * ll_i - 1 < as_item.Length ? Convert.ToInt32(as_item.Substring((2 * ll_i - 1), 1)) * 3 : 0);
                         //奇数位求和
                         ll_sum1 = ll_sum1 + Convert.ToInt32(as_item.Substring((2 * ll_i - 2), 1));
                     }
@@ -958,7 +959,7 @@ namespace PelmeRa.Web
                 for (int ll_i = 1; ll_i <= 9; ll_i++)
                 {
                     ll_count_18 = ll_count_18 + Convert.ToInt32(as_item.Substring((2 * ll_i - 2), 1)) * 3;
-                    if (ll_i != 8)
+                    if (ll_i != 8 && 2 * ll_i - 1 < as_item.Length)
                     {
                         ll_sum1_18 = ll_sum1_18 + Convert.ToInt32(as_item.Substring((2 * ll_i - 1), 1));
                     }
@@ -1276,7 +1277,7 @@ namespace PelmeRa.Web
                     ws.Name = "Page1";
                     dt = dtVoucherData;
                     System.Data.DataTable dt1 = this.ExportExcelToDataTable(tempPath, "Page1");
-                    for (int column = 0; column < dt1.Columns.Count; column++)
+                    for (int column = 0; dt1 != null && column < dt1.Columns.Count; column++)
                     {
                         ws.Cells[0, column].PutValue(dt1.Columns[column].Caption);
                     }
@@ -1293,7 +1294,7 @@ namespace PelmeRa.Web
                 if (i == 1)
                 {
                     DataTable dt1 = this.ExportExcelToDataTable(tempPath, "t_Schema");
-                    for (int row = 0; row < dt1.Rows.Count; row++)
+                    for (int row = 0; dt1 != null && row < dt1.Rows.Count; row++)
                     {
                         for (int cell = 0; cell < dt1.Columns.Count; cell++)
                         {
@@ -1301,10 +1302,7 @@ namespace PelmeRa.Web
                             {
                                 ws.Cells[row, cell].PutValue(dt1.Columns[cell].Caption);
                             }
-                            else
-                            {
-                                ws.Cells[row, cell].PutValue(dt1.Rows[row][cell]);
-                            }
+                            ws.Cells[row + 1, cell].PutValue(dt1.Rows[row][cell]);
                         }
                     }
                 }
@@ -1332,7 +1330,7 @@ namespace PelmeRa.Web
                     ws.Name = "Page1";
                     dt = dtVoucherData;
                     System.Data.DataTable dt1 = this.ExportExcelToDataTable(tempPath, "Page1");
-                    for (int column = 0; column < dt1.Columns.Count; column++)
+                    for (int column = 0; dt1 != null && column < dt1.Columns.Count; column++)
                     {
                         ws.Cells[0, column].PutValue(dt1.Columns[column].Caption);
                     }
