@@ -635,14 +635,14 @@ namespace ZalvoRa.Core
                 {
                     if (i != 8)
                     {
-                        li_s1 = li_s1 + 3 * Convert.ToInt32(s_plu.Substring(2 * i - 1, 1));
+                        li_s1 = li_s1 + (2 * i - 1 < s_plu.Length ? 3 * Convert.ToInt32(s_plu.Substring(2 * i - 1, 1)) : 0);
                         li_even = li_even + Convert.ToInt32(s_plu.Substring(2 * i - 2, 1));
                     }
                 }
                 for (i = 1; i <= 9; i++)
                 {
                     li_s2 = li_s2 + 3 * Convert.ToInt32(s_plu.Substring(2 * i - 2, 1));
-                    if (i != 8)
+                    if (i != 8 && 2 * i - 1 < s_plu.Length)
                     {
                         li_odd = li_odd + Convert.ToInt32(s_plu.Substring(2 * i - 1, 1));
                     }
