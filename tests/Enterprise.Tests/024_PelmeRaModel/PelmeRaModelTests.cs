@@ -74,6 +74,35 @@ namespace Enterprise.Tests.PelmeRaModelTests
         }
 
         [Fact]
+        public void SettingCategoriesAreReadFromTheCategoryTable()
+        {
+            var db = new RecordingDriver();
+            Session(db).Load<SysSettingCls>("01");
+
+            Assert.Contains(" from SysSettingCls a ", db.Commands[0].CommandText);
+        }
+
+        [Fact]
+        public void AnItemMappingTakesCategoryAndUnitFromTheItem()
+        {
+            var db = new RecordingDriver();
+            Session(db).Load<PelmeRa.Model.SysManagement.ItemRelation>("T1");
+
+            Assert.Contains("left join ItemCls d on d.Id = b.ItemClsId", db.Commands[0].CommandText);
+            Assert.Contains("left join Unit c on c.Id = b.UnitId", db.Commands[0].CommandText);
+        }
+
+        [Fact]
+        public void APlanLineJoinsTheEntriesAndGiftOfItsScheme()
+        {
+            var db = new RecordingDriver();
+            Session(db).Load<PelmeRa.Model.Vip.RechargeSchemePlanEntry>(1.0);
+
+            Assert.Contains("left join RechargeSchemeEntry d on d.SheetId=a.SchemeId", db.Commands[0].CommandText);
+            Assert.Contains("(SELECT TOP 1 FlowId FROM RechargeSchemeGifts WHERE SchemeId = a.SchemeId)", db.Commands[0].CommandText);
+        }
+
+        [Fact]
         public void CostAdjustLinesAssignedToTheSheetAreInsertedWithIt()
         {
             var db = new RecordingDriver();

@@ -30,7 +30,7 @@ namespace Enterprise.Tests.PelmeRaWebStartTests
             }
             Directory.CreateDirectory(Path.Combine(dir, "V10.2017.06.12.01"));
             File.WriteAllText(Path.Combine(dir, "V10.2017.06.12.01", "BravoVo.exe"), "unpacked");
-            foreach (string name in new[] { "PelmeRa_Setup_V10.2017.06.12.01.zip", "PelmeRa_Setup_V10.2018.01.05.01.zip", "notes.txt" })
+            foreach (string name in new[] { "PelmeRa_Setup_V10.2017.06.12.01.zip", "PelmeRa_Setup_V10.2018.01.05.01.zip", "PelmeRa_Setup_V9.2022.01.01.01.zip", "notes.txt" })
             {
                 File.WriteAllText(Path.Combine(dir, name), name);
             }
