@@ -59,10 +59,10 @@ namespace PelmeRa.Web.Controllers.Page
             }
 
             //组织列信息集合
-            List<ExportColumn> cols = null;
+            List<ExportColumn> cols = new List<ExportColumn>();
             if (obj.Column != null)
             {
-                // Without Column, cols stays null and is passed on as is.
+                // Without Column, cols stays empty and the sheet gets only the serial column.
                 cols = JsonConvert.DeserializeObject<List<ExportColumn>>(obj.Column.ToString());
             }
 
