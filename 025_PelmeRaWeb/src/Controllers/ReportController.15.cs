@@ -36,9 +36,10 @@ namespace PelmeRa.Web.Controllers
 
                     SysReportColSetting column = JsonConvert.DeserializeObject<SysReportColSetting>(obj.column.ToString());
 
-                    // A viewId that is not a whole number makes int.Parse throw, and the catch
-                    // below reports the parameter error.
-                    int viewId = int.Parse(obj.viewId.Value.ToString() ?? "0");
+                    // A null or empty viewId becomes 0. Any other viewId that is not a whole number
+                    // makes int.Parse throw, and the catch below reports the parameter error.
+                    string viewIdText = obj.viewId?.Value?.ToString();
+                    int viewId = int.Parse(string.IsNullOrWhiteSpace(viewIdText) ? "0" : viewIdText);
 
                     string pageName = obj.pageName.Value;
                     column.SysReportId = pageName;
