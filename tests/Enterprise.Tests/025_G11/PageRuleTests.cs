@@ -86,6 +86,22 @@ namespace Enterprise.Tests.PelmeRaWebG11Tests
             Assert.Equal(" 1=1  and a.Name like '%x%'", pick.Seen.SqlFilter);
         }
 
+        [Fact]
+        public void PickSearchFieldAndValueAreNotColumnFilters()
+        {
+            SheetPick pick = new SheetPick();
+            pick.GetListData(JObject.Parse("{\"ActiveIndex\":1,\"PageSize\":20,\"QueryParam\":{\"FieldName\":\"Id\",\"FieldValue\":\"TJ01\"}}"));
+            Assert.Equal(" 1=1 ", pick.Seen.SqlFilter);
+            Assert.Equal("TJ01", pick.Seen.FieldValue);
+        }
+
+        [Fact]
+        public void StatisticsFieldTakesItsNameFromThePropertyAndKeyAndModeFromItsValue()
+        {
+            var f = new SheetList().GetStatisticsField(JObject.Parse("{\"Amt\":{\"key\":\"a.Amt\",\"AggrMode\":\"sum\"}}"))[0];
+            Assert.Equal(new[] { "Amt", "a.Amt", "sum" }, new[] { f.Name, f.Key, f.AggrMode });
+        }
+
         [Theory]
         [InlineData(true, true)]
         [InlineData(false, false)]

@@ -27,6 +27,13 @@ namespace Enterprise.Tests.PelmeRaWebG13Tests
         }
 
         [Fact]
+        public void DateSpanWithAnOpenEndKeepsOnlyTheGivenBound()
+        {
+            Assert.Equal("(a.[SaleDate]>='2024-01-01 00:00:00')",
+                Filter("[{\"ParamName\":\"SaleDate\",\"ParamType\":\"DateSpan\",\"DefaultValue\":\"2024-01-01;\",\"IsFilterField\":true}]"));
+        }
+
+        [Fact]
         public void NumberFilterWithoutACompareSymbolOrNumberIsDropped()
         {
             Assert.Null(Filter("[{\"ParamName\":\"Amt\",\"ParamType\":\"FilterNum\",\"Param\":\"=0 or 1\",\"DefaultValue\":\"10\",\"IsFilterField\":true},"
