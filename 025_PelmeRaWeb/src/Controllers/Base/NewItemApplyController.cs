@@ -1050,6 +1050,12 @@ namespace PelmeRa.Web.Controllers.Base
         {
             var re = new ObjResult { Status = 1, Msg = "" };
             var supplier = SupplierBiz.Proxy.Load(entity.SupplierId);
+            if (supplier == null)
+            {
+                re.Status = 0;
+                re.Msg = "供应商不存在。";
+                return new { ItemInfo = entity, Reobj = re };
+            }
             // The supplier's SellWay decides stock tracking: every SellWay except "B" keeps stock.
             entity.SellWay = supplier.SellWay;
             entity.Sell_Way = supplier.SaleWayName;
@@ -1492,6 +1498,12 @@ namespace PelmeRa.Web.Controllers.Base
         {
             var re = new ObjResult { Status = 1, Msg = "" };
             var supplier = SupplierBiz.Proxy.Load(BaseUtil.VarToStr(obj.SupplierId));
+            if (supplier == null)
+            {
+                re.Status = 0;
+                re.Msg = "供应商不存在。";
+                return new { ItemInfo = obj, Reobj = re };
+            }
             supplierModel supplierob = new supplierModel();
             supplierob.SupplierId = BaseUtil.VarToStr(obj.SupplierId);
             supplierob.SellWay = supplier.SellWay;
