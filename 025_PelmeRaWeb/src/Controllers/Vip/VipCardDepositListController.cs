@@ -50,7 +50,7 @@ namespace PelmeRa.Web.Controllers.Vip
         public const string ENTRY_PK_LIST_SESS_ID = "BatchImportEntryPkList";
         public const string ENTRY_STATUS_SESS_ID = "BatchImportItemStatus";
         //余额反冲错误信息
-        static DataTable ErrorVip;
+        DataTable ErrorVip;
         List<string> uploadedEntryList = new List<string>();
 
         private Dictionary<int, ItemEntryStatus> _entryStatusDict;
