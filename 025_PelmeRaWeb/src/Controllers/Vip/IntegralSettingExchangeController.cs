@@ -12,6 +12,7 @@ using PelmeRa.Web.Models;
 using PelmeRa.Web.ViewModel.Vip;
 using System;
 using System.Collections.Generic;
+using System.Transactions;
 using System.Web;
 using System.Web.Http;
 
@@ -137,11 +138,15 @@ namespace PelmeRa.Web.Controllers.Vip
             //保存梯度折现规则
             try
             {
+                using (var scope = new TransactionScope())
+                {
                 EntityBiz<VipGradientIntegralBiz, VipGradientIntegral>.Proxy.TrunCate();
 
                 foreach (var t in setList)
                 {
                     EntityBiz<VipGradientIntegralBiz, VipGradientIntegral>.Proxy.Insert(t);
+                }
+                scope.Complete();
                 }
             }
             catch (Exception er)
