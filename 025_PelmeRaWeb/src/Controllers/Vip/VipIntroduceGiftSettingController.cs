@@ -11,6 +11,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net.Http;
+using System.Transactions;
 using System.Web;
 using System.Web.Configuration;
 using System.Web.Http;
@@ -95,6 +96,8 @@ namespace PelmeRa.Web.Controllers.Vip
 
                 // The whole reward set is replaced. Any row left out of the request is gone after
                 // the save.
+                using (var scope = new TransactionScope())
+                {
                 VipIntroduceGiftBiz.Proxy.DeleteVipIntroduceGift();
 
                 foreach (var item in AmtList)
@@ -151,6 +154,8 @@ namespace PelmeRa.Web.Controllers.Vip
                 foreach (VipReferComSetting a in ReferComSettingList)
                 {
                     VipReferComSettingBiz.Proxy.Insert(a);
+                }
+                scope.Complete();
                 }
             }
             catch (Exception ex)
