@@ -18,6 +18,7 @@ namespace PelmeRa.Web.Controllers.Vip
     using System.Web;
     using System.Web.Http;
     using System.Data;
+    using System.Transactions;
     using NPOI.XSSF.UserModel;
 
     public class IntegralSettingNewController : BasePageController
@@ -204,10 +205,12 @@ namespace PelmeRa.Web.Controllers.Vip
             listVipBaseIntegral.AddRange(entity.IntegralItemBrandList);
 
             //先删除再插入
+            using (var scope = new TransactionScope())
+            {
             VipBaseIntegralBiz.Proxy.DeleteVipBaseIntegral();
             if (listVipBaseIntegral.Count > 0)
             {
-                // If an insert throws, rows written before it stay and the rest are not written.
+                // If an insert throws, the delete and the rows written before it are rolled back.
                 // The caller then gets the failure message with Status 0.
                 try
                 {
@@ -222,6 +225,8 @@ namespace PelmeRa.Web.Controllers.Vip
                     objRes.Msg = "设置失败。";
                     return objRes;
                 }
+            }
+            scope.Complete();
             }
 
             objRes.Status = 1;
