@@ -118,6 +118,11 @@ namespace PelmeRa.Web.Controllers.Vip
                 return o;
             }
             VipM vipInfo = EntityBiz<VipMBiz, VipM>.Proxy.Load(entity.VipId);
+            if (vipInfo == null)
+            {
+                o.Msg = "会员不存在。";
+                return o;
+            }
             if (entity.Details.Sum(i => Convert.ToDouble(i.Integral * i.ItemQty)) > vipInfo.Integral)
             {
                 o.Msg = "当前会员积分[" + vipInfo.Integral + "]不足，不能兑换。";
@@ -440,7 +445,9 @@ namespace PelmeRa.Web.Controllers.Vip
             string vipClsId = "";
             if (id != "")
             {
-                vipClsId = EntityBiz<VipMBiz, VipM>.Proxy.Load(id.Trim()).VipClsId;
+                VipM vip = EntityBiz<VipMBiz, VipM>.Proxy.Load(id.Trim());
+                if (vip != null)
+                    vipClsId = vip.VipClsId;
             }
             return vipClsId;
         }
