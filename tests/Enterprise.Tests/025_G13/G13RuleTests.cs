@@ -51,6 +51,16 @@ namespace Enterprise.Tests.PelmeRaWebG13Tests
             public ObjResult Check(ViewAccountSetting e) { return OnValidate(e); }
         }
 
+        private class ToBalance : IntegralSettingToBalanceController
+        {
+            public ObjResult Check(ViewIntegralSetting e) { return OnValidate(e); }
+        }
+
+        internal class ResetPlan : IntegralResetPlanController
+        {
+            public ObjResult Check(IntegralResetPlan e) { return OnValidate(e); }
+        }
+
         [Theory]
         [InlineData(0.85, 1, null)]
         [InlineData(1.0, 0, "折扣率必须在0-1之间。")]
@@ -112,6 +122,28 @@ namespace Enterprise.Tests.PelmeRaWebG13Tests
             ObjResult r = new RechargePlan().Check(plan);
             Assert.Equal(status, r.Status);
             Assert.Equal(msg, r.Msg);
+        }
+
+        [Fact]
+        public void PointsPerUnitOfBalanceMustBeAboveZero()
+        {
+            Assert.Equal("积分转储兑现规则必须大于0", new ToBalance().Check(new ViewIntegralSetting { Vip_Intergral_ToBalance = 0 }).Msg);
+        }
+
+        [Fact]
+        public void ResetNoticeBeginDatePlaceholderCountsAsUnsetUnderASlashCulture()
+        {
+            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("zh-CN");
+            try
+            {
+                var plan = new IntegralResetPlan { MessageWay = "1", BeginDate = new DateTime(2000, 12, 31), SendTime = "10:00" };
+                Assert.Equal("请选择通知发送日期", new ResetPlan().Check(plan).Msg);
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+            }
         }
 
         [Fact]
