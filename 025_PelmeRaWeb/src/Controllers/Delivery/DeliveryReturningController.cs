@@ -1000,10 +1000,9 @@ namespace PelmeRa.Web.Controllers.Delivery
                 dr["BatchId"] = "";
             }
             dr["Memo"] = itemProc.Memo;
-            // The tax rate here keys on the distribution center's Property, while the voucher and
-            // pick paths key on the store's. Property "8" selects the sales rate and anything else
-            // the purchase rate.
-            if (EntityBiz<BranchBiz, Branch>.Proxy.Load(dcBranchId).Property == "8")
+            // Like the voucher and pick paths, the tax rate keys on the store's Property. Property
+            // "8" selects the sales rate and anything else the purchase rate.
+            if (EntityBiz<BranchBiz, Branch>.Proxy.Load(branchId).Property == "8")
             {
                 dr["TaxRate"] = itemProc.SalesTaxRate;
             }
