@@ -478,9 +478,9 @@ namespace PelmeRa.Web.Controllers.Delivery
             }
 
             dr["Memo"] = itemProc.Memo;
-            // A distribution centre whose Property is "8" uses the sales tax rate. Others use the
+            // A receiving store whose Property is "8" uses the sales tax rate. Others use the
             // purchase rate, and InTaxRate is always the purchase rate.
-            if (BranchBiz.Proxy.Load(strDCBranchId).Property == "8")
+            if (BranchBiz.Proxy.Load(strBranchId).Property == "8")
             {
                 dr["TaxRate"] = itemProc.SalesTaxRate;
             }
