@@ -175,6 +175,7 @@ namespace PelmeRa.Web.Controllers.Sales
                 if (ItemBiz.Proxy.GetItemStatus(detail.ItemId) == "2")
                 {
                     ret.Msg = String.Format("商品[{0}]{1}是淘汰商品。", detail.ItemId, detail.ItemName);
+                    return ret;
                 }
             }
             #endregion
