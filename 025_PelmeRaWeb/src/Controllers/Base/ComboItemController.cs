@@ -45,20 +45,6 @@ namespace PelmeRa.Web.Controllers.Base
 
         }
 
-        protected override ObjResult OnDeleteValidate(string id)
-        {
-            string msg;
-            // Status 0 refuses the delete, with CheckDelete's message as the reason.
-            var result = new ObjResult() { Status = 0, Msg = "" };
-            if (!EntityBiz<BOMBiz, PelmeRa.Model.BOM>.Proxy.CheckDelete(id, out msg))
-            {
-                result.Msg = msg;
-                return result;
-            }
-            result.Status = 1;
-            return result;
-        }
-
         /// <summary>
         /// 检查是否有套餐里面商品已经存在
         /// </summary>
