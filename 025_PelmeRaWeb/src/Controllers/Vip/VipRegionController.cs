@@ -158,7 +158,7 @@ namespace PelmeRa.Web.Controllers.Vip
                 {
                     // The filter keeps the given region together with every region the database
                     // function returns for it.
-                    sqlFilter = " and (a.id in(select * from dbo.Bi_Fn_Get_ChildVipRegion('" + SqlUtil.GetSQLValue(jp.Value) + "')) or a.Id='" + SqlUtil.GetSQLValue(jp.Value) + "')";
+                    sqlFilter = " and (a.id in(select * from dbo.Bi_Fn_Get_ChildVipRegion(" + SqlUtil.GetSQLValue(jp.Value) + ")) or a.Id=" + SqlUtil.GetSQLValue(jp.Value) + ")";
                 }
 
             }
