@@ -42,7 +42,7 @@ namespace PelmeRa.Web.Controllers.Vip
                 {
                     for (int tsc1r = 0; tsc1r < tsc1.Rows.Count; tsc1r++)
                     {
-                        idStr = idStr + '\'' + ZalvoRa.Core.SqlUtil.GetSQLValue(tsc1.Rows[tsc1r]["Id"].ToString()) + "',";
+                        idStr = idStr + ZalvoRa.Core.SqlUtil.GetSQLValue(tsc1.Rows[tsc1r]["Id"].ToString()) + ",";
                     }
                     // Drops the trailing comma, e.g. "'01','02'," becomes "'01','02'".
                     idStr = idStr.Substring(0, idStr.Length - 1);
@@ -72,7 +72,7 @@ namespace PelmeRa.Web.Controllers.Vip
                 if (q.Key == "Id")
                 {
                     // Prefix match, so "01" also returns "0101", "010203" and so on.
-                    filter = @" and  (a.Id like '" + ZalvoRa.Core.SqlUtil.GetSQLValue(q.Value) + "%') ";
+                    filter = @" and  (a.Id like " + ZalvoRa.Core.SqlUtil.GetSQLValue(q.Value + "%") + ") ";
                 }
             }
 
