@@ -16,16 +16,16 @@ namespace PelmeRa.Web.Controllers.Base
             string result = "";
             if (obj.TreeType == "0")
             {
-                result = " and a.ItemClsId like '" + SqlUtil.GetSQLValue(obj.TreeValue) + "%' ";
+                result = " and a.ItemClsId like " + SqlUtil.GetSQLValue(obj.TreeValue + "%") + " ";
             }
             else if (obj.TreeType == "1")
             {
-                result = " and a.ItemBrandId like '" + SqlUtil.GetSQLValue(obj.TreeValue) + "%' ";
+                result = " and a.ItemBrandId like " + SqlUtil.GetSQLValue(obj.TreeValue + "%") + " ";
             }
             //供应商
             else if (obj.TreeType == "2")
             {
-                result = " and a.Id IN ( SELECT ItemId FROM ItemSup where SupplierId = '" + SqlUtil.GetSQLValue(obj.TreeValue) + "')";
+                result = " and a.Id IN ( SELECT ItemId FROM ItemSup where SupplierId = " + SqlUtil.GetSQLValue(obj.TreeValue) + ")";
             }
             return result;
         }
