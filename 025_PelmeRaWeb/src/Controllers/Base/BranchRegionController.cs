@@ -47,7 +47,7 @@ namespace PelmeRa.Web.Controllers.Base
                 if (item.Key == "Id")
                 {
                     // Keeps the chosen region and all of its descendants.
-                    strSql = " and (a.id in(select * from dbo.Bi_Fn_Get_ChildRegion('" + ZalvoRa.Core.SqlUtil.GetSQLValue(item.Value) + "')) or a.Id='" + ZalvoRa.Core.SqlUtil.GetSQLValue(item.Value) + "')";
+                    strSql = " and (a.id in(select * from dbo.Bi_Fn_Get_ChildRegion(" + ZalvoRa.Core.SqlUtil.GetSQLValue(item.Value) + ")) or a.Id=" + ZalvoRa.Core.SqlUtil.GetSQLValue(item.Value) + ")";
                 }
             }
             return strSql;
