@@ -76,7 +76,7 @@ namespace PelmeRa.Web.Controllers.Base
                 {
                     // The row itself and the rows returned by Bi_Fn_Get_ItemCls are kept. If "Id"
                     // appears more than once, the last value wins.
-                    strFilter = " and (a.id in(select * from dbo.Bi_Fn_Get_ItemCls('" + SqlUtil.GetSQLValue(obj1.Value) + "')) or a.Id='" + SqlUtil.GetSQLValue(obj1.Value) + "')";
+                    strFilter = " and (a.id in(select * from dbo.Bi_Fn_Get_ItemCls(" + SqlUtil.GetSQLValue(obj1.Value) + ")) or a.Id=" + SqlUtil.GetSQLValue(obj1.Value) + ")";
                 }
             }
 
