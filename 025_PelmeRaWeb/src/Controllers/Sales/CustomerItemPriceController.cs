@@ -44,7 +44,7 @@ namespace PelmeRa.Web.Controllers.Sales
                 {
                     // Each "id" property replaces the clause instead of adding to it, so only the
                     // last one takes effect.
-                    q = " and a.CustomerId='" + SqlUtil.GetSQLValue(jproperty.Value) + "'";
+                    q = " and a.CustomerId=" + SqlUtil.GetSQLValue(jproperty.Value);
                 }
             }
             
