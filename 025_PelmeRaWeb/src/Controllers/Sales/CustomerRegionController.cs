@@ -46,7 +46,7 @@ namespace PelmeRa.Web.Controllers.Sales
                 if (jproperty.Key == "Id")
                 {
                     // Matches the selected region together with all of its descendants.
-                    q = " and (a.id in(select * from dbo.Bi_Fn_Get_ChildCustomeRegion('" + SqlUtil.GetSQLValue(jproperty.Value) + "')) or a.Id='" + SqlUtil.GetSQLValue(jproperty.Value) + "')";
+                    q = " and (a.id in(select * from dbo.Bi_Fn_Get_ChildCustomeRegion(" + SqlUtil.GetSQLValue(jproperty.Value) + ")) or a.Id=" + SqlUtil.GetSQLValue(jproperty.Value) + ")";
                 }
             }
 
