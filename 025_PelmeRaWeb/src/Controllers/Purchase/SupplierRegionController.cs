@@ -39,7 +39,7 @@ namespace PelmeRa.Web.Controllers.Purchase
                 // Only the "Id" key filters; the last one wins, and no Id means no filter.
                 if (item.Key == "Id")
                 {
-                    where = " and (a.id in(select * from dbo.Bi_Fn_Get_ChildSupplierRegion('" + SqlUtil.GetSQLValue(item.Value) + "')) or a.Id='" + SqlUtil.GetSQLValue(item.Value) + "')";
+                    where = " and (a.id in(select * from dbo.Bi_Fn_Get_ChildSupplierRegion(" + SqlUtil.GetSQLValue(item.Value) + ")) or a.Id=" + SqlUtil.GetSQLValue(item.Value) + ")";
                 }
             }
             return where;
