@@ -38,7 +38,7 @@ namespace PelmeRa.Web.Controllers.Sales
                     string gradeId = SqlUtil.GetSQLValue(pair.Value);
                     // The fragment starts with " and " because it is appended to an existing
                     // condition. With no "id" key the result is empty and nothing is filtered.
-                    filter = " and a.CustomerGradeId = '" + gradeId.Trim() + "'";
+                    filter = " and a.CustomerGradeId = " + gradeId.Trim();
                 }
             }
             return filter;
