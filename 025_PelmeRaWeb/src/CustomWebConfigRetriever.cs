@@ -84,7 +84,7 @@ namespace PelmeRa.Web
         }
         public static bool IsDeployOrganno()
         {
-            return string.IsNullOrEmpty(BaseUtil.VarToStr(GetOrganno()));
+            return !string.IsNullOrEmpty(BaseUtil.VarToStr(GetOrganno()));
         }
     }
 }
