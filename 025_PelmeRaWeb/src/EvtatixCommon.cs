@@ -46,7 +46,7 @@ namespace PelmeRa.Web
                 {
                     stream.Write(postdatabytes, 0, postdatabytes.Length);
                 }
-                HttpWebResponse response = (HttpWebResponse)request.GetResponse();
+                using (HttpWebResponse response = (HttpWebResponse)request.GetResponse())
                 // GetResponse throws WebException for 4xx and 5xx, so those end in the catch. This
                 // else is reached only by other non-error codes such as 204.
                 if (response.StatusCode == HttpStatusCode.OK)
@@ -93,7 +93,7 @@ namespace PelmeRa.Web
                 {
                     stream.Write(postdatabytes, 0, postdatabytes.Length);
                 }
-                HttpWebResponse response = (HttpWebResponse)request.GetResponse();
+                using (HttpWebResponse response = (HttpWebResponse)request.GetResponse())
                 if (response.StatusCode == HttpStatusCode.OK)
                 {
                     StreamReader sr = new StreamReader(response.GetResponseStream(), code);
@@ -140,7 +140,7 @@ namespace PelmeRa.Web
                 {
                     stream.Write(postdatabytes, 0, postdatabytes.Length);
                 }
-                HttpWebResponse response = (HttpWebResponse)request.GetResponse();
+                using (HttpWebResponse response = (HttpWebResponse)request.GetResponse())
                 if (response.StatusCode == HttpStatusCode.OK)
                 {
                     StreamReader sr = new StreamReader(response.GetResponseStream(), code);
@@ -187,7 +187,7 @@ namespace PelmeRa.Web
                 {
                     stream.Write(postdatabytes, 0, postdatabytes.Length);
                 }
-                HttpWebResponse response = (HttpWebResponse)request.GetResponse();
+                using (HttpWebResponse response = (HttpWebResponse)request.GetResponse())
                 if (response.StatusCode == HttpStatusCode.OK)
                 {
                     StreamReader sr = new StreamReader(response.GetResponseStream(), code);
@@ -256,7 +256,7 @@ namespace PelmeRa.Web
                 {
                     stream.Write(postdatabytes, 0, postdatabytes.Length);
                 }
-                HttpWebResponse response = (HttpWebResponse)request.GetResponse();
+                using (HttpWebResponse response = (HttpWebResponse)request.GetResponse())
                 if (response.StatusCode == HttpStatusCode.OK)
                 {
                     StreamReader sr = new StreamReader(response.GetResponseStream(), code);
@@ -304,7 +304,7 @@ namespace PelmeRa.Web
                 {
                     stream.Write(postdatabytes, 0, postdatabytes.Length);
                 }
-                HttpWebResponse response = (HttpWebResponse)request.GetResponse();
+                using (HttpWebResponse response = (HttpWebResponse)request.GetResponse())
                 if (response.StatusCode == HttpStatusCode.OK)
                 {
                     StreamReader sr = new StreamReader(response.GetResponseStream(), code);
@@ -350,7 +350,7 @@ namespace PelmeRa.Web
                 {
                     stream.Write(postdatabytes, 0, postdatabytes.Length);
                 }
-                HttpWebResponse response = (HttpWebResponse)request.GetResponse();
+                using (HttpWebResponse response = (HttpWebResponse)request.GetResponse())
                 if (response.StatusCode == HttpStatusCode.OK)
                 {
                     StreamReader sr = new StreamReader(response.GetResponseStream(), code);
