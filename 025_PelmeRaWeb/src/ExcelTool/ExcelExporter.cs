@@ -132,10 +132,10 @@ namespace PelmeRa.Web.ExcelTool
                 {
                     var dr = (DataRow)x;
                     // The sheet row counter, not the data row counter, decides when a sheet
-                    // starts: on the first row, and again when the row index reaches 1655350. Each
+                    // starts: on the first row, and again when the row index reaches 1048576. Each
                     // new sheet repeats the enabled title, export info, query condition and header
                     // rows before its data.
-                    if (rIndex == 1655350 || rIndex == 0)//超出单页行数，开始新的页
+                    if (rIndex == 1048576 || rIndex == 0)//超出单页行数，开始新的页
                     {
                         if (rIndex != 0)
                         {
@@ -300,6 +300,7 @@ namespace PelmeRa.Web.ExcelTool
             NpoiMemoryStream ms = new NpoiMemoryStream();
             ms.AllowClose = false;
             book.Write(ms);
+            ((SXSSFWorkbook)book).Dispose();
             ms.Flush();
             ms.Seek(0, SeekOrigin.Begin);
             ms.AllowClose = true;
