@@ -20,8 +20,8 @@ namespace PelmeRa.Web.ExcelTool
     {
 
         /// <summary>
-        /// Shared style that ConvertData changes for F formats and that number and total cells then
-        /// use, so a format set for one column carries over to later cells.
+        /// Shared style that ConvertData changes for F formats and that total cells then use, so a
+        /// format set for one column carries over to later cells.
         /// </summary>
         Style style = new Style();
         Workbook fbook = new Workbook();
@@ -64,7 +64,7 @@ namespace PelmeRa.Web.ExcelTool
                 throw new Exception("无任何需要导出的数据");
             }
             Dictionary<string, ExportColumn> dic = new Dictionary<string, ExportColumn>();
-            cols.ForEach(a =>
+            cols.Where(a => a.Visible).ToList().ForEach(a =>
             {
                 // Dictionary.Add throws ArgumentException on a duplicate Name.
                 dic.Add(a.Name, a);
@@ -390,16 +390,17 @@ namespace PelmeRa.Web.ExcelTool
                 int index = 0;
                 foreach (var item in cols)
                 {
-                    object newkey = ConvertData(dt.Rows[i][item.Key], item.Value, style);
+                    Style cellStyle = fbook.CreateStyle();
+                    object newkey = ConvertData(dt.Rows[i][item.Key], item.Value, cellStyle);
 
                     if (item.Value.ColDataType == "number" || item.Value.ColDataType == "decimal")
                     {
-                        // Only number and decimal columns whose format is not a P format get the
-                        // shared style. The others keep the cell default.
+                        // Only number and decimal columns whose format is not a P format get their
+                        // own cell style. The others keep the cell default.
                         if (!string.IsNullOrEmpty(item.Value.FormatString) && item.Value.FormatString.ToUpper().First() != 'P')
                         {
                             cell[indexrow, index].PutValue(newkey);
-                            cell[indexrow, index].SetStyle(style);
+                            cell[indexrow, index].SetStyle(cellStyle);
                         }
                         else
                         {
@@ -425,6 +426,7 @@ namespace PelmeRa.Web.ExcelTool
             // ColDataType must be set, because calling ToLower on null throws.
             switch (info.ColDataType.ToLower())
             {
+                case "number":
                 case "decimal":
                     if (!string.IsNullOrEmpty(info.FormatString))
                     {
