@@ -357,7 +357,7 @@ namespace PelmeRa.Web.ExcelTool
                 }
                 else
                 {
-                    dt.Columns.Add(new DataColumn(info.Name, info.PropertyType));
+                    dt.Columns.Add(new DataColumn(info.Name, Nullable.GetUnderlyingType(info.PropertyType) ?? info.PropertyType));
                 }
             }
             foreach (T ent in entityList)
@@ -384,7 +384,7 @@ namespace PelmeRa.Web.ExcelTool
                     }
                     else
                     {
-                        row[info.Name] = info.GetValue(ent, null);
+                        row[info.Name] = info.GetValue(ent, null) ?? DBNull.Value;
                     }
                 }
                 dt.Rows.Add(row);
