@@ -56,12 +56,15 @@ namespace PelmeRa.Web.Global
                 s.Position = 0;
                 int count = 0;
                 byte[] buffer = new byte[1024];
+                Decoder decoder = Encoding.UTF8.GetDecoder();
+                char[] chars = new char[Encoding.UTF8.GetMaxCharCount(1024)];
                 StringBuilder builder = new StringBuilder();
                 // Reads in 1024-byte chunks until Read returns 0, which marks the end of the body.
                 while ((count = s.Read(buffer, 0, 1024)) > 0)
                 {
-                    builder.Append(Encoding.UTF8.GetString(buffer, 0, count));
+                    builder.Append(chars, 0, decoder.GetChars(buffer, 0, count, chars, 0));
                 }
+                builder.Append(chars, 0, decoder.GetChars(buffer, 0, 0, chars, 0, true));
 
                 return builder.ToString();
             }
