@@ -185,6 +185,7 @@ namespace PelmeRa.Web.Import
 
             //申明一个变量获取累加的供应商编码
             string tempSupplierAutoId ="";
+            Dictionary<string, string> dicSupplierAutoId = new Dictionary<string, string>();
             #region 原来的校验 逻辑
             for (int i = 0; i < dtIn.Rows.Count; i++)
             {
@@ -235,6 +236,7 @@ namespace PelmeRa.Web.Import
                                 if (sSupplier_Id_Type.Value == "0")
                                 {
                                     int MaxSupID = 0;
+                                    tempSupplierAutoId = dicSupplierAutoId.ContainsKey(Supplier_Id_Type) ? dicSupplierAutoId[Supplier_Id_Type] : "";
                                     if (tempSupplierAutoId == "")
                                     {
                                         //先通过表获取供应商累加的最大值
@@ -273,6 +275,7 @@ namespace PelmeRa.Web.Import
 
 
 
+                                    dicSupplierAutoId[Supplier_Id_Type] = tempSupplierAutoId;
                                     //将得到的数与用户设置的区域编码相加生成供应商编码
                                     theData = Supplier_Id_Type + ((MaxSupID + 1).ToString().PadLeft(sSupplier_Id_Lenth.Value.VarToInt(), '0'));
                                 }
@@ -313,8 +316,9 @@ namespace PelmeRa.Web.Import
                     }
                     else
                     {                        
-                        // The value must parse as a double. It is then stored in the double's own
-                        // form, so "007.50" is saved as "7.5".
+                        // The value must parse as a double. It is then stored in its decimal form
+                        // when possible, without exponent or trailing zeros, so "007.50" is saved
+                        // as "7.5".
                         if (!double.TryParse(theData, out tempNumTemPlate))
                         {
                             dicErr.Add(i, theColName + "非数字");
@@ -326,7 +330,8 @@ namespace PelmeRa.Web.Import
                             dicErr.Add(i, theColName + msg);
                             break;
                         }
-                        theData = tempNumTemPlate.ToString();
+                        decimal tempDecTemPlate;
+                        theData = decimal.TryParse(theData, out tempDecTemPlate) ? tempDecTemPlate.ToString("0.############################") : tempNumTemPlate.ToString();
                     }
 
                     dtIn.Rows[i][c] = tempDigitRegex.Replace(theData, "");
@@ -430,11 +435,11 @@ namespace PelmeRa.Web.Import
             StringBuilder tempSql = new StringBuilder();
             foreach (var c in ColHeaderList)
             {
-                // Compares only the type name: the first 7 characters cut "varchar(20)" to
+                // Compares only the type name: the part before "(" cuts "varchar(20)" to
                 // "varchar" and "numeric(12,4)" to "numeric". A length change alone does not
                 // rebuild the table.
                 tempSql.AppendFormat(" or (COLUMN_NAME = '{0}' and DATA_TYPE <> '{1}') ", c.ColumnNameEng,
-                                 c.ColumnType.Length < 7 ? c.ColumnType : c.ColumnType.Substring(0, 7));
+                                 c.ColumnType.Split('(')[0].Trim());
             }
             // (1 <> 1) seeds the condition so every appended clause can start with "or". Any type
             // mismatch drops the table.
