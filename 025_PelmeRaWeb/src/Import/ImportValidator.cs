@@ -13,7 +13,6 @@ namespace PelmeRa.Web.Import
     /// </summary>
     public class ImportValidator
     {
-        private static string msg = "";
         /// <summary>
         /// 判断是否缺少必填项
         /// </summary>
@@ -59,8 +58,8 @@ namespace PelmeRa.Web.Import
         {
             // Returns the bare comma-separated list of missing optional headers, while mess
             // carries the user-facing text. Both are empty when nothing is missing. msg is a
-            // static field, so it is reset here at the start of each check.
-            msg = "";
+            // local, so each check starts with its own empty list.
+            string msg = "";
             mess = "";
             if (dtResult == null || notNeedColumnList == null)
             {
