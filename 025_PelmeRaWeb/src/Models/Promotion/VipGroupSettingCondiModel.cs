@@ -1049,11 +1049,16 @@ namespace PelmeRa.Web.Models.Promotion
                             }
                             else
                             {
-                                // DateTime.Parse throws FormatException on text that is not a
-                                // date. An unreadable value here therefore ends in an exception
-                                // rather than a returned message. The same holds for every custom
-                                // date pair below that uses DateTime.Parse.
-                                if (!string.IsNullOrEmpty(BeginDate2) && !string.IsNullOrEmpty(BeginDate1) && DateTime.Parse(BeginDate2) < DateTime.Parse(BeginDate1))
+                                // Text that is not a date gets a returned message here. The
+                                // custom date pairs below still use DateTime.Parse, which throws
+                                // FormatException on such text.
+                                DateTime beginDateStart;
+                                DateTime beginDateEnd;
+                                if (!DateTime.TryParse(BeginDate1, out beginDateStart) || !DateTime.TryParse(BeginDate2, out beginDateEnd))
+                                {
+                                    return "入会日期格式不正确。";
+                                }
+                                if (beginDateEnd < beginDateStart)
                                 {
                                     return "入会日期结束日期不能小于起始日期！";
                                 }
