@@ -16,6 +16,11 @@ namespace PelmeRa.Web.PosApi.Framework
     {
         public override void OnActionExecuted(HttpActionExecutedContext actContext)
         {
+            if (actContext.Response == null)
+            {
+                base.OnActionExecuted(actContext);
+                return;
+            }
             var content = actContext.Response.Content;
             byte[] bodyBytes = content != null ? content.ReadAsByteArrayAsync().Result ?? new byte[0] : new byte[0];
             var zlibbedContent = Compress(bodyBytes);
