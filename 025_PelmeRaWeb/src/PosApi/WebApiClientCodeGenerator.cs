@@ -160,6 +160,11 @@ namespace PelmeRa.Web.PosApi
             int index = 0;
             string queryString = string.Join("&", argList.Select(i => { return string.Format("{0}={1}", i.Name, "{" + (index += 1) + "}"); }));
             string queryStringValues = string.Join(", ", argList.Select(i => { return i.Name; }));
+            string urlValues = string.Join(", ", argList.Select(i => { return "Uri.EscapeDataString(string.Format(\"{0}\", " + i.Name + "))"; }));
+            if (!string.IsNullOrEmpty(urlValues))
+            {
+                urlValues = "," + urlValues;
+            }
 
             if (!string.IsNullOrEmpty(queryStringValues))
             {
@@ -171,7 +176,7 @@ namespace PelmeRa.Web.PosApi
             var url = @"string.Format(" + "\"{0}/posapi/" + controllerName
                     + "/" + methodInfo.Name
                     + "?" + queryString
-                    + "&sign={" + (index + 1) + "}\", baseAddress" + queryStringValues + ",sign)";
+                    + "&sign={" + (index + 1) + "}\", baseAddress" + urlValues + ",sign)";
 
             return getMethodTemplate.Replace("{QUOTATION}", "\"")
                 .Replace("{RETURN_TYPE}", returnTypeName)
@@ -254,6 +259,10 @@ namespace PelmeRa.Web.PosApi
             {
                 return;
             }
+            if (!type.IsGenericType)
+            {
+                _complexModelTypes.Add(type);
+            }
             foreach (var prop in type.GetProperties(BindingFlags.Public | BindingFlags.Instance))
             {
                 if (prop.PropertyType.IsGenericType)
@@ -267,10 +276,6 @@ namespace PelmeRa.Web.PosApi
                 {
                     LoadComplexModelTypes(prop.PropertyType);
                 }
-            }
-            if (!type.IsGenericType)
-            {
-                _complexModelTypes.Add(type);
             }
         }
         private string GetFriendlyTypeName(Type type)
