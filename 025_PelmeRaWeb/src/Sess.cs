@@ -66,6 +66,11 @@ namespace PelmeRa.Web
             {
                 var session = new SessionRedis.Session(HttpContext.Current.Request);
                 session.Set<SessUser>("User", value);
+                lock (list)
+                {
+                    foreach (var key in list.Keys.Where(k => k.Split('&')[1] == session.SessionId).ToList())
+                        list.Remove(key);
+                }
             }
         }
     }
