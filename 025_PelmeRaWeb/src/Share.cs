@@ -452,7 +452,7 @@ namespace PelmeRa.Web
                 return ipv4Address;
             }
 
-            var addressList = Dns.GetHostEntry(GetClientIp()).AddressList;
+            var addressList = hostAddresses.Where(a => a.IsIPv4MappedToIPv6).Select(a => a.MapToIPv4()).ToArray();
 
             foreach (var address in addressList)
             {
