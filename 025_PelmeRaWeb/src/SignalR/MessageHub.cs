@@ -39,6 +39,8 @@ namespace PelmeRa.Web.SignalR
             string macaddress = form.macaddress;
 
             //判断是否已经有人登录该账户
+            lock (_OnLineUserLock)
+            {
             List<OnLineUserInfo> list = OnLineUserList.FindAll(u => u.ConnectionId != Context.ConnectionId && u.UserId == userId);
             if (list.Count > 0)
             {
@@ -58,6 +60,7 @@ namespace PelmeRa.Web.SignalR
                 CacheManager.Set("OnLineUserInfo", _OnLineUserList, new TimeSpan(2, 0, 0));
                 Clients.Client(Context.ConnectionId).Login(Context.ConnectionId);
             }
+            }
         }
         #endregion
 
@@ -69,12 +72,15 @@ namespace PelmeRa.Web.SignalR
         public void UpdataConnectionId(string currConnectionId, string oldConnId)
         {
             //更新在线用户列表ConnectionId
+            lock (_OnLineUserLock)
+            {
             OnLineUserInfo userInfo = OnLineUserList.SingleOrDefault(u => u.ConnectionId == oldConnId);
             if (userInfo != null)
             {
                 userInfo.ConnectionId = currConnectionId;
 
                 CacheManager.Set("OnLineUserInfo", _OnLineUserList, new TimeSpan(2, 0, 0));
+            }
             }
         }
 
@@ -103,6 +109,8 @@ namespace PelmeRa.Web.SignalR
             //获取MAC地址
             string macaddress = form.macaddress;
             //如果这个用户已经登录则踢掉重复登录的用户
+            lock (_OnLineUserLock)
+            {
             List<OnLineUserInfo> xxx = OnLineUserList.FindAll(u => u.ConnectionId != Context.ConnectionId && u.UserId == userId);
             foreach (var user in xxx)
                 {
@@ -118,6 +126,7 @@ namespace PelmeRa.Web.SignalR
             _OnLineUserList.Add(userInfo);
             CacheManager.Set("OnLineUserInfo", _OnLineUserList, new TimeSpan(2, 0, 0));
             Clients.Client(Context.ConnectionId).Login(Context.ConnectionId);
+            }
 
             try
             {
@@ -148,11 +157,13 @@ namespace PelmeRa.Web.SignalR
         public override Task OnDisconnected()
         {
             LogConfig.LogHelper.SetDebugLogAsync("断开连接,连接Id=" + Context.ConnectionId);
-            OnLineUserInfo currUser = OnLineUserList.SingleOrDefault(u => u.ConnectionId == Context.ConnectionId);
-            if (currUser != null)
+            lock (_OnLineUserLock)
             {
-                _OnLineUserList.Remove(currUser);
-                CacheManager.Set("OnLineUserInfo", _OnLineUserList, new TimeSpan(2, 0, 0));
+                int removed = OnLineUserList.RemoveAll(u => u.ConnectionId == Context.ConnectionId);
+                if (removed > 0)
+                {
+                    CacheManager.Set("OnLineUserInfo", _OnLineUserList, new TimeSpan(2, 0, 0));
+                }
             }
             return base.OnDisconnected();
         }
@@ -161,6 +172,7 @@ namespace PelmeRa.Web.SignalR
 
         #region 在线用户
         private List<OnLineUserInfo> _OnLineUserList;
+        private static readonly object _OnLineUserLock = new object();
         /// <summary>
         /// 在线用户列表，保存在缓存中
         /// </summary>
