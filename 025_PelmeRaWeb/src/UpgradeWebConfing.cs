@@ -91,6 +91,7 @@ namespace PelmeRa.Web
                     {
                         XmlElement xmlElement = CreateServiceActivation(xml, "APPWCFService.svc", "MireLio.Realize.APPService.APPWCFService", "System.ServiceModel.Activation.WebServiceHostFactory");
                         serviceActivations.AppendChild(xmlElement);
+                        xml.Save(fileInfo.FullName);
                     }
 
                     XmlNode services = root.SelectSingleNode("//services");
@@ -110,22 +111,25 @@ namespace PelmeRa.Web
 
                      // 服务[bindings]
                      XmlNode servicesType = root.SelectSingleNode("//bindings");
-                    // Any webHttpBinding element under the first bindings counts as present. If
-                    // one exists without an App.Binding entry, none is added.
-                    var servicesTypes = servicesType.ChildNodes.Cast<XmlNode>().Where(x => x.NodeType == XmlNodeType.Element && x.Name == "webHttpBinding").ToList().Count();
+                    // The App.Binding entry counts as present only under a webHttpBinding element of
+                    // the first bindings. An existing webHttpBinding element is reused.
+                    var servicesTypes = servicesType.SelectNodes("webHttpBinding/binding[@name='App.Binding']").Count;
                     if (servicesTypes <= 0)
                     {
                         // 创建[webHttpBinding]元素
-                        XmlElement webHttpBinding = xml.CreateElement("webHttpBinding");
+                        XmlElement webHttpBinding = (XmlElement)servicesType.SelectSingleNode("webHttpBinding") ?? xml.CreateElement("webHttpBinding");
                         XmlElement bindingmax = xml.CreateElement("binding");
                         bindingmax.SetAttribute("name", "App.Binding");
                         // 2147483647 is Int32.MaxValue, the largest size these attributes accept.
                         bindingmax.SetAttribute("maxBufferSize", "2147483647");
                         bindingmax.SetAttribute("maxReceivedMessageSize", "2147483647");
                         webHttpBinding.AppendChild(bindingmax);
-                        servicesType.AppendChild(webHttpBinding);
+                        if (webHttpBinding.ParentNode == null)
+                        {
+                            servicesType.AppendChild(webHttpBinding);
+                        }
                         // Each Save rewrites the whole document. So a run may write the file
-                        // twice, once for the service and once for the binding.
+                        // three times, for the activation, the service and the binding.
                         xml.Save(fileInfo.FullName);
                     }
                 }
