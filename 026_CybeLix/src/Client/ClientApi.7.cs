@@ -6,6 +6,7 @@ using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Globalization;
 
 namespace CybeLix.Client
 {
@@ -289,16 +290,15 @@ namespace CybeLix.Client
         }
 
         /// <summary>
-        /// The double actualQty is formatted by string interpolation under the current culture.
-        /// Under a culture with a comma separator, 1.5 becomes "1,5". The sign and the URL use the
-        /// same interpolation, so they still agree with each other, but the server sees the
-        /// culture-specific text.
+        /// The double actualQty is formatted with the invariant culture, so 1.5 is always sent as
+        /// "1.5". The sign and the URL use the same text, so they agree with each other.
         /// </summary>
         public bool GetNoStockFlag(string branchId, string itemId, double actualQty)
         {
             string address = ClientGlobal.BaseAddress;
-            string sign = SignHelper.Sign($"{""}branchId={branchId}&itemId={itemId}&actualQty={actualQty}");
-            string url = $"{address}/posapi/Sys/GetNoStockFlag?branchId={branchId}&itemId={itemId}&actualQty={actualQty}&sign={sign}";
+            string qtyText = actualQty.ToString(CultureInfo.InvariantCulture);
+            string sign = SignHelper.Sign($"{""}branchId={branchId}&itemId={itemId}&actualQty={qtyText}");
+            string url = $"{address}/posapi/Sys/GetNoStockFlag?branchId={branchId}&itemId={itemId}&actualQty={qtyText}&sign={sign}";
             var json = HttpUtility.Get(url);
             JsonSerializerSettings jsonSerializerSettings = new JsonSerializerSettings
             {
