@@ -111,9 +111,11 @@ namespace DorraVik
         {
             InterfaceLog.AddEventRec("置滿", "设置参数：" + foodcode, true, "享钱支付");
             StringBuilder sb = new StringBuilder(2048);
-            long result = LibEvtatixAPI.food_full_s(foodcode, lMaxSize, out szJsOut);
+            byte[] buf = new byte[Math.Max(lMaxSize, 1)];
+            long result = LibEvtatixAPI.food_full_s(foodcode, lMaxSize, out buf[0]);
+            szJsOut = buf[0];
             InterfaceLog.AddEventRec("置滿", result.ToString(), false, "享钱支付");
-            InterfaceLog.AddEventRec("置滿", szJsOut.ToString(), false, "享钱支付");
+            InterfaceLog.AddEventRec("置滿", Encoding.Default.GetString(buf).TrimEnd('\0'), false, "享钱支付");
             return result;
         }
 
@@ -126,9 +128,11 @@ namespace DorraVik
         public static long food_sold_out_s(string foodcode, int lMaxSize, out byte szJsOut)
         {
             InterfaceLog.AddEventRec("沽清", "设置参数：" + foodcode, true, "享钱支付");
-            long result = LibEvtatixAPI.food_sold_out_s(foodcode, lMaxSize, out szJsOut);
+            byte[] buf = new byte[Math.Max(lMaxSize, 1)];
+            long result = LibEvtatixAPI.food_sold_out_s(foodcode, lMaxSize, out buf[0]);
+            szJsOut = buf[0];
             InterfaceLog.AddEventRec("沽清", result.ToString(), false, "享钱支付");
-            InterfaceLog.AddEventRec("沽清", szJsOut.ToString(), false, "享钱支付");
+            InterfaceLog.AddEventRec("沽清", Encoding.Default.GetString(buf).TrimEnd('\0'), false, "享钱支付");
             return result;
         }
 
