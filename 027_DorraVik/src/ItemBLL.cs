@@ -381,7 +381,7 @@ namespace DorraVik
             if (type == 1)
             {
                 message = "";
-                return true;
+                return false;
             }
             else if (type == 2)
             {
