@@ -28,8 +28,8 @@ namespace DorraVik
             }
             catch (Exception ex)
             {
-                // The input text is written to the log in plain form.
-                InterfaceLog.AddEventRec("初始化[assistant]", "MD5加密："+str, false, "享钱支付");
+                // The exception message is written to the log; the input text is not.
+                InterfaceLog.AddEventRec("初始化[assistant]", "MD5加密："+ex.Message, false, "享钱支付");
 
             }
             return Md5ResultStr;
