@@ -227,7 +227,7 @@ namespace DorraVik
         public DataTable AllFullCounDiscount(string BranchId, Vip mainVip, double money, double _money, bool isOld)
         {
             PromotionDao dao = new PromotionDao();
-            return dao.AllFullCounDiscount(BranchId, mainVip, money, _money, false);
+            return dao.AllFullCounDiscount(BranchId, mainVip, money, _money, isOld);
         }
         /// <summary>
         /// 指定单品优惠
@@ -265,7 +265,7 @@ namespace DorraVik
         public DataTable AllFavorable(string BranchId, Vip vipMain, double money, double _money, bool isOld)
         {
             PromotionDao dao = new PromotionDao();
-            return dao.AllFavorable(BranchId, vipMain, money, _money, false);
+            return dao.AllFavorable(BranchId, vipMain, money, _money, isOld);
         }
         /// <summary>
         /// 单品满件优惠
@@ -303,7 +303,7 @@ namespace DorraVik
         public DataTable AllCountFavorable(string BranchId, Vip vipMain, double money, double _money, bool isOld)
         {
             PromotionDao dao = new PromotionDao();
-            return dao.AllCountFavorable(BranchId, vipMain, money, _money, false);
+            return dao.AllCountFavorable(BranchId, vipMain, money, _money, isOld);
         }
         /// <summary>
         /// 指定单品赠送
@@ -367,7 +367,7 @@ namespace DorraVik
         public DataTable AllGift(string BranchId, Vip vipMain, double money, double _money, bool isOld)
         {
             PromotionDao dao = new PromotionDao();
-            return dao.AllGift(BranchId, vipMain, money, _money, false);
+            return dao.AllGift(BranchId, vipMain, money, _money, isOld);
         }
 
         #endregion
@@ -468,7 +468,7 @@ namespace DorraVik
         public DataTable CountAllCounttrade(string BranchId, Vip vipMain, double money, double _money,bool isOld)
         {
             PromotionDao dao = new PromotionDao();
-            return dao.CountAllCounttrade(BranchId, vipMain, money, _money, false);
+            return dao.CountAllCounttrade(BranchId, vipMain, money, _money, isOld);
         }
         #endregion
 
@@ -556,7 +556,7 @@ namespace DorraVik
         public DataTable AllGiftCertificate(string BranchId, Vip mainVip, double money, double _money, bool isOld)
         {
             PromotionDao dao = new PromotionDao();
-            return dao.AllGiftCertificate(BranchId, mainVip, money, _money, false);
+            return dao.AllGiftCertificate(BranchId, mainVip, money, _money, isOld);
         }
         // 多件特价
         public DataTable multipleSpecial(string BranchId, Vip mainVip, Item itemObj)
