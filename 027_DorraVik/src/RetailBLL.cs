@@ -277,12 +277,12 @@ namespace DorraVik
                             Convert.ToDouble(a["returnAmt"].ToString()));
                     double returnCountAmt = dtreturnDeposit1.AsEnumerable().Where(a => OperId == "" || a["OperId"].ToString() == OperId).Sum(a =>
                             Convert.ToDouble(a["returnCountAmt"].ToString()));
-                    // The withdrawal is shown negated, yet it is added to VipARMB with its
-                    // original sign. For example, VipARMB 100, deposit 20, returnAmt 5 and
-                    // returnCountAmt 3 give VipARMB 128 and returnAmt shown as -5.
+                    // The withdrawal is shown negated and is subtracted from VipARMB. For
+                    // example, VipARMB 100, deposit 20, returnAmt 5 and returnCountAmt 3 give
+                    // VipARMB 115 and returnAmt shown as -5.
                     dr["returnAmt"] = (returnAmt * -1);
                     dr["returnCountAmt"] = returnCountAmt;
-                    dr["VipARMB"] = Convert.ToDouble(dr["VipARMB"]) + usedepositAmt + returnAmt + returnCountAmt;
+                    dr["VipARMB"] = Convert.ToDouble(dr["VipARMB"]) + usedepositAmt - returnAmt;
                 }
             }
 
