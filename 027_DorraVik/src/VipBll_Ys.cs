@@ -807,7 +807,7 @@ namespace DorraVik
                 // lines and online gift lines are excluded here because the gift lines are counted
                 // in the voucher total instead.
                 var ysRetailPayList = listRetailPay.Where(x => BaseUtil.VarToStr(x.PayWayName).Trim() != "微信现金券")
-                    .Where(y => y.PayWay != "N" && y.IsOnlineGiftItem != "1")
+                    .Where(y => !(y.PayWay == "N" && y.IsOnlineGiftItem == "1"))
                     .GroupBy(m => new { PayWay = (m.PayWay == "W") ? "A" : m.PayWay, PayWayName = (m.PayWayName == "存入电子零钱") ? "现金" : m.PayWayName, OrderId = m.OrderId, Memo = m.Memo })
                     .Select(a => new { a.Key.PayWay, a.Key.PayWayName, a.Key.OrderId, a.Key.Memo, PayAmt = BaseUtil.VarToFloat(a.Sum(c => ((c.SellWay == "A") || (c.SellWay == "C")) || (c.SellWay == "E") ? c.PayAmt : -c.PayAmt), 2) }).ToList();
 
