@@ -550,8 +550,8 @@ namespace DorraVik
                 useinfo.useBranchNo = branchNo;
                 useinfo.useCost = BaseUtil.VarToDecimal(useCost) * 100;
 
-                useinfo.FromOnlineOrOffline = isSpecialHandle;
-                useinfo.isSpecialHandle = true;
+                useinfo.FromOnlineOrOffline = true;
+                useinfo.isSpecialHandle = isSpecialHandle;
                 useinfo.Items = listItem;
                 #endregion
                      
