@@ -79,8 +79,8 @@ namespace MiraRen
             if (!string.IsNullOrEmpty(Managescope))//是否是小后台修改的数据
             {
                 // In SQLite, "case x when null" never matches, because null = null is not true. A
-                // null ParentId therefore falls to the else branch and compares ParentId itself.
-                cmdText += @" and  (case ITEM.ParentId when null then Item.Id when '' then Item.Id  else ITEM.ParentId end) in ( SELECT ItemId FROM BranchManageScopeEntry where ScopeId =@ScopeId  ) ";
+                // null ParentId is therefore tested with "is null" so it falls back to Item.Id.
+                cmdText += @" and  (case when ITEM.ParentId is null then Item.Id when ITEM.ParentId = '' then Item.Id  else ITEM.ParentId end) in ( SELECT ItemId FROM BranchManageScopeEntry where ScopeId =@ScopeId  ) ";
                 parameterList.Add(new SQLiteParameter("@ScopeId", Managescope));
             }
             // The load runs on a new thread, and the method returns before the catalogue is
