@@ -768,7 +768,8 @@ namespace MiraRen
                 while (dr.Read())
                 {
                     YSReturnOrder ysreturnorder = new YSReturnOrder();
-			        // orderId is selected but not copied onto the model here.
+			        // orderId is copied onto the model so the refund links to its order.
+			        ysreturnorder.orderId =SQLiteHelper.GetString(dr["orderId"]);
 			        ysreturnorder.createTime =SQLiteHelper.GetString(dr["createTime"]);
                     ysreturnorder.money = BaseUtil.VarToFloat(SQLiteHelper.GetString(dr["money"]));
                     ysreturnorder.orderSource =  BaseUtil.VarToInt(SQLiteHelper.GetString(dr["orderSource"]));
