@@ -155,9 +155,8 @@ namespace MiraRen
             // matches in the middle. It excludes items placed directly under Id. The result holds
             // only categories that own items, not empty intermediate levels.
             var itemList = CacheInfo.ItemList.AsParallel().Where(a => ("," + a.ItemClsId).Contains("," + Id) && a.ItemClsId != Id).GroupBy(a => a.ItemClsId).Select(a => a.Key).ToList();
-            // Reads the backing field, not CachedCls, so this returns an empty list or throws if
-            // the cache has not been loaded yet.
-            var clsList = cachedCls.Where(c => itemList.Contains(c.Id)).ToList();
+            // Reads through CachedCls, so the cache is loaded or refreshed first when needed.
+            var clsList = CachedCls.Where(c => itemList.Contains(c.Id)).ToList();
             return clsList;
         }
 
