@@ -303,6 +303,7 @@ namespace MiraRen
                 }
             }
 
+            int keyIndex = sqlwhere.Length;
             if (!string.IsNullOrEmpty(itemid))
             {
                 sqlwhere += " AND (A.id ='" + EscapeSql(itemid.Trim())  + "'  or A.Id in (select Id from Item where ParentId ='"+EscapeSql(itemid.Trim())+"' ))";
@@ -325,7 +326,7 @@ namespace MiraRen
                 }
                 else
                 {
-                    sqlwhere += " OR A.Name ='" + EscapeSql(itemName.Trim()) + "' ";
+                    sqlwhere = sqlwhere.Insert(keyIndex, " AND (1=1 ") + " OR A.Name ='" + EscapeSql(itemName.Trim()) + "') ";
                 }
             }
 
@@ -1479,8 +1480,8 @@ namespace MiraRen
 						                                                p.BranchFlag = '0' 
 						                                                or ( 
 							                                                p.BranchFlag = '1'
-							                                                and (p.BranchId like '%,' + rtrim(ltrim({2})) + ',%' 
-							                                                OR p.BranchId like rtrim(ltrim({3})) + ',%')
+							                                                and (p.BranchId like '%,' || rtrim(ltrim({2})) || ',%' 
+							                                                OR p.BranchId like rtrim(ltrim({3})) || ',%')
 						                                                )
 					                                                )
 	                                                order by p.OperDate desc
@@ -1507,8 +1508,8 @@ namespace MiraRen
 				                                                        p.BranchFlag = '0' 
 				                                                        or ( 
 					                                                    p.BranchFlag = '1'
-                                                                            and (p.BranchId like '%,' + rtrim(ltrim({4})) + ',%' 
-                                                                            OR p.BranchId like rtrim(ltrim({5})) + ',%')
+                                                                            and (p.BranchId like '%,' || rtrim(ltrim({4})) || ',%' 
+                                                                            OR p.BranchId like rtrim(ltrim({5})) || ',%')
 					                                                    )
 			                                                        ) 
 		                                                    order by p.OperDate desc
@@ -1811,8 +1812,8 @@ namespace MiraRen
 						                                                p.BranchFlag = '0' 
 						                                                or ( 
 							                                                p.BranchFlag = '1'
-							                                                and (p.BranchId like '%,' + rtrim(ltrim({2})) + ',%' 
-							                                                OR p.BranchId like rtrim(ltrim({3})) + ',%')
+							                                                and (p.BranchId like '%,' || rtrim(ltrim({2})) || ',%' 
+							                                                OR p.BranchId like rtrim(ltrim({3})) || ',%')
 						                                                )
 					                                                )
 	                                                order by p.OperDate desc
@@ -1839,8 +1840,8 @@ namespace MiraRen
 				                                                        p.BranchFlag = '0' 
 				                                                        or ( 
 					                                                    p.BranchFlag = '1'
-                                                                            and (p.BranchId like '%,' + rtrim(ltrim({4})) + ',%' 
-                                                                            OR p.BranchId like rtrim(ltrim({5})) + ',%')
+                                                                            and (p.BranchId like '%,' || rtrim(ltrim({4})) || ',%' 
+                                                                            OR p.BranchId like rtrim(ltrim({5})) || ',%')
 					                                                    )
 			                                                        ) 
 		                                                    order by p.OperDate desc
