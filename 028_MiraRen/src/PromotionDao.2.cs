@@ -146,7 +146,7 @@ namespace MiraRen
                 }
                 // The member discount stacks on the promotion price only when the sheet allows it
                 // (VipDiscountFlag 1).
-                if (mainVip != null && itemObj != null && vipDiscountFlag == "1")
+                if (mainVip != null && mainVip.VipClsMode != null && itemObj != null && vipDiscountFlag == "1")
                 {
                     if (mainVip.VipClsMode.PreferentialFlag == "1")
                     {
@@ -348,7 +348,7 @@ namespace MiraRen
             if (mainVip != null)
             {
                 vipClassName = mainVip.Id;
-                vipId = mainVip.VipClsMode.Id;
+                vipId = mainVip.VipClsMode != null ? mainVip.VipClsMode.Id : string.Empty;
                 if (!string.IsNullOrEmpty(mainVip.Birthday) && Convert.ToDateTime(mainVip.Birthday).CompareTo(DateTime.Parse("0001-1-1 0:00:00")) != 0 && Convert.ToDateTime(mainVip.Birthday).CompareTo(DateTime.Parse("1900-01-01 00:00:00")) != 0)
                 {
                     vipBirthday = Convert.ToDateTime(mainVip.Birthday).ToString("MM-dd");
@@ -430,7 +430,7 @@ namespace MiraRen
             if (mainVip != null)
             {
                 vipClassName = mainVip.Id;
-                vipId = mainVip.VipClsMode.Id;
+                vipId = mainVip.VipClsMode != null ? mainVip.VipClsMode.Id : string.Empty;
                 if (!string.IsNullOrEmpty(mainVip.Birthday) && Convert.ToDateTime(mainVip.Birthday).CompareTo(DateTime.Parse("0001-1-1 0:00:00")) != 0 && Convert.ToDateTime(mainVip.Birthday).CompareTo(DateTime.Parse("1900-01-01 00:00:00")) != 0)
                 {
                     vipBirthday = Convert.ToDateTime(mainVip.Birthday).ToString("MM-dd");
@@ -490,7 +490,7 @@ namespace MiraRen
             if (mainVip != null)
             {
                 vipClassName = mainVip.Id;
-                vipId = mainVip.VipClsMode.Id;
+                vipId = mainVip.VipClsMode != null ? mainVip.VipClsMode.Id : string.Empty;
                 if (!string.IsNullOrEmpty(mainVip.Birthday) && Convert.ToDateTime(mainVip.Birthday).CompareTo(DateTime.Parse("0001-1-1 0:00:00")) != 0 && Convert.ToDateTime(mainVip.Birthday).CompareTo(DateTime.Parse("1900-01-01 00:00:00")) != 0)
                 {
                     vipBirthday = Convert.ToDateTime(mainVip.Birthday).ToString("MM-dd");
@@ -538,7 +538,7 @@ namespace MiraRen
             // Lists the outside gift items of one promotion sheet. The table is empty when the
             // sheet has none, and this lookup does not check whether the promotion-way cache
             // contains that type.
-            string sql = string.Format(" SELECT ItemId,Barcode,SheetId FROM dbo.PromotionOutsideItem where SheetId = @Id");
+            string sql = string.Format(" SELECT ItemId,Barcode,SheetId FROM PromotionOutsideItem where SheetId = @Id");
             List<SQLiteParameter> myParameters = new List<SQLiteParameter>();
             myParameters.Add(new SQLiteParameter("@Id", PromotionId));
             _DT = SQLiteHelper.ExecuteDataTable_Base(sql, myParameters.ToArray());
