@@ -41,7 +41,7 @@ namespace MiraRen
             if (mainVip != null)//会员不为空的时候，有换购商品要考虑生日问题
             {
                 vipId = mainVip.Id;
-                VipClsId = mainVip.VipClsMode.Id;
+                VipClsId = mainVip.VipClsMode != null ? mainVip.VipClsMode.Id : string.Empty;
                 // A birthday of 0001-01-01 or 1900-01-01 counts as no birthday, so those
                 // placeholder values cannot make birthday rules match on 1 January.
                 if (!string.IsNullOrEmpty(mainVip.Birthday) && Convert.ToDateTime(mainVip.Birthday).CompareTo(DateTime.Parse("0001-1-1 0:00:00")) != 0 && Convert.ToDateTime(mainVip.Birthday).CompareTo(DateTime.Parse("1900-01-01 00:00:00")) != 0)
@@ -118,7 +118,7 @@ namespace MiraRen
             if (mainVip != null)//会员不为空的时候，有换购商品要考虑生日问题
             {
                 vipId = mainVip.Id;
-                VipClsId = mainVip.VipClsMode.Id;
+                VipClsId = mainVip.VipClsMode != null ? mainVip.VipClsMode.Id : string.Empty;
                 if (!string.IsNullOrEmpty(mainVip.Birthday) && Convert.ToDateTime(mainVip.Birthday).CompareTo(DateTime.Parse("0001-1-1 0:00:00")) != 0 && Convert.ToDateTime(mainVip.Birthday).CompareTo(DateTime.Parse("1900-01-01 00:00:00")) != 0)
                 {
                     BirthdayDay = Convert.ToDateTime(mainVip.Birthday).ToString("MM-dd");
@@ -485,7 +485,7 @@ namespace MiraRen
             if (mainVip != null)//会员不为空的时候，有换购商品要考虑生日问题
             {
                 vipId = mainVip.Id;
-                VipClsId = mainVip.VipClsMode.Id;
+                VipClsId = mainVip.VipClsMode != null ? mainVip.VipClsMode.Id : string.Empty;
                 if (!string.IsNullOrEmpty(mainVip.Birthday) && Convert.ToDateTime(mainVip.Birthday).CompareTo(DateTime.Parse("0001-1-1 0:00:00")) != 0 && Convert.ToDateTime(mainVip.Birthday).CompareTo(DateTime.Parse("1900-01-01 00:00:00")) != 0)
                 {
                     BirthdayDay = Convert.ToDateTime(mainVip.Birthday).ToString("MM-dd");
