@@ -542,9 +542,8 @@ namespace MiraRen
             string birthday_Day = string.Empty;
             string birthday_Month = string.Empty;
             string vipId = string.Empty;
-            // Here only a null member is checked. VipClsMode is read without a null check, unlike
-            // the other methods.
-            if (vipMain != null)
+            // As in the other methods, a member without a VipClsMode is treated like no member.
+            if (vipMain != null && vipMain.VipClsMode != null)
             {
                 vipId = vipMain.Id;
                 vipClsId = vipMain.VipClsMode.Id;
