@@ -79,7 +79,7 @@ namespace MiraRen
                 string price = dt.Rows[0]["PromotionPrice"].ToString();
                 string flag = dt.Rows[0]["PromotionFlag"].ToString();
                 string discount = dt.Rows[0]["Discount"].ToString();
-                double priceH = Convert.ToDouble(price);
+                double priceH = flag == "1" ? 0 : Convert.ToDouble(price);
                 // A flag of "1" means the entry stores a discount factor, not a fixed price, so
                 // the price is taken from the caller's itemPrice. For example, itemPrice 20 with
                 // Discount 0.85 gives 17.
