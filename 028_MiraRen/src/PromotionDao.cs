@@ -187,7 +187,7 @@ namespace MiraRen
                                      inner join Promotion on Promotion.Id =PromotionEntry.SheetId
                                      inner join Item on PromotionEntry.ItemId=Item.Id 
                                      inner join Unit on Item.UnitId=Unit.id        
-                                      left join ItemBranch on PromotionEntry.ItemId=itembranch.itemid
+                                      left join ItemBranch on PromotionEntry.ItemId=itembranch.itemid and ItemBranch.BranchId=@BranchId
                                       LEFT JOIN OverAlllimit C ON Promotion.Id=C.SheetId  AND C.BranchId=@BranchId And C.ItemId=PromotionEntry.ItemId And C.Barcode=PromotionEntry.Barcode
                                           where PromotionEntry.SheetId =@PromotionId and 
                                                  Flag = '1' and 
@@ -287,6 +287,7 @@ namespace MiraRen
                 string VipDiscountFlag = dt3.Rows[0]["VipDiscountFlag"].ToString();
                 //取小值
                 if ((mainVip != null)
+                    && (mainVip.VipClsMode != null)
                     && (itemObj != null)
                     && (VipDiscountFlag == "1"))
                 {
@@ -465,6 +466,7 @@ namespace MiraRen
 
                     //取小值
                     if ((mainVip != null)
+                        && (mainVip.VipClsMode != null)
                         && (itemObj != null)
                         && (VipDiscountFlag == "1"))
                     {
@@ -610,6 +612,7 @@ namespace MiraRen
 
                         //取小值
                         if ((mainVip != null)
+                            && (mainVip.VipClsMode != null)
                             && (itemObj != null)
                             && (VipDiscountFlag == "1"))
                         {
