@@ -79,7 +79,7 @@ namespace MiraRen
             // null list means every class qualifies.
             if (vipClsId != "")
             {
-                sql += " and (length(a.VipClsIdStr)=0 or a.VipClsIdStr is null or a.VipClsIdStr like '%' || @VipClsId || ';%')";
+                sql += " and (length(a.VipClsIdStr)=0 or a.VipClsIdStr is null or (';' || a.VipClsIdStr) like '%;' || @VipClsId || ';%')";
                 prams.Add(new SQLiteParameter("@VipClsId", vipClsId ?? ""));
             }
 
@@ -130,7 +130,7 @@ namespace MiraRen
                                      "PlanId\r\n" +
                                 "from RechargeSchemeManage\r\n"+
                           "left join item on item.id = RechargeSchemeManage.ItemId\r\n" +
-                          "where SchemeId = @SchemeId and EffectFlag='1' and (rtrim(RechargeSchemeManage.BranchId)=@BranchId or RechargeSchemeManage.BranchId='*')";
+                          "where SchemeId = @SchemeId and EffectFlag='1' and (rtrim(RechargeSchemeManage.BranchId)=@BranchId or rtrim(RechargeSchemeManage.BranchId)='*')";
             selectStr+="   group by\r\n" +
                                      "SchemeId,\r\n" +
                                      "SchemeName,\r\n" +
@@ -236,7 +236,8 @@ namespace MiraRen
             string xSql = @"select LimitTimes  from rechargeSchemeManage where schemeId = @SchemeId";
             SQLiteParameter[] prams = new SQLiteParameter[] { new SQLiteParameter("@SchemeId", sheetId ?? "") };
             // An unknown scheme yields a null scalar, which Convert.ToInt32 turns into 0.
-            return Convert.ToInt32( SQLiteHelper.ExecuteScalar_Base(xSql, prams));
+            object limitTimes = SQLiteHelper.ExecuteScalar_Base(xSql, prams);
+            return limitTimes == DBNull.Value ? 0 : Convert.ToInt32(limitTimes);
         }
     }
 }
