@@ -78,7 +78,7 @@ namespace MiraRen
             string cSql = @"select  RetailEntry.* ,case when rtrim(ItemBarcodeUnit.BarcodeName) is null
 							then Item.name
 							else case when rtrim(ItemBarcodeUnit.BarcodeName) = ''
-							   then Item.Name + '(' + Unit.Name + ')'
+							   then Item.Name || '(' || Unit.Name || ')'
 							   else ItemBarcodeUnit.BarcodeName
 							  end
 						 end as ItemName,ifnull(Item.PosPrintFlag,'0') as PosPrintFlag
@@ -458,26 +458,26 @@ namespace MiraRen
             List<SQLiteParameter> cPars = new List<SQLiteParameter>();
             for (int i = 0; i < VipCashFlowList.Count; i++)
             {
-                string cSql = string.Format(@"insert into VipCashFlow(VipId,AcqtualAmt,PayAmt,
+                result += string.Format(@"insert into VipCashFlow(VipId,AcqtualAmt,PayAmt,
                                                                              BalanceAmt,Type,OperId,
                                                                              OperDate,BranchId,Memo,
                                                                              RechargeSchemeId,ItemId,UseCounter)
                                                                       values(@VipId{0},@AcqtualAmt{0},@PayAmt{0},
                                                                              @BalanceAmt{0},@Type{0},@OperId{0},
                                                                              @OperDate{0},@BranchId{0},@Memo{0},
-                                                                             @RechargeSchemeId{0},@ItemId{0},@UseCounter{0})", i);
-                cPars.Add(new SQLiteParameter("@VipId", VipCashFlowList[i].VipId));
-                cPars.Add(new SQLiteParameter("@AcqtualAmt", VipCashFlowList[i].AcqtualAmt));
-                cPars.Add(new SQLiteParameter("@PayAmt", VipCashFlowList[i].PayAmt));
-                cPars.Add(new SQLiteParameter("@BalanceAmt", VipCashFlowList[i].BalanceAmt));
-                cPars.Add(new SQLiteParameter("@Type", VipCashFlowList[i].Type));
-                cPars.Add(new SQLiteParameter("@OperId", VipCashFlowList[i].OperId));
-                cPars.Add(new SQLiteParameter("@OperDate", VipCashFlowList[i].OperDate));
-                cPars.Add(new SQLiteParameter("@BranchId", VipCashFlowList[i].BranchId));
-                cPars.Add(new SQLiteParameter("@Memo", "POS系统支付流水"));
-                cPars.Add(new SQLiteParameter("@RechargeSchemeId", retailId));
-                cPars.Add(new SQLiteParameter("@ItemId", VipCashFlowList[i].ItemId));
-                cPars.Add(new SQLiteParameter("@UseCounter", VipCashFlowList[i].UseCounter));
+                                                                             @RechargeSchemeId{0},@ItemId{0},@UseCounter{0});", i);
+                cPars.Add(new SQLiteParameter(string.Format("@VipId{0}", i), VipCashFlowList[i].VipId));
+                cPars.Add(new SQLiteParameter(string.Format("@AcqtualAmt{0}", i), VipCashFlowList[i].AcqtualAmt));
+                cPars.Add(new SQLiteParameter(string.Format("@PayAmt{0}", i), VipCashFlowList[i].PayAmt));
+                cPars.Add(new SQLiteParameter(string.Format("@BalanceAmt{0}", i), VipCashFlowList[i].BalanceAmt));
+                cPars.Add(new SQLiteParameter(string.Format("@Type{0}", i), VipCashFlowList[i].Type));
+                cPars.Add(new SQLiteParameter(string.Format("@OperId{0}", i), VipCashFlowList[i].OperId));
+                cPars.Add(new SQLiteParameter(string.Format("@OperDate{0}", i), VipCashFlowList[i].OperDate));
+                cPars.Add(new SQLiteParameter(string.Format("@BranchId{0}", i), VipCashFlowList[i].BranchId));
+                cPars.Add(new SQLiteParameter(string.Format("@Memo{0}", i), "POS系统支付流水"));
+                cPars.Add(new SQLiteParameter(string.Format("@RechargeSchemeId{0}", i), retailId));
+                cPars.Add(new SQLiteParameter(string.Format("@ItemId{0}", i), VipCashFlowList[i].ItemId));
+                cPars.Add(new SQLiteParameter(string.Format("@UseCounter{0}", i), VipCashFlowList[i].UseCounter));
             }
             return cPars;
         }
@@ -565,6 +565,7 @@ namespace MiraRen
                 catch (Exception)
                 {
                     RollbackTransaction_Sale();
+                    throw;
                 }
                 CommitTransaction_Sale();
             }
@@ -840,7 +841,7 @@ namespace MiraRen
                                      "            LEFT JOIN wxbase.Vip  ON Retail.VIPID = Vip.ID \r\n" +
                                      "            LEFT JOIN wxbase.Operator as Cashier   ON Retail.OPERID =Cashier.ID \r\n" +
                                      "            LEFT JOIN wxbase.ItemBarcodeUnit AS H on RetailEntry.ItemId = H.ItemId and RetailEntry.Barcode = H.Barcode\r\n" +
-                                     "            LEFT JOIN wxbase.Unit AS I on I.Id =H.UnitId  ";
+                                     "            LEFT JOIN wxbase.Unit AS I on I.Id =H.UnitId  where 1=1 ";
             List<SQLiteParameter> cPars = new List<SQLiteParameter>();
             if (!string.IsNullOrEmpty(BranchId.Trim()))
             {
@@ -1430,7 +1431,7 @@ namespace MiraRen
                                                   ,B.UnitFactor
                                                   ,case when E.FlowId is null then '0'  else '1' end as IsItemBarcodeUnit
                                                   ,C.Id ItemId
-	                                              ,case when E.Barcode is null then C.Name else case when E.BarcodeName ='' then C.Name+'(' + F.Name + ')' else E.BarcodeName end end as ItemName 
+	                                              ,case when E.Barcode is null then C.Name else case when E.BarcodeName ='' then C.Name||'(' || F.Name || ')' else E.BarcodeName end end as ItemName 
 	                                              ,case when B.Barcode is null then C.Barcode else B.Barcode end as Barcode
                                                   ,case when E.Barcode is null then D.Name else F.Name end as UnitName
 							                      ,B.FreshNeedWeighing
@@ -1657,7 +1658,7 @@ namespace MiraRen
 					            from VipCashFlow
 					           where VipCashFlow.DutyTime =@DutyTime  and
 						             BranchId =@BranchId and
-					              (Type ='0' or Type ='3' or Type ='6' or Type='9' or Type='4' or Type='7') and 
+					              (Type ='0' or Type ='3' or Type ='6' or Type='9' or Type='4' or Type='7' or Type='10') and 
                                      OperId =@OperId	";
             cPars.Clear();
             cPars.Add(new SQLiteParameter("@DutyTime", DutyTime));
@@ -1798,7 +1799,7 @@ namespace MiraRen
         public string GetLastDutyTime()
         {
             string cSql = " SELECT DutyTime FROM Retail   ORDER BY operdate DESC limit 0,1; ";
-            return ExecuteScalar_Sale(cSql).ToString();
+            return Convert.ToString(ExecuteScalar_Sale(cSql));
         }
 
         /// <summary>
@@ -1820,7 +1821,7 @@ namespace MiraRen
 				                               then Item.Name
 				                               else 
 						                            case when rtrim(ibu.BarcodeName) = ''
-							                             then Item.Name  + U.Name 
+							                             then Item.Name  || U.Name 
 							                             else ibu.BarcodeName
 					                                end
 			                                     end   
