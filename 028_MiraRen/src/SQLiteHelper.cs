@@ -119,9 +119,9 @@ namespace MiraRen
             using (SQLiteConnection connection = new SQLiteConnection(GetConnectionString_Base()))
             {
                 connection.Open();
+                bool isConnecting = AttachData(sql, connection);
                 using (DbTransaction transaction = connection.BeginTransaction())
                 {
-                    bool isConnecting = AttachData(sql, connection);
                     using (SQLiteCommand cmd = new SQLiteCommand(connection))
                     {
                         cmd.CommandText = sql;
@@ -131,11 +131,11 @@ namespace MiraRen
                         }
                         ret = cmd.ExecuteNonQuery();
                     }
-                    if (isConnecting)
-                    {
-                        DetachData(connection);
-                    }
                     transaction.Commit();
+                }
+                if (isConnecting)
+                {
+                    DetachData(connection);
                 }
             }
             return ret;
@@ -152,9 +152,9 @@ namespace MiraRen
             using (SQLiteConnection connection = new SQLiteConnection(GetConnectionString_Sale()))
             {
                 connection.Open();
+                bool isConnecting = AttachData(sql, connection);
                 using (DbTransaction transaction = connection.BeginTransaction())
                 {
-                    bool isConnecting = AttachData(sql, connection);
                     using (SQLiteCommand cmd = new SQLiteCommand(connection))
                     {
                         cmd.CommandText = sql;
@@ -164,11 +164,11 @@ namespace MiraRen
                         }
                         ret = cmd.ExecuteNonQuery();
                     }
-                    if (isConnecting)
-                    {
-                        DetachData(connection);
-                    }
                     transaction.Commit();
+                }
+                if (isConnecting)
+                {
+                    DetachData(connection);
                 }
             }
             return ret;
@@ -190,7 +190,7 @@ namespace MiraRen
                 cmd.Parameters.AddRange(parameters);
             }
             SQLiteDataReader reader = cmd.ExecuteReader(CommandBehavior.CloseConnection);
-            if (isConnecting)
+            if (isConnecting && !reader.HasRows)
             {
                 DetachData(connection);
             }
@@ -213,7 +213,7 @@ namespace MiraRen
                 cmd.Parameters.AddRange(parameters);
             }
             SQLiteDataReader reader = cmd.ExecuteReader(CommandBehavior.CloseConnection);
-            if (isConnecting)
+            if (isConnecting && !reader.HasRows)
             {
                 DetachData(connection);
             }
@@ -797,7 +797,7 @@ namespace MiraRen
         /// <returns></returns>
         protected static int GetInt32(object item)
         {
-            if (item == null) return 0;
+            if (item == null || item == DBNull.Value) return 0;
             return Convert.ToInt32(item);
         }
 
