@@ -20,10 +20,10 @@ namespace MiraRen
 		{
             bool flag = false;         
             
-            // The inner join means a class with no grant row at all gives false even when its flag
+            // The left join means a class with no grant row at all still gives true when its flag
             // is '0'.
             string cmdText = @"select count(1) from VipCls a
-                                        inner join VipClsBranchGrant b on a.Id=b.VipClsId
+                                        left join VipClsBranchGrant b on a.Id=b.VipClsId
                                         where a.Id=@vipClsId and (b.BranchId=@branchId or a.SuperBranchGrantFlag='0')";
             List<SQLiteParameter> parms = new List<SQLiteParameter>();
             parms.Add(new SQLiteParameter("@vipClsId", vipClsId ?? string.Empty));
