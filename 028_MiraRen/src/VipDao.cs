@@ -492,9 +492,9 @@ namespace MiraRen
             parms.Add(new SQLiteParameter("@BranchId", vip.BranchId));
             parms.Add(new SQLiteParameter("@Name", vip.VipName));
             parms.Add(new SQLiteParameter("@Mobile", vip.Mobile));
-            parms.Add(new SQLiteParameter("@TotalConsAmt", System.Data.DbType.AnsiString));
-            parms.Add(new SQLiteParameter("@Totalintegral", System.Data.DbType.AnsiString));
-            parms.Add(new SQLiteParameter("@Integral", System.Data.DbType.AnsiString));
+            parms.Add(new SQLiteParameter("@TotalConsAmt", System.Data.DbType.AnsiString) { Value = vip.TotalConsAmt });
+            parms.Add(new SQLiteParameter("@Totalintegral", System.Data.DbType.AnsiString) { Value = vip.TotalIntegral });
+            parms.Add(new SQLiteParameter("@Integral", System.Data.DbType.AnsiString) { Value = vip.Integral });
             parms.Add(new SQLiteParameter("@Sex", vip.Sex));
             parms.Add(new SQLiteParameter("@Balance", System.Data.DbType.AnsiString));
             parms.Add(new SQLiteParameter("@EncryptBalance", ""));
