@@ -55,15 +55,15 @@ namespace JalnoVo
             if (other == null) return false;
             if (this == other) return true;
 
-            // Calls Equals on this object's strings, so a null Id, Value, Strategy, PeakPeriod or
-            // DelRegTitle throws NullReferenceException.
-            return Id.Equals(other.Id)
-                && Value.Equals(other.Value)
-                && Strategy.Equals(other.Strategy)
+            // Compares strings with the static string.Equals, so a null Id, Value, Strategy,
+            // PeakPeriod or DelRegTitle equals only another null.
+            return string.Equals(Id, other.Id)
+                && string.Equals(Value, other.Value)
+                && string.Equals(Strategy, other.Strategy)
                 && TriggerTime.Equals(other.TriggerTime)
-                && PeakPeriod.Equals(other.PeakPeriod)
+                && string.Equals(PeakPeriod, other.PeakPeriod)
                 && Probability.Equals(other.Probability)
-                && DelRegTitle.Equals(other.DelRegTitle);
+                && string.Equals(DelRegTitle, other.DelRegTitle);
         }
 
         /// <summary>
