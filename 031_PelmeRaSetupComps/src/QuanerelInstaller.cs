@@ -94,14 +94,16 @@ namespace PelmeRa_SetupComps
                 XmlElement objRootElem = xmlDoc.DocumentElement;
                 XmlNodeList list0 = objRootElem.GetElementsByTagName("client");
 
-                // Only the first client element is edited. Every child of it must have a name
-                // attribute.
+                // Only the first client element is edited. Every element child of it must have a
+                // name attribute.
                 if (list0.Count > 0)
                 {
                     IEnumerator ieSource = list0.Item(0).GetEnumerator();
                     while (ieSource.MoveNext())
                     {
                         XmlNode objNode = (XmlNode)ieSource.Current;
+                        if (objNode.NodeType != XmlNodeType.Element)
+                            continue;
 
                         if (objNode.Attributes.GetNamedItem("name").Value == "IShopWCFService")
                         {
