@@ -21,7 +21,7 @@ namespace BelleLin.Base
                 bool On = ds.Tables[0].Rows.Cast<DataRow>().Where(t => t["name"].ToString() == "DisplayObsoleteFlag").Count() > 0;
                 if (!On)
                 {
-                    sql = "alter table Item add column DisplayObsoleteFlag char(1) not null default(1.00);";
+                    sql = "alter table Item add column DisplayObsoleteFlag char(1) not null default('1');";
                     SQLiteHelper.ExecuteNonQuery_Base(sql);
 
                     // This runs only in the same pass that adds the column. Running the step again
