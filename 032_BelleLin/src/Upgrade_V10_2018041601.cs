@@ -19,8 +19,13 @@ namespace BelleLin
         {
             string exec_str = "Select count(1) From sqlite_master where tbl_name='RetailEntry'";
             bool isHas = (int.Parse(SQLiteHelper.ExecuteScalar_Sale(exec_str).ToString()) > 0);
-            // The rebuild runs whenever RetailEntry exists, with no check for AllPromotionSheet,
-            // so it is repeated on each run. Copied rows keep their FlowId values.
+            if (isHas)
+            {
+                exec_str = "Select count(1) From sqlite_master where type='table' and tbl_name='RetailEntry' and sql like '%AllPromotionSheet%'";
+                isHas = (int.Parse(SQLiteHelper.ExecuteScalar_Sale(exec_str).ToString()) == 0);
+            }
+            // The rebuild runs only when RetailEntry exists and does not yet have AllPromotionSheet.
+            // Copied rows keep their FlowId values.
             if (isHas)
             {
 
