@@ -73,11 +73,11 @@ namespace LocalService.Service.ICCard
             byte[] returnBytes = new byte[hexString.Length / 2];
             for (int i = 0; i < returnBytes.Length; i++)
             {
-                // Each hex pair becomes one character code, e.g. "41" gives 'A'.
+                // Each hex pair becomes one byte; the bytes are decoded together with the default code page.
                 int ii = Convert.ToInt32(hexString.Substring(i*2, 2), 16);
-                var str1 = char.ConvertFromUtf32(ii);
-                str += str1;
+                returnBytes[i] = (byte)ii;
             }
+            str = Encoding.Default.GetString(returnBytes);
             // Output is cut at the first NUL, so zero padding in a block is dropped.
             int _index = str.IndexOf('\0');
             if (_index >= 0)
@@ -102,9 +102,8 @@ namespace LocalService.Service.ICCard
             byte[] bytes = System.Text.Encoding.Default.GetBytes(str);
             for (int i = 0; i < bytes.Length; i++)
             {
-                // Bytes under 0x10 produce a single digit, e.g. 0x05 becomes "5", so the output is
-                // not two digits per byte.
-                hex += bytes[i].ToString("X");
+                // Each byte produces two digits, e.g. 0x05 becomes "05".
+                hex += bytes[i].ToString("X2");
             }
 
             // Pads with zeros up to 32 digits; longer output is left as is.
