@@ -303,9 +303,9 @@ namespace LocalService.Service.ICCard.MHICFunc
                 var newContent = cardStr1 + "%" + cardStr2 + "%" + cardStr3;
                 Byte[] logdata = System.Text.Encoding.Default.GetBytes(newContent);
 
-                // Only the bytes of the joined text are written. Bytes after them in the 48-byte
+                // Only the bytes of the joined text, at most 48, are written. Bytes after them in the 48-byte
                 // area keep their contents, which on a card wiped by Clear are zeros.
-                if (swr_4442(icdev, 32, (short)logdata.Length, logdata) != 0)
+                if (swr_4442(icdev, 32, (short)Math.Min(logdata.Length, 48), logdata) != 0)
                 {
                     throw new Exception("写数据错误");
                 }
