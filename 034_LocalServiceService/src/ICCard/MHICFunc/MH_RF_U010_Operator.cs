@@ -68,8 +68,8 @@ namespace LocalService.Service.ICCard.MHICFunc
                 keys = System.Text.Encoding.ASCII.GetBytes("ffffffffffff");
                 a_hex(keys, keyb, 12);
                 rf_load_key(icdev, (byte)0, CardArea, keyb);
-                // The login mode here is 1, but the retry below uses mode 0.
-                status = rf_authentication(icdev, (byte)1, CardArea); //用第CardArea扇区验证A密钥；加载密钥到密码缓冲区
+                // The login mode here is 0, the same as the retry below.
+                status = rf_authentication(icdev, (byte)0, CardArea); //用第CardArea扇区验证A密钥；加载密钥到密码缓冲区
 
                 // The card must be selected again before the second login; CardPassword is
                 // expected to hold 12 hex characters.
@@ -174,8 +174,7 @@ namespace LocalService.Service.ICCard.MHICFunc
 
                     //共有扇区。从0开始
                     Dictionary<int, string> writeStrs = new Dictionary<int, string>();
-                    // Null counts as empty, but an empty value fails the length check below, so
-                    // Clear ends up throwing.
+                    // Null counts as empty, and an empty value is written as a zeroed block.
                     writeStrs.Add(CardArea * 4, cardStr1 == null ? "" : cardStr1);
                     writeStrs.Add(CardArea * 4 + 1, cardStr2 == null ? "" : cardStr2);
                     writeStrs.Add(CardArea * 4 + 2, cardStr3 == null ? "" : cardStr3);
@@ -227,7 +226,7 @@ namespace LocalService.Service.ICCard.MHICFunc
         }
 
         /// <summary>
-        /// Writes empty strings to all three blocks, which takes Write's length check.
+        /// Writes empty strings to all three blocks, which Write stores as zeroed blocks.
         /// </summary>
         public override bool Clear()
         {
