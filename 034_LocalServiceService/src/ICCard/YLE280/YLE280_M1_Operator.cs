@@ -186,12 +186,9 @@ namespace LocalService.Service.ICCard.YLE280
             }
             finally
             {
-                // The reader is closed and the library unloaded only when halting the card
-                // succeeds; otherwise both stay open.
-                if(YLE280_HaltCard()==0)
-                {
-                    int _acceptDevice = YLE280_Close();
-                }
+                // The card is halted, then the reader is closed and the library unloaded.
+                YLE280_HaltCard();
+                int _acceptDevice = YLE280_Close();
             }
             return false;
         }
@@ -219,10 +216,8 @@ namespace LocalService.Service.ICCard.YLE280
             }
             finally
             {
-                if(YLE280_HaltCard()==0)
-                {
-                    int _acceptDevice = YLE280_Close();
-                }
+                YLE280_HaltCard();
+                int _acceptDevice = YLE280_Close();
             }
             return false;
         }
@@ -233,7 +228,7 @@ namespace LocalService.Service.ICCard.YLE280
         /// <returns></returns>
         public override bool Clear()
         {
-            // Clearing writes empty strings, which become empty buffers in WriteBlock.
+            // Clearing writes empty strings, which become zero-filled blocks in WriteBlock.
             return Write("", "", "");
         }
 
@@ -257,16 +252,17 @@ namespace LocalService.Service.ICCard.YLE280
         /// <returns></returns>
         private string ReadBlock(int cardArea)
         {
-            // Buffers are 30 bytes; the vendor call is given the same length.
+            // The read buffer is 30 bytes and the vendor call is given the same length; the hex
+            // text buffer holds twice that plus a terminator, and the text ends at its first NUL.
             byte[] readBuff = new byte[30];
             int back = YLE280_ReadBlock(cardArea, readBuff, 0);
             if (back != 0)
             {
                 throw new Exception("读数据失败!异常状态：" + back);
             }
-            byte[] cardStr = new byte[30];
+            byte[] cardStr = new byte[30 * 2 + 1];
             UB_Hex2Str(readBuff, 30, cardStr);
-            var cardStrA = System.Text.Encoding.ASCII.GetString(cardStr);
+            var cardStrA = System.Text.Encoding.ASCII.GetString(cardStr).TrimEnd('\0');
             // The vendor routine gives hex text, which HexToStr turns into characters cut at the
             // first NUL.
             var cardStrB = HexToStr(cardStrA).Trim();
@@ -281,7 +277,9 @@ namespace LocalService.Service.ICCard.YLE280
             // Null is written as empty; the value is trimmed before encoding with the system code
             // page.
             value =value==null?"":  value;
-            byte[] writeBuff = Encoding.Default.GetBytes(value.Trim());
+            byte[] valueBytes = Encoding.Default.GetBytes(value.Trim());
+            byte[] writeBuff = new byte[Math.Max(valueBytes.Length, 16)];
+            Array.Copy(valueBytes, writeBuff, valueBytes.Length);
             st = YLE280_WriteBlock(CardArea, writeBuff, 0);
             if (st != 0)
             {
