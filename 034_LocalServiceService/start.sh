@@ -9,8 +9,6 @@ HERE=$(cd "$(dirname "$0")" && pwd)
 BIN=$(cd "${1:-$HERE/bin/Debug/net48}" && pwd)
 export ICCARD_DIR=${ICCARD_DIR:-/tmp/iccard}
 mkdir -p "$ICCARD_DIR"
-# Program.Main reads log4net's settings from /log4net.config
-cp "$HERE/log4net.config" /log4net.config
 # The Web API listens on https://localhost:19238: Mono's HttpListener takes the port's certificate
 # from ~/.config/.mono/httplistener (httpcfg); a self-signed one is made once.
 # Mono hands the key's numbers to its TLS library at full length, and that refuses one that starts

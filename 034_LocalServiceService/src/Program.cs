@@ -14,7 +14,7 @@ namespace LocalService.Service
         /// </summary>
         static void Main()
         {
-            XmlConfigurator.ConfigureAndWatch(new FileInfo("/log4net.config"));//加载log4net配置
+            XmlConfigurator.ConfigureAndWatch(new FileInfo(Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "log4net.config")));//加载log4net配置
             ServiceBase[] ServicesToRun;
             ServicesToRun = new ServiceBase[]
             {
