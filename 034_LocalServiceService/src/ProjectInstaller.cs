@@ -29,6 +29,7 @@ namespace LocalService.Service
                         if (controller.Status == ServiceControllerStatus.Running)
                         {
                             controller.Stop();
+                            controller.WaitForStatus(ServiceControllerStatus.Stopped);
                         }
 
                         Process p = new Process();
