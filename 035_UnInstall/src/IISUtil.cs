@@ -235,7 +235,8 @@ namespace UnInstall
                         var files = root.Children.Cast<DirectoryEntry>().ToList();
                         // Names are compared case-insensitively because metabase node names and
                         // listed names may differ in case.
-                        DirectoryEntry file = files.FirstOrDefault(t => (t.Name ?? "").ToLower().Equals(virDir.Name.ToLower()));
+                        DirectoryEntry file = files.FirstOrDefault(t => (t.Name ?? "").ToLower().Equals(virDir.Name.ToLower()))
+                            ?? files.FirstOrDefault(t => virDir.Name.Length > 0 && t.Properties["AppFriendlyName"].Value != null && t.Properties["AppFriendlyName"].Value.ToString().ToLower().Equals(virDir.Name.ToLower()));
                         if (file != null)
                         {
                             file.DeleteTree();
