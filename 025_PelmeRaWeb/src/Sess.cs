@@ -66,11 +66,20 @@ namespace PelmeRa.Web
             {
                 var session = new SessionRedis.Session(HttpContext.Current.Request);
                 session.Set<SessUser>("User", value);
-                lock (list)
-                {
-                    foreach (var key in list.Keys.Where(k => k.Split('&')[1] == session.SessionId).ToList())
-                        list.Remove(key);
-                }
+                Forget(session.SessionId);
+            }
+        }
+
+        /// <summary>
+        /// Drops the cached user of a session whose "User" was just written, so the next read
+        /// loads the new one.
+        /// </summary>
+        internal static void Forget(string sessionId)
+        {
+            lock (list)
+            {
+                foreach (var key in list.Keys.Where(k => k.Split('&')[1] == sessionId).ToList())
+                    list.Remove(key);
             }
         }
     }

@@ -207,6 +207,7 @@ namespace PelmeRa.Web
                 user.LoginIP = GetIpv4Address();
 
                 currentSession.Set<SessUser>("User", user);
+                Sess.Forget(currentSession.SessionId);
             }
 
 
