@@ -121,6 +121,7 @@ namespace PelmeRa.Web.Controllers.Sys
                 SessUser SessUser = SessRedis.Get<SessUser>("User");
                 SessUser.Name = entity.Name.ToString();
                 SessRedis.Set<SessUser>("User", SessUser);
+                Sess.Forget(SessRedis.SessionId);
 
                 Share.Log("用户", "[" + Sess.User.ID + "]" + Sess.User.Name + "资料修改成功。");
                 ret.Msg = "[" + Sess.User.ID + "]" + Sess.User.Name + "用户资料修改成功。";
