@@ -1049,9 +1049,8 @@ namespace PelmeRa.Web.Models.Promotion
                             }
                             else
                             {
-                                // Text that is not a date gets a returned message here. The
-                                // custom date pairs below still use DateTime.Parse, which throws
-                                // FormatException on such text.
+                                // Text that is not a date gets a returned message here, as in
+                                // the custom date pairs below.
                                 DateTime beginDateStart;
                                 DateTime beginDateEnd;
                                 if (!DateTime.TryParse(BeginDate1, out beginDateStart) || !DateTime.TryParse(BeginDate2, out beginDateEnd))
@@ -1153,6 +1152,11 @@ namespace PelmeRa.Web.Models.Promotion
                             }
                             else
                             {
+                                DateTime date;
+                                if (!DateTime.TryParse(Consumptiontimes4, out date) || !DateTime.TryParse(Consumptiontimes5, out date))
+                                {
+                                    return "消费次数日期格式不正确。";
+                                }
                                 if (!string.IsNullOrEmpty(Consumptiontimes4) && !string.IsNullOrEmpty(Consumptiontimes5) && DateTime.Parse(Consumptiontimes5) < DateTime.Parse(Consumptiontimes4))
                                 {
                                     return "消费次数日期结束日期不能小于起始日期！";
@@ -1194,6 +1198,11 @@ namespace PelmeRa.Web.Models.Promotion
                             }
                             else
                             {
+                                DateTime date;
+                                if (!DateTime.TryParse(TotalConsumptionAmount4, out date) || !DateTime.TryParse(TotalConsumptionAmount5, out date))
+                                {
+                                    return "消费总金额日期格式不正确。";
+                                }
                                 if (!string.IsNullOrEmpty(TotalConsumptionAmount4) && !string.IsNullOrEmpty(TotalConsumptionAmount5) && DateTime.Parse(TotalConsumptionAmount5) < DateTime.Parse(TotalConsumptionAmount4))
                                 {
                                     return "消费总金额日期结束日期不能小于起始日期！";
@@ -1232,6 +1241,11 @@ namespace PelmeRa.Web.Models.Promotion
                             }
                             else
                             {
+                                DateTime date;
+                                if (!DateTime.TryParse(AverageConsumptionAmount4, out date) || !DateTime.TryParse(AverageConsumptionAmount5, out date))
+                                {
+                                    return "平均消费金额日期格式不正确。";
+                                }
                                 if (!string.IsNullOrEmpty(AverageConsumptionAmount4) && !string.IsNullOrEmpty(AverageConsumptionAmount5) && DateTime.Parse(AverageConsumptionAmount5) < DateTime.Parse(AverageConsumptionAmount4))
                                 {
                                     return "平均消费金额日期结束日期不能小于起始日期！";
@@ -1270,6 +1284,11 @@ namespace PelmeRa.Web.Models.Promotion
                             }
                             else
                             {
+                                DateTime date;
+                                if (!DateTime.TryParse(AccumulatedAmountOfCreditCard4, out date) || !DateTime.TryParse(AccumulatedAmountOfCreditCard5, out date))
+                                {
+                                    return "储值卡消费金额日期格式不正确。";
+                                }
                                 if (!string.IsNullOrEmpty(AccumulatedAmountOfCreditCard4) && !string.IsNullOrEmpty(AccumulatedAmountOfCreditCard5) && DateTime.Parse(AccumulatedAmountOfCreditCard5) < DateTime.Parse(AccumulatedAmountOfCreditCard4))
                                 {
                                     return "储值卡消费金额日期结束日期不能小于起始日期！";
@@ -1310,6 +1329,11 @@ namespace PelmeRa.Web.Models.Promotion
                             }
                             else
                             {
+                                DateTime date;
+                                if (!DateTime.TryParse(CumulativeExchangeIntegral4, out date) || !DateTime.TryParse(CumulativeExchangeIntegral5, out date))
+                                {
+                                    return "累计兑换积分日期格式不正确。";
+                                }
                                 if (!string.IsNullOrEmpty(CumulativeExchangeIntegral4) && !string.IsNullOrEmpty(CumulativeExchangeIntegral5) && DateTime.Parse(CumulativeExchangeIntegral5) < DateTime.Parse(CumulativeExchangeIntegral4))
                                 {
                                     return "累计兑换积分日期结束日期不能小于起始日期！";
@@ -1348,6 +1372,11 @@ namespace PelmeRa.Web.Models.Promotion
                             }
                             else
                             {
+                                DateTime date;
+                                if (!DateTime.TryParse(AmountOfCharge4, out date) || !DateTime.TryParse(AmountOfCharge5, out date))
+                                {
+                                    return "充值金额日期格式不正确。";
+                                }
                                 if (!string.IsNullOrEmpty(AmountOfCharge4) && !string.IsNullOrEmpty(AmountOfCharge5) && DateTime.Parse(AmountOfCharge5) < DateTime.Parse(AmountOfCharge4))
                                 {
                                     return "充值金额结束日期不能小于起始日期！";
@@ -1386,6 +1415,11 @@ namespace PelmeRa.Web.Models.Promotion
                             }
                             else
                             {
+                                DateTime date;
+                                if (!DateTime.TryParse(RechargeTimes4, out date) || !DateTime.TryParse(RechargeTimes5, out date))
+                                {
+                                    return "充值金额日期格式不正确。";
+                                }
                                 if (!string.IsNullOrEmpty(RechargeTimes4) && !string.IsNullOrEmpty(RechargeTimes5) && DateTime.Parse(RechargeTimes5) < DateTime.Parse(RechargeTimes4))
                                 {
                                     return "充值金额结束日期不能小于起始日期！";
