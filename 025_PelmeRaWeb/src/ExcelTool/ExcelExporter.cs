@@ -44,6 +44,7 @@ namespace PelmeRa.Web.ExcelTool
             NpoiMemoryStream ms = new NpoiMemoryStream();
             ms.AllowClose = false;
             book.Write(ms);
+            ((SXSSFWorkbook)book).Dispose();
             ms.Flush();
             ms.Seek(0, SeekOrigin.Begin);
             ms.AllowClose = true;
