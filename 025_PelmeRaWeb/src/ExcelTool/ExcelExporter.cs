@@ -843,7 +843,7 @@ namespace PelmeRa.Web.ExcelTool
                 }
                 else
                 {
-                    dataTable.Columns.Add(new DataColumn(propInfo.Name, propInfo.PropertyType));
+                    dataTable.Columns.Add(new DataColumn(propInfo.Name, Nullable.GetUnderlyingType(propInfo.PropertyType) ?? propInfo.PropertyType));
                 }
             }
             foreach (T entity in entityList)
@@ -868,7 +868,7 @@ namespace PelmeRa.Web.ExcelTool
                     }
                     else
                     {
-                        dr[propInfo.Name] = propInfo.GetValue(entity, null);
+                        dr[propInfo.Name] = propInfo.GetValue(entity, null) ?? DBNull.Value;
                     }
                 }
                 dataTable.Rows.Add(dr);
