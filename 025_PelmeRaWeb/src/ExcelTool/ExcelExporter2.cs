@@ -19,11 +19,6 @@ namespace PelmeRa.Web.ExcelTool
     public class ExcelExporter2 : IDisposable
     {
 
-        /// <summary>
-        /// Shared style that ConvertData changes for F formats and that total cells then use, so a
-        /// format set for one column carries over to later cells.
-        /// </summary>
-        Style style = new Style();
         Workbook fbook = new Workbook();
         private const int _cellLength = 32767;
 
@@ -322,9 +317,10 @@ namespace PelmeRa.Web.ExcelTool
             {
                 if (TotalData.Columns.Contains(item.Key))
                 {
-                    object newkey = ConvertData(totalRow[item.Key], item.Value, style);
+                    Style cellStyle = fbook.CreateStyle();
+                    object newkey = ConvertData(totalRow[item.Key], item.Value, cellStyle);
                     cells[endrow, k].PutValue(newkey);
-                    cells[endrow, k].SetStyle(style);
+                    cells[endrow, k].SetStyle(cellStyle);
                 }
                 k++;
             }
