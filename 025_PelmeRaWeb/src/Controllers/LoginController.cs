@@ -778,6 +778,8 @@ namespace PelmeRa.Web.Controllers
         [HttpGet]
         public bool OffLine(string connectionId)
         {
+            lock (SignalR.MessageHub._OnLineUserLock)
+            {
             var cacheUsers = SessionRedis.CacheManager.Get<List<OnLineUserInfo>>("OnLineUserInfo");
             if (cacheUsers != null)
             {
@@ -787,6 +789,7 @@ namespace PelmeRa.Web.Controllers
                     cacheUsers.Remove(currentUser);
                     SessionRedis.CacheManager.Set("OnLineUserInfo", cacheUsers, new TimeSpan(2,0,0));
                 }
+            }
             }
             //销毁session
             this.SessionExt().RemoveSession("User");

@@ -172,7 +172,7 @@ namespace PelmeRa.Web.SignalR
 
         #region 在线用户
         private List<OnLineUserInfo> _OnLineUserList;
-        private static readonly object _OnLineUserLock = new object();
+        internal static readonly object _OnLineUserLock = new object();
         /// <summary>
         /// 在线用户列表，保存在缓存中
         /// </summary>
