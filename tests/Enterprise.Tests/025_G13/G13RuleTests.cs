@@ -219,6 +219,21 @@ namespace Enterprise.Tests.PelmeRaWebG13Tests
         }
 
         [Fact]
+        public void AppServiceGetsTheMissingActivationAndBindingBesideAnotherWebHttpBinding()
+        {
+            const string App = "MireLio.Realize.APPService.APPWCFService";
+            string file = Write("<system.serviceModel><serviceHostingEnvironment><serviceActivations/></serviceHostingEnvironment>"
+                + "<services><service name=\"" + App + "\"/></services>"
+                + "<bindings><webHttpBinding><binding name=\"Other\"/></webHttpBinding></bindings></system.serviceModel>");
+
+            UpgradeWebConfing.CreateAPPWCFServiceNote(dir, App, "APPWCFService.svc");
+
+            Assert.Equal(1, Count(file, "//serviceActivations/add[@relativeAddress='APPWCFService.svc']"));
+            Assert.Equal(1, Count(file, "//bindings/webHttpBinding"));
+            Assert.Equal(1, Count(file, "//bindings/webHttpBinding/binding[@name='App.Binding']"));
+        }
+
+        [Fact]
         public void WebConfigWithoutServiceModelIsLeftAsItWas()
         {
             string file = Write("");
