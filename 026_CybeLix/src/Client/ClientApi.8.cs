@@ -8,6 +8,7 @@ namespace CybeLix.Client
     using System;
     using System.Collections.Generic;
     using System.Data;
+    using System.Globalization;
 
     public partial class ClientApi
     {
@@ -628,13 +629,12 @@ namespace CybeLix.Client
         public DataTable GetGiftByIntegralExchange(string vipId, string branchId, string vipClsId, double integral, string strWhere, string itemBrandId, string itemClsId)
         {
             string str = ClientGlobal.BaseAddress;
-            // integral is a double formatted by string.Format with the current culture, both here
-            // and in the URL. The signed text and the query therefore always carry the same
-            // digits, for example 12.5 on both sides. Both lines must change together.
+            // integral is formatted with the invariant culture, both here and in the URL, so the
+            // value 12.5 is sent as "12.5" under any client culture. Both lines must change together.
             // strWhere may hold '&', which SignHelper.Sign would split, so the names are given here
             // lower-case in the server's sorted order and the text is hashed whole.
-            string str2 = SignHelper.MD5Encrypt(string.Format("branchid={1}&integral={3}&itembrandid={5}&itemclsid={6}&strwhere={4}&vipclsid={2}&vipid={0}", new object[] { vipId, branchId, vipClsId, integral, strWhere, itemBrandId, itemClsId }));
-            string url = string.Format("{0}/posapi/Vip/GetGiftByIntegralExchange?vipId={1}&branchId={2}&vipClsId={3}&integral={4}&strWhere={5}&itemBrandId={6}&itemClsId={7}&sign={8}", new object[] { str, vipId, branchId, vipClsId, integral, Uri.EscapeDataString(strWhere ?? ""), itemBrandId, itemClsId, str2 });
+            string str2 = SignHelper.MD5Encrypt(string.Format("branchid={1}&integral={3}&itembrandid={5}&itemclsid={6}&strwhere={4}&vipclsid={2}&vipid={0}", new object[] { vipId, branchId, vipClsId, integral.ToString(CultureInfo.InvariantCulture), strWhere, itemBrandId, itemClsId }));
+            string url = string.Format("{0}/posapi/Vip/GetGiftByIntegralExchange?vipId={1}&branchId={2}&vipClsId={3}&integral={4}&strWhere={5}&itemBrandId={6}&itemClsId={7}&sign={8}", new object[] { str, vipId, branchId, vipClsId, integral.ToString(CultureInfo.InvariantCulture), Uri.EscapeDataString(strWhere ?? ""), itemBrandId, itemClsId, str2 });
             string data = HttpUtility.Get(url, 0x7530);
             JsonSerializerSettings settings = new JsonSerializerSettings();
             settings.FloatParseHandling = FloatParseHandling.Decimal;
