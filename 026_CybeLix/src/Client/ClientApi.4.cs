@@ -6,6 +6,7 @@ using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Globalization;
 
 namespace CybeLix.Client
 {
@@ -532,10 +533,11 @@ namespace CybeLix.Client
         public string IsExistRetailId(string sheetId, double Amount, string VipId)
         {
             var baseUrl = ClientGlobal.BaseAddress;
-            // Amount is formatted once for the sign and once for the URL with the same culture, so
-            // both produce the same text.
-            var sign = SignHelper.Sign($"sheetId={sheetId}&Amount={Amount}&VipId={VipId}");
-            var url = $"{baseUrl}/posapi/Retail/IsExistRetailId?sheetId={sheetId}&Amount={Amount}&VipId={VipId}&sign={sign}";
+            // Amount is formatted once with the invariant culture, so the sign and the URL carry the
+            // same text, with a point for decimals as the server reads it.
+            var amountText = Amount.ToString(CultureInfo.InvariantCulture);
+            var sign = SignHelper.Sign($"sheetId={sheetId}&Amount={amountText}&VipId={VipId}");
+            var url = $"{baseUrl}/posapi/Retail/IsExistRetailId?sheetId={sheetId}&Amount={amountText}&VipId={VipId}&sign={sign}";
             var result = HttpUtility.Get(url, 30000);
             var settings = new JsonSerializerSettings
             {
