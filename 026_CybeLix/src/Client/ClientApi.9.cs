@@ -7,6 +7,7 @@ using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Globalization;
 
 namespace CybeLix.Client
 {
@@ -516,13 +517,12 @@ namespace CybeLix.Client
         public double GetMaxPresentAmt(double amount, string vipId)
         {
             string baseAddress = ClientGlobal.BaseAddress;
-            // amount is a double formatted with the current culture. Under a culture that uses a
-            // comma for decimals, 12.5 becomes "12,5" in both the sign and the URL, and the server
-            // then has to parse that text.
-            string param = string.Format("{0}amount={1}&vipId={2}", "",
+            // amount is formatted with the invariant culture, so 12.5 is "12.5" in both the sign
+            // and the URL under any client culture, as the server parses it.
+            string param = string.Format(CultureInfo.InvariantCulture, "{0}amount={1}&vipId={2}", "",
                 amount, vipId);
             string wcf_sign = SignHelper.Sign(param);
-            string url = string.Format("{0}/posapi/Vip/GetMaxPresentAmt?amount={1}&vipId={2}&sign={3}",
+            string url = string.Format(CultureInfo.InvariantCulture, "{0}/posapi/Vip/GetMaxPresentAmt?amount={1}&vipId={2}&sign={3}",
                 baseAddress, amount, vipId, wcf_sign);
             string json = HttpUtility.Get(url);
             JsonSerializerSettings t = new JsonSerializerSettings() { FloatParseHandling = FloatParseHandling.Decimal };
