@@ -7,6 +7,7 @@ using System;
 using System.Xml.Linq;
 using System.Collections.Generic;
 using System.Data;
+using System.Globalization;
 
 namespace CybeLix.Client
 {
@@ -196,14 +197,15 @@ namespace CybeLix.Client
             return ret.Data;
         }
         /// <summary>
-        /// integral is a double that is interpolated into both the signed text and the URL, so both
-        /// places use the same formatted string.
+        /// integral is formatted with the invariant culture into both the signed text and the URL,
+        /// so both places use the same string, with a point for decimals as the server reads it.
         /// </summary>
         public DataTable GetVipIntegralChange(string vipId, string branchId, string vipClsId, double integral)
         {
             string BaseAddress = ClientGlobal.BaseAddress;
-            string str = SignHelper.Sign($"{"" }vipId={vipId}&branchId={branchId}&vipClsId={vipClsId}&integral={integral}"); // 获取 Sign 值
-            string url = $"{BaseAddress }/posapi/Vip/GetVipIntegralChange?vipId={vipId}&branchId={branchId}&vipClsId={vipClsId}&integral={integral}&sign={str}";  // 获取完整 URL
+            string integralText = integral.ToString(CultureInfo.InvariantCulture);
+            string str = SignHelper.Sign($"{"" }vipId={vipId}&branchId={branchId}&vipClsId={vipClsId}&integral={integralText}"); // 获取 Sign 值
+            string url = $"{BaseAddress }/posapi/Vip/GetVipIntegralChange?vipId={vipId}&branchId={branchId}&vipClsId={vipClsId}&integral={integralText}&sign={str}";  // 获取完整 URL
             string data = HttpUtility.Get(url);
 
             var setting = new JsonSerializerSettings
