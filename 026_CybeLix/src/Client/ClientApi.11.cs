@@ -2,6 +2,7 @@ using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Globalization;
 using System.Net;
 
 namespace CybeLix.Client
@@ -418,14 +419,14 @@ namespace CybeLix.Client
             return resObj.Data;
         }
         /// <summary>
-        /// The amount is turned into text the same way in the signed text and in the URL, so both
-        /// carry the same digits; for example 12.5 appears as 12.5 in each.
+        /// The amount is turned into text with the invariant culture in the signed text and in the
+        /// URL, so both carry the same digits; for example 12.5 appears as 12.5 in each.
         /// </summary>
         public int UpdateEvtatixReturnFlag(string xddid,string EvtatixReturnFlag,double EvtatixReturnAmt)
         {
             string url = ClientGlobal.BaseAddress;
-            string sgin = SignHelper.Sign("xddid=" + xddid + $"&EvtatixReturnFlag=" + EvtatixReturnFlag + $"&EvtatixReturnAmt=" + EvtatixReturnAmt + "");
-            url = url + "/posapi/Evtatix/UpdateEvtatixReturnFlag?" + "xddid=" + xddid + "&EvtatixReturnFlag=" + EvtatixReturnFlag + "&EvtatixReturnAmt=" + EvtatixReturnAmt + "&sign=" + sgin + "";
+            string sgin = SignHelper.Sign("xddid=" + xddid + $"&EvtatixReturnFlag=" + EvtatixReturnFlag + $"&EvtatixReturnAmt=" + EvtatixReturnAmt.ToString(CultureInfo.InvariantCulture) + "");
+            url = url + "/posapi/Evtatix/UpdateEvtatixReturnFlag?" + "xddid=" + xddid + "&EvtatixReturnFlag=" + EvtatixReturnFlag + "&EvtatixReturnAmt=" + EvtatixReturnAmt.ToString(CultureInfo.InvariantCulture) + "&sign=" + sgin + "";
             var res = HttpUtility.Get(url, 30000);
             // The reply is an integer result instead of a bool; a non-OK code still throws before
             // it is read.
