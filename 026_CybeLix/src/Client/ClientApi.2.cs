@@ -269,11 +269,11 @@ namespace CybeLix.Client
         {
 
             string baseAddress = ClientGlobal.BaseAddress;
-            // whereOfItemClsId is signed and sent as an opaque string. Whatever text the caller
-            // passes must be the same in the sign and the query, or the check fails.
+            // whereOfItemClsId is signed as given and escaped in the query, so a clause holding '%',
+            // '+' or '#' reaches the server as the same text that was signed.
             string signStr = string.Format("{0}flowId={1}&key={2}&whereOfItemClsId={3}&branchId={4}", "", flowId, key, whereOfItemClsId, branchId);
             string sign = SignHelper.Sign(signStr);
-            string requestStr = string.Format("{0}/posapi/Item/GetItemPluFromMssqlNoAvailPromotionPrice?flowId={1}&key={2}&whereOfItemClsId={3}&branchId={4}&sign={5}", baseAddress, flowId, key, whereOfItemClsId, branchId, sign);
+            string requestStr = string.Format("{0}/posapi/Item/GetItemPluFromMssqlNoAvailPromotionPrice?flowId={1}&key={2}&whereOfItemClsId={3}&branchId={4}&sign={5}", baseAddress, flowId, key, Uri.EscapeDataString(whereOfItemClsId ?? ""), branchId, sign);
             string responseStr = CybeLix.HttpUtility.Get(requestStr, 30000);
             JsonSerializerSettings setting = new JsonSerializerSettings();
             //这样设置在客户端接受的时候将不会报错
@@ -291,7 +291,7 @@ namespace CybeLix.Client
             string baseAddress = ClientGlobal.BaseAddress;
             string signStr = string.Format("{0}flowId={1}&key={2}&whereOfItemClsId={3}&branchId={4}", "", flowId, key, whereOfItemClsId, branchId);
             string sign = SignHelper.Sign(signStr);
-            string requestStr = string.Format("{0}/posapi/Item/GetItemPluFromMssql?flowId={1}&key={2}&whereOfItemClsId={3}&branchId={4}&sign={5}", baseAddress, flowId, key, whereOfItemClsId, branchId, sign);
+            string requestStr = string.Format("{0}/posapi/Item/GetItemPluFromMssql?flowId={1}&key={2}&whereOfItemClsId={3}&branchId={4}&sign={5}", baseAddress, flowId, key, Uri.EscapeDataString(whereOfItemClsId ?? ""), branchId, sign);
             string responseStr = CybeLix.HttpUtility.Get(requestStr, 30000);
             JsonSerializerSettings setting = new JsonSerializerSettings();
             //这样设置在客户端接受的时候将不会报错
@@ -329,7 +329,7 @@ namespace CybeLix.Client
             // Its position in the two strings has to stay the same.
             string signStr = string.Format("{0}flowId={1}&key={2}&barcode={3}&whereOfItemClsId={4}&branchId={5}", "", flowId, key, barcode, whereOfItemClsId, branchId);
             string sign = SignHelper.Sign(signStr);
-            string requestStr = string.Format("{0}/posapi/Item/GetItemPluFromMssqlNoAvailPromotionPriceByBarcode?flowId={1}&key={2}&barcode={3}&whereOfItemClsId={4}&branchId={5}&sign={6}", baseAddress, flowId, key, barcode, whereOfItemClsId, branchId, sign);
+            string requestStr = string.Format("{0}/posapi/Item/GetItemPluFromMssqlNoAvailPromotionPriceByBarcode?flowId={1}&key={2}&barcode={3}&whereOfItemClsId={4}&branchId={5}&sign={6}", baseAddress, flowId, key, barcode, Uri.EscapeDataString(whereOfItemClsId ?? ""), branchId, sign);
             string responseStr = CybeLix.HttpUtility.Get(requestStr, 30000);
             JsonSerializerSettings setting = new JsonSerializerSettings();
             //这样设置在客户端接受的时候将不会报错
@@ -347,7 +347,7 @@ namespace CybeLix.Client
             string baseAddress = ClientGlobal.BaseAddress;
             string signStr = string.Format("{0}flowId={1}&key={2}&barcode={3}&whereOfItemClsId={4}&branchId={5}", "", flowId, key, barcode, whereOfItemClsId, branchId);
             string sign = SignHelper.Sign(signStr);
-            string requestStr = string.Format("{0}/posapi/Item/GetItemPluFromMssqlByBarcode?flowId={1}&key={2}&barcode={3}&whereOfItemClsId={4}&branchId={5}&sign={6}", baseAddress, flowId, key, barcode, whereOfItemClsId, branchId, sign);
+            string requestStr = string.Format("{0}/posapi/Item/GetItemPluFromMssqlByBarcode?flowId={1}&key={2}&barcode={3}&whereOfItemClsId={4}&branchId={5}&sign={6}", baseAddress, flowId, key, barcode, Uri.EscapeDataString(whereOfItemClsId ?? ""), branchId, sign);
             string responseStr = CybeLix.HttpUtility.Get(requestStr, 30000);
             JsonSerializerSettings setting = new JsonSerializerSettings();
             //这样设置在客户端接受的时候将不会报错
