@@ -127,6 +127,36 @@ namespace Enterprise.Tests.CybeLixTests
             Assert.Equal("签名错误", err.Message);
         }
 
+        [Fact]
+        public void FractionalQuantityIsSentWithAPointUnderACommaCulture()
+        {
+            Captured seen;
+            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try
+            {
+                Assert.True(Call("{\"Code\":10,\"Message\":\"Success\",\"Data\":true}", api => api.GetNoStockFlag("B1", "I7", 1.5), out seen));
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+            }
+            Assert.Equal("1.5", seen.Query["actualQty"]);
+            Assert.Equal(ServerSign(seen.Query), seen.Query["sign"]);
+        }
+
+        [Fact]
+        public void FilterTextReachesTheServerWholeAndSigned()
+        {
+            Captured seen;
+            var table = Call("{\"Code\":10,\"Message\":\"Success\",\"Data\":[{\"ItemId\":\"I1\"}]}",
+                api => api.GetGiftByIntegralExchange("V1", "B1", "C1", 100, "Name like '%M&M%'", "", ""), out seen);
+
+            Assert.Equal("Name like '%M&M%'", seen.Query["strWhere"]);
+            Assert.Equal(ServerSign(seen.Query), seen.Query["sign"]);
+            Assert.Equal("I1", table.Rows[0]["ItemId"]);
+        }
+
         [Theory]
         [InlineData("b=2&A=1")]
         [InlineData("a=1&noValue&b=2")]
