@@ -981,9 +981,9 @@ namespace DorraVik
                 InterfaceLog.AddEventRec("GetEncString3", "加密返回信息：" + encDecString, false, "享钱支付");
                 kmEncHelpApi.FreeMemory(outEncString);
             }
-            catch (System.Exception)
+            catch (System.Exception ex)
             {
-                InterfaceLog.AddEventRec("GetDecString2", "请求参数：" + encString + "返回信息：" + encDecString, false, "享钱支付");
+                InterfaceLog.AddEventRec("GetDecString2", "加密错误：" + ex.Message + "返回信息：" + encDecString, false, "享钱支付");
                 return encDecString;
             }
             return encDecString;
