@@ -299,7 +299,7 @@ namespace MiraRen
                 string Managescope = mydao.Load(branchId).Managescope;
                 if (!string.IsNullOrEmpty(Managescope))
                 {
-                    sqlwhere +=string.Format( @" and  (case A.ParentId when null then A.Id when '' then A.Id  else A.ParentId end) in ( SELECT ItemId FROM BranchManageScopeEntry where ScopeId ='{0}'  ) ",EscapeSql(Managescope));
+                    sqlwhere +=string.Format( @" and  (case when A.ParentId is null then A.Id when A.ParentId = '' then A.Id  else A.ParentId end) in ( SELECT ItemId FROM BranchManageScopeEntry where ScopeId ='{0}'  ) ",EscapeSql(Managescope));
                 }
             }
 
@@ -615,7 +615,7 @@ namespace MiraRen
             {
                 DataTable dt = new DataTable();
 
-                string sqlWhere2 = string.Format(@" and  (case item.ParentId when null then Item.Id when '' then Item.Id  else item.ParentId end) in ( SELECT ItemId FROM BranchManageScopeEntry where ScopeId ='{0}'  ) ",EscapeSql(managescope));
+                string sqlWhere2 = string.Format(@" and  (case when item.ParentId is null then Item.Id when item.ParentId = '' then Item.Id  else item.ParentId end) in ( SELECT ItemId FROM BranchManageScopeEntry where ScopeId ='{0}'  ) ",EscapeSql(managescope));
 
                 string sql = string.Format(@"  select id
                                                      from   item
@@ -890,7 +890,7 @@ namespace MiraRen
                 string Managescope = (new BranchDao()).Load(BranchId).Managescope;
                 if (!string.IsNullOrEmpty(Managescope))
                 {
-                    sql += string.Format(@" and  (case Item.ParentId when null then Item.Id when '' then Item.Id  else Item.ParentId end) in ( SELECT ItemId FROM BranchManageScopeEntry where ScopeId ='{0}'  ) ", EscapeSql(Managescope));
+                    sql += string.Format(@" and  (case when Item.ParentId is null then Item.Id when Item.ParentId = '' then Item.Id  else Item.ParentId end) in ( SELECT ItemId FROM BranchManageScopeEntry where ScopeId ='{0}'  ) ", EscapeSql(Managescope));
                 }
                 sql += " order by Length(Item.MnemonicCode) ";
 
