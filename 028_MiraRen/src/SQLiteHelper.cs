@@ -808,7 +808,7 @@ namespace MiraRen
         /// <returns></returns>
         protected static DateTime GetDateTime(object item)
         {
-            if (item == null) return DateTime.MinValue;
+            if (item == null || item == DBNull.Value) return DateTime.MinValue;
             return Convert.ToDateTime(item);
         }
 
