@@ -2483,6 +2483,7 @@ where SheetId = @SheetId and Sequence = @Sequence and ItemId = @ItemId and Barco
                 catch (Exception)
                 {
                     RollbackTransaction_Sale();
+                    throw;
                 }
                 CommitTransaction_Sale();
             }
