@@ -68,7 +68,7 @@ namespace MiraRen
             catch
             {
                 SQLiteHelper.RollbackTransaction_Sale();
-                isTrue = false;
+                return false;
             }
             SQLiteHelper.CommitTransaction_Sale();
             return isTrue;
