@@ -41,11 +41,10 @@ namespace MiraRen
             string month = string.Empty;
 
             string vipId = "";
-            // When a member is given, VipClsMode must not be null, or reading its Id throws.
             if (vipMain != null)
             {
                 vipId = vipMain.Id;
-                vipCls = vipMain.VipClsMode.Id;
+                vipCls = vipMain.VipClsMode != null ? vipMain.VipClsMode.Id : string.Empty;
                 // Birthdays equal to DateTime.MinValue or 1900-01-01 are treated as unset, so no
                 // birthday match is made for them. A Birthday string that Convert.ToDateTime
                 // cannot parse throws here.
@@ -128,11 +127,10 @@ namespace MiraRen
             string month = string.Empty;
 
             string vipId = "";
-            // VipClsMode must be non-null whenever vipMain is non-null.
             if (vipMain != null)
             {
                 vipId = vipMain.Id;
-                vipCls = vipMain.VipClsMode.Id;
+                vipCls = vipMain.VipClsMode != null ? vipMain.VipClsMode.Id : string.Empty;
                 // MinValue and 1900-01-01 are treated as an unset birthday, and unparsable text
                 // throws.
                 if (!string.IsNullOrEmpty(vipMain.Birthday) && Convert.ToDateTime(vipMain.Birthday).CompareTo(DateTime.Parse("0001-1-1 0:00:00")) != 0 && Convert.ToDateTime(vipMain.Birthday).CompareTo(DateTime.Parse("1900-01-01 00:00:00")) != 0)
@@ -209,7 +207,7 @@ namespace MiraRen
             if (vipMain != null)
             {
                 vipId = vipMain.Id;
-                vipCls = vipMain.VipClsMode.Id;
+                vipCls = vipMain.VipClsMode != null ? vipMain.VipClsMode.Id : string.Empty;
                 // MinValue and 1900-01-01 are treated as an unset birthday, and unparsable text
                 // throws.
                 if (!string.IsNullOrEmpty(vipMain.Birthday) && Convert.ToDateTime(vipMain.Birthday).CompareTo(DateTime.Parse("0001-1-1 0:00:00")) != 0 && Convert.ToDateTime(vipMain.Birthday).CompareTo(DateTime.Parse("1900-01-01 00:00:00")) != 0)
@@ -305,11 +303,10 @@ namespace MiraRen
             string month = string.Empty;
 
             string vipId = "";
-            // VipClsMode must be non-null whenever mainVip is non-null.
             if (mainVip != null)
             {
                 vipId = mainVip.Id;
-                vipCls = mainVip.VipClsMode.Id;
+                vipCls = mainVip.VipClsMode != null ? mainVip.VipClsMode.Id : string.Empty;
                 // MinValue and 1900-01-01 are treated as an unset birthday, and unparsable text
                 // throws.
                 if (!string.IsNullOrEmpty(mainVip.Birthday) && Convert.ToDateTime(mainVip.Birthday).CompareTo(DateTime.Parse("0001-1-1 0:00:00")) != 0 && Convert.ToDateTime(mainVip.Birthday).CompareTo(DateTime.Parse("1900-01-01 00:00:00")) != 0)
@@ -385,7 +382,7 @@ namespace MiraRen
             if (vipMain != null)
             {
                 vipId = vipMain.Id;
-                vipCls = vipMain.VipClsMode.Id;
+                vipCls = vipMain.VipClsMode != null ? vipMain.VipClsMode.Id : string.Empty;
                 // MinValue and 1900-01-01 are treated as an unset birthday, and unparsable text
                 // throws.
                 if (!string.IsNullOrEmpty(vipMain.Birthday) && Convert.ToDateTime(vipMain.Birthday).CompareTo(DateTime.Parse("0001-1-1 0:00:00")) != 0 && Convert.ToDateTime(vipMain.Birthday).CompareTo(DateTime.Parse("1900-01-01 00:00:00")) != 0)
@@ -459,7 +456,7 @@ namespace MiraRen
             if (vipMain != null)
             {
                 vipId = vipMain.Id;
-                vipCls = vipMain.VipClsMode.Id;
+                vipCls = vipMain.VipClsMode != null ? vipMain.VipClsMode.Id : string.Empty;
                 // MinValue and 1900-01-01 are treated as an unset birthday, and unparsable text
                 // throws.
                 if (!string.IsNullOrEmpty(vipMain.Birthday) && Convert.ToDateTime(vipMain.Birthday).CompareTo(DateTime.Parse("0001-1-1 0:00:00")) != 0 && Convert.ToDateTime(vipMain.Birthday).CompareTo(DateTime.Parse("1900-01-01 00:00:00")) != 0)
@@ -533,7 +530,7 @@ namespace MiraRen
             if (vipMain != null)
             {
                 vipId = vipMain.Id;
-                vipCls = vipMain.VipClsMode.Id;
+                vipCls = vipMain.VipClsMode != null ? vipMain.VipClsMode.Id : string.Empty;
                 // MinValue and 1900-01-01 are treated as an unset birthday, and unparsable text
                 // throws.
                 if (!string.IsNullOrEmpty(vipMain.Birthday) && Convert.ToDateTime(vipMain.Birthday).CompareTo(DateTime.Parse("0001-1-1 0:00:00")) != 0 && Convert.ToDateTime(vipMain.Birthday).CompareTo(DateTime.Parse("1900-01-01 00:00:00")) != 0)
