@@ -37,8 +37,7 @@ namespace MiraRen
             if (vipMain != null)
             {
                 vipID = vipMain.Id;
-                // VipClsMode must be set whenever a Vip is passed, or this line throws.
-                vipCls = vipMain.VipClsMode.Id;
+                vipCls = vipMain.VipClsMode != null ? vipMain.VipClsMode.Id : string.Empty;
                 // A birthday stored as 0001-01-01 or 1900-01-01 counts as no birthday, and the two
                 // birthday parameters then stay empty strings. Convert.ToDateTime throws on text
                 // it cannot parse, so a malformed Birthday fails the whole lookup.
@@ -111,7 +110,7 @@ namespace MiraRen
             if (vipMain != null)
             {
                 vipID = vipMain.Id;
-                vipCls = vipMain.VipClsMode.Id;
+                vipCls = vipMain.VipClsMode != null ? vipMain.VipClsMode.Id : string.Empty;
                 if (!string.IsNullOrEmpty(vipMain.Birthday) && (Convert.ToDateTime(vipMain.Birthday).CompareTo(DateTime.Parse("0001-1-1 0:00:00")) != 0) && (Convert.ToDateTime(vipMain.Birthday).CompareTo(DateTime.Parse("1900-01-01 00:00:00")) != 0))
                 {
                     vipBirthMonth_Day = Convert.ToDateTime(vipMain.Birthday).ToString("MM-dd");
@@ -167,7 +166,7 @@ namespace MiraRen
             if (vipMain != null)
             {
                 vipID = vipMain.Id;
-                vipCls = vipMain.VipClsMode.Id;
+                vipCls = vipMain.VipClsMode != null ? vipMain.VipClsMode.Id : string.Empty;
                 if (!string.IsNullOrEmpty(vipMain.Birthday) && (Convert.ToDateTime(vipMain.Birthday).CompareTo(DateTime.Parse("0001-1-1 0:00:00")) != 0) && (Convert.ToDateTime(vipMain.Birthday).CompareTo(DateTime.Parse("1900-01-01 00:00:00")) != 0))
                 {
                     vipBirthMonth_Day = Convert.ToDateTime(vipMain.Birthday).ToString("MM-dd");
@@ -249,7 +248,7 @@ namespace MiraRen
             if (vipMain != null)
             {
                 vipID = vipMain.Id;
-                vipCls = vipMain.VipClsMode.Id;
+                vipCls = vipMain.VipClsMode != null ? vipMain.VipClsMode.Id : string.Empty;
                 if (!string.IsNullOrEmpty(vipMain.Birthday) && (Convert.ToDateTime(vipMain.Birthday).CompareTo(DateTime.Parse("0001-1-1 0:00:00")) != 0) && (Convert.ToDateTime(vipMain.Birthday).CompareTo(DateTime.Parse("1900-01-01 00:00:00")) != 0))
                 {
                     vipBirthMonth_Day = Convert.ToDateTime(vipMain.Birthday).ToString("MM-dd");
@@ -307,7 +306,7 @@ namespace MiraRen
             if (vipMain != null)
             {
                 vipID = vipMain.Id;
-                vipCls = vipMain.VipClsMode.Id;
+                vipCls = vipMain.VipClsMode != null ? vipMain.VipClsMode.Id : string.Empty;
                 if (!string.IsNullOrEmpty(vipMain.Birthday) && (Convert.ToDateTime(vipMain.Birthday).CompareTo(DateTime.Parse("0001-1-1 0:00:00")) != 0) && (Convert.ToDateTime(vipMain.Birthday).CompareTo(DateTime.Parse("1900-01-01 00:00:00")) != 0))
                 {
                     vipBirthMonth_Day = Convert.ToDateTime(vipMain.Birthday).ToString("MM-dd");
@@ -362,7 +361,7 @@ namespace MiraRen
             if (vipMain != null)
             {
                 vipID = vipMain.Id;
-                vipCls = vipMain.VipClsMode.Id;
+                vipCls = vipMain.VipClsMode != null ? vipMain.VipClsMode.Id : string.Empty;
                 if (!string.IsNullOrEmpty(vipMain.Birthday) && (Convert.ToDateTime(vipMain.Birthday).CompareTo(DateTime.Parse("0001-1-1 0:00:00")) != 0) && (Convert.ToDateTime(vipMain.Birthday).CompareTo(DateTime.Parse("1900-01-01 00:00:00")) != 0))
                 {
                     vipBirthMonth_Day = Convert.ToDateTime(vipMain.Birthday).ToString("MM-dd");
@@ -418,7 +417,7 @@ namespace MiraRen
             if (vipMain != null)
             {
                 vipID = vipMain.Id;
-                vipCls = vipMain.VipClsMode.Id;
+                vipCls = vipMain.VipClsMode != null ? vipMain.VipClsMode.Id : string.Empty;
                 if (!string.IsNullOrEmpty(vipMain.Birthday) && (Convert.ToDateTime(vipMain.Birthday).CompareTo(DateTime.Parse("0001-1-1 0:00:00")) != 0) && (Convert.ToDateTime(vipMain.Birthday).CompareTo(DateTime.Parse("1900-01-01 00:00:00")) != 0))
                 {
                     vipBirthMonth_Day = Convert.ToDateTime(vipMain.Birthday).ToString("MM-dd");
