@@ -38,9 +38,7 @@ namespace MiraRen
             if (vipMain != null)
             {
                 _vipId = vipMain.Id;
-                // A member passed in must carry a VipClsMode. A null one throws here before any
-                // query runs.
-                vipClsId = vipMain.VipClsMode.Id;
+                vipClsId = vipMain.VipClsMode != null ? vipMain.VipClsMode.Id : string.Empty;
                 // 0001-01-01 (DateTime.MinValue) and 1900-01-01 are treated as "no birthday", so
                 // birthday rules never fire for them. Convert.ToDateTime throws on a string it
                 // cannot parse.
@@ -126,8 +124,7 @@ namespace MiraRen
             if (vipMain != null)
             {
                 _vipId = vipMain.Id;
-                // A non-null member must have a non-null VipClsMode, otherwise this line throws.
-                vipClsId = vipMain.VipClsMode.Id;
+                vipClsId = vipMain.VipClsMode != null ? vipMain.VipClsMode.Id : string.Empty;
                 // The same birthday sentinels as in the other lookups are skipped here, and an
                 // unparseable birthday throws.
                 if (
@@ -196,8 +193,7 @@ namespace MiraRen
             if (vipMain != null)
             {
                 _vipId = vipMain.Id;
-                // A non-null member requires a non-null VipClsMode.
-                vipClsId = vipMain.VipClsMode.Id;
+                vipClsId = vipMain.VipClsMode != null ? vipMain.VipClsMode.Id : string.Empty;
                 // Birthdays equal to 0001-01-01 or 1900-01-01 count as unset.
                 if (
                         !string.IsNullOrEmpty(vipMain.Birthday) &&
@@ -264,8 +260,7 @@ namespace MiraRen
             if (vipMain != null)
             {
                 _vipId = vipMain.Id;
-                // A non-null member requires a non-null VipClsMode.
-                vipClsId = vipMain.VipClsMode.Id;
+                vipClsId = vipMain.VipClsMode != null ? vipMain.VipClsMode.Id : string.Empty;
                 // Birthdays equal to 0001-01-01 or 1900-01-01 count as unset, and an unparseable
                 // one throws.
                 if (
@@ -335,8 +330,7 @@ namespace MiraRen
             if (vipMain != null)
             {
                 _vipId = vipMain.Id;
-                // A non-null member requires a non-null VipClsMode.
-                vipClsId = vipMain.VipClsMode.Id;
+                vipClsId = vipMain.VipClsMode != null ? vipMain.VipClsMode.Id : string.Empty;
                 // Birthdays equal to 0001-01-01 or 1900-01-01 count as unset.
                 if (
                         !string.IsNullOrEmpty(vipMain.Birthday) &&
@@ -407,8 +401,7 @@ namespace MiraRen
             if (vipMain != null)
             {
                 _vipId = vipMain.Id;
-                // A non-null member requires a non-null VipClsMode.
-                vipClsId = vipMain.VipClsMode.Id;
+                vipClsId = vipMain.VipClsMode != null ? vipMain.VipClsMode.Id : string.Empty;
                 // Birthdays equal to 0001-01-01 or 1900-01-01 count as unset.
                 if (
                         !string.IsNullOrEmpty(vipMain.Birthday) &&
@@ -474,8 +467,7 @@ namespace MiraRen
             if (vipMain != null)
             {
                 _vipId = vipMain.Id;
-                // A non-null member requires a non-null VipClsMode.
-                vipClsId = vipMain.VipClsMode.Id;
+                vipClsId = vipMain.VipClsMode != null ? vipMain.VipClsMode.Id : string.Empty;
                 // Birthdays equal to 0001-01-01 or 1900-01-01 count as unset.
                 if (
                         !string.IsNullOrEmpty(vipMain.Birthday) &&
@@ -540,8 +532,7 @@ namespace MiraRen
             if (vipMain != null)
             {
                 _vipId = vipMain.Id;
-                // A non-null member requires a non-null VipClsMode.
-                vipClsId = vipMain.VipClsMode.Id;
+                vipClsId = vipMain.VipClsMode != null ? vipMain.VipClsMode.Id : string.Empty;
                 // Birthdays equal to 0001-01-01 or 1900-01-01 count as unset, and an unparseable
                 // birthday throws.
                 if (
