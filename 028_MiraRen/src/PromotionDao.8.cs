@@ -118,10 +118,9 @@ namespace MiraRen
             if (vipMain != null)
             {
                 VipId = vipMain.Id;
-                // VipClsMode has to be non-null whenever vipMain is given, or this line throws.
                 // With no member, the ids stay empty, so only promotions whose filter accepts an
                 // empty member class can match.
-                VipClsId = vipMain.VipClsMode.Id;
+                VipClsId = vipMain.VipClsMode != null ? vipMain.VipClsMode.Id : string.Empty;
                 // The default date 0001-01-01 and the placeholder 1900-01-01 are treated as "no
                 // birthday", which leaves the birthday parameters empty. A Birthday string that
                 // cannot be parsed makes Convert.ToDateTime throw.
@@ -197,7 +196,7 @@ namespace MiraRen
             if (vipMain != null)
             {
                 VipId = vipMain.Id;
-                VipClsId = vipMain.VipClsMode.Id;
+                VipClsId = vipMain.VipClsMode != null ? vipMain.VipClsMode.Id : string.Empty;
                 if (!String.IsNullOrEmpty(vipMain.Birthday) && Convert.ToDateTime(vipMain.Birthday).CompareTo(DateTime.Parse("0001-1-1 0:00:00")) != 0 && Convert.ToDateTime(vipMain.Birthday).CompareTo(DateTime.Parse("1900-01-01 00:00:00")) != 0)
                 {
                     Birthday_Day = Convert.ToDateTime(vipMain.Birthday).ToString("MM-dd");
@@ -259,7 +258,7 @@ namespace MiraRen
             if (vipMain != null)
             {
                 VipId = vipMain.Id;
-                VipClsId = vipMain.VipClsMode.Id;
+                VipClsId = vipMain.VipClsMode != null ? vipMain.VipClsMode.Id : string.Empty;
                 if (!String.IsNullOrEmpty(vipMain.Birthday) && Convert.ToDateTime(vipMain.Birthday).CompareTo(DateTime.Parse("0001-1-1 0:00:00")) != 0 && Convert.ToDateTime(vipMain.Birthday).CompareTo(DateTime.Parse("1900-01-01 00:00:00")) != 0)
                 {
                     Birthday_Day = Convert.ToDateTime(vipMain.Birthday).ToString("MM-dd");
@@ -321,7 +320,7 @@ namespace MiraRen
             if (vipMain != null)
             {
                 VipId = vipMain.Id;
-                VipClsId = vipMain.VipClsMode.Id;
+                VipClsId = vipMain.VipClsMode != null ? vipMain.VipClsMode.Id : string.Empty;
                 if (!String.IsNullOrEmpty(vipMain.Birthday) && Convert.ToDateTime(vipMain.Birthday).CompareTo(DateTime.Parse("0001-1-1 0:00:00")) != 0 && Convert.ToDateTime(vipMain.Birthday).CompareTo(DateTime.Parse("1900-01-01 00:00:00")) != 0)
                 {
                     Birthday_Day = Convert.ToDateTime(vipMain.Birthday).ToString("MM-dd");
@@ -407,7 +406,7 @@ namespace MiraRen
             if (vipMain != null)
             {
                 VipId = vipMain.Id;
-                VipClsId = vipMain.VipClsMode.Id;
+                VipClsId = vipMain.VipClsMode != null ? vipMain.VipClsMode.Id : string.Empty;
                 if (!String.IsNullOrEmpty(vipMain.Birthday) && Convert.ToDateTime(vipMain.Birthday).CompareTo(DateTime.Parse("0001-1-1 0:00:00")) != 0 && Convert.ToDateTime(vipMain.Birthday).CompareTo(DateTime.Parse("1900-01-01 00:00:00")) != 0)
                 {
                     Birthday_Day = Convert.ToDateTime(vipMain.Birthday).ToString("MM-dd");
@@ -472,7 +471,7 @@ namespace MiraRen
             if (vipMain != null)
             {
                 VipId = vipMain.Id;
-                VipClsId = vipMain.VipClsMode.Id;
+                VipClsId = vipMain.VipClsMode != null ? vipMain.VipClsMode.Id : string.Empty;
                 if (!String.IsNullOrEmpty(vipMain.Birthday) && Convert.ToDateTime(vipMain.Birthday).CompareTo(DateTime.Parse("0001-1-1 0:00:00")) != 0 && Convert.ToDateTime(vipMain.Birthday).CompareTo(DateTime.Parse("1900-01-01 00:00:00")) != 0)
                 {
                     Birthday_Day = Convert.ToDateTime(vipMain.Birthday).ToString("MM-dd");
@@ -532,7 +531,7 @@ namespace MiraRen
             if (vipMain != null)
             {
                 VipId = vipMain.Id;
-                VipClsId = vipMain.VipClsMode.Id;
+                VipClsId = vipMain.VipClsMode != null ? vipMain.VipClsMode.Id : string.Empty;
                 if (!String.IsNullOrEmpty(vipMain.Birthday) && Convert.ToDateTime(vipMain.Birthday).CompareTo(DateTime.Parse("0001-1-1 0:00:00")) != 0 && Convert.ToDateTime(vipMain.Birthday).CompareTo(DateTime.Parse("1900-01-01 00:00:00")) != 0)
                 {
                     Birthday_Day = Convert.ToDateTime(vipMain.Birthday).ToString("MM-dd");
