@@ -42,7 +42,7 @@ namespace MiraRen
             if (null != mainVip)
             {
                 vipId = mainVip.Id;
-                ClsId = mainVip.VipClsMode.Id;
+                ClsId = mainVip.VipClsMode != null ? mainVip.VipClsMode.Id : string.Empty;
                 // Birthdays equal to the minimum date or to 1900-01-01 are treated as unset, so
                 // members carrying those values never match a birthday promotion; birthday and
                 // month stay empty and the birthday filter's length check rejects them.
