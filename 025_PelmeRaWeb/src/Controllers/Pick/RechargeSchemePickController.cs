@@ -44,10 +44,10 @@ namespace PelmeRa.Web.Controllers.Pick
             if (type == "Deposit")
             {
                 // A scheme qualifies through a manage row with no member class list (or one
-                // containing the class id followed by ';') and a matching or '*' branch. The row
+                // listing the class id, each id followed by ';') and a matching or '*' branch. The row
                 // must be effective, with today's yyyy-mm-dd date between BeginDate and EndDate
                 // inclusive.
-                strSqlFilter += "  and a.Id in  ( select rm.SchemeId  from  RechargeSchemeManage rm   \r\n                                                                where  (len(rm.VipClsIdStr)=0 or rm.VipClsIdStr is null or  rm.VipClsIdStr like  '%{0};%') \r\n                                                                   and  (rm.BranchId='{1}' or rm.BranchId='*') and rm.EffectFlag='1'   \r\n                                                                   and rm.BeginDate<= convert(char(10), GETDATE(), 120) and rm.EndDate>=convert(char(10),  GETDATE(), 120) ";
+                strSqlFilter += "  and a.Id in  ( select rm.SchemeId  from  RechargeSchemeManage rm   \r\n                                                                where  (len(rm.VipClsIdStr)=0 or rm.VipClsIdStr is null or  ';' + rm.VipClsIdStr like  '%;{0};%') \r\n                                                                   and  (rm.BranchId='{1}' or rm.BranchId='*') and rm.EffectFlag='1'   \r\n                                                                   and rm.BeginDate<= convert(char(10), GETDATE(), 120) and rm.EndDate>=convert(char(10),  GETDATE(), 120) ";
                 // The card type narrows the manage rows unless DepositType is exactly empty.
                 if (DepositType != "")
                 {
