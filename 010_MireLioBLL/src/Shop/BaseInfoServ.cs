@@ -931,7 +931,7 @@ namespace MireLio.BLL.Shop
                 sum(case when Type='3' and PayAmt<0 then isnull(PayAmt,0) else 0 end) as YAmt,sum(case Type when '6' then isnull(PayAmt,0) else 0 end) as TAmt,
                 sum(case Type when '9' then isnull(PayAmt,0) else 0 end) as HAmt,sum(case Type when '4' then isnull(PayAmt,0) else 0 end) as CAmt,
                 sum(case Type when '7' then isnull(PayAmt,0) else 0 end) as TWAmt,sum(case Type when '10' then isnull(PayAmt,0) else 0 end) as PaidVipSum
-                from VipCashFlow where DutyTime=@DutyTime and BranchId=@BranchId and Type in ('0','3','6','9','4','7') and OperId=@OperId;
+                from VipCashFlow where DutyTime=@DutyTime and BranchId=@BranchId and Type in ('0','3','6','9','4','7','10') and OperId=@OperId;
                 select max(OperId) as OperId" + PaySums(payIds, "GZ", "rtrim(PayWay)+'RMB'", null, "SettleAmt", "'SRMB','GRMB','GHKD','GUSD','ERMB','TRMB','NRMB','URMB','VRMB','WRMB','YRMB','XRMB'")
                 + @" from VipSettle where datediff(day,OperDate,@DutyTime)=0 and OperBranchId=@BranchId and OperId=@OperId;
                 select 'Retail'+e.wmCode as wmCode,sum(e.shopReceiptAmount) as shopReceiptAmount from EvtatixRetail e
