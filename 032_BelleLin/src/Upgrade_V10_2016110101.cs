@@ -57,8 +57,10 @@ namespace BelleLin
                         Alter Table MAIN.[Temp_616284891] Rename To [Retail];");
             }
             // Every later table follows the same existence check, so each table is rebuilt on its
-            // own whether or not the tables before it existed.
-            string sql2 = "Select count(1) From sqlite_master where tbl_name='RetailEntry'";
+            // own whether or not the tables before it existed. RetailEntry is rebuilt only while it
+            // lacks Barcode, the first column a later step adds, so running the step again keeps
+            // Barcode, AllPromotionSheet and the other later columns with their values.
+            string sql2 = "Select count(1) From sqlite_master where type='table' and tbl_name='RetailEntry' and sql not like '%Barcode%'";
             object obj2 = MiraRen.SQLiteHelper.ExecuteScalar_Sale(sql2);
             bool bHaveTable2 = int.Parse(obj2.ToString()) > 0;
             if (bHaveTable2)
