@@ -8,12 +8,14 @@ namespace Enterprise.Tests.SetupCompsTests
 {
     public class MainInstallerTests
     {
-        [Fact]
-        public void InstallWritesWcfAddressFromSetupFileName()
+        [Theory]
+        [InlineData("")]
+        [InlineData("<!-- shop -->")]
+        public void InstallWritesWcfAddressFromSetupFileName(string comment)
         {
             string binDir = Path.GetDirectoryName(typeof(MainInstaller).Assembly.Location);
             string config = Path.Combine(binDir, "BravoVo.exe.config");
-            File.WriteAllText(config, "<configuration><system.serviceModel><client>"
+            File.WriteAllText(config, "<configuration><system.serviceModel><client>" + comment
                 + "<endpoint name=\"IShopWCFService\" address=\"x\" />"
                 + "<endpoint name=\"IWebPosUpgradeWCFService\" address=\"y\" />"
                 + "</client></system.serviceModel></configuration>");
