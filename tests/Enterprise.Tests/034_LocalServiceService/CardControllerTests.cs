@@ -111,6 +111,37 @@ namespace Enterprise.Tests.LocalServiceTests
         }
 
         [Fact]
+        public void Rf_u010_opens_a_new_card_with_the_factory_key_and_reads_back_the_text_written()
+        {
+            PutCard("u010");
+            Assert.True(controller.Write(Request("6", "123456abcdef", "M001", "张三", "a\tb")).IsSuccess);
+
+            Assert.Equal("M001|张三|a\tb", Read("6", "123456abcdef"));
+        }
+
+        [Fact]
+        public void Yle280_clear_zeroes_the_three_blocks()
+        {
+            PutCard("yle");
+            Assert.True(controller.Write(Request("5", "ffffffffffff", "M001", "Zhang", "10.50")).IsSuccess);
+            Assert.Equal("M001|Zhang|10.50", Read("5", "ffffffffffff"));
+
+            Assert.True(controller.Clear(new ClearCardRequest { DeviceType = "5", CardPassword = "ffffffffffff", Port = "1", CardArea = 2 }).IsSuccess);
+            Assert.Equal(new byte[48], new ArraySegment<byte>(CardBytes("yle"), 8 * 16, 48));
+        }
+
+        [Fact]
+        public void Sle4442_sendout_of_long_fields_stays_in_the_48_byte_area()
+        {
+            PutCard("long4442");
+            Assert.True(controller.Sendout(Request("3", "abc123", new string('A', 30), new string('B', 30), "C")).IsSuccess);
+
+            // the data area is offset 32 to 80 of the card memory; the bytes after it stay zero
+            Assert.Equal(new string('A', 30) + "%" + new string('B', 17), System.Text.Encoding.ASCII.GetString(CardBytes("long4442"), 1024 + 32, 48));
+            Assert.Equal(new byte[176], new ArraySegment<byte>(CardBytes("long4442"), 1024 + 80, 176));
+        }
+
+        [Fact]
         public void Magnetic_card_reader_needs_no_password()
         {
             PutCard("mag");
