@@ -78,6 +78,15 @@ namespace Enterprise.Tests.PelmeRaWebG14Tests
         }
 
         [Fact]
+        public void ImportTemplateExportWritesTheCaptionsThroughTheStreamingWorkbook()
+        {
+            MemoryStream ms = new ExcelExporter().GetExcelStream(Cols());
+
+            IRow head = new XSSFWorkbook(ms).GetSheetAt(0).GetRow(0);
+            Assert.Equal(new[] { "编码", "金额", "数量" }, head.Cells.Select(c => c.StringCellValue));
+        }
+
+        [Fact]
         public void PagedExportSplitsRowsOverSheetsEachWithItsHeader()
         {
             // Two header rows per sheet, so 3 rows per sheet at SingleRows 5: 7 rows make 3 sheets.
