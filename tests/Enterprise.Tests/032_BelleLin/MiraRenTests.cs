@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
-using System.Data.SQLite;
 using System.Linq;
 using BelleLin;
 using BelleLinExample;
@@ -20,22 +19,6 @@ namespace Enterprise.Tests.PosLocalDbTests
     public class MiraRenTests
     {
         /// <summary>
-        /// Sales database rows, which LocalDatabase does not reach.
-        /// </summary>
-        private class SalesDb : SQLiteHelper
-        {
-            public static void Run(string sql)
-            {
-                ExecuteNonQuery_Sale(sql);
-            }
-
-            public static DataTable Query(string sql)
-            {
-                return ExecuteDataTable_Sale(sql);
-            }
-        }
-
-        /// <summary>
         /// RetailDao.InsertRetail: a sale paid by member card writes one VipCashFlow row per flow.
         /// </summary>
         [Fact]
@@ -50,7 +33,7 @@ namespace Enterprise.Tests.PosLocalDbTests
         {
             LocalDatabase.Create();
             UpgradePosRunner.Run();
-            SalesDb.Run(@"create table Retail(Id,Type,BranchId,SellWay,VoucherId,Amount,SheetIntegralAmt,EarnedReward,CrmReceiptNo,TicketChangedFlag,ShiftId,BusinessDate,
+            PosDb.SaleRun(@"create table Retail(Id,Type,BranchId,SellWay,VoucherId,Amount,SheetIntegralAmt,EarnedReward,CrmReceiptNo,TicketChangedFlag,ShiftId,BusinessDate,
                               VipId,OperId,OperDate,OperBranchId,Memo,IntegralFlow,SheetFlag,UniquenessStr,DutyTime,SheetSource,UnitDiscountAmt,YSshippingType,
                               Memo2,Memo3,Memo4,Memo5,BusinessOrderNo,EvtatixOrderCipher,PosId);
                           create table RetailEntry(SheetId,Sequence,ItemId,Barcode,ActualQty,OriginalPrice,ActualPrice,SubAmt,AssistantId,CommissionAmt,PromotionFlag,
@@ -66,7 +49,7 @@ namespace Enterprise.Tests.PosLocalDbTests
             };
             bool saved = new RetailBLL().InsertRetail(retail, flows);
             List<object> found = new List<object> { saved };
-            foreach (DataRow row in SalesDb.Query("select VipId, PayAmt, RechargeSchemeId from VipCashFlow order by FlowId").Rows)
+            foreach (DataRow row in PosDb.SaleRows("select VipId, PayAmt, RechargeSchemeId from VipCashFlow order by FlowId").Rows)
             {
                 found.Add(row[0] + " " + row[1] + " " + row[2]);
             }
@@ -134,7 +117,7 @@ namespace Enterprise.Tests.PosLocalDbTests
         {
             LocalDatabase.Create();
             UpgradePosRunner.Run();
-            SalesDb.Run("create table Retail(Id varchar(20), OperDate datetime, DutyTime varchar(10))");
+            PosDb.SaleRun("create table Retail(Id varchar(20), OperDate datetime, DutyTime varchar(10))");
             PosLocalDb.Result(new RetailBLL().GetLastDutyTime());
         }
 

@@ -1,5 +1,7 @@
 using System;
+using System.Data;
 using System.IO;
+using MiraRen;
 using Xunit;
 
 namespace Enterprise.Tests.PosLocalDbTests
@@ -47,6 +49,33 @@ namespace Enterprise.Tests.PosLocalDbTests
         public static void Result(params object[] values)
         {
             AppDomain.CurrentDomain.SetData("result", values);
+        }
+    }
+
+    /// <summary>
+    /// Rows of the local databases that LocalDatabase does not reach, through the DAOs' own base class.
+    /// </summary>
+    internal class PosDb : SQLiteHelper
+    {
+        public static object Base(string sql)
+        {
+            return ExecuteScalar_Base(sql);
+        }
+
+        public static object Sale(string sql)
+        {
+            CreateConnectionString_Sale();
+            return ExecuteScalar_Sale(sql);
+        }
+
+        public static void SaleRun(string sql)
+        {
+            ExecuteNonQuery_Sale(sql);
+        }
+
+        public static DataTable SaleRows(string sql)
+        {
+            return ExecuteDataTable_Sale(sql);
         }
     }
 }

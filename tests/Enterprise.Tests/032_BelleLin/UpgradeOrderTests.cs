@@ -1,7 +1,6 @@
 using BelleLin;
 using BelleLinExample;
 using DorraVik;
-using MiraRen;
 using Xunit;
 
 namespace Enterprise.Tests.PosLocalDbTests
@@ -44,34 +43,20 @@ namespace Enterprise.Tests.PosLocalDbTests
         {
             LocalDatabase.Create();
             LocalDatabase.AddRow("insert into Item(Id,Name) values('10001','Water')");
-            Db.Sale(@"create table RetailEntry([FlowId] integer PRIMARY KEY AUTOINCREMENT NOT NULL,[SheetId] varchar(20) NOT NULL,
+            PosDb.Sale(@"create table RetailEntry([FlowId] integer PRIMARY KEY AUTOINCREMENT NOT NULL,[SheetId] varchar(20) NOT NULL,
                 [Sequence] smallint NOT NULL,[ItemId] char(20) NOT NULL,[ActualQty] numeric(12,3) NOT NULL,[OriginalPrice] numeric(12,4) NOT NULL,
                 [ActualPrice] numeric(12,4) NOT NULL,[SubAmt] numeric(14,2) NOT NULL,[AssistantId] char(8),[CommissionAmt] numeric(14,2),
                 [PromotionFlag] char(1) NOT NULL,[PromotionSheet] varchar(84),[TaxRate] numeric(5,4),[Memo] varchar(20),
                 [InvoiceFlag] char(1) NOT NULL DEFAULT '0',[CommisionOper] varchar(20),[PickUpType] char(1) DEFAULT '0',[ParentId] varchar(30),
                 [Deliverybranchid] varchar(20))");
             UpgradePosRunner.Run();
-            string flag = Db.Base("select DisplayObsoleteFlag from Item where Id='10001'").ToString();
-            Db.Sale(@"insert into RetailEntry(SheetId,Sequence,ItemId,ActualQty,OriginalPrice,ActualPrice,SubAmt,PromotionFlag,Barcode,AllPromotionSheet)
+            string flag = PosDb.Base("select DisplayObsoleteFlag from Item where Id='10001'").ToString();
+            PosDb.Sale(@"insert into RetailEntry(SheetId,Sequence,ItemId,ActualQty,OriginalPrice,ActualPrice,SubAmt,PromotionFlag,Barcode,AllPromotionSheet)
                 values('S001',1,'10001',1,2,2,2,'1','6900000000011','P001;P002')");
             UpgradeHelperBase.UpgradePosVersion("V10.2016.10.31.01");
             UpgradePosRunner.Run();
-            PosLocalDb.Result(flag, Db.Sale("select AllPromotionSheet from RetailEntry where SheetId='S001'").ToString(),
-                Db.Sale("select Barcode from RetailEntry where SheetId='S001'").ToString());
-        }
-
-        private class Db : SQLiteHelper
-        {
-            public static object Base(string sql)
-            {
-                return ExecuteScalar_Base(sql);
-            }
-
-            public static object Sale(string sql)
-            {
-                CreateConnectionString_Sale();
-                return ExecuteScalar_Sale(sql);
-            }
+            PosLocalDb.Result(flag, PosDb.Sale("select AllPromotionSheet from RetailEntry where SheetId='S001'").ToString(),
+                PosDb.Sale("select Barcode from RetailEntry where SheetId='S001'").ToString());
         }
 
         private static void UpgradeTwice()
