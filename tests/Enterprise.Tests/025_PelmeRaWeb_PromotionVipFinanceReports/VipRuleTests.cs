@@ -9,7 +9,7 @@ using PelmeRa.Web.Controllers.Vip;
 using PelmeRa.Web.Models;
 using Xunit;
 
-namespace Enterprise.Tests.PelmeRaWebG13Tests
+namespace Enterprise.Tests.PelmeRaWebPromotionVipFinanceReportsTests
 {
     /// <summary>
     /// VIP controllers that read rows: the business objects go through PelmeRaBizGlobal with 022's
@@ -34,7 +34,7 @@ namespace Enterprise.Tests.PelmeRaWebG13Tests
         {
             FakeSql.Start();
             var plan = new IntegralResetPlan { MessageWay = "2", IntegralDate = DateTime.Today, ResetDate = DateTime.Today.AddDays(2), Days = 1, MsgContent = "积分将清零" };
-            Assert.Equal(1, new G13RuleTests.ResetPlan().Check(plan).Status);
+            Assert.Equal(1, new PromotionVipFinanceRuleTests.ResetPlan().Check(plan).Status);
         }
 
         [Fact]

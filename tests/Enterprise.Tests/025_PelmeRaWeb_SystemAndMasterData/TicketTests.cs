@@ -7,7 +7,7 @@ using PelmeRa.Web;
 using Quanerel.Core;
 using Xunit;
 
-namespace Enterprise.Tests.PelmeRaWebG11Tests
+namespace Enterprise.Tests.PelmeRaWebSystemAndMasterDataTests
 {
     /// <summary>
     /// The ticket that LoginController.Login hands back (user, encrypted password, session and

@@ -10,7 +10,7 @@ using PelmeRa.Web.Import;
 using PelmeRa.Web.Models;
 using Xunit;
 
-namespace Enterprise.Tests.PelmeRaWebG14Tests
+namespace Enterprise.Tests.PelmeRaWebExcelPosApiJobsTests
 {
     /// <summary>ExcelExporter2 (025) writing through the Aspose.Cells stand-in, read back as a file.</summary>
     public class ExcelExportTests

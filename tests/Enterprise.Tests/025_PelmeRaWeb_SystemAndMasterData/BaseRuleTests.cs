@@ -6,7 +6,7 @@ using PelmeRa.Web.Controllers.Base;
 using PelmeRa.Web.Controllers.Print;
 using Xunit;
 
-namespace Enterprise.Tests.PelmeRaWebG11Tests
+namespace Enterprise.Tests.PelmeRaWebSystemAndMasterDataTests
 {
     /// <summary>
     /// Rules of the master-data and print-template controllers that answer before a session is

@@ -4,7 +4,7 @@ using System.IO;
 using ZalvoRa.Core;
 using Xunit;
 
-namespace Enterprise.Tests.PelmeRaWebG11Tests
+namespace Enterprise.Tests.PelmeRaWebSystemAndMasterDataTests
 {
     /// <summary>
     /// The item picture's thumbnail sizes that ShowPictureController asks ImageUtil.MakeThumNail for.

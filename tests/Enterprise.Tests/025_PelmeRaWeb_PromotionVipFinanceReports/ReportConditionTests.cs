@@ -2,7 +2,7 @@ using Newtonsoft.Json.Linq;
 using PelmeRa.Web.Controllers;
 using Xunit;
 
-namespace Enterprise.Tests.PelmeRaWebG13Tests
+namespace Enterprise.Tests.PelmeRaWebPromotionVipFinanceReportsTests
 {
     /// <summary>
     /// ReportController.GetFullFilter: the report's query conditions become one SQL filter.

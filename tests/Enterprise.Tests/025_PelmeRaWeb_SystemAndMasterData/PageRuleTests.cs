@@ -12,7 +12,7 @@ using PelmeRa.Web.Controllers.Pick;
 using ZalvoRa.Core;
 using Xunit;
 
-namespace Enterprise.Tests.PelmeRaWebG11Tests
+namespace Enterprise.Tests.PelmeRaWebSystemAndMasterDataTests
 {
     /// <summary>
     /// The rules the list, sheet, pick and tree pages inherit from Controllers/Page, run without a

@@ -10,7 +10,7 @@ using PelmeRa.Model.Promotion;
 using PelmeRa.Web.Controllers.Purchase;
 using Xunit;
 
-namespace Enterprise.Tests.PelmeRaWebG12Tests
+namespace Enterprise.Tests.PelmeRaWebPurchaseStockSalesTests
 {
     /// <summary>
     /// The rules the purchase, stock, wholesale and delivery sheets rest on, run without rows: the

@@ -14,12 +14,12 @@ using PelmeRa.Web.ViewModel;
 using PelmeRa.Web.ViewModel.Vip;
 using Xunit;
 
-namespace Enterprise.Tests.PelmeRaWebG13Tests
+namespace Enterprise.Tests.PelmeRaWebPromotionVipFinanceReportsTests
 {
     /// <summary>
     /// Rules of the promotion, VIP and finance controllers that answer before any row is read.
     /// </summary>
-    public class G13RuleTests
+    public class PromotionVipFinanceRuleTests
     {
         private class TicketCls : GiftTicketClsController
         {

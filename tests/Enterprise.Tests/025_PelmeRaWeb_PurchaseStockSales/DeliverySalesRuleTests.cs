@@ -10,7 +10,7 @@ using PelmeRa.Web.Controllers.Sales;
 using PelmeRa.Web.Models;
 using Xunit;
 
-namespace Enterprise.Tests.PelmeRaWebG12Tests
+namespace Enterprise.Tests.PelmeRaWebPurchaseStockSalesTests
 {
     /// <summary>
     /// Delivery and wholesale sheet rules that answer before any row is stored and before the

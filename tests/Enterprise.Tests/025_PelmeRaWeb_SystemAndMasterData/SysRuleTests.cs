@@ -3,7 +3,7 @@ using PelmeRa.Web.Controllers.Sys;
 using PelmeRa.Web.Models;
 using Xunit;
 
-namespace Enterprise.Tests.PelmeRaWebG11Tests
+namespace Enterprise.Tests.PelmeRaWebSystemAndMasterDataTests
 {
     /// <summary>
     /// Rules of the system administration controllers (Controllers/Sys) that answer before any row
