@@ -10,7 +10,8 @@ namespace PelmeRa.Web.Controllers.Base
     public partial class ItemController : BaseItemController<PelmeRa.Model.Item>
     {
 
-        // _ssAutIdType is declared once, in ItemController.6.cs beside the property that reads it.
+        // _ssAutIdType is declared once, in ItemController.SupplierAndAutoId.cs beside the property
+        // that reads it.
 
         /// <summary>
         /// Always returns the fixed function code that identifies this controller to permissions.
