@@ -28,7 +28,7 @@ namespace PelmeRa.Web.Controllers.Page
     public partial class SheetPageController<T> : ListPageController<T> where T : Entity
     {
         // duplicateStringBuilder, PageTitle, EditColList and ImportParam are declared once, in
-        // SheetPageController.cs and SheetPageController.11.cs.
+        // SheetPageController.cs and SheetPageController.ImportEntries.cs.
 
         protected virtual ObjResult OnApprove(string id)
         {
