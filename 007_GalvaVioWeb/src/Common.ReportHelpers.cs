@@ -11,8 +11,8 @@ namespace GalvaVio.Web
     /// The report helpers PelmeRa.Web's ReportController calls as GalvaVio.Web.Common: value
     /// conversion, word and list helpers, the default dates of report conditions, group
     /// expressions and the report grid built from the report's column setup.
-    /// (Common must be public for them: in Common.cs the declaration becomes "public partial class Common"
-    /// and VarToStr, VarToFloat, GetFirstWord, GetLastWord become public.)
+    /// (For these callers Common.cs declares Common public, and VarToStr, VarToFloat, GetFirstWord and
+    /// GetLastWord public too.)
     /// </summary>
     public partial class Common
     {
