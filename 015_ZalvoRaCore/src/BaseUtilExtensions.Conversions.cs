@@ -5,6 +5,9 @@ namespace ZalvoRa.Core
 {
     public static partial class BaseUtilExtensions
     {
+        /// <summary>StrUtil.EncodeParams in the extension form the pickers call (p.EncodeParams()).</summary>
+        public static string EncodeParams(this object paramObject) { return StrUtil.EncodeParams(paramObject); }
+
         public static double SumTable(this DataTable dt, string format, string colName) { return DbUtil.SumTable(dt, format, colName); }
 
         public static object DecodeParams(this string paramString, Type type) { return StrUtil.DecodeParams(paramString, type); }
