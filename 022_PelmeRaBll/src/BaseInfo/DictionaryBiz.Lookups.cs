@@ -1,6 +1,7 @@
 using System.Data;
 using ZalvoRa.Core;
 using PelmeRa.Dal.Dict;
+using PelmeRa.Dal.BaseInfo;
 
 namespace PelmeRa.Bll.BaseInfo
 {
@@ -12,6 +13,12 @@ namespace PelmeRa.Bll.BaseInfo
         public virtual DataTable GetDictionary(string dictType)
         {
             return DbUtil.ConvertTable(Get<DictTableDao>().GetDict(dictType, "1=1"));
+        }
+
+        /// <summary>促销方式编码对应的促销名称</summary>
+        public virtual string GetPromotionName(string promotionFun)
+        {
+            return Get<DictionaryDao>().GetPromotionName(promotionFun);
         }
     }
 }
