@@ -19,5 +19,21 @@ namespace PelmeRa.Bll.SysManagement
             }
             return operIds;
         }
+
+        /// <summary>
+        /// 操作员有配送权限的机构(FlowId, BranchId, BranchName)
+        /// </summary>
+        public virtual DataTable GetDeliveryBranchGrant(string operId)
+        {
+            return DbUtil.ConvertTable(Get<OperatorDao>().GetDeliveryBranchGrant(operId));
+        }
+
+        /// <summary>
+        /// 全部业务员
+        /// </summary>
+        public virtual DataTable GetAllSalesMan()
+        {
+            return DbUtil.ConvertTable(Get<OperatorDao>().GetAllSalesMan());
+        }
     }
 }
