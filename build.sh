@@ -35,8 +35,8 @@ run_tests() {
 case "${1:-test}" in
   build) build ;;
   test) build; shift; run_tests "$@" ;;
-  local) build; bash 034_LocalServiceService/start.sh "$ROOT/034_LocalServiceService/bin/$CONF/net48" ;;
-  wcf) shift; [ "${1:-start}" = stop ] || build; bash 013_MireLio/site/start.sh "${1:-start}" ;;
-  web) shift; [ "${1:-start}" = stop ] || build; BIN="$ROOT/025_PelmeRaWeb/bin/$CONF/net48" bash 025_PelmeRaWeb/site/start.sh "${1:-start}" ;;
+  local) build; bash LocalService.Service/start.sh "$ROOT/LocalService.Service/bin/$CONF/net48" ;;
+  wcf) shift; [ "${1:-start}" = stop ] || build; bash MireLio.Hosting/site/start.sh "${1:-start}" ;;
+  web) shift; [ "${1:-start}" = stop ] || build; BIN="$ROOT/PelmeRa.Web/bin/$CONF/net48" bash PelmeRa.Web/site/start.sh "${1:-start}" ;;
   *) echo "usage: bash build.sh test|build|local|wcf [stop]|web [stop]"; exit 2 ;;
 esac

@@ -1,4 +1,4 @@
-# Sourced by 013_MireLio/site/start.sh and 025_PelmeRaWeb/site/start.sh: serve_site runs the laid-out
+# Sourced by MireLio.Hosting/site/start.sh and PelmeRa.Web/site/start.sh: serve_site runs the laid-out
 # site in $SITE with fastcgi-mono-server4 on $FCGI behind nginx on 127.0.0.1:$PORT (pid, log and
 # nginx files in $RUN) and waits for fastcgi to listen; stop_site stops both.
 stop_site() {
