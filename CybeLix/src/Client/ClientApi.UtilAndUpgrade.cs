@@ -14,13 +14,13 @@ namespace CybeLix.Client
     {
         public GetAllPOSTrancingResponse GetAllPOSTrancing(string LastDateTime, string OperId, string PosBranchId)
         {
-            string str = ClientGlobal.BaseAddress;
+            string baseAddress = ClientGlobal.BaseAddress;
             // The string that gets signed is the query without the leading "?" and without "sign".
             // The empty first argument makes it start directly with "LastDateTime=". The names,
             // order and values must match the URL on the next line exactly, or the signature will
             // not cover what is actually sent.
-            string str2 = SignHelper.Sign(string.Format("{0}LastDateTime={1}&OperId={2}&PosBranchId={3}", new object[] { "", LastDateTime, OperId, PosBranchId }));
-            string url = string.Format("{0}/posapi/Sys/GetAllPOSTrancing?LastDateTime={1}&OperId={2}&PosBranchId={3}&sign={4}", new object[] { str, LastDateTime, OperId, PosBranchId, str2 });
+            string sign = SignHelper.Sign(string.Format("{0}LastDateTime={1}&OperId={2}&PosBranchId={3}", new object[] { "", LastDateTime, OperId, PosBranchId }));
+            string url = string.Format("{0}/posapi/Sys/GetAllPOSTrancing?LastDateTime={1}&OperId={2}&PosBranchId={3}&sign={4}", new object[] { baseAddress, LastDateTime, OperId, PosBranchId, sign });
             // Every GET and POST in this class passes 0x7530 (30000) as the last argument, except
             // the two version checks and IsAiAuthorization.
             string data = HttpUtility.Get(url, 0x7530);
@@ -44,11 +44,11 @@ namespace CybeLix.Client
         /// </summary>
         public string GetFreshSendScalesSpecialPriceFromMssql(int flowId, string key)
         {
-            string str = ClientGlobal.BaseAddress;
+            string baseAddress = ClientGlobal.BaseAddress;
             // The signed text is "flowId=<n>&key=<key>", for example "flowId=5&key=abc". It must
             // keep the same order as the query string.
-            string str2 = SignHelper.Sign(string.Format("{0}flowId={1}&key={2}", "", flowId, key));
-            string url = string.Format("{0}/posapi/Sys/GetFreshSendScalesSpecialPriceFromMssql?flowId={1}&key={2}&sign={3}", new object[] { str, flowId, key, str2 });
+            string sign = SignHelper.Sign(string.Format("{0}flowId={1}&key={2}", "", flowId, key));
+            string url = string.Format("{0}/posapi/Sys/GetFreshSendScalesSpecialPriceFromMssql?flowId={1}&key={2}&sign={3}", new object[] { baseAddress, flowId, key, sign });
             string data = HttpUtility.Get(url, 0x7530);
             JsonSerializerSettings settings = new JsonSerializerSettings();
             settings.FloatParseHandling = FloatParseHandling.Decimal;
@@ -62,9 +62,9 @@ namespace CybeLix.Client
 
         public string BarcodeMarkFormMssql(int flowId, string key)
         {
-            string str = ClientGlobal.BaseAddress;
-            string str2 = SignHelper.Sign(string.Format("{0}flowId={1}&key={2}", "", flowId, key));
-            string url = string.Format("{0}/posapi/Sys/BarcodeMarkFormMssql?flowId={1}&key={2}&sign={3}", new object[] { str, flowId, key, str2 });
+            string baseAddress = ClientGlobal.BaseAddress;
+            string sign = SignHelper.Sign(string.Format("{0}flowId={1}&key={2}", "", flowId, key));
+            string url = string.Format("{0}/posapi/Sys/BarcodeMarkFormMssql?flowId={1}&key={2}&sign={3}", new object[] { baseAddress, flowId, key, sign });
             string data = HttpUtility.Get(url, 0x7530);
             JsonSerializerSettings settings = new JsonSerializerSettings();
             settings.FloatParseHandling = FloatParseHandling.Decimal;
@@ -81,11 +81,11 @@ namespace CybeLix.Client
         /// </summary>
         public int GetSocketServerPost()
         {
-            string str = ClientGlobal.BaseAddress;
-            string str2 = SignHelper.Sign(string.Format("{0}", ""));
+            string baseAddress = ClientGlobal.BaseAddress;
+            string sign = SignHelper.Sign(string.Format("{0}", ""));
             // The "?&sign=" form leaves an empty first parameter before sign. Keep it the same in
             // all the parameterless calls that share this pattern.
-            string url = string.Format("{0}/posapi/Sys/GetSocketServerPost?&sign={1}", str, str2);
+            string url = string.Format("{0}/posapi/Sys/GetSocketServerPost?&sign={1}", baseAddress, sign);
             string data = HttpUtility.Get(url, 0x7530);
             JsonSerializerSettings settings = new JsonSerializerSettings();
             settings.FloatParseHandling = FloatParseHandling.Decimal;
@@ -99,9 +99,9 @@ namespace CybeLix.Client
 
         public string GetSocketServerIp()
         {
-            string str = ClientGlobal.BaseAddress;
-            string str2 = SignHelper.Sign(string.Format("{0}", ""));
-            string url = string.Format("{0}/posapi/Sys/GetSocketServerIp?&sign={1}", str, str2);
+            string baseAddress = ClientGlobal.BaseAddress;
+            string sign = SignHelper.Sign(string.Format("{0}", ""));
+            string url = string.Format("{0}/posapi/Sys/GetSocketServerIp?&sign={1}", baseAddress, sign);
             string data = HttpUtility.Get(url, 0x7530);
             JsonSerializerSettings settings = new JsonSerializerSettings();
             settings.FloatParseHandling = FloatParseHandling.Decimal;
@@ -119,13 +119,13 @@ namespace CybeLix.Client
         /// </summary>
         public List<SysLogEntity> InsertSysLogEntity(List<SysLogEntity> request)
         {
-            string str = ClientGlobal.BaseAddress;
-            string url = str + "/posapi/Sys/InsertSysLogEntity";
-            string str3 = JsonConvert.SerializeObject(request);
-            string str4 = HttpUtility.Post(url, str3, 0x7530);
+            string baseAddress = ClientGlobal.BaseAddress;
+            string url = baseAddress + "/posapi/Sys/InsertSysLogEntity";
+            string body = JsonConvert.SerializeObject(request);
+            string data = HttpUtility.Post(url, body, 0x7530);
             // The POST responses are parsed with default settings, so untyped fractional numbers
             // become double here, unlike the GET paths that set FloatParseHandling.Decimal.
-            ApiResponse<List<SysLogEntity>> response = JsonConvert.DeserializeObject<ApiResponse<List<SysLogEntity>>>(str4);
+            ApiResponse<List<SysLogEntity>> response = JsonConvert.DeserializeObject<ApiResponse<List<SysLogEntity>>>(data);
             if (response.Code != 10)
             {
                 throw new Exception(response.Message);
@@ -139,9 +139,9 @@ namespace CybeLix.Client
         /// </summary>
         public SyncListResponse<DoubleScreenFileEntity> GetDoubleScreenFileEntity(int flowId, string key, string branchId)
         {
-            string str = ClientGlobal.BaseAddress;
-            string str2 = SignHelper.Sign(string.Format("{0}flowId={1}&key={2}&branchId={3}", new object[] { "", flowId, key, branchId }));
-            string url = string.Format("{0}/posapi/Sys/GetDoubleScreenFileEntity?flowId={1}&key={2}&branchId={3}&sign={4}", new object[] { str, flowId, key, branchId, str2 });
+            string baseAddress = ClientGlobal.BaseAddress;
+            string sign = SignHelper.Sign(string.Format("{0}flowId={1}&key={2}&branchId={3}", new object[] { "", flowId, key, branchId }));
+            string url = string.Format("{0}/posapi/Sys/GetDoubleScreenFileEntity?flowId={1}&key={2}&branchId={3}&sign={4}", new object[] { baseAddress, flowId, key, branchId, sign });
             string data = HttpUtility.Get(url, 0x7530);
             JsonSerializerSettings settings = new JsonSerializerSettings();
             settings.FloatParseHandling = FloatParseHandling.Decimal;
@@ -155,11 +155,11 @@ namespace CybeLix.Client
 
         public KMFile DownLoadFile(KMFile request)
         {
-            string str = ClientGlobal.BaseAddress;
-            string url = str + "/posapi/Upgrade/DownLoadFile";
-            string str3 = JsonConvert.SerializeObject(request);
-            string str4 = HttpUtility.Post(url, str3, 0x7530);
-            ApiResponse<KMFile> response = JsonConvert.DeserializeObject<ApiResponse<KMFile>>(str4);
+            string baseAddress = ClientGlobal.BaseAddress;
+            string url = baseAddress + "/posapi/Upgrade/DownLoadFile";
+            string body = JsonConvert.SerializeObject(request);
+            string data = HttpUtility.Post(url, body, 0x7530);
+            ApiResponse<KMFile> response = JsonConvert.DeserializeObject<ApiResponse<KMFile>>(data);
             if (response.Code != 10)
             {
                 throw new Exception(response.Message);
@@ -169,13 +169,13 @@ namespace CybeLix.Client
 
         public ServerInfo CheckVersion(ClientInfo request)
         {
-            string str = ClientGlobal.BaseAddress;
-            string url = str + "/posapi/Upgrade/CheckVersion";
-            string str3 = JsonConvert.SerializeObject(request);
+            string baseAddress = ClientGlobal.BaseAddress;
+            string url = baseAddress + "/posapi/Upgrade/CheckVersion";
+            string body = JsonConvert.SerializeObject(request);
             // 0x493e0 is 300000, ten times the 0x7530 used elsewhere. Version checks get the
             // longer limit.
-            string str4 = HttpUtility.Post(url, str3, 0x493e0);
-            ApiResponse<ServerInfo> response = JsonConvert.DeserializeObject<ApiResponse<ServerInfo>>(str4);
+            string data = HttpUtility.Post(url, body, 0x493e0);
+            ApiResponse<ServerInfo> response = JsonConvert.DeserializeObject<ApiResponse<ServerInfo>>(data);
             if (response.Code != 10)
             {
                 throw new Exception(response.Message);
@@ -185,13 +185,13 @@ namespace CybeLix.Client
 
         public ServerInfo CheckUpgradeVersion(ClientInfo request)
         {
-            string str = ClientGlobal.BaseAddress;
-            string url = str + "/posapi/Upgrade/CheckUpgradeVersion";
-            string str3 = JsonConvert.SerializeObject(request);
+            string baseAddress = ClientGlobal.BaseAddress;
+            string url = baseAddress + "/posapi/Upgrade/CheckUpgradeVersion";
+            string body = JsonConvert.SerializeObject(request);
             // Uses the same extended limit as CheckVersion. Keep the two in step if either
             // changes.
-            string str4 = HttpUtility.Post(url, str3, 0x493e0);
-            ApiResponse<ServerInfo> response = JsonConvert.DeserializeObject<ApiResponse<ServerInfo>>(str4);
+            string data = HttpUtility.Post(url, body, 0x493e0);
+            ApiResponse<ServerInfo> response = JsonConvert.DeserializeObject<ApiResponse<ServerInfo>>(data);
             if (response.Code != 10)
             {
                 throw new Exception(response.Message);
@@ -205,9 +205,9 @@ namespace CybeLix.Client
         /// </summary>
         public DateTime GetIISServerCurrentTime()
         {
-            string str = ClientGlobal.BaseAddress;
-            string str2 = SignHelper.Sign(string.Format("{0}", ""));
-            string url = string.Format("{0}/posapi/Upgrade/GetIISServerCurrentTime?&sign={1}", str, str2);
+            string baseAddress = ClientGlobal.BaseAddress;
+            string sign = SignHelper.Sign(string.Format("{0}", ""));
+            string url = string.Format("{0}/posapi/Upgrade/GetIISServerCurrentTime?&sign={1}", baseAddress, sign);
             string data = HttpUtility.Get(url, 0x7530);
             JsonSerializerSettings settings = new JsonSerializerSettings();
             settings.FloatParseHandling = FloatParseHandling.Decimal;
@@ -223,9 +223,9 @@ namespace CybeLix.Client
 
         public DateTime GetServerDateTime()
         {
-            string str = ClientGlobal.BaseAddress;
-            string str2 = SignHelper.Sign(string.Format("{0}", ""));
-            string url = string.Format("{0}/posapi/Util/GetServerDateTime?&sign={1}", str, str2);
+            string baseAddress = ClientGlobal.BaseAddress;
+            string sign = SignHelper.Sign(string.Format("{0}", ""));
+            string url = string.Format("{0}/posapi/Util/GetServerDateTime?&sign={1}", baseAddress, sign);
             string data = HttpUtility.Get(url, 0x7530);
             JsonSerializerSettings settings = new JsonSerializerSettings();
             settings.FloatParseHandling = FloatParseHandling.Decimal;
@@ -239,9 +239,9 @@ namespace CybeLix.Client
 
         public string GetSqlVersionService()
         {
-            string str = ClientGlobal.BaseAddress;
-            string str2 = SignHelper.Sign(string.Format("{0}", ""));
-            string url = string.Format("{0}/posapi/Util/GetSqlVersionService?&sign={1}", str, str2);
+            string baseAddress = ClientGlobal.BaseAddress;
+            string sign = SignHelper.Sign(string.Format("{0}", ""));
+            string url = string.Format("{0}/posapi/Util/GetSqlVersionService?&sign={1}", baseAddress, sign);
             string data = HttpUtility.Get(url, 0x7530);
             JsonSerializerSettings settings = new JsonSerializerSettings();
             settings.FloatParseHandling = FloatParseHandling.Decimal;
@@ -255,9 +255,9 @@ namespace CybeLix.Client
 
         public string GetRetailBranchIdType()
         {
-            string str = ClientGlobal.BaseAddress;
-            string str2 = SignHelper.Sign(string.Format("{0}", ""));
-            string url = string.Format("{0}/posapi/Util/GetRetailBranchIdType?&sign={1}", str, str2);
+            string baseAddress = ClientGlobal.BaseAddress;
+            string sign = SignHelper.Sign(string.Format("{0}", ""));
+            string url = string.Format("{0}/posapi/Util/GetRetailBranchIdType?&sign={1}", baseAddress, sign);
             string data = HttpUtility.Get(url, 0x7530);
             JsonSerializerSettings settings = new JsonSerializerSettings();
             settings.FloatParseHandling = FloatParseHandling.Decimal;
@@ -277,11 +277,11 @@ namespace CybeLix.Client
                 Data = dataDic,
                 BranchId = BranchId
             };
-            string str = ClientGlobal.BaseAddress;
-            string url = str + "/posapi/Util/WcfInsertUserLog";
-            string str3 = JsonConvert.SerializeObject(request);
-            string str4 = HttpUtility.Post(url, str3, 0x7530);
-            ApiResponse<bool> response = JsonConvert.DeserializeObject<ApiResponse<bool>>(str4);
+            string baseAddress = ClientGlobal.BaseAddress;
+            string url = baseAddress + "/posapi/Util/WcfInsertUserLog";
+            string body = JsonConvert.SerializeObject(request);
+            string data = HttpUtility.Post(url, body, 0x7530);
+            ApiResponse<bool> response = JsonConvert.DeserializeObject<ApiResponse<bool>>(data);
             if (response.Code != 10)
             {
                 throw new Exception(response.Message);
@@ -291,12 +291,12 @@ namespace CybeLix.Client
 
         public bool HasAccount(string BranchId, string OperId, string Date, string DutyTime)
         {
-            string str = ClientGlobal.BaseAddress;
+            string baseAddress = ClientGlobal.BaseAddress;
             // All four values are signed in the same order they appear in the URL. Date and
             // DutyTime are passed through as the caller formats them, so the signed text and the
             // query carry identical characters.
-            string str2 = SignHelper.Sign(string.Format("{0}BranchId={1}&OperId={2}&Date={3}&DutyTime={4}", new object[] { "", BranchId, OperId, Date, DutyTime }));
-            string url = string.Format("{0}/posapi/Util/HasAccount?BranchId={1}&OperId={2}&Date={3}&DutyTime={4}&sign={5}", new object[] { str, BranchId, OperId, Date, DutyTime, str2 });
+            string sign = SignHelper.Sign(string.Format("{0}BranchId={1}&OperId={2}&Date={3}&DutyTime={4}", new object[] { "", BranchId, OperId, Date, DutyTime }));
+            string url = string.Format("{0}/posapi/Util/HasAccount?BranchId={1}&OperId={2}&Date={3}&DutyTime={4}&sign={5}", new object[] { baseAddress, BranchId, OperId, Date, DutyTime, sign });
             string data = HttpUtility.Get(url, 0x7530);
             JsonSerializerSettings settings = new JsonSerializerSettings();
             settings.FloatParseHandling = FloatParseHandling.Decimal;
@@ -314,9 +314,9 @@ namespace CybeLix.Client
         /// </summary>
         public string MacAddrIsApproving(string macAddress)
         {
-            string str = ClientGlobal.BaseAddress;
-            string str2 = SignHelper.Sign(string.Format("{0}macAddress={1}", "", macAddress));
-            string url = string.Format("{0}/posapi/Util/MacAddrIsApproving?macAddress={1}&sign={2}", str, macAddress, str2);
+            string baseAddress = ClientGlobal.BaseAddress;
+            string sign = SignHelper.Sign(string.Format("{0}macAddress={1}", "", macAddress));
+            string url = string.Format("{0}/posapi/Util/MacAddrIsApproving?macAddress={1}&sign={2}", baseAddress, macAddress, sign);
             string data = HttpUtility.Get(url, 0x7530);
             JsonSerializerSettings settings = new JsonSerializerSettings();
             settings.FloatParseHandling = FloatParseHandling.Decimal;
@@ -330,11 +330,11 @@ namespace CybeLix.Client
 
         public string AddMacAddReq(AddMacAddReqRequest request)
         {
-            string str = ClientGlobal.BaseAddress;
-            string url = str + "/posapi/Util/AddMacAddReq";
-            string str3 = JsonConvert.SerializeObject(request);
-            string str4 = HttpUtility.Post(url, str3, 0x7530);
-            ApiResponse<string> response = JsonConvert.DeserializeObject<ApiResponse<string>>(str4);
+            string baseAddress = ClientGlobal.BaseAddress;
+            string url = baseAddress + "/posapi/Util/AddMacAddReq";
+            string body = JsonConvert.SerializeObject(request);
+            string data = HttpUtility.Post(url, body, 0x7530);
+            ApiResponse<string> response = JsonConvert.DeserializeObject<ApiResponse<string>>(data);
             if (response.Code != 10)
             {
                 throw new Exception(response.Message);
@@ -344,9 +344,9 @@ namespace CybeLix.Client
 
         public bool IsExistMobileNum(string custId)
         {
-            string str = ClientGlobal.BaseAddress;
-            string str2 = SignHelper.Sign(string.Format("{0}custId={1}", "", custId));
-            string url = string.Format("{0}/posapi/Util/IsExistMobileNum?custId={1}&sign={2}", str, custId, str2);
+            string baseAddress = ClientGlobal.BaseAddress;
+            string sign = SignHelper.Sign(string.Format("{0}custId={1}", "", custId));
+            string url = string.Format("{0}/posapi/Util/IsExistMobileNum?custId={1}&sign={2}", baseAddress, custId, sign);
             string data = HttpUtility.Get(url, 0x7530);
             JsonSerializerSettings settings = new JsonSerializerSettings();
             settings.FloatParseHandling = FloatParseHandling.Decimal;
@@ -360,9 +360,9 @@ namespace CybeLix.Client
 
         public bool IsAiAuthorization(string BranchId, string PosId)
         {
-            string str = ClientGlobal.BaseAddress;
-            string str2 = SignHelper.Sign(string.Format("{0}BranchId={1}&PosId={2}", "", BranchId, PosId));
-            string url = string.Format("{0}/posapi/Util/IsAiAuthorization?BranchId={1}&PosId={2}&sign={3}", str, BranchId, PosId, str2);
+            string baseAddress = ClientGlobal.BaseAddress;
+            string sign = SignHelper.Sign(string.Format("{0}BranchId={1}&PosId={2}", "", BranchId, PosId));
+            string url = string.Format("{0}/posapi/Util/IsAiAuthorization?BranchId={1}&PosId={2}&sign={3}", baseAddress, BranchId, PosId, sign);
             // 0x1388 is 5000, one sixth of the usual 0x7530, so this check gives up sooner than
             // the other calls.
             string data = HttpUtility.Get(url, 0x1388);
@@ -393,11 +393,11 @@ namespace CybeLix.Client
 
         public bool UpLoadPosVersion(UploadPosVersionRequest request)
         {
-            string str = ClientGlobal.BaseAddress;
-            string url = str + "/posapi/Util/UpLoadPosVersion";
-            string str3 = JsonConvert.SerializeObject(request);
-            string str4 = HttpUtility.Post(url, str3, 0x7530);
-            ApiResponse<bool> response = JsonConvert.DeserializeObject<ApiResponse<bool>>(str4);
+            string baseAddress = ClientGlobal.BaseAddress;
+            string url = baseAddress + "/posapi/Util/UpLoadPosVersion";
+            string body = JsonConvert.SerializeObject(request);
+            string data = HttpUtility.Post(url, body, 0x7530);
+            ApiResponse<bool> response = JsonConvert.DeserializeObject<ApiResponse<bool>>(data);
             if (response.Code != 10)
             {
                 throw new Exception(response.Message);
@@ -411,9 +411,9 @@ namespace CybeLix.Client
         /// </summary>
         public string GetPosIdByBranchIdAndMac(string BranchId, string LoginIp)
         {
-            string str = ClientGlobal.BaseAddress;
-            string str2 = SignHelper.Sign(string.Format("{0}BranchId={1}&LoginIp={2}", "", BranchId, LoginIp));
-            string url = string.Format("{0}/posapi/Util/GetPosIdByBranchIdAndMac?BranchId={1}&LoginIp={2}&sign={3}", new object[] { str, BranchId, LoginIp, str2 });
+            string baseAddress = ClientGlobal.BaseAddress;
+            string sign = SignHelper.Sign(string.Format("{0}BranchId={1}&LoginIp={2}", "", BranchId, LoginIp));
+            string url = string.Format("{0}/posapi/Util/GetPosIdByBranchIdAndMac?BranchId={1}&LoginIp={2}&sign={3}", new object[] { baseAddress, BranchId, LoginIp, sign });
             string data = HttpUtility.Get(url, 0x7530);
             JsonSerializerSettings settings = new JsonSerializerSettings();
             settings.FloatParseHandling = FloatParseHandling.Decimal;
@@ -427,9 +427,9 @@ namespace CybeLix.Client
 
         public SyncListResponse<SysMacAddrEntity> GetSysMacAddrEntityList(int flowId, string key, string branchId)
         {
-            string str = ClientGlobal.BaseAddress;
-            string str2 = SignHelper.Sign(string.Format("{0}flowId={1}&key={2}&branchId={3}", new object[] { "", flowId, key, branchId }));
-            string url = string.Format("{0}/posapi/Util/GetSysMacAddrEntityList?flowId={1}&key={2}&branchId={3}&sign={4}", new object[] { str, flowId, key, branchId, str2 });
+            string baseAddress = ClientGlobal.BaseAddress;
+            string sign = SignHelper.Sign(string.Format("{0}flowId={1}&key={2}&branchId={3}", new object[] { "", flowId, key, branchId }));
+            string url = string.Format("{0}/posapi/Util/GetSysMacAddrEntityList?flowId={1}&key={2}&branchId={3}&sign={4}", new object[] { baseAddress, flowId, key, branchId, sign });
             string data = HttpUtility.Get(url, 0x7530);
             JsonSerializerSettings settings = new JsonSerializerSettings();
             settings.FloatParseHandling = FloatParseHandling.Decimal;
@@ -443,9 +443,9 @@ namespace CybeLix.Client
 
         public bool UpdateBranchMac(string macAddr, string BranchId)
         {
-            string str = ClientGlobal.BaseAddress;
-            string str2 = SignHelper.Sign(string.Format("{0}macAddr={1}&BranchId={2}", "", macAddr, BranchId));
-            string url = string.Format("{0}/posapi/Util/UpdateBranchMac?macAddr={1}&BranchId={2}&sign={3}", new object[] { str, macAddr, BranchId, str2 });
+            string baseAddress = ClientGlobal.BaseAddress;
+            string sign = SignHelper.Sign(string.Format("{0}macAddr={1}&BranchId={2}", "", macAddr, BranchId));
+            string url = string.Format("{0}/posapi/Util/UpdateBranchMac?macAddr={1}&BranchId={2}&sign={3}", new object[] { baseAddress, macAddr, BranchId, sign });
             string data = HttpUtility.Get(url, 0x7530);
             JsonSerializerSettings settings = new JsonSerializerSettings();
             settings.FloatParseHandling = FloatParseHandling.Decimal;
@@ -459,9 +459,9 @@ namespace CybeLix.Client
 
         public bool ConnectionTest()
         {
-            string str = ClientGlobal.BaseAddress;
-            string str2 = SignHelper.Sign(string.Format("{0}", ""));
-            string url = string.Format("{0}/posapi/Util/ConnectionTest?&sign={1}", str, str2);
+            string baseAddress = ClientGlobal.BaseAddress;
+            string sign = SignHelper.Sign(string.Format("{0}", ""));
+            string url = string.Format("{0}/posapi/Util/ConnectionTest?&sign={1}", baseAddress, sign);
             string data = HttpUtility.Get(url, 0x7530);
             JsonSerializerSettings settings = new JsonSerializerSettings();
             settings.FloatParseHandling = FloatParseHandling.Decimal;
@@ -479,11 +479,11 @@ namespace CybeLix.Client
         /// </summary>
         public string GetBarcodePrintDataBrServices(string itemIdList, string branchId, string sheetId)
         {
-            string str = ClientGlobal.BaseAddress;
+            string baseAddress = ClientGlobal.BaseAddress;
             // Three values are signed in the order itemIdList, branchId, sheetId, matching the
             // URL.
-            string str2 = SignHelper.Sign(string.Format("{0}itemIdList={1}&branchId={2}&sheetId={3}", new object[] { "", itemIdList, branchId, sheetId }));
-            string url = string.Format("{0}/posapi/Util/GetBarcodePrintDataBrServices?itemIdList={1}&branchId={2}&sheetId={3}&sign={4}", new object[] { str, itemIdList, branchId, sheetId, str2 });
+            string sign = SignHelper.Sign(string.Format("{0}itemIdList={1}&branchId={2}&sheetId={3}", new object[] { "", itemIdList, branchId, sheetId }));
+            string url = string.Format("{0}/posapi/Util/GetBarcodePrintDataBrServices?itemIdList={1}&branchId={2}&sheetId={3}&sign={4}", new object[] { baseAddress, itemIdList, branchId, sheetId, sign });
             string data = HttpUtility.Get(url, 0x7530);
             JsonSerializerSettings settings = new JsonSerializerSettings();
             settings.FloatParseHandling = FloatParseHandling.Decimal;
@@ -497,11 +497,11 @@ namespace CybeLix.Client
 
         public List<ItemPicEntity> GetDownLoadPicture(GetDownLoadPictureRequest request)
         {
-            string str = ClientGlobal.BaseAddress;
-            string url = str + "/posapi/Util/GetDownLoadPicture";
-            string str3 = JsonConvert.SerializeObject(request);
-            string str4 = HttpUtility.Post(url, str3, 0x7530);
-            ApiResponse<List<ItemPicEntity>> response = JsonConvert.DeserializeObject<ApiResponse<List<ItemPicEntity>>>(str4);
+            string baseAddress = ClientGlobal.BaseAddress;
+            string url = baseAddress + "/posapi/Util/GetDownLoadPicture";
+            string body = JsonConvert.SerializeObject(request);
+            string data = HttpUtility.Post(url, body, 0x7530);
+            ApiResponse<List<ItemPicEntity>> response = JsonConvert.DeserializeObject<ApiResponse<List<ItemPicEntity>>>(data);
             if (response.Code != 10)
             {
                 throw new Exception(response.Message);
@@ -511,11 +511,11 @@ namespace CybeLix.Client
 
         public DownLoadPictureFileResponse DownLoadPictureFile(DownLoadPictureFileRequest request)
         {
-            string str = ClientGlobal.BaseAddress;
-            string url = str + "/posapi/Util/DownLoadPictureFile";
-            string str3 = JsonConvert.SerializeObject(request);
-            string str4 = HttpUtility.Post(url, str3, 0x7530);
-            ApiResponse<DownLoadPictureFileResponse> response = JsonConvert.DeserializeObject<ApiResponse<DownLoadPictureFileResponse>>(str4);
+            string baseAddress = ClientGlobal.BaseAddress;
+            string url = baseAddress + "/posapi/Util/DownLoadPictureFile";
+            string body = JsonConvert.SerializeObject(request);
+            string data = HttpUtility.Post(url, body, 0x7530);
+            ApiResponse<DownLoadPictureFileResponse> response = JsonConvert.DeserializeObject<ApiResponse<DownLoadPictureFileResponse>>(data);
             if (response.Code != 10)
             {
                 throw new Exception(response.Message);
@@ -525,9 +525,9 @@ namespace CybeLix.Client
 
         public string TestPrintPriceTag(string operId, string BranchId)
         {
-            string str = ClientGlobal.BaseAddress;
-            string str2 = SignHelper.Sign(string.Format("{0}operId={1}&BranchId={2}", "", operId, BranchId));
-            string url = string.Format("{0}/posapi/Util/TestPrintPriceTag?operId={1}&BranchId={2}&sign={3}", new object[] { str, operId, BranchId, str2 });
+            string baseAddress = ClientGlobal.BaseAddress;
+            string sign = SignHelper.Sign(string.Format("{0}operId={1}&BranchId={2}", "", operId, BranchId));
+            string url = string.Format("{0}/posapi/Util/TestPrintPriceTag?operId={1}&BranchId={2}&sign={3}", new object[] { baseAddress, operId, BranchId, sign });
             string data = HttpUtility.Get(url, 0x7530);
             JsonSerializerSettings settings = new JsonSerializerSettings();
             settings.FloatParseHandling = FloatParseHandling.Decimal;
@@ -541,9 +541,9 @@ namespace CybeLix.Client
 
         public string GetVipPrintService(string key)
         {
-            string str = ClientGlobal.BaseAddress;
-            string str2 = SignHelper.Sign(string.Format("{0}key={1}", "", key));
-            string url = string.Format("{0}/posapi/Vip/GetVipPrintService?key={1}&sign={2}", str, key, str2);
+            string baseAddress = ClientGlobal.BaseAddress;
+            string sign = SignHelper.Sign(string.Format("{0}key={1}", "", key));
+            string url = string.Format("{0}/posapi/Vip/GetVipPrintService?key={1}&sign={2}", baseAddress, key, sign);
             string data = HttpUtility.Get(url, 0x7530);
             JsonSerializerSettings settings = new JsonSerializerSettings();
             settings.FloatParseHandling = FloatParseHandling.Decimal;
@@ -557,11 +557,11 @@ namespace CybeLix.Client
 
         public IntegralExchangeResponse IntegralExchange(IntegralExchangeRequest request)
         {
-            string str = ClientGlobal.BaseAddress;
-            string url = str + "/posapi/Vip/IntegralExchange";
-            string str3 = JsonConvert.SerializeObject(request);
-            string str4 = HttpUtility.Post(url, str3, 0x7530);
-            ApiResponse<IntegralExchangeResponse> response = JsonConvert.DeserializeObject<ApiResponse<IntegralExchangeResponse>>(str4);
+            string baseAddress = ClientGlobal.BaseAddress;
+            string url = baseAddress + "/posapi/Vip/IntegralExchange";
+            string body = JsonConvert.SerializeObject(request);
+            string data = HttpUtility.Post(url, body, 0x7530);
+            ApiResponse<IntegralExchangeResponse> response = JsonConvert.DeserializeObject<ApiResponse<IntegralExchangeResponse>>(data);
             if (response.Code != 10)
             {
                 throw new Exception(response.Message);
@@ -575,11 +575,11 @@ namespace CybeLix.Client
         /// </summary>
         public int SendAuthCode(SendAuthCodeResponse request)
         {
-            string str = ClientGlobal.BaseAddress;
-            string url = str + "/posapi/Vip/SendAuthCode";
-            string str3 = JsonConvert.SerializeObject(request);
-            string str4 = HttpUtility.Post(url, str3, 0x7530);
-            ApiResponse<int> response = JsonConvert.DeserializeObject<ApiResponse<int>>(str4);
+            string baseAddress = ClientGlobal.BaseAddress;
+            string url = baseAddress + "/posapi/Vip/SendAuthCode";
+            string body = JsonConvert.SerializeObject(request);
+            string data = HttpUtility.Post(url, body, 0x7530);
+            ApiResponse<int> response = JsonConvert.DeserializeObject<ApiResponse<int>>(data);
             if (response.Code != 10)
             {
                 throw new Exception(response.Message);
@@ -589,9 +589,9 @@ namespace CybeLix.Client
 
         public DataTable GetRechargeStagingLimitFlow(string vipId)
         {
-            string str = ClientGlobal.BaseAddress;
-            string str2 = SignHelper.Sign(string.Format("{0}vipId={1}", "", vipId));
-            string url = string.Format("{0}/posapi/Vip/GetRechargeStagingLimitFlow?vipId={1}&sign={2}", str, vipId, str2);
+            string baseAddress = ClientGlobal.BaseAddress;
+            string sign = SignHelper.Sign(string.Format("{0}vipId={1}", "", vipId));
+            string url = string.Format("{0}/posapi/Vip/GetRechargeStagingLimitFlow?vipId={1}&sign={2}", baseAddress, vipId, sign);
             string data = HttpUtility.Get(url, 0x7530);
             JsonSerializerSettings settings = new JsonSerializerSettings();
             settings.FloatParseHandling = FloatParseHandling.Decimal;
@@ -607,14 +607,14 @@ namespace CybeLix.Client
         }
 
         /// <summary>
-        /// The parameter is named str, so the base address is held in str2 and the signature in
-        /// str3 here. Do not swap them when editing.
+        /// The parameter is named str, so the base address is held in baseAddress and the signature in
+        /// sign here. Do not swap them when editing.
         /// </summary>
         public GetVipRetailIndentByStrResponse GetVipRetailIndentByStr(string str)
         {
-            string str2 = ClientGlobal.BaseAddress;
-            string str3 = SignHelper.Sign(string.Format("{0}str={1}", "", str));
-            string url = string.Format("{0}/posapi/Vip/GetVipRetailIndentByStr?str={1}&sign={2}", str2, str, str3);
+            string baseAddress = ClientGlobal.BaseAddress;
+            string sign = SignHelper.Sign(string.Format("{0}str={1}", "", str));
+            string url = string.Format("{0}/posapi/Vip/GetVipRetailIndentByStr?str={1}&sign={2}", baseAddress, str, sign);
             string data = HttpUtility.Get(url, 0x7530);
             JsonSerializerSettings settings = new JsonSerializerSettings();
             settings.FloatParseHandling = FloatParseHandling.Decimal;
@@ -628,13 +628,13 @@ namespace CybeLix.Client
 
         public DataTable GetGiftByIntegralExchange(string vipId, string branchId, string vipClsId, double integral, string strWhere, string itemBrandId, string itemClsId)
         {
-            string str = ClientGlobal.BaseAddress;
+            string baseAddress = ClientGlobal.BaseAddress;
             // integral is formatted with the invariant culture, both here and in the URL, so the
             // value 12.5 is sent as "12.5" under any client culture. Both lines must change together.
             // strWhere may hold '&', which SignHelper.Sign would split, so the names are given here
             // lower-case in the server's sorted order and the text is hashed whole.
-            string str2 = SignHelper.MD5Encrypt(string.Format("branchid={1}&integral={3}&itembrandid={5}&itemclsid={6}&strwhere={4}&vipclsid={2}&vipid={0}", new object[] { vipId, branchId, vipClsId, integral.ToString(CultureInfo.InvariantCulture), strWhere, itemBrandId, itemClsId }));
-            string url = string.Format("{0}/posapi/Vip/GetGiftByIntegralExchange?vipId={1}&branchId={2}&vipClsId={3}&integral={4}&strWhere={5}&itemBrandId={6}&itemClsId={7}&sign={8}", new object[] { str, vipId, branchId, vipClsId, integral.ToString(CultureInfo.InvariantCulture), Uri.EscapeDataString(strWhere ?? ""), itemBrandId, itemClsId, str2 });
+            string sign = SignHelper.MD5Encrypt(string.Format("branchid={1}&integral={3}&itembrandid={5}&itemclsid={6}&strwhere={4}&vipclsid={2}&vipid={0}", new object[] { vipId, branchId, vipClsId, integral.ToString(CultureInfo.InvariantCulture), strWhere, itemBrandId, itemClsId }));
+            string url = string.Format("{0}/posapi/Vip/GetGiftByIntegralExchange?vipId={1}&branchId={2}&vipClsId={3}&integral={4}&strWhere={5}&itemBrandId={6}&itemClsId={7}&sign={8}", new object[] { baseAddress, vipId, branchId, vipClsId, integral.ToString(CultureInfo.InvariantCulture), Uri.EscapeDataString(strWhere ?? ""), itemBrandId, itemClsId, sign });
             string data = HttpUtility.Get(url, 0x7530);
             JsonSerializerSettings settings = new JsonSerializerSettings();
             settings.FloatParseHandling = FloatParseHandling.Decimal;
