@@ -226,7 +226,7 @@ namespace km_unionpay_com.Km_UnionPayAll
 		public override int Pay_Detail(PayParameter payparm)
 		{
 			string errmsg = "";
-			Dictionary<string, string> dictionary = new Dictionary<string, string>();
+			Dictionary<string, string> requestParams = new Dictionary<string, string>();
 			if (!checksetting(out errmsg))
 			{
 				UnionPayParm.msg = errmsg;
@@ -234,8 +234,8 @@ namespace km_unionpay_com.Km_UnionPayAll
 			}
 			Km_UnionPaywayInfo km_UnionPaywayInfo = new Km_UnionPaywayInfo("N");
 			km_UnionPaywayInfo.ShowDialog();
-			string text = km_UnionPaywayInfo.Returns.Trim();
-			if (text == "")
+			string payCode = km_UnionPaywayInfo.Returns.Trim();
+			if (payCode == "")
 			{
 				UnionPayParm.msg = "取消扫码消费操作！";
 				return -1;
@@ -247,42 +247,42 @@ namespace km_unionpay_com.Km_UnionPayAll
 			{
 				cashNo = "999";
 			}
-			string text2 = NewPayOrderNo(2);
-			string text3 = DateTimeToLongTimeStamp(DateTime.Now).ToString();
-			dictionary.Add("access", "3");
-			dictionary.Add("agetId", agetId);
-			dictionary.Add("custId", custId);
-			dictionary.Add("driveNo", cashNo);
-			dictionary.Add("tradingIp", yyf_ip);
-			dictionary.Add("custLogin", custLogin);
-			dictionary.Add("type", "P");
+			string orderNo = NewPayOrderNo(2);
+			string timeStamp = DateTimeToLongTimeStamp(DateTime.Now).ToString();
+			requestParams.Add("access", "3");
+			requestParams.Add("agetId", agetId);
+			requestParams.Add("custId", custId);
+			requestParams.Add("driveNo", cashNo);
+			requestParams.Add("tradingIp", yyf_ip);
+			requestParams.Add("custLogin", custLogin);
+			requestParams.Add("type", "P");
 			// Amounts are sent in cents. For example, 12.34 becomes 1234. Convert.ToInt32 rounds
-			// to the nearest value (banker's rounding at .5), and it throws OverflowException
+			// to the nearest sign (banker's rounding at .5), and it throws OverflowException
 			// above int.MaxValue cents.
-			dictionary.Add("txamt", Convert.ToInt32(UnionPayParm.SaleMoney * 100.0).ToString());
-			dictionary.Add("txamtOrder", Convert.ToInt32(UnionPayParm.SaleMoney * 100.0).ToString());
-			dictionary.Add("code", text);
-			dictionary.Add("paymentChannel", "1");
-			dictionary.Add("orderNo", text2);
-			dictionary.Add("timeStamp", text3);
-			dictionary.Add("version", "1.0.0");
+			requestParams.Add("txamt", Convert.ToInt32(UnionPayParm.SaleMoney * 100.0).ToString());
+			requestParams.Add("txamtOrder", Convert.ToInt32(UnionPayParm.SaleMoney * 100.0).ToString());
+			requestParams.Add("code", payCode);
+			requestParams.Add("paymentChannel", "1");
+			requestParams.Add("orderNo", orderNo);
+			requestParams.Add("timeStamp", timeStamp);
+			requestParams.Add("version", "1.0.0");
 			// This serialized result is discarded, and the signature is computed from the
-			// dictionary directly.
-			Json.ToJson(dictionary);
+			// requestParams directly.
+			Json.ToJson(requestParams);
 			// The signature covers every field added above, so any field added after this line is
 			// not signed. "sign" has to be added after signing.
-			string value = Encrypt(dictionary);
-			dictionary.Add("sign", value);
-			string text4 = Json.ToJson(dictionary);
-			Km_Log.WriteLog("发送报文:" + text4);
-			string data = SendDataByPost(url, text4, "application/json", "application/json");
+			string sign = Encrypt(requestParams);
+			requestParams.Add("sign", sign);
+			string requestJson = Json.ToJson(requestParams);
+			Km_Log.WriteLog("发送报文:" + requestJson);
+			string data = SendDataByPost(url, requestJson, "application/json", "application/json");
 			Km_Log.WriteLog("返回报文:" + data);
 			if (data == "AuthByOper")
 			{
 				// "AuthByOper" means the request may have reached the service, so the order number
 				// is passed on for the operator to confirm the outcome rather than reporting a
 				// failure.
-				return CheckOrderOverTime(text2, "消费/SALE", "交易发生错误，请手工确认交易结果！");
+				return CheckOrderOverTime(orderNo, "消费/SALE", "交易发生错误，请手工确认交易结果！");
 			}
 			YYF_Root yYF_Root = JsonConvert.DeserializeObject<YYF_Root>(data);
 			if (yYF_Root.code == "000000")
@@ -294,7 +294,7 @@ namespace km_unionpay_com.Km_UnionPayAll
 			}
 			if (yYF_Root.code == "222222")
 			{
-				payparm.OrderNo = text2;
+				payparm.OrderNo = orderNo;
 				payparm.PayType = NumPayType.Pay;
 				return 0;
 			}
@@ -306,19 +306,19 @@ namespace km_unionpay_com.Km_UnionPayAll
 		public override int Pay_Search(PayParameter payparm)
 		{
 			string url = url_pay + "/order/tradeQuery";
-			Dictionary<string, string> dictionary = new Dictionary<string, string>();
-			string text = DateTimeToLongTimeStamp(DateTime.Now).ToString();
-			dictionary.Add("orderNo", payparm.OrderNo);
-			dictionary.Add("agetId", agetId);
-			dictionary.Add("custId", custId);
-			dictionary.Add("custLogin", custLogin);
-			dictionary.Add("timeStamp", text);
-			dictionary.Add("version", "1.0.0");
-			string value = Encrypt(dictionary);
-			dictionary.Add("sign", value);
-			string text2 = Json.ToJson(dictionary);
-			Km_Log.WriteLog("发送报文:" + text2);
-			string data = SendDataByPost(url, text2, "application/json", "application/json");
+			Dictionary<string, string> requestParams = new Dictionary<string, string>();
+			string timeStamp = DateTimeToLongTimeStamp(DateTime.Now).ToString();
+			requestParams.Add("orderNo", payparm.OrderNo);
+			requestParams.Add("agetId", agetId);
+			requestParams.Add("custId", custId);
+			requestParams.Add("custLogin", custLogin);
+			requestParams.Add("timeStamp", timeStamp);
+			requestParams.Add("version", "1.0.0");
+			string sign = Encrypt(requestParams);
+			requestParams.Add("sign", sign);
+			string requestJson = Json.ToJson(requestParams);
+			Km_Log.WriteLog("发送报文:" + requestJson);
+			string data = SendDataByPost(url, requestJson, "application/json", "application/json");
 			Km_Log.WriteLog("返回报文:" + data);
 			// If the query's own outcome is unknown, the order is treated as still pending and
 			// polling continues.
@@ -351,7 +351,7 @@ namespace km_unionpay_com.Km_UnionPayAll
 		public override int Return_Detail(PayParameter payparm)
 		{
 			string errmsg = "";
-			Dictionary<string, string> dictionary = new Dictionary<string, string>();
+			Dictionary<string, string> requestParams = new Dictionary<string, string>();
 			if (!checksetting(out errmsg))
 			{
 				UnionPayParm.msg = errmsg;
@@ -369,59 +369,59 @@ namespace km_unionpay_com.Km_UnionPayAll
 			string orgSerialNo = km_UnionRetMemoBankFormYYF.OrgSerialNo;
 			string orgAuthId = km_UnionRetMemoBankFormYYF.OrgAuthId;
 			string orgReferNo = km_UnionRetMemoBankFormYYF.OrgReferNo;
-			string text = NewPayOrderNo(2);
-			string text2 = DateTimeToLongTimeStamp(DateTime.Now).ToString();
-			dictionary.Add("orderNo", text);
+			string orderNo = NewPayOrderNo(2);
+			string timeStamp = DateTimeToLongTimeStamp(DateTime.Now).ToString();
+			requestParams.Add("orderNo", orderNo);
 			// The original order is identified by the serial number when one is given, and
 			// otherwise by the authorization id. Only one of the two keys is ever sent.
 			if (!string.IsNullOrEmpty(orgSerialNo))
 			{
-				dictionary.Add("reOrderNo", orgSerialNo);
+				requestParams.Add("reOrderNo", orgSerialNo);
 			}
 			else
 			{
-				dictionary.Add("tOrderNo", orgAuthId);
+				requestParams.Add("tOrderNo", orgAuthId);
 			}
-			dictionary.Add("agetId", agetId);
-			dictionary.Add("custId", custId);
-			dictionary.Add("refundAmount", Convert.ToInt32(UnionPayParm.SaleMoney * 100.0).ToString());
-			dictionary.Add("custLogin", custLogin);
-			dictionary.Add("tag", orgReferNo);
-			dictionary.Add("timeStamp", text2);
-			dictionary.Add("version", "1.0.0");
-			string value = Encrypt(dictionary);
-			dictionary.Add("sign", value);
-			string text3 = Json.ToJson(dictionary);
-			Km_Log.WriteLog("发送报文:" + text3);
-			string text4 = SendDataByPost(url, text3, "application/json", "application/json");
-			Km_Log.WriteLog("返回报文:" + text4);
-			if (text4 == "AuthByOper")
+			requestParams.Add("agetId", agetId);
+			requestParams.Add("custId", custId);
+			requestParams.Add("refundAmount", Convert.ToInt32(UnionPayParm.SaleMoney * 100.0).ToString());
+			requestParams.Add("custLogin", custLogin);
+			requestParams.Add("tag", orgReferNo);
+			requestParams.Add("timeStamp", timeStamp);
+			requestParams.Add("version", "1.0.0");
+			string sign = Encrypt(requestParams);
+			requestParams.Add("sign", sign);
+			string requestJson = Json.ToJson(requestParams);
+			Km_Log.WriteLog("发送报文:" + requestJson);
+			string data = SendDataByPost(url, requestJson, "application/json", "application/json");
+			Km_Log.WriteLog("返回报文:" + data);
+			if (data == "AuthByOper")
 			{
-				return CheckOrderOverTime(text, "退货/RETURN", "交易发生错误，请手工确认交易结果！");
+				return CheckOrderOverTime(orderNo, "退货/RETURN", "交易发生错误，请手工确认交易结果！");
 			}
-			YYF_Root yYF_Root = JsonConvert.DeserializeObject<YYF_Root>(text4);
+			YYF_Root yYF_Root = JsonConvert.DeserializeObject<YYF_Root>(data);
 			// The data block may be missing on error replies, so the status is read with a null
 			// check.
-			string text5 = ((yYF_Root.data != null) ? yYF_Root.data.orderStatus : null);
+			string orderStatus = ((yYF_Root.data != null) ? yYF_Root.data.orderStatus : null);
 			if (yYF_Root.code == "000000")
 			{
 				// With code "000000", order status "4" is a completed refund and "3" is a failed
 				// one. Any other status is treated as pending and handed to Return_Search through
 				// payparm.
-				if (!string.IsNullOrEmpty(text5) && text5 == "4")
+				if (!string.IsNullOrEmpty(orderStatus) && orderStatus == "4")
 				{
 					UnionPayParm.msg = "退货成功";
-					WritePosPrintFile(text, "退货/RETURN", UnionPayParm.CardNo);
+					WritePosPrintFile(orderNo, "退货/RETURN", UnionPayParm.CardNo);
 					Km_Log.WriteLog("UnionPay_Return 退货成功！");
 					return 1;
 				}
-				if (!string.IsNullOrEmpty(text5) && text5 == "3")
+				if (!string.IsNullOrEmpty(orderStatus) && orderStatus == "3")
 				{
 					UnionPayParm.msg = "退货失败";
 					Km_Log.WriteLog("UnionPay_Return 退货失败！");
 					return -1;
 				}
-				payparm.OrderNo = text;
+				payparm.OrderNo = orderNo;
 				payparm.PayType = NumPayType.Return;
 				return 0;
 			}
@@ -433,35 +433,35 @@ namespace km_unionpay_com.Km_UnionPayAll
 		public override int Return_Search(PayParameter payparm)
 		{
 			string url = url_pay + "/order/refundQuery";
-			Dictionary<string, string> dictionary = new Dictionary<string, string>();
-			string text = DateTimeToLongTimeStamp(DateTime.Now).ToString();
-			dictionary.Add("orderNo", payparm.OrderNo);
-			dictionary.Add("agetId", agetId);
-			dictionary.Add("custId", custId);
-			dictionary.Add("timeStamp", text);
-			dictionary.Add("version", "1.0.0");
-			string value = Encrypt(dictionary);
-			dictionary.Add("sign", value);
-			string text2 = Json.ToJson(dictionary);
-			Km_Log.WriteLog("发送报文:" + text2);
-			string data = SendDataByPost(url, text2, "application/json", "application/json");
+			Dictionary<string, string> requestParams = new Dictionary<string, string>();
+			string timeStamp = DateTimeToLongTimeStamp(DateTime.Now).ToString();
+			requestParams.Add("orderNo", payparm.OrderNo);
+			requestParams.Add("agetId", agetId);
+			requestParams.Add("custId", custId);
+			requestParams.Add("timeStamp", timeStamp);
+			requestParams.Add("version", "1.0.0");
+			string sign = Encrypt(requestParams);
+			requestParams.Add("sign", sign);
+			string requestJson = Json.ToJson(requestParams);
+			Km_Log.WriteLog("发送报文:" + requestJson);
+			string data = SendDataByPost(url, requestJson, "application/json", "application/json");
 			Km_Log.WriteLog("返回报文:" + data);
 			if (data == "AuthByOper")
 			{
 				return 0;
 			}
 			YYF_Root yYF_Root = JsonConvert.DeserializeObject<YYF_Root>(data);
-			string text3 = ((yYF_Root.data != null) ? yYF_Root.data.orderStatus : null);
+			string orderStatus = ((yYF_Root.data != null) ? yYF_Root.data.orderStatus : null);
 			if (yYF_Root.code == "000000")
 			{
-				if (!string.IsNullOrEmpty(text3) && text3 == "4")
+				if (!string.IsNullOrEmpty(orderStatus) && orderStatus == "4")
 				{
 					UnionPayParm.msg = "退货成功";
 					Km_Log.WriteLog("return_rearch 退货成功！");
 					UnionPayParm.CardNo = yYF_Root.data.orderNo;
 					return 1;
 				}
-				if (!string.IsNullOrEmpty(text3) && text3 == "3")
+				if (!string.IsNullOrEmpty(orderStatus) && orderStatus == "3")
 				{
 					UnionPayParm.msg = "退货失败";
 					Km_Log.WriteLog("UnionPay_Return 退货失败！");
@@ -481,14 +481,14 @@ namespace km_unionpay_com.Km_UnionPayAll
 
 		public override int UnionPay_ParmSet(Km_UnionPayParm auo_param)
 		{
-			string text = Ini.ReadString("UNIONPAY", "yyf_ip", "");
-			if (string.IsNullOrEmpty(text))
+			string clientIp = Ini.ReadString("UNIONPAY", "yyf_ip", "");
+			if (string.IsNullOrEmpty(clientIp))
 			{
-				text = GetClientLocalIPv4Address();
-				Ini.WriteString("UNIONPAY", "yyf_ip", text);
+				clientIp = GetClientLocalIPv4Address();
+				Ini.WriteString("UNIONPAY", "yyf_ip", clientIp);
 			}
-			string text2 = Environment.CurrentDirectory + "\\kmjxc.ini";
-			Km_UnionPayMsgInfo km_UnionPayMsgInfo = new Km_UnionPayMsgInfo(auo_param, text2, str_name, str_ini, "");
+			string iniFilePath = Environment.CurrentDirectory + "\\kmjxc.ini";
+			Km_UnionPayMsgInfo km_UnionPayMsgInfo = new Km_UnionPayMsgInfo(auo_param, iniFilePath, str_name, str_ini, "");
 			km_UnionPayMsgInfo.ShowDialog();
 			// The cached public key is cleared after settings may have changed, so checksetting
 			// downloads a new key on the next transaction.
@@ -504,21 +504,21 @@ namespace km_unionpay_com.Km_UnionPayAll
 		private void DownPublicKey()
 		{
 			string url = url_pay + "/rsakey/getKey";
-			Dictionary<string, string> dictionary = new Dictionary<string, string>();
-			string text = DateTimeToLongTimeStamp(DateTime.Now).ToString();
-			dictionary.Add("agetId", agetId);
-			dictionary.Add("timeStamp", text);
-			dictionary.Add("version", "1.0.0");
+			Dictionary<string, string> requestParams = new Dictionary<string, string>();
+			string timeStamp = DateTimeToLongTimeStamp(DateTime.Now).ToString();
+			requestParams.Add("agetId", agetId);
+			requestParams.Add("timeStamp", timeStamp);
+			requestParams.Add("version", "1.0.0");
 			// This request is not signed, because no key exists yet.
-			string text2 = Json.ToJson(dictionary);
-			string text3 = SendDataByPost(url, text2, "application/json", "application/json");
-			if (text3 == "AuthByOper")
+			string requestJson = Json.ToJson(requestParams);
+			string data = SendDataByPost(url, requestJson, "application/json", "application/json");
+			if (data == "AuthByOper")
 			{
 				publickey = "";
 				Km_Log.WriteLog("下载公钥失败，未返回信息。");
 				return;
 			}
-			YYF_Root yYF_Root = JsonConvert.DeserializeObject<YYF_Root>(text3);
+			YYF_Root yYF_Root = JsonConvert.DeserializeObject<YYF_Root>(data);
 			if (yYF_Root.code == "000000")
 			{
 				// On success the key is kept only in memory. The callers in checksetting write it
@@ -533,43 +533,43 @@ namespace km_unionpay_com.Km_UnionPayAll
 
 		private string Encrypt(IDictionary parameter)
 		{
-			StringBuilder stringBuilder = new StringBuilder();
-			ArrayList arrayList = new ArrayList(parameter.Keys);
+			StringBuilder signBuilder = new StringBuilder();
+			ArrayList keys = new ArrayList(parameter.Keys);
 			// Keys are sorted by ordinal comparison, so the order does not change with culture.
 			// Empty or null values and the "sign" key are left out, giving "k1=v1&k2=v2" with no
 			// trailing '&'.
-			arrayList.Sort(StringComparer.Ordinal);
-			foreach (string item in arrayList)
+			keys.Sort(StringComparer.Ordinal);
+			foreach (string key in keys)
 			{
-				string text = (string)parameter[item];
-				if (text != null && "".CompareTo(text) != 0 && "sign".CompareTo(item) != 0)
+				string paramValue = (string)parameter[key];
+				if (paramValue != null && "".CompareTo(paramValue) != 0 && "sign".CompareTo(key) != 0)
 				{
-					stringBuilder.Append(item + "=" + text + "&");
+					signBuilder.Append(key + "=" + paramValue + "&");
 				}
 			}
-			string text2 = stringBuilder.ToString().TrimEnd('&');
-			Km_Log.WriteLog("签名原文:" + text2);
+			string signText = signBuilder.ToString().TrimEnd('&');
+			Km_Log.WriteLog("签名原文:" + signText);
 			// The lowercase hex SHA-256 digest (64 characters) is RSA-encrypted with the service's
 			// public key, not signed with a private key. Without fOAEP, RSAHelper.Encrypt uses
 			// PKCS#1 v1.5 padding.
-			text2 = sha256(text2).ToLower();
+			signText = sha256(signText).ToLower();
 			// The key downloaded from the service is turned into the XML form that FromXmlString
 			// needs before RSAHelper can use it.
-			string text3 = RSAHelper.Encrypt(PayUtils.RSAPublicKeyJava2DotNet(publickey), text2);
-			Km_Log.WriteLog("签名结果:" + text3);
-			return text3;
+			string signature = RSAHelper.Encrypt(PayUtils.RSAPublicKeyJava2DotNet(publickey), signText);
+			Km_Log.WriteLog("签名结果:" + signature);
+			return signature;
 		}
 
 		private string sha256(string data)
 		{
 			byte[] bytes = Encoding.UTF8.GetBytes(data);
-			byte[] array = SHA256.Create().ComputeHash(bytes);
-			StringBuilder stringBuilder = new StringBuilder();
-			for (int i = 0; i < array.Length; i++)
+			byte[] hash = SHA256.Create().ComputeHash(bytes);
+			StringBuilder hex = new StringBuilder();
+			for (int i = 0; i < hash.Length; i++)
 			{
-				stringBuilder.Append(array[i].ToString("X2"));
+				hex.Append(hash[i].ToString("X2"));
 			}
-			return stringBuilder.ToString();
+			return hex.ToString();
 		}
 
 		/// <summary>
@@ -616,9 +616,9 @@ namespace km_unionpay_com.Km_UnionPayAll
 			}
 			if (string.IsNullOrEmpty(agetId) || string.IsNullOrEmpty(custId) || string.IsNullOrEmpty(custLogin) || string.IsNullOrEmpty(yyf_ip))
 			{
-				string[] array = new string[4] { "机构ID", "商户ID", "商户手机号", "客户机IP" };
-				string[] array2 = new string[4] { "yyf_agetId", "yyf_custId", "yyf_custLogin", "yyf_ip" };
-				Km_UnionPayMsgInfo km_UnionPayMsgInfo = new Km_UnionPayMsgInfo(UnionPayParm, IniFileStr, array, array2, "");
+				string[] settingNames = new string[4] { "机构ID", "商户ID", "商户手机号", "客户机IP" };
+				string[] iniKeys = new string[4] { "yyf_agetId", "yyf_custId", "yyf_custLogin", "yyf_ip" };
+				Km_UnionPayMsgInfo km_UnionPayMsgInfo = new Km_UnionPayMsgInfo(UnionPayParm, IniFileStr, settingNames, iniKeys, "");
 				km_UnionPayMsgInfo.ShowDialog();
 				agetId = Ini.ReadString("UNIONPAY", "yyf_agetId", "");
 				custId = Ini.ReadString("UNIONPAY", "yyf_custId", "");
@@ -697,22 +697,22 @@ namespace km_unionpay_com.Km_UnionPayAll
 			try
 			{
 				IPAddress[] hostAddresses = Dns.GetHostAddresses(Dns.GetHostName());
-				string text = string.Empty;
-				IPAddress[] array = hostAddresses;
-				foreach (IPAddress iPAddress in array)
+				string localIp = string.Empty;
+				IPAddress[] addresses = hostAddresses;
+				foreach (IPAddress iPAddress in addresses)
 				{
 					if (iPAddress.AddressFamily == AddressFamily.InterNetwork)
 					{
-						text = iPAddress.ToString();
+						localIp = iPAddress.ToString();
 					}
 				}
 				// The last IPv4 address found is used. Empty results and addresses starting with
 				// "172." or "25." are replaced with 127.0.0.1.
-				if (string.IsNullOrEmpty(text) || text.Contains(":") || text.StartsWith("172.") || text.StartsWith("25."))
+				if (string.IsNullOrEmpty(localIp) || localIp.Contains(":") || localIp.StartsWith("172.") || localIp.StartsWith("25."))
 				{
-					text = "127.0.0.1";
+					localIp = "127.0.0.1";
 				}
-				return text;
+				return localIp;
 			}
 			catch (Exception ex)
 			{
