@@ -233,31 +233,31 @@ namespace CalculateWeightScale
         private decimal GetWeight(string resultByte)
         {
             decimal result = new decimal(0);
-            string str1 = string.Empty;
-            string str2 = string.Empty;
-            string st = string.Empty;
-            string str = string.Empty;
+            string integerPart = string.Empty;
+            string fractionPart = string.Empty;
+            string weightText = string.Empty;
+            string weightDigits = string.Empty;
             try
             {
                 // Substring(0, 7) needs at least 7 characters. The caller only passes replies of
                 // 10 or more.
-                str = resultByte.Substring(0, 7).Trim();
-                if (str.Length == 3)
+                weightDigits = resultByte.Substring(0, 7).Trim();
+                if (weightDigits.Length == 3)
                 {
-                    str1 = str.Substring(0, 1);
-                    str2 = str.Substring(1, 2);
-                    st = str1 + "." + str2;
+                    integerPart = weightDigits.Substring(0, 1);
+                    fractionPart = weightDigits.Substring(1, 2);
+                    weightText = integerPart + "." + fractionPart;
                     // Convert.ToDecimal uses the current culture. The "." separator parses as
                     // intended only where the culture uses "." as its decimal mark.
-                    result = Convert.ToDecimal(st);
+                    result = Convert.ToDecimal(weightText);
                 }
-                if (str.Length == 4)
+                if (weightDigits.Length == 4)
                 {
-                    str1 = str.Substring(0, 2);
-                    str2 = str.Substring(2, 2);
-                    st = str1 + "." + str2;
+                    integerPart = weightDigits.Substring(0, 2);
+                    fractionPart = weightDigits.Substring(2, 2);
+                    weightText = integerPart + "." + fractionPart;
 
-                    result = Convert.ToDecimal(st);
+                    result = Convert.ToDecimal(weightText);
                 }
                 Log.WriteLog("大华-ASC-60AB", "重量: " + result.ToString());
             }

@@ -150,13 +150,13 @@ namespace CalculateWeightScale
 
                         // Takes 14 hex digits after the first two bytes, which is 7 ASCII
                         // characters of weight text.
-                        string str2 = resultHex.Substring(4, 14);
-                        byte[] buffer = new byte[str2.Length / 2];
-                        Log.WriteLog("重量2：" + str2.ToString(), "", null);
-                        for (int i = 0; i < (str2.Length / 2); i++)
+                        string weightHex = resultHex.Substring(4, 14);
+                        byte[] buffer = new byte[weightHex.Length / 2];
+                        Log.WriteLog("重量2：" + weightHex.ToString(), "", null);
+                        for (int i = 0; i < (weightHex.Length / 2); i++)
                         {
-                            byte num2 = Convert.ToByte(str2.Substring(i * 2, 2), 0x10);
-                            buffer[i] = num2;
+                            byte charByte = Convert.ToByte(weightHex.Substring(i * 2, 2), 0x10);
+                            buffer[i] = charByte;
                         }
                         string missstr = System.Text.Encoding.ASCII.GetString(buffer);
                         // Padding spaces are removed so Convert.ToDecimal sees only the number.
