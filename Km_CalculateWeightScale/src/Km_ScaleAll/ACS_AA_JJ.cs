@@ -54,19 +54,19 @@ namespace Km_CalculateWeightScale.Km_ScaleAll
             Messages = "";
             Returns = 1;
             dictParams = new Dictionary<string, string>();
-            string str2 = "";
+            string reply = "";
             try
             {
                 // All characters after "COM" become the port number. For example, "COM1" gives 1
                 // and "COM12" gives 12.
-                str2 = read_port(Convert.ToInt32(this.PortName.Substring(3)), "");
+                reply = read_port(Convert.ToInt32(this.PortName.Substring(3)), "");
           
-                if (!string.IsNullOrEmpty(str2))
+                if (!string.IsNullOrEmpty(reply))
                 {
                     this.IsStable = true;
                     // The reply must be a bare decimal number. If it is not, the catch logs it and
                     // the previous weightOut is kept.
-                    this.weightOut = Convert.ToDecimal(str2);
+                    this.weightOut = Convert.ToDecimal(reply);
                     // Zero is reported only for an exact 0.000 reading. An empty reply keeps the
                     // stable and zero flags from the last read.
                     if (this.weightOut == 0.000M)
@@ -83,13 +83,13 @@ namespace Km_CalculateWeightScale.Km_ScaleAll
             catch (Exception exception)
             {
                 string strErr = "异常:" + exception.Message.ToString();
-                string strLog = "GetWeightFromScale 返回取重完整数据：" + str2 + strErr;
+                string strLog = "GetWeightFromScale 返回取重完整数据：" + reply + strErr;
                 Km_ScaleLog.WriteLog("太航ACS_AA_JJ", strLog, null);
                 Messages = "太航ACS_AA_JJ"+strLog;
                 Returns = -1;
             }
             this.WeightOut = this.weightOut;
-            Km_ScaleLog.WriteLog("太航ACS_AA_JJ", str2, null);
+            Km_ScaleLog.WriteLog("太航ACS_AA_JJ", reply, null);
                 dictParams.Add("IsStable", this.IsStable.ToString());
                 dictParams.Add("IsZero", this.IsZero.ToString());
                 dictParams.Add("IsSuttle", this.IsSuttle.ToString());
