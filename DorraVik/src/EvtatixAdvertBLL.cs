@@ -73,11 +73,9 @@ namespace DorraVik
 
                         // The service may return a string in result (e.g. an error message) even
                         // with status 0; only a non-string result is parsed as advert data.
-                        if (advertStatus.status == 0 && ((object)advertStatus.result).GetType() != typeof(string))
+                        if (advertStatus.status == 0 && advertStatus.result.GetType() != typeof(string))
                         {
-                            EvtatixAdvertsResult evtatixAdvertResult = JsonConvert.DeserializeObject<EvtatixAdvertsResult>(advertStatus.result.ToString());
-
-                            return evtatixAdvertResult;
+                            return JsonConvert.DeserializeObject<EvtatixAdvertsResult>(advertStatus.result.ToString());
                         }
 
                         return null;
@@ -118,18 +116,18 @@ namespace DorraVik
             NetworkInterface[] nis = NetworkInterface.GetAllNetworkInterfaces();
             foreach (NetworkInterface ni in nis)
             {
-                string str2 = ni.GetPhysicalAddress().ToString();
+                string macHex = ni.GetPhysicalAddress().ToString();
                 // Only 12-hex-digit addresses (6 bytes) are kept; empty or other-length addresses
                 // are skipped. For example, 001A2B3C4D5E becomes 00-1A-2B-3C-4D-5E.
-                if (str2.Length == 12)
+                if (macHex.Length == 12)
                 {
-                    string str3 = str2.Substring(0, 2);
-                    string str4 = str2.Substring(2, 2);
-                    string str5 = str2.Substring(4, 2);
-                    string str6 = str2.Substring(6, 2);
-                    string str7 = str2.Substring(8, 2);
-                    string str8 = str2.Substring(10, 2);
-                    macAddressList.Add(str3 + "-" + str4 + "-" + str5 + "-" + str6 + "-" + str7 + "-" + str8);
+                    string octet1 = macHex.Substring(0, 2);
+                    string octet2 = macHex.Substring(2, 2);
+                    string octet3 = macHex.Substring(4, 2);
+                    string octet4 = macHex.Substring(6, 2);
+                    string octet5 = macHex.Substring(8, 2);
+                    string octet6 = macHex.Substring(10, 2);
+                    macAddressList.Add(octet1 + "-" + octet2 + "-" + octet3 + "-" + octet4 + "-" + octet5 + "-" + octet6);
                 }
             }
             if (macAddressList != null)
