@@ -19,8 +19,8 @@ namespace BelleLin
             // tbl_name also matches indexes and triggers that belong to the table, so the count
             // can be above 1; only zero versus non-zero matters.
             string sql = "Select count(1) From sqlite_master where tbl_name='Retail'";
-            object obj = MiraRen.SQLiteHelper.ExecuteScalar_Sale(sql);
-            bool bHaveTable = int.Parse(obj.ToString()) > 0;
+            object retailCount = MiraRen.SQLiteHelper.ExecuteScalar_Sale(sql);
+            bool bHaveTable = int.Parse(retailCount.ToString()) > 0;
             // A missing table is left absent; this step never creates Retail, it only rebuilds it.
             if (bHaveTable)
             {
@@ -61,8 +61,8 @@ namespace BelleLin
             // lacks Barcode, the first column a later step adds, so running the step again keeps
             // Barcode, AllPromotionSheet and the other later columns with their values.
             string sql2 = "Select count(1) From sqlite_master where type='table' and tbl_name='RetailEntry' and sql not like '%Barcode%'";
-            object obj2 = MiraRen.SQLiteHelper.ExecuteScalar_Sale(sql2);
-            bool bHaveTable2 = int.Parse(obj2.ToString()) > 0;
+            object retailEntryCount = MiraRen.SQLiteHelper.ExecuteScalar_Sale(sql2);
+            bool bHaveTable2 = int.Parse(retailEntryCount.ToString()) > 0;
             if (bHaveTable2)
             {
                 // FlowId is copied explicitly, so existing row ids are kept and AUTOINCREMENT
@@ -98,8 +98,8 @@ namespace BelleLin
             // RetailPay rows are copied with their FlowId values, which keeps any references to
             // these ids valid after the rebuild.
             string sql3 = "Select count(1) From sqlite_master where tbl_name='RetailPay'";
-            object obj3 = MiraRen.SQLiteHelper.ExecuteScalar_Sale(sql3);
-            bool bHaveTable3 = int.Parse(obj3.ToString()) > 0;
+            object retailPayCount = MiraRen.SQLiteHelper.ExecuteScalar_Sale(sql3);
+            bool bHaveTable3 = int.Parse(retailPayCount.ToString()) > 0;
             if (bHaveTable3)
             {
                 // PayWay is char(2) in this table, while VipRechargeEntry below declares it
@@ -124,8 +124,8 @@ namespace BelleLin
                         Alter Table MAIN.[Temp_761690079] Rename To [RetailPay];");
             }
             string sql4 = "Select count(1) From sqlite_master where tbl_name='RetailCustomer'";
-            object obj4 = MiraRen.SQLiteHelper.ExecuteScalar_Sale(sql4);
-            bool bHaveTable4 = int.Parse(obj4.ToString()) > 0;
+            object retailCustomerCount = MiraRen.SQLiteHelper.ExecuteScalar_Sale(sql4);
+            bool bHaveTable4 = int.Parse(retailCustomerCount.ToString()) > 0;
             if (bHaveTable4)
             {
                 // The temp table names carry a number only to avoid clashing with existing tables;
@@ -151,8 +151,8 @@ namespace BelleLin
                         Alter Table MAIN.[Temp_12222250] Rename To [RetailCustomer];");
             }
             string sql5 = "Select count(1) From sqlite_master where tbl_name='VipCashFlow'";
-            object obj5 = MiraRen.SQLiteHelper.ExecuteScalar_Sale(sql5);
-            bool bHaveTable5 = int.Parse(obj5.ToString()) > 0;
+            object vipCashFlowCount = MiraRen.SQLiteHelper.ExecuteScalar_Sale(sql5);
+            bool bHaveTable5 = int.Parse(vipCashFlowCount.ToString()) > 0;
             if (bHaveTable5)
             {
                 // The column name AcqtualAmt must be kept spelled as it is, because the SELECT
@@ -182,8 +182,8 @@ namespace BelleLin
                         Alter Table MAIN.[Temp_321389270] Rename To [VipCashFlow];");
             }
             string sql6 = "Select count(1) From sqlite_master where tbl_name='ZFBRetailEntry'";
-            object obj6 = MiraRen.SQLiteHelper.ExecuteScalar_Sale(sql6);
-            bool bHaveTable6 = int.Parse(obj6.ToString()) > 0;
+            object zfbRetailEntryCount = MiraRen.SQLiteHelper.ExecuteScalar_Sale(sql6);
+            bool bHaveTable6 = int.Parse(zfbRetailEntryCount.ToString()) > 0;
             if (bHaveTable6)
             {
                 // FundBills is an unbounded VARCHAR, so text of any length is carried over from
@@ -209,8 +209,8 @@ namespace BelleLin
                         Alter Table MAIN.[Temp_141536155] Rename To [ZFBRetailEntry];");
             }
             string sql7 = "Select count(1) From sqlite_master where tbl_name='VipRecharge'";
-            object obj7 = MiraRen.SQLiteHelper.ExecuteScalar_Sale(sql7);
-            bool bHaveTable7 = int.Parse(obj7.ToString()) > 0;
+            object vipRechargeCount = MiraRen.SQLiteHelper.ExecuteScalar_Sale(sql7);
+            bool bHaveTable7 = int.Parse(vipRechargeCount.ToString()) > 0;
             if (bHaveTable7)
             {
                 // Id is the text primary key, so the copy requires unique Ids in the old
@@ -239,8 +239,8 @@ namespace BelleLin
                         Alter Table MAIN.[Temp_418506747] Rename To [VipRecharge];");
             }
             string sql8 = "Select count(1) From sqlite_master where tbl_name='VipRechargeEntry'";
-            object obj8 = MiraRen.SQLiteHelper.ExecuteScalar_Sale(sql8);
-            bool bHaveTable8 = int.Parse(obj8.ToString()) > 0;
+            object vipRechargeEntryCount = MiraRen.SQLiteHelper.ExecuteScalar_Sale(sql8);
+            bool bHaveTable8 = int.Parse(vipRechargeEntryCount.ToString()) > 0;
             if (bHaveTable8)
             {
                 // CardId is NOT NULL here, so any old row with a null CardId makes the INSERT and

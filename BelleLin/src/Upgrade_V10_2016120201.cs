@@ -13,8 +13,8 @@ namespace BelleLin
             // Each table is created only when it is absent, so an existing template table and its
             // data are never replaced.
             string sql = "Select count(1) From sqlite_master where tbl_name='EnquiryTemplate'";
-            object obj = MiraRen.SQLiteHelper.ExecuteScalar_Base(sql);
-            bool bHaveTable = int.Parse(obj.ToString()) > 0;
+            object enquiryTemplateCount = MiraRen.SQLiteHelper.ExecuteScalar_Base(sql);
+            bool bHaveTable = int.Parse(enquiryTemplateCount.ToString()) > 0;
             if (!bHaveTable)
             {
                 MiraRen.SQLiteHelper.ExecuteNonQuery_Base(@"
@@ -28,8 +28,8 @@ namespace BelleLin
                     );");
             }
             string sql2 = "Select count(1) From sqlite_master where tbl_name='EnquiryTemplateEntry'";
-            object obj2 = MiraRen.SQLiteHelper.ExecuteScalar_Base(sql2);
-            bool bHaveTable2 = int.Parse(obj2.ToString()) > 0;
+            object enquiryTemplateEntryCount = MiraRen.SQLiteHelper.ExecuteScalar_Base(sql2);
+            bool bHaveTable2 = int.Parse(enquiryTemplateEntryCount.ToString()) > 0;
             if (!bHaveTable2)
             {
                 MiraRen.SQLiteHelper.ExecuteNonQuery_Base(@"

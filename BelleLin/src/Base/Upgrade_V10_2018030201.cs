@@ -14,13 +14,13 @@ namespace BelleLin.Base
             string sql = "select count(1) from Payment where Id='OP' and Name='线上支付'";
             // count(1) always returns a row, so the parse gets a number even when the table is
             // empty.
-            int num1 = int.Parse(SQLiteHelper.ExecuteScalar_Base(sql).ToString());
+            int opPaymentCount = int.Parse(SQLiteHelper.ExecuteScalar_Base(sql).ToString());
             sql = "select count(1) from Payment where Id='XS' and Name='线上支付'";
-            int num2= int.Parse(SQLiteHelper.ExecuteScalar_Base(sql).ToString());
+            int xsPaymentCount= int.Parse(SQLiteHelper.ExecuteScalar_Base(sql).ToString());
 
             // Only 'XS' exists, so it is renamed in place. If 'OP' were already present, the
             // rename would create a duplicate.
-            if (!string.IsNullOrEmpty(num1.ToString()) && num1 == 0 && !string.IsNullOrEmpty(num2.ToString())  && num2 == 1)
+            if (!string.IsNullOrEmpty(opPaymentCount.ToString()) && opPaymentCount == 0 && !string.IsNullOrEmpty(xsPaymentCount.ToString())  && xsPaymentCount == 1)
             {
                 sql = "update Payment set Id='OP' where Id='XS' and Name='线上支付'";
                 SQLiteHelper.ExecuteNonQuery_Base(sql);
@@ -31,7 +31,7 @@ namespace BelleLin.Base
 
             // Both codes exist, so 'XS' is deleted. In both branches, sales that used 'XS' are
             // moved to 'OP'.
-            if (!string.IsNullOrEmpty(num1.ToString()) && num1 == 1 && !string.IsNullOrEmpty(num2.ToString()) && num2 == 1)
+            if (!string.IsNullOrEmpty(opPaymentCount.ToString()) && opPaymentCount == 1 && !string.IsNullOrEmpty(xsPaymentCount.ToString()) && xsPaymentCount == 1)
             {
                 sql = "delete from Payment where Id='XS' and Name='线上支付'";
                 SQLiteHelper.ExecuteNonQuery_Base(sql);
