@@ -24,9 +24,9 @@ namespace PelmeRa.Bll.BaseInfo
         [Transaction]
         public virtual void Insert2(List<ItemCls> obj)
         {
-            foreach (ItemCls item in obj)
+            foreach (ItemCls itemCls in obj)
             {
-                Insert(item);
+                Insert(itemCls);
             }
         }
         #endregion
@@ -102,8 +102,8 @@ namespace PelmeRa.Bll.BaseInfo
         public virtual bool IsExistId(string id)
         {
             id = BaseUtil.VarToStr(id);
-            ItemCls item = Session.SearchBy<ItemCls>(ItemCls.fld.Id.Name, id);
-            return (item != null && BaseUtil.VarToStr(item.Id) != "");
+            ItemCls existing = Session.SearchBy<ItemCls>(ItemCls.fld.Id.Name, id);
+            return (existing != null && BaseUtil.VarToStr(existing.Id) != "");
         }
 
         /// <summary>
@@ -114,8 +114,8 @@ namespace PelmeRa.Bll.BaseInfo
         {
             id = BaseUtil.VarToStr(id);
             name = BaseUtil.VarToStr(name);
-            ItemCls item = Session.SearchBy<ItemCls>(ItemCls.fld.Name.Name, name);
-            return (item != null && BaseUtil.VarToStr(item.Id) != "" && BaseUtil.VarToStr(item.Id).ToLower() != BaseUtil.VarToStr(id).ToLower());
+            ItemCls existing = Session.SearchBy<ItemCls>(ItemCls.fld.Name.Name, name);
+            return (existing != null && BaseUtil.VarToStr(existing.Id) != "" && BaseUtil.VarToStr(existing.Id).ToLower() != BaseUtil.VarToStr(id).ToLower());
         }
 
         /// <summary>
@@ -126,8 +126,8 @@ namespace PelmeRa.Bll.BaseInfo
         {
             id = BaseUtil.VarToStr(id);
             name = BaseUtil.VarToStr(name);
-            ItemCls item = Session.SearchBy<ItemCls>(ItemCls.fld.Name.Name + ";" + ItemCls.fld.ParentId.Name, name, parentId);
-            return (item != null && BaseUtil.VarToStr(item.Id) != "" && BaseUtil.VarToStr(item.Id).ToLower() != BaseUtil.VarToStr(id).ToLower());
+            ItemCls existing = Session.SearchBy<ItemCls>(ItemCls.fld.Name.Name + ";" + ItemCls.fld.ParentId.Name, name, parentId);
+            return (existing != null && BaseUtil.VarToStr(existing.Id) != "" && BaseUtil.VarToStr(existing.Id).ToLower() != BaseUtil.VarToStr(id).ToLower());
         }
 
         public virtual List<ItemCls> Search(string Id)
@@ -249,10 +249,10 @@ namespace PelmeRa.Bll.BaseInfo
 
         public virtual ItemCls GetParentItemCls(string Id)
         {
-            List<ItemCls> list = Session.ListFromFree<ItemCls>(Get<ItemClsDao>().GetParentItemCls(Id));
-            if (list.Count > 0)
+            List<ItemCls> parentList = Session.ListFromFree<ItemCls>(Get<ItemClsDao>().GetParentItemCls(Id));
+            if (parentList.Count > 0)
             {
-                return list[0];
+                return parentList[0];
             }
             return null;
         }
@@ -279,32 +279,31 @@ namespace PelmeRa.Bll.BaseInfo
         /// </summary>
         public static MultiModel GetMultiPickValue(string ids)
         {
-            string str = string.Empty;
-            string str2 = string.Empty;
+            string idStr = string.Empty;
+            string nameStr = string.Empty;
             if (!string.IsNullOrEmpty(ids))
             {
                 EntityParams entityParams = new EntityParams();
                 entityParams.SqlFilter = " 1=1 and a.id in ( '" + ids.Trim().Replace("'", "''").Replace(";", "','") + "')";
                 foreach (ItemCls cls in ItemClsBiz.Proxy.ListByParams(entityParams))
                 {
-                    if (string.IsNullOrEmpty(str))
+                    if (string.IsNullOrEmpty(idStr))
                     {
-                        str = cls.Id;
-                        str2 = cls.Name;
+                        idStr = cls.Id;
+                        nameStr = cls.Name;
                     }
                     else
                     {
-                        str = str + ";" + cls.Id;
-                        str2 = str2 + ";" + cls.Name;
+                        idStr = idStr + ";" + cls.Id;
+                        nameStr = nameStr + ";" + cls.Name;
                     }
                 }
             }
-            MultiModel model = new MultiModel()
+            return new MultiModel()
             {
-                Ids = str,
-                Names = str2
+                Ids = idStr,
+                Names = nameStr
             };
-            return model;
         }
     }
 }
