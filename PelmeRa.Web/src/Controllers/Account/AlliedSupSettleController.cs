@@ -39,37 +39,37 @@ namespace PelmeRa.Web.Controllers.Account
             {
                 string operDateFrom = "";
                 string operDateTo = "";
-                foreach (var item in (JObject)obj)
+                foreach (var filter in (JObject)obj)
                 {
-                    if (item.Key == "OperDateFrom")
+                    if (filter.Key == "OperDateFrom")
                     {
-                        operDateFrom = item.Value.ToString();
+                        operDateFrom = filter.Value.ToString();
                         continue;
                     }
-                    if (item.Key == "OperDateTo")
+                    if (filter.Key == "OperDateTo")
                     {
-                        operDateTo = item.Value.ToString();
+                        operDateTo = filter.Value.ToString();
                         continue;
                     }
-                    if (item.Key == "Id")
+                    if (filter.Key == "Id")
                     {
-                        SqlUtil.AndQDoubleLike(ref sqlFilter, "a." + "Id", BaseUtil.VarToStr(item.Value));
+                        SqlUtil.AndQDoubleLike(ref sqlFilter, "a." + "Id", BaseUtil.VarToStr(filter.Value));
                     }
-                    else if (item.Key == "OperId")
+                    else if (filter.Key == "OperId")
                     {
-                        SqlUtil.AndQSame(ref sqlFilter, "a." + "OperId", BaseUtil.VarToStr(item.Value));
+                        SqlUtil.AndQSame(ref sqlFilter, "a." + "OperId", BaseUtil.VarToStr(filter.Value));
                     }
-                    else if (item.Key == "SupplierId")
+                    else if (filter.Key == "SupplierId")
                     {
-                        SqlUtil.AndQSame(ref sqlFilter, "a." + "SupplierId", BaseUtil.VarToStr(item.Value));
+                        SqlUtil.AndQSame(ref sqlFilter, "a." + "SupplierId", BaseUtil.VarToStr(filter.Value));
                     }
-                    else if (item.Key == "ApproveFlag")
+                    else if (filter.Key == "ApproveFlag")
                     {
-                        SqlUtil.AndQSame(ref sqlFilter, "a." + "ApproveFlag", BaseUtil.VarToStr(item.Value));
+                        SqlUtil.AndQSame(ref sqlFilter, "a." + "ApproveFlag", BaseUtil.VarToStr(filter.Value));
                     }
-                    else if (IsColumnName(item.Key))
+                    else if (IsColumnName(filter.Key))
                     {
-                        SqlUtil.AndQDoubleLike(ref sqlFilter, "a." + item.Key, BaseUtil.VarToStr(item.Value));
+                        SqlUtil.AndQDoubleLike(ref sqlFilter, "a." + filter.Key, BaseUtil.VarToStr(filter.Value));
                     }
                 }
 
@@ -141,11 +141,11 @@ namespace PelmeRa.Web.Controllers.Account
             }
             EntityParams eps = new EntityParams();
             eps.SqlFilter = " 1=1 and a.ApproveFlag='0' and a.SupplierId='" + (entity.SupplierId ?? "").Replace("'", "''") + "' "+strBranch;
-            List<AlliedSupSettle> list = AlliedSupSettleBiz.Proxy.ListByParams(eps);
-            if (list.Count > 0)
+            List<AlliedSupSettle> openSheets = AlliedSupSettleBiz.Proxy.ListByParams(eps);
+            if (openSheets.Count > 0)
             {
                 // Only the first open sheet's Id is reported, even when there are several.
-                rlt.Msg = string.Format("此供应商存在未审核的单据{0}，请处理后才能进行下次结算。",list.First().Id);
+                rlt.Msg = string.Format("此供应商存在未审核的单据{0}，请处理后才能进行下次结算。",openSheets.First().Id);
                 return rlt;
             }
             rlt.Status = 1;
@@ -259,8 +259,8 @@ namespace PelmeRa.Web.Controllers.Account
             rlt.Status = 0;
             rlt.Msg = "";
 
-            DataTable dataTable = GetTable();
-            DataTable dataTable2 = GetTable2();
+            DataTable detailTable = GetTable();
+            DataTable prepayTable = GetTable2();
             // Both detail tables number their rows from 1.
             int line = 1;
             double payAmt = BaseUtil.VarToFloat(entity.SheetPayAmt);
@@ -277,52 +277,52 @@ namespace PelmeRa.Web.Controllers.Account
                 table = AlliedSupSettleBiz.Proxy.GetAlliedSupplierAccount(entity.SupplierId, BaseUtil.VarToStr(entity.SettleDate.ToString("yyyy-MM-dd")) + " 23:59:59", Sess.User.ID, null, null);
                 table2 = SupSheetStatusBiz.Proxy.ListByAlliedSup(entity.SupplierId, Sess.User.ID, null, null);
             }
-            foreach (DataRow dataRow in table.Rows)
+            foreach (DataRow accountRow in table.Rows)
             {
-                DataRow dataRow3 = dataTable.NewRow();
-                dataRow3["Sequence"] = line++;
-                dataRow3["AccountDate"] = dataRow["OperDate"];
+                DataRow detailRow = detailTable.NewRow();
+                detailRow["Sequence"] = line++;
+                detailRow["AccountDate"] = accountRow["OperDate"];
                 // Every loaded account row is marked with RPFlag -1.
-                dataRow3["RPFlag"] = -1;
-                dataRow3["SalesQty"] = dataRow["SalesQty"];
-                dataRow3["SalesAmt"] = dataRow["SalesAmt"];
-                dataRow3["PosQty"] = dataRow["PosQty"];
-                dataRow3["POSAmt"] = dataRow["POSAmt"];
-                dataRow3["PFSalesQty"] = dataRow["PFSalesQty"];
-                dataRow3["PFSalesAmt"] = dataRow["PFSalesAmt"];
-                dataRow3["PoolAmt"] = dataRow["PoolAmt"];
-                dataRow3["SheetAmt"] = dataRow["SheetAmt"];
-                dataRow3["PaidAmt"] = dataRow["PaidAmt"];
-                dataRow3["NotPaidAmt"] = dataRow["NotPaidAmt"];
+                detailRow["RPFlag"] = -1;
+                detailRow["SalesQty"] = accountRow["SalesQty"];
+                detailRow["SalesAmt"] = accountRow["SalesAmt"];
+                detailRow["PosQty"] = accountRow["PosQty"];
+                detailRow["POSAmt"] = accountRow["POSAmt"];
+                detailRow["PFSalesQty"] = accountRow["PFSalesQty"];
+                detailRow["PFSalesAmt"] = accountRow["PFSalesAmt"];
+                detailRow["PoolAmt"] = accountRow["PoolAmt"];
+                detailRow["SheetAmt"] = accountRow["SheetAmt"];
+                detailRow["PaidAmt"] = accountRow["PaidAmt"];
+                detailRow["NotPaidAmt"] = accountRow["NotPaidAmt"];
                 // PayAmt is filled only when AccountSheetAmtEqualPayAmt is "1". It is then
                 // SheetAmt minus PaidAmt, e.g. 1000 - 300 = 700. Otherwise it stays DBNull for the
                 // user to enter. The setting is read once per row.
                 if (MiscBiz.Proxy.GetSystemValue("AccountSheetAmtEqualPayAmt", "0") == "1")
                 {
-                    dataRow3["PayAmt"] = BaseUtil.VarToDecimal(dataRow["SheetAmt"]) - BaseUtil.VarToDecimal(dataRow["PaidAmt"]);
+                    detailRow["PayAmt"] = BaseUtil.VarToDecimal(accountRow["SheetAmt"]) - BaseUtil.VarToDecimal(accountRow["PaidAmt"]);
                 }
-                payAmt -= BaseUtil.VarToFloat(dataRow3["PayAmt"]);
-                dataRow3["SmallAmt"] = dataRow["SmallAmt"];
-                dataRow3["BranchId"] = dataRow["BranchId"];
-                dataRow3["BranchName"] = dataRow["BranchName"];
-                dataRow3["BeginSign"] = dataRow["BeginSign"];
-                dataRow3["VoucherId"] = dataRow["VoucherId"];
+                payAmt -= BaseUtil.VarToFloat(detailRow["PayAmt"]);
+                detailRow["SmallAmt"] = accountRow["SmallAmt"];
+                detailRow["BranchId"] = accountRow["BranchId"];
+                detailRow["BranchName"] = accountRow["BranchName"];
+                detailRow["BeginSign"] = accountRow["BeginSign"];
+                detailRow["VoucherId"] = accountRow["VoucherId"];
                
-                dataTable.Rows.Add(dataRow3);
+                detailTable.Rows.Add(detailRow);
             }
             int i2 = 1;
             foreach (DataRow dr in table2.Rows)
             {
-                DataRow dataRow14 = dataTable2.NewRow();
-                dataRow14["Sequence"] = i2++;
-                dataRow14["VoucherId"] = dr["SheetId"];
-                dataRow14["SheetTypeName"] = "供应商预付款单";
-                dataRow14["BranchId"] = dr["BranchId"];
-                dataRow14["BranchName"] = dr["BranchName"];
-                dataRow14["SheetAmt"] = dr["SheetAmt"];
-                dataRow14["PayDate"] = dr["PayDate"];
-                dataRow14["Memo"] = dr["Memo"];
-                dataTable2.Rows.Add(dataRow14);
+                DataRow prepayRow = prepayTable.NewRow();
+                prepayRow["Sequence"] = i2++;
+                prepayRow["VoucherId"] = dr["SheetId"];
+                prepayRow["SheetTypeName"] = "供应商预付款单";
+                prepayRow["BranchId"] = dr["BranchId"];
+                prepayRow["BranchName"] = dr["BranchName"];
+                prepayRow["SheetAmt"] = dr["SheetAmt"];
+                prepayRow["PayDate"] = dr["PayDate"];
+                prepayRow["Memo"] = dr["Memo"];
+                prepayTable.Rows.Add(prepayRow);
             }
            
             Supplier model = SupplierBiz.Proxy.Load(entity.SupplierId);
@@ -336,7 +336,7 @@ namespace PelmeRa.Web.Controllers.Account
                 entity.TaxNo = BaseUtil.VarToStr(model.TaxNo);
             }
             rlt.Status = 1;
-            return new { Result = rlt, Sheet = entity, Detail = dataTable, Detail2 = dataTable2 };
+            return new { Result = rlt, Sheet = entity, Detail = detailTable, Detail2 = prepayTable };
         }
         /// <summary>
         /// Columns added by name alone are of type string, so every value copied in is stored as
@@ -487,10 +487,10 @@ namespace PelmeRa.Web.Controllers.Account
             }
             EntityParams eps = new EntityParams();
             eps.SqlFilter = " 1=1 and a.ApproveFlag='0' and a.SupplierId='" + supplierId.Replace("'", "''") + "' ";
-            List<AlliedSupSettle> list = AlliedSupSettleBiz.Proxy.ListByParams(eps);
+            List<AlliedSupSettle> openSheets = AlliedSupSettleBiz.Proxy.ListByParams(eps);
             // Unapproved sheets block only new sheets. An existing sheet being edited is usually
             // one of those unapproved sheets itself, so it has to be let through.
-            if (entity.IsNewEntity&&list.Count > 0)
+            if (entity.IsNewEntity&&openSheets.Count > 0)
             {
                 rlt.Msg = "供应商有未审核的结算单，请处理后才能进行下次结算。";
                 return rlt;
@@ -536,13 +536,13 @@ namespace PelmeRa.Web.Controllers.Account
             }
             // This runs after the Id assignment above. Done in the other order, the child rows of
             // a new sheet would take a blank SheetId.
-            foreach (AlliedSupSettleEntry item in entity.Details)
+            foreach (AlliedSupSettleEntry entry in entity.Details)
             {
-                item.SheetId = entity.Id;
+                entry.SheetId = entity.Id;
             }
-            foreach (AlliedSupSettleExtra item in entity.Details2)
+            foreach (AlliedSupSettleExtra extra in entity.Details2)
             {
-                item.SheetId = entity.Id;
+                extra.SheetId = entity.Id;
             }
         }
 
@@ -588,13 +588,13 @@ namespace PelmeRa.Web.Controllers.Account
         {
             // True when the source is itself a red copy. A non-red copy of such a sheet then gets
             // blank memos instead of the red-copy text.
-            bool flag = old.RedState == "2";
+            bool sourceIsRedCopy = old.RedState == "2";
             // The number is drawn before the object is built, because the header Id and every
             // child's SheetId must carry the same value.
-            string text = MiscBiz.Proxy.GetSheetNo("PS", Sess.User.OrganNo);
-            AlliedSupSettle AlliedSupSettle = new AlliedSupSettle
+            string sheetNo = MiscBiz.Proxy.GetSheetNo("PS", Sess.User.OrganNo);
+            AlliedSupSettle copy = new AlliedSupSettle
             {
-                Id = text,
+                Id = sheetNo,
                 Type = old.Type,
                 SupplierId = old.SupplierId,
                 SheetAmt = isRedFlag ? (-old.SheetAmt) : old.SheetAmt,
@@ -602,54 +602,54 @@ namespace PelmeRa.Web.Controllers.Account
                 OperDate = DateTime.Now,
                 OperBranchId = Sess.User.OrganNo,
                 ApproveFlag = false,
-                Memo = (isRedFlag ? "红冲单" : (flag ? "" : old.Memo)),
+                Memo = (isRedFlag ? "红冲单" : (sourceIsRedCopy ? "" : old.Memo)),
                 PayWay = old.PayWay,
                 SettleDate = old.SettleDate,
                 SheetPayAmt = (isRedFlag ? (-old.SheetPayAmt) : old.SheetPayAmt),
                 RedState = (isRedFlag ? "2" : "0"),
                 RedSheetId = (isRedFlag ? old.Id : null)
             };
-            foreach (AlliedSupSettleEntry current in old.Details)
+            foreach (AlliedSupSettleEntry source in old.Details)
             {
-                AlliedSupSettleEntry AlliedSupSettleEntry = new AlliedSupSettleEntry
+                AlliedSupSettleEntry copyEntry = new AlliedSupSettleEntry
                 {
-                    SheetId = AlliedSupSettle.Id,
-                    Sequence = current.Sequence,
-                    RPFlag = current.RPFlag,
-                    AccountDate = current.AccountDate,
-                    SalesQty = (isRedFlag ? (-current.SalesQty) : current.SalesQty),
-                    SalesAmt = (isRedFlag ? (-current.SalesAmt) : current.SalesAmt),
-                    POSAmt = (isRedFlag ? (-current.POSAmt) : current.POSAmt),
-                    PosQty = (isRedFlag ? (-current.PosQty) : current.PosQty),
-                    PFSalesQty = (isRedFlag ? (-current.PFSalesQty) : current.PFSalesQty),
-                    PFSalesAmt = (isRedFlag ? (-current.PFSalesAmt) : current.PFSalesAmt),
-                    PoolAmt = (isRedFlag ? (-current.PoolAmt) : current.PoolAmt),
-                    SheetAmt = (isRedFlag ? (-current.SheetAmt) : current.SheetAmt),
-                    PaidAmt = (isRedFlag ? (-current.PaidAmt) : current.PaidAmt),
-                    PayAmt = (isRedFlag ? (-current.PayAmt) : current.PayAmt),
-                    SmallAmt = (isRedFlag ? (-current.SmallAmt) : current.SmallAmt),
-                    BranchId = current.BranchId,
-                    BeginSign = current.BeginSign,
-                    VoucherId = BaseUtil.VarToStr(current.VoucherId),
-                    Memo = (isRedFlag ? ("红冲单(被红冲单据编号[" + old.Id + "])") : (flag ? "" : current.Memo))
+                    SheetId = copy.Id,
+                    Sequence = source.Sequence,
+                    RPFlag = source.RPFlag,
+                    AccountDate = source.AccountDate,
+                    SalesQty = (isRedFlag ? (-source.SalesQty) : source.SalesQty),
+                    SalesAmt = (isRedFlag ? (-source.SalesAmt) : source.SalesAmt),
+                    POSAmt = (isRedFlag ? (-source.POSAmt) : source.POSAmt),
+                    PosQty = (isRedFlag ? (-source.PosQty) : source.PosQty),
+                    PFSalesQty = (isRedFlag ? (-source.PFSalesQty) : source.PFSalesQty),
+                    PFSalesAmt = (isRedFlag ? (-source.PFSalesAmt) : source.PFSalesAmt),
+                    PoolAmt = (isRedFlag ? (-source.PoolAmt) : source.PoolAmt),
+                    SheetAmt = (isRedFlag ? (-source.SheetAmt) : source.SheetAmt),
+                    PaidAmt = (isRedFlag ? (-source.PaidAmt) : source.PaidAmt),
+                    PayAmt = (isRedFlag ? (-source.PayAmt) : source.PayAmt),
+                    SmallAmt = (isRedFlag ? (-source.SmallAmt) : source.SmallAmt),
+                    BranchId = source.BranchId,
+                    BeginSign = source.BeginSign,
+                    VoucherId = BaseUtil.VarToStr(source.VoucherId),
+                    Memo = (isRedFlag ? ("红冲单(被红冲单据编号[" + old.Id + "])") : (sourceIsRedCopy ? "" : source.Memo))
                 };
-                AlliedSupSettle.Details.Add(AlliedSupSettleEntry);
+                copy.Details.Add(copyEntry);
             }
-            foreach (AlliedSupSettleExtra current in old.Details2)
+            foreach (AlliedSupSettleExtra source in old.Details2)
             {
-                AlliedSupSettleExtra AlliedSupSettleExtra = new AlliedSupSettleExtra
+                AlliedSupSettleExtra copyExtra = new AlliedSupSettleExtra
                 {
-                    SheetId = AlliedSupSettle.Id,
-                    Sequence = current.Sequence,
-                    VoucherId = current.VoucherId,
-                    BranchId = current.BranchId,
-                    SheetAmt = (isRedFlag ? (-current.SheetAmt) : current.SheetAmt),
-                    PayDate = current.PayDate,
-                    Memo = (isRedFlag ? ("红冲单(被红冲单据编号[" + old.Id + "])") : (flag ? "" : current.Memo))
+                    SheetId = copy.Id,
+                    Sequence = source.Sequence,
+                    VoucherId = source.VoucherId,
+                    BranchId = source.BranchId,
+                    SheetAmt = (isRedFlag ? (-source.SheetAmt) : source.SheetAmt),
+                    PayDate = source.PayDate,
+                    Memo = (isRedFlag ? ("红冲单(被红冲单据编号[" + old.Id + "])") : (sourceIsRedCopy ? "" : source.Memo))
                 };
-                AlliedSupSettle.Details2.Add(AlliedSupSettleExtra);
+                copy.Details2.Add(copyExtra);
             }
-            return AlliedSupSettle;
+            return copy;
         }
     }
 }
