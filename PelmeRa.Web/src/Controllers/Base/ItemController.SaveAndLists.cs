@@ -447,8 +447,7 @@ namespace PelmeRa.Web.Controllers.Base
         {
             EntityParams ep = new EntityParams();
             ep.SqlFilter = "ItemId='" + BaseUtil.VarToStr(Itemid).Replace("'", "''") + "'";
-            JsonGenericResultContract<List<ItemBarcode>> result = new JsonGenericResultContract<List<ItemBarcode>>(ItemBarcodeBiz.Proxy.ListByParams(ep));
-            return result;
+            return new JsonGenericResultContract<List<ItemBarcode>>(ItemBarcodeBiz.Proxy.ListByParams(ep));
 
         }
         /// <summary>
@@ -461,21 +460,20 @@ namespace PelmeRa.Web.Controllers.Base
         {
             EntityParams ep = new EntityParams();
             ep.SqlFilter = "ItemId='" + BaseUtil.VarToStr(Itemid).Replace("'", "''") + "'";
-            var list = ItemBarcodeUnitBiz.Proxy.ListByParams(ep);
+            var barcodeUnits = ItemBarcodeUnitBiz.Proxy.ListByParams(ep);
             if (Sess.User.Property == "8" || Sess.User.Property == "6")
             {
 
                 string reqBranchId = Sess.User.OperBranchId;
                 string moneyFormat;
-                foreach (var item in list)
+                foreach (var barcodeUnit in barcodeUnits)
                 {
-                    ItemProc itemProc = ItemBiz.Proxy.ItemByProc("IT", Sess.User.ID, Sess.User.OperBranchId, Sess.User.OperDCBranchId, reqBranchId, null, null, item.ItemId + "#" + item.Barcode, "0", 0.0, out moneyFormat, "", "");
-                    item.PurchasePrice = (itemProc == null ? 0.0 : itemProc.ActualPrice);
+                    ItemProc itemProc = ItemBiz.Proxy.ItemByProc("IT", Sess.User.ID, Sess.User.OperBranchId, Sess.User.OperDCBranchId, reqBranchId, null, null, barcodeUnit.ItemId + "#" + barcodeUnit.Barcode, "0", 0.0, out moneyFormat, "", "");
+                    barcodeUnit.PurchasePrice = (itemProc == null ? 0.0 : itemProc.ActualPrice);
                 }
 
             }
-            JsonGenericResultContract<List<ItemBarcodeUnit>> result = new JsonGenericResultContract<List<ItemBarcodeUnit>>(list);
-            return result;
+            return new JsonGenericResultContract<List<ItemBarcodeUnit>>(barcodeUnits);
         }
 
         [HttpGet]
@@ -483,8 +481,7 @@ namespace PelmeRa.Web.Controllers.Base
         {
             EntityParams ep = new EntityParams();
             ep.SqlFilter = "a.ParentId='" + BaseUtil.VarToStr(Itemid).Replace("'", "''") + "'";
-            JsonGenericResultContract<List<Item>> result = new JsonGenericResultContract<List<Item>>(ItemBiz.Proxy.ListByParams(ep));
-            return result;
+            return new JsonGenericResultContract<List<Item>>(ItemBiz.Proxy.ListByParams(ep));
         }
         /// <summary>
         /// 按商品查询各个门店差异价格表
@@ -496,24 +493,24 @@ namespace PelmeRa.Web.Controllers.Base
             var ep = new EntityParams();
             var sql = " 1=1 and a.ItemId in (select Id from Item where Id=" + SqlUtil.GetSQLValue(ItemId) + " or ParentId=" + SqlUtil.GetSQLValue(ItemId) + ") and a.BranchId in (select * from Sys_Fn_Select_OperatorBranch('" + BaseUtil.VarToStr(Sess.User.ID).Replace("'", "''") + "') )";
             ep.SqlFilter = sql;
-            var list = BranchItemBiz.Proxy.ListByParams(ep);
-            for (var i = 0; i < list.Count; i++)
+            var branchItems = BranchItemBiz.Proxy.ListByParams(ep);
+            for (var i = 0; i < branchItems.Count; i++)
             {
                 var branchItem = new BranchItem();
-                branchItem.FlowId = list[i].FlowId;
-                branchItem.BranchId = list[i].BranchId;
-                branchItem.BranchName = list[i].BranchName;
-                branchItem.ItemId = list[i].ItemId;
-                branchItem.ItemName = list[i].ItemName;
-                branchItem.Barcode = list[i].Barcode;
-                branchItem.SalesPrice = list[i].SalesPrice;
-                branchItem.RetailPrice = list[i].RetailPrice;
-                branchItem.MinRetailPrice = list[i].MinRetailPrice;
-                branchItem.VipPrice = list[i].VipPrice;
-                branchItem.VipPrice2 = list[i].VipPrice2;
-                branchItem.VipPrice3 = list[i].VipPrice3;
-                branchItem.VipPrice4 = list[i].VipPrice4;
-                branchItem.VipPrice5 = list[i].VipPrice5;
+                branchItem.FlowId = branchItems[i].FlowId;
+                branchItem.BranchId = branchItems[i].BranchId;
+                branchItem.BranchName = branchItems[i].BranchName;
+                branchItem.ItemId = branchItems[i].ItemId;
+                branchItem.ItemName = branchItems[i].ItemName;
+                branchItem.Barcode = branchItems[i].Barcode;
+                branchItem.SalesPrice = branchItems[i].SalesPrice;
+                branchItem.RetailPrice = branchItems[i].RetailPrice;
+                branchItem.MinRetailPrice = branchItems[i].MinRetailPrice;
+                branchItem.VipPrice = branchItems[i].VipPrice;
+                branchItem.VipPrice2 = branchItems[i].VipPrice2;
+                branchItem.VipPrice3 = branchItems[i].VipPrice3;
+                branchItem.VipPrice4 = branchItems[i].VipPrice4;
+                branchItem.VipPrice5 = branchItems[i].VipPrice5;
 
                 ListItem.Add(branchItem);
             }
@@ -521,24 +518,24 @@ namespace PelmeRa.Web.Controllers.Base
             //查询物流码的差异价格
             ep = new EntityParams();
             ep.SqlFilter = " 1=1 and a.ItemId in (select ItemId from ItemBarcodeUnit where ItemId=" + SqlUtil.GetSQLValue(ItemId) + ") and a.BranchId in (select * from Sys_Fn_Select_OperatorBranch('" + BaseUtil.VarToStr(Sess.User.ID).Replace("'", "''") + "') )";
-            var list2 = ItemBarcodeUnitBranchBiz.Proxy.ListByParams(ep);
-            for (var i = 0; i < list2.Count; i++)
+            var barcodeUnitBranches = ItemBarcodeUnitBranchBiz.Proxy.ListByParams(ep);
+            for (var i = 0; i < barcodeUnitBranches.Count; i++)
             {
                 var branchItem = new BranchItem();
                 branchItem.FlowId = 0;
-                branchItem.BranchId = list2[i].BranchId;
-                branchItem.BranchName = list2[i].BranchName;
-                branchItem.ItemId = list2[i].ItemId;
-                branchItem.ItemName = list2[i].ItemName;
-                branchItem.Barcode = list2[i].Barcode;
-                branchItem.SalesPrice = list2[i].SalesPrice;
-                branchItem.RetailPrice = list2[i].RetailPrice;
-                branchItem.MinRetailPrice = list2[i].MinRetailPrice;
-                branchItem.VipPrice = list2[i].VipPrice;
-                branchItem.VipPrice2 = list2[i].VipPrice2;
-                branchItem.VipPrice3 = list2[i].VipPrice3;
-                branchItem.VipPrice4 = list2[i].VipPrice4;
-                branchItem.VipPrice5 = list2[i].VipPrice5;
+                branchItem.BranchId = barcodeUnitBranches[i].BranchId;
+                branchItem.BranchName = barcodeUnitBranches[i].BranchName;
+                branchItem.ItemId = barcodeUnitBranches[i].ItemId;
+                branchItem.ItemName = barcodeUnitBranches[i].ItemName;
+                branchItem.Barcode = barcodeUnitBranches[i].Barcode;
+                branchItem.SalesPrice = barcodeUnitBranches[i].SalesPrice;
+                branchItem.RetailPrice = barcodeUnitBranches[i].RetailPrice;
+                branchItem.MinRetailPrice = barcodeUnitBranches[i].MinRetailPrice;
+                branchItem.VipPrice = barcodeUnitBranches[i].VipPrice;
+                branchItem.VipPrice2 = barcodeUnitBranches[i].VipPrice2;
+                branchItem.VipPrice3 = barcodeUnitBranches[i].VipPrice3;
+                branchItem.VipPrice4 = barcodeUnitBranches[i].VipPrice4;
+                branchItem.VipPrice5 = barcodeUnitBranches[i].VipPrice5;
 
                 ListItem.Add(branchItem);
             }
@@ -553,8 +550,7 @@ namespace PelmeRa.Web.Controllers.Base
         [HttpGet]
         public object GetItemBranchList(string Itemid)
         {
-            JsonGenericResultContract<List<BranchItem>> result = new JsonGenericResultContract<List<BranchItem>>(GetBranchPrice(Itemid));
-            return result;
+            return new JsonGenericResultContract<List<BranchItem>>(GetBranchPrice(Itemid));
         }
 
     }
