@@ -92,16 +92,16 @@ namespace PelmeRa.Web.Controllers.Retail
             DataTable dt = EntityBiz<RetailBiz, RetailM>.Proxy.GetAllIncomeBanlanceTable(BaseUtil.VarToStr(obj.BranchId), BaseUtil.VarToStr(obj.OperatorId), BaseUtil.VarToStr(obj.OperDateFrom), BaseUtil.VarToStr(obj.OperDateTo), BaseUtil.VarToStr(obj.ReasonId), Sess.User.ID);
             for(int i=0;i<dt.Rows.Count;i++)
             {
-                int flag = 0;
+                int rowExcluded = 0;
                 DataRow dr = dtModel.NewRow();
 
                 #region 数据赋值
                 //新增处理 非组合付款方式时 上下班时间重复问题
-                var list1 = dt.Select("BranchId='" + dt.Rows[i]["BranchId"].ToString().Trim() + "' and OperId='" + dt.Rows[i]["OperId"].ToString().Trim() + "' and OperDate='" + dt.Rows[i]["OperDate"].ToString().Trim() + "' and BeginDutyTime>'1900-01-01'");//用于查询最小上班时间
+                var dutyRows = dt.Select("BranchId='" + dt.Rows[i]["BranchId"].ToString().Trim() + "' and OperId='" + dt.Rows[i]["OperId"].ToString().Trim() + "' and OperDate='" + dt.Rows[i]["OperDate"].ToString().Trim() + "' and BeginDutyTime>'1900-01-01'");//用于查询最小上班时间
                 string idebegintime = "";//最小上班时间
-                if (list1.Length != 0)//有数据时才进行最小值查询
+                if (dutyRows.Length != 0)//有数据时才进行最小值查询
                 {
-                    idebegintime = list1.Min(a => a["BeginDutyTime"]).ToString();//得到最小上班时间
+                    idebegintime = dutyRows.Min(a => a["BeginDutyTime"]).ToString();//得到最小上班时间
                 }
                 // The time is only replaced when this row already has one, so rows with no begin
                 // time stay empty. Rewriting dt in place is harmless because the whole group
@@ -110,13 +110,13 @@ namespace PelmeRa.Web.Controllers.Retail
                 {
                     dt.Rows[i]["BeginDutyTime"] = idebegintime;//修改为条件内第一个上班时间
                 }
-                list1 = null;//list1置为null 清空之前的数据
+                dutyRows = null;//dutyRows置为null 清空之前的数据
 
-                list1 = dt.Select("BranchId='" + dt.Rows[i]["BranchId"].ToString().Trim() + "' and OperId='" + dt.Rows[i]["OperId"].ToString().Trim() + "' and OperDate='" + dt.Rows[i]["OperDate"].ToString().Trim() + "' and EndDutyTime>'1900-01-01'");//用于查询最大下班时间
+                dutyRows = dt.Select("BranchId='" + dt.Rows[i]["BranchId"].ToString().Trim() + "' and OperId='" + dt.Rows[i]["OperId"].ToString().Trim() + "' and OperDate='" + dt.Rows[i]["OperDate"].ToString().Trim() + "' and EndDutyTime>'1900-01-01'");//用于查询最大下班时间
                 string endebegintime = "";//最大下班时间
-                if (list1.Length != 0)//有数据时才进行最大值查询
+                if (dutyRows.Length != 0)//有数据时才进行最大值查询
                 {
-                    endebegintime = list1.Max(a => a["EndDutyTime"]).ToString();//得到最大下班时间
+                    endebegintime = dutyRows.Max(a => a["EndDutyTime"]).ToString();//得到最大下班时间
                 }
                 // Only rows that already have an end time receive the group's latest end time.
                 if (endebegintime != "" && dt.Rows[i]["EndDutyTime"].ToString() != "")//去除日期条件搜索为null的情况
@@ -229,15 +229,15 @@ namespace PelmeRa.Web.Controllers.Retail
                     }
                     else
                     {
-                        // An excluded row sets flag = 1, which skips only the totals, so the
+                        // An excluded row sets rowExcluded = 1, which skips only the totals, so the
                         // pending subtotal is still written out when its group ends.
                         if (i == dt.Rows.Count - 1)
                         {
-                            flag = 1;
+                            rowExcluded = 1;
                         }
                         else
                         {
-                            flag = 1;
+                            rowExcluded = 1;
                         }
                     }
                 }
@@ -251,11 +251,11 @@ namespace PelmeRa.Web.Controllers.Retail
                     {
                         if (i == dt.Rows.Count - 1)
                         {
-                            flag = 1;
+                            rowExcluded = 1;
                         }
                         else
                         {
-                            flag = 1;
+                            rowExcluded = 1;
                         }
                     }
                 }
@@ -263,7 +263,7 @@ namespace PelmeRa.Web.Controllers.Retail
                 {
                     dtModel.Rows.Add(dr);//日结数据添加至结果集
                 }
-                if (flag == 0)
+                if (rowExcluded == 0)
                 {
                     shownGroup = dt.Rows[i]["BranchId"].ToString().Trim() + "\t" + dt.Rows[i]["OperId"].ToString().Trim() + "\t" + dt.Rows[i]["OperDate"].ToString().Trim();
                 }
@@ -290,10 +290,10 @@ namespace PelmeRa.Web.Controllers.Retail
                 decimal diffamt=Convert.ToDecimal(dr["DiffAmt"]);
 
                 // Rows that passed the BalanceFlag filter go into the running subtotal, and the
-                // last row also reaches here when excluded, so flag guards that case.
-                if (flag == 0)
+                // last row also reaches here when excluded, so rowExcluded guards that case.
+                if (rowExcluded == 0)
                 {
-                    bool flag2 = false;
+                    bool foundSubtotalRow = false;
                     //处理小计行
                     if (dtSum2.Rows.Count != 0)
                     {
@@ -304,7 +304,7 @@ namespace PelmeRa.Web.Controllers.Retail
                         for (int j = 0; j < dtSum2.Rows.Count; j++)
                         {
                             //累加到已有的小计行
-                            flag2 = true;
+                            foundSubtotalRow = true;
                             dtSum2.Rows[j]["SubPayAmt"] = Convert.ToDecimal(dtSum2.Rows[j]["SubPayAmt"]) + paysum;//小计销售金额
                             dtSum2.Rows[j]["SubDepositAmt"] = Convert.ToDecimal(dtSum2.Rows[j]["SubDepositAmt"]) + depositsum;//小计充值金额
                             dtSum2.Rows[j]["SubNonBusinessAmt"] = Convert.ToDecimal(dtSum2.Rows[j]["SubNonBusinessAmt"]) + nonbusinesssum;//小计非营业收入
@@ -313,7 +313,7 @@ namespace PelmeRa.Web.Controllers.Retail
                             dtSum2.Rows[j]["SubFactCardCount"] = Convert.ToInt32(dtSum2.Rows[j]["SubFactCardCount"]) + cardsum;//小计实收张数
                             dtSum2.Rows[j]["SubDiffAmt"] = Convert.ToDecimal(dtSum2.Rows[j]["SubDiffAmt"]) + diffamt;//小计差异金额
                         }
-                        if (flag2 == false)//没有小计行时，增加小计行
+                        if (foundSubtotalRow == false)//没有小计行时，增加小计行
                         {
                             DataRow dateRow = dtSum2.NewRow();
                             dateRow["BranchId"] = branchid;//部门编码
@@ -344,12 +344,12 @@ namespace PelmeRa.Web.Controllers.Retail
                     }
 
 
-                }//if(flag==0) 去除了最后一行被过滤的数据
+                }//if(rowExcluded==0) 去除了最后一行被过滤的数据
 
 
-                if (flag == 0)
+                if (rowExcluded == 0)
                 {
-                    bool flag2 = false;
+                    bool foundTotalRow = false;
                     //处理付款方式的合计行
                     if (dtSum.Rows.Count != 0)
                     {
@@ -358,7 +358,7 @@ namespace PelmeRa.Web.Controllers.Retail
                             //有相同数据时
                             if (dtSum.Rows[j]["Type"].ToString().Trim() == type && dtSum.Rows[j]["Coin"].ToString().Trim() == coin)
                             {
-                                flag2 = true;
+                                foundTotalRow = true;
                                 dtSum.Rows[j]["SumPayAmt"] = Convert.ToDecimal(dtSum.Rows[j]["SumPayAmt"]) + paysum;//合计销售金额
                                 dtSum.Rows[j]["SumDepositAmt"] = Convert.ToDecimal(dtSum.Rows[j]["SumDepositAmt"]) + depositsum;//合计充值金额
                                 dtSum.Rows[j]["SumNonBusinessAmt"] = Convert.ToDecimal(dtSum.Rows[j]["SumNonBusinessAmt"]) + nonbusinesssum;//合计非营业收入
@@ -368,7 +368,7 @@ namespace PelmeRa.Web.Controllers.Retail
                                 dtSum.Rows[j]["SumDiffAmt"] = Convert.ToDecimal(dtSum.Rows[j]["SumDiffAmt"]) + diffamt;//合计差异金额
                             }
                         }
-                        if (flag2 == false)//表中无相同数据时，添加付款方式合计行
+                        if (foundTotalRow == false)//表中无相同数据时，添加付款方式合计行
                         {
                             DataRow dateRow = dtSum.NewRow();//传入合计行数据
                             dateRow["BranchId"] = branchid;//部门编码
