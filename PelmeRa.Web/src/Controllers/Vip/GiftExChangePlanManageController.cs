@@ -24,54 +24,54 @@ namespace PelmeRa.Web.Controllers.Vip
 
 		protected override string OnSqlFilter(dynamic obj)
 		{
-			string text = obj.BranchId;
-			string s = obj.OperDateFrom;
-			string value = obj.OperDateTo;
-			string text2 = obj.ValidFlag;
-			string text3 = obj.PlanFlag;
-			string text4 = obj.ItemId;
-			string text5 = obj.GiftTickeClsId;
-			string text6 = " 1=1 ";
+			string branchId = obj.BranchId;
+			string operDateFrom = obj.OperDateFrom;
+			string operDateTo = obj.OperDateTo;
+			string validFlag = obj.ValidFlag;
+			string planFlag = obj.PlanFlag;
+			string itemId = obj.ItemId;
+			string giftTicketClsId = obj.GiftTickeClsId;
+			string sqlFilter = " 1=1 ";
 			if (Sess.User.SuperGrantFlag != "1")
 			{
 				// Users without the super grant see only plans for branches the operator-branch
 				// function returns, plus '*' plans that apply to every branch. Quotes in the user
 				// ID are doubled.
-				text6 = text6 + " AND (a.BranchId in (SELECT BranchId FROM  Sys_Fn_Select_OperatorBranch('" + (Sess.User.ID ?? "").Replace("'", "''") + "')) or a.BranchId = '*') ";
+				sqlFilter = sqlFilter + " AND (a.BranchId in (SELECT BranchId FROM  Sys_Fn_Select_OperatorBranch('" + (Sess.User.ID ?? "").Replace("'", "''") + "')) or a.BranchId = '*') ";
 			}
 			// A missing start or end date widens the range to a fixed early date or ten years from
 			// today, so an empty field never filters anything out.
-			DateTime dateTime = string.IsNullOrEmpty(s) ? BaseUtil.VarToDate("2000-01-01") : BaseUtil.VarToDate(s);
-			DateTime dateTime2 = string.IsNullOrEmpty(value) ? DateTime.Today.AddYears(10) : BaseUtil.VarToDate(value);
+			DateTime beginDate = string.IsNullOrEmpty(operDateFrom) ? BaseUtil.VarToDate("2000-01-01") : BaseUtil.VarToDate(operDateFrom);
+			DateTime endDate = string.IsNullOrEmpty(operDateTo) ? DateTime.Today.AddYears(10) : BaseUtil.VarToDate(operDateTo);
 			// This is an overlap test. A plan is excluded only if it ends before the range starts
 			// or begins after it ends.
-			text6 = text6 + " AND NOT ((a.EndDate <'" + dateTime.ToString("yyyy-MM-dd") + "') OR (a.BeginDate >'" + dateTime2.ToString("yyyy-MM-dd") + "')) ";
+			sqlFilter = sqlFilter + " AND NOT ((a.EndDate <'" + beginDate.ToString("yyyy-MM-dd") + "') OR (a.BeginDate >'" + endDate.ToString("yyyy-MM-dd") + "')) ";
 			// ValidFlag "1" means expired (ended before today) and "2" means still running. Any
 			// other value adds no validity filter.
-			if (text2 == "1")
+			if (validFlag == "1")
 			{
-				text6 += " and a.EndDate < CONVERT(VARCHAR(100),GETDATE(),23) ";
+				sqlFilter += " and a.EndDate < CONVERT(VARCHAR(100),GETDATE(),23) ";
 			}
-			if (text2 == "2")
+			if (validFlag == "2")
 			{
-				text6 += " and a.EndDate >= CONVERT(VARCHAR(100),GETDATE(),23) ";
+				sqlFilter += " and a.EndDate >= CONVERT(VARCHAR(100),GETDATE(),23) ";
 			}
-			if (!string.IsNullOrEmpty(text))
+			if (!string.IsNullOrEmpty(branchId))
 			{
-				text6 = text6 + " and (a.BranchId='*' or a.BranchId ='" + text.Replace("'", "''") + "') ";
+				sqlFilter = sqlFilter + " and (a.BranchId='*' or a.BranchId ='" + branchId.Replace("'", "''") + "') ";
 			}
 			// Both plan types store their key in ItemId. Type "0" filters on the item and type "1"
 			// on the gift-ticket class.
-			if (text3 == "0")
+			if (planFlag == "0")
 			{
-				SqlUtil.AndQSame(ref text6, "a.ItemId", text4);
+				SqlUtil.AndQSame(ref sqlFilter, "a.ItemId", itemId);
 			}
-			else if (text3 == "1")
+			else if (planFlag == "1")
 			{
-				SqlUtil.AndQSame(ref text6, "a.ItemId", text5);
+				SqlUtil.AndQSame(ref sqlFilter, "a.ItemId", giftTicketClsId);
 			}
-			SqlUtil.AndQSame(ref text6, "a.PlanFlag", text3);
-			return text6;
+			SqlUtil.AndQSame(ref sqlFilter, "a.PlanFlag", planFlag);
+			return sqlFilter;
 		}
 
 		public object Stop(string id)
