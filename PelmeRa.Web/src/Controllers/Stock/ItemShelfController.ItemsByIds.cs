@@ -29,17 +29,17 @@ namespace PelmeRa.Web.Controllers.Stock
             var strList = ((string)obj.Param.Ids).Split(';');
             Type t = null;
             DataTable dt = new DataTable();
-            List<Entity> list = new List<Entity>();
+            List<Entity> entities = new List<Entity>();
             //暂时保存导入
             var oldVal = this.SessionExt().Get<List<string>>(ENTRY_LIST_SESS_ID);
             var varCol = this.SessionExt().Get<List<EditCols>>("EditColList");
-            object obj2 = null;
+            object queryResult = null;
             // The import list uses the same index i, so when it is non-empty it needs at least as
             // many entries as there are ids, with entry i belonging to id i.
             for (var i = 0; i < strList.Count(); i++)
             {
                 //--替换默认值
-                obj2 = null;
+                queryResult = null;
                 obj.QueryParam.Id = strList[i];
                 obj.Param.IsImport = oldVal.Count > 0;
                 //判断临时区是否有暂存数据
@@ -57,24 +57,24 @@ namespace PelmeRa.Web.Controllers.Stock
                     }
                     if (obj.QueryParam.Ids != "#" && obj.QueryParam.Ids != "")
                     {
-                        obj2 = OnGetDataById(obj.QueryParam, obj.Param);
+                        queryResult = OnGetDataById(obj.QueryParam, obj.Param);
                     }
                 }
                 else
                 {
-                    obj2 = OnGetDataById(obj.QueryParam, obj.Param);
+                    queryResult = OnGetDataById(obj.QueryParam, obj.Param);
                 }
                 //合并数据
                 if (i == 0)
                 {
                     // The first result fixes the return shape; if it is null, t stays null and
                     // every later result goes into the list.
-                    if (obj2 != null)
+                    if (queryResult != null)
                     {
-                        t = obj2.GetType();
+                        t = queryResult.GetType();
                         if (t.Name == "DataTable")
                         {
-                            DataTable objdt = obj2 as DataTable;
+                            DataTable objdt = queryResult as DataTable;
 
                             if (objdt != null && objdt.Rows.Count > 0)
                             {
@@ -95,7 +95,7 @@ namespace PelmeRa.Web.Controllers.Stock
                         }
                         else
                         {
-                            list.Add(obj2 as Entity);
+                            entities.Add(queryResult as Entity);
                         }
 
                     }
@@ -105,7 +105,7 @@ namespace PelmeRa.Web.Controllers.Stock
                 {
                     if (t != null && t.Name == "DataTable")
                     {
-                        DataTable objdt = obj2 as DataTable;
+                        DataTable objdt = queryResult as DataTable;
 
                         if (objdt != null && objdt.Rows.Count > 0)
                         {
@@ -123,7 +123,7 @@ namespace PelmeRa.Web.Controllers.Stock
                     }
                     else
                     {
-                        list.Add(obj2 as Entity);
+                        entities.Add(queryResult as Entity);
                     }
                 }
 
@@ -147,7 +147,7 @@ namespace PelmeRa.Web.Controllers.Stock
             }
             else
             {
-                return list;
+                return entities;
             }
         }
 
