@@ -49,15 +49,15 @@ namespace PelmeRa.Web.ScheduleJob
             // Rows with IsLimit false are processed before rows with IsLimit true. The two loops
             // differ only in the bool passed to UpdateRechargeStaging (false here, true below) and
             // in the log wording.
-            var list1 = list.Where(x => !x.IsLimit).ToList();
-            if (list1 != null && list1.Count > 0)
+            var unlimitedRows = list.Where(x => !x.IsLimit).ToList();
+            if (unlimitedRows != null && unlimitedRows.Count > 0)
             {
-                foreach (var item in list1)
+                foreach (var staging in unlimitedRows)
                 {
-                    string vipId = ZalvoRa.Core.BaseUtil.VarToStr(item.VipId, "").Trim();
+                    string vipId = ZalvoRa.Core.BaseUtil.VarToStr(staging.VipId, "").Trim();
                     // A row with no member id or an amount of zero or less is reported and
                     // skipped, not thrown; the remaining rows still run.
-                    if (string.IsNullOrEmpty(vipId) || item.PresentStagingAmount <= 0)
+                    if (string.IsNullOrEmpty(vipId) || staging.PresentStagingAmount <= 0)
                     {
                         exMsg += "," + vipId + "会员卡号为空或赠送金额等于0";
                         LogConfig.LogHelper.SetErrorLogAsync(new Exception("会员：" + vipId + "分期返还异常：会员号为空或赠送金额等于0"));
@@ -77,12 +77,12 @@ namespace PelmeRa.Web.ScheduleJob
                         }
                         VipRecharge recharge = null;
                         // RechargeId is optional; without it, recharge is passed on as null.
-                        if (!string.IsNullOrEmpty(item.RechargeId))
+                        if (!string.IsNullOrEmpty(staging.RechargeId))
                         {
-                            recharge = EntityBiz<VipRechargeBiz, VipRecharge>.Proxy.Load(item.RechargeId);
+                            recharge = EntityBiz<VipRechargeBiz, VipRecharge>.Proxy.Load(staging.RechargeId);
                         }
 
-                        EntityBiz<RechargeSchemeBiz, RechargeScheme>.Proxy.UpdateRechargeStaging(vip, item, recharge, false, isHandFlag, OperId, OperBranchId, kmMallSendFlag);
+                        EntityBiz<RechargeSchemeBiz, RechargeScheme>.Proxy.UpdateRechargeStaging(vip, staging, recharge, false, isHandFlag, OperId, OperBranchId, kmMallSendFlag);
                     }
                     catch (Exception ex)
                     {
@@ -93,13 +93,13 @@ namespace PelmeRa.Web.ScheduleJob
             }
 
             // Same checks as above, but UpdateRechargeStaging gets true.
-            var list2 = list.Where(x => x.IsLimit).ToList();
-            if (list2 != null && list2.Count > 0)
+            var limitedRows = list.Where(x => x.IsLimit).ToList();
+            if (limitedRows != null && limitedRows.Count > 0)
             {
-                foreach (var item in list2)
+                foreach (var staging in limitedRows)
                 {
-                    string vipId = ZalvoRa.Core.BaseUtil.VarToStr(item.VipId, "").Trim();
-                    if (string.IsNullOrEmpty(vipId) || item.PresentStagingAmount <= 0)
+                    string vipId = ZalvoRa.Core.BaseUtil.VarToStr(staging.VipId, "").Trim();
+                    if (string.IsNullOrEmpty(vipId) || staging.PresentStagingAmount <= 0)
                     {
                         exMsg += "," + vipId + "会员卡号为空或赠送金额等于0";
                         LogConfig.LogHelper.SetErrorLogAsync(new Exception("会员：" + vipId + "分期返还专项异常：会员号为空或赠送金额等于0"));
@@ -117,11 +117,11 @@ namespace PelmeRa.Web.ScheduleJob
                             continue;
                         }
                         VipRecharge recharge = null;
-                        if (!string.IsNullOrEmpty(item.RechargeId))
+                        if (!string.IsNullOrEmpty(staging.RechargeId))
                         {
-                            recharge = EntityBiz<VipRechargeBiz, VipRecharge>.Proxy.Load(item.RechargeId);
+                            recharge = EntityBiz<VipRechargeBiz, VipRecharge>.Proxy.Load(staging.RechargeId);
                         }
-                        EntityBiz<RechargeSchemeBiz, RechargeScheme>.Proxy.UpdateRechargeStaging(vip, item, recharge, true, isHandFlag, OperId, OperBranchId, kmMallSendFlag);
+                        EntityBiz<RechargeSchemeBiz, RechargeScheme>.Proxy.UpdateRechargeStaging(vip, staging, recharge, true, isHandFlag, OperId, OperBranchId, kmMallSendFlag);
                     }
                     catch (Exception ex)
                     {
