@@ -42,7 +42,7 @@ namespace PelmeRa.Web.Controllers
             var categories = new List<string>();
             if (config.GraphType == 2)
             {
-                List<object> list2 = new List<object>();
+                List<object> piePoints = new List<object>();
                 foreach (DataRow drItem in dtView.Rows)
                 {
                     // Several X columns are joined with a space into one category label, e.g.
@@ -59,7 +59,7 @@ namespace PelmeRa.Web.Controllers
                     // needs exactly one series column; a value with ';' would not name a column.
                     // Each point is a "name,value" string, e.g. category "East" and 12.5 give
                     // "East,12.5".
-                    list2.Add(string.Format("{0},{1}", columnX, Convert.ToDecimal(drItem[config.ColumnSeries].ToString())));
+                    piePoints.Add(string.Format("{0},{1}", columnX, Convert.ToDecimal(drItem[config.ColumnSeries].ToString())));
                 }
 
                 string dataName = config.ColumnSeries;
@@ -94,7 +94,7 @@ namespace PelmeRa.Web.Controllers
                 }
                 // Title and export title are plain concatenations of the report title and the
                 // chart title, with no separator.
-                var json = new
+                return new
                 {
                     graphType = config.GraphType,
                     options = new
@@ -161,12 +161,11 @@ namespace PelmeRa.Web.Controllers
                             new{
                                 type="pie",
                                 name=dataName,
-                                data=list2
+                                data=piePoints
                                 }
                         }
                     }
                 };
-                return json;
             }
             else if (config.GraphType == 1)
             {
@@ -238,7 +237,7 @@ namespace PelmeRa.Web.Controllers
                     });
                 }
 
-                var json = new
+                return new
                 {
                     graphType = config.GraphType,
                     options = new
@@ -302,7 +301,6 @@ namespace PelmeRa.Web.Controllers
                         series = series
                     }
                 };
-                return json;
 
             }
 
@@ -370,7 +368,7 @@ namespace PelmeRa.Web.Controllers
                 }
                 // The y axis starts at 0 and category labels are rotated 45 degrees so long joined
                 // X labels stay readable.
-                var json = new
+                return new
                 {
                     graphType = config.GraphType,
                     options = new
@@ -446,7 +444,6 @@ namespace PelmeRa.Web.Controllers
                         series = series
                     }
                 };
-                return json;
             }
             // Any other GraphType gives null and no chart settings.
             return null;
