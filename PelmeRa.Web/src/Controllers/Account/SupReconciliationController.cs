@@ -42,7 +42,7 @@ namespace PelmeRa.Web.Controllers.Account
                 string branchId = obj.BranchName;               
                 string supplierId = obj.SupplierName;
                 string status = obj.Status;
-                var obj2 = obj.SelectRows;
+                var selectedRows = obj.SelectRows;
                 // A missing from-date falls back to 2000-01-01 and a missing to-date to ten years
                 // ahead, so the approve-date range is always applied.
                 DateTime d1 = string.IsNullOrEmpty(dFrom) ? BaseUtil.VarToDate("2000-01-01") : BaseUtil.VarToDate(dFrom);
@@ -71,10 +71,10 @@ namespace PelmeRa.Web.Controllers.Account
                 }
                 // Restricts to the selected sheet ids. An empty array leaves the other filters as
                 // they are.
-                if (obj2 != null && ((JArray)obj2).Any())
+                if (selectedRows != null && ((JArray)selectedRows).Any())
                 {
                     var sbids = new StringBuilder();
-                    foreach (var o in (JArray)obj2)
+                    foreach (var o in (JArray)selectedRows)
                     {
                         // Single quotes are doubled so each id stays inside its SQL string
                         // literal.
@@ -84,11 +84,11 @@ namespace PelmeRa.Web.Controllers.Account
                     sqlFilter += string.Format(" and a.SheetId in({0})", sbids.ToString().TrimEnd(new[] { ',' }));
                 }
             }
-            Operator obj1 = OperatorBiz.Proxy.Load(Sess.User.ID);
+            Operator currentOperator = OperatorBiz.Proxy.Load(Sess.User.ID);
 
             // Operators without the supplier grant flag see only suppliers listed for them in
             // OperatorSupplierGrant.
-            if (!obj1.GrantSupplierFlag && !obj1.GrantSupplierFlag)
+            if (!currentOperator.GrantSupplierFlag && !currentOperator.GrantSupplierFlag)
             {
                 sqlFilter = sqlFilter + " and a.SupplierId  in (" + "   select OperatorSupplierGrant.SupplierId FROM OperatorSupplierGrant " + " LEFT join Operator on OperatorSupplierGrant.OperId=Operator.Id " + " WHERE OperId='" + Sess.User.ID + "' and GrantSupplierFlag<>'1' " + ") ";
             }
