@@ -76,8 +76,8 @@ namespace PelmeRa.Web.Controllers.Account
             string resultPost = EvtatixCommon.GetUrlPostResult(url, strQuerryInfo);//获取推送结果
             try
             {
-                EvtatixGetQuerryResultInfo obj2 = JsonConvert.DeserializeObject<EvtatixGetQuerryResultInfo>(resultPost);
-                if (obj2 != null && obj2.status == 0 && obj2.result_code.Equals("0") && obj2.body != null && !string.IsNullOrEmpty(obj2.body.pay_status) && "PAY_SUCCESS".Equals(obj2.body.pay_status.ToUpper()))
+                EvtatixGetQuerryResultInfo queryResult = JsonConvert.DeserializeObject<EvtatixGetQuerryResultInfo>(resultPost);
+                if (queryResult != null && queryResult.status == 0 && queryResult.result_code.Equals("0") && queryResult.body != null && !string.IsNullOrEmpty(queryResult.body.pay_status) && "PAY_SUCCESS".Equals(queryResult.body.pay_status.ToUpper()))
                 {
                     //判断当前支付流水是否存在, 不存在则增加记录, 存在则不用增加
                     if (!EvtatixAccoutBiz.Proxy.IsExistId(ticket))
@@ -85,12 +85,12 @@ namespace PelmeRa.Web.Controllers.Account
                         evtatix_t_account_pay_info model = new evtatix_t_account_pay_info();
                         model.sheetNo = ticket;
                         model.orderNo = orderNo;
-                        model.tradeNo = obj2.body.trade_no;
-                        model.evtatixTradeNo = obj2.body.evtatix_trade_no;
+                        model.tradeNo = queryResult.body.trade_no;
+                        model.evtatixTradeNo = queryResult.body.evtatix_trade_no;
                         model.branchNo = branchNo;
                         model.operId = Sess.User.ID;
                         model.operData = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
-                        model.totalAmount = BaseUtil.VarToFloat(obj2.body.total_amount) / 100.0d;//转正
+                        model.totalAmount = BaseUtil.VarToFloat(queryResult.body.total_amount) / 100.0d;//转正
                         model.payType = payWay;
                         model.payStatus = "1";//TRADE_SUCCESS: 交易成功,且可对该交易做操作，如：多级分润、退款等
                         model.payStatusMemo = "系统确认";
@@ -100,7 +100,7 @@ namespace PelmeRa.Web.Controllers.Account
                 }
                 result.Status = 1;
 
-                result.Data = obj2;
+                result.Data = queryResult;
             }
             catch(Exception ex)
             {
