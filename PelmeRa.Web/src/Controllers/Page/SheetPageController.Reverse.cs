@@ -46,10 +46,10 @@ namespace PelmeRa.Web.Controllers.Page
                 // The log entry is written before the checks, so refused attempts are logged too.
                 Share.LogAction(pageName, sendMsg, "", "");
 
-                object obj2 = WebGlobal.CreateSvcClient(this.EntityType).Load(sheetId);//获取该数据实体
+                object sheet = WebGlobal.CreateSvcClient(this.EntityType).Load(sheetId);//获取该数据实体
                 // ApproveFlag is read by reflection, so the entity type must have that property. A
                 // bool's ToString gives "True", so only approved documents go on to reversal.
-                if (obj2.GetType().GetProperty("ApproveFlag").GetValue(obj2, null).ToString() == "True")//已经审核了，才可以红冲
+                if (sheet.GetType().GetProperty("ApproveFlag").GetValue(sheet, null).ToString() == "True")//已经审核了，才可以红冲
                 {
                     if (!CheckBatchStockFlow(sheetId))     //如果单据中不包含批次商品，则进行红冲，否则不能红冲
                     {

@@ -14,19 +14,19 @@ namespace PelmeRa.Web.Controllers.Pick
         {
             dynamic query = queryParam;
             dynamic filter = param;
-            string str = " 1=1 ";
+            string sqlFilter = " 1=1 ";
             if (BaseUtil.VarToStr(filter.CombineSplitFlag) != "")
             {
-                string flag = Convert.ToString(filter.CombineSplitFlag);
-                str = str + " and a.CombineSplitFlag='" + flag.Replace("'", "''") + "' ";
+                string combineSplitFlag = Convert.ToString(filter.CombineSplitFlag);
+                sqlFilter = sqlFilter + " and a.CombineSplitFlag='" + combineSplitFlag.Replace("'", "''") + "' ";
             }
-            string str2 = query.FieldValue;
-            if (!string.IsNullOrEmpty(str2.Trim()))
+            string fieldValue = query.FieldValue;
+            if (!string.IsNullOrEmpty(fieldValue.Trim()))
             {
-                string keyword = str2.Trim().Replace("'", "''");
-                str = str + " and (a.ParentItemId like '%" + keyword + "%' or  b.Barcode like '%" + keyword + "%' or b.Name like  '%" + keyword + "%' )";
+                string keyword = fieldValue.Trim().Replace("'", "''");
+                sqlFilter = sqlFilter + " and (a.ParentItemId like '%" + keyword + "%' or  b.Barcode like '%" + keyword + "%' or b.Name like  '%" + keyword + "%' )";
             }
-            return str;
+            return sqlFilter;
         }
 
         protected override object OnGetData(EntityParams pm)
