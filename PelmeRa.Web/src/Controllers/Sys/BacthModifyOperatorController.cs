@@ -92,16 +92,16 @@ namespace PelmeRa.Web.Controllers.Sys
 
             List<Operator> ret = OperatorBiz.Proxy.ListByParams(param);
 
-            foreach (var item in ret)
+            foreach (var cashier in ret)
             {
-                List<RoleOperRelation> List = RoleOperRelationBiz.Proxy.ListRoleByOper(item.Id);//查询授权门店
-                item.GrantBranch = "";
-                foreach (var item2 in List)
+                List<RoleOperRelation> roleRelations = RoleOperRelationBiz.Proxy.ListRoleByOper(cashier.Id);//查询授权门店
+                cashier.GrantBranch = "";
+                foreach (var roleRelation in roleRelations)
                 {
-                    item.GrantBranch += (item2.RoleName + ",");
+                    cashier.GrantBranch += (roleRelation.RoleName + ",");
                 }
 
-                item.GrantBranch = item.GrantBranch.TrimEnd(',');
+                cashier.GrantBranch = cashier.GrantBranch.TrimEnd(',');
             }
 
             //返回结果
