@@ -88,7 +88,7 @@ namespace PelmeRa.Web
 
             EntityParams parm1 = new EntityParams { SqlFilter = " a.SysReportId = '" + reportId + "' " };
             var reportSetupList = EntityBiz<ReportSetupBiz, SysReportSetup>.Proxy.ListByParams(parm1);
-            reportSetupList.Sort((item1, item2) => Comparer<double>.Default.Compare(item1.SortNo, item2.SortNo));
+            reportSetupList.Sort((first, second) => Comparer<double>.Default.Compare(first.SortNo, second.SortNo));
 
             if (!string.IsNullOrEmpty(pageClassName))
             {
@@ -747,9 +747,9 @@ namespace PelmeRa.Web
         private void addZipEntry(string PathStr, ZipOutputStream zos)
         {
             DirectoryInfo folder = new DirectoryInfo(PathStr);
-            foreach (DirectoryInfo item in folder.GetDirectories())
+            foreach (DirectoryInfo subFolder in folder.GetDirectories())
             {
-                addZipEntry(item.FullName, zos);
+                addZipEntry(subFolder.FullName, zos);
             }
             foreach (FileInfo file in folder.GetFiles())
             {
