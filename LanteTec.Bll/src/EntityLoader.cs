@@ -131,11 +131,11 @@ namespace LanteTec.Bll
             }
             else
             {
-                List<JoinAttribute> list = new List<JoinAttribute>(joins);
+                List<JoinAttribute> sortedJoins = new List<JoinAttribute>(joins);
                 Comparison<JoinAttribute> compare = CompareJoinAttr;
-                list.Sort(compare);
+                sortedJoins.Sort(compare);
                 string mainTable = info.SourceTable + " a";
-                foreach (JoinAttribute join in list)
+                foreach (JoinAttribute join in sortedJoins)
                 {
                     mainTable = _SqlAdapter.GetJoinTable(
                          "left outer join",
@@ -220,11 +220,11 @@ namespace LanteTec.Bll
 
         private Entity ReLoadEntity(EntityInfo info, IDataReader reader)
         {
-            object obj = InternalFill(info, reader, true);
-            Entity entity = obj as Entity;
+            object record = InternalFill(info, reader, true);
+            Entity entity = record as Entity;
             foreach (EntityRelationInfo relation in info.Relations)
             {
-                ReLoadRelation(entity, Common.GetParameter(info.PKField, obj), relation);
+                ReLoadRelation(entity, Common.GetParameter(info.PKField, record), relation);
             }
             return entity;
         }
@@ -258,17 +258,17 @@ namespace LanteTec.Bll
             }
             try
             {
-                IList list = null;
+                IList children = null;
                 if (parentEntity != null)
                 {
-                    list = relationInfo.InternalInfo.GetValue(parentEntity, null) as IList;
+                    children = relationInfo.InternalInfo.GetValue(parentEntity, null) as IList;
                 }
                 while (reader.Read())
                 {
                     Entity son = ReLoadEntity(info, reader);
-                    if (son != null && list != null)
+                    if (son != null && children != null)
                     {
-                        list.Add(son);
+                        children.Add(son);
                     }
                 }
             }
@@ -348,8 +348,6 @@ namespace LanteTec.Bll
         /// <returns></returns>
         IList ListWhere(string where, SqlParameter[] ps)
         {
-            IList list;
-
             string body = "select " + GetSqlFieldList(_RootInfo, false) + " from " + GetSqlTableList(_RootInfo) + " where " + where;
             if (!string.IsNullOrEmpty(_OrderBy))
             {
@@ -392,8 +390,7 @@ namespace LanteTec.Bll
                 table = pager.Convert(table, _PagerInfo);
             }
             IDataReader reader = _DbContext.GetRecordReader(table);
-            list = ConvertReader(reader);
-            return list;
+            return ConvertReader(reader);
         }
 
         /// <summary>

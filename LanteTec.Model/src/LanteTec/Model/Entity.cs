@@ -58,13 +58,13 @@ namespace LanteTec.Model
         /// </summary>
         protected List<T> GetChildren<T>(string name) where T:Entity {
             EnsureChildrenList();
-            object obj = null;
-            if (!this._ChildrenList.TryGetValue(name, out obj))
+            object children = null;
+            if (!this._ChildrenList.TryGetValue(name, out children))
             {
-                obj =Activator.CreateInstance(typeof(List<>).MakeGenericType(typeof(T)));
-                this._ChildrenList[name] = obj;
+                children =Activator.CreateInstance(typeof(List<>).MakeGenericType(typeof(T)));
+                this._ChildrenList[name] = children;
             }
-            return obj as List<T>;
+            return children as List<T>;
         }
         protected void SetChildren(string name,object obj) {
             EnsureChildrenList();
