@@ -179,11 +179,11 @@ namespace PelmeRa.Bll
             proc.CustomerId = customerId;
             proc.Barcode = barcode;
 
-            System.Data.DataTable dataTable = this.Session.GetProcDataTable(proc);
+            System.Data.DataTable priceTable = this.Session.GetProcDataTable(proc);
 
             if (string.IsNullOrEmpty(proc.Message))
             {
-                return this.Session.ListFromTable<ItemBarcodeUnit>(dataTable)[0];
+                return this.Session.ListFromTable<ItemBarcodeUnit>(priceTable)[0];
             }
 
             return null;
