@@ -623,20 +623,20 @@ namespace PelmeRa.Bll
         public virtual DataTable GetItemInfoByItemIdList(string SheetType, string OperId, string OperBranchId, string BranchId,
             string DestBranchId, string SupplierId, string CustomerId, string ItemIdList, string OptionId, double ActualQty, out string Messages)
         {
-            GetItemList item = new GetItemList();
-            item.SheetType = SheetType;
-            item.OperId = OperId;
-            item.OperBranchId = OperBranchId;
-            item.BranchId = BranchId;
-            item.DestBranchId = DestBranchId;
-            item.SupplierId = SupplierId;
-            item.CustomerId = CustomerId;
-            item.ItemIdList = ItemIdList;
-            item.OptionId = OptionId;
-            item.ActualQty = ActualQty;
+            GetItemList proc = new GetItemList();
+            proc.SheetType = SheetType;
+            proc.OperId = OperId;
+            proc.OperBranchId = OperBranchId;
+            proc.BranchId = BranchId;
+            proc.DestBranchId = DestBranchId;
+            proc.SupplierId = SupplierId;
+            proc.CustomerId = CustomerId;
+            proc.ItemIdList = ItemIdList;
+            proc.OptionId = OptionId;
+            proc.ActualQty = ActualQty;
 
-            DataTable dt = Session.GetProcDataTable(item);
-            Messages = item.Messages;
+            DataTable dt = Session.GetProcDataTable(proc);
+            Messages = proc.Messages;
             return dt;
         }
 
@@ -657,22 +657,22 @@ namespace PelmeRa.Bll
         public virtual ItemProc ItemByProc(string SheetType, string OperId, string OperBranchId, string BranchId, string DestBranchId,
              string SupplierId, string CustomerId, string ItemId, string OptionId, double ActualQty, out string Message , string Mode = "", string InputStr = "")
         {
-            GetItem item = new GetItem();
-            item.SheetType = SheetType;
-            item.OperId = OperId;
-            item.OperBranchId = OperBranchId;
-            item.BranchId = BranchId;
-            item.DestBranchId = DestBranchId;
-            item.SupplierId = SupplierId;
-            item.CustomerId = CustomerId;
-            item.ItemId = ItemId;
-            item.OptionId = OptionId;
-            item.ActualQty = ActualQty;
-            item.Mode = Mode;
-            item.InPutStr = InputStr;
+            GetItem proc = new GetItem();
+            proc.SheetType = SheetType;
+            proc.OperId = OperId;
+            proc.OperBranchId = OperBranchId;
+            proc.BranchId = BranchId;
+            proc.DestBranchId = DestBranchId;
+            proc.SupplierId = SupplierId;
+            proc.CustomerId = CustomerId;
+            proc.ItemId = ItemId;
+            proc.OptionId = OptionId;
+            proc.ActualQty = ActualQty;
+            proc.Mode = Mode;
+            proc.InPutStr = InputStr;
 
-            DataTable dt = Session.GetProcDataTable(item);
-            Message = item.Message;
+            DataTable dt = Session.GetProcDataTable(proc);
+            Message = proc.Message;
 
             if (!string.IsNullOrEmpty(Message))
             {
@@ -684,16 +684,16 @@ namespace PelmeRa.Bll
         public virtual DataTable SelectListItemByProc(string SheetType, string OperId, string OperBranchId, string BranchId,
             string SupplierId, string CustomerId, string ItemId, out string Message)
         {
-            GetDateilListItem item = new GetDateilListItem();
-            item.SheetType = SheetType;
-            item.OperId = OperId;
-            item.OperBranchId = OperBranchId;
-            item.BranchId = BranchId;
-            item.SupplierId = SupplierId;
-            item.CustomerId = CustomerId;
-            item.ItemId = ItemId;
+            GetDateilListItem proc = new GetDateilListItem();
+            proc.SheetType = SheetType;
+            proc.OperId = OperId;
+            proc.OperBranchId = OperBranchId;
+            proc.BranchId = BranchId;
+            proc.SupplierId = SupplierId;
+            proc.CustomerId = CustomerId;
+            proc.ItemId = ItemId;
 
-            DataTable dt = Session.GetProcDataTable(item);
+            DataTable dt = Session.GetProcDataTable(proc);
             if (dt.Rows.Count < 1)
             {
                 Message = "商品信息不存在";
@@ -706,18 +706,18 @@ namespace PelmeRa.Bll
         public virtual DataTable GetItemCheckImportList(string SheetType, string OperId, string OperBranchId, string BranchId, string DestBranchId, string SupplierId,
                string CustomerId, string OptionId, double ActualQty)
         {
-            Bi_Pr_Get_ItemCheckImportList item = new Bi_Pr_Get_ItemCheckImportList();
-            item.SheetType = SheetType;
-            item.OperId = OperId;
-            item.OperBranchId = OperBranchId;
-            item.BranchId = BranchId;
-            item.DestBranchId = DestBranchId;
-            item.SupplierId = SupplierId;
-            item.CustomerId = CustomerId;
-            item.OptionId = OptionId;
-            item.ActualQty = ActualQty;
+            Bi_Pr_Get_ItemCheckImportList proc = new Bi_Pr_Get_ItemCheckImportList();
+            proc.SheetType = SheetType;
+            proc.OperId = OperId;
+            proc.OperBranchId = OperBranchId;
+            proc.BranchId = BranchId;
+            proc.DestBranchId = DestBranchId;
+            proc.SupplierId = SupplierId;
+            proc.CustomerId = CustomerId;
+            proc.OptionId = OptionId;
+            proc.ActualQty = ActualQty;
 
-            DataTable dt = Session.GetProcDataTable(item);
+            DataTable dt = Session.GetProcDataTable(proc);
             if (dt.Rows.Count < 1)
             {
                 return null;
@@ -729,20 +729,20 @@ namespace PelmeRa.Bll
         public virtual DataTable GetImportItemList(string SheetType, string OperId, string OperBranchId, string BranchId, string DestBranchId, string SupplierId,
                string CustomerId, string OptionId, double ActualQty, string str_item, string VipClsId = "")
         {
-            Bi_Pr_Get_ItemImportList item = new Bi_Pr_Get_ItemImportList();
-            item.SheetType = SheetType;
-            item.OperId = OperId;
-            item.OperBranchId = OperBranchId;
-            item.BranchId = BranchId;
-            item.DestBranchId = DestBranchId;
-            item.SupplierId = SupplierId;
-            item.CustomerId = CustomerId;
-            item.OptionId = OptionId;
-            item.ActualQty = ActualQty;
-            item.ItemIds = str_item;
-            item.VipClsId = VipClsId;
+            Bi_Pr_Get_ItemImportList proc = new Bi_Pr_Get_ItemImportList();
+            proc.SheetType = SheetType;
+            proc.OperId = OperId;
+            proc.OperBranchId = OperBranchId;
+            proc.BranchId = BranchId;
+            proc.DestBranchId = DestBranchId;
+            proc.SupplierId = SupplierId;
+            proc.CustomerId = CustomerId;
+            proc.OptionId = OptionId;
+            proc.ActualQty = ActualQty;
+            proc.ItemIds = str_item;
+            proc.VipClsId = VipClsId;
 
-            DataTable dt = Session.GetProcDataTable(item);
+            DataTable dt = Session.GetProcDataTable(proc);
             if (dt.Rows.Count < 1)
             {
                 return null;
@@ -766,19 +766,19 @@ namespace PelmeRa.Bll
         public virtual List<ItemPrint> ItemhuicPrintByProc(string OperId, string OperBranchId, string BranchId, string ItemIdstr, string SheetId,
             string SheetType, string BeginDate, string EndDate, string ItemSelectDate, out string Message)
         {
-            GetPrintItem item = new GetPrintItem();
-            item.OperId = OperId;
-            item.OperBranchId = OperBranchId;
-            item.BranchId = BranchId;
-            item.ItemIdstr = ItemIdstr;
-            item.SheetId = SheetId;
-            item.SheetType = SheetType;
-            item.BeginDate = BeginDate;
-            item.EndDate = EndDate;
-            item.ItemSelectDate = ItemSelectDate;
+            GetPrintItem proc = new GetPrintItem();
+            proc.OperId = OperId;
+            proc.OperBranchId = OperBranchId;
+            proc.BranchId = BranchId;
+            proc.ItemIdstr = ItemIdstr;
+            proc.SheetId = SheetId;
+            proc.SheetType = SheetType;
+            proc.BeginDate = BeginDate;
+            proc.EndDate = EndDate;
+            proc.ItemSelectDate = ItemSelectDate;
 
-            DataTable dt = Session.GetProcDataTable(item);
-            Message = item.Message;
+            DataTable dt = Session.GetProcDataTable(proc);
+            Message = proc.Message;
 
             if (!string.IsNullOrEmpty(Message))
             {
@@ -830,33 +830,33 @@ namespace PelmeRa.Bll
 
             Message = string.Empty;
             string itemid = ItemId;
-            SelectItemParams item = new SelectItemParams();
-            item.SheetType = SheetType;
-            item.OperId = OperId;
-            item.OperBranchId = OperBranchId;
-            item.BranchId = BranchId;
-            item.SupplierId = SupplierId;
-            item.CustomerId = CustomerId;
-            item.OptionId = OptionId;
-            item.VipClsId = VipClsId.Trim();
+            SelectItemParams searchParams = new SelectItemParams();
+            searchParams.SheetType = SheetType;
+            searchParams.OperId = OperId;
+            searchParams.OperBranchId = OperBranchId;
+            searchParams.BranchId = BranchId;
+            searchParams.SupplierId = SupplierId;
+            searchParams.CustomerId = CustomerId;
+            searchParams.OptionId = OptionId;
+            searchParams.VipClsId = VipClsId.Trim();
 
 
             if (!ItemId.Contains("["))
             {
-                item.ItemId = ItemId;
+                searchParams.ItemId = ItemId;
             }
             else
             {
                 itemid = ItemId.Replace("[", "").Replace("]", "").Trim().Split('#')[1];
-                if (ItemId.Contains("Barcode")) { item.Barcode = itemid; }
-                if (ItemId.Contains("MnemonicCode")) { item.MnemonicCode = itemid; }
-                if (ItemId.Contains("Id")) { item.ItemId = itemid; }
+                if (ItemId.Contains("Barcode")) { searchParams.Barcode = itemid; }
+                if (ItemId.Contains("MnemonicCode")) { searchParams.MnemonicCode = itemid; }
+                if (ItemId.Contains("Id")) { searchParams.ItemId = itemid; }
             }
-            if (Barcode.Trim() != "") { item.Barcode = Barcode;}
+            if (Barcode.Trim() != "") { searchParams.Barcode = Barcode;}
            
 
             IPagerInfo PagerInfo = new PagerInfo() { ActiveIndex = 0, PageSize = 1 };
-            DataTable dt = ListItemByProc(PagerInfo, item);
+            DataTable dt = ListItemByProc(PagerInfo, searchParams);
 
             if (dt.Rows.Count == 0)
             {
@@ -1037,11 +1037,11 @@ namespace PelmeRa.Bll
 
         public virtual string GetItemId(string str)
         {
-            Pr_Get_Matched_Item_Info item = new Pr_Get_Matched_Item_Info();
-            item.SearchStr = BaseUtil.VarToStr(str);
-            DataTable dt = Session.GetProcDataTable(item);
+            Pr_Get_Matched_Item_Info proc = new Pr_Get_Matched_Item_Info();
+            proc.SearchStr = BaseUtil.VarToStr(str);
+            DataTable dt = Session.GetProcDataTable(proc);
 
-            return item.MatchedItemid;
+            return proc.MatchedItemid;
         }
 
 
@@ -1399,33 +1399,33 @@ namespace PelmeRa.Bll
         public virtual bool BacthUpdateItem(Item obj, string ids, string integralFlag, string POSPresentFlag, string POSDiscountFlag,
             string POSBargainingFlag, string POSSwapFlag, string RetailSetPriceFlag, string PurchaseTaxRate, string SalesTaxRate, string AssistantCommissionRate, string ShelfLife , string sDisPreDays)
         {
-            BacthUpdatItem item = new BacthUpdatItem();
-            item.UpdateIds = ids;
-            item.ItemClsId = obj.ItemClsId;
-            item.ItemBrandId = obj.ItemBrandId;
-            item.IntegralFlag = integralFlag;
-            item.PurchaseTaxRate = PurchaseTaxRate;
-            item.ItemStatus = obj.ItemStatus;
-            item.SalesTaxRate = SalesTaxRate;
-            item.POSPresentFlag = POSPresentFlag;
-            item.AssistantCommissionRate = AssistantCommissionRate;
-            item.UnitId = obj.UnitId;
-            item.POSDiscountFlag = POSDiscountFlag;
-            item.ShelfLife = ShelfLife;
-            item.ValuationFlag = obj.ValuationFlag;
-            item.POSBargainingFlag = POSBargainingFlag;
-            item.PickUpType = obj.PickUpType;
-            item.SupplierId = obj.SupplierId;
-            item.POSSwapFlag = POSSwapFlag;
-            item.RetailSetPriceFlag = RetailSetPriceFlag;
-            item.DisplayObsoleteFlag = obj.DisplayObsoleteFlag ? "1" : "0";
-            item.DeliveryUnitFactor = obj.DeliveryUnitFactor;
-            item.PurchaseUnitFactor = obj.PurchaseUnitFactor;
-            item.SalesUnitFactor = obj.SalesUnitFactor;
-            item.DisPreDays = sDisPreDays;
-            item.MinRetailPrice = obj.MinRetailPrice < 0 ? (string)null : obj.MinRetailPrice.ToString();
-            Session.ExecProc(item);
-            if (item.Result == 1) { return true; } else { return false; }
+            BacthUpdatItem proc = new BacthUpdatItem();
+            proc.UpdateIds = ids;
+            proc.ItemClsId = obj.ItemClsId;
+            proc.ItemBrandId = obj.ItemBrandId;
+            proc.IntegralFlag = integralFlag;
+            proc.PurchaseTaxRate = PurchaseTaxRate;
+            proc.ItemStatus = obj.ItemStatus;
+            proc.SalesTaxRate = SalesTaxRate;
+            proc.POSPresentFlag = POSPresentFlag;
+            proc.AssistantCommissionRate = AssistantCommissionRate;
+            proc.UnitId = obj.UnitId;
+            proc.POSDiscountFlag = POSDiscountFlag;
+            proc.ShelfLife = ShelfLife;
+            proc.ValuationFlag = obj.ValuationFlag;
+            proc.POSBargainingFlag = POSBargainingFlag;
+            proc.PickUpType = obj.PickUpType;
+            proc.SupplierId = obj.SupplierId;
+            proc.POSSwapFlag = POSSwapFlag;
+            proc.RetailSetPriceFlag = RetailSetPriceFlag;
+            proc.DisplayObsoleteFlag = obj.DisplayObsoleteFlag ? "1" : "0";
+            proc.DeliveryUnitFactor = obj.DeliveryUnitFactor;
+            proc.PurchaseUnitFactor = obj.PurchaseUnitFactor;
+            proc.SalesUnitFactor = obj.SalesUnitFactor;
+            proc.DisPreDays = sDisPreDays;
+            proc.MinRetailPrice = obj.MinRetailPrice < 0 ? (string)null : obj.MinRetailPrice.ToString();
+            Session.ExecProc(proc);
+            if (proc.Result == 1) { return true; } else { return false; }
         }
 
         /// <summary>
@@ -2541,8 +2541,8 @@ namespace PelmeRa.Bll
             }
             #endregion
 
-            string item = barcodeUnitModel == null ? ItemBiz.Proxy.GetItemId(itemid).Trim() : barcodeUnitModel.ItemId;
-            if (string.IsNullOrEmpty(item))
+            string matchedItemId = barcodeUnitModel == null ? ItemBiz.Proxy.GetItemId(itemid).Trim() : barcodeUnitModel.ItemId;
+            if (string.IsNullOrEmpty(matchedItemId))
             {
                 return null;
             }
@@ -2555,7 +2555,7 @@ namespace PelmeRa.Bll
             }
 
             ItemProc itemProc = ItemBiz.Proxy.SelectItemByProc(Request_SheetType, OperId, OperBranchId, Request_BranchId, Request_DCBranchId, Value == "1" ? Request_SupplierId : "",
-            Request_CustomerId, item, null, 0, "", out Message);
+            Request_CustomerId, matchedItemId, null, 0, "", out Message);
             if (!string.IsNullOrEmpty(Message) && Message != "" && !new[] { SheetTypeEnum.PO, SheetTypeEnum.PI, SheetTypeEnum.RO, SheetTypeEnum.GI, SheetTypeEnum.PY, SheetTypeEnum.XJ }.Contains(Request_SheetType))
             {
                 return null;
@@ -2591,7 +2591,7 @@ namespace PelmeRa.Bll
                 {
                     Message = string.Empty;
                     itemproc = ItemBiz.Proxy.ItemByProc(Request_SheetType, OperId, OperBranchId, Request_BranchId, null, Request_SupplierId, null,
-                 item, "0", 0, out Message);
+                 matchedItemId, "0", 0, out Message);
                     if (!string.IsNullOrEmpty(Message) && Message != "") { return null; }
                     itemproc.UnitBarcodeFlag = "0";
                     if (barcodeUnitModel != null)
@@ -2627,7 +2627,7 @@ namespace PelmeRa.Bll
                 else
                 {
                     itemproc = ItemBiz.Proxy.ItemByProc(Request_SheetType, OperId, OperBranchId, Request_BranchId, Request_DCBranchId, Request_SupplierId, Request_CustomerId,
-                     item, null, 0, out Message);
+                     matchedItemId, null, 0, out Message);
                     if (!string.IsNullOrEmpty(Message) && Message != "") { return null; }
                     itemproc.UnitBarcodeFlag = "0";
                     if (barcodeUnitModel != null)
@@ -2713,22 +2713,22 @@ namespace PelmeRa.Bll
 	    public virtual List<ItemProc> ItemByProcNew(out string Message, string SheetType = "", string OperId = "", string OperBranchId = "", string BranchId = "", string DestBranchId = "", string SupplierId = "",
             string CustomerId = "", string ItemId = "", string OptionId = "", double ActualQty = 0, string SheetId = null, string IsPrizeItem = "", string Mode = "", string VipClsId = "")
         {
-            GetItem item = new GetItem();
-            item.SheetType = SheetType;
-            item.OperId = OperId;
-            item.OperBranchId = OperBranchId;
-            item.BranchId = BranchId;
-            item.DestBranchId = DestBranchId;
-            item.SupplierId = SupplierId;
-            item.CustomerId = CustomerId;
-            item.ItemId = ItemId;
-            item.OptionId = OptionId;
-            item.ActualQty = ActualQty;
-            item.Mode = Mode;
-            item.VipClsId = VipClsId;
+            GetItem proc = new GetItem();
+            proc.SheetType = SheetType;
+            proc.OperId = OperId;
+            proc.OperBranchId = OperBranchId;
+            proc.BranchId = BranchId;
+            proc.DestBranchId = DestBranchId;
+            proc.SupplierId = SupplierId;
+            proc.CustomerId = CustomerId;
+            proc.ItemId = ItemId;
+            proc.OptionId = OptionId;
+            proc.ActualQty = ActualQty;
+            proc.Mode = Mode;
+            proc.VipClsId = VipClsId;
 
-            DataTable dt = Session.GetProcDataTable(item);
-            Message = item.Message;
+            DataTable dt = Session.GetProcDataTable(proc);
+            Message = proc.Message;
 
             return Session.ListFromTable<ItemProc>(dt);
         }
