@@ -25,9 +25,9 @@ namespace PelmeRa.Bll {
         /// <param name="DefaultValue"></param>
         /// <returns></returns>
         public virtual string GetSystemValue(string Id, string DefaultValue) {
-            PelmeRa.Model.SysSetting obj = SysSettingBiz.Proxy.LoadByKey(Id, "");
-            if (!string.IsNullOrEmpty(obj.Value)) {
-                return obj.Value;
+            PelmeRa.Model.SysSetting setting = SysSettingBiz.Proxy.LoadByKey(Id, "");
+            if (!string.IsNullOrEmpty(setting.Value)) {
+                return setting.Value;
             }
             else {
                 return DefaultValue;
@@ -182,16 +182,16 @@ namespace PelmeRa.Bll {
             }
             recordCount = 0;
             foreach (string saveItemId in ItemStr) {
-                Boolean flag = true;
+                Boolean notInSheet = true;
                 if (detailItems != null) {
                     foreach (string detailItemId in detailItems) {
                         if (saveItemId == detailItemId) {
-                            flag = false;
+                            notInSheet = false;
                             break;
                         }
                     }
                 }
-                if (flag == true) {
+                if (notInSheet == true) {
                     if (returnValue != null) {
                         returnValue[recordCount] = saveItemId;
                     }
@@ -418,7 +418,7 @@ namespace PelmeRa.Bll {
             Regex regex = new Regex(@"(?<={)[^:]+(?=:\[)", RegexOptions.IgnoreCase);
 
             string tableName = regex.Match(strJson).Value;
-            DataTable dataTable = null;
+            DataTable jsonTable = null;
 
             strJson = strJson.Substring(strJson.IndexOf("[") + 1);
             strJson = strJson.Substring(0, strJson.IndexOf("]"));
@@ -428,26 +428,26 @@ namespace PelmeRa.Bll {
             for (int i = 0; i < rows.Count; i++) {
                 string strRow = rows[i].Value;
                 string[] strRows = strRow.Split(',');
-                if (dataTable == null) {
-                    dataTable = new DataTable();
-                    dataTable.TableName = tableName;
+                if (jsonTable == null) {
+                    jsonTable = new DataTable();
+                    jsonTable.TableName = tableName;
 
                     foreach (string rowName in strRows) {
                         DataColumn dataColumn = new DataColumn();
                         string[] nameValue = rowName.Split(':');
                         dataColumn.ColumnName = nameValue[0].Replace("\"", "");
-                        dataTable.Columns.Add(dataColumn);
+                        jsonTable.Columns.Add(dataColumn);
                     }
-                    dataTable.AcceptChanges();
+                    jsonTable.AcceptChanges();
                 }
-                DataRow row = dataTable.NewRow();
+                DataRow row = jsonTable.NewRow();
                 for (int j = 0; j < strRows.Length; j++) {
                     row[j] = strRows[j].Split(':')[1].Trim().Replace("，", ",").Replace("：", ":").Replace("\"", "");
                 }
-                dataTable.Rows.Add(row);
-                dataTable.AcceptChanges();
+                jsonTable.Rows.Add(row);
+                jsonTable.AcceptChanges();
             }
-            return dataTable;
+            return jsonTable;
         }
 
         /// <summary>
@@ -455,7 +455,7 @@ namespace PelmeRa.Bll {
         /// </summary>
         /// <param name="strJson">[{xxx:1,xxx:2}]</param>
         public virtual DataTable JsonToDataTableNoName(string strJson) {
-            DataTable dataTable = null;
+            DataTable jsonTable = null;
 
             Regex arrayRegex = new Regex(@"(?<={)[^}]+(?=})");
             MatchCollection rows = arrayRegex.Matches(strJson);
@@ -463,26 +463,26 @@ namespace PelmeRa.Bll {
             for (int i = 0; i < rows.Count; i++) {
                 string strRow = rows[i].Value;
                 string[] strRows = strRow.Split(',');
-                if (dataTable == null) {
-                    dataTable = new DataTable();
+                if (jsonTable == null) {
+                    jsonTable = new DataTable();
 
                     foreach (string rowName in strRows) {
                         DataColumn dataColumn = new DataColumn();
                         string[] nameValue = rowName.Split(':');
                         dataColumn.ColumnName = nameValue[0].Replace("\"", "");
-                        dataTable.Columns.Add(dataColumn);
+                        jsonTable.Columns.Add(dataColumn);
                     }
-                    dataTable.AcceptChanges();
+                    jsonTable.AcceptChanges();
                 }
-                DataRow row = dataTable.NewRow();
+                DataRow row = jsonTable.NewRow();
                 for (int j = 0; j < strRows.Length; j++) {
                     row[j] = strRows[j].Split(':')[1].Trim().Replace("，", ",").Replace("：", ":").Replace("\"", "");
 
                 }
-                dataTable.Rows.Add(row);
-                dataTable.AcceptChanges();
+                jsonTable.Rows.Add(row);
+                jsonTable.AcceptChanges();
             }
-            return dataTable;
+            return jsonTable;
         }
 
 
@@ -561,7 +561,7 @@ namespace PelmeRa.Bll {
             int endIndex = (activeIndex - 1) * pageSize + pageSize;
 
 
-            DataTable dataTable = null;
+            DataTable pickData = null;
             if (searchParam.TypeId == "0") {
                 string filter = "1=1 and a.Mobile<>''";
 
@@ -571,7 +571,7 @@ namespace PelmeRa.Bll {
 
                 int rowsCount = Get<SelectMobleDao>().GetSupplierMobileCount(filter);
                 pagerInfo.SetRecordCount(rowsCount);
-                dataTable = DbUtil.ConvertTable(Get<SelectMobleDao>().GetSupplierMobilePickData(startIndex, endIndex, filter));
+                pickData = DbUtil.ConvertTable(Get<SelectMobleDao>().GetSupplierMobilePickData(startIndex, endIndex, filter));
             }
             if (searchParam.TypeId == "1") {
                 string filter = "1=1 and a.Mobile<>'' and a.AcceptMessageFlag = '1'";
@@ -584,7 +584,7 @@ namespace PelmeRa.Bll {
                 }
                 int rowsCount = Get<SelectMobleDao>().GetCustomerMobileCount(filter);
                 pagerInfo.SetRecordCount(rowsCount);
-                dataTable = DbUtil.ConvertTable(Get<SelectMobleDao>().GetCustomerMobilePickData(startIndex, endIndex, filter));
+                pickData = DbUtil.ConvertTable(Get<SelectMobleDao>().GetCustomerMobilePickData(startIndex, endIndex, filter));
             }
             if (searchParam.TypeId == "4") {
                 string filter = "1=1 and a.Mobile<>'' and a.Status = '2' and a.AcceptMessageFlag = '1'";
@@ -593,7 +593,7 @@ namespace PelmeRa.Bll {
                 SqlUtil.AndQSame(ref filter, "a.Mobile", BaseUtil.VarToStr(searchParam.Mobile));
                 int rowsCount = Get<SelectMobleDao>().GetVipMobileCount(filter);
                 pagerInfo.SetRecordCount(rowsCount);
-                dataTable = DbUtil.ConvertTable(Get<SelectMobleDao>().GetVipMobilePickData(startIndex, endIndex, filter));
+                pickData = DbUtil.ConvertTable(Get<SelectMobleDao>().GetVipMobilePickData(startIndex, endIndex, filter));
             }
             if (searchParam.TypeId == "3") {
                 string filter = "1=1 and a.Mobile<>''";
@@ -603,7 +603,7 @@ namespace PelmeRa.Bll {
                 SqlUtil.AndQSame(ref filter, "a.Mobile", BaseUtil.VarToStr(searchParam.Mobile));
                 int rowsCount = Get<SelectMobleDao>().GetAssistantMobileCount(filter);
                 pagerInfo.SetRecordCount(rowsCount);
-                dataTable = DbUtil.ConvertTable(Get<SelectMobleDao>().GetAssistantMobilePickData(startIndex, endIndex, filter));
+                pickData = DbUtil.ConvertTable(Get<SelectMobleDao>().GetAssistantMobilePickData(startIndex, endIndex, filter));
             }
 
             if (searchParam.TypeId == "2") {
@@ -614,9 +614,9 @@ namespace PelmeRa.Bll {
                 SqlUtil.AndQSame(ref filter, "a.Mobile", BaseUtil.VarToStr(searchParam.Mobile));
                 int rowsCount = Get<SelectMobleDao>().GetOperatorMobileCount(filter);
                 pagerInfo.SetRecordCount(rowsCount);
-                dataTable = DbUtil.ConvertTable(Get<SelectMobleDao>().GetOperatorMobilePickData(startIndex, endIndex, filter));
+                pickData = DbUtil.ConvertTable(Get<SelectMobleDao>().GetOperatorMobilePickData(startIndex, endIndex, filter));
             }
-            return dataTable;
+            return pickData;
         }
 
         /// <summary>
