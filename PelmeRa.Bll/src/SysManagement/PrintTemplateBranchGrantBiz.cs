@@ -51,26 +51,26 @@ namespace PelmeRa.Bll.SysManagement {
 
             if (schemaTable != null) {
                 for (int i = 0; i < schemaTable.Rows.Count; i++) {
-                    DataRow dataRow = schemaTable.Rows[i];
-                    DataColumn dataColumn = new DataColumn((string)dataRow["ColumnName"], (Type)dataRow["DataType"]);
+                    DataRow schemaRow = schemaTable.Rows[i];
+                    DataColumn dataColumn = new DataColumn((string)schemaRow["ColumnName"], (Type)schemaRow["DataType"]);
                     dt.Columns.Add(dataColumn);
                 }
 
                 while (reader.Read()) {
-                    DataRow dataRow = dt.NewRow();
+                    DataRow newRow = dt.NewRow();
                     for (int i = 0; i < reader.FieldCount; i++) {
                         // Fills by ordinal, matching the column order built from the schema.
-                        dataRow[i] = reader.GetValue(i);
+                        newRow[i] = reader.GetValue(i);
                     }
-                    dt.Rows.Add(dataRow);
+                    dt.Rows.Add(newRow);
                 }
             }
             else {
                 DataColumn dataColumn = new DataColumn("RowsAffected");
                 dt.Columns.Add(dataColumn);
-                DataRow dataRow = dt.NewRow();
-                dataRow[0] = reader.RecordsAffected;
-                dt.Rows.Add(dataRow);
+                DataRow affectedRow = dt.NewRow();
+                affectedRow[0] = reader.RecordsAffected;
+                dt.Rows.Add(affectedRow);
             }
             // Marks the rows Unchanged before returning.
             dt.AcceptChanges();

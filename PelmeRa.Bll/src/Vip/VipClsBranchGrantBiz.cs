@@ -54,26 +54,26 @@ namespace PelmeRa.Bll.Vip {
 
             if (schemaTable != null) {
                 for (int i = 0; i < schemaTable.Rows.Count; i++) {
-                    DataRow dataRow = schemaTable.Rows[i];
-                    DataColumn dataColumn = new DataColumn((string)dataRow["ColumnName"], (Type)dataRow["DataType"]);
+                    DataRow schemaRow = schemaTable.Rows[i];
+                    DataColumn dataColumn = new DataColumn((string)schemaRow["ColumnName"], (Type)schemaRow["DataType"]);
                     dt.Columns.Add(dataColumn);
                 }
 
                 while (reader.Read()) {
-                    DataRow dataRow = dt.NewRow();
+                    DataRow newRow = dt.NewRow();
                     // Values are set by ordinal, so they land in schema row order.
                     for (int i = 0; i < reader.FieldCount; i++) {
-                        dataRow[i] = reader.GetValue(i);
+                        newRow[i] = reader.GetValue(i);
                     }
-                    dt.Rows.Add(dataRow);
+                    dt.Rows.Add(newRow);
                 }
             }
             else {
                 DataColumn dataColumn = new DataColumn("RowsAffected");
                 dt.Columns.Add(dataColumn);
-                DataRow dataRow = dt.NewRow();
-                dataRow[0] = reader.RecordsAffected;
-                dt.Rows.Add(dataRow);
+                DataRow affectedRow = dt.NewRow();
+                affectedRow[0] = reader.RecordsAffected;
+                dt.Rows.Add(affectedRow);
             }
             // Marks every row Unchanged, so later change tracking shows only the caller's edits.
             dt.AcceptChanges();
