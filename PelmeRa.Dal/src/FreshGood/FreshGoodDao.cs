@@ -44,32 +44,32 @@ namespace PelmeRa.Dal.FreshGood
             {
                 for (int i = 0; i < schemaTable.Rows.Count; i++)
                 {
-                    DataRow dataRow = schemaTable.Rows[i];
+                    DataRow schemaRow = schemaTable.Rows[i];
                     //在表中添加一列
 
-                    DataColumn dataColumn = new DataColumn((String)dataRow["ColumnName"], (Type)dataRow["DataType"]);
+                    DataColumn dataColumn = new DataColumn((String)schemaRow["ColumnName"], (Type)schemaRow["DataType"]);
                     target.Columns.Add(dataColumn);
                 }
 
                 while (reader.Read())
                 {
                     //创建一新行。
-                    DataRow dataRow = target.NewRow();
+                    DataRow newRow = target.NewRow();
                     for (int i = 0; i < reader.FieldCount; i++)
                     {
                         //给行赋指定列的值
-                        dataRow[i] = reader.GetValue(i);
+                        newRow[i] = reader.GetValue(i);
                     }
-                    target.Rows.Add(dataRow); //在行集合中增加一行
+                    target.Rows.Add(newRow); //在行集合中增加一行
                 }
             }
             else //为执行存储过程返回数值用
             {
                 DataColumn dataColumn = new DataColumn("RowsAffected");
                 target.Columns.Add(dataColumn);
-                DataRow dataRow = target.NewRow(); //创建一新行。
-                dataRow[0] = reader.RecordsAffected;
-                target.Rows.Add(dataRow); //在行集合中增加一行
+                DataRow affectedRow = target.NewRow(); //创建一新行。
+                affectedRow[0] = reader.RecordsAffected;
+                target.Rows.Add(affectedRow); //在行集合中增加一行
             }
             target.AcceptChanges();
             return target;
