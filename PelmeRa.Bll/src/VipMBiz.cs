@@ -715,15 +715,15 @@ namespace PelmeRa.Bll
         /// </summary>
         private static string BuildIdInList(string keys)
         {
-            string text = BaseUtil.VarToStr(keys).Trim();
+            string keyList = BaseUtil.VarToStr(keys).Trim();
             // Accepts keys with or without surrounding parentheses and with or without quotes.
             // Embedded quotes are re-escaped, so "a,'b'" and "('a','b')" both give ('a','b').
-            if (text.StartsWith("(") && text.EndsWith(")"))
+            if (keyList.StartsWith("(") && keyList.EndsWith(")"))
             {
-                text = text.Substring(1, text.Length - 2);
+                keyList = keyList.Substring(1, keyList.Length - 2);
             }
             StringBuilder sb = new StringBuilder("(");
-            foreach (string part in text.Split(','))
+            foreach (string part in keyList.Split(','))
             {
                 string id = part.Trim();
                 // An id that is only a single quote has length 1 and is kept as is, then escaped.
@@ -768,8 +768,8 @@ namespace PelmeRa.Bll
             {
                 for (int i = 0; i < schemaTable.Rows.Count; i++)
                 {
-                    DataRow dataRow = schemaTable.Rows[i];
-                    DataColumn myDataColumn = new DataColumn((string)dataRow["ColumnName"], (Type)dataRow["DataType"]);
+                    DataRow schemaRow = schemaTable.Rows[i];
+                    DataColumn myDataColumn = new DataColumn((string)schemaRow["ColumnName"], (Type)schemaRow["DataType"]);
                     dt.Columns.Add(myDataColumn);
                 }
 
