@@ -55,18 +55,18 @@ namespace PelmeRa.Bll.Vip
                     RechargeSchemeBiz.Proxy.UpdateSchemeStatus(BaseUtil.VarToStr(dataTableManager.Rows[i]["Id"]), "1"); //根据审核的充植方案生效。审核时更新该方案的状态为已审核状态。
 
                     // This table is created empty and is used only in the BranchFlag "1" branch.
-                    DataTable dataTable = new DataTable();
+                    DataTable branchGrants = new DataTable();
                     if (planObj.BranchFlag == "1") // 主单分店控制为1———对应分店控制表
                     {
                         // 分店控制表信息
-                        dataTable = SheetBranchGrantBiz.Proxy.SelectSheetBranchGrant(sheetNo);
+                        branchGrants = SheetBranchGrantBiz.Proxy.SelectSheetBranchGrant(sheetNo);
 
                         // 逐条插入分店控制表
-                        for (int j = 0; j < dataTable.Rows.Count; j++)
+                        for (int j = 0; j < branchGrants.Rows.Count; j++)
                         {
                             // The same RechargeSchemeManage instance is filled and inserted for
                             // every branch row. Each insert uses the values set just before it.
-                            rechargeSchemeManage.BranchId = dataTable.Rows[j]["BranchId"].ToString();
+                            rechargeSchemeManage.BranchId = branchGrants.Rows[j]["BranchId"].ToString();
                             rechargeSchemeManage.VipClsIdStr = planObj.VipClsId; 
                             rechargeSchemeManage.SchemeId = BaseUtil.VarToStr(dataTableManager.Rows[i]["Id"]);
                             rechargeSchemeManage.BeginDate = BaseUtil.VarToDate(dataTableManager.Rows[i]["BeginDate"]); 
