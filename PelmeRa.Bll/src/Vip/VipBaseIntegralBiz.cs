@@ -18,41 +18,41 @@ namespace PelmeRa.Bll.Vip{
 		/// </summary>
 		/// <returns></returns>
 		public virtual DataTable ListBaseAll() {
-			DataTable dataTable = new DataTable();
+			DataTable settings = new DataTable();
 			// Any DAO or conversion exception reaches the caller. The caller never gets the
 			// initial empty table on a failure.
 			try {
-				dataTable = ZalvoRa.Core.DbUtil.ConvertTableFromReader(Get<IntegralSettingListNewDao>().GetAllVipIntegralBaseSetting());
+				settings = ZalvoRa.Core.DbUtil.ConvertTableFromReader(Get<IntegralSettingListNewDao>().GetAllVipIntegralBaseSetting());
 			} catch (Exception e) {
 				throw e;
 			}
-			return dataTable;
+			return settings;
 		}
 		/// <summary>
 		/// 积分类别设置
 		/// </summary>
 		/// <returns></returns>
 		public virtual DataTable ListItemClsSettingAll() {
-			DataTable dataTable = new DataTable();
+			DataTable settings = new DataTable();
 			try {
-				dataTable = ZalvoRa.Core.DbUtil.ConvertTableFromReader(Get<IntegralSettingListNewDao>().GetAllVipIntegralItemClsSetting());
+				settings = ZalvoRa.Core.DbUtil.ConvertTableFromReader(Get<IntegralSettingListNewDao>().GetAllVipIntegralItemClsSetting());
 			} catch (Exception e) {
 				throw e;
 			}
-			return dataTable;
+			return settings;
 		}
 		/// <summary>
 		/// 积分品牌设置
 		/// </summary>
 		/// <returns></returns>
 		public virtual DataTable ListItemBrandSettingAll() {
-			DataTable dataTable = new DataTable();
+			DataTable settings = new DataTable();
 			try {
-				dataTable = ZalvoRa.Core.DbUtil.ConvertTableFromReader(Get<IntegralSettingListNewDao>().GetAllVipIntegralItemBrandSetting());
+				settings = ZalvoRa.Core.DbUtil.ConvertTableFromReader(Get<IntegralSettingListNewDao>().GetAllVipIntegralItemBrandSetting());
 			} catch (Exception e) {
 				throw e;
 			}
-			return dataTable;
+			return settings;
 		}
 
 		/// <summary>

@@ -19,13 +19,13 @@ namespace PelmeRa.Bll.Vip {
 		public virtual DataTable GetIntroduceCash() {
 			// The three getters share one pattern. DAO and conversion exceptions propagate to the
 			// caller.
-			DataTable dataTable = new DataTable();
+			DataTable settings = new DataTable();
 			try {
-				dataTable = ZalvoRa.Core.DbUtil.ConvertTableFromReader(Get<VipIntroduceGiftDao>().GetIntroduceCash());
+				settings = ZalvoRa.Core.DbUtil.ConvertTableFromReader(Get<VipIntroduceGiftDao>().GetIntroduceCash());
 			} catch (Exception e) {
 				throw e;
 			}
-			return dataTable;
+			return settings;
 		}
 		#endregion
 		#region 介绍多少积分送礼券
@@ -34,13 +34,13 @@ namespace PelmeRa.Bll.Vip {
 		/// </summary>
 		/// <returns></returns>
 		public virtual DataTable GetIntroduceGift() {
-			DataTable dataTable = new DataTable();
+			DataTable settings = new DataTable();
 			try {
-				dataTable = ZalvoRa.Core.DbUtil.ConvertTableFromReader(Get<VipIntroduceGiftDao>().GetIntroduceGift());
+				settings = ZalvoRa.Core.DbUtil.ConvertTableFromReader(Get<VipIntroduceGiftDao>().GetIntroduceGift());
 			} catch (Exception e) {
 				throw e;
 			}
-			return dataTable;
+			return settings;
 		}
 		#endregion
 		#region 介绍多少积分送积分
@@ -49,13 +49,13 @@ namespace PelmeRa.Bll.Vip {
 		/// </summary>
 		/// <returns></returns>
 		public virtual DataTable GetIntroduceIntegral() {
-			DataTable dataTable = new DataTable();
+			DataTable settings = new DataTable();
 			try {
-				dataTable = ZalvoRa.Core.DbUtil.ConvertTableFromReader(Get<VipIntroduceGiftDao>().GetIntroduceIntegral());
+				settings = ZalvoRa.Core.DbUtil.ConvertTableFromReader(Get<VipIntroduceGiftDao>().GetIntroduceIntegral());
 			} catch (Exception e) {
 				throw e;
 			}
-			return dataTable;
+			return settings;
 		}
 		#endregion
 		#region 清除数据
