@@ -29,25 +29,25 @@ namespace PelmeRa.Dal.BaseInfo
                 List<SqlParameter> itemEntryParams = new List<SqlParameter>();
                 List<SqlParameter> itemEntryReplaceParams = new List<SqlParameter>();
 
-                foreach (var obj in item.Details)
+                foreach (var detail in item.Details)
                 {
                     int entryIndex = itemEntryParams.Count;
                     itemEntrySql.Append(
                         string.Format(@"insert into ComboItemEntry(ComboItemId,Sequence,ItemId,ActualQty,ActualPrice,SubAmt) values (@ComboItemId{0},{1},@ItemId{0},{2},{3},{4});",
-                        entryIndex, obj.Sequence, obj.ActualQty, obj.ActualPrice, obj.SubAmt));
-                    itemEntryParams.Add(CreateParameter("@ComboItemId" + entryIndex, obj.ComboItemId));
-                    itemEntryParams.Add(CreateParameter("@ItemId" + entryIndex, obj.ItemId));
+                        entryIndex, detail.Sequence, detail.ActualQty, detail.ActualPrice, detail.SubAmt));
+                    itemEntryParams.Add(CreateParameter("@ComboItemId" + entryIndex, detail.ComboItemId));
+                    itemEntryParams.Add(CreateParameter("@ItemId" + entryIndex, detail.ItemId));
 
-                    if (obj.ReplaceDetails != null)
+                    if (detail.ReplaceDetails != null)
                     {
-                        foreach (var itemReplace in obj.ReplaceDetails)
+                        foreach (var itemReplace in detail.ReplaceDetails)
                         {
                             int replaceIndex = itemEntryReplaceParams.Count;
                             itemEntryReplaceSql.Append(
                                 string.Format(@"insert into ComboItemEntryReplace(ComboItemId,Sequence,ItemId,ActualPrice,ReplaceItemId,ReplacePrice) values (@ComboItemId{0},{1},@ItemId{0},{2},@ReplaceItemId{0},{3});",
-                                replaceIndex, itemReplace.Sequence, obj.ActualPrice, itemReplace.ReplacePrice));
+                                replaceIndex, itemReplace.Sequence, detail.ActualPrice, itemReplace.ReplacePrice));
                             itemEntryReplaceParams.Add(CreateParameter("@ComboItemId" + replaceIndex, itemReplace.ComboItemId));
-                            itemEntryReplaceParams.Add(CreateParameter("@ItemId" + replaceIndex, obj.ItemId));
+                            itemEntryReplaceParams.Add(CreateParameter("@ItemId" + replaceIndex, detail.ItemId));
                             itemEntryReplaceParams.Add(CreateParameter("@ReplaceItemId" + replaceIndex, itemReplace.ReplaceItemId));
                         }
                     }
@@ -74,25 +74,25 @@ namespace PelmeRa.Dal.BaseInfo
                 List<SqlParameter> itemEntryParams = new List<SqlParameter>();
                 List<SqlParameter> itemEntryReplaceParams = new List<SqlParameter>();
 
-                foreach (var obj in item.Details)
+                foreach (var detail in item.Details)
                 {
                     int entryIndex = itemEntryParams.Count;
                     itemEntrySql.Append(
                         string.Format(@"insert into ComboItemEntry(ComboItemId,Sequence,ItemId,ActualQty,ActualPrice,SubAmt) values (@ComboItemId{0},{1},@ItemId{0},{2},{3},{4});",
-                        entryIndex, obj.Sequence, obj.ActualQty, obj.ActualPrice, obj.SubAmt));
-                    itemEntryParams.Add(CreateParameter("@ComboItemId" + entryIndex, obj.ComboItemId));
-                    itemEntryParams.Add(CreateParameter("@ItemId" + entryIndex, obj.ItemId));
+                        entryIndex, detail.Sequence, detail.ActualQty, detail.ActualPrice, detail.SubAmt));
+                    itemEntryParams.Add(CreateParameter("@ComboItemId" + entryIndex, detail.ComboItemId));
+                    itemEntryParams.Add(CreateParameter("@ItemId" + entryIndex, detail.ItemId));
 
-                    if (obj.ReplaceDetails != null)
+                    if (detail.ReplaceDetails != null)
                     {
-                        foreach (var itemReplace in obj.ReplaceDetails)
+                        foreach (var itemReplace in detail.ReplaceDetails)
                         {
                             int replaceIndex = itemEntryReplaceParams.Count;
                             itemEntryReplaceSql.Append(
                                 string.Format(@"insert into ComboItemEntryReplace(ComboItemId,Sequence,ItemId,ActualPrice,ReplaceItemId,ReplacePrice) values (@ComboItemId{0},{1},@ItemId{0},{2},@ReplaceItemId{0},{3});",
-                                replaceIndex, itemReplace.Sequence, obj.ActualPrice, itemReplace.ReplacePrice));
+                                replaceIndex, itemReplace.Sequence, detail.ActualPrice, itemReplace.ReplacePrice));
                             itemEntryReplaceParams.Add(CreateParameter("@ComboItemId" + replaceIndex, itemReplace.ComboItemId));
-                            itemEntryReplaceParams.Add(CreateParameter("@ItemId" + replaceIndex, obj.ItemId));
+                            itemEntryReplaceParams.Add(CreateParameter("@ItemId" + replaceIndex, detail.ItemId));
                             itemEntryReplaceParams.Add(CreateParameter("@ReplaceItemId" + replaceIndex, itemReplace.ReplaceItemId));
                         }
                     }
