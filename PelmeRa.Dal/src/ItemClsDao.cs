@@ -37,23 +37,23 @@ namespace PelmeRa.Dal
         public string GetNewId(string level, string pid)
         {
             string sql = "select top 1 id from ItemCls where Level = @Level and ParentId = @ParentId order by Id DESC";
-            object obj = this.Context.GetScalar(sql, new SqlParameter[] {
+            object id = this.Context.GetScalar(sql, new SqlParameter[] {
                 new SqlParameter("@Level", level ?? ""),
                 new SqlParameter("@ParentId", pid ?? "")
             });
 
-            if (Convert.ToString(obj) == "" || obj == null)
+            if (Convert.ToString(id) == "" || id == null)
             {
                 return pid + "01";
             }
             else
             {
                 //原始Id的位数
-                int len = obj.ToString().Trim().Length;
+                int len = id.ToString().Trim().Length;
                 //获得最大值
-                obj = Convert.ToString(Convert.ToInt32(obj) + 1).PadLeft(len, '0');
+                id = Convert.ToString(Convert.ToInt32(id) + 1).PadLeft(len, '0');
             }
-            return Convert.ToString(obj);
+            return Convert.ToString(id);
         }
     }
 }

@@ -100,10 +100,10 @@ namespace PelmeRa.Dal.Report
         public bool IsExitCalcCol(string reportId,string code)
         {
             string sql = "select count(1) from SysReportSetup where SysReportId= @ReportId and (ColumnCode =@Code or ColumnHeader =@Code)";
-            int num = (int)this.Context.GetScalar(sql, new SqlParameter[] {
+            int matchCount = (int)this.Context.GetScalar(sql, new SqlParameter[] {
                 new SqlParameter("@ReportId", reportId ?? string.Empty),
                 new SqlParameter("@Code", code ?? string.Empty) });
-            if (num > 0)
+            if (matchCount > 0)
             {
                 return true;
             }
