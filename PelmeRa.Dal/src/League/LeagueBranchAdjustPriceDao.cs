@@ -20,9 +20,9 @@ namespace PelmeRa.Dal.League
         /// <returns>加盟调价单主表集合</returns>
         public IDataReader listByParamsD(IPagerInfo info, string fieldName, string fieldValue, string SheetType, string OperId, string SqlFilter)
         {
-            StringBuilder stringBuilder = new StringBuilder();
+            StringBuilder sql = new StringBuilder();
             List<SqlParameter> paramList = new List<SqlParameter>();
-            stringBuilder.Append(@"    select a.Id as Id
+            sql.Append(@"    select a.Id as Id
                                   ,a.Type as Type
                                   ,a.BranchId as BranchId
                                   ,[OperId]
@@ -37,9 +37,9 @@ namespace PelmeRa.Dal.League
                                   ,a.StageId as StageId
                                   ,case when(a.ApproveFlag=1) then '已审核' else m.StageName end as StageName
                               FROM LeagueBranchAdjustPrice a ");
-            stringBuilder.Append(@"       left join Operator b on b.Id = a.OperId  ");
-            stringBuilder.Append(@"       left join Operator c on c.Id = a.ApproveOper   ");
-            stringBuilder.Append(@"      left join (
+            sql.Append(@"       left join Operator b on b.Id = a.OperId  ");
+            sql.Append(@"       left join Operator c on c.Id = a.ApproveOper   ");
+            sql.Append(@"      left join (
                                                 select mf.SeqNum,mf.SeqName StageName,mt.SheetType,mb.BranchId,mt.StatusFlag 
                                                   from MultipleApproveFlow mf 
                                        left outer join MultipleApproveTemplate mt on mf.TemplateId = mt.ID
@@ -49,29 +49,29 @@ namespace PelmeRa.Dal.League
                                                                                                                                         from Branch 
                                                                                                                                        where Id = (select id from branch where id = a.OperBranchId)
                                                                                                                                       )");
-            stringBuilder.Append(" where ");
+            sql.Append(" where ");
             if (!string.IsNullOrEmpty(SqlFilter) && SqlFilter != "")
             {
-                stringBuilder.Append(SqlFilter);
+                sql.Append(SqlFilter);
             }
             else
             {
-                stringBuilder.Append(" 1=1 ");
+                sql.Append(" 1=1 ");
             }
             if (!string.IsNullOrEmpty(fieldName) && !string.IsNullOrEmpty(fieldValue))
             {
-                stringBuilder.Append("and a." + fieldName + " like '%' + @FieldValue + '%' ");
+                sql.Append("and a." + fieldName + " like '%' + @FieldValue + '%' ");
                 paramList.Add(new SqlParameter("@FieldValue", fieldValue));
             }
-            stringBuilder.Append(" and a.Type =@SheetType ");
+            sql.Append(" and a.Type =@SheetType ");
             paramList.Add(new SqlParameter("@SheetType", SheetType ?? ""));
-            stringBuilder.Append(" and (select count(1) from OperatorBranchGrant where OperId =@OperId and charindex(rtrim(ltrim(BranchId)), a.BranchId) > 0) > 0 ");
+            sql.Append(" and (select count(1) from OperatorBranchGrant where OperId =@OperId and charindex(rtrim(ltrim(BranchId)), a.BranchId) > 0) > 0 ");
             paramList.Add(new SqlParameter("@OperId", OperId ?? ""));
             if (info == null)
-                return Context.GetRecordReader(stringBuilder.ToString(), paramList.ToArray());
+                return Context.GetRecordReader(sql.ToString(), paramList.ToArray());
 
             AutoPager autoPage = new AutoPagerByTop(this.Context);
-            SqlTable st = new SqlTable("select * from (" + stringBuilder.ToString() + ") a where 1=1 order by a.OperDate desc ", paramList.ToArray(), "Id");
+            SqlTable st = new SqlTable("select * from (" + sql.ToString() + ") a where 1=1 order by a.OperDate desc ", paramList.ToArray(), "Id");
             st = autoPage.Convert(st, info);
             return Context.GetRecordReader(st);
         }
