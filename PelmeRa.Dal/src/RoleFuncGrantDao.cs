@@ -13,7 +13,7 @@ namespace PelmeRa.Dal
     {
         public void Update(string grant_string, string flow_id)
         {
-            string str = @"
+            string sql = @"
                     update RoleFuncGrant 
                     set FuncGrant = @grant_string 
                     where FlowId= @flow_id
@@ -21,18 +21,18 @@ namespace PelmeRa.Dal
             SqlParameter[] parameterValues = new SqlParameter[] { new SqlParameter("@grant_string", SqlDbType.NVarChar), new SqlParameter("@flow_id", SqlDbType.NVarChar) };
             parameterValues[0].Value = grant_string;
             parameterValues[1].Value = flow_id;
-            base.Context.Execute(str, parameterValues);
+            base.Context.Execute(sql, parameterValues);
         }
 
         public object[] GetWasteFuncs(string roleNo)
         {
-            string str = @"
+            string sql = @"
 select FuncId from RoleFuncGrant 
 where RoleId= @roleNo and left(FuncGrant,1)='0'
 ";
             SqlParameter[] parameterValues = new SqlParameter[] { new SqlParameter("@roleNo", SqlDbType.NVarChar) };
             parameterValues[0].Value = roleNo;
-            return base.Context.GetArray(str, parameterValues);
+            return base.Context.GetArray(sql, parameterValues);
         }
 
         /// <summary>
@@ -42,7 +42,7 @@ where RoleId= @roleNo and left(FuncGrant,1)='0'
         /// </summary>
         public string GetFuncPower(string roleNos, string funcID)
         {
-            string str = @"
+            string sql = @"
 	SELECT  
 		FuncGrant
         FROM RoleFuncGrant  A 
@@ -61,7 +61,7 @@ where RoleId= @roleNo and left(FuncGrant,1)='0'
             {
                 parameterValues[0].Value = rn;
                 parameterValues[1].Value = funcID;
-                funcList.Add(BaseUtil.VarToStr(base.Context.GetScalar(str, parameterValues)));
+                funcList.Add(BaseUtil.VarToStr(base.Context.GetScalar(sql, parameterValues)));
             }
             // Ordering longest first makes funcList[0] the widest grant string, so maxLength
             // covers every position any role defines.
@@ -74,8 +74,8 @@ where RoleId= @roleNo and left(FuncGrant,1)='0'
             {
                 // The length guard matters because shorter strings simply lack the later
                 // positions; a missing position counts as not granted.
-                bool flag = funcList.Any(t => t.Length >= (i + 1) && t[i] == '1');
-                resutString = resutString + (flag ? '1' : '0');
+                bool granted = funcList.Any(t => t.Length >= (i + 1) && t[i] == '1');
+                resutString = resutString + (granted ? '1' : '0');
             }
 
             return resutString;
@@ -88,7 +88,7 @@ where RoleId= @roleNo and left(FuncGrant,1)='0'
         /// </summary>
         public IDataReader GetNotOwnFunc(string roleId, bool listallfunc, string multiVersion_Type, string customReturnType, string CustId = "")
         {
-            string str = @"
+            string sqlTemplate = @"
                 SELECT  'show' Sorh,
 	                func.Id FuncId,func.Name FuncName,func.FuncCaption,func.ModuleId,
 	                module.Name ModuleName,
@@ -115,7 +115,7 @@ where RoleId= @roleNo and left(FuncGrant,1)='0'
             // Placeholder {0} receives the role list as a SQL literal through SqlUtil.GetSQLValue.
             // {1} becomes "1=1" when listallfunc is set, which lifts the first-bit grant filter
             // entirely.
-            string strsql = string.Format(str, SqlUtil.GetSQLValue(roleIds), listallfunc ? "1=1" : "1=0", GrantFunc);
+            string strsql = string.Format(sqlTemplate, SqlUtil.GetSQLValue(roleIds), listallfunc ? "1=1" : "1=0", GrantFunc);
             SqlParameter[] parameterValues = new SqlParameter[] { new SqlParameter("@CustId", SqlDbType.NVarChar) };
             // CustId is passed even to the outer queries because the inner text always references
             // @CustId for custom reports.
@@ -195,7 +195,7 @@ where RoleId= @roleNo and left(FuncGrant,1)='0'
         public IDataReader GetRptNotOwnFunc(string roleId, bool listAllFunc, string customReturnType)
         {
             bool listallfunc = listAllFunc;
-            string str = @"
+            string sqlTemplate = @"
                 SELECT
 	                'show' Sorh,
 	                func.Id FuncId,func.Name FuncName,func.FuncCaption,func.ModuleId,
@@ -219,7 +219,7 @@ where RoleId= @roleNo and left(FuncGrant,1)='0'
             }
 
             string GrantFunc = (customReturnType == "AllFunc") ? "'1'" : string.Format("(SELECT dbo.Sys_Fn_Get_RoleGrants({0}, func.Id))", SqlUtil.GetSQLValue(roleIds));
-            string strsql = string.Format(str, SqlUtil.GetSQLValue(roleIds), listallfunc ? "1=1" : "1=0", GrantFunc);
+            string strsql = string.Format(sqlTemplate, SqlUtil.GetSQLValue(roleIds), listallfunc ? "1=1" : "1=0", GrantFunc);
             IDataReader rdr;
             if (customReturnType == "AllFunc")
             {
@@ -281,17 +281,17 @@ where RoleId= @roleNo and left(FuncGrant,1)='0'
         /// </summary>
         public IDataReader GetOwnedFuncGroup(string roleIds)
         {
-            string str = @"SELECT sfg.Id FuncGroupId,sfg.Name FuncGroupName,sfg.Sort FuncGroupSort,
+            string sqlTemplate = @"SELECT sfg.Id FuncGroupId,sfg.Name FuncGroupName,sfg.Sort FuncGroupSort,
 	sm.Id ModuleId,sm.Name ModuleName,sm.Sort Sort
   FROM SysFuncGroup sfg,SysModule sm WHERE sfg.ModuleId=sm.Id and sfg.Id
 IN (SELECT sf.FuncGroupId FROM RoleFuncGrant rfg,SysFunc sf WHERE rfg.RoleId IN (SELECT * FROM dbo.Sys_Fn_Split_By_Char({0},';'))
 AND rfg.FuncGrant LIKE '%1%' AND rfg.FuncId=sf.Id) And sm.HiddenFlag!='1' order by FuncGroupSort";
-            return base.Context.GetRecordReader(string.Format(str, SqlUtil.GetSQLValue(roleIds)), new SqlParameter[0]);
+            return base.Context.GetRecordReader(string.Format(sqlTemplate, SqlUtil.GetSQLValue(roleIds)), new SqlParameter[0]);
         }
 
         public IDataReader GetOwnedFunc(string roleIds, string custId)
         {
-            string str = @"
+            string sqlTemplate = @"
                         SELECT  'show' Sorh ,
                         sf.Id FuncId ,
                         sf.Name FuncName ,
@@ -340,7 +340,7 @@ AND rfg.FuncGrant LIKE '%1%' AND rfg.FuncId=sf.Id) And sm.HiddenFlag!='1' order 
             parameterValues[0].Value = BaseUtil.VarToStr(custId);
             // roleIds is inlined as a literal for the split function, while custId goes through a
             // parameter.
-            return base.Context.GetRecordReader(string.Format(str, SqlUtil.GetSQLValue(roleIds)), parameterValues);
+            return base.Context.GetRecordReader(string.Format(sqlTemplate, SqlUtil.GetSQLValue(roleIds)), parameterValues);
         }
         public int GetMaxFuncGrantLength()
         {
@@ -477,7 +477,7 @@ AND rfg.FuncGrant LIKE '%1%' AND rfg.FuncId=sf.Id) And sm.HiddenFlag!='1' order 
         public DataTable GetSysFunc(string gruopid, string roleIds)
         {
             //根据角色权限和组id获取自定义功能菜单
-            string str = @"
+            string sqlTemplate = @"
 SELECT sf.Id ,
 sf.Name ,sf.FuncGroupId ,sf.FuncUrl
   FROM SysFunc sf,SysFuncGroup sfg,SysModule sm 
@@ -494,7 +494,7 @@ AND sf.Id not in (select FuncNo from CustomerReprots)
 ";
             SqlParameter[] parameterValues = new SqlParameter[] { new SqlParameter("@groupId", SqlDbType.NVarChar) };
             parameterValues[0].Value = gruopid ?? "";
-            return DbUtil.ConvertTableFromReader(base.Context.GetRecordReader(string.Format(str, SqlUtil.GetSQLValue(roleIds)), parameterValues));
+            return DbUtil.ConvertTableFromReader(base.Context.GetRecordReader(string.Format(sqlTemplate, SqlUtil.GetSQLValue(roleIds)), parameterValues));
         }
 
         /// <summary>
@@ -537,7 +537,7 @@ AND sf.Id not in (select FuncNo from CustomerReprots)
 
         public DataTable GetOwnedModuleTabGroup()
         {
-            string str = @"SELECT  m.Id AS ModuleId, m.Name AS ModuleName, m.Sort AS ModuleSort,
+            string sql = @"SELECT  m.Id AS ModuleId, m.Name AS ModuleName, m.Sort AS ModuleSort,
 		                        tab.Id AS TabId, tab.Name AS TabName, mtR.Sort AS TabSort,
 		                        fGroup.Id AS FuncGroupId, fGroup.Name AS FuncGroupName, fGroup.Sort AS FuncGroupSort	 
                         FROM dbo.SysModule AS m  INNER JOIN dbo.SysModuleTabRelation AS mtR ON m.Id = mtR.ModuleId
@@ -545,7 +545,7 @@ AND sf.Id not in (select FuncNo from CustomerReprots)
 	                        INNER JOIN dbo.SysTabFuncGroupRelation AS tabGroupR ON  tab.Id = tabGroupR.TabId
 	                        INNER JOIN dbo.SysFuncGroup AS fGroup ON fGroup.Id = tabGroupR.FuncGroupId
                         ORDER BY m.Sort, mtR.Sort , tabGroupR.TabId, tabGroupR.Sort";
-            return DbUtil.ConvertTableFromReader(base.Context.GetRecordReader(str));
+            return DbUtil.ConvertTableFromReader(base.Context.GetRecordReader(sql));
         }
 
         /// <summary>
