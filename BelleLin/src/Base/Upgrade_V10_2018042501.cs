@@ -9,8 +9,8 @@ namespace BelleLin.Base
             // Checks sqlite_master with type 'table' so only a real table named CashAppModel
             // counts, not an index or view that shares the name.
             string sql = "Select count(1) From sqlite_master where tbl_name='CashAppModel' and type ='table'";
-            bool flag = int.Parse(SQLiteHelper.ExecuteScalar_Base(sql, null).ToString()) > 0;
-            if (!flag)
+            bool tableExists = int.Parse(SQLiteHelper.ExecuteScalar_Base(sql, null).ToString()) > 0;
+            if (!tableExists)
             {
                 // Every column except CreateTime is nullable, and there is no primary key, so
                 // duplicate Id rows are allowed.

@@ -9,8 +9,8 @@ namespace BelleLin.Base
         {
             // Removes every SysSetting row with this Name; when none exist nothing is run.
             string sql = "select count(1) from SysSetting where Name ='收款小精灵exe名称'";
-            bool flag = int.Parse(SQLiteHelper.ExecuteScalar_Base(sql, null).ToString()) > 0;
-            if (flag)
+            bool settingExists = int.Parse(SQLiteHelper.ExecuteScalar_Base(sql, null).ToString()) > 0;
+            if (settingExists)
             {
                 SQLiteHelper.ExecuteNonQuery_Base(@"
                     delete  from SysSetting where Name ='收款小精灵exe名称'", null);

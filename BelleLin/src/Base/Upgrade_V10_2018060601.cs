@@ -10,8 +10,8 @@ namespace BelleLin.Base
             // Without a type filter this count also matches indexes or triggers attached to
             // Promotion, but any of them implies the table exists.
             string sql = "Select count(1) From sqlite_master where tbl_name='Promotion'";
-            bool flag = int.Parse(SQLiteHelper.ExecuteScalar_Base(sql, null).ToString()) > 0;
-            if (flag)
+            bool tableExists = int.Parse(SQLiteHelper.ExecuteScalar_Base(sql, null).ToString()) > 0;
+            if (tableExists)
             {
                 // SQLite cannot change column definitions in place, so the table is rebuilt:
                 // create a new table, copy the rows, drop the old one, rename the new one. Every
