@@ -20,16 +20,16 @@ namespace BelleLin.Sales
             DataSet dsPragma = MiraRen.SQLiteHelper.ExecuteDataSet_Sale(strPragma, null);
             if (dsPragma.Tables[0].Rows.Count > 0)
             {
-                bool flag = dsPragma.Tables[0].Rows.Cast<DataRow>().Count(t => t["name"].ToString() == "YsCashGiftNo") > 0;
-                if (!flag)
+                bool columnExists = dsPragma.Tables[0].Rows.Cast<DataRow>().Count(t => t["name"].ToString() == "YsCashGiftNo") > 0;
+                if (!columnExists)
                 {
                     strPragma = "alter table RetailEntry add YsCashGiftNo varchar(100) ;  ";
                     MiraRen.SQLiteHelper.ExecuteNonQuery_Sale(strPragma, null);
                 }
 
                 //优惠金额
-                flag = dsPragma.Tables[0].Rows.Cast<DataRow>().Count(t => t["name"].ToString() == "YsDiscountAmt") > 0;
-                if (!flag)
+                columnExists = dsPragma.Tables[0].Rows.Cast<DataRow>().Count(t => t["name"].ToString() == "YsDiscountAmt") > 0;
+                if (!columnExists)
                 {
                     strPragma = "alter table RetailEntry add YsDiscountAmt numeric(14,2) ;  ";
                     MiraRen.SQLiteHelper.ExecuteNonQuery_Sale(strPragma, null);

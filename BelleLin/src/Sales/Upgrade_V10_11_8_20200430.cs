@@ -21,8 +21,8 @@ namespace BelleLin.Sales
             // still runs.
             if (dsPragma.Tables[0].Rows.Count > 0)
             {
-                bool flag = dsPragma.Tables[0].Rows.Cast<DataRow>().Count(t => t["name"].ToString() == "itemAmount") > 0;
-                if (!flag)
+                bool columnExists = dsPragma.Tables[0].Rows.Cast<DataRow>().Count(t => t["name"].ToString() == "itemAmount") > 0;
+                if (!columnExists)
                 {
                     strPragma = "alter table YSOrderEntry add itemAmount NUMERIC (14, 4) ;  ";
                     MiraRen.SQLiteHelper.ExecuteNonQuery_Sale(strPragma, null);

@@ -19,8 +19,8 @@ namespace BelleLin.Sales
             // Zero rows means YSOrder is missing; the base step still runs.
             if (dsPragma.Tables[0].Rows.Count > 0)
             {
-                bool flag = dsPragma.Tables[0].Rows.Cast<DataRow>().Count(t => t["name"].ToString() == "shippingType") > 0;
-                if (!flag)
+                bool columnExists = dsPragma.Tables[0].Rows.Cast<DataRow>().Count(t => t["name"].ToString() == "shippingType") > 0;
+                if (!columnExists)
                 {
                     strPragma = "alter table YSOrder add shippingType INT DEFAULT 0;  ";
                     MiraRen.SQLiteHelper.ExecuteNonQuery_Sale(strPragma, null);

@@ -19,8 +19,8 @@ namespace BelleLin.Sales
             string strSql = "Select count(1) From sqlite_master where tbl_name='CouponRetail'";
             // sqlite_master has a row for each table, index or trigger tied to this table name, so
             // zero means nothing exists for CouponRetail yet.
-            bool flag = int.Parse(MiraRen.SQLiteHelper.ExecuteScalar_Sale(strSql, null).ToString()) == 0;
-            if (flag)
+            bool tableMissing = int.Parse(MiraRen.SQLiteHelper.ExecuteScalar_Sale(strSql, null).ToString()) == 0;
+            if (tableMissing)
             {
                 // Only CouponRetail is checked; CouponRetailPay is created in the same batch and
                 // is not checked separately. FlowId is assigned automatically.

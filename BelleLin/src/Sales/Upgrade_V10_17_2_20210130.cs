@@ -21,8 +21,8 @@ namespace BelleLin.Sales
             // Zero rows means VipRecharge is missing; the base step still runs.
             if (dsPragma.Tables[0].Rows.Count > 0)
             {
-                bool flag = dsPragma.Tables[0].Rows.Cast<DataRow>().Count(t => t["name"].ToString() == "LimitPresentAmt") > 0;
-                if (!flag)
+                bool columnExists = dsPragma.Tables[0].Rows.Cast<DataRow>().Count(t => t["name"].ToString() == "LimitPresentAmt") > 0;
+                if (!columnExists)
                 {
                     strPragma = " alter table VipRecharge add LimitPresentAmt numeric(14,2) null ;  ";
                     MiraRen.SQLiteHelper.ExecuteNonQuery_Sale(strPragma, null);

@@ -21,8 +21,8 @@ namespace BelleLin.Sales
             // Zero rows means RetailPay is missing; the base step still runs.
             if (dsPragma.Tables[0].Rows.Count > 0)
             {
-                bool flag = dsPragma.Tables[0].Rows.Cast<DataRow>().Count(t => t["name"].ToString() == "VipLimitPayFlowId") > 0;
-                if (!flag)
+                bool columnExists = dsPragma.Tables[0].Rows.Cast<DataRow>().Count(t => t["name"].ToString() == "VipLimitPayFlowId") > 0;
+                if (!columnExists)
                 {
                     strPragma = " alter table RetailPay add VipLimitPayFlowId numeric(16,0) null ;  ";
                     MiraRen.SQLiteHelper.ExecuteNonQuery_Sale(strPragma, null);

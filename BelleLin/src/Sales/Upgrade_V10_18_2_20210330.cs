@@ -21,29 +21,29 @@ namespace BelleLin.Sales
             // Zero rows means Retail is missing; the base step still runs.
             if (dsPragma.Tables[0].Rows.Count > 0)
             {
-                bool flag = dsPragma.Tables[0].Rows.Cast<DataRow>().Count(t => t["name"].ToString() == "Memo2") > 0;
-                if (!flag)
+                bool columnExists = dsPragma.Tables[0].Rows.Cast<DataRow>().Count(t => t["name"].ToString() == "Memo2") > 0;
+                if (!columnExists)
                 {
                     strPragma = "alter table Retail add column [Memo2] varchar(200) default '' ";
                     MiraRen.SQLiteHelper.ExecuteNonQuery_Sale(strPragma, null);
                 }
 
-                flag = dsPragma.Tables[0].Rows.Cast<DataRow>().Count(t => t["name"].ToString() == "Memo3") > 0;
-                if (!flag)
+                columnExists = dsPragma.Tables[0].Rows.Cast<DataRow>().Count(t => t["name"].ToString() == "Memo3") > 0;
+                if (!columnExists)
                 {
                     strPragma = "alter table Retail add column [Memo3] varchar(200) default '' ";
                     MiraRen.SQLiteHelper.ExecuteNonQuery_Sale(strPragma, null);
                 }
 
-                flag = dsPragma.Tables[0].Rows.Cast<DataRow>().Count(t => t["name"].ToString() == "Memo4") > 0;
-                if (!flag)
+                columnExists = dsPragma.Tables[0].Rows.Cast<DataRow>().Count(t => t["name"].ToString() == "Memo4") > 0;
+                if (!columnExists)
                 {
                     strPragma = "alter table Retail add column [Memo4] varchar(200) default '' ";
                     MiraRen.SQLiteHelper.ExecuteNonQuery_Sale(strPragma, null);
                 }
 
-                flag = dsPragma.Tables[0].Rows.Cast<DataRow>().Count(t => t["name"].ToString() == "Memo5") > 0;
-                if (!flag)
+                columnExists = dsPragma.Tables[0].Rows.Cast<DataRow>().Count(t => t["name"].ToString() == "Memo5") > 0;
+                if (!columnExists)
                 {
                     strPragma = "alter table Retail add column [Memo5] varchar(200) default '' ";
                     MiraRen.SQLiteHelper.ExecuteNonQuery_Sale(strPragma, null);

@@ -20,8 +20,8 @@ namespace BelleLin.Sales
             // Zero rows means Retail is missing; the base step still runs.
             if (dsPragma.Tables[0].Rows.Count > 0)
             {
-                bool flag = dsPragma.Tables[0].Rows.Cast<DataRow>().Count(t => t["name"].ToString() == "BusinessOrderNo") > 0;
-                if (!flag)
+                bool columnExists = dsPragma.Tables[0].Rows.Cast<DataRow>().Count(t => t["name"].ToString() == "BusinessOrderNo") > 0;
+                if (!columnExists)
                 {
                     strPragma = "alter table Retail add column [BusinessOrderNo] varchar(200) default '' ";
                     MiraRen.SQLiteHelper.ExecuteNonQuery_Sale(strPragma, null);

@@ -13,8 +13,8 @@ namespace BelleLin.Sales
         public override void UpgradePos(string version)
         {
              string strSql = "Select count(1) From sqlite_master where tbl_name='evtatix_t_pay_ticket_list'";
-             bool flag = int.Parse(MiraRen.SQLiteHelper.ExecuteScalar_Sale(strSql, null).ToString()) == 0;
-             if (flag)
+             bool tableMissing = int.Parse(MiraRen.SQLiteHelper.ExecuteScalar_Sale(strSql, null).ToString()) == 0;
+             if (tableMissing)
              {
                  // couponAllCode keeps several coupon codes in one comma-separated value of up to
                  // 500 characters. couponNum holds the count of redeemed coupons.

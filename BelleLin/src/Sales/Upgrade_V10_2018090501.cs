@@ -22,8 +22,8 @@ namespace BelleLin.Sales
             DataSet ds = MiraRen.SQLiteHelper.ExecuteDataSet_Sale(strSql, null);
             if (ds.Tables[0].Rows.Count > 0)
             {
-                bool flag = ds.Tables[0].Rows.Cast<DataRow>().Count(t => t["name"].ToString() == "SheetSource") > 0;
-                if (!flag)
+                bool columnExists = ds.Tables[0].Rows.Cast<DataRow>().Count(t => t["name"].ToString() == "SheetSource") > 0;
+                if (!columnExists)
                 {
                     // The default fills in '0' for receipts that already exist, since they have no
                     // recorded source.

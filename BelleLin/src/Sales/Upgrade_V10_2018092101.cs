@@ -13,8 +13,8 @@ namespace BelleLin.Sales
         public override void UpgradePos(string version)
         {
             string strSql = "Select count(1) From sqlite_master where tbl_name='EvtatixRefundQuestion'";
-            bool flag = int.Parse(MiraRen.SQLiteHelper.ExecuteScalar_Sale(strSql, null).ToString()) == 0;
-            if (flag)
+            bool tableMissing = int.Parse(MiraRen.SQLiteHelper.ExecuteScalar_Sale(strSql, null).ToString()) == 0;
+            if (tableMissing)
             {
                 strSql = @"CREATE TABLE EvtatixRefundQuestion (
                 FlowId integer PRIMARY KEY AUTOINCREMENT NOT NULL,

@@ -25,8 +25,8 @@ namespace BelleLin.Sales
             DataSet ds = MiraRen.SQLiteHelper.ExecuteDataSet_Sale(strSql, null);
             if (ds.Tables[0].Rows.Count > 0)
             {
-                bool flag = ds.Tables[0].Rows.Cast<DataRow>().Count(t => t["name"].ToString() == "OnlinePresentIntegral") > 0;
-                if (!flag)
+                bool columnExists = ds.Tables[0].Rows.Cast<DataRow>().Count(t => t["name"].ToString() == "OnlinePresentIntegral") > 0;
+                if (!columnExists)
                 {
                     // SQLite needs a non-null default to add a NOT NULL column, so recharges that
                     // already exist get 0.

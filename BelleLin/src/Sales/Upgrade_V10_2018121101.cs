@@ -24,8 +24,8 @@ namespace BelleLin.Sales
             DataSet ds = MiraRen.SQLiteHelper.ExecuteDataSet_Sale(strSql, null);
             if (ds.Tables[0].Rows.Count > 0)
             {
-                bool flag = ds.Tables[0].Rows.Cast<DataRow>().Count(t => t["name"].ToString() == "ActualWeight") > 0;
-                if (!flag)
+                bool columnExists = ds.Tables[0].Rows.Cast<DataRow>().Count(t => t["name"].ToString() == "ActualWeight") > 0;
+                if (!columnExists)
                 {
                     // SQLite needs a non-null default for a NOT NULL column, so lines that already
                     // exist get weight 0.
@@ -34,8 +34,8 @@ namespace BelleLin.Sales
                 }
 
                 //生鲜商品是否需要称重  
-                flag = ds.Tables[0].Rows.Cast<DataRow>().Count(t => t["name"].ToString() == "FreshNeedWeighing") > 0;
-                if (!flag)
+                columnExists = ds.Tables[0].Rows.Cast<DataRow>().Count(t => t["name"].ToString() == "FreshNeedWeighing") > 0;
+                if (!columnExists)
                 {
                     strSql = "alter table RetailEntry add column FreshNeedWeighing char(1) not null default 0;";
                     MiraRen.SQLiteHelper.ExecuteNonQuery_Sale(strSql, null);

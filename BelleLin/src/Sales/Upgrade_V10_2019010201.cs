@@ -19,15 +19,15 @@ namespace BelleLin.Sales
             // Zero rows means EvtatixRetail is missing; the base step still runs.
             if (ds.Tables[0].Rows.Count > 0)
             {
-                bool flag = ds.Tables[0].Rows.Cast<DataRow>().Count(t => t["name"].ToString() == "wmName") > 0;
-                if (!flag)
+                bool columnExists = ds.Tables[0].Rows.Cast<DataRow>().Count(t => t["name"].ToString() == "wmName") > 0;
+                if (!columnExists)
                 {
                     strSql = "alter table EvtatixRetail add column wmName varchar(50);";
                     MiraRen.SQLiteHelper.ExecuteNonQuery_Sale(strSql, null);
                 }
 
-                flag = ds.Tables[0].Rows.Cast<DataRow>().Count(t => t["name"].ToString() == "type") > 0;
-                if (!flag)
+                columnExists = ds.Tables[0].Rows.Cast<DataRow>().Count(t => t["name"].ToString() == "type") > 0;
+                if (!columnExists)
                 {
                     strSql = "alter table EvtatixRetail add column type varchar(10);";
                     MiraRen.SQLiteHelper.ExecuteNonQuery_Sale(strSql, null);

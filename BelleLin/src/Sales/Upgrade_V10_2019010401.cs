@@ -17,9 +17,9 @@ namespace BelleLin.Sales
             // Creates NonBusinessFlow only when no object with that table name exists yet. The
             // base step runs either way.
             string strSql = "Select count(1) From sqlite_master where tbl_name='NonBusinessFlow'";
-            bool flag = int.Parse(MiraRen.SQLiteHelper.ExecuteScalar_Sale(strSql, null).ToString()) == 0;
+            bool tableMissing = int.Parse(MiraRen.SQLiteHelper.ExecuteScalar_Sale(strSql, null).ToString()) == 0;
 
-            if (flag)
+            if (tableMissing)
             {
                 // If PayWay or CoinId is not given, they default to 'A' and 'RMB'. TransFlag
                 // starts at '0'. IOFlag, BranchId, OperId and OperDate have no default and must

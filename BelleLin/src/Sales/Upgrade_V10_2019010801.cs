@@ -23,8 +23,8 @@ namespace BelleLin.Sales
             DataSet ds = MiraRen.SQLiteHelper.ExecuteDataSet_Sale(strSql, null);
             if (ds.Tables[0].Rows.Count > 0)
             {
-                bool flag = ds.Tables[0].Rows.Cast<DataRow>().Count(t => t["name"].ToString() == "ItemIntegral") > 0;
-                if (!flag)
+                bool columnExists = ds.Tables[0].Rows.Cast<DataRow>().Count(t => t["name"].ToString() == "ItemIntegral") > 0;
+                if (!columnExists)
                 {
                     // SQLite needs a non-null default to add a NOT NULL column, so sale lines that
                     // already exist get 0.
