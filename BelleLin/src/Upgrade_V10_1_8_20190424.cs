@@ -11,8 +11,8 @@ namespace BelleLin
 			// gets the other.
 			string sql = "Select count(1) From sqlite_master where tbl_name='ItemCombine' and type ='table'";
 
-			bool B = int.Parse(MiraRen.SQLiteHelper.ExecuteScalar_Base(sql, null).ToString()) > 0;
-			if (!B)
+			bool tableExists = int.Parse(MiraRen.SQLiteHelper.ExecuteScalar_Base(sql, null).ToString()) > 0;
+			if (!tableExists)
 			{
 				MiraRen.SQLiteHelper.ExecuteNonQuery_Base(@" Create  TABLE MAIN.[ItemCombine](
                           Id varchar(20)  UNIQUE NOT NULL  ,
@@ -27,8 +27,8 @@ namespace BelleLin
 
 			sql = "Select count(1) From sqlite_master where tbl_name='ItemCombineEntry' and type ='table'";
 
-			B = int.Parse(MiraRen.SQLiteHelper.ExecuteScalar_Base(sql, null).ToString()) > 0;
-			if (!B)
+			tableExists = int.Parse(MiraRen.SQLiteHelper.ExecuteScalar_Base(sql, null).ToString()) > 0;
+			if (!tableExists)
 			{
 				// FlowId is the primary key, so two entries with the same FlowId are rejected.
 				MiraRen.SQLiteHelper.ExecuteNonQuery_Base(@" Create  TABLE MAIN.[ItemCombineEntry](
@@ -42,10 +42,10 @@ namespace BelleLin
 
 
 			#region 组合拆分  表基础表业务加载项
-			object obj;
+			object countResult;
 			string tableSql = "select count(1) from ts_t_transtype_info where name='组合拆分' and funname='ItemCombineEntity'";
-			obj = MiraRen.SQLiteHelper.ExecuteScalar_Base(tableSql, null);
-			int count = int.Parse(obj.ToString());
+			countResult = MiraRen.SQLiteHelper.ExecuteScalar_Base(tableSql, null);
+			int count = int.Parse(countResult.ToString());
 			// count.ToString() is never empty; the insert depends only on count == 0.
 			if (!string.IsNullOrEmpty(count.ToString()) && count == 0)
 			{

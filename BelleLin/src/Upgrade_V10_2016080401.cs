@@ -15,8 +15,8 @@ namespace BelleLin
 
             // count(1) always returns one row, so the scalar is never null here; any value above
             // zero means the table already exists.
-            bool B = int.Parse(MiraRen.SQLiteHelper.ExecuteScalar_Base(sql, null).ToString()) > 0;
-            if (!B)
+            bool tableExists = int.Parse(MiraRen.SQLiteHelper.ExecuteScalar_Base(sql, null).ToString()) > 0;
+            if (!tableExists)
             {
                 sql = @"
                       Create TABLE GiftTicketActivityEntry(
@@ -33,8 +33,8 @@ namespace BelleLin
             // The voucher class table is checked separately, so a database that already has one of
             // the two tables still gets the other.
             sql = "Select count(1) From sqlite_master where tbl_name='GiftTicketCls'";
-            B = int.Parse(MiraRen.SQLiteHelper.ExecuteScalar_Base(sql, null).ToString()) > 0;
-            if (!B)
+            tableExists = int.Parse(MiraRen.SQLiteHelper.ExecuteScalar_Base(sql, null).ToString()) > 0;
+            if (!tableExists)
             {
                 sql = @"
                       Create TABLE GiftTicketCls(
@@ -48,10 +48,10 @@ namespace BelleLin
                 MiraRen.SQLiteHelper.ExecuteNonQuery_Base(sql, null);
             }
 
-            object obj;
+            object countResult;
             string tableSql = "select count(1) from ts_t_transtype_info where name='礼券定义' and funname='GiftTicketClsEntity'";
-            obj = MiraRen.SQLiteHelper.ExecuteScalar_Base(tableSql, null);
-            int count = int.Parse(obj.ToString());
+            countResult = MiraRen.SQLiteHelper.ExecuteScalar_Base(tableSql, null);
+            int count = int.Parse(countResult.ToString());
             // count.ToString() is never empty, so only count == 0 decides whether the sync entry
             // is inserted.
             if (!string.IsNullOrEmpty(count.ToString()) && count == 0)
@@ -63,8 +63,8 @@ namespace BelleLin
             }
 
             sql = "select count(1) from SysSetting where id='Pos_GiftId'";
-            obj = MiraRen.SQLiteHelper.ExecuteScalar_Base(sql, null);
-            count = int.Parse(obj.ToString());
+            countResult = MiraRen.SQLiteHelper.ExecuteScalar_Base(sql, null);
+            count = int.Parse(countResult.ToString());
             if (!string.IsNullOrEmpty(count.ToString()) && count == 0)
             {
                 // This insert lists no columns, so it depends on SysSetting having exactly five

@@ -19,48 +19,48 @@ namespace BelleLin
                 tableinfo_sql = "";
                 // The name match is case-sensitive here, so a column stored with different casing
                 // counts as missing and its ALTER would fail as a duplicate.
-                bool flag = ds.Tables[0].Rows.Cast<System.Data.DataRow>().Count(t => t["name"].ToString() == "VipClsCardFlag") > 0;
-                if (!flag)
+                bool columnExists = ds.Tables[0].Rows.Cast<System.Data.DataRow>().Count(t => t["name"].ToString() == "VipClsCardFlag") > 0;
+                if (!columnExists)
                 {
                     tableinfo_sql += "alter table RechargeSchemeManage add column VipClsCardFlag char(1);";
                 }
-                flag = ds.Tables[0].Rows.Cast<System.Data.DataRow>().Count(t => t["name"].ToString() == "PresentType") > 0;
-                if (!flag)
+                columnExists = ds.Tables[0].Rows.Cast<System.Data.DataRow>().Count(t => t["name"].ToString() == "PresentType") > 0;
+                if (!columnExists)
                 {
                     tableinfo_sql += "alter table RechargeSchemeManage add column PresentType char(1);";
                 }
-                flag = ds.Tables[0].Rows.Cast<System.Data.DataRow>().Count(t => t["name"].ToString() == "PresentIntegral") > 0;
-                if (!flag)
+                columnExists = ds.Tables[0].Rows.Cast<System.Data.DataRow>().Count(t => t["name"].ToString() == "PresentIntegral") > 0;
+                if (!columnExists)
                 {
                     tableinfo_sql += "alter table RechargeSchemeManage add column PresentIntegral numeric(14,2);";
                 }
-                flag = ds.Tables[0].Rows.Cast<System.Data.DataRow>().Count(t => t["name"].ToString() == "GiftTicketClsId") > 0;
-                if (!flag)
+                columnExists = ds.Tables[0].Rows.Cast<System.Data.DataRow>().Count(t => t["name"].ToString() == "GiftTicketClsId") > 0;
+                if (!columnExists)
                 {
                     tableinfo_sql += "alter table RechargeSchemeManage add column GiftTicketClsId varchar(6);";
                 }
-                flag = ds.Tables[0].Rows.Cast<System.Data.DataRow>().Count(t => t["name"].ToString() == "GiftValidPeriodFlag") > 0;
-                if (!flag)
+                columnExists = ds.Tables[0].Rows.Cast<System.Data.DataRow>().Count(t => t["name"].ToString() == "GiftValidPeriodFlag") > 0;
+                if (!columnExists)
                 {
                     tableinfo_sql += "alter table RechargeSchemeManage add column GiftValidPeriodFlag char(1);";
                 }
-                flag = ds.Tables[0].Rows.Cast<System.Data.DataRow>().Count(t => t["name"].ToString() == "GiftBeginDate") > 0;
-                if (!flag)
+                columnExists = ds.Tables[0].Rows.Cast<System.Data.DataRow>().Count(t => t["name"].ToString() == "GiftBeginDate") > 0;
+                if (!columnExists)
                 {
                     tableinfo_sql += "alter table RechargeSchemeManage add column GiftBeginDate varchar(30);";
                 }
-                flag = ds.Tables[0].Rows.Cast<System.Data.DataRow>().Count(t => t["name"].ToString() == "GiftEndDate") > 0;
-                if (!flag)
+                columnExists = ds.Tables[0].Rows.Cast<System.Data.DataRow>().Count(t => t["name"].ToString() == "GiftEndDate") > 0;
+                if (!columnExists)
                 {
                     tableinfo_sql += "alter table RechargeSchemeManage add column GiftEndDate varchar(30);";
                 }
-                flag = ds.Tables[0].Rows.Cast<System.Data.DataRow>().Count(t => t["name"].ToString() == "GiftValidDays") > 0;
-                if (!flag)
+                columnExists = ds.Tables[0].Rows.Cast<System.Data.DataRow>().Count(t => t["name"].ToString() == "GiftValidDays") > 0;
+                if (!columnExists)
                 {
                     tableinfo_sql += "alter table RechargeSchemeManage add column GiftValidDays numeric(16,0);";
                 }
-                flag = ds.Tables[0].Rows.Cast<System.Data.DataRow>().Count(t => t["name"].ToString() == "MessageTemplate") > 0;
-                if (!flag)
+                columnExists = ds.Tables[0].Rows.Cast<System.Data.DataRow>().Count(t => t["name"].ToString() == "MessageTemplate") > 0;
+                if (!columnExists)
                 {
                     tableinfo_sql += "alter table RechargeSchemeManage add column MessageTemplate varchar(500);";
                 }

@@ -21,8 +21,8 @@ namespace BelleLin
             {
                 // Both sides are lowercased, so a column with different casing is still found and
                 // the ALTER is not repeated.
-                bool flag = ds.Tables[0].Rows.Cast<System.Data.DataRow>().Count(t => t["name"].ToString().ToLower() == "DeliveryUnitFactor".ToLower()) > 0;
-                if (!flag)
+                bool columnExists = ds.Tables[0].Rows.Cast<System.Data.DataRow>().Count(t => t["name"].ToString().ToLower() == "DeliveryUnitFactor".ToLower()) > 0;
+                if (!columnExists)
                 {
                     tableinfo_sql = " alter table Item add DeliveryUnitFactor numeric(6,2) ;";
                     MiraRen.SQLiteHelper.ExecuteNonQuery_Base(tableinfo_sql);

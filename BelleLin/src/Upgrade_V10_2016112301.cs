@@ -15,8 +15,8 @@ namespace BelleLin
             System.Data.DataSet ds = MiraRen.SQLiteHelper.ExecuteDataSet_Sale(tableinfo_sql);
             if (ds.Tables[0].Rows.Count > 0)
             {
-                bool flag = ds.Tables[0].Rows.Cast<System.Data.DataRow>().Count(t => t["name"].ToString().ToLower() == "returndeposit") > 0;
-                if (!flag)
+                bool columnExists = ds.Tables[0].Rows.Cast<System.Data.DataRow>().Count(t => t["name"].ToString().ToLower() == "returndeposit") > 0;
+                if (!columnExists)
                 {
                     // No default is given here, so existing rows keep ReturnDeposit as null.
                     tableinfo_sql = "  alter table VipRecharge add ReturnDeposit varchar(1) ;  ";

@@ -16,8 +16,8 @@ namespace BelleLin
             if (ds.Tables[0].Rows.Count > 0)
             {
                 // The match is case-insensitive; the literal is already lowercase.
-                bool flag = ds.Tables[0].Rows.Cast<System.Data.DataRow>().Count(t => t["name"].ToString().ToLower() == "posprintflag") > 0;
-                if (!flag)
+                bool columnExists = ds.Tables[0].Rows.Cast<System.Data.DataRow>().Count(t => t["name"].ToString().ToLower() == "posprintflag") > 0;
+                if (!columnExists)
                 {
                     // Existing items get '0' through the column default, so the flag is off for
                     // them.

@@ -8,9 +8,9 @@ namespace BelleLin
         public override void UpgradePos(string version)
         {
             string sql = "Select count(1) From sqlite_master where tbl_name='VipSettle'";
-            object obj = MiraRen.SQLiteHelper.ExecuteScalar_Sale(sql);
+            object countResult = MiraRen.SQLiteHelper.ExecuteScalar_Sale(sql);
             // Despite its name, bHaveTable is true when VipSettle is missing.
-            bool bHaveTable = int.Parse(obj.ToString()) == 0;
+            bool bHaveTable = int.Parse(countResult.ToString()) == 0;
             if (bHaveTable)
             {
                 // UniquenessStr is the primary key, so inserting a settlement with a repeated

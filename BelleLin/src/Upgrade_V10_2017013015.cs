@@ -7,11 +7,11 @@ namespace BelleLin
 		public override void UpgradePos(string version)
 		{
             #region 一品多码
-            object obj;
+            object countResult;
             // The entry is inserted only when no row has both this name and this funname.
             string tableSql = "select count(1) from ts_t_transtype_info where name='一品多码' and funname='ItemBarcodeEntity'";
-            obj = MiraRen.SQLiteHelper.ExecuteScalar_Base(tableSql, null);
-            int count = int.Parse(obj.ToString());
+            countResult = MiraRen.SQLiteHelper.ExecuteScalar_Base(tableSql, null);
+            int count = int.Parse(countResult.ToString());
             // count.ToString() is never empty, so only count == 0 matters.
             if (!string.IsNullOrEmpty(count.ToString()) && count == 0)
             {

@@ -13,8 +13,8 @@ namespace BelleLin
             System.Data.DataSet ds = MiraRen.SQLiteHelper.ExecuteDataSet_Base(tableinfo_sql);
             if (ds.Tables[0].Rows.Count > 0)
             {
-                bool flag = ds.Tables[0].Rows.Cast<System.Data.DataRow>().Count(t => t["name"].ToString().ToLower() == "returncardflag") > 0;
-                if (!flag)
+                bool columnExists = ds.Tables[0].Rows.Cast<System.Data.DataRow>().Count(t => t["name"].ToString().ToLower() == "returncardflag") > 0;
+                if (!columnExists)
                 {
                     // Existing card classes get '0' through the default, so no return of the card
                     // is required for them.

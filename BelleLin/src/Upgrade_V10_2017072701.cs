@@ -33,12 +33,12 @@ namespace BelleLin
 
             }
 
-            object obj;
+            object countResult;
             // Both name and funname must match, so a row with this funname under another name does
             // not stop a second row being added.
             string tableSql = "select count(1) from ts_t_transtype_info where name='小票票头与票尾图片打印' and funname='POSTemplatePicEntity'";
-            obj = MiraRen.SQLiteHelper.ExecuteScalar_Base(tableSql, null);
-            int count = int.Parse(obj.ToString());
+            countResult = MiraRen.SQLiteHelper.ExecuteScalar_Base(tableSql, null);
+            int count = int.Parse(countResult.ToString());
             // count.ToString() is never empty; the insert depends only on count == 0.
             if (!string.IsNullOrEmpty(count.ToString()) && count == 0)
             {

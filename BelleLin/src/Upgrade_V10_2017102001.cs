@@ -41,10 +41,10 @@ namespace BelleLin
             }
 
             #region 小票头图片打印调整
-            object obj;
+            object countResult;
             string tableSql = "select count(1) from ts_t_transtype_info where funname='POSTemplatePicEntity'";
-            obj = MiraRen.SQLiteHelper.ExecuteScalar_Base(tableSql, null);
-            int count = int.Parse(obj.ToString());
+            countResult = MiraRen.SQLiteHelper.ExecuteScalar_Base(tableSql, null);
+            int count = int.Parse(countResult.ToString());
             // count.ToString() is never empty, so this block always runs and the count itself is
             // not used.
             if (!string.IsNullOrEmpty(count.ToString()))
