@@ -34,15 +34,13 @@ namespace CalculateWeightScale
         {
             // Encoding.ASCII turns every non-ASCII character into '?', so Chinese text does not
             // survive this conversion.
-            byte[] byStr = System.Text.Encoding.ASCII.GetBytes(str);
-            return byStr;
+            return System.Text.Encoding.ASCII.GetBytes(str);
         }
 
         //ascii byte 数组到字符串的转换
         public static string AsciiByteToStr(byte[] AsciiBytes)
         {
-            string str = System.Text.Encoding.ASCII.GetString(AsciiBytes);
-            return str;
+            return System.Text.Encoding.ASCII.GetString(AsciiBytes);
         }
 
         //字符串到ascii 字符串的转换

@@ -125,8 +125,8 @@ namespace CalculateWeightScale
                         // it is compared on the next event.
                         if (Arry.Count >= 4)
                         {
-                            decimal num = System.Math.Abs(Arry[Arry.Count - 4] - Arry[Arry.Count - 1]);
-                            IsStable = (num <= 0.002M);
+                            decimal weightDrift = System.Math.Abs(Arry[Arry.Count - 4] - Arry[Arry.Count - 1]);
+                            IsStable = (weightDrift <= 0.002M);
                         }
 
                         Arry.Add(WeightOut);

@@ -284,8 +284,8 @@ namespace CalculateWeightScale
                 }
                 if (Arry.Count >= 4)
                 {
-                    decimal num = System.Math.Abs(Arry[Arry.Count - 4] - Arry[Arry.Count - 1]);
-                    IsStable = (num <= 0.002M);
+                    decimal weightDrift = System.Math.Abs(Arry[Arry.Count - 4] - Arry[Arry.Count - 1]);
+                    IsStable = (weightDrift <= 0.002M);
                 }
                 // WeightOut is stored here, which still holds the previous reading because the
                 // caller assigns the new weight only after this returns.
