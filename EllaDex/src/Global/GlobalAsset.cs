@@ -44,16 +44,16 @@ namespace EllaDex.Global
         {
             get
             {
-                var list = new List<string>();
+                var patterns = new List<string>();
                 foreach (string key in new[] { "SQLiteDatabase", "SQLiteDataSales" })
                 {
                     string name = ConfigurationManager.AppSettings[key];
                     if (!string.IsNullOrEmpty(name))
-                        list.Add(Regex.Escape(Path.GetFileName(name)) + "$");
+                        patterns.Add(Regex.Escape(Path.GetFileName(name)) + "$");
                 }
                 string configured = ConfigurationManager.AppSettings["ReplaceFileWhiteList"] ?? "";
-                list.AddRange(configured.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries).Select(t => t.Trim()));
-                return list;
+                patterns.AddRange(configured.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries).Select(t => t.Trim()));
+                return patterns;
             }
         }
     }
