@@ -31,9 +31,9 @@ namespace GalvaVio.Web
             {
                 for (int i = 0; i < schematable.Rows.Count; i++)
                 {
-                    DataRow dataRow = schematable.Rows[i];
+                    DataRow schemaRow = schematable.Rows[i];
                     DataColumn datacolumn = new DataColumn(
-                        (string)dataRow["ColumnName"], (System.Type)dataRow["DataType"]);
+                        (string)schemaRow["ColumnName"], (System.Type)schemaRow["DataType"]);
                     datatable.Columns.Add(datacolumn);
                 }
                 while (reader.Read())
