@@ -158,9 +158,9 @@ namespace MiraRen
             DateTime dt;
             if (!DateTime.TryParse(createDate, out dt))
             {
-                long num;
-                if (long.TryParse(createDate, out num))
-                    createDate = GetUnixDateTime(num).ToString("yyyy-MM-dd HH:mm:ss");
+                long unixMillis;
+                if (long.TryParse(createDate, out unixMillis))
+                    createDate = GetUnixDateTime(unixMillis).ToString("yyyy-MM-dd HH:mm:ss");
                 else
                     createDate = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
             }
@@ -618,11 +618,11 @@ namespace MiraRen
             {
                 for (int i = 0; i < dt.Rows.Count; i++)
                 {
-                    DataRow dataRow = dt.Rows[i];
+                    DataRow paymentRow = dt.Rows[i];
                     // Rows with an empty code are skipped, so orders saved without wmCode never
                     // add a key.
-                    if (!string.IsNullOrEmpty(BaseUtil.VarToStr(dataRow["wmCode"])))
-                        dic.Add(BaseUtil.VarToStr(dataRow["wmCode"]), BaseUtil.VarToStr(dataRow["wmName"]));
+                    if (!string.IsNullOrEmpty(BaseUtil.VarToStr(paymentRow["wmCode"])))
+                        dic.Add(BaseUtil.VarToStr(paymentRow["wmCode"]), BaseUtil.VarToStr(paymentRow["wmName"]));
                 }
             }
             return dic;        
