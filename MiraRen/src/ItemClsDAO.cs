@@ -135,18 +135,18 @@ namespace MiraRen
         {
             // Top-level categories are those whose ParentId is an empty string. A null ParentId is
             // not matched.
-            var list = CachedCls.Where(item => item.ParentId == "").OrderBy(item => item.Id).ToList();
-            if (list != null && list.Count > 0)
+            var topCategories = CachedCls.Where(item => item.ParentId == "").OrderBy(item => item.Id).ToList();
+            if (topCategories != null && topCategories.Count > 0)
             {
                 // Cuts each item's category id to the length of the first top-level id, so all
                 // top-level ids must share that length. An item id shorter than that makes
                 // Substring throw.
-                var childs = CacheInfo.ItemList.AsParallel().GroupBy(a => a.ItemClsId.Substring(0, list[0].Id.Length)).Select(a => a.Key).ToList();
+                var childs = CacheInfo.ItemList.AsParallel().GroupBy(a => a.ItemClsId.Substring(0, topCategories[0].Id.Length)).Select(a => a.Key).ToList();
                 // Keeps only top-level categories that have at least one item somewhere beneath
                 // them.
-                list = list.Where(c => childs.Contains(c.Id)).ToList();
+                topCategories = topCategories.Where(c => childs.Contains(c.Id)).ToList();
             }
-            return list;
+            return topCategories;
         }
 
         public List<ItemCls> GetClsListByParent(string Id)

@@ -18,7 +18,7 @@ namespace MiraRen
  		/// </summary>
  		public bool IsExistsVipClsBranchGrant(string vipClsId,string branchId)
 		{
-            bool flag = false;         
+            bool isGranted = false;         
             
             // The left join means a class with no grant row at all still gives true when its flag
             // is '0'.
@@ -34,15 +34,15 @@ namespace MiraRen
 			int val = Convert.ToInt32(ExecuteScalar_Base(cmdText, parms.ToArray()).ToString());
 			if (val > 0)
 			{				
-                flag = true;
+                isGranted = true;
 			}
             
-            return flag;            
+            return isGranted;            
 		}
 
         public bool IsExistsVipCreditBranchGrant(string vipId, string branchId)
         {
-            bool flag = false;
+            bool isGranted = false;
 
             // Exact match on both ids; null arguments become empty strings rather than matching
             // nothing by NULL rules.
@@ -55,10 +55,10 @@ namespace MiraRen
             int val = Convert.ToInt32(ExecuteScalar_Base(cmdText, parms.ToArray()).ToString());
             if (val > 0)
             {
-                flag = true;
+                isGranted = true;
             }
 
-            return flag;
+            return isGranted;
         }
     }
 }
