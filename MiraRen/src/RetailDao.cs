@@ -1038,9 +1038,9 @@ namespace MiraRen
             {
                 cSql += " and length(trim(Id))==17 ";
             }
-            object obj = ExecuteScalar_Sale(cSql, new SQLiteParameter[] { new SQLiteParameter("@Key", key) });
-            if (obj != null && obj.ToString() != "")
-                result = obj.ToString();
+            object maxId = ExecuteScalar_Sale(cSql, new SQLiteParameter[] { new SQLiteParameter("@Key", key) });
+            if (maxId != null && maxId.ToString() != "")
+                result = maxId.ToString();
             return result;
         }
         #endregion

@@ -246,7 +246,7 @@ namespace MiraRen
         /// </summary>
         public bool ResetSqlDataInfoPart()
         {
-            bool flag = true;
+            bool succeeded = true;
             try
             {
                 // Like ResetSqlDataInfo, but it only resets the sync positions and leaves settings
@@ -262,9 +262,9 @@ namespace MiraRen
             catch (Exception)
             {
                 RollbackTransaction_Base();
-                flag = false;
+                succeeded = false;
             }
-            return flag;
+            return succeeded;
         }
 
         /// <summary>
