@@ -262,7 +262,7 @@ namespace MireLio.BLL.Shop
         public static void SetDelivery(List<DeliveryEntity> list, ref List<DeliveryEntity> successList)
         {
 
-            foreach (var item in list)
+            foreach (var delivery in list)
             {
                 try
                 {
@@ -271,17 +271,17 @@ namespace MireLio.BLL.Shop
                     Db.BeginTrans();
 
                     Db.ClearParameters();
-                    Db.AddStrP("P_SAPDocEntry", BaseUtil.VarToStr(item.SAPDocEntry));
-                    Db.AddStrP("P_DCBranchId", BaseUtil.VarToStr(item.DCBranchId));
-                    Db.AddStrP("P_BranchId", BaseUtil.VarToStr(item.BranchId));
-                    Db.AddStrP("P_VoucherId", BaseUtil.VarToStr(item.VoucherId));
+                    Db.AddStrP("P_SAPDocEntry", BaseUtil.VarToStr(delivery.SAPDocEntry));
+                    Db.AddStrP("P_DCBranchId", BaseUtil.VarToStr(delivery.DCBranchId));
+                    Db.AddStrP("P_BranchId", BaseUtil.VarToStr(delivery.BranchId));
+                    Db.AddStrP("P_VoucherId", BaseUtil.VarToStr(delivery.VoucherId));
 
-                    Db.AddFloatP("P_Amount", BaseUtil.VarToFloat(item.Amount));
-                    Db.AddDateP("P_OperDate", item.OperDate);
-                    Db.AddStrP("P_Memo", item.Memo);
-                    Db.AddStrP("P_ShipType", item.ShipType);
-                    Db.AddStrP("P_ExpressOrder", item.ExpressOrder);
-                    Db.AddStrP("P_Flag", item.Type);
+                    Db.AddFloatP("P_Amount", BaseUtil.VarToFloat(delivery.Amount));
+                    Db.AddDateP("P_OperDate", delivery.OperDate);
+                    Db.AddStrP("P_Memo", delivery.Memo);
+                    Db.AddStrP("P_ShipType", delivery.ShipType);
+                    Db.AddStrP("P_ExpressOrder", delivery.ExpressOrder);
+                    Db.AddStrP("P_Flag", delivery.Type);
                     // The procedure returns the new branch sheet id in P_SheetId, "exists" when
                     // the note was already imported, or an empty value when it was not accepted.
                     Db.AddStrPOut("P_SheetId");
@@ -299,10 +299,10 @@ namespace MireLio.BLL.Shop
                         if (detailsheetId != "exists")
                         {
                             // Lines are numbered from 1 in the order the caller supplies them.
-                            List<DeliveryEntryEntity> list1 = item.Details;
+                            List<DeliveryEntryEntity> deliveryLines = delivery.Details;
 
                             int Sequence = 1;
-                            foreach (DeliveryEntryEntity tmpitem in list1)
+                            foreach (DeliveryEntryEntity tmpitem in deliveryLines)
                             {
                                 Db.ClearParameters();
                                 Db.AddStrP("P_SheetId", BaseUtil.VarToStr(detailsheetId));
@@ -314,7 +314,7 @@ namespace MireLio.BLL.Shop
                                 Db.AddFloatP("P_UnitFactor", tmpitem.Factor);
                                 // Each line carries the Type of its header note, so the detail
                                 // procedure handles it the same way as the header.
-                                Db.AddStrP("P_Flag", item.Type);
+                                Db.AddStrP("P_Flag", delivery.Type);
                                 Db.ExecByOracle("Sap_Pr_Trans_DeliveryEntry");
                                 Sequence++;
                             }
@@ -334,7 +334,7 @@ namespace MireLio.BLL.Shop
                         }
 
                         Db.CommitTrans();
-                        successList.Add(item);
+                        successList.Add(delivery);
                     }
                     else
                     {
@@ -434,11 +434,11 @@ namespace MireLio.BLL.Shop
                            left JOIN ItemBranch d ON A.BranchId=d.BranchId and A.ItemId=d.ItemId
                            
                                 WHERE  C.ItemStatus!='2' ";
-                double num = 0;
+                double parsedQty = 0;
                 // The quantity condition is added only when filter is one of the six listed
                 // operators and qty parses as a number; otherwise no quantity filter is used.
                 if ((new string[] { "=", "<>", ">", "<", ">=", "<=" }).Contains(filter)
-                    && !String.IsNullOrEmpty(qty) && double.TryParse(qty, out num))
+                    && !String.IsNullOrEmpty(qty) && double.TryParse(qty, out parsedQty))
                 {
                     strSql = strSql + " and A.StockQty " + filter + qty;
                 }
