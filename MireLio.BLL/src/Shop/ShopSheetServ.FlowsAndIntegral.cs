@@ -454,7 +454,7 @@ namespace MireLio.BLL.Shop
         /// </summary>
         public static double GetVipOnGiftNumberHasExchange(string branchId, string vipId, string itemId, string barcode)
         {
-            double num = 0;
+            double exchangedQty = 0;
             try
             {
                 // Only approved exchanges (ApproveFlag '1') count, and only those whose
@@ -473,14 +473,14 @@ namespace MireLio.BLL.Shop
                 DataTable result = Db.GetTable(strSql);
                 if (result != null && result.Rows.Count > 0)
                 {
-                    num = BaseUtil.VarToFloat(result.Rows[0][0]);
+                    exchangedQty = BaseUtil.VarToFloat(result.Rows[0][0]);
                 }
             }
             catch (Exception exception)
             {
                 throw exception;
             }
-            return num;
+            return exchangedQty;
         }
 
         #region POS退货
