@@ -97,8 +97,8 @@ namespace MireLio.BLL.Shop
                                 phone = BaseUtil.VarToStr(dtVip.Rows[0]["Other3"]);
                                 oldPamt = BaseUtil.VarToFloat(dtVip.Rows[0]["PresentBalance"]);
                             }
-                            object obj = Db.GetScalar("select top 1  Operdate from VipCashFlow where vipId=" + SqlUtil.GetSQLValue(detail.CardId) + "Order by OperDate desc");
-                            string lastdate = BaseUtil.VarToStr(obj);
+                            object lastFlowDate = Db.GetScalar("select top 1  Operdate from VipCashFlow where vipId=" + SqlUtil.GetSQLValue(detail.CardId) + "Order by OperDate desc");
+                            string lastdate = BaseUtil.VarToStr(lastFlowDate);
                             object o1 = Db.GetScalar("select (case Property when 9 then ParentId else Id end) as BranchId from Branch where Id=" + SqlUtil.GetSQLValue(BaseUtil.VarToStr(entity.BranchId)) + " ");
                             branchId = BaseUtil.VarToStr(o1);
                             amt1 = StreamUtil.Decrypt(amt1, "12345679");
@@ -331,8 +331,8 @@ namespace MireLio.BLL.Shop
                                     phone = BaseUtil.VarToStr(dt1.Rows[0]["Other3"]);
                                     oldPamt = BaseUtil.VarToFloat(dt1.Rows[0]["PresentBalance"]);
                                 }
-                                object obj = Db.GetScalar("select top 1  Operdate from VipCashFlow where vipId=" + SqlUtil.GetSQLValue(detail.CardId) + "Order by OperDate desc");
-                                string lastdate = BaseUtil.VarToStr(obj);
+                                object lastFlowDate = Db.GetScalar("select top 1  Operdate from VipCashFlow where vipId=" + SqlUtil.GetSQLValue(detail.CardId) + "Order by OperDate desc");
+                                string lastdate = BaseUtil.VarToStr(lastFlowDate);
                                 object o1 = Db.GetScalar("select (case Property when 9 then ParentId else Id end) as BranchId from Branch where Id=" + SqlUtil.GetSQLValue(BaseUtil.VarToStr(entity.BranchId)) + " ");
                                 branchId = BaseUtil.VarToStr(o1);
                                 amt1 = StreamUtil.Decrypt(amt1, "12345679");
