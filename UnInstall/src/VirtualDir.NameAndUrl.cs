@@ -19,8 +19,8 @@ namespace UnInstall
 		{
 			get
 			{
-				string text = IISUtil.RetrieveIpAddress();
-				return string.Format("http://{0}{1}/{2}", text, (Port == "80") ? "" : string.Format(":{0}", Port), Name);
+				string ipAddress = IISUtil.RetrieveIpAddress();
+				return string.Format("http://{0}{1}/{2}", ipAddress, (Port == "80") ? "" : string.Format(":{0}", Port), Name);
 			}
 		}
 
