@@ -193,13 +193,13 @@ namespace ZalvoRa.Core
             for (int i = 0; i < _header.Columns.Count; i++)
             {
                 DbfColumn c = _header.Columns[i];
-                string text = Format(c, _values[i] ?? "");
-                byte[] v = _header.Encoding.GetBytes(text);
+                string fieldText = Format(c, _values[i] ?? "");
+                byte[] v = _header.Encoding.GetBytes(fieldText);
                 if (v.Length > c.Length)
                 {
                     if (c.ColumnType != DbfColumn.DbfColumnType.Character)
                     {
-                        throw new InvalidDataException("Value " + text + " does not fit column " + c.Name);
+                        throw new InvalidDataException("Value " + fieldText + " does not fit column " + c.Name);
                     }
                     Array.Resize(ref v, c.Length);
                 }

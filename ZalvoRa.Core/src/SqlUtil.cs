@@ -23,21 +23,21 @@ namespace ZalvoRa.Core
         /// </summary>
         public static string GetSQLValue(object value)
         {
-            string text;
+            string valueText;
             if (value is DateTime)
             {
-                text = ((DateTime)value).ToString("yyyy-MM-dd HH:mm:ss.fff", CultureInfo.InvariantCulture);
+                valueText = ((DateTime)value).ToString("yyyy-MM-dd HH:mm:ss.fff", CultureInfo.InvariantCulture);
             }
             else if (value is bool)
             {
-                text = (bool)value ? "1" : "0";
+                valueText = (bool)value ? "1" : "0";
             }
             else
             {
-                text = Convert.ToString(value, CultureInfo.InvariantCulture);
+                valueText = Convert.ToString(value, CultureInfo.InvariantCulture);
             }
 
-            return "'" + (text ?? "").Replace("'", "''") + "'";
+            return "'" + (valueText ?? "").Replace("'", "''") + "'";
         }
 
         /// <summary>把文本变为安全的SQL字符串常量：'...'，其中的单引号成对。</summary>
