@@ -567,8 +567,8 @@ namespace ZalvoRa.Core
         {
             // Each line of the file, read in the ANSI code page, is compared whole and
             // case-sensitively.
-            List<string> list = FileUtil.FileToStrList(path, Encoding.Default);
-            if (list.Count > 0 && list.Contains(pwd))
+            List<string> filteredPasswords = FileUtil.FileToStrList(path, Encoding.Default);
+            if (filteredPasswords.Count > 0 && filteredPasswords.Contains(pwd))
             {
                 return true;
             }
