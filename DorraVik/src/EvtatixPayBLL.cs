@@ -440,8 +440,7 @@ namespace DorraVik
         /// <returns></returns>
         public static int payment_param(string Key, string Value)
         {
-            int result = LibEvtatixAPI.payment_param(Key, Value);
-            return result;
+            return LibEvtatixAPI.payment_param(Key, Value);
         }
 
         /// <summary>
@@ -586,8 +585,7 @@ namespace DorraVik
 
         public static int GetTicketSupportList_s(ref int plSize)
         {
-            int result = LibEvtatixAPI.GetTicketSupportList_s(ref plSize);
-            return result;
+            return LibEvtatixAPI.GetTicketSupportList_s(ref plSize);
         }
 
         public static int GetLastTicketSupportListResult(ref string json, int lMaxSize)
@@ -601,8 +599,7 @@ namespace DorraVik
 
         public static int Ticket_s(ref int plSize)
         {
-            int result = LibEvtatixAPI.Ticket_s(ref plSize);
-            return result;
+            return LibEvtatixAPI.Ticket_s(ref plSize);
         }
 
         public static int GetLastTicketResult(ref string json, int lMaxSize)
