@@ -212,8 +212,7 @@ namespace MiraRen
             //创建一个时间，获取当前时间相差1970年的时间
             DateTime dt1970 = TimeZone.CurrentTimeZone.ToLocalTime(new DateTime(1970, 1, 1));
             //在获取的时间上面添加毫秒数
-            DateTime dtNow = dt1970.AddMilliseconds(unix);
-            return dtNow;
+            return dt1970.AddMilliseconds(unix);
         }
 
         /// <summary>

@@ -156,8 +156,7 @@ namespace MiraRen
             // only categories that own items, not empty intermediate levels.
             var itemList = CacheInfo.ItemList.AsParallel().Where(a => ("," + a.ItemClsId).Contains("," + Id) && a.ItemClsId != Id).GroupBy(a => a.ItemClsId).Select(a => a.Key).ToList();
             // Reads through CachedCls, so the cache is loaded or refreshed first when needed.
-            var clsList = CachedCls.Where(c => itemList.Contains(c.Id)).ToList();
-            return clsList;
+            return CachedCls.Where(c => itemList.Contains(c.Id)).ToList();
         }
 
         /// <summary>
@@ -238,8 +237,7 @@ namespace MiraRen
                 .ToArray());
             string sql = string.Format(@" select Id,StockNegative from ItemCls 
                                              where Id in ('{0}') ", quotedIds);
-            DataTable dt = ExecuteDataTable_Base(sql);
-            return dt;
+            return ExecuteDataTable_Base(sql);
         }
 
         /// <summary>

@@ -59,8 +59,7 @@ namespace MiraRen
             paras.Add(new SQLiteParameter("@Value", obj.Value));
             paras.Add(new SQLiteParameter("@ModifiableFlag", obj.ModifiableFlag));
             paras.Add(new SQLiteParameter("@Description", obj.Description));
-            bool result = ExecuteNonQuery_Base(sql, paras.ToArray()) > 0;
-            return result;
+            return ExecuteNonQuery_Base(sql, paras.ToArray()) > 0;
         }
 
 
@@ -322,8 +321,7 @@ namespace MiraRen
                 sql = @"  select 0 AS IsSelectItem,a.ID AS ItemId,'0' as FlowItemId,a.Barcode,ifnull(c.BarcodeName,b.name) as ItemName from ItemOrClsDisplay a   
                         left join Item b on a.id=b.id and a.Barcode =b.Barcode left join ItemBarcodeUnit c on a.id=c.ItemId and a.Barcode =c.Barcode where disPalyType=@disPalyType and orginType='1' order by a.ID";
             }
-            DataTable dt = ExecuteDataTable_Base(sql, new SQLiteParameter[] { new SQLiteParameter("@disPalyType", disPlayType) });
-            return dt;
+            return ExecuteDataTable_Base(sql, new SQLiteParameter[] { new SQLiteParameter("@disPalyType", disPlayType) });
         }
         /// <summary>
         /// 插入快捷栏
@@ -377,8 +375,7 @@ namespace MiraRen
             // (disPalyType, orginType). This relies on SQLite matching column names
             // case-insensitively.
             string sql = string.Format(@"  select DispalyType,OrginType,Id,Barcode from ItemOrClsDisplay ");
-            DataTable dt = ExecuteDataTable_Base(sql);
-            return dt;
+            return ExecuteDataTable_Base(sql);
         }
 
         /// <summary>
