@@ -105,9 +105,9 @@ namespace PelmeRa.Web.Controllers.Account
             (evtatixSet.body as EvtatixSetBarcodeBody).total_amount = total_amount;
             (evtatixSet.body as EvtatixSetBarcodeBody).mch_create_ip = mch_create_ip.ToString();
             (evtatixSet.body as EvtatixSetBarcodeBody).auth_code = payResult;
-            var str = JsonConvert.SerializeObject(evtatixSet);
-            str = str.Replace("orderNo_info", "order_info");
-            var t = EvtatixCommon.GetUrlPostResult("http://openapi.xiangqianpos.com/gateway", str);
+            var requestJson = JsonConvert.SerializeObject(evtatixSet);
+            requestJson = requestJson.Replace("orderNo_info", "order_info");
+            var t = EvtatixCommon.GetUrlPostResult("http://openapi.xiangqianpos.com/gateway", requestJson);
             try
             {
                 var getModel = JsonConvert.DeserializeObject<EvtatixGetQuerryResultInfo>(t);
