@@ -85,9 +85,9 @@ namespace PelmeRa.Web.Controllers.Account
                     // Other node ids are expected as "id&flag", e.g. "S001&0" gives flag "0" and
                     // id "S001"; only the one character after '&' is used. Without '&', IndexOf
                     // returns -1 and the Substring on the next line throws.
-                    string flag = Id.Substring(Id.IndexOf("&") + 1, 1);
+                    string accountFlag = Id.Substring(Id.IndexOf("&") + 1, 1);
                     Id = Id.Substring(0, Id.IndexOf("&"));
-                    param = " and A.id =  '" + Id.Replace("'", "''") + "' " + "AND A.AccountFlag = '" + flag.Replace("'", "''") + "'";
+                    param = " and A.id =  '" + Id.Replace("'", "''") + "' " + "AND A.AccountFlag = '" + accountFlag.Replace("'", "''") + "'";
                 }
             }
             return param;
@@ -145,12 +145,12 @@ namespace PelmeRa.Web.Controllers.Account
         /// <param name="entity">新账户设置</param>
         protected override void OnNewEntity(BeginAccountSettings entity)
         {
-            string _j_R = ExtSessions.Request(this).ParentId;
-            if (_j_R != null && _j_R.Length > 0)
+            string parentId = ExtSessions.Request(this).ParentId;
+            if (parentId != null && parentId.Length > 0)
             {
                 // The first character of the parent node id becomes the account flag; a null or
                 // empty parent falls back to "0".
-                entity.AccountFlag = _j_R.Substring(0, 1);
+                entity.AccountFlag = parentId.Substring(0, 1);
             }
             else
             {
