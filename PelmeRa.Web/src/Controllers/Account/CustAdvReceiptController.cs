@@ -123,9 +123,9 @@ namespace PelmeRa.Web.Controllers.Account
 
             foreach (var entry in entity.Details)
             {
-                var item = PaymentList.Find(i => i.Id == entry.PayWay);
-                if (item != null)
-                    entry.PayWayName = item.Name;
+                var payment = PaymentList.Find(i => i.Id == entry.PayWay);
+                if (payment != null)
+                    entry.PayWayName = payment.Name;
             }
         }
 
