@@ -197,7 +197,7 @@ namespace PelmeRa.Web.Controllers.Account
             };
             foreach (var oldItem in old.Details)
             {
-                var item = new CustExpenseOrderEntry
+                var entry = new CustExpenseOrderEntry
                 {
                     SheetId = entity.Id,
                     Sequence = oldItem.Sequence,
@@ -206,7 +206,7 @@ namespace PelmeRa.Web.Controllers.Account
                     ExpenseAmt=isRedFlag?-oldItem.ExpenseAmt:oldItem.ExpenseAmt,
                     Memo=oldItem.Memo
                 };
-                entity.Details.Add(item);
+                entity.Details.Add(entry);
             }
             return entity;
         }
@@ -271,16 +271,16 @@ namespace PelmeRa.Web.Controllers.Account
             // an empty string.
             entityPamras.SqlFilter = "a.Id = '" + (id ?? "").Replace("'", "''") + "'";
 
-            var list = ExpenseBiz.Proxy.ListByParams(entityPamras);
+            var expenses = ExpenseBiz.Proxy.ListByParams(entityPamras);
 
-            for (int i = 0; i < list.Count; i++)
+            for (int i = 0; i < expenses.Count; i++)
             {
-                if (!IsExistProduct(dt, list[i].Id))
+                if (!IsExistProduct(dt, expenses[i].Id))
                 {
 
-                    addRow["ExpenseId"] = list[i].Id;
-                    addRow["ExpenseName"] = list[i].Name;
-                    addRow["Memo"] = list[i].Memo;
+                    addRow["ExpenseId"] = expenses[i].Id;
+                    addRow["ExpenseName"] = expenses[i].Name;
+                    addRow["Memo"] = expenses[i].Memo;
 
                     // Picked rows default to RPFlag "0", while OnNewEntity sets the sheet's RPFlag
                     // to 1.
