@@ -260,10 +260,10 @@ namespace PelmeRa.Web.Controllers.Account
             // A new settlement is blocked while any unapproved sheet exists for this customer, and
             // for this branch when settling by branch.
             prms.SqlFilter = " 1=1 and ApproveFlag='0' and CustomerId='" + CustomerId.Replace("'", "''") + "' " + strSqlBranch;
-            List<CustSettle> list = CustSettleBiz.Proxy.ListByParams(prms);
-            if (list.Count > 0)
+            List<CustSettle> unapprovedSheets = CustSettleBiz.Proxy.ListByParams(prms);
+            if (unapprovedSheets.Count > 0)
             {
-                result.Msg = string.Format("此客户存在未审核的单据{0}，请处理后才能进行下次结算。", list.First().Id);
+                result.Msg = string.Format("此客户存在未审核的单据{0}，请处理后才能进行下次结算。", unapprovedSheets.First().Id);
                 result.Status = 0;
                 return new
                 {
