@@ -127,11 +127,11 @@ namespace PelmeRa.Web.Controllers.Account
             EntityParams param = new EntityParams();
             // Only unapproved sheets (ApproveFlag '0') block a new settlement.
             param.SqlFilter = " 1=1 and ApproveFlag='0' and SupplierId='" + SqlText(entity.SupplierId) + "' " + branchStr;
-            var list = SupSettleBiz.Proxy.ListByParams(param);
-            if (list.Count > 0)
+            var unapprovedSheets = SupSettleBiz.Proxy.ListByParams(param);
+            if (unapprovedSheets.Count > 0)
             {
                 // Only the first blocking sheet Id is reported, even when there are several.
-                result.Msg = string.Format("此供应商存在未审核的单据{0}，请处理后才能进行下次结算。", list.First().Id);
+                result.Msg = string.Format("此供应商存在未审核的单据{0}，请处理后才能进行下次结算。", unapprovedSheets.First().Id);
                 return result;
             }
 
