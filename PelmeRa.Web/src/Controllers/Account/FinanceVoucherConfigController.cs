@@ -35,17 +35,17 @@ namespace PelmeRa.Web.Controllers.Account
         protected override PowerItem GetLoadPower()
         {
             var funcid = this.GetFuncId();
-            var item = this.GetPowerItemByFuncId(funcid);
+            var powerItem = this.GetPowerItemByFuncId(funcid);
             // Commas wrap the id so only a whole entry in the comma-separated list matches, not an
             // id that merely contains these digits.
             if (getPertinentList().IndexOf("," + funcid + ",") >= 0) {
-                item.CanPertinent = true;
+                powerItem.CanPertinent = true;
             } else {
-                item.CanPertinent = false;
+                powerItem.CanPertinent = false;
             }
             // Delete is always allowed, whatever the loaded power item says.
-            item.CanDelete = true;
-            return item;
+            powerItem.CanDelete = true;
+            return powerItem;
         }
 
         #endregion
