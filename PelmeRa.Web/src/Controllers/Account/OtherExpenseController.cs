@@ -260,11 +260,11 @@ namespace PelmeRa.Web.Controllers.Account
             bool isExist = false;
             if (dt != null && dt.Rows.Count > 0)
             {
-                foreach (DataRow item in dt.Rows)
+                foreach (DataRow row in dt.Rows)
                 {
                     // Deleted rows are skipped. The + "" turns DBNull into "" so the comparison is
                     // between strings.
-                    if ((item.RowState != System.Data.DataRowState.Deleted) && (item["ExpenseId"] + "" == ExpenseId))
+                    if ((row.RowState != System.Data.DataRowState.Deleted) && (row["ExpenseId"] + "" == ExpenseId))
                     {
                         isExist = true;
                         break;
