@@ -72,8 +72,8 @@ namespace PelmeRa.Web.Controllers.Analysis
         /// </summary>
         protected override ObjResult OnValidate(BranchMonthSalesPlan entity)
         {
-            bool obj = EntityBiz<BranchMonthSalesPlanBiz, BranchMonthSalesPlan>.Proxy.IsExistPlan(entity.FlowId,StrUtil.DelBracket(entity.BranchId), entity.MonthYear.Replace("-", ""));
-            if (obj)
+            bool planExists = EntityBiz<BranchMonthSalesPlanBiz, BranchMonthSalesPlan>.Proxy.IsExistPlan(entity.FlowId,StrUtil.DelBracket(entity.BranchId), entity.MonthYear.Replace("-", ""));
+            if (planExists)
             {
                 return new ObjResult { Code = "0", Msg = "该机构已经存在" + entity.MonthYear + "月的月销售目标！" };
             }

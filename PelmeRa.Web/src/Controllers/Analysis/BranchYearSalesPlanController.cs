@@ -62,8 +62,8 @@ namespace PelmeRa.Web.Controllers.Analysis
         /// </summary>
         protected override ObjResult OnValidate(BranchYearSalesPlan entity)
         {
-            bool obj = EntityBiz<BranchYearSalesPlanBiz, BranchYearSalesPlan>.Proxy.IsExistPlan(entity.FlowId, StrUtil.DelBracket(entity.BranchId),entity.MonthYear);
-            if (obj)
+            bool planExists = EntityBiz<BranchYearSalesPlanBiz, BranchYearSalesPlan>.Proxy.IsExistPlan(entity.FlowId, StrUtil.DelBracket(entity.BranchId),entity.MonthYear);
+            if (planExists)
             {
                 return new ObjResult { Code = "0", Msg = "该机构已经存在" + entity.MonthYear + "年的年销售目标！" };
             }
