@@ -186,10 +186,10 @@ namespace PelmeRa.Web.Controllers.Analysis
         [System.Web.Http.HttpPost]
         public Object GetJxcDaySumDate(Object request)
         {
-            string dateTime = ZalvoRa.Core.BaseUtil.VarToDate((request as dynamic).date).ToString("yyyy-MM-dd");  
+            string dateText = ZalvoRa.Core.BaseUtil.VarToDate((request as dynamic).date).ToString("yyyy-MM-dd");  
             // Both dates go back to the client with '/' instead of '-' as separators.
             string beginDate = PelmeRa.Bll.DataBiz<PelmeRa.Bll.ReportBiz>.Proxy.GetJXCDaySumBeginDate().Replace("-","/").Trim();
-            string endDate = PelmeRa.Bll.DataBiz<PelmeRa.Bll.ReportBiz>.Proxy.GetJXCDaySumEndDate(dateTime).Replace("-", "/").Trim();
+            string endDate = PelmeRa.Bll.DataBiz<PelmeRa.Bll.ReportBiz>.Proxy.GetJXCDaySumEndDate(dateText).Replace("-", "/").Trim();
             // When no end date exists, the server's current date is used in the same '/' format.
             if (string.IsNullOrEmpty(endDate))
             {
@@ -208,10 +208,10 @@ namespace PelmeRa.Web.Controllers.Analysis
             string resultString = string.Empty;
             // The incoming value is reduced to "yyyy-MM-dd", so any time part is ignored.
             DateTime date = ZalvoRa.Core.BaseUtil.VarToDate((request as dynamic).date);
-            string dateTime =date.ToString("yyyy-MM-dd");
+            string dateText =date.ToString("yyyy-MM-dd");
             try
             {                
-                PelmeRa.Bll.DataBiz<PelmeRa.Bll.ReportBiz>.Proxy.CreateJxcDaySumData(dateTime);
+                PelmeRa.Bll.DataBiz<PelmeRa.Bll.ReportBiz>.Proxy.CreateJxcDaySumData(dateText);
                 // The result is "1" on success and "-1" on any failure, and the exception detail
                 // is dropped.
                 return "1";
@@ -232,10 +232,10 @@ namespace PelmeRa.Web.Controllers.Analysis
         {            
             string resultString = string.Empty;
             DateTime date = ZalvoRa.Core.BaseUtil.VarToDate((request as dynamic).date);
-            string dateTime = date.ToString("yyyy-MM-dd");
+            string dateText = date.ToString("yyyy-MM-dd");
             try
             {
-                PelmeRa.Bll.DataBiz<PelmeRa.Bll.ReportBiz>.Proxy.CreateJxcSettleMonthData(dateTime);
+                PelmeRa.Bll.DataBiz<PelmeRa.Bll.ReportBiz>.Proxy.CreateJxcSettleMonthData(dateText);
                 return "1";
             }
             catch (Exception ex)
