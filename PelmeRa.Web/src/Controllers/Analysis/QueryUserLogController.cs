@@ -117,29 +117,29 @@ namespace PelmeRa.Web.Controllers.Analysis
 
             if (oprParams.ContainsKey("CashierId"))
             {
-                var item = oprParams.Where(p => p.Key == "CashierId").First();
-                if (item.Value.ToString() != "")
+                var cashierParam = oprParams.Where(p => p.Key == "CashierId").First();
+                if (cashierParam.Value.ToString() != "")
                 {
-                    strWhere += "  a.OperId=" + ZalvoRa.Core.SqlUtil.CheckSQLStr(ZalvoRa.Core.StrUtil.DelBracket( item.Value.ToString())) + " and ";
+                    strWhere += "  a.OperId=" + ZalvoRa.Core.SqlUtil.CheckSQLStr(ZalvoRa.Core.StrUtil.DelBracket( cashierParam.Value.ToString())) + " and ";
                 }
             }
 
              if (oprParams.ContainsKey("BranchId"))
             {
-                var item = oprParams.Where(p => p.Key == "BranchId").First();
-                if (item.Value.ToString() != "")
+                var branchParam = oprParams.Where(p => p.Key == "BranchId").First();
+                if (branchParam.Value.ToString() != "")
                 {
-                    strWhere += " a.BranchId=" + ZalvoRa.Core.SqlUtil.CheckSQLStr(ZalvoRa.Core.StrUtil.DelBracket(item.Value.ToString())) + " and ";
+                    strWhere += " a.BranchId=" + ZalvoRa.Core.SqlUtil.CheckSQLStr(ZalvoRa.Core.StrUtil.DelBracket(branchParam.Value.ToString())) + " and ";
                 }
             }
 
             //操作项目
             if (oprParams.ContainsKey("LogInfo"))
             {
-                var item = oprParams.Where(p => p.Key == "LogInfo").First();
-                if (item.Value.ToString() != "")
+                var logInfoParam = oprParams.Where(p => p.Key == "LogInfo").First();
+                if (logInfoParam.Value.ToString() != "")
                 {
-                    strWhere += " a.LogInfo=" + ZalvoRa.Core.SqlUtil.CheckSQLStr(item.Value.ToString()) + " and ";
+                    strWhere += " a.LogInfo=" + ZalvoRa.Core.SqlUtil.CheckSQLStr(logInfoParam.Value.ToString()) + " and ";
                 }
             }
 
