@@ -408,16 +408,16 @@ namespace PelmeRa.Web.Controllers.Promotion
             dynamic param = obj;
 
             string colsField = param.QueryParam.FieldValue;
-            bool flag = param.Param.pickName.Value == "ItemBrandPick";
-            if (flag)
+            bool isBrandPick = param.Param.pickName.Value == "ItemBrandPick";
+            if (isBrandPick)
             {
 
                 res = new ItemBrandPickController().GetListData(param);
             }
             else
             {
-                bool flag1 = param.Param.pickName.Value == "ItemClsPick";
-                if (flag1)
+                bool isClsPick = param.Param.pickName.Value == "ItemClsPick";
+                if (isClsPick)
                 {
                     res = new ItemClsPickController().GetListData(param);
                 }
@@ -476,9 +476,9 @@ namespace PelmeRa.Web.Controllers.Promotion
         {
             dynamic query = queryParam;
             dynamic pickParam = param;
-            string flag = pickParam.pickName.Value;
+            string pickName = pickParam.pickName.Value;
             // A brand or class that is not found falls through to return null.
-            if (flag == "ItemBrandPick")
+            if (pickName == "ItemBrandPick")
             {
                 ItemBrand brand = ItemBrandBiz.Proxy.Load(query.Id.Value);
                 if (brand != null)
@@ -486,7 +486,7 @@ namespace PelmeRa.Web.Controllers.Promotion
                     return brand;
                 }
             }
-            else if (flag == "ItemClsPick")
+            else if (pickName == "ItemClsPick")
             {
                 ItemCls cls = ItemClsBiz.Proxy.Load(query.Id.Value);
                 if (cls != null)
