@@ -223,7 +223,7 @@ namespace PelmeRa.Web.Controllers.Promotion
                 return objResult;
             }
 
-            List<string> list = new List<string>();
+            List<string> codes = new List<string>();
             string code;
             // One code per number from StartNo to EndNo inclusive. If EndNo is below StartNo the
             // loop never runs, and an empty list is returned with Status 1.
@@ -251,10 +251,10 @@ namespace PelmeRa.Web.Controllers.Promotion
                     objResult.Msg = "按此编码规则指定的礼券号已超出设定长度20位，请重新制定规则。";
                     return objResult;
                 }
-                list.Add(code);
+                codes.Add(code);
             }
             // Codes are only returned here. Save stores them.
-            objResult.Data = list;
+            objResult.Data = codes;
             objResult.Status = 1;
             return objResult;
 
