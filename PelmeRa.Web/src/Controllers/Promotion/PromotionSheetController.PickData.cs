@@ -95,11 +95,11 @@ namespace PelmeRa.Web.Controllers.Promotion
                                 where += "  or a.Barcode='" + ids.Split('#')[1].Replace("'", "''") + "'";
                             }
                             par.SqlFilter = where;
-                            List<Item> item = EntityBiz<ItemBiz, Item>.Proxy.ListByParams(par);
+                            List<Item> matchedItems = EntityBiz<ItemBiz, Item>.Proxy.ListByParams(par);
                             row["Id"] = ids.Split('#')[0];
                             row["ItemId"] = ids.Split('#')[0];
                             row["Barcode"] = string.IsNullOrEmpty(ids.Split('#')[1]) ? EntityBiz<ItemBiz, Item>.Proxy.Load(row["ItemId"].ToString().Trim()).Barcode : ids.Split('#')[1];
-                            row["Name"] = item[0].Name;
+                            row["Name"] = matchedItems[0].Name;
                             if (!string.IsNullOrEmpty(tempBranchId) && !tempBranchId.Contains(';'))
                             {
                                 // An empty barcode asks for the store retail price at item level,
@@ -109,11 +109,11 @@ namespace PelmeRa.Web.Controllers.Promotion
                             }
                             else
                             {
-                                row["RetailPrice"] = item[0].RetailPrice; //門店銷售價
-                                row["PromotionPrice"] = item[0].RetailPrice;
+                                row["RetailPrice"] = matchedItems[0].RetailPrice; //門店銷售價
+                                row["PromotionPrice"] = matchedItems[0].RetailPrice;
                             }
 
-                            row["ValuationFlag"] = item[0].ValuationFlag;
+                            row["ValuationFlag"] = matchedItems[0].ValuationFlag;
                             dt.Rows.Add(row);
                         }
                         pagelist.DataList = dt;
