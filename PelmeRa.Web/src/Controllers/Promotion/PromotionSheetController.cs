@@ -193,33 +193,33 @@ namespace PelmeRa.Web.Controllers.Promotion
         public ObjResult ChangePromotion(string sheetId)
         {
             ObjResult result = new ObjResult();
-            bool flag = true;
+            bool canChange = true;
             try
             {
                 PromotionM promotionM = PromotionMBiz.Proxy.Load(sheetId);
                 if (promotionM.ApproveFlag == false)
                 {
-                    flag = false;
+                    canChange = false;
                     result.Msg = "该促销单未审核";
                 }
-                if (flag)
+                if (canChange)
                 {
                     if (promotionM.EffectFlag == false || promotionM.EndDate < DateTime.Now.Date || promotionM.BeginDate > DateTime.Today)
                     {
-                        flag = false;
+                        canChange = false;
                         result.Msg = "该促销单未生效";
                     }
                 }
-                if (flag)
+                if (canChange)
                 {
                     // Prevents a second stop sheet for the same promotion.
                     if (PromotionCancelBiz.Proxy.IsExistByVoucherId(sheetId))
                     {
-                        flag = false;
+                        canChange = false;
                         result.Msg = "该促销单已存在促销终止单";
                     }
                 }
-                if (flag)
+                if (canChange)
                 {
                     // Stop and copy are separate calls. Nothing here undoes the stop if Copy
                     // throws, and the result then carries the exception message with Status unset.
