@@ -43,8 +43,8 @@ namespace PelmeRa.Web.Controllers.Report
 
         protected override object OnGetData(EntityParams pm)
         {
-            List<ReportTableStrSql> list = base.OnGetData(pm) as List<ReportTableStrSql>;
-            foreach (var item in list)
+            List<ReportTableStrSql> reports = base.OnGetData(pm) as List<ReportTableStrSql>;
+            foreach (var item in reports)
             {
                 SysFunc func = SysFuncBiz.Proxy.ListByParams(new EntityParams
                 {
@@ -56,7 +56,7 @@ namespace PelmeRa.Web.Controllers.Report
                     item.CanBrowse = pitem.CanBrowse;
                 }
             }
-            return list;
+            return reports;
         }
 
         /// <summary>
@@ -182,12 +182,12 @@ namespace PelmeRa.Web.Controllers.Report
             {
                 sqlFilter = sqlFilter + "  and a.colCode not in(select mapkey from BasetableColMapping where tablecode ='{0}')";
             }
-            List<BaseColMapping> list = ReportBaseColMappingBiz.Proxy.ListByParams(new EntityParams
+            List<BaseColMapping> colMappings = ReportBaseColMappingBiz.Proxy.ListByParams(new EntityParams
             {
                 OrderBy = "Id",
                 SqlFilter = string.Format(sqlFilter, EscapeSqlValue(tableCode))
             });
-            return new { RelationsColAry = list };
+            return new { RelationsColAry = colMappings };
         }
 
         [System.Web.Http.HttpPost]
@@ -363,10 +363,10 @@ namespace PelmeRa.Web.Controllers.Report
             {
                 string rptId = "";
                 bool canBrowse = false;
-                List<SysReportCondi> list = data.configData.ToObject<List<SysReportCondi>>();
-                if (list.Count > 0)
+                List<SysReportCondi> reportCondis = data.configData.ToObject<List<SysReportCondi>>();
+                if (reportCondis.Count > 0)
                 {
-                    rptId = list[0].SysReportId;
+                    rptId = reportCondis[0].SysReportId;
                 }
                 if (!string.IsNullOrEmpty(rptId))
                 {
@@ -388,7 +388,7 @@ namespace PelmeRa.Web.Controllers.Report
                         }
                     }
                 }
-                list.ForEach(o => {
+                reportCondis.ForEach(o => {
                     SysReportCondiBiz.Proxy.Update(o);
                 });
                 result.Data = new { CanBrowse = canBrowse };
