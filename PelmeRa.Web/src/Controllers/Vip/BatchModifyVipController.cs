@@ -158,12 +158,12 @@ namespace PelmeRa.Web.Controllers.Vip
             {
                 filter += " and a.BranchId in (select BranchId as BranchId from dbo.Bi_Fn_Get_Branch('AllChildOrgan','" + Sess.User.OperBranchId + "'))";
             }
-            var obj = new Branch();
-            obj = EntityBiz<BranchBiz, Branch>.Proxy.Load(Sess.User.OperBranchId);
+            var operBranch = new Branch();
+            operBranch = EntityBiz<BranchBiz, Branch>.Proxy.Load(Sess.User.OperBranchId);
             // The manage-mode filter applies only when the setting is not "0" and the operator's
             // branch Property is not "0". Str starts with " 1=2 " so every added term can begin
             // with " or". Members with a null or empty BranchId pass under every mode.
-            if (CurrentVipSet.Value != "0" && obj.Property != "0")
+            if (CurrentVipSet.Value != "0" && operBranch.Property != "0")
             {
                 var Str = " 1=2 or ISNULL(a.BranchId,'')='' ";
                 if (CurrentVipSet.Value == "1")
@@ -180,9 +180,9 @@ namespace PelmeRa.Web.Controllers.Vip
                     // members whose branch is neither "6" nor "8".
                     if (Sess.User.OperBranchProperty == "8")
                     {
-                        var obj1 = new Branch();
-                        obj1 = EntityBiz<BranchBiz, Branch>.Proxy.Load(Sess.User.OperBranchParentId);
-                        if (obj1.Property == "6")
+                        var parentBranch = new Branch();
+                        parentBranch = EntityBiz<BranchBiz, Branch>.Proxy.Load(Sess.User.OperBranchParentId);
+                        if (parentBranch.Property == "6")
                         {
                             Str += " or c.ParentId='" + Sess.User.OperBranchParentId + "' or a.BranchId='" + Sess.User.OperBranchParentId + "'";
                         }
@@ -361,8 +361,8 @@ namespace PelmeRa.Web.Controllers.Vip
                 model2.OperDate = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss.fff");
                 // The Password value is masked in the log. Every other value is logged as sent.
                 // The description lists every selected id, so its length grows with the selection.
-                var str = "修改会员" + vipwhere + "，" + model.VipProperty + "改为" + (model.VipProperty == "Password" ? "******" : newValue.ToString());
-                model2.Description = str;
+                var logDescription = "修改会员" + vipwhere + "，" + model.VipProperty + "改为" + (model.VipProperty == "Password" ? "******" : newValue.ToString());
+                model2.Description = logDescription;
                 EntityBiz<SysLogBiz, SysLog>.Proxy.Insert(model2);
 
             }
