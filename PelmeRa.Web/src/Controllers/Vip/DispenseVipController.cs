@@ -20,10 +20,10 @@ namespace PelmeRa.Web.Controllers.Vip
 
         protected override PowerItem GetLoadPower()
         {
-            var item = base.GetLoadPower();
-            item.CanInsert = false;
-            item.CanExport = false;
-            return item;
+            var powerItem = base.GetLoadPower();
+            powerItem.CanInsert = false;
+            powerItem.CanExport = false;
+            return powerItem;
         }
 
         protected override string OnSqlFilter(dynamic obj)
