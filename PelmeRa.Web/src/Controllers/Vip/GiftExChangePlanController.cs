@@ -214,9 +214,9 @@ namespace PelmeRa.Web.Controllers.Vip
             var list = new List<GiftExChangePlanEntry>();
             var item = entity.Details;
             // Each detail row takes the header's plan flag so the rows match the sheet.
-            foreach (var items in entity.Details)
+            foreach (var detail in entity.Details)
             {
-                items.PlanFlag = entity.PlanFlag;
+                detail.PlanFlag = entity.PlanFlag;
             }
         }
 
@@ -337,10 +337,10 @@ namespace PelmeRa.Web.Controllers.Vip
         {
             string branchId = ((dynamic)param).BranchId;
             var msg = "";
-            foreach (var item in id.Split(';'))
+            foreach (var idPart in id.Split(';'))
             {
                 // Empty segments, such as the one after a trailing ';', are skipped.
-                if (item != null && item.Length > 0)
+                if (idPart != null && idPart.Length > 0)
                 {
                     // GiftType receives the IsEnable parameter. "1" loads gift-voucher classes and
                     // any other value loads goods.
@@ -349,17 +349,17 @@ namespace PelmeRa.Web.Controllers.Vip
                         // Text from the last '$' on is dropped when '$' is not the first
                         // character, so "1001$x" looks up "1001". The lookup may return several
                         // items, and each one becomes a row.
-                        var itemId = item.LastIndexOf('$') > 0 ? item.Substring(0, item.LastIndexOf('$')) : item.Trim();
-                        var list = EntityBiz<ItemBiz, Item>.Proxy.ItemByProcNew(out msg, "VP", Sess.User.ID, Sess.User.OperBranchId, branchId, null, null, null, itemId, "0", 0, null, "", "", "");
-                        foreach (var items in list)
+                        var itemId = idPart.LastIndexOf('$') > 0 ? idPart.Substring(0, idPart.LastIndexOf('$')) : idPart.Trim();
+                        var foundItems = EntityBiz<ItemBiz, Item>.Proxy.ItemByProcNew(out msg, "VP", Sess.User.ID, Sess.User.OperBranchId, branchId, null, null, null, itemId, "0", 0, null, "", "", "");
+                        foreach (var foundItem in foundItems)
                         {
                             DataRow dr = dt.NewRow();
-                            dr["ItemId"] = items.Id;
-                            dr["ItemName"] = items.Name;
-                            dr["Barcode"] = items.Barcode;
-                            dr["UnitId"] = items.UnitId;
-                            dr["UnitName"] = items.UnitName;
-                            dr["Size"] = items.Size;
+                            dr["ItemId"] = foundItem.Id;
+                            dr["ItemName"] = foundItem.Name;
+                            dr["Barcode"] = foundItem.Barcode;
+                            dr["UnitId"] = foundItem.UnitId;
+                            dr["UnitName"] = foundItem.UnitName;
+                            dr["Size"] = foundItem.Size;
                             // New rows start with one unit, zero points and zero limit.
                             dr["Integral"] = 0;
                             dr["ItemQty"] = 1;
@@ -369,14 +369,14 @@ namespace PelmeRa.Web.Controllers.Vip
                     }
                     else//礼品券调出
                     {
-                        var itemId = item.LastIndexOf('#') > 0 ? item.Substring(0, item.LastIndexOf('#')) : item.Trim();
-                        var items = EntityBiz<GiftTicketClsInfoMBiz, GiftTicketClsInfoM>.Proxy.Load(itemId);
+                        var itemId = idPart.LastIndexOf('#') > 0 ? idPart.Substring(0, idPart.LastIndexOf('#')) : idPart.Trim();
+                        var giftTicketCls = EntityBiz<GiftTicketClsInfoMBiz, GiftTicketClsInfoM>.Proxy.Load(itemId);
                         DataRow dr = dt.NewRow();
-                        dr["ItemId"] = items.Id;
+                        dr["ItemId"] = giftTicketCls.Id;
                         dr["Barcode"] = "";
-                        dr["ItemName"] = items.Name;
+                        dr["ItemName"] = giftTicketCls.Name;
                         dr["UnitId"] = "";
-                        dr["UnitName"] = items.GiftTicketTypeName;
+                        dr["UnitName"] = giftTicketCls.GiftTicketTypeName;
                         dr["Size"] = "";
                         dr["Integral"] = 0;
                         dr["ItemQty"] = 1;
