@@ -164,15 +164,15 @@ namespace PelmeRa.Web.Controllers.Vip
                         if (DataBiz<MiscBiz>.Proxy.GetStockNegative("", branchId, t.ItemId) == "2")
                         {
                             // 实时检查库存
-                            List<ItemIdAndQty> array = new List<ItemIdAndQty>();
+                            List<ItemIdAndQty> itemQtys = new List<ItemIdAndQty>();
                             foreach (var entry in entity.Details)
                             {
                                 ItemIdAndQty tmp = new ItemIdAndQty();
                                 tmp.ItemId =BaseUtil.VarToStr(entry.ItemId);
                                 tmp.ActualQty = BaseUtil.VarToFloat(entry.ItemQty);
-                                array.Add(tmp);
+                                itemQtys.Add(tmp);
                             }
-                            string para = StrUtil.EncodeParamsAddRoot(array, "IList");
+                            string para = StrUtil.EncodeParamsAddRoot(itemQtys, "IList");
                             int nothaveqty = 0;
                             string message = "";
                             if (DataBiz<MiscBiz>.Proxy.GetNoStockFlag(entity.BranchId, item.Id, para, ref nothaveqty, ref message))
