@@ -163,11 +163,11 @@ namespace PelmeRa.Web.Controllers.Vip
                 {
                     // Ids are ';'-separated and empty pieces are skipped, so "01;02;" becomes the
                     // two names joined as "A;B" once the trailing ';' is cut.
-                    string[] str = entity.VipClsId.Split(';');
-                    foreach (string temp in str)
+                    string[] vipClsIds = entity.VipClsId.Split(';');
+                    foreach (string vipClsId in vipClsIds)
                     {
-                        if (!string.IsNullOrEmpty(temp))
-                            vstrVal += PelmeRa.Bll.EntityBiz<VipClsBiz, VipCls>.Proxy.Load(temp).Name + ";";
+                        if (!string.IsNullOrEmpty(vipClsId))
+                            vstrVal += PelmeRa.Bll.EntityBiz<VipClsBiz, VipCls>.Proxy.Load(vipClsId).Name + ";";
                     }
                     vstrVal = vstrVal.Substring(0, vstrVal.Length - 1);
                 }
@@ -187,11 +187,11 @@ namespace PelmeRa.Web.Controllers.Vip
                 {
                     // Same ';' format as VipClsId. VipGroupName is only written when PromotionFlag
                     // is "3", whereas VipClsName is always reset first.
-                    string[] str = entity.VipGroup.Split(';');
-                    foreach (string temp in str)
+                    string[] vipGroupIds = entity.VipGroup.Split(';');
+                    foreach (string vipGroupId in vipGroupIds)
                     {
-                        if (!string.IsNullOrEmpty(temp))
-                            vstrVal2 += PelmeRa.Bll.EntityBiz<VipGroupBiz, VipGroup>.Proxy.Load(temp).Name + ";";
+                        if (!string.IsNullOrEmpty(vipGroupId))
+                            vstrVal2 += PelmeRa.Bll.EntityBiz<VipGroupBiz, VipGroup>.Proxy.Load(vipGroupId).Name + ";";
                     }
                     vstrVal2 = vstrVal2.Substring(0, vstrVal2.Length - 1);
                 }
