@@ -28,7 +28,7 @@ namespace PelmeRa.Web.Controllers.Vip
         public object GetLoadData()
         {
             // These property names are the keys the client reads from the response.
-            var obj = new
+            return new
             {
                 SetData = GetBaseSysSetting(),                          //全局设置
                 Birthday = EntityBiz<VipBaseIntegralBiz, VipBaseIntegral>.Proxy.ListBirthday(), //生日设置
@@ -37,7 +37,6 @@ namespace PelmeRa.Web.Controllers.Vip
                 VipDayOfMonth = EntityBiz<VipBaseIntegralBiz, VipBaseIntegral>.Proxy.ListAll3(), //会员日(月)设置
                 Holiday = EntityBiz<VipBaseIntegralBiz, VipBaseIntegral>.Proxy.ListAll4()       //节假日设置
             };
-            return obj;
         }
 
         /// <summary>
@@ -104,26 +103,26 @@ namespace PelmeRa.Web.Controllers.Vip
         [AcceptVerbs("Post")]
         public ObjResult DoSaveEntity(ViewIntegralSetting entity)
         {
-            ObjResult obj = OnValidate(entity);
+            ObjResult result = OnValidate(entity);
 
-            if (obj.Status != 1)
+            if (result.Status != 1)
             {
-                return obj;
+                return result;
             }
 
-            obj.Status = 0;
+            result.Status = 0;
 
             GetBaseSysSetting();
 
             // ---------------------------保存多倍积分设置-----------------------------
-            var item = new List<VipMultipleIntegral>();
+            var multipleIntegrals = new List<VipMultipleIntegral>();
             // Rules are inserted and logged in this order: birthday, holiday, time slot, weekly,
             // then monthly.
-            item.AddRange(entity.IntegralBirthdayList);
-            item.AddRange(entity.IntegralHolidayList);
-            item.AddRange(entity.IntegralPartTimeList);
-            item.AddRange(entity.IntegralVipDayOfWeekList);
-            item.AddRange(entity.IntegralVipDayOfMonthList);
+            multipleIntegrals.AddRange(entity.IntegralBirthdayList);
+            multipleIntegrals.AddRange(entity.IntegralHolidayList);
+            multipleIntegrals.AddRange(entity.IntegralPartTimeList);
+            multipleIntegrals.AddRange(entity.IntegralVipDayOfWeekList);
+            multipleIntegrals.AddRange(entity.IntegralVipDayOfMonthList);
 
             try
             {
@@ -132,7 +131,7 @@ namespace PelmeRa.Web.Controllers.Vip
                 using (var scope = new TransactionScope())
                 {
                 EntityBiz<VipMultipleIntegralBiz, VipMultipleIntegral>.Proxy.TrunCateVipMultipleIntegral();
-                foreach (VipMultipleIntegral m in item)
+                foreach (VipMultipleIntegral m in multipleIntegrals)
                 {
                     EntityBiz<VipMultipleIntegralBiz, VipMultipleIntegral>.Proxy.Insert(m);
                     InsertMultipleIntegralLog(m.Type, m.BeginTime, m.EndTime, m.BeginDate, m.EndDate, m.WeekdayStr, m.Monthday, m.IntegralMulti, m.BranchId);
@@ -146,8 +145,8 @@ namespace PelmeRa.Web.Controllers.Vip
                 throw ex;
             }
 
-            obj.Status = 1;
-            return obj;
+            result.Status = 1;
+            return result;
         }
 
         /// <summary>
@@ -156,21 +155,21 @@ namespace PelmeRa.Web.Controllers.Vip
         /// </summary>
         protected ObjResult OnValidate(ViewIntegralSetting entity)
         {
-            var obj = new ObjResult();
-            obj.Status = 0;
+            var result = new ObjResult();
+            result.Status = 0;
             if (entity.IntegralBirthdayList.Count > 0)
             {
                 if (entity.IntegralBirthdayList.Exists(p => string.IsNullOrWhiteSpace(p.IntegralMulti) || BaseUtil.VarToFloat(p.IntegralMulti) <= 0))
                 {
-                    obj.Msg = "会员生日多倍积分规则，积分倍数必须大于0";
-                    return obj;
+                    result.Msg = "会员生日多倍积分规则，积分倍数必须大于0";
+                    return result;
                 }
                 // Distinct on an anonymous type compares member values, so each BranchId and Type
                 // pair may appear only once among birthday rules.
                 if (entity.IntegralBirthdayList.Count > entity.IntegralBirthdayList.Select(x => new { x.BranchId, x.Type }).Distinct().Count())
                 {
-                    obj.Msg = "会员生日多倍积分规则，机构不能重复设置。";
-                    return obj;
+                    result.Msg = "会员生日多倍积分规则，机构不能重复设置。";
+                    return result;
                 }
             }
             if (entity.IntegralHolidayList.Count > 0)
@@ -178,32 +177,32 @@ namespace PelmeRa.Web.Controllers.Vip
                 // DateTime.MinValue stands for a date that was not filled in.
                 if (entity.IntegralHolidayList.Exists(p => p.BeginDate == DateTime.MinValue || p.EndDate == DateTime.MinValue))
                 {
-                    obj.Msg = "节假日多倍积分规则,开始日期和结束日期不能为空。";
-                    return obj;
+                    result.Msg = "节假日多倍积分规则,开始日期和结束日期不能为空。";
+                    return result;
                 }
                 if (entity.IntegralHolidayList.Exists(p => BaseUtil.VarToDate(p.BeginDate) > BaseUtil.VarToDate(p.EndDate)))
                 {
-                    obj.Msg = "时间段多倍积分规则,开始时间不能大于结束时间。";
-                    return obj;
+                    result.Msg = "时间段多倍积分规则,开始时间不能大于结束时间。";
+                    return result;
                 }
                 // WeekdayStr is a string of 0/1 flags, one per weekday, where 1 marks a selected
                 // day. At least one day must be selected.
                 if (entity.IntegralHolidayList.Exists(p => p.WeekdayStr.Contains("1") == false))
                 {
-                    obj.Msg = "节假日多倍积分规则,设置的周几至少选中一个值。";
-                    return obj;
+                    result.Msg = "节假日多倍积分规则,设置的周几至少选中一个值。";
+                    return result;
                 }
                 if (entity.IntegralHolidayList.Exists(p => string.IsNullOrWhiteSpace(p.IntegralMulti) || BaseUtil.VarToFloat(p.IntegralMulti) <= 0))
                 {
-                    obj.Msg = "节假日多倍积分规则，积分倍数必须大于0";
-                    return obj;
+                    result.Msg = "节假日多倍积分规则，积分倍数必须大于0";
+                    return result;
                 }
     
                 // A holiday rule is a duplicate only if all six of these fields match.
                 if (entity.IntegralHolidayList.Count > entity.IntegralHolidayList.Select(x => new { x.Type, x.BranchId, x.VipClsId, x.BeginDate, x.EndDate, x.WeekdayStr }).Distinct().Count())
                 {
-                    obj.Msg = "节假日多倍积分规则不能重复设置。";
-                    return obj;
+                    result.Msg = "节假日多倍积分规则不能重复设置。";
+                    return result;
                 }
    
             }
@@ -211,18 +210,18 @@ namespace PelmeRa.Web.Controllers.Vip
             {
                 if (entity.IntegralPartTimeList.Exists(p => string.IsNullOrWhiteSpace(p.BeginTime) || string.IsNullOrWhiteSpace(p.EndTime)))
                 {
-                    obj.Msg = "时间段多倍积分规则,开始时间和结束时间不能为空。";
-                    return obj;
+                    result.Msg = "时间段多倍积分规则,开始时间和结束时间不能为空。";
+                    return result;
                 }
                 if (entity.IntegralPartTimeList.Exists(p => BaseUtil.VarToDate(p.BeginTime) > BaseUtil.VarToDate(p.EndTime)))
                 {
-                    obj.Msg = "时间段多倍积分规则,开始时间不能大于结束时间。";
-                    return obj;
+                    result.Msg = "时间段多倍积分规则,开始时间不能大于结束时间。";
+                    return result;
                 }
                 if (entity.IntegralPartTimeList.Exists(p => string.IsNullOrWhiteSpace(p.IntegralMulti) || BaseUtil.VarToFloat(p.IntegralMulti) <= 0))
                 {
-                    obj.Msg = "时间段多倍积分规则，积分倍数必须大于0";
-                    return obj;
+                    result.Msg = "时间段多倍积分规则，积分倍数必须大于0";
+                    return result;
                 }
 
                 #region 时间段不能重叠
@@ -249,8 +248,8 @@ namespace PelmeRa.Web.Controllers.Vip
                 }
                 if (!string.IsNullOrEmpty(Message))
                 {
-                    obj.Msg = Message;
-                    return obj;
+                    result.Msg = Message;
+                    return result;
                 }
                 #endregion
 
@@ -259,20 +258,20 @@ namespace PelmeRa.Web.Controllers.Vip
             {
                 if (entity.IntegralVipDayOfWeekList.Exists(p => p.WeekdayStr.Contains("1") == false))
                 {
-                    obj.Msg = "会员日(周)多倍积分规则，设置的周几至少选中一个值。";
-                    return obj;
+                    result.Msg = "会员日(周)多倍积分规则，设置的周几至少选中一个值。";
+                    return result;
                 }
                 if (entity.IntegralVipDayOfWeekList.Exists(p => string.IsNullOrWhiteSpace(p.IntegralMulti) || BaseUtil.VarToFloat(p.IntegralMulti) <= 0))
                 {
-                    obj.Msg = "会员日(周)多倍积分规则，积分倍数必须大于0";
-                    return obj;
+                    result.Msg = "会员日(周)多倍积分规则，积分倍数必须大于0";
+                    return result;
                 }
                 // Grouping uses the exact WeekdayStr text. Two rules for one branch whose strings
                 // differ but share a selected day are not treated as duplicates.
                 if (entity.IntegralVipDayOfWeekList.GroupBy(x => new { x.BranchId, x.WeekdayStr }).Any(x => x.Count() > 1))
                 {
-                    obj.Msg = "会员日(周)多倍积分规则，不能重复设置。";
-                    return obj;
+                    result.Msg = "会员日(周)多倍积分规则，不能重复设置。";
+                    return result;
                 }
             }
             if (entity.IntegralVipDayOfMonthList.Count > 0)
@@ -280,13 +279,13 @@ namespace PelmeRa.Web.Controllers.Vip
 
                 if (entity.IntegralVipDayOfMonthList.Exists(p => string.IsNullOrWhiteSpace(p.IntegralMulti) || BaseUtil.VarToFloat(p.IntegralMulti) <= 0))
                 {
-                    obj.Msg = "会员日(月)多倍积分规则，积分倍数必须大于0";
-                    return obj;
+                    result.Msg = "会员日(月)多倍积分规则，积分倍数必须大于0";
+                    return result;
                 }
                 if (entity.IntegralVipDayOfMonthList.Exists(p => string.IsNullOrWhiteSpace(p.Monthday)))
                 {
-                    obj.Msg = "会员日(月)多倍积分规则，几号必须在1到31之间。";
-                    return obj;
+                    result.Msg = "会员日(月)多倍积分规则，几号必须在1到31之间。";
+                    return result;
                 }
 
                 if (entity.IntegralVipDayOfMonthList.Count()>0)
@@ -295,13 +294,13 @@ namespace PelmeRa.Web.Controllers.Vip
                     // different multiples forms separate groups.
                     if (entity.IntegralVipDayOfMonthList.GroupBy(x => new { x.BranchId, x.IntegralMulti, x.Monthday }).Where(x => x.Count() > 1).Count() > 0)
                     {
-                        obj.Msg = "会员日(月)多倍积分规则，不能重复设置。";
-                        return obj;
+                        result.Msg = "会员日(月)多倍积分规则，不能重复设置。";
+                        return result;
                     }
                 }
             }
-            obj.Status = 1;
-            return obj;
+            result.Status = 1;
+            return result;
         }
 
         /// <summary>
