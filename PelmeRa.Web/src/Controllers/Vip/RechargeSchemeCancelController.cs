@@ -235,7 +235,7 @@ namespace PelmeRa.Web.Controllers.Vip
         /// <param name="entity"></param>
         protected override void OnSaveEntity(RechargeSchemeCancel entity)
         {
-            List<string> list = new List<string>();
+            List<string> grantBranchIds = new List<string>();
             //新建不存在冲正单
             if (entity.IsNewEntity)
             {
@@ -263,10 +263,10 @@ namespace PelmeRa.Web.Controllers.Vip
                     {
                         if (entity.BranchId.Split(';')[i] != "")
                         {
-                            list.Add(entity.BranchId.Split(';')[i]);
+                            grantBranchIds.Add(entity.BranchId.Split(';')[i]);
                         }
                     }
-                    EntityBiz<SheetBranchGrantBiz, SheetBranchGrant>.Proxy.InsertSheetBranchGrant(entity.Id, entity.Type, list);
+                    EntityBiz<SheetBranchGrantBiz, SheetBranchGrant>.Proxy.InsertSheetBranchGrant(entity.Id, entity.Type, grantBranchIds);
                 }
             }
         }
