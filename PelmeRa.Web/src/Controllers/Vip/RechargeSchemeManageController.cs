@@ -125,7 +125,7 @@ namespace PelmeRa.Web.Controllers.Vip
             string id = (string)obj.id;
             DateTime CancelDate = (DateTime)BaseUtil.VarToDate(obj.CancelDate);
             string msg = "";
-            bool flag = RechargeSchemeManageBiz.Proxy.DeferScheme(id, CancelDate, out msg);
+            bool deferred = RechargeSchemeManageBiz.Proxy.DeferScheme(id, CancelDate, out msg);
             // A non-empty message from DeferScheme counts as failure even when it returns true, so
             // Status stays 0 and nothing is logged.
             if (msg != "")
@@ -133,7 +133,7 @@ namespace PelmeRa.Web.Controllers.Vip
                 result.Msg = msg;
                 return result;
             }
-            if (flag)
+            if (deferred)
             {
                 result.Status = 1;
                 // Logged only after a successful extension.
