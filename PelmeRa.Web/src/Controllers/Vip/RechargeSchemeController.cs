@@ -65,34 +65,34 @@ namespace PelmeRa.Web.Controllers.Vip
         {
             #region 背景数据处理
             //付款方式项目
-            System.Data.DataTable return1 = DictTableBiz.Proxy.GetDict("PriceType", "1=1");
+            System.Data.DataTable priceTypes = DictTableBiz.Proxy.GetDict("PriceType", "1=1");
             //退卡类型项目
-            System.Data.DataTable return2 = DictTableBiz.Proxy.GetDict("ReturnCardFlag", "1=1");
+            System.Data.DataTable returnCardFlags = DictTableBiz.Proxy.GetDict("ReturnCardFlag", "1=1");
 
-            var return3 = new List<RechargeSchemeEntry>();
-            var return4 = new List<RechargeSchemeEntry>();
-            var return5 = new List<RechargeSchemeEntry>();
+            var giftGoodsEntries = new List<RechargeSchemeEntry>();
+            var countedEntries = new List<RechargeSchemeEntry>();
+            var timeLimitedEntries = new List<RechargeSchemeEntry>();
 
-            var return6 = new List<RechargeSchemeEntry>();
-            var return7 = new List<RechargeSchemeEntry>();
+            var cardTimeLimitedEntries = new List<RechargeSchemeEntry>();
+            var cardCountedEntries = new List<RechargeSchemeEntry>();
 
             // For flag 0 schemes the grids are split by RechargeType: 0 gift goods, 2 counted and
             // 1 time-limited. The validity shown for each of the last two comes from its first row
             // only.
             if (entity.Details != null && entity.Details.Count > 0 && entity.VipClsCardFlag == "0")
             {
-                return3 = entity.Details.Where(t => t.RechargeType == "0").ToList();
-                return4 = entity.Details.Where(t => t.RechargeType == "2").ToList();
-                return5 = entity.Details.Where(t => t.RechargeType == "1").ToList();
+                giftGoodsEntries = entity.Details.Where(t => t.RechargeType == "0").ToList();
+                countedEntries = entity.Details.Where(t => t.RechargeType == "2").ToList();
+                timeLimitedEntries = entity.Details.Where(t => t.RechargeType == "1").ToList();
 
-                if (return4 != null && return4.Count > 0)
+                if (countedEntries != null && countedEntries.Count > 0)
                 {
-                    string s = return4[0].Validate.ToString();
+                    string s = countedEntries[0].Validate.ToString();
                     entity.ValidateJC = BaseUtil.VarToInt(s);
                 }
-                if (return5 != null && return5.Count > 0)
+                if (timeLimitedEntries != null && timeLimitedEntries.Count > 0)
                 {
-                    string s = return5[0].Validate.ToString();
+                    string s = timeLimitedEntries[0].Validate.ToString();
                     entity.ValidateXQ = BaseUtil.VarToInt(s);
                 }
             }
@@ -100,32 +100,32 @@ namespace PelmeRa.Web.Controllers.Vip
             // shown.
             if (entity.Details != null && entity.Details.Count > 0 && entity.VipClsCardFlag != "0")
             {
-                return6 = entity.Details.Where(t => t.RechargeType == "1").ToList();
-                return7 = entity.Details.Where(t => t.RechargeType == "2").ToList();
+                cardTimeLimitedEntries = entity.Details.Where(t => t.RechargeType == "1").ToList();
+                cardCountedEntries = entity.Details.Where(t => t.RechargeType == "2").ToList();
             }
             
 
-            var return8 = new List<RechargeAmountLimit>();
-            var return9 = new List<RechargeAmountLimit>();
-            var return10 = new List<RechargeAmountLimit>();
+            var itemLimits = new List<RechargeAmountLimit>();
+            var brandLimits = new List<RechargeAmountLimit>();
+            var clsLimits = new List<RechargeAmountLimit>();
             if (entity.PresentAmtLimits != null && entity.PresentAmtLimits.Count > 0)
             {
-                return8 = entity.PresentAmtLimits.Where(t => t.KeyType == "1").ToList();
-                return9 = entity.PresentAmtLimits.Where(t => t.KeyType == "2").ToList();
-                return10 = entity.PresentAmtLimits.Where(t => t.KeyType == "3").ToList();
+                itemLimits = entity.PresentAmtLimits.Where(t => t.KeyType == "1").ToList();
+                brandLimits = entity.PresentAmtLimits.Where(t => t.KeyType == "2").ToList();
+                clsLimits = entity.PresentAmtLimits.Where(t => t.KeyType == "3").ToList();
             }
             return new
                        {
-                           detailConf1 = return1,
-                           detailConf2 = return2,
-                           detailConf3 = return3,
-                           detailConf4 = return4,
-                           detailConf5 = return5,
-                           detailConf6 = return6,
-                           detailConf7 = return7,
-                           detailConf8 = return8,
-                           detailConf9 = return9,
-                           detailConf10 = return10
+                           detailConf1 = priceTypes,
+                           detailConf2 = returnCardFlags,
+                           detailConf3 = giftGoodsEntries,
+                           detailConf4 = countedEntries,
+                           detailConf5 = timeLimitedEntries,
+                           detailConf6 = cardTimeLimitedEntries,
+                           detailConf7 = cardCountedEntries,
+                           detailConf8 = itemLimits,
+                           detailConf9 = brandLimits,
+                           detailConf10 = clsLimits
                        };
             #endregion
 
@@ -533,10 +533,10 @@ namespace PelmeRa.Web.Controllers.Vip
             {
                 // Limits with KeyType 1 hold item ids; each one's barcode is looked up and stored
                 // with the limit.
-                var returnlimit1 = entity.PresentAmtLimits.Where(t => t.KeyType == "1").ToList();
-                if (returnlimit1 != null && returnlimit1.Count > 0)
+                var itemLimits = entity.PresentAmtLimits.Where(t => t.KeyType == "1").ToList();
+                if (itemLimits != null && itemLimits.Count > 0)
                 {
-                    foreach (var one in returnlimit1)
+                    foreach (var one in itemLimits)
                     {
                         string keyvalue = BaseUtil.VarToStr(one.KeyValue);
 
