@@ -314,11 +314,11 @@ namespace PelmeRa.Web.Controllers.Vip
                 clsTemplateList = PelmeRa.Bll.EntityBiz<SmsTemplateClsBiz, PelmeRa.Model.SMS.SmsTemplateCls>.Proxy.ListByParams(entityParams);
             }
 
-            List<PelmeRa.Model.SMS.SmsTemplate> list = new List<SmsTemplate>();
+            List<PelmeRa.Model.SMS.SmsTemplate> templates = new List<SmsTemplate>();
             // Templates are read only when the category exists, using the first match.
             if (clsTemplateList.Count > 0)
             {
-                list = PelmeRa.Bll.EntityBiz<SmsTemplateBiz, SmsTemplate>.Proxy.ListByParams(new EntityParams()
+                templates = PelmeRa.Bll.EntityBiz<SmsTemplateBiz, SmsTemplate>.Proxy.ListByParams(new EntityParams()
                 {
                     SqlFilter = string.Format("  a.SmsTemplateClsId='{0}'", ZalvoRa.Core.SqlUtil.GetSQLValue(clsTemplateList[0].Id))
                 });
@@ -327,7 +327,7 @@ namespace PelmeRa.Web.Controllers.Vip
             // Records are sorted by template Id.
             return new
             {
-                records = list.OrderBy(i => i.Id).ToList()
+                records = templates.OrderBy(i => i.Id).ToList()
             };
 
         }
