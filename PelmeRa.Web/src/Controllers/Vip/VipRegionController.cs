@@ -178,9 +178,9 @@ namespace PelmeRa.Web.Controllers.Vip
             if (!string.IsNullOrEmpty(parentId))
             {
                 string id = "";
-                for (int num = 1; num < 100; num++)
+                for (int sequence = 1; sequence < 100; sequence++)
                 {
-                    id = parentId + num.ToString().PadLeft(levelLength, '0');
+                    id = parentId + sequence.ToString().PadLeft(levelLength, '0');
                     if (!VipRegionBiz.Proxy.IsExistId(BaseUtil.VarToStr(id)))
                     {
                         break;
