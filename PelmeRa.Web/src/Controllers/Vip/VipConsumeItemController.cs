@@ -50,7 +50,7 @@ namespace PelmeRa.Web.Controllers.Vip
             string id = obj.id;
             DateTime cancelDate = BaseUtil.VarToDate(obj.CancelDate);
             // The item is loaded before DeferItem so the log can record the previous EndDate.
-            var item = VipConsumeItemBiz.Proxy.Load(id);
+            var consumeItem = VipConsumeItemBiz.Proxy.Load(id);
             string msg = "";
             var Succeed = VipConsumeItemBiz.Proxy.DeferItem(id, cancelDate, out msg);
             // A non-empty message returns Status 0 whatever DeferItem returned.
@@ -64,9 +64,9 @@ namespace PelmeRa.Web.Controllers.Vip
             {
                 objResult.Status = 1;
                 // The log entry is written only when DeferItem succeeded and the item was found.
-                if (item != null)
+                if (consumeItem != null)
                 {
-                    Share.Log("计次限期卡消费延期", Sess.User.Name + "对会员卡号" + item.VipId + "计次限期卡消费项目" + item.ItemIdName + "延期:结束日期原值:" + item.EndDate.ToString() + "新值:" + cancelDate.ToString() + ".操作日期" + DateTime.Now.ToString());
+                    Share.Log("计次限期卡消费延期", Sess.User.Name + "对会员卡号" + consumeItem.VipId + "计次限期卡消费项目" + consumeItem.ItemIdName + "延期:结束日期原值:" + consumeItem.EndDate.ToString() + "新值:" + cancelDate.ToString() + ".操作日期" + DateTime.Now.ToString());
                 }
             }
             return objResult;
