@@ -251,13 +251,13 @@ namespace PelmeRa.Web.Controllers.Vip
             // empty.
             ep.SqlFilter = "a.Id= '" + (id ?? "").Replace("'", "''") + "'";
             List<VipM> VipMs = EntityBiz<VipMBiz, VipM>.Proxy.ListByParams(ep);
-            foreach (VipM item in VipMs)
+            foreach (VipM vip in VipMs)
             {
                 DataRow dr = dt.NewRow();
-                dr["VipId"] = item.Id;
-                dr["VipName"] = item.Name;
-                dr["OldVipClsId"] = item.VipClsId;
-                dr["OldVipClsName"] = item.VipClsName;
+                dr["VipId"] = vip.Id;
+                dr["VipName"] = vip.Name;
+                dr["OldVipClsId"] = vip.VipClsId;
+                dr["OldVipClsName"] = vip.VipClsName;
                 dt.Rows.Add(dr);
             }
 
