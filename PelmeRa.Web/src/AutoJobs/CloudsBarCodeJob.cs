@@ -51,15 +51,15 @@ namespace PelmeRa.Web.AutoJobs
                 ep.SqlFilter = " a.Barcode like '69%' ";
                 // Only items whose barcode starts with 69 and is exactly 13 characters long are
                 // listed.
-                var list = ((ItemBiz)EntityBiz<ItemBiz, Item>.Proxy).ListByParams(ep).Where(a => a.Barcode.Length == 13).ToList();
-                if (list.Count > 0)
+                var barcodeItems = ((ItemBiz)EntityBiz<ItemBiz, Item>.Proxy).ListByParams(ep).Where(a => a.Barcode.Length == 13).ToList();
+                if (barcodeItems.Count > 0)
                 {
                     XElement root = new XElement("root");
                     // TracingId 0 means nothing has been sent yet. Items are numbered from 1, so
                     // the first run picks all of them.
                     root.Add(new XElement("Tracing", "传输标识", new XAttribute("TracingId", "0")));
                     int i = 0;
-                    foreach (var item in list)
+                    foreach (var item in barcodeItems)
                     {
                         i++;
                         root.Add(new XElement("Item", item.Name, new XAttribute("Id", item.Id),
