@@ -230,28 +230,28 @@ namespace PelmeRa.Web.AutoJobs
             #region 发送到微商城 
 
             //发送到微商城
-            foreach (GiftTicketActivityM item in data)
+            foreach (GiftTicketActivityM activity in data)
             {
                 // Activities with a null or empty Detail list are skipped without being marked.
-                if (item.Detail != null && item.Detail.Count >= 1)
+                if (activity.Detail != null && activity.Detail.Count >= 1)
                 {
                     //上传数量大于80，分批传。
-                    if (item.Detail.Count > 80)
+                    if (activity.Detail.Count > 80)
                     {
-                        int num = 0;
+                        int addedCount = 0;
                         List<GiftTicketActivityEntryM> tempList = new List<GiftTicketActivityEntryM>();
-                        foreach (GiftTicketActivityEntryM tempItem in item.Detail)
+                        foreach (GiftTicketActivityEntryM tempItem in activity.Detail)
                         {
                             tempList.Add(tempItem);
                             //判断数量小于输量
-                            num++;
-                            // The count check flushes every full batch of 80, and num == Count
+                            addedCount++;
+                            // The count check flushes every full batch of 80, and addedCount == Count
                             // flushes the remainder. For 170 entries that gives batches of 80, 80
                             // and 10, each sent and marked on its own.
-                            if (tempList.Count >= 80 || num == item.Detail.Count)
+                            if (tempList.Count >= 80 || addedCount == activity.Detail.Count)
                             {
                                 //上传与更新
-                                SendAndUpdate(item, tempList, address, custId);
+                                SendAndUpdate(activity, tempList, address, custId);
                                 // Start a new list rather than clearing the old one. The batch
                                 // just passed to SendAndUpdate must not be emptied under it.
                                 tempList = new List<GiftTicketActivityEntryM>();
@@ -261,7 +261,7 @@ namespace PelmeRa.Web.AutoJobs
                     else
                     {
                         //上传与更新
-                        SendAndUpdate(item, item.Detail, address, custId);
+                        SendAndUpdate(activity, activity.Detail, address, custId);
                     }
                 }
             }
@@ -542,10 +542,10 @@ namespace PelmeRa.Web.AutoJobs
             var paramsEntity = new EntityParams();
             // Only settlements at status '4' that already have a provider flow id are queried.
             paramsEntity.SqlFilter = " a.LedgerStatus = '4' and  isnull(a.EvtatixFlowId,'') <> '' ";
-            var list = EntityBiz<EvtatixLedgerSettleBiz, EvtatixLedgerSettle>.Proxy.ListByParams(paramsEntity);
+            var settles = EntityBiz<EvtatixLedgerSettleBiz, EvtatixLedgerSettle>.Proxy.ListByParams(paramsEntity);
             // An empty list returns before any configuration is read, so missing settings go
             // unlogged on idle runs.
-            if (list == null || !list.Any())
+            if (settles == null || !settles.Any())
             {
                 LogConfig.LogHelper.SetInfoLogAsync("不存在需要查询的分账结算单");
                 return;
@@ -584,7 +584,7 @@ namespace PelmeRa.Web.AutoJobs
                 LogConfig.LogHelper.SetErrorLogAsync(new Exception("结算设置中未配置享钱密钥，不允许发起分账。。"));
                 return;
             }
-            foreach (var settle in list)
+            foreach (var settle in settles)
             {
                 try
                 {
@@ -724,8 +724,8 @@ namespace PelmeRa.Web.AutoJobs
             // Needs status '1', both flow ids present, and at least one linked record with
             // confirm_status 1.
             paramsEntity.SqlFilter = " a.LedgerStatus = '1' and isnull(a.EvtatixFlowId,'') <> '' and isnull(a.PartnerFlowId,'') <> ''  and exists(select 1 from EvtatixLedgerSettleRecord xr where xr.SheetId = a.Id and xr.confirm_status = 1 and xr.confirm_status <> 2)  ";
-            var list = EntityBiz<EvtatixLedgerSettleBiz, EvtatixLedgerSettle>.Proxy.ListByParams(paramsEntity);
-            if (list == null || !list.Any())
+            var settles = EntityBiz<EvtatixLedgerSettleBiz, EvtatixLedgerSettle>.Proxy.ListByParams(paramsEntity);
+            if (settles == null || !settles.Any())
             {
                 LogConfig.LogHelper.SetInfoLogAsync("不存在需要查询的分账结算单");
                 return;
@@ -764,7 +764,7 @@ namespace PelmeRa.Web.AutoJobs
                 LogConfig.LogHelper.SetErrorLogAsync(new Exception("结算设置中未配置享钱密钥，不允许发起分账。。"));
                 return;
             }
-            foreach (var settle in list)
+            foreach (var settle in settles)
             {
                 try
                 {
