@@ -831,7 +831,7 @@ namespace PelmeRa.Web.ExcelTool
         public DataTable EntityToDataTable<T>(IList<T> entityList)
         {
             // The table is named after T, with one column per public property.
-            DataTable dataTable = new DataTable(typeof(T).Name);
+            DataTable entityTable = new DataTable(typeof(T).Name);
 
             foreach (System.Reflection.PropertyInfo propInfo in typeof(T).GetProperties())
             {
@@ -839,16 +839,16 @@ namespace PelmeRa.Web.ExcelTool
                 // empty string.
                 if (propInfo.PropertyType == typeof(bool) || propInfo.PropertyType == typeof(DateTime))
                 {
-                    dataTable.Columns.Add(new DataColumn(propInfo.Name, typeof(string)));
+                    entityTable.Columns.Add(new DataColumn(propInfo.Name, typeof(string)));
                 }
                 else
                 {
-                    dataTable.Columns.Add(new DataColumn(propInfo.Name, Nullable.GetUnderlyingType(propInfo.PropertyType) ?? propInfo.PropertyType));
+                    entityTable.Columns.Add(new DataColumn(propInfo.Name, Nullable.GetUnderlyingType(propInfo.PropertyType) ?? propInfo.PropertyType));
                 }
             }
             foreach (T entity in entityList)
             {
-                DataRow dr = dataTable.NewRow();
+                DataRow dr = entityTable.NewRow();
                 foreach (System.Reflection.PropertyInfo propInfo in typeof(T).GetProperties())
                 {
                     if (propInfo.PropertyType == typeof(bool))
@@ -871,9 +871,9 @@ namespace PelmeRa.Web.ExcelTool
                         dr[propInfo.Name] = propInfo.GetValue(entity, null) ?? DBNull.Value;
                     }
                 }
-                dataTable.Rows.Add(dr);
+                entityTable.Rows.Add(dr);
             }
-            return dataTable;
+            return entityTable;
         }
 
         /// <summary>
@@ -883,23 +883,23 @@ namespace PelmeRa.Web.ExcelTool
         /// <returns></returns>
         public DataTable EntityToDataTable(dynamic entityList)
         {
-            DataTable dataTable = new DataTable();
+            DataTable jsonTable = new DataTable();
 
             // Only a single JObject is accepted. It becomes one row with one text column per
             // property; any other input fails the cast.
             foreach (var Prop in ((Newtonsoft.Json.Linq.JObject)entityList))
             {
-                dataTable.Columns.Add(new DataColumn(Prop.Key, typeof(string)));
+                jsonTable.Columns.Add(new DataColumn(Prop.Key, typeof(string)));
             }
 
-            DataRow dr = dataTable.NewRow();
+            DataRow dr = jsonTable.NewRow();
             foreach (var Prop in ((Newtonsoft.Json.Linq.JObject)entityList))
             {
                 dr[Prop.Key] = BaseUtil.VarToStr(Prop.Value);
             }
-            dataTable.Rows.Add(dr);
+            jsonTable.Rows.Add(dr);
 
-            return dataTable;
+            return jsonTable;
         }
 
         /// <summary>
