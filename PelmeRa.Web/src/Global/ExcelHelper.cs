@@ -28,8 +28,8 @@ namespace PelmeRa.Web.Global
                 for (int c = 0; c < row.LastCellNum; c++)
                 {
                     ICell cell = row.GetCell(c);
-                    string text = cell == null ? "" : formatter.FormatCellValue(cell, evaluator).Trim();
-                    cells.Add(text.Replace(splitChar, substituteChar));
+                    string cellText = cell == null ? "" : formatter.FormatCellValue(cell, evaluator).Trim();
+                    cells.Add(cellText.Replace(splitChar, substituteChar));
                 }
                 while (cells.Count > 0 && cells[cells.Count - 1] == "")
                     cells.RemoveAt(cells.Count - 1);
