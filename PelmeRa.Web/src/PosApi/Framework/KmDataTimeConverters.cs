@@ -27,12 +27,12 @@ namespace PelmeRa.Web.PosApi.Framework
             {
                 return reader.Value is DateTimeOffset ? ((DateTimeOffset)reader.Value).LocalDateTime : reader.Value;
             }
-            string text = reader.Value == null ? null : reader.Value.ToString();
-            if (string.IsNullOrWhiteSpace(text))
+            string dateText = reader.Value == null ? null : reader.Value.ToString();
+            if (string.IsNullOrWhiteSpace(dateText))
             {
                 return objectType == typeof(DateTime?) ? null : (object)DateTime.MinValue;
             }
-            return DateTime.Parse(text, CultureInfo.InvariantCulture);
+            return DateTime.Parse(dateText, CultureInfo.InvariantCulture);
         }
 
         public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer)
