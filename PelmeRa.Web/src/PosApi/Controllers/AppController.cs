@@ -1039,7 +1039,7 @@ namespace PelmeRa.Web.PosApi.Controllers
                             else
                             {
                                 int version = 0;
-                                int num = -1;
+                                int newestIndex = -1;
                                 ApkUtil.Reader apkUtilRead = new ApkUtil.Reader();
                                 for (int i = 0; i < files.Length; i++)
                                 {
@@ -1049,13 +1049,13 @@ namespace PelmeRa.Web.PosApi.Controllers
                                     if (version < aversion)
                                     {
                                         version = aversion;
-                                        num = i;
+                                        newestIndex = i;
                                     }
                                 }
-                                if (num >= 0)
+                                if (newestIndex >= 0)
                                 {
-                                    fs = File.OpenRead(files[num].FullName);
-                                    fileName = files[num].Name;
+                                    fs = File.OpenRead(files[newestIndex].FullName);
+                                    fileName = files[newestIndex].Name;
                                 }
                             }
                         }
