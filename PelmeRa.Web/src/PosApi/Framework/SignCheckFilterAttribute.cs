@@ -34,8 +34,8 @@ namespace PelmeRa.Web.PosApi.Framework
             }
 
             string sign = dic.ContainsKey("sign") ? dic["sign"] : "";
-            var list = dic.Where(i => i.Key != "sign").OrderBy(i => i.Key).Select(i => string.Format("{0}={1}", i.Key, i.Value));
-            string toSign = string.Join("&", list);
+            var sortedPairs = dic.Where(i => i.Key != "sign").OrderBy(i => i.Key).Select(i => string.Format("{0}={1}", i.Key, i.Value));
+            string toSign = string.Join("&", sortedPairs);
             string signResult = MD5Encrypt(toSign);
 
             if (!string.Equals(sign, signResult))
