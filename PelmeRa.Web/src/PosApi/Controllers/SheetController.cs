@@ -862,21 +862,21 @@ namespace PelmeRa.Web.PosApi.Controllers
         [HttpGet]
         public List<TransferInternalEntity> GetTransferInternalEntity()
         {
-            List<TransferInternalEntity> list = new List<TransferInternalEntity>();
+            List<TransferInternalEntity> sheets = new List<TransferInternalEntity>();
             List<TransferInternalEntryEntity> details = new List<TransferInternalEntryEntity>();
             DataSet ds = ShopSheetServ.GetTransferInternal();
             if (ds != null && ds.Tables != null && ds.Tables.Count > 2 && ds.Tables[0].Rows.Count > 0 && ds.Tables[1].Rows.Count > 0)
             {
                 DataTable dtSheet = ds.Tables[0];//电子表格
                 DataTable dtSheetDetail = ds.Tables[1];//电子表格详情
-                list = XmlSendResult.ToEntityList<TransferInternalEntity>(dtSheet);
+                sheets = XmlSendResult.ToEntityList<TransferInternalEntity>(dtSheet);
                 details = XmlSendResult.ToEntityList<TransferInternalEntryEntity>(dtSheetDetail);//电子表格详情所有数据转换实体
-                foreach (TransferInternalEntity entity in list)
+                foreach (TransferInternalEntity entity in sheets)
                 {
                     entity.Details = details.FindAll(p => BaseUtil.VarToStr(entity.SheetID) == BaseUtil.VarToStr(p.SheetId));
                 }
             }
-            return list;
+            return sheets;
         }
 
         //29.组成拆分 
@@ -884,21 +884,21 @@ namespace PelmeRa.Web.PosApi.Controllers
         [HttpGet]
         public List<CombineSplitEntity> GetCombineSplitEntity()
         {
-            List<CombineSplitEntity> list = new List<CombineSplitEntity>();
+            List<CombineSplitEntity> sheets = new List<CombineSplitEntity>();
             List<CombineSplitEntryEntity> details = new List<CombineSplitEntryEntity>();
             DataSet ds = ShopSheetServ.GetCombineSplit();
             if (ds != null && ds.Tables != null && ds.Tables.Count > 2 && ds.Tables[0].Rows.Count > 0 && ds.Tables[1].Rows.Count > 0)
             {
                 DataTable dtSheet = ds.Tables[0];//电子表格
                 DataTable dtSheetDetail = ds.Tables[1];//电子表格详情
-                list = XmlSendResult.ToEntityList<CombineSplitEntity>(dtSheet);
+                sheets = XmlSendResult.ToEntityList<CombineSplitEntity>(dtSheet);
                 details = XmlSendResult.ToEntityList<CombineSplitEntryEntity>(dtSheetDetail);//电子表格详情所有数据转换实体
-                foreach (CombineSplitEntity entity in list)
+                foreach (CombineSplitEntity entity in sheets)
                 {
                     entity.Details = details.FindAll(p => BaseUtil.VarToStr(entity.SheetID) == BaseUtil.VarToStr(p.SheetId));
                 }
             }
-            return list;
+            return sheets;
         }
 
         //30.配送收货
@@ -906,21 +906,21 @@ namespace PelmeRa.Web.PosApi.Controllers
         [HttpGet]
         public List<DeliveryReceivingEntity> GetDeliveryReceivingEntity()
         {
-            List<DeliveryReceivingEntity> list = new List<DeliveryReceivingEntity>();
+            List<DeliveryReceivingEntity> sheets = new List<DeliveryReceivingEntity>();
             List<DeliveryReceivingEntryEntity> details = new List<DeliveryReceivingEntryEntity>();
             DataSet ds = ShopSheetServ.GetDeliveryReceiving();
             if (ds != null && ds.Tables != null && ds.Tables.Count > 2 && ds.Tables[0].Rows.Count > 0 && ds.Tables[1].Rows.Count > 0)
             {
                 DataTable dtSheet = ds.Tables[0];//电子表格
                 DataTable dtSheetDetail = ds.Tables[1];//电子表格详情
-                list = XmlSendResult.ToEntityList<DeliveryReceivingEntity>(dtSheet);
+                sheets = XmlSendResult.ToEntityList<DeliveryReceivingEntity>(dtSheet);
                 details = XmlSendResult.ToEntityList<DeliveryReceivingEntryEntity>(dtSheetDetail);//电子表格详情所有数据转换实体
-                foreach (DeliveryReceivingEntity entity in list)
+                foreach (DeliveryReceivingEntity entity in sheets)
                 {
                     entity.Details = details.FindAll(p => BaseUtil.VarToStr(entity.SheetID) == BaseUtil.VarToStr(p.SheetId));
                 }
             }
-            return list;
+            return sheets;
         }
 
         //31.配送退货
@@ -928,21 +928,21 @@ namespace PelmeRa.Web.PosApi.Controllers
         [HttpGet]
         public List<DeliveryReturningEntity> GetDeliveryReturningEntity()
         {
-            List<DeliveryReturningEntity> list = new List<DeliveryReturningEntity>();
+            List<DeliveryReturningEntity> sheets = new List<DeliveryReturningEntity>();
             List<DeliveryReturningEntryEntity> details = new List<DeliveryReturningEntryEntity>();
             DataSet ds = ShopSheetServ.GetDeliveryReturning();
             if (ds != null && ds.Tables != null && ds.Tables.Count > 2 && ds.Tables[0].Rows.Count > 0 && ds.Tables[1].Rows.Count > 0)
             {
                 DataTable dtSheet = ds.Tables[0];//电子表格
                 DataTable dtSheetDetail = ds.Tables[1];//电子表格详情
-                list = XmlSendResult.ToEntityList<DeliveryReturningEntity>(dtSheet);
+                sheets = XmlSendResult.ToEntityList<DeliveryReturningEntity>(dtSheet);
                 details = XmlSendResult.ToEntityList<DeliveryReturningEntryEntity>(dtSheetDetail);//电子表格详情所有数据转换实体
-                foreach (DeliveryReturningEntity entity in list)
+                foreach (DeliveryReturningEntity entity in sheets)
                 {
                     entity.Details = details.FindAll(p => BaseUtil.VarToStr(entity.ReSheetID) == BaseUtil.VarToStr(p.SheetId));
                 }
             }
-            return list;
+            return sheets;
         }
 
         //32.询价申请
@@ -950,42 +950,42 @@ namespace PelmeRa.Web.PosApi.Controllers
         [HttpGet]
         public List<EnquiryRequestEntity> GetEnquiryRequestEntity()
         {
-            List<EnquiryRequestEntity> list = new List<EnquiryRequestEntity>();
+            List<EnquiryRequestEntity> sheets = new List<EnquiryRequestEntity>();
             List<EnquiryRequestEntryEntity> details = new List<EnquiryRequestEntryEntity>();
             DataSet ds = ShopSheetServ.GetEnquiryRequest();
             if (ds != null && ds.Tables != null && ds.Tables.Count > 2 && ds.Tables[0].Rows.Count > 0 && ds.Tables[1].Rows.Count > 0)
             {
                 DataTable dtSheet = ds.Tables[0];//电子表格
                 DataTable dtSheetDetail = ds.Tables[1];//电子表格详情
-                list = XmlSendResult.ToEntityList<EnquiryRequestEntity>(dtSheet);
+                sheets = XmlSendResult.ToEntityList<EnquiryRequestEntity>(dtSheet);
                 details = XmlSendResult.ToEntityList<EnquiryRequestEntryEntity>(dtSheetDetail);//电子表格详情所有数据转换实体
-                foreach (EnquiryRequestEntity entity in list)
+                foreach (EnquiryRequestEntity entity in sheets)
                 {
                     entity.Details = details.FindAll(p => BaseUtil.VarToStr(entity.SheetID) == BaseUtil.VarToStr(p.SheetId));
                 }
             }
-            return list;
+            return sheets;
         }
         //34.库存调整
         //Shop_PosHelper.ShopSheetServ.GetStockAdjust
         [HttpGet]
         public List<StockAdjustEntity> GetStockAdjustEntity()
         {
-            List<StockAdjustEntity> list = new List<StockAdjustEntity>();
+            List<StockAdjustEntity> sheets = new List<StockAdjustEntity>();
             List<StockAdjustEntryEntity> details = new List<StockAdjustEntryEntity>();
             DataSet ds = ShopSheetServ.GetStockAdjust();
             if (ds != null && ds.Tables != null && ds.Tables.Count > 2 && ds.Tables[0].Rows.Count > 0 && ds.Tables[1].Rows.Count > 0)
             {
                 DataTable dtSheet = ds.Tables[0];//电子表格
                 DataTable dtSheetDetail = ds.Tables[1];//电子表格详情
-                list = XmlSendResult.ToEntityList<StockAdjustEntity>(dtSheet);
+                sheets = XmlSendResult.ToEntityList<StockAdjustEntity>(dtSheet);
                 details = XmlSendResult.ToEntityList<StockAdjustEntryEntity>(dtSheetDetail);//电子表格详情所有数据转换实体
-                foreach (StockAdjustEntity entity in list)
+                foreach (StockAdjustEntity entity in sheets)
                 {
                     entity.Details = details.FindAll(p => BaseUtil.VarToStr(entity.SheetID) == BaseUtil.VarToStr(p.SheetId));
                 }
             }
-            return list;
+            return sheets;
         }
 
         //35.盘点单
@@ -993,21 +993,21 @@ namespace PelmeRa.Web.PosApi.Controllers
         [HttpGet]
         public List<StocktakingEntity> GetStocktakingEntity()
         {
-            List<StocktakingEntity> list = new List<StocktakingEntity>();
+            List<StocktakingEntity> sheets = new List<StocktakingEntity>();
             List<StocktakingEntryEntity> details = new List<StocktakingEntryEntity>();
             DataSet ds = ShopSheetServ.GetStocktaking();
             if (ds != null && ds.Tables != null && ds.Tables.Count > 2 && ds.Tables[0].Rows.Count > 0 && ds.Tables[1].Rows.Count > 0)
             {
                 DataTable dtSheet = ds.Tables[0];//电子表格
                 DataTable dtSheetDetail = ds.Tables[1];//电子表格详情
-                list = XmlSendResult.ToEntityList<StocktakingEntity>(dtSheet);
+                sheets = XmlSendResult.ToEntityList<StocktakingEntity>(dtSheet);
                 details = XmlSendResult.ToEntityList<StocktakingEntryEntity>(dtSheetDetail);//电子表格详情所有数据转换实体
-                foreach (StocktakingEntity entity in list)
+                foreach (StocktakingEntity entity in sheets)
                 {
                     entity.Details = details.FindAll(p => BaseUtil.VarToStr(entity.SheetID) == BaseUtil.VarToStr(p.SheetId));
                 }
             }
-            return list;
+            return sheets;
         }
 
         //36.移库收货单
@@ -1015,42 +1015,42 @@ namespace PelmeRa.Web.PosApi.Controllers
         [HttpGet]
         public List<TransferInEntity> GetTransferInEntity()
         {
-            List<TransferInEntity> list = new List<TransferInEntity>();
+            List<TransferInEntity> sheets = new List<TransferInEntity>();
             List<TransferInEntryEntity> details = new List<TransferInEntryEntity>();
             DataSet ds = ShopSheetServ.GetTransferIn();
             if (ds != null && ds.Tables != null && ds.Tables.Count > 2 && ds.Tables[0].Rows.Count > 0 && ds.Tables[1].Rows.Count > 0)
             {
                 DataTable dtSheet = ds.Tables[0];//电子表格
                 DataTable dtSheetDetail = ds.Tables[1];//电子表格详情
-                list = XmlSendResult.ToEntityList<TransferInEntity>(dtSheet);
+                sheets = XmlSendResult.ToEntityList<TransferInEntity>(dtSheet);
                 details = XmlSendResult.ToEntityList<TransferInEntryEntity>(dtSheetDetail);//电子表格详情所有数据转换实体
-                foreach (TransferInEntity entity in list)
+                foreach (TransferInEntity entity in sheets)
                 {
                     entity.Details = details.FindAll(p => BaseUtil.VarToStr(entity.SheetID) == BaseUtil.VarToStr(p.SheetId));
                 }
             }
-            return list;
+            return sheets;
         }
         //37.移库发货单 
         //Shop_PosHelper.ShopSheetServ.  GetTransferOut
         [HttpGet]
         public List<TransferOutEntity> GetTransferOutEntity()
         {
-            List<TransferOutEntity> list = new List<TransferOutEntity>();
+            List<TransferOutEntity> sheets = new List<TransferOutEntity>();
             List<TransferOutEntryEntity> details = new List<TransferOutEntryEntity>();
             DataSet ds = ShopSheetServ.GetTransferOut();
             if (ds != null && ds.Tables != null && ds.Tables.Count > 2 && ds.Tables[0].Rows.Count > 0 && ds.Tables[1].Rows.Count > 0)
             {
                 DataTable dtSheet = ds.Tables[0];//电子表格
                 DataTable dtSheetDetail = ds.Tables[1];//电子表格详情
-                list = XmlSendResult.ToEntityList<TransferOutEntity>(dtSheet);
+                sheets = XmlSendResult.ToEntityList<TransferOutEntity>(dtSheet);
                 details = XmlSendResult.ToEntityList<TransferOutEntryEntity>(dtSheetDetail);//电子表格详情所有数据转换实体
-                foreach (TransferOutEntity entity in list)
+                foreach (TransferOutEntity entity in sheets)
                 {
                     entity.Details = details.FindAll(p => BaseUtil.VarToStr(entity.SheetID) == BaseUtil.VarToStr(p.SheetId));
                 }
             }
-            return list;
+            return sheets;
         }
 
         //38.储值充值单
@@ -1058,21 +1058,21 @@ namespace PelmeRa.Web.PosApi.Controllers
         [HttpGet]
         public List<StorePayEntity> GetStorePayEntity()
         {
-            List<StorePayEntity> list = new List<StorePayEntity>();
+            List<StorePayEntity> sheets = new List<StorePayEntity>();
             List<StorePayEntryEntity> details = new List<StorePayEntryEntity>();
             DataSet ds = ShopSheetServ.GetStorePay();
             if (ds != null && ds.Tables != null && ds.Tables.Count > 2 && ds.Tables[0].Rows.Count > 0 && ds.Tables[1].Rows.Count > 0)
             {
                 DataTable dtSheet = ds.Tables[0];//电子表格
                 DataTable dtSheetDetail = ds.Tables[1];//电子表格详情
-                list = XmlSendResult.ToEntityList<StorePayEntity>(dtSheet);
+                sheets = XmlSendResult.ToEntityList<StorePayEntity>(dtSheet);
                 details = XmlSendResult.ToEntityList<StorePayEntryEntity>(dtSheetDetail);//电子表格详情所有数据转换实体
-                foreach (StorePayEntity entity in list)
+                foreach (StorePayEntity entity in sheets)
                 {
                     entity.Details = details.FindAll(p => BaseUtil.VarToStr(entity.SheetID) == BaseUtil.VarToStr(p.SheetId));
                 }
             }
-            return list;
+            return sheets;
         }
 
         //39.前台下载重置传输标记
@@ -1097,13 +1097,13 @@ namespace PelmeRa.Web.PosApi.Controllers
         [HttpGet]
         public List<SheetEntity> GetSheetEntity(string sheetType, string operDate)
         {
-            List<SheetEntity> list = new List<SheetEntity>();
+            List<SheetEntity> sheets = new List<SheetEntity>();
             DataSet ds = ShopSheetServ.GetSheet(sheetType, operDate);
             if (ds != null && ds.Tables != null && ds.Tables[0].Rows.Count > 0)
             {
-                list = XmlSendResult.ToEntityList<SheetEntity>(ds.Tables[0]);
+                sheets = XmlSendResult.ToEntityList<SheetEntity>(ds.Tables[0]);
             }
-            return list;
+            return sheets;
         }
 
         /// <summary>
