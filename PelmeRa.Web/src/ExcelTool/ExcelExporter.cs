@@ -468,50 +468,50 @@ namespace PelmeRa.Web.ExcelTool
                     // the new column's Caption2 is blank.
                     if (strTemp != cols[i].Caption2 && !string.IsNullOrWhiteSpace(strTemp))
                     {
-                        ICell cell1 = row.CreateCell((int)intTemp);
+                        ICell cell1 = row.CreateCell(intTemp);
                         cell1.SetCellValue(strTemp);
                         cell1.CellStyle = cellStyle;
-                        for (int j = (int)intTemp; j < i - 1; j++)//解决Excel打开后出现格式修复错误
+                        for (int j = intTemp; j < i - 1; j++)//解决Excel打开后出现格式修复错误
                         {
                             ICell cell1_ = row.CreateCell(j + 1);
                             cell1_.SetCellValue("");
                             cell1_.CellStyle = cellStyle;
                         }
-                        CellRangeAddress range = new CellRangeAddress(rIndex, rIndex, (int)intTemp, i - 1);
+                        CellRangeAddress range = new CellRangeAddress(rIndex, rIndex, intTemp, i - 1);
                         sheet.AddMergedRegion(range);
                         strTemp = cols[i].Caption2;
                         intTemp = i;
                     }
                     else if (i == cols.Count - 1 && !string.IsNullOrWhiteSpace(strTemp) && strTemp == cols[i].Caption2)
                     {
-                        ICell cell2 = row.CreateCell((int)intTemp);
+                        ICell cell2 = row.CreateCell(intTemp);
                         cell2.SetCellValue(cols[i].Caption2);
                         cell2.CellStyle = cellStyle;
                         if (i > intTemp)
                         {
-                            ICell cell2_ = row.CreateCell((int)i);
+                            ICell cell2_ = row.CreateCell(i);
                             cell2_.SetCellValue("");
                             cell2_.CellStyle = cellStyle;
                         }
-                        CellRangeAddress range2 = new CellRangeAddress(rIndex, rIndex, (int)intTemp, i);
+                        CellRangeAddress range2 = new CellRangeAddress(rIndex, rIndex, intTemp, i);
                         sheet.AddMergedRegion(range2);
                         strTemp = cols[i].Caption2;
                         intTemp = i;
                     }
                     if (string.IsNullOrWhiteSpace(cols[i].Caption2))
                     {
-                        ICell cell2 = row.CreateCell((int)i);
+                        ICell cell2 = row.CreateCell(i);
                         cell2.SetCellValue(cols[i].Caption);
                         cell2.CellStyle = cellStyle;
-                        ICell cell3 = row2.CreateCell((int)i);
+                        ICell cell3 = row2.CreateCell(i);
                         cell3.SetCellValue("");
                         cell3.CellStyle = cellStyle;
-                        CellRangeAddress range2 = new CellRangeAddress(rIndex, rIndex2, (int)i, (int)i);
+                        CellRangeAddress range2 = new CellRangeAddress(rIndex, rIndex2, i, i);
                         sheet.AddMergedRegion(range2);
                     }
                     else
                     {
-                        ICell cell2 = row2.CreateCell((int)i);
+                        ICell cell2 = row2.CreateCell(i);
                         cell2.SetCellValue(cols[i].Caption);
                         cell2.CellStyle = cellStyle;
                     }
@@ -539,7 +539,7 @@ namespace PelmeRa.Web.ExcelTool
 
                 for (int i = 0; i < cols.Count; i++)
                 {
-                    ICell cell = row.CreateCell((int)i);
+                    ICell cell = row.CreateCell(i);
                     cell.SetCellValue(cols[i].Caption);
                     cell.CellStyle = cellStyle;
                     // Each header cell widens its column to fit its caption; data cells can only
