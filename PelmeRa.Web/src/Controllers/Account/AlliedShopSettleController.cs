@@ -83,8 +83,7 @@ namespace PelmeRa.Web.Controllers.Account
             string begin = this.user.SheetQueryDaysBegin;
             string end = this.user.SheetQueryDaysEnd;
 
-            var loadObj = new { begin = begin, end = end };
-            return loadObj;
+            return new { begin = begin, end = end };
         }
 
 
