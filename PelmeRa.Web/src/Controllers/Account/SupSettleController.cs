@@ -386,8 +386,7 @@ namespace PelmeRa.Web.Controllers.Account
         {
             // All columns are created as string columns, so decimals and dates are stored as text.
             // The client reads these names, so keep them in step with it.
-            DataTable dt = new DataTable() { Columns = { "FlowId", "VoucherId", "SheetTypeName", "VoucherAmount", "BranchId", "BranchName", "RPFlag", "RPFlagName", "NotPaidAmt", "SheetAmt", "PaidAmt", "PayAmt", "SmallAmt", "PayDate", "OriOperDate", "Memo" } };
-            return dt;
+            return new DataTable() { Columns = { "FlowId", "VoucherId", "SheetTypeName", "VoucherAmount", "BranchId", "BranchName", "RPFlag", "RPFlagName", "NotPaidAmt", "SheetAmt", "PaidAmt", "PayAmt", "SmallAmt", "PayDate", "OriOperDate", "Memo" } };
         }
 
 
