@@ -90,8 +90,7 @@ namespace PelmeRa.Web.Controllers.Account
             // Only payment methods flagged 1 or 2 are offered.
             mParams.SqlFilter = " a.Flag in ('1','2') ";
             List<Payment> paymentList = PaymentBiz.Proxy.ListByParams(mParams);
-            var result = new { paymentList = paymentList };
-            return result;
+            return new { paymentList = paymentList };
         }
 
         protected override ObjResult OnValidate(VipSettle entity)
