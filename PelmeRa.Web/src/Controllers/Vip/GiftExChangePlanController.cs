@@ -329,8 +329,7 @@ namespace PelmeRa.Web.Controllers.Vip
             string sheetType = ((dynamic)param).SheetType;
             string IsEnable = ((dynamic)param).IsEnable;
             var dt = GetTable();
-            var result = GetItemBySheetType(dt, sheetType, id, param, IsEnable);
-            return result;
+            return GetItemBySheetType(dt, sheetType, id, param, IsEnable);
         }
 
         protected ObjResult GetItemBySheetType(DataTable dt, string sheetType, string id, object param, string GiftType)
