@@ -287,8 +287,7 @@ namespace PelmeRa.Web.Controllers.Vip
             // OriginalId or Name.
             queryVipParams.SQL = String.Format(@"and Vip.Status in('2') and ( Vip.Id like '%{0}%' or Vip.OriginalId like '%{0}%' OR Vip.Name LIKE '%{0}%')", (pickKey ?? "").Replace("'", "''"));
 
-            DataTable dt = DataBiz<ReportBiz>.Proxy.GetQueryVIP(ep.PagerInfo, queryVipParams);
-            return dt;
+            return DataBiz<ReportBiz>.Proxy.GetQueryVIP(ep.PagerInfo, queryVipParams);
         }
 
         private DataTable GetTable()
