@@ -118,15 +118,13 @@ namespace PelmeRa.Web.Controllers.Vip
 
         public DataTable GetClsDetails(List<string> ids) {
             string idsStr = string.Join(",", ids.Select(o => "'" + (o == null ? o : o.Replace("'", "''")) + "'"));
-            DataTable dt = EntityBiz<Bll.BaseInfo.ItemClsBiz, Model.BaseInfo.ItemCls>.Proxy.GetItemClsByIds(idsStr);
-            return dt;
+            return EntityBiz<Bll.BaseInfo.ItemClsBiz, Model.BaseInfo.ItemCls>.Proxy.GetItemClsByIds(idsStr);
         }
 
         public DataTable GetBrandDetails(List<string> ids)
         {
             string idsStr = string.Join(",", ids.Select(o => "'" + (o == null ? o : o.Replace("'", "''")) + "'"));
-            DataTable dt = EntityBiz<ItemBrandBiz, Model.ItemBrand>.Proxy.GetItemBrandByIds(idsStr);
-            return dt;
+            return EntityBiz<ItemBrandBiz, Model.ItemBrand>.Proxy.GetItemBrandByIds(idsStr);
         }
         #endregion
     }
