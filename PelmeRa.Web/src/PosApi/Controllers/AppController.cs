@@ -1161,8 +1161,7 @@ namespace PelmeRa.Web.PosApi.Controllers
                             resStream.CopyTo(ms);
                             bytes = ms.ToArray();
                         }
-                        WXInterfaceReturnInfo WXResultEntity = DeserializeXML<WXInterfaceReturnInfo>(System.Text.Encoding.UTF8.GetString(bytes), "utf-8");
-                        return WXResultEntity;
+                        return DeserializeXML<WXInterfaceReturnInfo>(System.Text.Encoding.UTF8.GetString(bytes), "utf-8");
                     }
                     return new WXInterfaceReturnInfo();
                 }
