@@ -160,10 +160,10 @@ namespace PelmeRa.Web.Controllers.Delivery
             string idlst =  "('" + string.Join( "','",  ids.Select(id => id.Replace("'", "''"))) + "')";
             var p = new EntityParams();
             p.SqlFilter = "a.Id in " + idlst;
-            List<EnquiryRequest> list = EntityBiz<EnquiryRequestBiz, EnquiryRequest>.Proxy.ListByParams(p);
+            List<EnquiryRequest> enquiryRequests = EntityBiz<EnquiryRequestBiz, EnquiryRequest>.Proxy.ListByParams(p);
             retobj.Status = 1;
             retobj.Msg = "智能要货成功。";
-            retobj.Data = list;
+            retobj.Data = enquiryRequests;
             return retobj;
         }
 
@@ -190,7 +190,7 @@ namespace PelmeRa.Web.Controllers.Delivery
             // BranchId may list several branches separated by ';'. Empty segments are skipped, and
             // each kept id has trailing whitespace trimmed.
             var branches = branchIdlst.Split(';');
-            var list = new List<TimingReplacement>();
+            var timingReplacements = new List<TimingReplacement>();
             foreach (var branchId in branches)
             {
                 if (!string.IsNullOrEmpty(branchId))
@@ -227,13 +227,13 @@ namespace PelmeRa.Web.Controllers.Delivery
                         BeginDate = dataMode == "1" ? beginDate : DateTime.Today,
                         EndDate = dataMode == "1" ? endDate : DateTime.Today
                     };
-                    list.Add(time);
+                    timingReplacements.Add(time);
                 }
             }
 
             // Settings are saved before the service check, so the check's outcome never undoes the
             // save.
-            EnquiryRequestBiz.Proxy.SaveTimingReplacement(list);
+            EnquiryRequestBiz.Proxy.SaveTimingReplacement(timingReplacements);
 
 
             // If the service check throws or yields an empty string, the save has already
@@ -272,9 +272,9 @@ namespace PelmeRa.Web.Controllers.Delivery
             var reg = new Regex("^[0-9]*[1-9][0-9]*$");
             if (param.TimingReplacementCheck == true)
             {
-                string str = param.TimingReplacementCycle;
+                string cycle = param.TimingReplacementCycle;
 
-                if (param.AutoMode == "0" && string.IsNullOrEmpty(str))
+                if (param.AutoMode == "0" && string.IsNullOrEmpty(cycle))
                 {
                     retobj.Msg = "请输入正确补货周期。";
                     return retobj;
@@ -289,8 +289,8 @@ namespace PelmeRa.Web.Controllers.Delivery
             {
                 if (ZalvoRa.Core.BaseUtil.VarToStr(param.DataMode) == "0")
                 {
-                    string str1 = param.Days;
-                    if (!reg.Match(str1).Success)
+                    string days = param.Days;
+                    if (!reg.Match(days).Success)
                     {
                         retobj.Msg = "请输入正确天数。";
                         return retobj;
