@@ -103,9 +103,9 @@ namespace PelmeRa.Web.Controllers.Delivery
             var icDeliverys = base.OnGetData(pm) as List<DeliveryMaster>;
             
             // One voucher lookup is made per listed sheet.
-            foreach (var list in icDeliverys) 
+            foreach (var delivery in icDeliverys) 
             {
-                list.VoucherId = DeliveryVoucherBiz.Proxy.GetVoucherIdsBySheetId(list.Id);
+                delivery.VoucherId = DeliveryVoucherBiz.Proxy.GetVoucherIdsBySheetId(delivery.Id);
             }
             return icDeliverys;
         }
@@ -360,13 +360,13 @@ namespace PelmeRa.Web.Controllers.Delivery
                             p.Add(ir);
 
                         }
-                        string str = StrUtil.EncodeParamsAddRoot(p, "IList");
+                        string itemQtyParams = StrUtil.EncodeParamsAddRoot(p, "IList");
                         //验证
                         int _msgCount = 0;
                         string _msgStr = "";
 
 
-                        if (MiscBiz.Proxy.GetNoStockFlag(entity.DCBranchId, _fd.ItemId, str, ref _msgCount, ref _msgStr))
+                        if (MiscBiz.Proxy.GetNoStockFlag(entity.DCBranchId, _fd.ItemId, itemQtyParams, ref _msgCount, ref _msgStr))
                         {
                             result.Msg = _msgStr;
 
@@ -523,7 +523,7 @@ namespace PelmeRa.Web.Controllers.Delivery
             StringBuilder msg = new StringBuilder();
             string _vid = entity.VoucherId;
 
-            ObjResult obj = new ObjResult()
+            ObjResult pickResult = new ObjResult()
             {
                 Status = 0,
                 Msg = ""
@@ -531,7 +531,7 @@ namespace PelmeRa.Web.Controllers.Delivery
 
             if (string.IsNullOrEmpty(_vid))
             {
-                return obj;
+                return pickResult;
             }
 
             EnquiryRequest er = EnquiryRequestBiz.Proxy.Load(_vid);
@@ -568,9 +568,9 @@ namespace PelmeRa.Web.Controllers.Delivery
                 _unpaidAccount = _UnpaidAccount.ToString(string.Format("f{0}", user.SystemAmountPrecision));
             }
 
-            obj.Status = 1;//加Status，将json数据类型转换
-            obj.Msg = msg.ToString();
-            return new { result = obj, deliveryMaster = entity, data = _results.Data, Property = _branch.Property, creditLine = _creditLine, unPaidAccount = _unpaidAccount };
+            pickResult.Status = 1;//加Status，将json数据类型转换
+            pickResult.Msg = msg.ToString();
+            return new { result = pickResult, deliveryMaster = entity, data = _results.Data, Property = _branch.Property, creditLine = _creditLine, unPaidAccount = _unpaidAccount };
         }
 
         /// <summary>
