@@ -34,15 +34,15 @@ namespace PelmeRa.Web.Controllers.Delivery
             string sWhere = " 1=1   ";
             if (obj != null)
             {
-                foreach (var item in (JObject)obj)
+                foreach (var filterField in (JObject)obj)
                 {
-                    if (item.Key == "BranchId")
+                    if (filterField.Key == "BranchId")
                     {
                         // Rows for all branches (BranchFlag '0') always match. Stored BranchId
                         // ends with ';', so prefixing ';' puts a semicolon on both sides of every
                         // id. That way "12" matches ";01;12;" but not ";112;". Quotes are doubled
                         // before going into the SQL.
-                        sWhere += string.Format(" and (a.BranchFlag = '0' or (';' + a.BranchId) like ('%;'+'{0}'+';%')) ", (Quanerel.Core.BaseUtil.VarToStr(item.Value) ?? "").Replace("'", "''"));
+                        sWhere += string.Format(" and (a.BranchFlag = '0' or (';' + a.BranchId) like ('%;'+'{0}'+';%')) ", (Quanerel.Core.BaseUtil.VarToStr(filterField.Value) ?? "").Replace("'", "''"));
                     }
                 }
             }
@@ -121,10 +121,10 @@ namespace PelmeRa.Web.Controllers.Delivery
                 List<string> listBranch = tmpBranch.Split(new string[] { ";" }, StringSplitOptions.RemoveEmptyEntries).ToList();
                 string strBranchId = "";
                 string strBranchName = "";
-                foreach (string item in listBranch)
+                foreach (string branchId in listBranch)
                 {
-                    strBranchId += ";" + item.Trim();
-                    Branch entityBranch = BranchBiz.Proxy.Load(item.Trim());
+                    strBranchId += ";" + branchId.Trim();
+                    Branch entityBranch = BranchBiz.Proxy.Load(branchId.Trim());
                     strBranchName += ";" + entityBranch.Name;
                 }
                 entity.BranchId = strBranchId.Substring(1, strBranchId.Length - 1);
