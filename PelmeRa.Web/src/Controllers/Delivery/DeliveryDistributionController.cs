@@ -129,21 +129,21 @@ namespace PelmeRa.Web.Controllers.Delivery
             // skipped. Duplicate ids are not removed.
             string[] brancharry = entity.BranchIds.Split(';');
 
-            foreach (var item in brancharry)
+            foreach (var branchId in brancharry)
             {
-                if (!string.IsNullOrEmpty(item))
+                if (!string.IsNullOrEmpty(branchId))
                 {
                     DistributionBranch disBranch = new DistributionBranch();
                     disBranch.SheetId = entity.Id;
-                    disBranch.BranchId = item.TrimEnd();
+                    disBranch.BranchId = branchId.TrimEnd();
                     disBranchList.Add(disBranch);
                 }
             }
             //2.拆分商品
-            foreach (var item in entity.Details)
+            foreach (var detail in entity.Details)
             {
                 // One entry is written per store per item, including quantities of 0.
-                foreach (var branchQty in item.branchQtyDetail)
+                foreach (var branchQty in detail.branchQtyDetail)
                 {
                     DistributionBranchEntry dis = new DistributionBranchEntry();
                     dis.SheetId = entity.Id;
@@ -314,9 +314,9 @@ namespace PelmeRa.Web.Controllers.Delivery
             }
             else
             {
-                foreach (var item in entity.Details)
+                foreach (var detail in entity.Details)
                 {
-                    entityList.Add(item);
+                    entityList.Add(detail);
                 }
             }
             #region 从session里面取值  
@@ -331,7 +331,7 @@ namespace PelmeRa.Web.Controllers.Delivery
                 if (entryList != null && entryList.Count > 0)
                 {
                     string strmsg = string.Empty;
-                    foreach (string entryList1 in entryList)
+                    foreach (string importEntry in entryList)
                     {
                         ItemProc itemProc = ItemBiz.Proxy.ItemByProc("YH",
                             Sess.User.ID,
@@ -340,7 +340,7 @@ namespace PelmeRa.Web.Controllers.Delivery
                             DCBranchId,
                             null,
                             null,
-                            entryList1.Split(',')[0].Trim(),  //barcode
+                            importEntry.Split(',')[0].Trim(),  //barcode
                             "0",
                             0,
                             out strmsg);
@@ -351,27 +351,27 @@ namespace PelmeRa.Web.Controllers.Delivery
                                 continue;
                             }
                         }
-                        string[] BranchreceiveArry = entryList1.Split(',')[1].Trim().Split(';');
+                        string[] BranchreceiveArry = importEntry.Split(',')[1].Trim().Split(';');
                         if (BranchreceiveArry != null)
                         {
-                            foreach (string item in BranchreceiveArry)
+                            foreach (string branchQtyPair in BranchreceiveArry)
                             {
-                                if (string.IsNullOrEmpty(item))
+                                if (string.IsNullOrEmpty(branchQtyPair))
                                 {
                                     continue;
                                 }
-                                if (item.IndexOf('|') > 0)
+                                if (branchQtyPair.IndexOf('|') > 0)
                                 {
                                     //BranchId|数量 形式
                                     DistributionBranchEntry dis = new DistributionBranchEntry();
-                                    string brID = "'" + BaseUtil.VarToStr(item.Split('|')[0]).Replace("'", "''") + "'";
+                                    string brID = "'" + BaseUtil.VarToStr(branchQtyPair.Split('|')[0]).Replace("'", "''") + "'";
                                     DataTable dt2 = DistributionBiz.Proxy.GetDisInfo(brID, "'" + itemProc.Id.Trim().Replace("'", "''") + "'");
                                     if (dt2 != null && dt2.Rows.Count > 0)
                                     {
                                         dis.BranchId = dt2.Rows[0]["BranchId"].ToString();
                                         dis.BranchName = dt2.Rows[0]["BranchName"].ToString();
                                         dis.ItemId = dt2.Rows[0]["ItemId"].ToString();
-                                        dis.DistributionQty = BaseUtil.VarToFloat(item.Split('|')[1]);
+                                        dis.DistributionQty = BaseUtil.VarToFloat(branchQtyPair.Split('|')[1]);
                                         dis.StockQty = BaseUtil.VarToFloat(dt2.Rows[0]["StockQty"].ToString());
                                         dis.InTransferQty = BaseUtil.VarToFloat(dt2.Rows[0]["InTransferQty"].ToString());
                                         dis.InDeliveryQty = BaseUtil.VarToFloat(dt2.Rows[0]["InDeliveryQty"].ToString());
