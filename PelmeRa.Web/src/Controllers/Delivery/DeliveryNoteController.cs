@@ -30,64 +30,64 @@ namespace PelmeRa.Web.Controllers.Delivery
                 var jObj = (JObject)obj;
                 string qDateFrom = "";
                 string qDateTo = "";
-                foreach (var item in jObj)
+                foreach (var filterField in jObj)
                 {
-                    if (!string.IsNullOrEmpty(item.Key))
+                    if (!string.IsNullOrEmpty(filterField.Key))
                     {
-                        if (item.Key == "OperDateFrom")
+                        if (filterField.Key == "OperDateFrom")
                         {
-                            qDateFrom = item.Value.ToString();
+                            qDateFrom = filterField.Value.ToString();
 
                            
                         }
-                        else if (item.Key == "OperDateTo")
+                        else if (filterField.Key == "OperDateTo")
                         {
-                            qDateTo = item.Value.ToString();
+                            qDateTo = filterField.Value.ToString();
                         }
-                        else if (item.Key == "Id")
+                        else if (filterField.Key == "Id")
                         {
-                            SqlUtil.AndQDoubleLike(ref sqlfilter, "a.Id", BaseUtil.VarToStr(item.Value.ToString()));
+                            SqlUtil.AndQDoubleLike(ref sqlfilter, "a.Id", BaseUtil.VarToStr(filterField.Value.ToString()));
                         }
-                        else if (item.Key == "VoucherId")
+                        else if (filterField.Key == "VoucherId")
                         {
-                            SqlUtil.AndQDoubleLike(ref sqlfilter, "a.VoucherId", BaseUtil.VarToStr(item.Value.ToString()));
+                            SqlUtil.AndQDoubleLike(ref sqlfilter, "a.VoucherId", BaseUtil.VarToStr(filterField.Value.ToString()));
                         }
-                        else if (item.Key == "BranchId")
+                        else if (filterField.Key == "BranchId")
                         {
-                            SqlUtil.AndOneOrManySql(ref sqlfilter, "a.BranchId", BaseUtil.DecodeKeyAsStr(item.Value.ToString()));
+                            SqlUtil.AndOneOrManySql(ref sqlfilter, "a.BranchId", BaseUtil.DecodeKeyAsStr(filterField.Value.ToString()));
                         }
-                        else if (item.Key == "DCBranchId")
+                        else if (filterField.Key == "DCBranchId")
                         {
-                            SqlUtil.AndOneOrManySql(ref sqlfilter, "a.DCBranchId", BaseUtil.DecodeKeyAsStr(item.Value.ToString()));
+                            SqlUtil.AndOneOrManySql(ref sqlfilter, "a.DCBranchId", BaseUtil.DecodeKeyAsStr(filterField.Value.ToString()));
                         }
-                        else if (item.Key == "Consignee")
+                        else if (filterField.Key == "Consignee")
                         {
-                            if (item.Value.ToString().Length > 0)
+                            if (filterField.Value.ToString().Length > 0)
                             {
-                                sqlfilter += " AND retailCustomer.Consignee LIKE '%" + item.Value.ToString().Replace("'", "''") + "%' ";
+                                sqlfilter += " AND retailCustomer.Consignee LIKE '%" + filterField.Value.ToString().Replace("'", "''") + "%' ";
                             }
                         }
-                        else if (item.Key == "ConMobile")
+                        else if (filterField.Key == "ConMobile")
                         {
-                            if (item.Value.ToString().Length > 0)
+                            if (filterField.Value.ToString().Length > 0)
                             {
-                                sqlfilter += " AND retailCustomer.ConMobile LIKE  '%" + item.Value.ToString().Replace("'", "''") + "%' ";
+                                sqlfilter += " AND retailCustomer.ConMobile LIKE  '%" + filterField.Value.ToString().Replace("'", "''") + "%' ";
                             }
                         }
-                        else if (item.Key == "O2oOrderno")
+                        else if (filterField.Key == "O2oOrderno")
                         {
-                            if (item.Value.ToString().Length > 0)
+                            if (filterField.Value.ToString().Length > 0)
                             {
-                                sqlfilter += " AND retail.O2oOrderno LIKE '%" + item.Value.ToString().Replace("'", "''") + "%' ";
+                                sqlfilter += " AND retail.O2oOrderno LIKE '%" + filterField.Value.ToString().Replace("'", "''") + "%' ";
                             }
                         }
-                        else if (item.Key == "Status")
+                        else if (filterField.Key == "Status")
                         {
-                            SqlUtil.AndQSame(ref sqlfilter, "a.Status", BaseUtil.VarToStr(item.Value.ToString()));
+                            SqlUtil.AndQSame(ref sqlfilter, "a.Status", BaseUtil.VarToStr(filterField.Value.ToString()));
                         }
-                        else if (item.Key.All(ch => char.IsLetterOrDigit(ch) || ch == '_'))
+                        else if (filterField.Key.All(ch => char.IsLetterOrDigit(ch) || ch == '_'))
                         {
-                            SqlUtil.AndQDoubleLike(ref sqlfilter, "a." + item.Key, BaseUtil.VarToStr(item.Value));
+                            SqlUtil.AndQDoubleLike(ref sqlfilter, "a." + filterField.Key, BaseUtil.VarToStr(filterField.Value));
                         }
                     }
                 }
@@ -218,12 +218,12 @@ namespace PelmeRa.Web.Controllers.Delivery
             entity.DeliveryName = "";
             EntityBiz<DeliveryNoteBiz, DeliveryNote>.Proxy.Update(entity);
             EntityBiz<DeliveryNoteBiz, DeliveryNote>.Proxy.StockInTransitOutQty("SendCancel", entity);
-            string  flag = entity.ReceivalAmt.Dequal(0) ? "1" : "0";
+            string  payFlag = entity.ReceivalAmt.Dequal(0) ? "1" : "0";
            
             //修改网单的状态
             if (!string.IsNullOrEmpty(entity.O2oOrderno))
             {
-                EntityBiz<DeliveryNoteBiz, DeliveryNote>.Proxy.updateO2OStatus(entity.O2oOrderno, "0", flag, ip, strPort);
+                EntityBiz<DeliveryNoteBiz, DeliveryNote>.Proxy.updateO2OStatus(entity.O2oOrderno, "0", payFlag, ip, strPort);
             }
             result.Status = 1;
             return result;
@@ -355,7 +355,7 @@ namespace PelmeRa.Web.Controllers.Delivery
                 entity.ExpressSheetId = entity.ExpressSheetId.Trim();
             }
             entity.Status = "1";
-            string  flag = entity.ReceivalAmt.Dequal(0) ? "1" : "0";
+            string  payFlag = entity.ReceivalAmt.Dequal(0) ? "1" : "0";
             EntityBiz<DeliveryNoteBiz, DeliveryNote>.Proxy.Update(entity);
             EntityBiz<DeliveryNoteBiz, DeliveryNote>.Proxy.getUpdate(entity.Consignee,entity.ConMobile,entity.ConAddr,entity.SendDate,entity.VoucherId,entity.Memo);
             EntityBiz<DeliveryNoteBiz, DeliveryNote>.Proxy.StockInTransitOutQty("SendBegin", entity);
@@ -370,7 +370,7 @@ namespace PelmeRa.Web.Controllers.Delivery
                     ip = ipAddr.Value;
                     strPort = port.Value;
                 }
-                EntityBiz<DeliveryNoteBiz, DeliveryNote>.Proxy.updateO2OStatus(entity.O2oOrderno, "1", flag, ip, strPort);
+                EntityBiz<DeliveryNoteBiz, DeliveryNote>.Proxy.updateO2OStatus(entity.O2oOrderno, "1", payFlag, ip, strPort);
             }
             result.Status = 1;
             return result;
