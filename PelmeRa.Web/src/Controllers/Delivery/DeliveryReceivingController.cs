@@ -97,11 +97,11 @@ namespace PelmeRa.Web.Controllers.Delivery
             if (!string.IsNullOrEmpty(entity.VoucherId))
             {
                 // 实收数量显示订单数量
-                foreach (DeliveryReceivingEntry item in entity.Details)
+                foreach (DeliveryReceivingEntry entry in entity.Details)
                 {
                     // DeliveryQty is re-read from the order on every load, so the stored value is
                     // never shown for sheets with a voucher.
-                    item.DeliveryQty = PelmeRa.Bll.DictTable.DeliveryReceivingBiz.Proxy.getOrderQty(entity.VoucherId, item.ItemId);
+                    entry.DeliveryQty = PelmeRa.Bll.DictTable.DeliveryReceivingBiz.Proxy.getOrderQty(entity.VoucherId, entry.ItemId);
                 }
             }
         }
@@ -115,10 +115,10 @@ namespace PelmeRa.Web.Controllers.Delivery
 
             var strTotalAmt = 0d;
             double w_IndustryAmt = 0;
-            foreach (DeliveryReceivingEntry item in entity.Details)
+            foreach (DeliveryReceivingEntry entry in entity.Details)
             {
-                strTotalAmt += item.SubAmt;
-                w_IndustryAmt += item.IndustryAmt;
+                strTotalAmt += entry.SubAmt;
+                w_IndustryAmt += entry.IndustryAmt;
             }
             entity.IndustryAmt = w_IndustryAmt;
 
