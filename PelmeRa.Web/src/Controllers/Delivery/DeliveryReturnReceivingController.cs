@@ -164,15 +164,15 @@ namespace PelmeRa.Web.Controllers.Delivery
                     }
                 }
             }
-            foreach (var item in entity.Details)
+            foreach (var entry in entity.Details)
             {
-                var Model = ItemBiz.Proxy.Load(item.ItemId);
+                var item = ItemBiz.Proxy.Load(entry.ItemId);
                 // Items with status "2" block the whole save at the first match, and the message
                 // names them as discontinued.
-                if (Model.ItemStatus == "2")
+                if (item.ItemStatus == "2")
                 {
                     objResult.Status = 0;
-                    objResult.Msg = string.Format("商品[{0}]{1}是淘汰商品。", item.ItemId, item.ItemName);
+                    objResult.Msg = string.Format("商品[{0}]{1}是淘汰商品。", entry.ItemId, entry.ItemName);
                     return objResult;
                 }
             }
