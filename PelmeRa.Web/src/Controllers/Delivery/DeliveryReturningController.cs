@@ -142,12 +142,12 @@ namespace PelmeRa.Web.Controllers.Delivery
 
                 // Reference quantities are read from the voucher again on every load: the received
                 // quantity for type "0" and the requested quantity otherwise.
-                foreach (DeliveryReturningEntry item in entity.Details)
+                foreach (DeliveryReturningEntry entry in entity.Details)
                 {
                     if (entity.SheetType == "0")
-                        item.ReceiveQty = EntityBiz<DeliveryReturningBiz, DeliveryReturning>.Proxy.getOrderQty_DeliveryReceiving(entity.VoucherId, item.ItemId);
+                        entry.ReceiveQty = EntityBiz<DeliveryReturningBiz, DeliveryReturning>.Proxy.getOrderQty_DeliveryReceiving(entity.VoucherId, entry.ItemId);
                     else
-                        item.ApplyReturnQty = EntityBiz<DeliveryReturningBiz, DeliveryReturning>.Proxy.getOrderQty_DeliveryReturnRequest(entity.VoucherId, item.ItemId);
+                        entry.ApplyReturnQty = EntityBiz<DeliveryReturningBiz, DeliveryReturning>.Proxy.getOrderQty_DeliveryReturnRequest(entity.VoucherId, entry.ItemId);
                 }
             }
             else
@@ -168,10 +168,10 @@ namespace PelmeRa.Web.Controllers.Delivery
 
             var subAmt = 0.0;
             var indAmt = 0.0;
-            foreach (DeliveryReturningEntry item in entity.Details)
+            foreach (DeliveryReturningEntry entry in entity.Details)
             {
-                subAmt += item.SubAmt;
-                indAmt += item.IndustryAmt;
+                subAmt += entry.SubAmt;
+                indAmt += entry.IndustryAmt;
             }
             entity.IndustryAmt = indAmt;
             // Amount includes the industry amounts. Lines with SubAmt 90 and 10, and IndustryAmt 2
@@ -250,15 +250,15 @@ namespace PelmeRa.Web.Controllers.Delivery
                     return result;
                 }
             }
-            foreach (var item in entity.Details)
+            foreach (var entry in entity.Details)
             {
                 //检查商品是否是库存商品
-                var obj = EntityBiz<ItemBiz, Item>.Proxy.Load(item.ItemId);
+                var item = EntityBiz<ItemBiz, Item>.Proxy.Load(entry.ItemId);
 
-                if (obj.StockFlag == true)
+                if (item.StockFlag == true)
                 {
                     //检查商品对应类别是否设置负库存
-                    string setMinusStock = DataBiz<MiscBiz>.Proxy.GetStockNegative(obj.ItemClsId, entity.BranchId, "");
+                    string setMinusStock = DataBiz<MiscBiz>.Proxy.GetStockNegative(item.ItemClsId, entity.BranchId, "");
                     // "1" only warns: the message stays in Msg but checking goes on, so the sheet
                     // can still pass with Status 1. "2" stops validation at the first stock item
                     // whose stock would go negative.
@@ -277,10 +277,10 @@ namespace PelmeRa.Web.Controllers.Delivery
                         string items = StrUtil.EncodeParamsAddRoot(CheckItemList, "IList");
                         int noStockCount = 0;
                         string noStockMsg = "";
-                        bool success = DataBiz<MiscBiz>.Proxy.GetNoStockFlag(entity.BranchId, item.ItemId, items, ref noStockCount, ref noStockMsg);
+                        bool success = DataBiz<MiscBiz>.Proxy.GetNoStockFlag(entity.BranchId, entry.ItemId, items, ref noStockCount, ref noStockMsg);
                         if (success)
                         {
-                            result.Msg = "商品[" + BaseUtil.VarToStr(item.ItemId) + "]" + BaseUtil.VarToStr(item.ItemName) + ",退货后商品库存量为负数。";
+                            result.Msg = "商品[" + BaseUtil.VarToStr(entry.ItemId) + "]" + BaseUtil.VarToStr(entry.ItemName) + ",退货后商品库存量为负数。";
                             if (setMinusStock == "2")
                             {
                                 return result;
@@ -289,26 +289,26 @@ namespace PelmeRa.Web.Controllers.Delivery
                     }
                 }
                 //检查批次库存
-                if (item.BatchMGTFlag == "1")
+                if (entry.BatchMGTFlag == "1")
                 {
                     // Batch stock is checked only for a named batch with a positive quantity. The
                     // auto-allocation marker and zero or negative quantities skip it.
                     // CheckBatchStock returning true means the batch is short.
-                    if (!string.IsNullOrEmpty(item.BatchId)&&item.ActualQty > 0 && item.BatchId != "自动分配")
+                    if (!string.IsNullOrEmpty(entry.BatchId)&&entry.ActualQty > 0 && entry.BatchId != "自动分配")
                     {
                         //检查批次商品库存量是否足够                    
-                        bool checkBatchFlag = EntityBiz<BatchStocktakingBiz, BatchStocktaking>.Proxy.CheckBatchStock(BaseUtil.VarToStr(item.BatchId), entity.BranchId, BaseUtil.VarToStr(item.ItemId), BaseUtil.VarToFloat(item.ActualQty));
+                        bool checkBatchFlag = EntityBiz<BatchStocktakingBiz, BatchStocktaking>.Proxy.CheckBatchStock(BaseUtil.VarToStr(entry.BatchId), entity.BranchId, BaseUtil.VarToStr(entry.ItemId), BaseUtil.VarToFloat(entry.ActualQty));
                         if (checkBatchFlag)
                         {
-                            result.Msg = "商品[" + item.ItemId + "]" + BaseUtil.VarToStr(item.ItemName) + ",此批次" + BaseUtil.VarToStr(item.BatchId) + "商品库存量不足。";
+                            result.Msg = "商品[" + entry.ItemId + "]" + BaseUtil.VarToStr(entry.ItemName) + ",此批次" + BaseUtil.VarToStr(entry.BatchId) + "商品库存量不足。";
                             return result;
                         }
                     }
                 }
                 // An item with ItemStatus "2" blocks the whole sheet.
-                if (obj.ItemStatus == "2")
+                if (item.ItemStatus == "2")
                 {
-                    result.Msg = string.Format("商品[{0}]{1}是淘汰商品。", item.ItemId, item.ItemName);
+                    result.Msg = string.Format("商品[{0}]{1}是淘汰商品。", entry.ItemId, entry.ItemName);
                     return result;
                 }
             }
@@ -463,15 +463,15 @@ namespace PelmeRa.Web.Controllers.Delivery
             {
                 PelmeRa.Model.DeliveryReturnRequest request =
                     EntityBiz<DeliveryReturnRequestBiz, DeliveryReturnRequest>.Proxy.Load(VoucherId);
-                foreach (DeliveryReturnRequestEntry item in request.Details)
+                foreach (DeliveryReturnRequestEntry requestEntry in request.Details)
                 {
                     // Items outside the operator's scope are skipped without a message.
-                    if (EntityBiz<ItemBiz, Item>.Proxy.IsExistOperid(item.ItemId, Sess.User.ID, null))
+                    if (EntityBiz<ItemBiz, Item>.Proxy.IsExistOperid(requestEntry.ItemId, Sess.User.ID, null))
                     {
                         string message;
                         var itemProc =
                             EntityBiz<ItemBiz, Item>.Proxy.ItemByProc("DR", Sess.User.ID,
-                                Sess.User.OperBranchId, dcBranchId, branchId, null, null, item.ItemId, "0", 0, out message);
+                                Sess.User.OperBranchId, dcBranchId, branchId, null, null, requestEntry.ItemId, "0", 0, out message);
                         // A message from ItemByProc skips that item. Once the loop ends, any
                         // collected message discards the whole table.
                         if (!string.IsNullOrEmpty(message) && message != "")
@@ -481,13 +481,13 @@ namespace PelmeRa.Web.Controllers.Delivery
                         else
                         {
                             DataRow dr = table.NewRow();
-                            dr["ItemId"] = item.ItemId;
-                            dr["Barcode"] = item.Barcode;
-                            dr["ItemName"] = item.ItemName;
-                            dr["UnitId"] = item.UnitId;
-                            dr["UnitName"] = item.UnitName;
-                            dr["Size"] = item.Size;
-                            dr["ApplyReturnQty"] = EntityBiz<DeliveryReturningBiz, DeliveryReturning>.Proxy.getOrderQty_DeliveryReturnRequest(entity.VoucherId, item.ItemId);
+                            dr["ItemId"] = requestEntry.ItemId;
+                            dr["Barcode"] = requestEntry.Barcode;
+                            dr["ItemName"] = requestEntry.ItemName;
+                            dr["UnitId"] = requestEntry.UnitId;
+                            dr["UnitName"] = requestEntry.UnitName;
+                            dr["Size"] = requestEntry.Size;
+                            dr["ApplyReturnQty"] = EntityBiz<DeliveryReturningBiz, DeliveryReturning>.Proxy.getOrderQty_DeliveryReturnRequest(entity.VoucherId, requestEntry.ItemId);
                             // With UseOldOrder_FreshNumber on, quantities start at 0 for fresh
                             // items (ValuationFlag other than "0") when the mode is "0", or for
                             // every item when it is "1".
@@ -500,27 +500,27 @@ namespace PelmeRa.Web.Controllers.Delivery
                                 }
                                 else
                                 {
-                                    dr["ReturnQty"] = item.ReturnQty;
-                                    dr["ActualQty"] = item.ActualQty;
+                                    dr["ReturnQty"] = requestEntry.ReturnQty;
+                                    dr["ActualQty"] = requestEntry.ActualQty;
                                 }
                             }
                             else
                             {
-                                dr["ReturnQty"] = item.ReturnQty;
-                                dr["ActualQty"] = item.ActualQty;
+                                dr["ReturnQty"] = requestEntry.ReturnQty;
+                                dr["ActualQty"] = requestEntry.ActualQty;
                             }
                         
-                            dr["UnitFactor"] = item.UnitFactor;
-                            dr["ItemUnitFactor"] = item.UnitFactor;
-                            dr["ActualPrice"] = item.ActualPrice;
+                            dr["UnitFactor"] = requestEntry.UnitFactor;
+                            dr["ItemUnitFactor"] = requestEntry.UnitFactor;
+                            dr["ActualPrice"] = requestEntry.ActualPrice;
                             dr["StockQty"] = itemProc.EnquiryStockQty;
-                            dr["Memo"] = item.Memo;
-                            dr["SubAmt"] = item.SubAmt;
-                            dr["UnTaxSubAmt"] = item.UnTaxSubAmt;
-                            dr["RetailPrice"] = item.RetailPrice;
+                            dr["Memo"] = requestEntry.Memo;
+                            dr["SubAmt"] = requestEntry.SubAmt;
+                            dr["UnTaxSubAmt"] = requestEntry.UnTaxSubAmt;
+                            dr["RetailPrice"] = requestEntry.RetailPrice;
                             // Items with UnitBarcodeFlag "0" take their retail value from the base
                             // quantity; any other flag uses the pack quantity.
-                            if (item.UnitBarcodeFlag == "0")
+                            if (requestEntry.UnitBarcodeFlag == "0")
                             {
                                 dr["RetailSubAmt"] = BaseUtil.VarToFloat(dr["ActualQty"]) * BaseUtil.VarToFloat(dr["RetailPrice"]);
                             }
@@ -529,13 +529,13 @@ namespace PelmeRa.Web.Controllers.Delivery
                                 dr["RetailSubAmt"] = BaseUtil.VarToFloat(dr["ReturnQty"]) * BaseUtil.VarToFloat(dr["RetailPrice"]);
                             }
                             dr["BatchMGTFlag"] = itemProc.BatchMGTFlag;
-                            dr["UnitBarcodeFlag"] = item.UnitBarcodeFlag;
+                            dr["UnitBarcodeFlag"] = requestEntry.UnitBarcodeFlag;
                             if (itemProc.BatchMGTFlag == "1")
                             {
                                 // GeBatchId returns a comma list when the item has several
                                 // batches, and the auto-allocation marker then replaces it. A
                                 // single batch is used as is.
-                                dr["BatchId"] = EntityBiz<ItemBiz, Item>.Proxy.GeBatchId("Get", branchId, item.ItemId).Contains(",") ? "自动分配" : EntityBiz<ItemBiz, Item>.Proxy.GeBatchId("Get", branchId, item.ItemId);
+                                dr["BatchId"] = EntityBiz<ItemBiz, Item>.Proxy.GeBatchId("Get", branchId, requestEntry.ItemId).Contains(",") ? "自动分配" : EntityBiz<ItemBiz, Item>.Proxy.GeBatchId("Get", branchId, requestEntry.ItemId);
                             }
                             else
                             {
@@ -566,20 +566,20 @@ namespace PelmeRa.Web.Controllers.Delivery
             {
                 PelmeRa.Model.DeliveryReceiving request =
                     EntityBiz<DeliveryReceivingBiz, DeliveryReceiving>.Proxy.Load(VoucherId);
-                foreach (DeliveryReceivingEntry item in request.Details)
+                foreach (DeliveryReceivingEntry receivingEntry in request.Details)
                 {
                     #region 根据人员挂接经营方式和门店范围
-                    if (EntityBiz<ItemBiz, Item>.Proxy.IsExistOperid(item.ItemId, Sess.User.ID, null))
+                    if (EntityBiz<ItemBiz, Item>.Proxy.IsExistOperid(receivingEntry.ItemId, Sess.User.ID, null))
                     {
                         DataRow dr = table.NewRow();
-                        dr["ItemId"] = item.ItemId;
-                        dr["Barcode"] = item.Barcode;
-                        dr["ItemName"] = item.ItemName;
-                        dr["UnitId"] = item.UnitId;
-                        dr["UnitName"] = item.UnitName;
-                        dr["Size"] = item.Size;
-                        dr["ReceiveQty"] = EntityBiz<DeliveryReturningBiz, DeliveryReturning>.Proxy.getOrderQty_DeliveryReceiving(entity.VoucherId, item.ItemId);
-                        string itemValuationFlag = EntityBiz<ItemBiz, Item>.Proxy.Load(item.ItemId).ValuationFlag;
+                        dr["ItemId"] = receivingEntry.ItemId;
+                        dr["Barcode"] = receivingEntry.Barcode;
+                        dr["ItemName"] = receivingEntry.ItemName;
+                        dr["UnitId"] = receivingEntry.UnitId;
+                        dr["UnitName"] = receivingEntry.UnitName;
+                        dr["Size"] = receivingEntry.Size;
+                        dr["ReceiveQty"] = EntityBiz<DeliveryReturningBiz, DeliveryReturning>.Proxy.getOrderQty_DeliveryReceiving(entity.VoucherId, receivingEntry.ItemId);
+                        string itemValuationFlag = EntityBiz<ItemBiz, Item>.Proxy.Load(receivingEntry.ItemId).ValuationFlag;
                         if (user.UseOldOrder_FreshNumber)
                         {
                             if ((user.UseOldOrder_FreshNumberOrALL == "0" && itemValuationFlag != "0") || (user.UseOldOrder_FreshNumberOrALL == "1"))
@@ -591,24 +591,24 @@ namespace PelmeRa.Web.Controllers.Delivery
                             {
                                 // From a receiving voucher the received quantity seeds ReturnQty,
                                 // so the whole receipt goes back unless edited.
-                                dr["ReturnQty"] = item.ReceiveQty;
-                                dr["ActualQty"] = item.ActualQty;
+                                dr["ReturnQty"] = receivingEntry.ReceiveQty;
+                                dr["ActualQty"] = receivingEntry.ActualQty;
                             }
                         }
                         else
                         {
-                            dr["ReturnQty"] = item.ReceiveQty;
-                            dr["ActualQty"] = item.ActualQty;
+                            dr["ReturnQty"] = receivingEntry.ReceiveQty;
+                            dr["ActualQty"] = receivingEntry.ActualQty;
                         }
-                        dr["UnitFactor"] = item.UnitFactor;
-                        dr["ItemUnitFactor"] = item.UnitFactor;
-                        dr["ActualPrice"] = item.ActualPrice;
-                        dr["SubAmt"] = item.SubAmt;
-                        dr["UnTaxSubAmt"] = item.UnTaxSubAmt;
-                        dr["TaxRate"] = item.TaxRate;
-                        dr["InTaxRate"] = item.InTaxRate;
-                        dr["RetailPrice"] = item.RetailPrice;
-                        if (item.UnitBarcodeFlag == "0")
+                        dr["UnitFactor"] = receivingEntry.UnitFactor;
+                        dr["ItemUnitFactor"] = receivingEntry.UnitFactor;
+                        dr["ActualPrice"] = receivingEntry.ActualPrice;
+                        dr["SubAmt"] = receivingEntry.SubAmt;
+                        dr["UnTaxSubAmt"] = receivingEntry.UnTaxSubAmt;
+                        dr["TaxRate"] = receivingEntry.TaxRate;
+                        dr["InTaxRate"] = receivingEntry.InTaxRate;
+                        dr["RetailPrice"] = receivingEntry.RetailPrice;
+                        if (receivingEntry.UnitBarcodeFlag == "0")
                         {
                             dr["RetailSubAmt"] = BaseUtil.VarToFloat(dr["ActualQty"]) * BaseUtil.VarToFloat(dr["RetailPrice"]);
                         }
@@ -618,22 +618,22 @@ namespace PelmeRa.Web.Controllers.Delivery
                         }
                         // The item master's boolean batch flag is turned into "1" or "0" to match
                         // the other paths.
-                        dr["BatchMGTFlag"] = (EntityBiz<ItemBiz, Item>.Proxy.Load(BaseUtil.VarToStr(item.ItemId)).BatchMGTFlag) ? "1" : "0";
-                        dr["UnitBarcodeFlag"] = item.UnitBarcodeFlag;
+                        dr["BatchMGTFlag"] = (EntityBiz<ItemBiz, Item>.Proxy.Load(BaseUtil.VarToStr(receivingEntry.ItemId)).BatchMGTFlag) ? "1" : "0";
+                        dr["UnitBarcodeFlag"] = receivingEntry.UnitBarcodeFlag;
                         if (BaseUtil.VarToStr(dr["BatchMGTFlag"]) == "1")
                         {
                             // A voucher batch that is a comma list becomes the auto-allocation
                             // marker; a single batch is kept.
-                            dr["BatchId"] = dr["BatchId"] = BaseUtil.VarToStr(item.BatchId).Contains(",") ? "自动分配" : item.BatchId;
+                            dr["BatchId"] = dr["BatchId"] = BaseUtil.VarToStr(receivingEntry.BatchId).Contains(",") ? "自动分配" : receivingEntry.BatchId;
                         }
                         else
                         {
                             dr["BatchId"] = "";
                         }
-                        dr["StockQty"] = EntityBiz<ItemBiz, Item>.Proxy.GetItemStockQtyTotal(item.ItemId, SqlUtil.GetSQLValue(branchId));
-                        dr["Memo"] = item.Memo;
-                        dr["PieceQty"] = item.PieceQty;
-                        dr["IndustryAmt"] = item.IndustryAmt;
+                        dr["StockQty"] = EntityBiz<ItemBiz, Item>.Proxy.GetItemStockQtyTotal(receivingEntry.ItemId, SqlUtil.GetSQLValue(branchId));
+                        dr["Memo"] = receivingEntry.Memo;
+                        dr["PieceQty"] = receivingEntry.PieceQty;
+                        dr["IndustryAmt"] = receivingEntry.IndustryAmt;
                         dr["TotalAmt"] = BaseUtil.VarToFloat(dr["SubAmt"]) + BaseUtil.VarToFloat(dr["IndustryAmt"]);
                         table.Rows.Add(dr);
                     }
@@ -722,27 +722,27 @@ namespace PelmeRa.Web.Controllers.Delivery
                 RedSheetId = isRedFlag ? old.Id : null
             };
 
-            foreach (DeliveryReturningEntry item in old.Details)
+            foreach (DeliveryReturningEntry oldEntry in old.Details)
             {
                 DeliveryReturningEntry entry = new DeliveryReturningEntry
                 {
                     SheetId = entity.Id,
-                    Sequence = item.Sequence,
-                    ItemId = item.ItemId,
-                    UnitId = item.UnitId,
-                    UnitFactor = item.UnitFactor,
-                    ReturnQty = isRedFlag ? -item.ReturnQty : item.ReturnQty,
-                    ActualQty = isRedFlag ? -item.ActualQty : item.ActualQty,
-                    ActualPrice = item.ActualPrice,
-                    RetailPrice = item.RetailPrice,
-                    SubAmt = isRedFlag ? -item.SubAmt : item.SubAmt,
-                    TaxRate = item.TaxRate,
-                    InTaxRate = item.InTaxRate,
-                    Memo = item.Memo,
-                    Barcode = item.Barcode,
-                    PieceQty = isRedFlag ? -item.PieceQty : item.PieceQty,
-                    PiecePrice = item.PiecePrice,
-                    IndustryAmt = isRedFlag ? -item.IndustryAmt : item.IndustryAmt,
+                    Sequence = oldEntry.Sequence,
+                    ItemId = oldEntry.ItemId,
+                    UnitId = oldEntry.UnitId,
+                    UnitFactor = oldEntry.UnitFactor,
+                    ReturnQty = isRedFlag ? -oldEntry.ReturnQty : oldEntry.ReturnQty,
+                    ActualQty = isRedFlag ? -oldEntry.ActualQty : oldEntry.ActualQty,
+                    ActualPrice = oldEntry.ActualPrice,
+                    RetailPrice = oldEntry.RetailPrice,
+                    SubAmt = isRedFlag ? -oldEntry.SubAmt : oldEntry.SubAmt,
+                    TaxRate = oldEntry.TaxRate,
+                    InTaxRate = oldEntry.InTaxRate,
+                    Memo = oldEntry.Memo,
+                    Barcode = oldEntry.Barcode,
+                    PieceQty = isRedFlag ? -oldEntry.PieceQty : oldEntry.PieceQty,
+                    PiecePrice = oldEntry.PiecePrice,
+                    IndustryAmt = isRedFlag ? -oldEntry.IndustryAmt : oldEntry.IndustryAmt,
                 };
                 // RetailSubAmt is recomputed rather than copied, so its sign follows ActualQty.
                 // RetailPrice 5 on a reversed ActualQty of -36 gives -180.
@@ -1081,10 +1081,10 @@ namespace PelmeRa.Web.Controllers.Delivery
             {
                 // A hit with flag "1" overrides both choices, pins the item id and barcode, and
                 // drops the supplier filter.
-                var flag = tableSearch.AsEnumerable().Where(x => x["flag"].ToString() == "1").ToList();
-                if (flag.Count > 0)
+                var flaggedRows = tableSearch.AsEnumerable().Where(x => x["flag"].ToString() == "1").ToList();
+                if (flaggedRows.Count > 0)
                 {
-                    sqlParams.SQL = string.Format(" and Item.Id = '{0}' and Item.Barcode='{1}' ", BaseUtil.VarToStr(flag[0]["Id"]).Replace("'", "''"), BaseUtil.VarToStr(flag[0]["Barcode"]).Replace("'", "''"));
+                    sqlParams.SQL = string.Format(" and Item.Id = '{0}' and Item.Barcode='{1}' ", BaseUtil.VarToStr(flaggedRows[0]["Id"]).Replace("'", "''"), BaseUtil.VarToStr(flaggedRows[0]["Barcode"]).Replace("'", "''"));
                     sqlParams.SupplierId = null;
                 }
             }
