@@ -253,15 +253,15 @@ namespace PelmeRa.Web.Controllers.Delivery
                 var tempItemIds = id.Split(',');
                 for (int i = 0; i < tempItemIds.Length; i++)
                 {
-                    var item = tempItemIds[i].Split('#');
+                    var idParts = tempItemIds[i].Split('#');
 
-                    itemIds += item[0] + ",";
-                    addItemList.Add(item[0]);
+                    itemIds += idParts[0] + ",";
+                    addItemList.Add(idParts[0]);
 
                     double itemQty = 0;
-                    if (item.Length > 1 && item[1].Contains("$"))
+                    if (idParts.Length > 1 && idParts[1].Contains("$"))
                     {
-                        double.TryParse(item[1].Split('$')[1], out itemQty);
+                        double.TryParse(idParts[1].Split('$')[1], out itemQty);
                     }
                     itemQtyList.Add(itemQty);
                 }
