@@ -22,8 +22,8 @@ namespace PelmeRa.Web.Controllers.Delivery
             // and Name are ignored.
             string sqlwhere = " 1=1 ";
             StringBuilder preci = new StringBuilder();
-            dynamic obj1 = obj as dynamic;
-            foreach (var p in (Newtonsoft.Json.Linq.JObject)obj1)
+            dynamic filter = obj as dynamic;
+            foreach (var p in (Newtonsoft.Json.Linq.JObject)filter)
             {
                 switch (p.Key)
                 {
