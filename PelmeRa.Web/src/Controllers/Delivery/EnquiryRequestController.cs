@@ -83,26 +83,26 @@ namespace PelmeRa.Web.Controllers.Delivery
 
             SqlUtil.AndQSame(ref like, "a.ApproveFlag", BaseUtil.VarToStr(ApproveFlag));
 
-            StringBuilder str = new StringBuilder();
+            StringBuilder receiveStatuses = new StringBuilder();
             if (!BaseUtil.IsEmpty(obj.NotDelivery) && BaseUtil.VarToBool(obj.NotDelivery.Value))
             {
-                str.Append("0");
+                receiveStatuses.Append("0");
             }
             if (!BaseUtil.IsEmpty(obj.NotReceiving) && BaseUtil.VarToBool(obj.NotReceiving.Value))
             {
-                str.Append((str.Length == 0 ? "1" : ",1"));
+                receiveStatuses.Append((receiveStatuses.Length == 0 ? "1" : ",1"));
             }
             if (!BaseUtil.IsEmpty(obj.PartReceiving) && BaseUtil.VarToBool(obj.PartReceiving.Value))
             {
-                str.Append((str.Length == 0 ? "2" : ",2"));
+                receiveStatuses.Append((receiveStatuses.Length == 0 ? "2" : ",2"));
             }
             if (!BaseUtil.IsEmpty(obj.Finish) && BaseUtil.VarToBool(obj.Finish.Value))
             {
-                str.Append((str.Length == 0 ? "3" : ",3"));
+                receiveStatuses.Append((receiveStatuses.Length == 0 ? "3" : ",3"));
             }
-            if (str.Length > 0)
+            if (receiveStatuses.Length > 0)
             {
-                SqlUtil.AndIn(ref like, "a.ReceiveStatus", str.ToString().Split(','));
+                SqlUtil.AndIn(ref like, "a.ReceiveStatus", receiveStatuses.ToString().Split(','));
             }
 
             if (!BaseUtil.IsEmpty(obj.Stop) && BaseUtil.VarToBool(obj.Stop.Value))
@@ -509,15 +509,15 @@ namespace PelmeRa.Web.Controllers.Delivery
             ObjResult op = new ObjResult();
             op.Status = 0;
 
-            string browser = obj.BranchId;
-            Branch branch = EntityBiz<BranchBiz, Branch>.Proxy.Load(browser);
+            string branchId = obj.BranchId;
+            Branch branch = EntityBiz<BranchBiz, Branch>.Proxy.Load(branchId);
             if (branch.DeliveryBranchFlag == "0")
             {
                 op.Status = 0;
                 return new { op };
             }
 
-            EntityBiz<EnquiryRequestBiz, EnquiryRequest>.Proxy.UpdateInTransferQtyAuto(browser);
+            EntityBiz<EnquiryRequestBiz, EnquiryRequest>.Proxy.UpdateInTransferQtyAuto(branchId);
 
             op.Status = 1;
             return new { op, branch };
@@ -552,10 +552,10 @@ namespace PelmeRa.Web.Controllers.Delivery
             string Customer = CustomerId;
             string SaleMode = "";
             string ItemType = "";
-            string item = ItemId;
+            string itemId = ItemId;
             string unitId = UnitId;
 
-            return EntityBiz<ItemBiz, Item>.Proxy.SelectItemUnit(OperId, OperBranchId, Type, Branch, Customer, SaleMode, ItemType, item, unitId);
+            return EntityBiz<ItemBiz, Item>.Proxy.SelectItemUnit(OperId, OperBranchId, Type, Branch, Customer, SaleMode, ItemType, itemId, unitId);
         }
         /// <summary>
         /// 审核单据
