@@ -55,15 +55,15 @@ namespace PelmeRa.Web.Controllers.Delivery
                     }
                     else if (f.Key == "CancelState")
                     {
-                        string i = BaseUtil.VarToStr(obj.CancelState);
+                        string cancelState = BaseUtil.VarToStr(obj.CancelState);
                         // NULL counts as '0', so sheets never cancelled match "0". Any value other
                         // than "0" or "1" adds no condition.
-                        if (i == "0")
+                        if (cancelState == "0")
                         {
                             whereSql +=
                                 " AND ISNULL(A.CancelState, '0') = '0' ";
                         }
-                        else if (i == "1")
+                        else if (cancelState == "1")
                         {
                             whereSql +=
                                 " AND ISNULL(A.CancelState, '0') <> '0' ";
