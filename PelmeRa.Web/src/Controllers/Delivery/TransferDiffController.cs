@@ -100,7 +100,7 @@ namespace PelmeRa.Web.Controllers.Delivery
                     bulk = BulkItemBiz.Proxy.GetBulkItemEntryList(itemStr);
                 }
 
-                var flag = new List<String>();
+                var negativeItemIds = new List<String>();
                 //出库实体集
                 var elist = entity.Details.Where(i => i.DiffQty < 0d).ToList();
                 foreach (var ed in elist)
@@ -123,19 +123,19 @@ namespace PelmeRa.Web.Controllers.Delivery
                         diff.Add(ItemId);
                         // All negative rows that are components of the same bulk item are summed
                         // together.
-                        var list = elist.FindAll(o => bulk.Find(x => x.BulkItemId == entry.BulkItemId && x.ItemId == BaseUtil.VarToStr(o.ItemId)) != null);
-                        qty = list.Sum(o => o.DiffQty);
-                        var msg = "散装商品[" + ItemId + "]的成分" + string.Join(",", list.Select(x => BaseUtil.VarToStr(x.ItemId))) + ",出库后商品库存量为负数。";
+                        var bulkComponents = elist.FindAll(o => bulk.Find(x => x.BulkItemId == entry.BulkItemId && x.ItemId == BaseUtil.VarToStr(o.ItemId)) != null);
+                        qty = bulkComponents.Sum(o => o.DiffQty);
+                        var msg = "散装商品[" + ItemId + "]的成分" + string.Join(",", bulkComponents.Select(x => BaseUtil.VarToStr(x.ItemId))) + ",出库后商品库存量为负数。";
                     }
                     else
                     {
                         var msg = "商品[" + ed.ItemId + "]" + ed.ItemName + ",出库后商品库存量为负数。";
 
                     }
-                    // Each item id enters flag at most once.
-                    if (qty < 0 && !flag.Contains(ItemId))
+                    // Each item id enters negativeItemIds at most once.
+                    if (qty < 0 && !negativeItemIds.Contains(ItemId))
                     {
-                        flag.Add(ItemId);
+                        negativeItemIds.Add(ItemId);
                     }
                 }
 
