@@ -67,53 +67,53 @@ namespace PelmeRa.Web.Controllers.Delivery
             if (obj != null)
             {
                 string DateFrom = "", DateTo = "";
-                foreach (var item in obj as JObject)
+                foreach (var filterField in obj as JObject)
                 {
-                    if (item.Key == "OperDateFrom")
+                    if (filterField.Key == "OperDateFrom")
                     {
-                        DateFrom = item.Value.ToString();
+                        DateFrom = filterField.Value.ToString();
                     }
-                    else if (item.Key == "OperDateTo")
+                    else if (filterField.Key == "OperDateTo")
                     {
-                        DateTo = item.Value.ToString();
+                        DateTo = filterField.Value.ToString();
                     }
-                    else if (item.Key == "Id")
+                    else if (filterField.Key == "Id")
                     {
-                        SqlUtil.AndQDoubleLike(ref sql, "a.Id", BaseUtil.VarToStr(item.Value));
+                        SqlUtil.AndQDoubleLike(ref sql, "a.Id", BaseUtil.VarToStr(filterField.Value));
                     }
-                    else if (item.Key == "BranchId")
+                    else if (filterField.Key == "BranchId")
                     {
-                        SqlUtil.AndOneOrManySql(ref sql, "a.BranchId", BaseUtil.VarToStr(item.Value));
+                        SqlUtil.AndOneOrManySql(ref sql, "a.BranchId", BaseUtil.VarToStr(filterField.Value));
                     }
-                    else if (item.Key == "DestBranchId")
+                    else if (filterField.Key == "DestBranchId")
                     {
-                        SqlUtil.AndOneOrManySql(ref sql, "a.DestBranchId", BaseUtil.VarToStr(item.Value));
+                        SqlUtil.AndOneOrManySql(ref sql, "a.DestBranchId", BaseUtil.VarToStr(filterField.Value));
                     }
-                    else if (item.Key == "OperId")
+                    else if (filterField.Key == "OperId")
                     {
-                        SqlUtil.AndQSame(ref sql, "a.OperId", BaseUtil.VarToStr(item.Value));
+                        SqlUtil.AndQSame(ref sql, "a.OperId", BaseUtil.VarToStr(filterField.Value));
                     }
-                    else if (item.Key == "ApproveFlag")
+                    else if (filterField.Key == "ApproveFlag")
                     {
-                        SqlUtil.AndQSame(ref sql, "a.ApproveFlag", BaseUtil.VarToStr(item.Value));
+                        SqlUtil.AndQSame(ref sql, "a.ApproveFlag", BaseUtil.VarToStr(filterField.Value));
                     }
-                    else if (item.Key == "ReceivingStatus")
+                    else if (filterField.Key == "ReceivingStatus")
                     {
-                        if(BaseUtil.VarToStr(item.Value) == "1")
+                        if(BaseUtil.VarToStr(filterField.Value) == "1")
                         {
                             // "1" keeps rows whose joined i record is approved. "0" keeps all
                             // others, including rows with no i record. Any other value adds no
                             // filter.
                             sql += " and i.ApproveFlag = 1 ";
                         }
-                        else if(BaseUtil.VarToStr(item.Value) == "0")
+                        else if(BaseUtil.VarToStr(filterField.Value) == "0")
                         {
                             sql += " and (i.ApproveFlag <> 1 or i.ApproveFlag is null) "; 
                         }
                     }
-                    else if (Regex.IsMatch(item.Key, "^[A-Za-z0-9_]+$"))
+                    else if (Regex.IsMatch(filterField.Key, "^[A-Za-z0-9_]+$"))
                     {
-                        SqlUtil.AndQDoubleLike(ref sql, "a." + item.Key, BaseUtil.VarToStr(item.Value));
+                        SqlUtil.AndQDoubleLike(ref sql, "a." + filterField.Key, BaseUtil.VarToStr(filterField.Value));
                     }
                 }
                 // Missing bounds default to 2000-01-01 and to today plus ten years, so a one-sided
@@ -285,9 +285,9 @@ namespace PelmeRa.Web.Controllers.Delivery
                               };
             if (optionGroup.Count() > 0)
             {
-                foreach (var item in optionGroup.Where(a => a.rowCount > 1).ToList())
+                foreach (var duplicateRow in optionGroup.Where(a => a.rowCount > 1).ToList())
                 {
-                    objPs.Append("商品编码" + item.ItemId + ",");
+                    objPs.Append("商品编码" + duplicateRow.ItemId + ",");
                 }
                 if (objPs.ToString() != "")
                 {
@@ -525,30 +525,30 @@ namespace PelmeRa.Web.Controllers.Delivery
                 RedState = isRedFlag ? "2" : "0",
                 RedSheetId = isRedFlag ? old.Id : null,
             };
-            foreach (var item in old.Details)
+            foreach (var oldEntry in old.Details)
             {
                 var record = new TransferOutEntry
                 {
                     SheetId = cp.Id,
-                    Sequence = item.Sequence,
-                    ItemId = item.ItemId,
-                    Barcode = item.Barcode,
-                    UnitId = item.UnitId,
-                    UnitFactor = item.UnitFactor,
-                    TransferOutQty = isRedFlag ? -item.TransferOutQty : item.TransferOutQty,
-                    ActualQty = isRedFlag ? -item.ActualQty : item.ActualQty,
-                    ActualPrice = item.ActualPrice,
-                    SubAmt = isRedFlag ? -item.SubAmt : item.SubAmt,
-                    TaxRate = item.TaxRate,
-                    InTaxRate = item.InTaxRate,
-                    Memo = item.Memo,
-                    ProductionDate = item.ProductionDate,
-                    BatchNo = item.BatchNo,
-                    ValidDate = item.ValidDate,
-                    RetailPrice = item.RetailPrice,
-                    PieceQty = isRedFlag ? -item.PieceQty : item.PieceQty,
-                    PiecePrice = item.PiecePrice,
-                    IndustryAmt = isRedFlag ? -item.IndustryAmt : item.IndustryAmt,
+                    Sequence = oldEntry.Sequence,
+                    ItemId = oldEntry.ItemId,
+                    Barcode = oldEntry.Barcode,
+                    UnitId = oldEntry.UnitId,
+                    UnitFactor = oldEntry.UnitFactor,
+                    TransferOutQty = isRedFlag ? -oldEntry.TransferOutQty : oldEntry.TransferOutQty,
+                    ActualQty = isRedFlag ? -oldEntry.ActualQty : oldEntry.ActualQty,
+                    ActualPrice = oldEntry.ActualPrice,
+                    SubAmt = isRedFlag ? -oldEntry.SubAmt : oldEntry.SubAmt,
+                    TaxRate = oldEntry.TaxRate,
+                    InTaxRate = oldEntry.InTaxRate,
+                    Memo = oldEntry.Memo,
+                    ProductionDate = oldEntry.ProductionDate,
+                    BatchNo = oldEntry.BatchNo,
+                    ValidDate = oldEntry.ValidDate,
+                    RetailPrice = oldEntry.RetailPrice,
+                    PieceQty = isRedFlag ? -oldEntry.PieceQty : oldEntry.PieceQty,
+                    PiecePrice = oldEntry.PiecePrice,
+                    IndustryAmt = isRedFlag ? -oldEntry.IndustryAmt : oldEntry.IndustryAmt,
                 };
 
                 cp.Details.Add(record);
@@ -830,19 +830,19 @@ namespace PelmeRa.Web.Controllers.Delivery
             string branchId = entity.BranchId;
             string destBranchId = entity.DestBranchId;
             // The scanned code is split into barcode, weight and price parts.
-            Dictionary<string, string> item = CommonUtil.GetItemInfo(itemNo); //传进的参数拆分成：{"ItemBarcode":"10178427","ItemWeight":"0.0","ItemPrice":"0.0"}
+            Dictionary<string, string> weightCodeParts = CommonUtil.GetItemInfo(itemNo); //传进的参数拆分成：{"ItemBarcode":"10178427","ItemWeight":"0.0","ItemPrice":"0.0"}
 
             #region 数据验证
 
             // An empty barcode part means the code is not a valid weight code.
-            if (string.IsNullOrEmpty(item["ItemBarcode"].Trim()))
+            if (string.IsNullOrEmpty(weightCodeParts["ItemBarcode"].Trim()))
             {
                 entity.TextItemNo = string.Empty;
                 result.Msg = string.Format("[{0}]重量码格式不正确，请重新输入。", itemNo);
                 return new { result = result };
             }
             //商品验证
-            var loaditem = ItemBiz.Proxy.LoadByBarcode(item["ItemBarcode"].Trim());
+            var loaditem = ItemBiz.Proxy.LoadByBarcode(weightCodeParts["ItemBarcode"].Trim());
             // ValuationFlag "0" is rejected. A barcode with no item passes here and is caught by
             // the list lookup below.
             if (loaditem != null)
@@ -875,7 +875,7 @@ namespace PelmeRa.Web.Controllers.Delivery
             selectItemParams.OperId = Sess.User.ID; //当前操作员
             selectItemParams.OperBranchId = Sess.User.OperBranchId; //当前操作员所属机构
             selectItemParams.BranchId = branchId; //调出机构
-            selectItemParams.Barcode = item["ItemBarcode"];			//商品编码
+            selectItemParams.Barcode = weightCodeParts["ItemBarcode"];			//商品编码
 
             var dts = ItemBiz.Proxy.ListItemByProc(condition.PagerInfo, selectItemParams);
             if (dts == null || dts.Rows.Count <= 0)
@@ -914,7 +914,7 @@ namespace PelmeRa.Web.Controllers.Delivery
             if (loaditem != null && loaditem.ValuationFlag == "1")
             {
                 //如果是计价商品，从计重系统删取的重量
-                dr["TransferOutQty"] = BaseUtil.VarToFloat(item["ItemWeight"]);
+                dr["TransferOutQty"] = BaseUtil.VarToFloat(weightCodeParts["ItemWeight"]);
             }
             else if (loaditem != null && loaditem.ValuationFlag == "2")
             {
@@ -927,7 +927,7 @@ namespace PelmeRa.Web.Controllers.Delivery
                 //如果生鲜且取得计量商品
                 if (fresh_Quantity_Accurate_Flag == "1")
                 {
-                    dr["TransferOutQty"] = BaseUtil.VarToFloat(item["ItemWeight"]);
+                    dr["TransferOutQty"] = BaseUtil.VarToFloat(weightCodeParts["ItemWeight"]);
                 }
                 else
                 {
@@ -999,50 +999,50 @@ namespace PelmeRa.Web.Controllers.Delivery
             entity.DocumentSummaryName = baseEntity.DocumentSummaryName;
 
             //1 明细表
-            foreach (var item in baseEntity.Details)
+            foreach (var requestEntry in baseEntity.Details)
             {
                 DataRow row = dt.NewRow();
-                row["ItemId"] = item.ItemId;
-                row["Barcode"] = item.Barcode;
-                row["ItemName"] = item.ItemName;
-                row["UnitId"] = item.UnitId;
-                row["UnitName"] = item.UnitName;
-                row["Size"] = item.Size;
-                row["UnitFactor"] = item.UnitFactor;
-                row["TransferOutQty"] = item.TransferQty;
-                row["ActualQty"] = item.TransferQty * item.UnitFactor;
-                row["ShelfLife"] = item.ShelfLife;
+                row["ItemId"] = requestEntry.ItemId;
+                row["Barcode"] = requestEntry.Barcode;
+                row["ItemName"] = requestEntry.ItemName;
+                row["UnitId"] = requestEntry.UnitId;
+                row["UnitName"] = requestEntry.UnitName;
+                row["Size"] = requestEntry.Size;
+                row["UnitFactor"] = requestEntry.UnitFactor;
+                row["TransferOutQty"] = requestEntry.TransferQty;
+                row["ActualQty"] = requestEntry.TransferQty * requestEntry.UnitFactor;
+                row["ShelfLife"] = requestEntry.ShelfLife;
 
                 #region 调拨时取配送价
 
-                var itemPrice = ItemBiz.Proxy.GetDeliveryPrice(SheetType, entity.DestBranchId, entity.BranchId, item.ItemId);
+                var itemPrice = ItemBiz.Proxy.GetDeliveryPrice(SheetType, entity.DestBranchId, entity.BranchId, requestEntry.ItemId);
                 // For unit-barcode items the delivery price is scaled by the unit factor. Example:
                 // price 2 with factor 12 gives 24.
-                row["ActualPrice"] = item.UnitBarcodeFlag == "1" ? itemPrice * item.UnitFactor : itemPrice;
+                row["ActualPrice"] = requestEntry.UnitBarcodeFlag == "1" ? itemPrice * requestEntry.UnitFactor : itemPrice;
                 // A TempRetailPrice equal to 0 (to 4 decimals) falls back to CRetailPrice.
-                row["RetailPrice"] = BaseUtil.Dequal(item.TempRetailPrice, 0, 4) ? item.CRetailPrice : item.TempRetailPrice;
-                row["RetailSubAmt"] = item.CRetailSubAmt.ToString("f2");
+                row["RetailPrice"] = BaseUtil.Dequal(requestEntry.TempRetailPrice, 0, 4) ? requestEntry.CRetailPrice : requestEntry.TempRetailPrice;
+                row["RetailSubAmt"] = requestEntry.CRetailSubAmt.ToString("f2");
 
                 #endregion              
                 // SubAmt multiplies the request line's ActualQty by the unscaled delivery price,
                 // not by the ActualPrice set above.
-                row["SubAmt"] = item.ActualQty * itemPrice;
-                row["TaxRate"] = ItemBiz.Proxy.GetTaxRateByItemId(item.ItemId);
+                row["SubAmt"] = requestEntry.ActualQty * itemPrice;
+                row["TaxRate"] = ItemBiz.Proxy.GetTaxRateByItemId(requestEntry.ItemId);
                 row["InTaxRate"] = BaseUtil.VarToFloat(row["TaxRate"]);
                 row["UnTaxAmt"] = (BaseUtil.VarToFloat(row["SubAmt"]) / (1 + BaseUtil.VarToFloat(row["TaxRate"]))).ToString("f2");
                 row["RetailUnTaxAmt"] = (BaseUtil.VarToFloat(row["RetailSubAmt"]) / (1 + BaseUtil.VarToFloat(row["TaxRate"]))).ToString("f2");
-                row["Memo"] = item.Memo;
-                row["BatchMGTFlag"] = ((ItemBiz.Proxy.Load(BaseUtil.VarToStr(item.ItemId))).BatchMGTFlag ? "1" : "0");
+                row["Memo"] = requestEntry.Memo;
+                row["BatchMGTFlag"] = ((ItemBiz.Proxy.Load(BaseUtil.VarToStr(requestEntry.ItemId))).BatchMGTFlag ? "1" : "0");
                 if (BaseUtil.VarToStr(row["BatchMGTFlag"]) == "1")
                 {
-                    row["BatchId"] = ItemBiz.Proxy.GeBatchId("Get", entity.BranchId, item.ItemId);
+                    row["BatchId"] = ItemBiz.Proxy.GeBatchId("Get", entity.BranchId, requestEntry.ItemId);
                 }
                 else
                 {
                     row["BatchId"] = "";
                 }
-                row["StockQty"] = ItemBiz.Proxy.GetItemStockQtyTotal(item.ItemId, SqlUtil.GetSQLValue(entity.BranchId));
-                row["UnitBarcodeFlag"] = item.UnitBarcodeFlag;
+                row["StockQty"] = ItemBiz.Proxy.GetItemStockQtyTotal(requestEntry.ItemId, SqlUtil.GetSQLValue(entity.BranchId));
+                row["UnitBarcodeFlag"] = requestEntry.UnitBarcodeFlag;
                 row["PieceQty"] = 0;
                 row["IndustryAmt"] = 0;
                 row["TotalAmt"] = BaseUtil.VarToFloat(row["SubAmt"]) + BaseUtil.VarToFloat(row["IndustryAmt"]);
