@@ -56,35 +56,35 @@ namespace PelmeRa.Web.Controllers.Delivery
             if (obj != null)
             {
                 string dateFrom = "", dateTo = "";
-                foreach (var item in (JObject)obj)
+                foreach (var filterField in (JObject)obj)
                 {
-                    if (item.Key == "OperDateFrom")
+                    if (filterField.Key == "OperDateFrom")
                     {
-                        dateFrom = item.Value + "";
+                        dateFrom = filterField.Value + "";
                     }
-                    else if (item.Key == "OperDateTo")
+                    else if (filterField.Key == "OperDateTo")
                     {
-                        dateTo = item.Value + "";
+                        dateTo = filterField.Value + "";
                     }
-                    else if (item.Key == "BranchId")
+                    else if (filterField.Key == "BranchId")
                     {
-                        SqlUtil.AndOneOrManySql(ref all, "a.BranchId", item.Value.VarToStr());
+                        SqlUtil.AndOneOrManySql(ref all, "a.BranchId", filterField.Value.VarToStr());
                     }
-                    else if (item.Key == "DestBranchId")
+                    else if (filterField.Key == "DestBranchId")
                     {
-                        SqlUtil.AndOneOrManySql(ref all, "a.DestBranchId", item.Value.VarToStr());
+                        SqlUtil.AndOneOrManySql(ref all, "a.DestBranchId", filterField.Value.VarToStr());
                     }
-                    else if (item.Key == "OperId")
+                    else if (filterField.Key == "OperId")
                     {
-                        SqlUtil.AndQSame(ref all, "a.OperId", item.Value.VarToStr());
+                        SqlUtil.AndQSame(ref all, "a.OperId", filterField.Value.VarToStr());
                     }
-                    else if (item.Key == "ApproveFlag")
+                    else if (filterField.Key == "ApproveFlag")
                     {
-                        SqlUtil.AndQSame(ref all, "a.ApproveFlag", item.Value.VarToStr());
+                        SqlUtil.AndQSame(ref all, "a.ApproveFlag", filterField.Value.VarToStr());
                     }
-                    else if (Regex.IsMatch(item.Key, @"^\w+$"))
+                    else if (Regex.IsMatch(filterField.Key, @"^\w+$"))
                     {
-                        SqlUtil.AndQDoubleLike(ref all, "a." + item.Key, item.Value.VarToStr());
+                        SqlUtil.AndQDoubleLike(ref all, "a." + filterField.Key, filterField.Value.VarToStr());
                     }
                 }
                 DateTime dtFrom = string.IsNullOrEmpty(dateFrom) ? "2000-01-01".VarToDate() : dateFrom.VarToDate();
@@ -202,11 +202,11 @@ namespace PelmeRa.Web.Controllers.Delivery
                 return result;
             }
 
-            foreach (var item in entity.Details)
+            foreach (var entry in entity.Details)
             {
-                if (item.UnitId.IsEmpty())
+                if (entry.UnitId.IsEmpty())
                 {
-                    result.Msg = string.Format("单据明细商品编码为{0}的【单位】不能为空！", item.ItemId);
+                    result.Msg = string.Format("单据明细商品编码为{0}的【单位】不能为空！", entry.ItemId);
                     return result;
                 }
             }
@@ -304,10 +304,8 @@ namespace PelmeRa.Web.Controllers.Delivery
             string itemId = ItemId;
             string unitId = UnitId;
 
-            var item = ItemBiz.Proxy.SelectItemUnit(OperId, OperBranchId, busType, branchId, orderBranchId,
+            return ItemBiz.Proxy.SelectItemUnit(OperId, OperBranchId, busType, branchId, orderBranchId,
                                    supplierId, dcBranchId, itemId, unitId);
-
-            return item;
         }
 
 
@@ -325,7 +323,7 @@ namespace PelmeRa.Web.Controllers.Delivery
                 double returnQty = (values[i].LastIndexOf('$') > 0 ? values[i].Substring(values[i].LastIndexOf('$') + 1) : "0").VarToFloat();
                 //根据商品编码查询出该店铺商品
                 string usedStock;
-                ItemProc dataRow = ItemBiz.Proxy.ItemByProc("TA", Sess.User.ID, Sess.User.OperBranchId, destBranchId, branchId, null, null, itemCodeTemp, "0", 0d, out usedStock, "", "");
+                ItemProc itemProc = ItemBiz.Proxy.ItemByProc("TA", Sess.User.ID, Sess.User.OperBranchId, destBranchId, branchId, null, null, itemCodeTemp, "0", 0d, out usedStock, "", "");
 
                 if (!string.IsNullOrEmpty(usedStock) && usedStock != "")
                 {
@@ -334,19 +332,19 @@ namespace PelmeRa.Web.Controllers.Delivery
                 else
                 {
                     DataRow row = dt.NewRow();
-                    row["ItemId"] = dataRow.Id;
-                    row["Barcode"] = dataRow.Barcode;
-                    row["ItemName"] = dataRow.Name;
-                    row["UnitId"] = dataRow.UnitId;
-                    row["UnitName"] = dataRow.UnitName;
-                    row["Size"] = dataRow.Size;
+                    row["ItemId"] = itemProc.Id;
+                    row["Barcode"] = itemProc.Barcode;
+                    row["ItemName"] = itemProc.Name;
+                    row["UnitId"] = itemProc.UnitId;
+                    row["UnitName"] = itemProc.UnitName;
+                    row["Size"] = itemProc.Size;
                     row["TransferQty"] = returnQty;
-                    row["RetailPrice"] = dataRow.RetailPrice;
-                    row["UnitFactor"] = dataRow.UnitFactor;
+                    row["RetailPrice"] = itemProc.RetailPrice;
+                    row["UnitFactor"] = itemProc.UnitFactor;
                     row["ActualQty"] = row["TransferQty"].VarToFloat() * row["UnitFactor"].VarToFloat();
-                    row["StockQty"] = dataRow.EnquiryStockQty;
-                    row["UnitBarcodeFlag"] = dataRow.UnitBarcodeFlag;
-                    row["Memo"] = dataRow.Memo;
+                    row["StockQty"] = itemProc.EnquiryStockQty;
+                    row["UnitBarcodeFlag"] = itemProc.UnitBarcodeFlag;
+                    row["Memo"] = itemProc.Memo;
                     dt.Rows.Add(row);
                 }
             }
