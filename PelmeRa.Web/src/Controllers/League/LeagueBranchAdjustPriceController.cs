@@ -157,10 +157,10 @@ namespace PelmeRa.Web.Controllers.League {
                 entity.BranchName = DataBiz<CommonBiz>.Proxy.GetPickNamesByIds3("Branch", "Name", entity.BranchId.Trim(';').Split(';'));
             }
 
-            foreach (var item in entity.Details) {
+            foreach (var entry in entity.Details) {
                 //兼容老数据
-                if (item.CustomerItemPrice_PriceFlag.IsEmpty()) {
-                    item.CustomerItemPrice_PriceFlag = DictTableBiz.Proxy.Load(item.PriceFlag).Name;
+                if (entry.CustomerItemPrice_PriceFlag.IsEmpty()) {
+                    entry.CustomerItemPrice_PriceFlag = DictTableBiz.Proxy.Load(entry.PriceFlag).Name;
                 }
             }
         }
@@ -196,10 +196,10 @@ namespace PelmeRa.Web.Controllers.League {
             }
 
             //获取出来折扣，修改为两位精度
-            entity.Details.AsEnumerable().Where(item => Equals(item.PriceFlag, "1")).ToList().ForEach(item => {
+            entity.Details.AsEnumerable().Where(entry => Equals(entry.PriceFlag, "1")).ToList().ForEach(entry => {
                 // Rounds through an "f2" string, so 8.456 is stored as 8.46. Only rows with
                 // PriceFlag "1" carry a discount.
-                item.Discount = item.Discount.ToString("f2").VarToFloat();
+                entry.Discount = entry.Discount.ToString("f2").VarToFloat();
             });
 
             base.OnSaveEntity(entity);
@@ -238,9 +238,9 @@ namespace PelmeRa.Web.Controllers.League {
             selectItemParams.BranchId = Sess.User.OperBranchId;
 
             //商品条码
-            string str_item = obj.QueryParam.FieldValue;
+            string itemCode = obj.QueryParam.FieldValue;
             //解析出ItemId参数
-            DataTable itemBarcode = ItemBiz.Proxy.GetItemIdBarcode(str_item, false);
+            DataTable itemBarcode = ItemBiz.Proxy.GetItemIdBarcode(itemCode, false);
             
             // Exactly one barcode match gives an exact barcode filter. Zero or several matches
             // fall back to the general filter built from the raw input.
@@ -249,7 +249,7 @@ namespace PelmeRa.Web.Controllers.League {
                 selectItemParams.SQL = $@" and Item.Barcode = '{itemBarcode.Rows[0]["Barcode"].ToString().Replace("'", "''")}'";
             }
             else {
-                selectItemParams.SQL = Share.GetValueToSql(str_item, "cb");
+                selectItemParams.SQL = Share.GetValueToSql(itemCode, "cb");
             }
             
             return ItemBiz.Proxy.ListItemByProc(familyParams.PagerInfo, selectItemParams);
@@ -281,7 +281,7 @@ namespace PelmeRa.Web.Controllers.League {
         private ObjResult GetItemBySheetType(DataTable dt, string sheetType, string str_item, dynamic param) {
             ObjResult result = new ObjResult{Msg = "",Data = dt};
 
-            List<string> list = new List<string>();
+            List<string> itemIds = new List<string>();
 
             // Quotes and parentheses are stripped, and ';' is turned into ',', so either separator
             // splits the id list.
@@ -295,65 +295,65 @@ namespace PelmeRa.Web.Controllers.League {
                     // Only the part before '#' is kept as the item id, e.g. "1001#2" gives "1001".
                     string[] arr_item = s.Split('#');
 
-                    list.Add(arr_item[0]);
+                    itemIds.Add(arr_item[0]);
                 }
             }
             else {
                 string[] arr_str = str_item.Split(',');
                 foreach(string s in arr_str) {
-                    list.Add(s);
+                    itemIds.Add(s);
                 }
             }
 
             // Item表，含有价格信息
             var prices = SysSettingBiz.Proxy.LoadByKey("League_Price_Type", Sess.User.OrganNo);
-            for(int i = 0; i < list.Count; i++) {
-                var dataRow = ItemBiz.Proxy.Load(list[i]);
+            for(int i = 0; i < itemIds.Count; i++) {
+                var item = ItemBiz.Proxy.Load(itemIds[i]);
 
                 var drNew = dt.NewRow();
-                drNew["ItemId"] = dataRow.Id;
-                drNew["Barcode"] = dataRow.Barcode;
-                drNew["ItemName"] = dataRow.Name;
-                drNew["UnitId"] = dataRow.UnitId;
-                drNew["UnitName"] = dataRow.UnitName;
-                drNew["Size"] = dataRow.Size;
+                drNew["ItemId"] = item.Id;
+                drNew["Barcode"] = item.Barcode;
+                drNew["ItemName"] = item.Name;
+                drNew["UnitId"] = item.UnitId;
+                drNew["UnitName"] = item.UnitName;
+                drNew["Size"] = item.Size;
                 // New lines start as fixed-price rows with discount 0, so validation will require
                 // their DeliveryPrice to be above 0.
                 drNew["PriceFlag"] = 0;
                 drNew["CustomerItemPrice_PriceFlag"]= "价格";
-                drNew["ItemRetailPrice"] = dataRow.RetailPrice;
-                drNew["DeliveryPrice"] = dataRow.DeliveryPrice;
+                drNew["ItemRetailPrice"] = item.RetailPrice;
+                drNew["DeliveryPrice"] = item.DeliveryPrice;
 
 
                 // 根据 价格设置 确定，加盟商采购价 依赖于哪种价格
                 if(prices.Value == "0") {
-                    drNew["JZPrice"] = dataRow.SalesPrice.FormatMoney();
+                    drNew["JZPrice"] = item.SalesPrice.FormatMoney();
                 }
 
                 if(prices.Value == "1") {
-                    drNew["JZPrice"] = dataRow.DeliveryPrice.FormatMoney();
+                    drNew["JZPrice"] = item.DeliveryPrice.FormatMoney();
                 }
                 if(prices.Value == "2") {
-                    drNew["JZPrice"] = dataRow.RetailPrice.FormatMoney();
+                    drNew["JZPrice"] = item.RetailPrice.FormatMoney();
                 }
 
                 if(prices.Value == "3") {
-                    drNew["JZPrice"] = dataRow.PurchasePrice.FormatMoney();
+                    drNew["JZPrice"] = item.PurchasePrice.FormatMoney();
                 }
                 if(prices.Value == "4") {
-                    drNew["JZPrice"] = dataRow.VipPrice.FormatMoney();
+                    drNew["JZPrice"] = item.VipPrice.FormatMoney();
                 }
                 if(prices.Value == "5") {
-                    drNew["JZPrice"] = dataRow.VipPrice2.FormatMoney();
+                    drNew["JZPrice"] = item.VipPrice2.FormatMoney();
                 }
                 if(prices.Value == "6") {
-                    drNew["JZPrice"] = dataRow.VipPrice3.FormatMoney();
+                    drNew["JZPrice"] = item.VipPrice3.FormatMoney();
                 }
                 if(prices.Value == "7") {
-                    drNew["JZPrice"] = dataRow.VipPrice4.FormatMoney();
+                    drNew["JZPrice"] = item.VipPrice4.FormatMoney();
                 }
                 if(prices.Value == "8") {
-                    drNew["JZPrice"] = dataRow.VipPrice5.FormatMoney();
+                    drNew["JZPrice"] = item.VipPrice5.FormatMoney();
                 }
 
                 drNew["Discount"] = 0;
