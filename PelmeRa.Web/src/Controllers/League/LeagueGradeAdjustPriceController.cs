@@ -87,19 +87,19 @@ namespace PelmeRa.Web.Controllers.League
             }
             // The first failing detail row ends validation. Status stays 0, so the save is
             // refused.
-            foreach (var item in entity.Details)
+            foreach (var entry in entity.Details)
             {
-                if (item.PriceFlag== "1")
+                if (entry.PriceFlag== "1")
                 {
                     // For flag "1" the discount must lie strictly between 0 and 10. Any other flag
                     // requires a delivery price above 0.
-                    if(item.Discount <=0 || item.Discount >= 10)
+                    if(entry.Discount <=0 || entry.Discount >= 10)
                     {
                         return new ObjResult { Msg = "单据明细中【浮动比例】必须大于0且小于10。", Status = 0 };
                     }
                 }
                 else
-                if (item.DeliveryPrice <=0)
+                if (entry.DeliveryPrice <=0)
                 {
                     return new ObjResult { Msg = "单据明细中【配送价】必须大于等于0。", Status = 0 };
                 }
@@ -111,12 +111,12 @@ namespace PelmeRa.Web.Controllers.League
 
         protected override void OnLoadEntity(LeagueGradeAdjustPrice entity)
         {
-            foreach (var item in entity.Details)
+            foreach (var entry in entity.Details)
             {
                 // The name is looked up in the dictionary only when the client did not send one.
-                if (BaseUtil.IsEmpty(item.PriceFlagName))
+                if (BaseUtil.IsEmpty(entry.PriceFlagName))
                 {
-                    item.PriceFlagName = DictTableBiz.Proxy.Load(item.PriceFlag).Name;
+                    entry.PriceFlagName = DictTableBiz.Proxy.Load(entry.PriceFlag).Name;
                 }
             }
         }
@@ -141,7 +141,7 @@ namespace PelmeRa.Web.Controllers.League
 
             // Rows with PriceFlag "1" have their discount rounded to two decimals through text
             // before saving, e.g. 8.456 becomes "8.46" and then 8.46.
-            entity.Details.AsEnumerable().Where((item) => { return object.Equals(item.PriceFlag,"1"); }).ToList().ForEach((item) => { item.Discount = BaseUtil.VarToFloat(item.Discount.ToString("f2")); });
+            entity.Details.AsEnumerable().Where((entry) => { return object.Equals(entry.PriceFlag,"1"); }).ToList().ForEach((entry) => { entry.Discount = BaseUtil.VarToFloat(entry.Discount.ToString("f2")); });
 
             base.OnSaveEntity(entity);
         }
@@ -217,17 +217,17 @@ namespace PelmeRa.Web.Controllers.League
             // kept. Otherwise each comma-separated entry is used whole.
             if (str_item.Contains("#"))
             {
-                foreach (var str in str_item.Split(','))
+                foreach (var idEntry in str_item.Split(','))
                 {
-                    string[] n = str.Split('#');
+                    string[] n = idEntry.Split('#');
                     ids.Add(n[0]);
                 }
             }
             else
             {
-                foreach (var str in str_item.Split(','))
+                foreach (var idEntry in str_item.Split(','))
                 {
-                    ids.Add(str);
+                    ids.Add(idEntry);
                 }
             }
             //获取联赢价格选择 首先判断联赢价格
