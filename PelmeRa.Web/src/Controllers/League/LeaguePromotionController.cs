@@ -74,25 +74,25 @@ namespace PelmeRa.Web.Controllers.League
 
         protected override object OnGetData(EntityParams ps)
         {
-            List<LeagueDeliveryPromotion> list = new List<LeagueDeliveryPromotion>();
+            List<LeagueDeliveryPromotion> promotions = new List<LeagueDeliveryPromotion>();
             try
             {
-                list = LeagueDeliveryPromotionBiz.Proxy.ListByParams(ps);
+                promotions = LeagueDeliveryPromotionBiz.Proxy.ListByParams(ps);
 
-                foreach (var item in list)
+                foreach (var promotion in promotions)
                 {
-                    if (item.ApproveFlag == true)
+                    if (promotion.ApproveFlag == true)
                     {
                         // Only an approved sheet whose date range covers today keeps its stored
                         // EffectFlag. Every other sheet is shown as not in effect, whatever the
                         // database holds.
-                        if (!(item.EndDate < DateTime.Now.Date || item.BeginDate > DateTime.Today))
+                        if (!(promotion.EndDate < DateTime.Now.Date || promotion.BeginDate > DateTime.Today))
                         {
                             continue;
                         }
                     }
 
-                    item.EffectFlag = false;
+                    promotion.EffectFlag = false;
                 }
             }
             catch (Exception ex)
@@ -102,7 +102,7 @@ namespace PelmeRa.Web.Controllers.League
                 SysUtil.ExecLog("加盟配送促销单", ex.Message);
             }
 
-            return list;
+            return promotions;
         }
 
         /// <summary>
@@ -173,14 +173,14 @@ namespace PelmeRa.Web.Controllers.League
                 return result;
             }
 
-            foreach (LeagueDeliveryPromotionEntry item in entity.Details)
+            foreach (LeagueDeliveryPromotionEntry entry in entity.Details)
             {
-                if (item.PromotionFlag == "1")
+                if (entry.PromotionFlag == "1")
                 {
                     // A discount row must have 0 < Discount < 1, so 0.85 passes while 0 or 1
                     // fails. A valid discount row skips the special-price check below, so that
                     // check applies only to rows whose PromotionFlag is not "1".
-                    if (!(item.Discount <= 0) && !(item.Discount >= 1))
+                    if (!(entry.Discount <= 0) && !(entry.Discount >= 1))
                     {
                         continue;
                     }
@@ -189,7 +189,7 @@ namespace PelmeRa.Web.Controllers.League
                         return new ObjResult { Msg = "单据明细中【折扣】必须大于0且小于1。", Status = 0 };
                     }
                 }
-                if (item.PromotionPrice <= 0)
+                if (entry.PromotionPrice <= 0)
                 {
                     return new ObjResult { Msg = "单据明细中【特价】必须大于0。", Status = 0 };
                 }
@@ -211,11 +211,11 @@ namespace PelmeRa.Web.Controllers.League
                 entity.BranchName = DataBiz<CommonBiz>.Proxy.GetPickNamesByIds3("Branch", "Name", entity.BranchId.Trim(';').Split(';'));
             }
 
-            foreach (LeagueDeliveryPromotionEntry item in entity.Details)
+            foreach (LeagueDeliveryPromotionEntry entry in entity.Details)
             {
-                if (item.PromotionFlagName.IsEmpty())
+                if (entry.PromotionFlagName.IsEmpty())
                 {
-                    item.PromotionFlagName = DictTableBiz.Proxy.Load(item.PromotionFlag).Name;
+                    entry.PromotionFlagName = DictTableBiz.Proxy.Load(entry.PromotionFlag).Name;
                 }
             }
         }
@@ -252,8 +252,8 @@ namespace PelmeRa.Web.Controllers.League
                 entity.OperName = Sess.User.Name;
             }
 
-            entity.Details.AsEnumerable().Where(item => item.PromotionFlag == "1").ToList().
-            ForEach(item => item.Discount = (item.Discount).ToString("f2").VarToFloat());
+            entity.Details.AsEnumerable().Where(entry => entry.PromotionFlag == "1").ToList().
+            ForEach(entry => entry.Discount = (entry.Discount).ToString("f2").VarToFloat());
 
             base.OnSaveEntity(entity);
         }
@@ -296,8 +296,8 @@ namespace PelmeRa.Web.Controllers.League
             itemParams.OperBranchId = Sess.User.OperBranchId;
             itemParams.BranchId = Sess.User.OperBranchId;
 
-            string str_item = ((dynamic)obj).QueryParam.FieldValue;
-            DataTable dt = ItemBiz.Proxy.GetItemIdBarcode(str_item, false,"","");
+            string itemCode = ((dynamic)obj).QueryParam.FieldValue;
+            DataTable dt = ItemBiz.Proxy.GetItemIdBarcode(itemCode, false,"","");
             // A single match on code or barcode narrows the query to that barcode. Zero or several
             // matches fall back to the filter built from the typed text.
             if (dt.Rows.Count == 1)
@@ -306,7 +306,7 @@ namespace PelmeRa.Web.Controllers.League
             }
             else
             {
-                itemParams.SQL = Share.GetValueToSql(str_item, "cb");
+                itemParams.SQL = Share.GetValueToSql(itemCode, "cb");
             }
             return ItemBiz.Proxy.ListItemByProc(ps.PagerInfo, itemParams);
         }
@@ -332,19 +332,19 @@ namespace PelmeRa.Web.Controllers.League
             // without '#' stay whole.
             if (str_item.Contains("#"))
             {
-                foreach (string str in str_item.Split(','))
+                foreach (string idEntry in str_item.Split(','))
                 {
-                    string[] str1 = str.Split('#');
-                    temp += str1[0] + ",";
-                    itemIds.Add(str1[0]);
+                    string[] idParts = idEntry.Split('#');
+                    temp += idParts[0] + ",";
+                    itemIds.Add(idParts[0]);
                 }
             }
             else
             {
-                foreach (string str in str_item.Split(','))
+                foreach (string idEntry in str_item.Split(','))
                 {
-                    temp += str + ",";
-                    itemIds.Add(str);
+                    temp += idEntry + ",";
+                    itemIds.Add(idEntry);
                 }
             }
 
