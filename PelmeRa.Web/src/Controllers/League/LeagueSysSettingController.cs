@@ -43,12 +43,12 @@ namespace PelmeRa.Web.Controllers.League
 
            
 
-            var obj = GetBaseSysSetting();
+            var baseSetting = GetBaseSysSetting();
             return new
             {
                 PriceType = priceList,
                 LeagueSheetPriceType = LeagueSheetPriceTypeList,
-                SysSet = obj
+                SysSet = baseSetting
             };
         }
 
@@ -58,33 +58,33 @@ namespace PelmeRa.Web.Controllers.League
         /// <returns></returns>
         public ViewLeagueSysSetting GetBaseSysSetting()
         {
-            var obj = new ViewLeagueSysSetting();
+            var setting = new ViewLeagueSysSetting();
 
-            var airmount1 = SysSettingBiz.Proxy.LoadByKey("League_Price_Type", user.OrganNo);
-            if (airmount1 != null)
+            var priceTypeSetting = SysSettingBiz.Proxy.LoadByKey("League_Price_Type", user.OrganNo);
+            if (priceTypeSetting != null)
             {
-                obj.League_Price_Type = airmount1.Value;
+                setting.League_Price_Type = priceTypeSetting.Value;
             }
 
-            var airmount2 = SysSettingBiz.Proxy.LoadByKey("LeagueSheetPriceType", user.OrganNo);
-            if (airmount2 != null)
+            var sheetPriceTypeSetting = SysSettingBiz.Proxy.LoadByKey("LeagueSheetPriceType", user.OrganNo);
+            if (sheetPriceTypeSetting != null)
             {
-                obj.LeagueSheetPriceType = airmount2.Value;
+                setting.LeagueSheetPriceType = sheetPriceTypeSetting.Value;
             }
 
-            var airmount3 = SysSettingBiz.Proxy.LoadByKey("ssLeague_Branch_CreditLine_Manage", user.OrganNo);
-            if (airmount3 != null)
+            var creditLineSetting = SysSettingBiz.Proxy.LoadByKey("ssLeague_Branch_CreditLine_Manage", user.OrganNo);
+            if (creditLineSetting != null)
             {
-                obj.ssLeague_Branch_CreditLine_Manage = airmount3.Value == "1" ? 1 : 0;
+                setting.ssLeague_Branch_CreditLine_Manage = creditLineSetting.Value == "1" ? 1 : 0;
             }
 
             var ssSystem_HideSupplierFlag = SysSettingBiz.Proxy.LoadByKey("System_HideSupplierFlag", user.OrganNo);
             if (ssSystem_HideSupplierFlag != null)
             {
-                obj.System_HideSupplierFlag = ssSystem_HideSupplierFlag.Value == "1" ? 1 : 0;
+                setting.System_HideSupplierFlag = ssSystem_HideSupplierFlag.Value == "1" ? 1 : 0;
             }
 
-            return obj;
+            return setting;
         }
 
 
