@@ -32,10 +32,10 @@ namespace PelmeRa.Web.Controllers.Retail
                 {
                     // The body arrives as an untyped object, so it is turned back into text and
                     // parsed; malformed JSON throws and gets the same reply as a missing body.
-                    SysColSetting dataObj = JsonConvert.DeserializeObject<SysColSetting>(obj.ToString());
+                    SysColSetting colSetting = JsonConvert.DeserializeObject<SysColSetting>(obj.ToString());
                     // Widths are saved under the logged-in user's ID, so each user's layout stays
                     // separate.
-                    EntityBiz<GridColumnSettingBiz, SysColSetting>.Proxy.SetColumnWidth(dataObj, user.ID, null);
+                    EntityBiz<GridColumnSettingBiz, SysColSetting>.Proxy.SetColumnWidth(colSetting, user.ID, null);
                     result.Status = 1;
                 }
                 catch (Exception)
