@@ -89,8 +89,8 @@ namespace PelmeRa.Web.Controllers.Retail
                 try
                 {
                     //付款方式排序字符串
-                    List<Payment> list = JsonConvert.DeserializeObject<List<Payment>>(obj.data.ToString());
-                    PaymentBiz.Proxy.UpdateOrderSetting(list);
+                    List<Payment> payments = JsonConvert.DeserializeObject<List<Payment>>(obj.data.ToString());
+                    PaymentBiz.Proxy.UpdateOrderSetting(payments);
                     result.Status = 1;
                 }
                 catch (Exception ex)
