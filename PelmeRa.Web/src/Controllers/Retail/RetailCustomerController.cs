@@ -15,43 +15,43 @@ namespace PelmeRa.Web.Controllers.Retail
 
         protected override string OnSqlFilter(dynamic obj)
         {
-            string text = " 1=1 ";
+            string filterSql = " 1=1 ";
             if (obj.Consignee != null)
             {
                 if (obj.Consignee.Value != "")
                 {
-                    SqlUtil.AndQDoubleLike(ref text, "a.Consignee", BaseUtil.VarToStr(obj.Consignee.Value));
+                    SqlUtil.AndQDoubleLike(ref filterSql, "a.Consignee", BaseUtil.VarToStr(obj.Consignee.Value));
                 }
             }
             if (obj.ConMobile != null)
             {
                 if (obj.ConMobile.Value != "")
                 {
-                    SqlUtil.AndQDoubleLike(ref text, "a.ConMobile", BaseUtil.VarToStr(obj.ConMobile.Value));
+                    SqlUtil.AndQDoubleLike(ref filterSql, "a.ConMobile", BaseUtil.VarToStr(obj.ConMobile.Value));
                 }
             }
             if (obj.SheetId != null)
             {
                 if (obj.SheetId.Value != "")
                 {
-                    SqlUtil.AndQDoubleLike(ref text, "a.SheetId", BaseUtil.VarToStr(obj.SheetId.Value));
+                    SqlUtil.AndQDoubleLike(ref filterSql, "a.SheetId", BaseUtil.VarToStr(obj.SheetId.Value));
                 }
             }
             if (obj.Taker != null)
             {
                 if (obj.Taker.Value != "")
                 {
-                    SqlUtil.AndQDoubleLike(ref text, "a.Taker", BaseUtil.VarToStr(obj.Taker.Value));
+                    SqlUtil.AndQDoubleLike(ref filterSql, "a.Taker", BaseUtil.VarToStr(obj.Taker.Value));
                 }
             }
             if (obj.TakerMobile != null)
             {
                 if (obj.TakerMobile.Value != "")
                 {
-                    SqlUtil.AndQDoubleLike(ref text, "a.TakerMobile", BaseUtil.VarToStr(obj.TakerMobile.Value));
+                    SqlUtil.AndQDoubleLike(ref filterSql, "a.TakerMobile", BaseUtil.VarToStr(obj.TakerMobile.Value));
                 }
             }
-            return text;
+            return filterSql;
         }
 
         protected override object OnGetData(EntityParams ps)
