@@ -239,15 +239,15 @@ namespace PelmeRa.Web.Controllers.Sales
         public ObjResult customerRegionNext(string customerRegionId)
         {
 
-            SysSetting sysSetting1 = EntityBiz<SysSettingBiz, SysSetting>.Proxy.LoadByKey("Sales_Customer_AutoId", Sess.User.OrganNo);
-            SysSetting sysSetting2 = EntityBiz<SysSettingBiz, SysSetting>.Proxy.LoadByKey("Sales_Customer_AutoId_Type", Sess.User.OrganNo);
-            SysSetting sysSetting3 = EntityBiz<SysSettingBiz, SysSetting>.Proxy.LoadByKey("Sales_Customer_AutoId_Length", Sess.User.OrganNo);
+            SysSetting autoIdSetting = EntityBiz<SysSettingBiz, SysSetting>.Proxy.LoadByKey("Sales_Customer_AutoId", Sess.User.OrganNo);
+            SysSetting autoIdTypeSetting = EntityBiz<SysSettingBiz, SysSetting>.Proxy.LoadByKey("Sales_Customer_AutoId_Type", Sess.User.OrganNo);
+            SysSetting autoIdLengthSetting = EntityBiz<SysSettingBiz, SysSetting>.Proxy.LoadByKey("Sales_Customer_AutoId_Length", Sess.User.OrganNo);
 
             // Codes are generated only when auto-numbering is on and its type is "0". Otherwise an
             // empty code comes back with Status 1.
-            if (sysSetting1.Value == "1" && sysSetting2.Value == "0")
+            if (autoIdSetting.Value == "1" && autoIdTypeSetting.Value == "0")
             {
-                string str1 = "";
+                string maxCustomerNo = "";
                 int result = 0;
 
 
@@ -255,22 +255,22 @@ namespace PelmeRa.Web.Controllers.Sales
                 // characters, "0012", giving 12 and the next code "A010013". With no existing code
                 // the result stays 0 and the code is "A010001". PadLeft never truncates, so 9999
                 // gives "A0110000".
-                str1 = CustomerBiz.Proxy.GetMaxCustomerNo(customerRegionId, BaseUtil.VarToInt(sysSetting3.Value));
-                if (str1.Length >= BaseUtil.VarToInt(sysSetting3.Value))
+                maxCustomerNo = CustomerBiz.Proxy.GetMaxCustomerNo(customerRegionId, BaseUtil.VarToInt(autoIdLengthSetting.Value));
+                if (maxCustomerNo.Length >= BaseUtil.VarToInt(autoIdLengthSetting.Value))
                 {
-                    str1 = str1.Substring(str1.Length - BaseUtil.VarToInt(sysSetting3.Value), BaseUtil.VarToInt(sysSetting3.Value));
+                    maxCustomerNo = maxCustomerNo.Substring(maxCustomerNo.Length - BaseUtil.VarToInt(autoIdLengthSetting.Value), BaseUtil.VarToInt(autoIdLengthSetting.Value));
                 }
 
-                if (!string.IsNullOrEmpty(str1))
+                if (!string.IsNullOrEmpty(maxCustomerNo))
                 {
                     // A non-numeric tail cannot be incremented, so numbering stops with an error
                     // instead of producing a code.
-                    if (!int.TryParse(str1, out result))
+                    if (!int.TryParse(maxCustomerNo, out result))
                     {
                         throw new Exception("已存在的数据不符合自动生成编码的规则。");
                     }
                 }
-                string id = customerRegionId + (result + 1).ToString().PadLeft(BaseUtil.VarToInt(sysSetting3.Value), '0');
+                string id = customerRegionId + (result + 1).ToString().PadLeft(BaseUtil.VarToInt(autoIdLengthSetting.Value), '0');
 
                 return new ObjResult() { Msg = id, Status = 1 };
             }
@@ -337,19 +337,19 @@ namespace PelmeRa.Web.Controllers.Sales
                 {
                     CustomPropertyBiz.Proxy.InsertSalesProInfo(id);
                 }
-                foreach (CustomProperty item in lstInfo)
+                foreach (CustomProperty property in lstInfo)
                 {
                     if (rows > 0)
                     {
-                        string field = item.Id;
+                        string field = property.Id;
                         // Each property Id is used as a column name in the first row of the
                         // extension table.
                         string value = dtPara.Rows[0][field].ToString();
-                        item.Value = value;
+                        property.Value = value;
                     }
                     else
                     {
-                        item.Value = "";
+                        property.Value = "";
                     }
                 }
             }
