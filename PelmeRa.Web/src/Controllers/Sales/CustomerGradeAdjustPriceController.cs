@@ -172,11 +172,11 @@ using System.Web.Mvc;
             var sheetPriceArray = strItem.Split(';');
             for (int i = 0; i < sheetPriceArray.Length; i++)
             {
-                var item = sheetPriceArray[i];
+                var priceEntry = sheetPriceArray[i];
                 // Each entry is cut at its last '$' when one appears after the first character,
                 // e.g. "1001#690123$5" becomes "1001#690123"; entries without such a '$' are only
                 // trimmed.
-                var dot = item.LastIndexOf('$') > 0 ? item.Substring(0, item.LastIndexOf('$')) : item.Trim();
+                var dot = priceEntry.LastIndexOf('$') > 0 ? priceEntry.Substring(0, priceEntry.LastIndexOf('$')) : priceEntry.Trim();
                 //是否查询条码表
                 bool isBarcodeFlag = false;
                 if (dot.Contains("#"))
