@@ -299,10 +299,10 @@ namespace PelmeRa.Web.Controllers.Sales
             }
             if (dt1.Rows.Count > 0)
             {
-                var list = dt1.AsEnumerable().Where(x => x["flag"].ToString() == "1").ToList();
-                if (list.Count > 0)
+                var flaggedRows = dt1.AsEnumerable().Where(x => x["flag"].ToString() == "1").ToList();
+                if (flaggedRows.Count > 0)
                 {
-                    selectParam.SQL = string.Format(" and Item.Id = '{0}' and Item.Barcode='{1}' ", list[0]["Id"].ToString().Replace("'", "''"), list[0]["Barcode"].ToString().Replace("'", "''"));
+                    selectParam.SQL = string.Format(" and Item.Id = '{0}' and Item.Barcode='{1}' ", flaggedRows[0]["Id"].ToString().Replace("'", "''"), flaggedRows[0]["Barcode"].ToString().Replace("'", "''"));
                     selectParam.SupplierId = null;
                 }
             }
