@@ -55,14 +55,14 @@ namespace PelmeRa.Web.Controllers.Sales
 
         protected override ObjResult OnValidate(CustomerRegion entity)
         {
-            ObjResult obj = new ObjResult();
-            obj.Status = ObjResult.RetCode.Fail;
+            ObjResult result = new ObjResult();
+            result.Status = ObjResult.RetCode.Fail;
             if (entity.IsNewEntity)
             {
                 if (CustomerRegionBiz.Proxy.IsExistId(entity.Id))
                 {
-                    obj.Msg = "客户区域编码已存在，请更换";
-                    return obj;
+                    result.Msg = "客户区域编码已存在，请更换";
+                    return result;
                 }
                 if (!string.IsNullOrEmpty(BaseUtil.VarToStr(entity.ParentId)))
                 {
@@ -70,16 +70,16 @@ namespace PelmeRa.Web.Controllers.Sales
                     // "01", the ID must have 4 characters, such as "0103".
                     if (BaseUtil.VarToStr(entity.Id).Length != (levelLength + BaseUtil.VarToStr(entity.ParentId).Length))
                     {
-                        obj.Msg = "客户区域编码每级编码位数为：" + levelLength.ToString() + "位";
-                        return obj;
+                        result.Msg = "客户区域编码每级编码位数为：" + levelLength.ToString() + "位";
+                        return result;
                     }
                 }
                 else
                 {
                     if (BaseUtil.VarToStr(entity.Id).Length != levelLength)
                     {
-                        obj.Msg = "客户区域编码每级编码位数为：" + levelLength.ToString() + "位";
-                        return obj;
+                        result.Msg = "客户区域编码每级编码位数为：" + levelLength.ToString() + "位";
+                        return result;
                     }
                 }
             }
@@ -87,22 +87,22 @@ namespace PelmeRa.Web.Controllers.Sales
             {
                 // On edit, the chosen parent must not have this region as its own parent, which
                 // stops two regions from becoming each other's parent.
-                CustomerRegion chile = CustomerRegionBiz.Proxy.SearchById(BaseUtil.VarToStr(entity.ParentId));
-                if (BaseUtil.VarToStr(entity.ParentId) == BaseUtil.VarToStr(entity.Id) || (chile != null && chile.ParentId == entity.Id))
+                CustomerRegion parentRegion = CustomerRegionBiz.Proxy.SearchById(BaseUtil.VarToStr(entity.ParentId));
+                if (BaseUtil.VarToStr(entity.ParentId) == BaseUtil.VarToStr(entity.Id) || (parentRegion != null && parentRegion.ParentId == entity.Id))
                 {
-                    obj.Msg = "该客户区域上级编码不能为：" + entity.ParentId;
-                    return obj;
+                    result.Msg = "该客户区域上级编码不能为：" + entity.ParentId;
+                    return result;
                 }
             }
 
             // Runs for both inserts and edits.
             if (CustomerRegionBiz.Proxy.IsExistName(entity.Id, BaseUtil.VarToStr(entity.Name)))
             {
-                obj.Msg = "同区域名称已经存在！";
-                return obj;
+                result.Msg = "同区域名称已经存在！";
+                return result;
             }
-            obj.Status = ObjResult.RetCode.Success;
-            return obj;
+            result.Status = ObjResult.RetCode.Success;
+            return result;
         }
 
         protected override void OnNewEntity(CustomerRegion entity)
@@ -177,17 +177,17 @@ namespace PelmeRa.Web.Controllers.Sales
 
         protected override ObjResult OnDeleteValidate(string id)
         {
-            ObjResult obj = new ObjResult { Status = ObjResult.RetCode.Fail, Msg = "" };
+            ObjResult result = new ObjResult { Status = ObjResult.RetCode.Fail, Msg = "" };
             string msg;
             // Deletion is refused whenever CheckDelete says so, and its message is passed back
             // unchanged.
             if (!CustomerRegionBiz.Proxy.CheckDelete(id, out msg))
             {
-                obj.Msg = msg;
-                return obj;
+                result.Msg = msg;
+                return result;
             }
-            obj.Status = ObjResult.RetCode.Success;
-            return obj;
+            result.Status = ObjResult.RetCode.Success;
+            return result;
         }
 
     }
