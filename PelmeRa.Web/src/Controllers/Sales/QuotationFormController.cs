@@ -136,15 +136,15 @@ namespace PelmeRa.Web.Controllers.Sales
             }
 
             //报价明细单商品不能重复
-            foreach (var item in entity.Details)
+            foreach (var entry in entity.Details)
             {
                 // An item counts as a duplicate only when both ItemId and Barcode match, so the
                 // same item under two barcodes is allowed. Only the first duplicate found is
                 // reported.
-                var count = entity.Details.Where(t => t.ItemId == item.ItemId && t.Barcode == item.Barcode).Count();
+                var count = entity.Details.Where(t => t.ItemId == entry.ItemId && t.Barcode == entry.Barcode).Count();
                 if (count > 1)
                 {
-                    result.Msg = "商品[" + item.ItemId.Trim() + "]条码[" + item.Barcode.Trim() + "]重复";
+                    result.Msg = "商品[" + entry.ItemId.Trim() + "]条码[" + entry.Barcode.Trim() + "]重复";
                     return result;
                 }
             }
