@@ -315,18 +315,18 @@ namespace PelmeRa.Web.Controllers.Sales
             sip.CustomerId = BaseUtil.DecodeKeyAsStr(CustomerId);
             string queryParam = obj.QueryParam.FieldValue;
 
-            DataTable list = ItemBiz.Proxy.GetItemIdBarcode(queryParam, false, "");
+            DataTable barcodeMatches = ItemBiz.Proxy.GetItemIdBarcode(queryParam, false, "");
             // A single barcode match narrows the list to that exact barcode. Otherwise the typed
             // text goes through the generic filter.
-            if (list.Rows.Count == 1)
-                sip.SQL = string.Format(" and Item.Barcode = '{0}'", SqlLiteral(list.Rows[0]["Barcode"]));
+            if (barcodeMatches.Rows.Count == 1)
+                sip.SQL = string.Format(" and Item.Barcode = '{0}'", SqlLiteral(barcodeMatches.Rows[0]["Barcode"]));
             else
                 sip.SQL = Share.GetValueToSql(queryParam, "cb");
             // A row flagged "1" overrides the barcode or generic filter chosen above. It pins both
             // Id and Barcode and drops the supplier restriction.
-            if (list.Rows.Count > 0 && list.AsEnumerable().Where(x => (x["flag"].ToString() == "1")).ToList().Count > 0)
+            if (barcodeMatches.Rows.Count > 0 && barcodeMatches.AsEnumerable().Where(x => (x["flag"].ToString() == "1")).ToList().Count > 0)
             {
-                var row = list.AsEnumerable().Where(x => (x["flag"].ToString() == "1")).ToList();
+                var row = barcodeMatches.AsEnumerable().Where(x => (x["flag"].ToString() == "1")).ToList();
                 sip.SQL = string.Format(" and Item.Id = '{0}' and Item.Barcode='{1}' ", SqlLiteral(row[0]["Id"]), SqlLiteral(row[0]["Barcode"]));
                 sip.SupplierId = null;
             }
@@ -393,13 +393,13 @@ namespace PelmeRa.Web.Controllers.Sales
             string strCustomerAddress = "";
             Customer custmoer = CustomerBiz.Proxy.Load(entity.CustomerId);
             strCustomerAddress = custmoer.Mobile + "  " + custmoer.Addr;
-            foreach (var item in ticket.Details)
+            foreach (var ticketEntry in ticket.Details)
             {//权限判断
                 // Items the operator has no rights to are skipped without a message.
-                if (ItemBiz.Proxy.IsExistOperid(item.ItemId, Sess.User.ID))
+                if (ItemBiz.Proxy.IsExistOperid(ticketEntry.ItemId, Sess.User.ID))
                 {
                     string errmsg;
-                    ItemProc ip = ItemBiz.Proxy.ItemByProc("SR", Sess.User.ID, Sess.User.OperBranchId, entity.BranchId, null, null, entity.CustomerId, item.ItemId.Trim(), "0", 0, out errmsg, "", "");
+                    ItemProc ip = ItemBiz.Proxy.ItemByProc("SR", Sess.User.ID, Sess.User.OperBranchId, entity.BranchId, null, null, entity.CustomerId, ticketEntry.ItemId.Trim(), "0", 0, out errmsg, "", "");
                     if (!string.IsNullOrEmpty(errmsg) && errmsg != "")
                     {
                         msg.Append(errmsg);
@@ -407,32 +407,32 @@ namespace PelmeRa.Web.Controllers.Sales
                     else
                     {
                         DataRow row = dt.NewRow();
-                        row["ItemId"] = item.ItemId;
-                        row["Barcode"] = item.Barcode;
-                        row["ItemName"] = item.ItemName;
-                        row["UnitId"] = item.UnitId;
-                        row["UnitName"] = item.UnitName;
-                        row["Size"] = item.Size;
-                        row["ReturnQty"] = item.SalesQty;
-                        row["PresentQty"] = item.PresentQty;
-                        row["UnitFactor"] = item.UnitFactor;
-                        row["ActualQty"] = item.ActualQty;
-                        row["ActualPrice"] = item.ActualPrice;
-                        row["SubAmt"] = item.SubAmt;
-                        row["TaxRate"] = item.TaxRate;
-                        row["InTaxRate"] = item.InTaxRate;
+                        row["ItemId"] = ticketEntry.ItemId;
+                        row["Barcode"] = ticketEntry.Barcode;
+                        row["ItemName"] = ticketEntry.ItemName;
+                        row["UnitId"] = ticketEntry.UnitId;
+                        row["UnitName"] = ticketEntry.UnitName;
+                        row["Size"] = ticketEntry.Size;
+                        row["ReturnQty"] = ticketEntry.SalesQty;
+                        row["PresentQty"] = ticketEntry.PresentQty;
+                        row["UnitFactor"] = ticketEntry.UnitFactor;
+                        row["ActualQty"] = ticketEntry.ActualQty;
+                        row["ActualPrice"] = ticketEntry.ActualPrice;
+                        row["SubAmt"] = ticketEntry.SubAmt;
+                        row["TaxRate"] = ticketEntry.TaxRate;
+                        row["InTaxRate"] = ticketEntry.InTaxRate;
                         // The untaxed amount is recomputed from the ticket's subtotal and tax
                         // rate.
-                        row["UnTaxAmt"] = BaseUtil.VarToFloat(row["SubAmt"]) / (1 + item.TaxRate);
-                        row["PurchasePrice"] = item.PurchasePrice;
-                        row["RetailPrice"] = item.RetailPrice;
+                        row["UnTaxAmt"] = BaseUtil.VarToFloat(row["SubAmt"]) / (1 + ticketEntry.TaxRate);
+                        row["PurchasePrice"] = ticketEntry.PurchasePrice;
+                        row["RetailPrice"] = ticketEntry.RetailPrice;
                         // A batch list with commas means several batches. It is shown as the
                         // auto-allocation label instead of a single batch.
-                        row["BatchId"] = BaseUtil.VarToStr(item.BatchId).Contains(",") ? "自动分配" : item.BatchId;
+                        row["BatchId"] = BaseUtil.VarToStr(ticketEntry.BatchId).Contains(",") ? "自动分配" : ticketEntry.BatchId;
                         // Stock comes from the current lookup, not from the ticket.
                         row["StockQty"] = ip.StockQty;
-                        row["Memo"] = item.Memo;
-                        row["UnitBarcodeFlag"] = item.UnitBarcodeFlag;
+                        row["Memo"] = ticketEntry.Memo;
+                        row["UnitBarcodeFlag"] = ticketEntry.UnitBarcodeFlag;
                         dt.Rows.Add(row);
                     }
                 }
