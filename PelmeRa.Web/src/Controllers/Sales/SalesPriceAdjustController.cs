@@ -196,24 +196,24 @@ namespace PelmeRa.Web.Controllers.Sales
         protected ObjResult GetItemBySheetType(DataTable dt, string sheetType, string str_item, dynamic param)
         {
             string BranchId = param.BranchId;
-            List<string> list = new List<string>();
-            foreach (string str in str_item.Split(new char[] { ';' }))
+            List<string> itemCodes = new List<string>();
+            foreach (string idEntry in str_item.Split(new char[] { ';' }))
             {
                 // Text after the last '$' is dropped unless the '$' is the first character. For
                 // example "A001$2" becomes "A001". This branch does not trim, but the lookup below
                 // trims each code.
-                string t = str.LastIndexOf('$') > 0 ? str.Substring(0, str.LastIndexOf('$')) : str.Trim();
-                list.Add(t);
+                string itemCode = idEntry.LastIndexOf('$') > 0 ? idEntry.Substring(0, idEntry.LastIndexOf('$')) : idEntry.Trim();
+                itemCodes.Add(itemCode);
             }
 
             List<string> Ids = new List<string>();
             List<string> Barcodes = new List<string>();
 
             StringBuilder sb = new StringBuilder();
-            for (int i = 0; i < list.Count; i++)
+            for (int i = 0; i < itemCodes.Count; i++)
             {
                 string barMessage;
-                ItemProc _pro = ItemBiz.Proxy.ItemByProc("SA", Sess.User.ID, Sess.User.OperBranchId, BranchId, null, null, null, list[i].Trim(), "0", 0,out barMessage,"","");
+                ItemProc _pro = ItemBiz.Proxy.ItemByProc("SA", Sess.User.ID, Sess.User.OperBranchId, BranchId, null, null, null, itemCodes[i].Trim(), "0", 0,out barMessage,"","");
                 //验证商品是否存在
                 if (!string.IsNullOrEmpty(barMessage) && barMessage!="")
                 {
@@ -279,19 +279,19 @@ namespace PelmeRa.Web.Controllers.Sales
         /// <returns></returns>
         private Boolean IsExistProduct(DataTable dt, string ItemId,string Barcode)
         {
-            bool flag = false;
+            bool exists = false;
             if (dt != null && dt.Rows.Count > 0)
             {
                 foreach (DataRow row in dt.Rows)
                 {
                     if ((row.RowState != DataRowState.Deleted) && (row["ItemId"].ToString() == ItemId) && (row["Barcode"].ToString() == Barcode))
                     {
-                        flag = true;
+                        exists = true;
                         break;
                     }
                 }
             }
-            return flag;
+            return exists;
         }
         #endregion
     }
