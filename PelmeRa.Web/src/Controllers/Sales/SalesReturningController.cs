@@ -418,7 +418,7 @@ namespace PelmeRa.Web.Controllers.Sales
             // change sign. A line of ReturnQty 3 and SubAmt 30 becomes -3 and -30.
             foreach (var oldEntry in old.Details)
             {
-                SalesReturningEntry item = new SalesReturningEntry
+                SalesReturningEntry entry = new SalesReturningEntry
                 {
                     SheetId = entity.Id,
                     Sequence = oldEntry.Sequence,
@@ -443,7 +443,7 @@ namespace PelmeRa.Web.Controllers.Sales
                     CostPrice = oldEntry.CostPrice,
                     CostAmt = isRedFlag ? -oldEntry.CostAmt : oldEntry.CostAmt
                 };
-                entity.Details.Add(item);
+                entity.Details.Add(entry);
             }
             return entity;
         }
@@ -532,17 +532,17 @@ namespace PelmeRa.Web.Controllers.Sales
             #region 组合entity 产生dataTable
             string branchId = entity.BranchId;
             string customerId = entity.CustomerId;
-            Dictionary<string, string> dictionary = CommonUtil.GetItemInfo(entity_tiemno);
+            Dictionary<string, string> weightCodeParts = CommonUtil.GetItemInfo(entity_tiemno);
 
             // An empty ItemBarcode part means the scanned code could not be split into its fields.
-            if (string.IsNullOrEmpty(dictionary["ItemBarcode"].Trim()))
+            if (string.IsNullOrEmpty(weightCodeParts["ItemBarcode"].Trim()))
             {
                 entity.TextItemNo = string.Empty;
                 string msg = String.Format("[{0}]重量码格式不正确，请重新输入。", entity_tiemno);
                 objResult.Msg = msg;
                 return new { objResult };
             }
-            Item item = ItemBiz.Proxy.LoadByBarcode(dictionary["ItemBarcode"].Trim());
+            Item item = ItemBiz.Proxy.LoadByBarcode(weightCodeParts["ItemBarcode"].Trim());
             // Items with ValuationFlag "0" are refused here. An unknown barcode still goes on to
             // the item lookup below.
             if ((item != null) && item.ValuationFlag == "0")
@@ -564,15 +564,15 @@ namespace PelmeRa.Web.Controllers.Sales
             param.OperId = Sess.User.ID;
             param.OperBranchId = Sess.User.OperBranchId;
             param.BranchId = branchId;
-            param.Barcode = dictionary["ItemBarcode"];
-            DataTable dataTable = ItemBiz.Proxy.ListItemByProc(queryParam.PagerInfo, param);
+            param.Barcode = weightCodeParts["ItemBarcode"];
+            DataTable itemTable = ItemBiz.Proxy.ListItemByProc(queryParam.PagerInfo, param);
 
-            if (dataTable == null || dataTable.Rows.Count <= 0)
+            if (itemTable == null || itemTable.Rows.Count <= 0)
             {
                 entity.TextItemNo = string.Empty;
                 throw new CustomErrorException(string.Format("[{0}]重量码对应的商品不存在，请重新输入。", entity_tiemno));
             }
-            string itemId = dataTable.Rows[0]["Id"].ToString().Trim();
+            string itemId = itemTable.Rows[0]["Id"].ToString().Trim();
 
              ItemProc itemProc = ItemBiz.Proxy.ItemByProc("RI",
                     Sess.User.ID, Sess.User.OperBranchId, branchId, null, null,
@@ -618,7 +618,7 @@ namespace PelmeRa.Web.Controllers.Sales
             // setting counts as "0". Every other case returns one unit.
             if (item != null && item.ValuationFlag == "1")
             {
-                dtrow["ReturnQty"] = BaseUtil.VarToFloat(dictionary["ItemWeight"]);
+                dtrow["ReturnQty"] = BaseUtil.VarToFloat(weightCodeParts["ItemWeight"]);
             }
             else if (item != null && item.ValuationFlag == "2")
             {
@@ -631,7 +631,7 @@ namespace PelmeRa.Web.Controllers.Sales
                 }
                 if (fresh_QuantityAccurate_Flag == "1")
                 {
-                    dtrow["ReturnQty"] = BaseUtil.VarToFloat(dictionary["ItemWeight"]);
+                    dtrow["ReturnQty"] = BaseUtil.VarToFloat(weightCodeParts["ItemWeight"]);
                 }
                 else
                 {
@@ -646,7 +646,7 @@ namespace PelmeRa.Web.Controllers.Sales
             dtrow["ActualQty"] = (BaseUtil.VarToFloat(dtrow["ReturnQty"]) * itemProc.UnitFactor).ToString("f3");//数量
             //取实时售价
             dtrow["ActualPrice"] = entity_tiemno.Length == 18 ?
-            BaseUtil.VarToFloat(dictionary["ItemPrice"]) : itemProc.SalesPrice;
+            BaseUtil.VarToFloat(weightCodeParts["ItemPrice"]) : itemProc.SalesPrice;
             dtrow["SubAmt"] = 0;//金额
             dtrow["RetailPrice"] = itemProc.RetailPrice;   //零售价
             dtrow["RetailSubAmt"] = 0;//零售价金额
@@ -864,7 +864,7 @@ namespace PelmeRa.Web.Controllers.Sales
             // Every column is added by name only, so each one is typed as string. Numbers are
             // stored as text, which is why every reader converts them with VarToFloat before doing
             // arithmetic.
-            DataTable dataTable = new DataTable
+            return new DataTable
             {
                 Columns = { "ItemId", "Barcode", "ItemName", "ItemClsName", 
                     "ItemBrandName", "UnitId", "UnitName", "Size",
@@ -879,7 +879,6 @@ namespace PelmeRa.Web.Controllers.Sales
                     "OriginPrice", "JzSalesPrice", "ItemDiscount", "OriginSubAmt"
                 }
             };
-            return dataTable;
         }
 
         /// <summary>
