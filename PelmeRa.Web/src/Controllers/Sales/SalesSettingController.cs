@@ -524,63 +524,63 @@ namespace PelmeRa.Web.Controllers.Sales
                 // new entry do not raise the number it gets.
                 for (int i = 0; i < entity.CustomPropertySetting.Count; i++)
                 {
-                    CustomProperty item = entity.CustomPropertySetting[i];
+                    CustomProperty property = entity.CustomPropertySetting[i];
                     // A null Id marks a property added on the page. Any non-null Id is treated as
                     // an existing row and updated.
-                    if (item.Id == null)
+                    if (property.Id == null)
                     {
                         TMax += 1;
-                        item.TableName = tablename;
-                        item.OrderNum = TMax;
+                        property.TableName = tablename;
+                        property.OrderNum = TMax;
                         // The id is the table name plus a running number. For example,
                         // "SalesProInfo4" follows "SalesProInfo3". The branch below recovers that
                         // number by stripping the table name.
-                        item.Id = tablename + TMax.ToString();
-                        item.IsNullAble = 0;
-                        CustomPropertyBiz.Proxy.Insert(item);
+                        property.Id = tablename + TMax.ToString();
+                        property.IsNullAble = 0;
+                        CustomPropertyBiz.Proxy.Insert(property);
 
                         string type = "";
-                        if (item.DataType == "日期")
+                        if (property.DataType == "日期")
                             type = "datetime";
-                        else if (item.DataType == "数字")
+                        else if (property.DataType == "数字")
                             type = "decimal";
                         else
                             type = "string";
                         // MapKey repeats the table name in front of the id, which already starts
                         // with it. For example, "SalesProInfoSalesProInfo4". deleteCustomProperty
                         // later uses this key to remove the report SQL.
-                        BaseColMapping bcm = new BaseColMapping() { ColCode = item.Id, ColName = item.Name, MapKey = tablename + item.Id, TableCode = tablename, DbType = type };
+                        BaseColMapping bcm = new BaseColMapping() { ColCode = property.Id, ColName = property.Name, MapKey = tablename + property.Id, TableCode = tablename, DbType = type };
                         ReportBaseColMappingBiz.Proxy.Insert(bcm);
 
                         // The physical column is added only after the property row and its report
                         // mapping have been inserted.
-                        CustomPropertyBiz.Proxy.AddColumn(item);
+                        CustomPropertyBiz.Proxy.AddColumn(property);
                     }
                     else
                     {
-                        // For example, "SalesProInfo3" becomes "3", so num is 3 and that becomes
+                        // For example, "SalesProInfo3" becomes "3", so idNumber is 3 and that becomes
                         // the entry's OrderNum.
-                        int num = BaseUtil.VarToInt(item.Id.Replace(tablename, ""));
-                        if (num > TMax)
-                            TMax = num;
+                        int idNumber = BaseUtil.VarToInt(property.Id.Replace(tablename, ""));
+                        if (idNumber > TMax)
+                            TMax = idNumber;
                         // Display order follows the numeric suffix of the id, not the entry's
                         // position in the submitted list.
-                        item.OrderNum = num;
-                        item.IsNullAble = 0;
-                        CustomPropertyBiz.Proxy.UpdateInfo(item);
+                        property.OrderNum = idNumber;
+                        property.IsNullAble = 0;
+                        CustomPropertyBiz.Proxy.UpdateInfo(property);
 
                         // Only the mapping whose ColCode equals the property id gets the new name
                         // and type.
                         foreach (var info in mapLitsts)
                         {
-                            if (item.Id == info.ColCode)
+                            if (property.Id == info.ColCode)
                             {
-                                info.ColName = item.Name;
+                                info.ColName = property.Name;
                                 // Data types other than date and number map to string, the same
                                 // rule used for new entries above.
-                                if (item.DataType == "日期")
+                                if (property.DataType == "日期")
                                     info.DbType = "datetime";
-                                else if (item.DataType == "数字")
+                                else if (property.DataType == "数字")
                                     info.DbType = "decimal";
                                 else
                                     info.DbType = "string";
@@ -617,11 +617,11 @@ namespace PelmeRa.Web.Controllers.Sales
             if (CustomPropertyBiz.Proxy.DelRow(Id))
             {
                 //删除报表属性映射
-                foreach (var item in MapInfo)
+                foreach (var mapping in MapInfo)
                 {
-                    ReportBaseColMappingBiz.Proxy.Delete(item.Id.ToString());
+                    ReportBaseColMappingBiz.Proxy.Delete(mapping.Id.ToString());
                     //删除报表SQL
-                    ReportTableStrSqlBiz.Proxy.DeleteCustomProperty(item.MapKey);
+                    ReportTableStrSqlBiz.Proxy.DeleteCustomProperty(mapping.MapKey);
                 }
             }
 
@@ -635,9 +635,9 @@ namespace PelmeRa.Web.Controllers.Sales
             {
                 // Each matching report setup is deleted by its own Id.
                 SysReportSetupBiz reportbiz = SysReportSetupBiz.Proxy;
-                foreach (var item in reportlist)
+                foreach (var report in reportlist)
                 {
-                    reportbiz.Delete(item.Id.ToString());
+                    reportbiz.Delete(report.Id.ToString());
                 }
             }
         }
