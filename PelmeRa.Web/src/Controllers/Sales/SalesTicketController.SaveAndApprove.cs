@@ -32,7 +32,7 @@ namespace PelmeRa.Web.Controllers.Sales
             // Status starts at 1 and is returned unchanged only when every check below passes.
             ObjResult objresult = new ObjResult { Status = 1, Msg = "" };
             string selectKeys = ((dynamic)obj).selectKeys;
-			string str = String.Empty;
+			string errorMsg = String.Empty;
             string[] arr = selectKeys.Split(',');
             // Each key is wrapped in single quotes and any embedded quote is doubled, so "A1,B'2"
             // becomes 'A1','B''2' for the SQL IN list.
@@ -52,31 +52,31 @@ namespace PelmeRa.Web.Controllers.Sales
                 }
                 if (sbcode.Length > 0)
                 {
-                    str = "单据【" + sbcode.Remove(sbcode.Length - 1, 1).ToString() + "】是已审核状态,不能重复审核!";
+                    errorMsg = "单据【" + sbcode.Remove(sbcode.Length - 1, 1).ToString() + "】是已审核状态,不能重复审核!";
                     objresult.Status = 0;
-                    objresult.Msg = str;
+                    objresult.Msg = errorMsg;
                     return objresult;
                 }
                 // The credit check runs only when this organization setting equals FLAG_ONE.
                 SysSetting setCredit = SysSettingBiz.Proxy.LoadByKey("Sales_Customer_CreditLine_Manage", Sess.User.OrganNo);
                 if (setCredit.Value == WebConst.FLAG_ONE)
                 {
-                    str = VerifyCreditSalesTicket(dt);
-                    if (str.Length>0)
+                    errorMsg = VerifyCreditSalesTicket(dt);
+                    if (errorMsg.Length>0)
                     {
                         objresult.Status = 0;
-                        objresult.Msg = str;
+                        objresult.Msg = errorMsg;
                         return objresult;
                     }
                 }
                 string msg = "";
                 //批量审核前验证
-                foreach (var item in arr)
+                foreach (var sheetId in arr)
                 {
-                    string str1 = OnApproveValidateSalesTicket(item);
-                    if (str1.Trim() != "")
+                    string sheetMsg = OnApproveValidateSalesTicket(sheetId);
+                    if (sheetMsg.Trim() != "")
                     {
-                        msg += str1;
+                        msg += sheetMsg;
                     }
                 }
                 if (msg != "")
@@ -114,9 +114,9 @@ namespace PelmeRa.Web.Controllers.Sales
                 string BranchId = salesTicket.BranchId;
                 // Lines are grouped by ItemId so each item is loaded and checked once, even when
                 // it appears on several lines.
-                foreach (var item in Entrylist.AsEnumerable().ToLookup(r => r.ItemId))
+                foreach (var itemGroup in Entrylist.AsEnumerable().ToLookup(r => r.ItemId))
                 {
-                    Item stockItem = EntityBiz<ItemBiz, Item>.Proxy.Load(item.Key);
+                    Item stockItem = EntityBiz<ItemBiz, Item>.Proxy.Load(itemGroup.Key);
                     // The stock check applies only to stock-managed items whose negative-stock
                     // setting for this item class and branch is "2".
                     if (stockItem.StockFlag && DataBiz<MiscBiz>.Proxy.GetStockNegative(stockItem.ItemClsId, BranchId) == "2")
@@ -134,8 +134,8 @@ namespace PelmeRa.Web.Controllers.Sales
                         string pJson = StrUtil.EncodeParamsAddRoot(itemlist, "IList");
                         int qty = 0;
                         string logmsg = "";
-                        bool Flag = DataBiz<MiscBiz>.Proxy.GetNoStockFlag(BranchId, stockItem.Id, pJson, ref qty, ref logmsg);
-                        if (Flag)
+                        bool noStock = DataBiz<MiscBiz>.Proxy.GetNoStockFlag(BranchId, stockItem.Id, pJson, ref qty, ref logmsg);
+                        if (noStock)
                         {
                             msg = "单据" + SheetId + "中" + logmsg;
                             return msg;
@@ -229,8 +229,8 @@ namespace PelmeRa.Web.Controllers.Sales
 			  // stays empty.
 			  if (branch.InOutStockFlag)
 			  {
-				bool flag = (Sess.User.SuperGrantFlag == "1") || Sess.User.SubordinateGrantFlag == "1" || ((Sess.User.GrantBranch != null) && Sess.User.GrantBranch.Contains(Sess.User.OperBranchId));
-				if (flag)
+				bool hasBranchGrant = (Sess.User.SuperGrantFlag == "1") || Sess.User.SubordinateGrantFlag == "1" || ((Sess.User.GrantBranch != null) && Sess.User.GrantBranch.Contains(Sess.User.OperBranchId));
+				if (hasBranchGrant)
 				{
 					entity.BranchId = branch.Id;
 					entity.BranchName = branch.Name;
@@ -294,8 +294,8 @@ namespace PelmeRa.Web.Controllers.Sales
 				throw new CustomErrorException("订单编号不能为空！", false);
 			}
 
-			foreach (var item in entity.Details) {
-				Item invItem = EntityBiz<ItemBiz, Item>.Proxy.Load(item.ItemId);
+			foreach (var ticketEntry in entity.Details) {
+				Item invItem = EntityBiz<ItemBiz, Item>.Proxy.Load(ticketEntry.ItemId);
 				if (invItem.StockFlag) {
 					string ItemId2 = BaseUtil.VarToStr(invItem.Id);
 					string StockNegative = DataBiz<MiscBiz>.Proxy.GetStockNegative(invItem.ItemClsId,entity.BranchId,"");
@@ -314,26 +314,26 @@ namespace PelmeRa.Web.Controllers.Sales
 					    string pJson = StrUtil.EncodeParamsAddRoot(itemlist, "IList");
 					    int qty = 0;
 					    string logmsg = "";
-					    bool Flag = DataBiz<MiscBiz>.Proxy.GetNoStockFlag(entity.BranchId,ItemId2,pJson,ref qty,ref logmsg);
-					    if (Flag) 
+					    bool noStock = DataBiz<MiscBiz>.Proxy.GetNoStockFlag(entity.BranchId,ItemId2,pJson,ref qty,ref logmsg);
+					    if (noStock) 
 					    { 
 					        res.Msg+=logmsg;
 					    }
 					}
 				}
-				if (item.BatchMGTFlag == WebConst.FLAG_ONE)
+				if (ticketEntry.BatchMGTFlag == WebConst.FLAG_ONE)
 				{
-					if(string.IsNullOrEmpty(item.BatchId))
+					if(string.IsNullOrEmpty(ticketEntry.BatchId))
 					{
-						res.Msg = string.Format("商品[{0}]{1}是批次不能为空。", item.ItemId, item.ItemName);
+						res.Msg = string.Format("商品[{0}]{1}是批次不能为空。", ticketEntry.ItemId, ticketEntry.ItemName);
 						return res;			
 					}
 					// Lines with zero or negative quantity or batch "自动分配" skip the batch stock
 					// call because of short-circuit evaluation.
-					var msg = item.ActualQty > 0 && item.BatchId != "自动分配" &&EntityBiz<BatchStocktakingBiz, BatchStocktaking>.Proxy.CheckBatchStock(item.BatchId, entity.BranchId, item.ItemId, item.ActualQty);
+					var msg = ticketEntry.ActualQty > 0 && ticketEntry.BatchId != "自动分配" &&EntityBiz<BatchStocktakingBiz, BatchStocktaking>.Proxy.CheckBatchStock(ticketEntry.BatchId, entity.BranchId, ticketEntry.ItemId, ticketEntry.ActualQty);
 					if (msg)
 					{
-						res.Msg = "商品[" + item.ItemId + "]" + item.ItemName + ",此批次" + item.BatchId + "商品库存量不足。";
+						res.Msg = "商品[" + ticketEntry.ItemId + "]" + ticketEntry.ItemName + ",此批次" + ticketEntry.BatchId + "商品库存量不足。";
 						return res;	
 					}
 				}
@@ -342,9 +342,9 @@ namespace PelmeRa.Web.Controllers.Sales
 			//开户操作员调低单价范围
 			//业主操作员不用
 			if (Sess.User.SalesPriceLowerRateFlag) {
-				foreach (var item in entity.Details) {
+				foreach (var ticketEntry in entity.Details) {
 					var memo="";//存储过程返回的消息
-					var PriceCal = EntityBiz<ItemBiz,PelmeRa.Model.Item>.Proxy.ItemByProc("SI",Sess.User.ID,Sess.User.OperBranchId,entity.BranchId.Trim(),null,null,entity.CustomerId.Trim(),item.ItemId,"0",0,out memo);
+					var PriceCal = EntityBiz<ItemBiz,PelmeRa.Model.Item>.Proxy.ItemByProc("SI",Sess.User.ID,Sess.User.OperBranchId,entity.BranchId.Trim(),null,null,entity.CustomerId.Trim(),ticketEntry.ItemId,"0",0,out memo);
 					if (!string.IsNullOrEmpty(memo) && memo != "")
 					{
 						res.Msg = memo;
@@ -352,15 +352,15 @@ namespace PelmeRa.Web.Controllers.Sales
 					}
 					var stdSalesPrice=PriceCal.SalesPrice ; //标准单价
 					var salesPriceLowerRate=Sess.User.SalesPriceLowerRate;//操作员可调低单价范围
-					if (item.ActualPrice < stdSalesPrice) {//改变了销售单价且小于原单价
+					if (ticketEntry.ActualPrice < stdSalesPrice) {//改变了销售单价且小于原单价
 						if (salesPriceLowerRate.Dequal(0,4)) {//一点都不能调低
-							res.Msg="您没有调低单价的权限，原单价是"+stdSalesPrice.ToString()+"，录入单价是"+item.ActualPrice.ToString() +"。";
+							res.Msg="您没有调低单价的权限，原单价是"+stdSalesPrice.ToString()+"，录入单价是"+ticketEntry.ActualPrice.ToString() +"。";
 							return res;
 						}
 						// The rate is a percentage: standard price 10 and rate 15 give a floor of
 						// 8.5, so 8.4 is rejected.
-						if (item.ActualPrice < (1-salesPriceLowerRate/100)*stdSalesPrice) {//超出权限范围
-							res.Msg="您已经低于调价权限范围，原单价是"+stdSalesPrice.ToString()+"，录入单价是"+item.ActualPrice.ToString()+"。";
+						if (ticketEntry.ActualPrice < (1-salesPriceLowerRate/100)*stdSalesPrice) {//超出权限范围
+							res.Msg="您已经低于调价权限范围，原单价是"+stdSalesPrice.ToString()+"，录入单价是"+ticketEntry.ActualPrice.ToString()+"。";
 							return res;
 						}
 					}
@@ -485,11 +485,11 @@ namespace PelmeRa.Web.Controllers.Sales
 			ObjResult res = new ObjResult { Status = 0, Msg = "" };
 			SalesTicket entity = PelmeRa.Bll.EntityBiz<SalesTicketBiz, SalesTicket>.Proxy.Load(id);//查询单据信息          
 			var BranchId = entity.BranchId;
-			foreach (var item in entity.Details.AsEnumerable().ToLookup(r => r.ItemId))
+			foreach (var itemGroup in entity.Details.AsEnumerable().ToLookup(r => r.ItemId))
 			{
 				// Here the lookup passes an empty item class and the item id, and only setting "2"
 				// blocks. The first failing item ends approval.
-				var StockNegative = DataBiz<MiscBiz>.Proxy.GetStockNegative("", BranchId,item.Key);
+				var StockNegative = DataBiz<MiscBiz>.Proxy.GetStockNegative("", BranchId,itemGroup.Key);
 				if (StockNegative == WebConst.FLAG_TWO)
 				{
 					List<ItemIdAndQty> itemlist = new List<ItemIdAndQty>();
@@ -503,8 +503,8 @@ namespace PelmeRa.Web.Controllers.Sales
 					string pJson = StrUtil.EncodeParamsAddRoot(itemlist, "IList");
                     int qty = 0;
                     string logmsg = "";
-					bool Flag = DataBiz<MiscBiz>.Proxy.GetNoStockFlag(BranchId, item.Key, pJson, ref  qty, ref logmsg);
-					if (Flag) { 
+					bool noStock = DataBiz<MiscBiz>.Proxy.GetNoStockFlag(BranchId, itemGroup.Key, pJson, ref  qty, ref logmsg);
+					if (noStock) { 
 						res.Msg = logmsg;
 						return res;
 					}	
