@@ -75,102 +75,102 @@ namespace PelmeRa.Web.Controllers.Sales
                     disableItemNo += "[" + BaseUtil.VarToStr(row.ItemId).Trim() + BaseUtil.VarToStr(item.Name).Trim() + "]";
                     continue;
                 }
-                DataRow dataRow = dt.NewRow();
-                dataRow["ItemId"] = row.ItemId;
-                dataRow["Barcode"] = row.Barcode;
-                dataRow["ItemName"] = row.ItemName;
-                dataRow["UnitId"] = row.UnitId;
-                dataRow["UnitName"] = row.UnitName;
-                dataRow["Size"] = row.Size;
-                dataRow["ShelfLife"] = row.ShelfLife;
-                dataRow["ProductionDate"] = DBNull.Value;
-                dataRow["ValidDate"] = DBNull.Value;
-                dataRow["BatchNo"] = DBNull.Value;
-                dataRow["UnitFactor"] = row.UnitFactor;
+                DataRow ticketRow = dt.NewRow();
+                ticketRow["ItemId"] = row.ItemId;
+                ticketRow["Barcode"] = row.Barcode;
+                ticketRow["ItemName"] = row.ItemName;
+                ticketRow["UnitId"] = row.UnitId;
+                ticketRow["UnitName"] = row.UnitName;
+                ticketRow["Size"] = row.Size;
+                ticketRow["ShelfLife"] = row.ShelfLife;
+                ticketRow["ProductionDate"] = DBNull.Value;
+                ticketRow["ValidDate"] = DBNull.Value;
+                ticketRow["BatchNo"] = DBNull.Value;
+                ticketRow["UnitFactor"] = row.UnitFactor;
                 // Remaining quantity is the order quantity minus what earlier tickets took, never
                 // below zero: 10 ordered, 4 ticketed gives 6; 10 and 12 gives 0.
-                dataRow["SalesQty"] = row.SalesQty - row.TicketSalesQty < 0 ? 0 : row.SalesQty - row.TicketSalesQty;
-                dataRow["PresentQty"] = row.PresentQty - row.TicketPresentQty < 0 ? 0 : row.PresentQty - row.TicketPresentQty;
+                ticketRow["SalesQty"] = row.SalesQty - row.TicketSalesQty < 0 ? 0 : row.SalesQty - row.TicketSalesQty;
+                ticketRow["PresentQty"] = row.PresentQty - row.TicketPresentQty < 0 ? 0 : row.PresentQty - row.TicketPresentQty;
                 // ActualQty is in base units: (6 sold + 1 present) × factor 12 = 84.
-                dataRow["ActualQty"] = ((BaseUtil.VarToFloat(dataRow["SalesQty"]) + BaseUtil.VarToFloat(dataRow["PresentQty"])) * BaseUtil.VarToFloat(dataRow["UnitFactor"])).ToString();
-                dataRow["OriginPrice"] = row.OriginPrice;
-                dataRow["ActualPrice"] = row.ActualPrice;
+                ticketRow["ActualQty"] = ((BaseUtil.VarToFloat(ticketRow["SalesQty"]) + BaseUtil.VarToFloat(ticketRow["PresentQty"])) * BaseUtil.VarToFloat(ticketRow["UnitFactor"])).ToString();
+                ticketRow["OriginPrice"] = row.OriginPrice;
+                ticketRow["ActualPrice"] = row.ActualPrice;
                 // A zero origin price gives a discount of 0 instead of a division; 8 / 10 gives
                 // 0.8.
-                dataRow["ItemDiscount"] = (Math.Abs(row.OriginPrice) > 0 ? row.ActualPrice / row.OriginPrice : 0);
+                ticketRow["ItemDiscount"] = (Math.Abs(row.OriginPrice) > 0 ? row.ActualPrice / row.OriginPrice : 0);
                 string filterSql;
                 ItemProc itemProc = ItemBiz.Proxy.ItemByProc("SI", Sess.User.ID, Sess.User.OperBranchId, entity.BranchId, null,null,entity.CustomerId,row.ItemId, "0", 0,out filterSql);
                 Stock stock = StockBiz.Proxy.LoadByItemBranch(itemProc.Id, entity.BranchId);
                 //主计量单位带出商品成本，非主计量单位，带出商品成本*转换率
-                dataRow["UnitBarcodeFlag"] = row.UnitBarcodeFlag;
+                ticketRow["UnitBarcodeFlag"] = row.UnitBarcodeFlag;
                 // The branch stock cost is used unless there is no stock row or the cost equals
                 // zero to 4 decimals; then GetItemCostPrice supplies it.
-                dataRow["CostPrice"] = (stock != null && !stock.CostPrice.Dequal(0, 4) ? stock.CostPrice : StockBiz.Proxy.GetItemCostPrice(itemProc.Id, entity.BranchId));
+                ticketRow["CostPrice"] = (stock != null && !stock.CostPrice.Dequal(0, 4) ? stock.CostPrice : StockBiz.Proxy.GetItemCostPrice(itemProc.Id, entity.BranchId));
                 if(row.UnitBarcodeFlag=="1")//主单位
                 {
                     // The primary unit costs base units: cost 2 × ActualQty 84 = 168.
-                    dataRow["CostAmt"] = BaseUtil.VarToFloat(dataRow["CostPrice"]) * BaseUtil.VarToFloat(dataRow["ActualQty"]);
+                    ticketRow["CostAmt"] = BaseUtil.VarToFloat(ticketRow["CostPrice"]) * BaseUtil.VarToFloat(ticketRow["ActualQty"]);
                 }
                 else//辅单位
                 {
                     // Other units also cost base units, the unit factor included: 2 × (6 + 1) × 12 = 168.
-                    dataRow["CostAmt"] = BaseUtil.VarToFloat(dataRow["CostPrice"]) * BaseUtil.VarToFloat(dataRow["ActualQty"]);
+                    ticketRow["CostAmt"] = BaseUtil.VarToFloat(ticketRow["CostPrice"]) * BaseUtil.VarToFloat(ticketRow["ActualQty"]);
                 }
-                dataRow["JzSalesPrice"] = BaseUtil.VarToFloat(itemProc.JZPrice);
-                dataRow["PurchasePrice"] = BaseUtil.VarToFloat(itemProc.PurchasePrice);
-                dataRow["RetailPrice"] = itemProc.RetailPrice;
-                dataRow["TaxRate"] = row.TaxRate;
-                dataRow["InTaxRate"] = itemProc.PurchaseTaxRate;
-                dataRow["StockQty"] = stock != null ? stock.StockQty : itemProc.StockQty;
-                dataRow["ProductPlace"] = itemProc.ProductPlace;
+                ticketRow["JzSalesPrice"] = BaseUtil.VarToFloat(itemProc.JZPrice);
+                ticketRow["PurchasePrice"] = BaseUtil.VarToFloat(itemProc.PurchasePrice);
+                ticketRow["RetailPrice"] = itemProc.RetailPrice;
+                ticketRow["TaxRate"] = row.TaxRate;
+                ticketRow["InTaxRate"] = itemProc.PurchaseTaxRate;
+                ticketRow["StockQty"] = stock != null ? stock.StockQty : itemProc.StockQty;
+                ticketRow["ProductPlace"] = itemProc.ProductPlace;
                 List<Item> items = ItemBiz.Proxy.SearchById(itemProc.Id, "");
                 //品牌按商品品牌显示
                 if (items != null && items.Count > 0)
                 {
 
                     Item Entity = items[0];
-                    dataRow["ItemBrand"] = Entity.BrandName;
+                    ticketRow["ItemBrand"] = Entity.BrandName;
                 }
-                dataRow["Memo"] = row.Memo;
-                dataRow["BatchMGTFlag"] = itemProc.BatchMGTFlag;
-                dataRow["ItemShelfId"] = itemProc.ItemShelfId;
+                ticketRow["Memo"] = row.Memo;
+                ticketRow["BatchMGTFlag"] = itemProc.BatchMGTFlag;
+                ticketRow["ItemShelfId"] = itemProc.ItemShelfId;
                 if(itemProc.BatchMGTFlag == "1") {
                     // A batch is looked up only for batch-managed items; other items get an empty
                     // BatchId.
-                    dataRow["BatchId"] = ItemBiz.Proxy.GeBatchId("Get", entity.BranchId, itemProc.Id);
+                    ticketRow["BatchId"] = ItemBiz.Proxy.GeBatchId("Get", entity.BranchId, itemProc.Id);
                 } else {
-                    dataRow["BatchId"] = "";
+                    ticketRow["BatchId"] = "";
                 }
                 ItemBarcodeUnit itemBarcodeUnit = ItemBarcodeUnitBiz.Proxy.GetItemBarcodeUnitPrice("SI", row.Barcode, entity.BranchId, "", entity.CustomerId);
                 // CostAmt was set above from the unscaled cost, so the scaling of CostPrice in
                 // this branch does not change it.
                 if (itemBarcodeUnit != null)
                 {
-                    dataRow["CostPrice"] = BaseUtil.VarToFloat(dataRow["CostPrice"]) * BaseUtil.VarToFloat(dataRow["UnitFactor"]);
-                    dataRow["PurchasePrice"] = BaseUtil.VarToFloat(itemBarcodeUnit.PurchasePrice);
-                    dataRow["RetailPrice"] = BaseUtil.VarToFloat(itemBarcodeUnit.RetailPrice);
+                    ticketRow["CostPrice"] = BaseUtil.VarToFloat(ticketRow["CostPrice"]) * BaseUtil.VarToFloat(ticketRow["UnitFactor"]);
+                    ticketRow["PurchasePrice"] = BaseUtil.VarToFloat(itemBarcodeUnit.PurchasePrice);
+                    ticketRow["RetailPrice"] = BaseUtil.VarToFloat(itemBarcodeUnit.RetailPrice);
                     // With a barcode unit price, amounts use SalesQty in order units, so present
                     // quantity adds no value: 6 × 8 = 48.
-                    dataRow["SubAmt"] = (BaseUtil.VarToFloat(dataRow["SalesQty"]) * BaseUtil.VarToFloat(dataRow["ActualPrice"]));
-                    dataRow["OriginSubAmt"] = (BaseUtil.VarToFloat(dataRow["SalesQty"]) * (BaseUtil.VarToFloat(dataRow["OriginPrice"])));
-                    dataRow["CRetailSubAmt"] = (BaseUtil.VarToFloat(dataRow["SalesQty"]) + BaseUtil.VarToFloat(dataRow["PresentQty"])) * BaseUtil.VarToFloat(dataRow["RetailPrice"]);
+                    ticketRow["SubAmt"] = (BaseUtil.VarToFloat(ticketRow["SalesQty"]) * BaseUtil.VarToFloat(ticketRow["ActualPrice"]));
+                    ticketRow["OriginSubAmt"] = (BaseUtil.VarToFloat(ticketRow["SalesQty"]) * (BaseUtil.VarToFloat(ticketRow["OriginPrice"])));
+                    ticketRow["CRetailSubAmt"] = (BaseUtil.VarToFloat(ticketRow["SalesQty"]) + BaseUtil.VarToFloat(ticketRow["PresentQty"])) * BaseUtil.VarToFloat(ticketRow["RetailPrice"]);
                 }
                 else
                 {
                     // Without one, amounts use ActualQty in base units, present quantity included.
-                    dataRow["SubAmt"] = (BaseUtil.VarToFloat(dataRow["ActualQty"]) * BaseUtil.VarToFloat(dataRow["ActualPrice"]));
-                    dataRow["OriginSubAmt"] = (BaseUtil.VarToFloat(dataRow["ActualQty"]) * (BaseUtil.VarToFloat(dataRow["OriginPrice"])));
-                    dataRow["CRetailSubAmt"] = (BaseUtil.VarToFloat(dataRow["ActualQty"]) * (BaseUtil.VarToFloat(dataRow["RetailPrice"])));
+                    ticketRow["SubAmt"] = (BaseUtil.VarToFloat(ticketRow["ActualQty"]) * BaseUtil.VarToFloat(ticketRow["ActualPrice"]));
+                    ticketRow["OriginSubAmt"] = (BaseUtil.VarToFloat(ticketRow["ActualQty"]) * (BaseUtil.VarToFloat(ticketRow["OriginPrice"])));
+                    ticketRow["CRetailSubAmt"] = (BaseUtil.VarToFloat(ticketRow["ActualQty"]) * (BaseUtil.VarToFloat(ticketRow["RetailPrice"])));
                 }
                 // OriginSubAmt 60 minus SubAmt 48 gives a discount amount of 12.
-                dataRow["DiscountSubAmt"] = (BaseUtil.VarToFloat(dataRow["OriginSubAmt"]) - BaseUtil.VarToFloat(dataRow["SubAmt"]));
+                ticketRow["DiscountSubAmt"] = (BaseUtil.VarToFloat(ticketRow["OriginSubAmt"]) - BaseUtil.VarToFloat(ticketRow["SubAmt"]));
                 // TaxRate is a fraction: 113 / (1 + 0.13) = 100.
-                dataRow["UnTaxAmt"] = (BaseUtil.VarToFloat(dataRow["SubAmt"]) / (1 + row.TaxRate));
-                dataRow["PieceQty"] = 0;
-                dataRow["IndustryAmt"] = 0;
+                ticketRow["UnTaxAmt"] = (BaseUtil.VarToFloat(ticketRow["SubAmt"]) / (1 + row.TaxRate));
+                ticketRow["PieceQty"] = 0;
+                ticketRow["IndustryAmt"] = 0;
                 // IndustryAmt is 0 here, so TotalAmt equals SubAmt.
-                dataRow["TotalAmt"] = (BaseUtil.VarToFloat(dataRow["SubAmt"]) + BaseUtil.VarToFloat(dataRow["IndustryAmt"]));
-                dt.Rows.Add(dataRow);
+                ticketRow["TotalAmt"] = (BaseUtil.VarToFloat(ticketRow["SubAmt"]) + BaseUtil.VarToFloat(ticketRow["IndustryAmt"]));
+                dt.Rows.Add(ticketRow);
             }
 
             // Status stays 0 whenever a message exists, and is 1 only when nothing was excluded;

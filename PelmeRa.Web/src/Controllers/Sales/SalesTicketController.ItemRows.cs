@@ -31,10 +31,10 @@ namespace PelmeRa.Web.Controllers.Sales
                 // The last '$' splits code from quantity, so "6901234$3" gives item "6901234" and
                 // qty 3. With no '$', or only a leading one, the whole entry is the item and qty
                 // is 0.
-                string item = strItem[i].LastIndexOf('$') > 0 ? strItem[i].Substring(0, strItem[i].LastIndexOf('$')) : strItem[i].Trim();
+                string itemCode = strItem[i].LastIndexOf('$') > 0 ? strItem[i].Substring(0, strItem[i].LastIndexOf('$')) : strItem[i].Trim();
                 double qty = BaseUtil.VarToFloat((strItem[i].LastIndexOf('$') > 0 ? strItem[i].Substring(strItem[i].LastIndexOf('$') + 1) : "0"));
                 string Msg;
-                var itemInfo = ItemBiz.Proxy.ItemByProc("SI", Sess.User.ID, Sess.User.OperBranchId, branchId, null, null, customerId, item, "0", 0, out Msg);
+                var itemInfo = ItemBiz.Proxy.ItemByProc("SI", Sess.User.ID, Sess.User.OperBranchId, branchId, null, null, customerId, itemCode, "0", 0, out Msg);
                 // Any lookup message skips the entry. Messages are appended one after another with
                 // no separator.
                 if (!string.IsNullOrEmpty(Msg) && Msg != "")
