@@ -482,17 +482,17 @@ namespace PelmeRa.Web.Controllers.Delivery
             pNew.StageId = null;
             pNew.DeliveryDate = DateTime.MinValue;
 
-            foreach (var dt in pNew.Details)
+            foreach (var entry in pNew.Details)
             {
-                dt.FlowId = 0D;
-                dt.SheetId = pNew.Id;
+                entry.FlowId = 0D;
+                entry.SheetId = pNew.Id;
 
                 // 受配送中心库存影响
                 if (DataBiz<MiscBiz>.Proxy.GetSystemValue("EnquiryNotAllowed_When_QtyNotEnough_OnCenter", "0") == "1")
                 {
-                    string strQty = EntityBiz<EnquiryRequestBiz, EnquiryRequest>.Proxy.GetStockQtyByBranchIdAndItemId(entity.DCBranchId, dt.ItemId);
+                    string strQty = EntityBiz<EnquiryRequestBiz, EnquiryRequest>.Proxy.GetStockQtyByBranchIdAndItemId(entity.DCBranchId, entry.ItemId);
 
-                    dt.MaxEnquiryQty = BaseUtil.VarToFloat(strQty, 3);
+                    entry.MaxEnquiryQty = BaseUtil.VarToFloat(strQty, 3);
 
                 }
             }
