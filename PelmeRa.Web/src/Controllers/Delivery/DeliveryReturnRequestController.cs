@@ -374,11 +374,11 @@ namespace PelmeRa.Web.Controllers.Delivery
                     // ActualQty is ReturnQty times UnitFactor, e.g. 3 × 12 = 36. With price 1.5,
                     // SubAmt is 3 × 1.5 = 4.5 when UnitBarcodeFlag is "1", otherwise 36 × 1.5 =
                     // 54.
-                    bool flag = ZalvoRa.Core.BaseUtil.VarToStr(row["UnitBarcodeFlag"]) == "1";//大单位条码标志
+                    bool isUnitBarcode = ZalvoRa.Core.BaseUtil.VarToStr(row["UnitBarcodeFlag"]) == "1";//大单位条码标志
                     //商品编号条码带出后的
                     //退货数量配货单位
                     row["ActualQty"] = ZalvoRa.Core.BaseUtil.VarToFloat(row["ReturnQty"]) * ZalvoRa.Core.BaseUtil.VarToFloat(row["UnitFactor"]);
-                    row["SubAmt"] = flag ? (ZalvoRa.Core.BaseUtil.VarToFloat(row["ReturnQty"]) * ZalvoRa.Core.BaseUtil.VarToFloat(row["ActualPrice"])) : ZalvoRa.Core.BaseUtil.VarToFloat(row["ActualQty"]) * ZalvoRa.Core.BaseUtil.VarToFloat(row["ActualPrice"]);  //加载商品页面金额
+                    row["SubAmt"] = isUnitBarcode ? (ZalvoRa.Core.BaseUtil.VarToFloat(row["ReturnQty"]) * ZalvoRa.Core.BaseUtil.VarToFloat(row["ActualPrice"])) : ZalvoRa.Core.BaseUtil.VarToFloat(row["ActualQty"]) * ZalvoRa.Core.BaseUtil.VarToFloat(row["ActualPrice"]);  //加载商品页面金额
 
                     dt.Rows.Add(row);
 
