@@ -79,12 +79,12 @@ namespace PelmeRa.Web.Controllers.Delivery
                 // With no from date, the range starts at 2000-01-01. With no to date, it ends ten
                 // years after today. A filter with only OperDateTo therefore covers everything
                 // from 2000-01-01 up to that day.
-                var dateHm1 = string.IsNullOrEmpty(dateFrom) ? BaseUtil.VarToDate("2000-01-01") : BaseUtil.VarToDate(dateFrom);
-                var dateHm2 = string.IsNullOrEmpty(dateTo) ? DateTime.Today.AddYears(10) : BaseUtil.VarToDate(dateTo);
+                var fromDate = string.IsNullOrEmpty(dateFrom) ? BaseUtil.VarToDate("2000-01-01") : BaseUtil.VarToDate(dateFrom);
+                var toDate = string.IsNullOrEmpty(dateTo) ? DateTime.Today.AddYears(10) : BaseUtil.VarToDate(dateTo);
                 // Formatting as yyyy-MM-dd drops the time of day before the range is applied.
-                var dt1 = dateHm1.ToString("yyyy-MM-dd");
-                var dt2 = dateHm2.ToString("yyyy-MM-dd");
-                SqlUtil.AndQSmallDate(ref whereSql, "a.operDate", dt1, dt2);
+                var fromDay = fromDate.ToString("yyyy-MM-dd");
+                var toDay = toDate.ToString("yyyy-MM-dd");
+                SqlUtil.AndQSmallDate(ref whereSql, "a.operDate", fromDay, toDay);
             }
 
             return whereSql;
@@ -322,8 +322,8 @@ namespace PelmeRa.Web.Controllers.Delivery
             var result = new ObjResult();
 
 
-            var dr = EntityBiz<LoadingSingleBiz, LoadingSingle>.Proxy.Load(id);
-            string VoucherId = dr.VoucherId;
+            var loadingSingle = EntityBiz<LoadingSingleBiz, LoadingSingle>.Proxy.Load(id);
+            string VoucherId = loadingSingle.VoucherId;
 
             // Leading and trailing ';' are stripped before the id list is passed to Approve.
             VoucherId = VoucherId.TrimStart(';');
