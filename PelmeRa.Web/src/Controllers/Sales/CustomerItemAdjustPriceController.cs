@@ -209,20 +209,20 @@ namespace PelmeRa.Web.Controllers.Sales
                     _p.SqlFilter = "a.Id = '" + itemInfo.Replace("'", "''") + "'";
                 }
 
-                List<Item> dt2 = ItemBiz.Proxy.ListByParams(_p);
-                if (dt2.Count > 0)
+                List<Item> items = ItemBiz.Proxy.ListByParams(_p);
+                if (items.Count > 0)
                 {
                     DataRow dr = dt.NewRow();
-                    dr["ItemId"] = dt2[0].Id;
-                    dr["Barcode"] = dt2[0].Barcode;
-                    dr["ItemName"] = dt2[0].Name;
-                    dr["UnitId"] = dt2[0].UnitId;
-                    dr["UnitName"] = dt2[0].UnitName;
-                    dr["Size"] = dt2[0].Size;
+                    dr["ItemId"] = items[0].Id;
+                    dr["Barcode"] = items[0].Barcode;
+                    dr["ItemName"] = items[0].Name;
+                    dr["UnitId"] = items[0].UnitId;
+                    dr["UnitName"] = items[0].UnitName;
+                    dr["Size"] = items[0].Size;
                     dr["PriceFlag"] = 0;
                     dr["PriceFlagName"] = "价格";
-                    dr["RetailPrice"] = dt2[0].RetailPrice;
-                    dr["JZPrice"] = EntityBiz<CustomerBiz, Customer>.Proxy.GetJZPrice(customerId,null,dt2[0].Id,dt2[0].Barcode);
+                    dr["RetailPrice"] = items[0].RetailPrice;
+                    dr["JZPrice"] = EntityBiz<CustomerBiz, Customer>.Proxy.GetJZPrice(customerId,null,items[0].Id,items[0].Barcode);
                     dr["Discount"] = 0;
                     dt.Rows.Add(dr);
                 }
@@ -230,20 +230,20 @@ namespace PelmeRa.Web.Controllers.Sales
                 if (isBarcode)
                 {
                     _p.SqlFilter = _p.SqlFilter.Replace("a.Id", "a.ItemId");
-                    List<ItemBarcodeUnit> dt3 = ItemBarcodeUnitBiz.Proxy.ListByParams(_p);
-                    if (dt3.Count > 0)
+                    List<ItemBarcodeUnit> barcodeUnits = ItemBarcodeUnitBiz.Proxy.ListByParams(_p);
+                    if (barcodeUnits.Count > 0)
                     {
                         DataRow dr = dt.NewRow();
-                        dr["ItemId"] = dt3[0].ItemId;
-                        dr["Barcode"] = dt3[0].Barcode;
-                        dr["ItemName"] = dt3[0].BarcodeName;
-                        dr["UnitId"] = dt3[0].UnitId;
-                        dr["UnitName"] = dt3[0].UnitName;
-                        dr["Size"] = dt3[0].Size;
+                        dr["ItemId"] = barcodeUnits[0].ItemId;
+                        dr["Barcode"] = barcodeUnits[0].Barcode;
+                        dr["ItemName"] = barcodeUnits[0].BarcodeName;
+                        dr["UnitId"] = barcodeUnits[0].UnitId;
+                        dr["UnitName"] = barcodeUnits[0].UnitName;
+                        dr["Size"] = barcodeUnits[0].Size;
                         dr["PriceFlag"] = 0;
                         dr["PriceFlagName"] = "价格";
-                        dr["RetailPrice"] = dt3[0].RetailPrice;
-                        dr["JZPrice"] = EntityBiz<CustomerBiz, Customer>.Proxy.GetJZPrice(customerId, null, dt3[0].ItemId, dt3[0].Barcode);
+                        dr["RetailPrice"] = barcodeUnits[0].RetailPrice;
+                        dr["JZPrice"] = EntityBiz<CustomerBiz, Customer>.Proxy.GetJZPrice(customerId, null, barcodeUnits[0].ItemId, barcodeUnits[0].Barcode);
                         dr["Discount"] = 0;
                         dt.Rows.Add(dr);
                     }
