@@ -399,13 +399,13 @@ namespace PelmeRa.Web.Controllers.Delivery
 
             if (dtBarcodeItemId.Rows.Count > 0)
             {
-                var dt = dtBarcodeItemId.AsEnumerable()
+                var flaggedRows = dtBarcodeItemId.AsEnumerable()
                 .Where(x => x["flag"].ToString() == "1")
                 .ToList();
 
-                if (dt.Count > 0)
+                if (flaggedRows.Count > 0)
                 {
-                    sqlParam.SQL = string.Format(" and Item.Id = '{0}' and Item.Barcode='{1}' ", dt[0]["Id"], dt[0]["Barcode"]);
+                    sqlParam.SQL = string.Format(" and Item.Id = '{0}' and Item.Barcode='{1}' ", flaggedRows[0]["Id"], flaggedRows[0]["Barcode"]);
                     sqlParam.SupplierId = null;
                 }
             }
