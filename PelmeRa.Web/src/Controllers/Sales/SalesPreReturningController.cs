@@ -211,9 +211,9 @@ namespace PelmeRa.Web.Controllers.Sales
                 }
                 else
                 {
-                    DateTime dt = DateTime.Now;
-                    dt = dt.AddDays(SettleDays);
-                    ExpireDate = dt.ToString("yyyy-MM-dd");
+                    DateTime expiryDay = DateTime.Now;
+                    expiryDay = expiryDay.AddDays(SettleDays);
+                    ExpireDate = expiryDay.ToString("yyyy-MM-dd");
                 }
 
             }
