@@ -17,11 +17,11 @@ namespace PelmeRa.Web.Controllers.Home
         [HttpGet]
         public dynamic GetSysModule()
         {
-           var list=  EntityBiz<SysModuleBiz, SysModule>.Proxy.ListByParams(new EntityParams { OrderBy="Sort",SqlFilter="a.Id not in('17','19')"});
+           var modules=  EntityBiz<SysModuleBiz, SysModule>.Proxy.ListByParams(new EntityParams { OrderBy="Sort",SqlFilter="a.Id not in('17','19')"});
 
            return new
            {
-               list =list
+               list =modules
            };
         }
         [HttpPost]

@@ -28,11 +28,11 @@ namespace PelmeRa.Web.Controllers.Pick
             }
             if (param != null)
             {
-                foreach (var obj in (JObject)param)
+                foreach (var paramEntry in (JObject)param)
                 {
-                    if (obj.Key == "SmsTemplateClsId")
+                    if (paramEntry.Key == "SmsTemplateClsId")
                     {
-                        smsTemplateClsId = obj.Value.ToString();
+                        smsTemplateClsId = paramEntry.Value.ToString();
                         where = where + "and b.ParentId='" + smsTemplateClsId.Replace("'", "''") + "' ";
 
                     }
