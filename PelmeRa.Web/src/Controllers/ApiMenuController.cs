@@ -132,19 +132,19 @@ namespace PelmeRa.Web.Controllers
                 // The Sort column must be Int16, or Field<short> throws InvalidCastException.
                 module.ModuleSort = Convert.ToInt32(moduleRows.First().Field<short>("Sort"));
                 module.FuncGroupList = new List<FuncGroup>();
-                foreach (var row2 in moduleRows.GroupBy(g => g.Field<string>("FuncGroupId")))
+                foreach (var groupRows in moduleRows.GroupBy(g => g.Field<string>("FuncGroupId")))
                 {
                     FuncGroup group = new FuncGroup();
-                    group.FuncGroupId = row2.First().Field<string>("Id");
-                    group.FuncGroupName = row2.First().Field<string>("FuncGroupName");
-                    group.FuncGroupSort = row2.First().Field<int>("FuncGroupSort");
+                    group.FuncGroupId = groupRows.First().Field<string>("Id");
+                    group.FuncGroupName = groupRows.First().Field<string>("FuncGroupName");
+                    group.FuncGroupSort = groupRows.First().Field<int>("FuncGroupSort");
                     group.FuncList = new List<Func>();
            
 
                     // This searches the whole filtered table, not only this module's rows.
-                    var list = (from row3 in func_data.AsEnumerable()
-                                where row3["FuncGroupId"].ToString() == @group.FuncGroupId
-                                select row3 into row
+                    var groupFuncs = (from funcRow in func_data.AsEnumerable()
+                                where funcRow["FuncGroupId"].ToString() == @group.FuncGroupId
+                                select funcRow into row
                                 select new Func()
                                 {
                                     FuncId = row["FuncId"].ToString(),
@@ -161,10 +161,10 @@ namespace PelmeRa.Web.Controllers
                     // An empty GroupFlag marks a top-level entry. A GroupFlag of "-1" marks a
                     // parent whose children are the rows whose GroupFlag equals its FuncId.
                     // Children appear only inside ReportFuncList, never at top level.
-                    var reportGroupList = list.ToList().Where(a => a.GroupFlag == null || a.GroupFlag == "").ToList();
-                    foreach (var fItem in list.ToList().Where(a => a.GroupFlag == "-1").ToList())
+                    var reportGroupList = groupFuncs.ToList().Where(a => a.GroupFlag == null || a.GroupFlag == "").ToList();
+                    foreach (var fItem in groupFuncs.ToList().Where(a => a.GroupFlag == "-1").ToList())
                     {
-                        var children = list.ToList().Where(a => a.GroupFlag == fItem.FuncId).ToList();
+                        var children = groupFuncs.ToList().Where(a => a.GroupFlag == fItem.FuncId).ToList();
                         if (children != null && children.Count > 0)
                         {
                             fItem.ReportFuncList = children;
