@@ -42,12 +42,12 @@ namespace PelmeRa.Web.Controllers.Base
         {
             string strSql = "";
             // Only the "Id" key filters, and an empty string means no filter.
-            foreach (var item in (JObject)obj)
+            foreach (var filterEntry in (JObject)obj)
             {
-                if (item.Key == "Id")
+                if (filterEntry.Key == "Id")
                 {
                     // Keeps the chosen region and all of its descendants.
-                    strSql = " and (a.id in(select * from dbo.Bi_Fn_Get_ChildRegion(" + ZalvoRa.Core.SqlUtil.GetSQLValue(item.Value) + ")) or a.Id=" + ZalvoRa.Core.SqlUtil.GetSQLValue(item.Value) + ")";
+                    strSql = " and (a.id in(select * from dbo.Bi_Fn_Get_ChildRegion(" + ZalvoRa.Core.SqlUtil.GetSQLValue(filterEntry.Value) + ")) or a.Id=" + ZalvoRa.Core.SqlUtil.GetSQLValue(filterEntry.Value) + ")";
                 }
             }
             return strSql;

@@ -70,13 +70,13 @@ namespace PelmeRa.Web.Controllers.Base
         {
             string strFilter = "";
 
-            foreach (KeyValuePair<string, JToken> obj1 in (JObject)obj)
+            foreach (KeyValuePair<string, JToken> filterEntry in (JObject)obj)
             {
-                if (obj1.Key == "Id")
+                if (filterEntry.Key == "Id")
                 {
                     // The row itself and the rows returned by Bi_Fn_Get_ItemCls are kept. If "Id"
                     // appears more than once, the last value wins.
-                    strFilter = " and (a.id in(select * from dbo.Bi_Fn_Get_ItemCls(" + SqlUtil.GetSQLValue(obj1.Value) + ")) or a.Id=" + SqlUtil.GetSQLValue(obj1.Value) + ")";
+                    strFilter = " and (a.id in(select * from dbo.Bi_Fn_Get_ItemCls(" + SqlUtil.GetSQLValue(filterEntry.Value) + ")) or a.Id=" + SqlUtil.GetSQLValue(filterEntry.Value) + ")";
                 }
             }
 
