@@ -122,8 +122,8 @@ namespace PelmeRa.Web.Controllers
 
         private static bool IsNumberText(string value)
         {
-            decimal num;
-            return decimal.TryParse(value, NumberStyles.Number | NumberStyles.AllowExponent, CultureInfo.InvariantCulture, out num);
+            decimal parsedNumber;
+            return decimal.TryParse(value, NumberStyles.Number | NumberStyles.AllowExponent, CultureInfo.InvariantCulture, out parsedNumber);
         }
 
         public string GetFullFilter(dynamic obj)
