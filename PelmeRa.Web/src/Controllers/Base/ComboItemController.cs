@@ -33,10 +33,10 @@ namespace PelmeRa.Web.Controllers.Base
             // item in memory. Single quotes are doubled because the id is pasted into literal SQL,
             // and a null id becomes an empty string.
             var replaces = EntityBiz<ComboItemEntryReplaceBiz, PelmeRa.Model.ComboItemEntryReplace>.Proxy.ListByParams(new EntityParams() { SqlFilter = "a.ComboItemId ='" + (BaseUtil.VarToStr(entity.ItemId) ?? "").Replace("'", "''") + "'" });
-            foreach (var item in entity.Details)
+            foreach (var detail in entity.Details)
             {
                 // FindAll gives an empty list, never null, when an item has no substitutes.
-                item.ReplaceDetails = replaces.FindAll(x => x.ItemId == item.ItemId);
+                detail.ReplaceDetails = replaces.FindAll(x => x.ItemId == detail.ItemId);
             }
         }
 

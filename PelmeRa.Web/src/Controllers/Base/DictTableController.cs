@@ -63,11 +63,11 @@ namespace PelmeRa.Web.Controllers.Base
 
         protected override void OnNewEntity(Dictionary entity)
         {
-            var obj = Global.ExtSessions.Request(this);
-            if (obj != null && obj.ParentId!=null)
+            var requestData = Global.ExtSessions.Request(this);
+            if (requestData != null && requestData.ParentId!=null)
             {
                 // A new entry takes its type from the selected tree node.
-                entity.DictType = obj.ParentId;
+                entity.DictType = requestData.ParentId;
             }
         }
 

@@ -83,7 +83,7 @@ namespace PelmeRa.Web.Controllers.Sys
         }
         protected override object GetPickData(dynamic obj)
         {
-            PagedList list = new PagedList();
+            PagedList pagedResult = new PagedList();
             ObjResult result = new ObjResult();
             string strUserType = (string)obj.Param.UserType;
             string strfieldValue = (string)obj.QueryParam.FieldValue;
@@ -124,8 +124,8 @@ namespace PelmeRa.Web.Controllers.Sys
                     result.Data = table;
                 }
             }
-            list.DataList = result;
-            return list;
+            pagedResult.DataList = result;
+            return pagedResult;
         }
     }
 }
