@@ -138,13 +138,13 @@ namespace PelmeRa.Web.Controllers.Page
                         // SQL filter.
                         q.SqlFilter = " a.BatchId = '" + Convert.ToString(dr["BatchId"]).Replace("'", "''") + "' and a.ItemId = '" + Convert.ToString(dr["ItemId"]).Replace("'", "''") + "' and BranchId ='" + branchId.Replace("'", "''") + "' ";
                         BatchManagementStock entity = BatchManagementStockBiz.Proxy.SearchByParams(q);
-                        int num = Sess.User.SystemQuantityPrecision;
+                        int quantityPrecision = Sess.User.SystemQuantityPrecision;
                         if (entity != null)
                         {
                             // Formatted to the user's quantity precision, e.g. precision 2 turns
                             // 12.5 into "12.50"; with no stock record SystemQty keeps its value.
-                            string a = entity.StockQty.ToString("f" + num);
-                            dr["SystemQty"] = a;
+                            string stockQtyText = entity.StockQty.ToString("f" + quantityPrecision);
+                            dr["SystemQty"] = stockQtyText;
                         }                     
                     }
                 }
