@@ -110,7 +110,7 @@ namespace PelmeRa.Web.Controllers
                 }
                 //判断计算列是否引用
                 string opreator = "+-*/()";
-                string str = "";
+                string token = "";
                 int strLengh = 0;
                 // Collects the descriptions of every referenced column across all removals, each
                 // followed by "、".
@@ -136,7 +136,7 @@ namespace PelmeRa.Web.Controllers
                         // one that references it.
                         foreach (SysReportSetup c in allcols.Where(a => !string.IsNullOrEmpty(a.SqlExpr)))
                         {
-                            str = "";
+                            token = "";
                             strLengh = 0;
                             string strsql = c.SqlExpr;
                             // Splits SqlExpr on + - * / ( ) and compares each token with "a." plus
@@ -149,7 +149,7 @@ namespace PelmeRa.Web.Controllers
                                 ++strLengh;
                                 if (opreator.IndexOf(cha) >= 0)
                                 {//包含运算符
-                                    if (str == "a." + col.ColumnCode)
+                                    if (token == "a." + col.ColumnCode)
                                     {
                                         colname += col.ColumnDesc + "、";
                                         ifDel = true;
@@ -157,7 +157,7 @@ namespace PelmeRa.Web.Controllers
                                     }
                                     else
                                     {
-                                        str = "";
+                                        token = "";
                                     }
                                 }
                                 else
@@ -166,8 +166,8 @@ namespace PelmeRa.Web.Controllers
                                     // here once its final character is added.
                                     if (strLengh == c.SqlExpr.Length)
                                     {//最后一位
-                                        str += cha.ToString();
-                                        if (str == "a." + col.ColumnCode)
+                                        token += cha.ToString();
+                                        if (token == "a." + col.ColumnCode)
                                         {
                                             colname += col.ColumnDesc + "、";
                                             ifDel = true;
@@ -176,7 +176,7 @@ namespace PelmeRa.Web.Controllers
                                     }
                                     else
                                     {
-                                        str += cha.ToString();
+                                        token += cha.ToString();
                                     }
                                 }
                             }
