@@ -263,18 +263,18 @@ namespace PelmeRa.Web.Controllers.Base
             EntityBiz<AroundBranchSettingBiz, AroundBranchSetting>.Proxy.DeleteAroundBranchSetting(entity.Id);
             if (data != null)
             {
-                foreach (DataRow item in data.Rows)
+                foreach (DataRow aroundRow in data.Rows)
                 {
                     AroundBranchSetting setting = new AroundBranchSetting();
                     setting.BranchId = entity.Id;
-                    setting.AroundBranchId = item["AroundBranchId"].ToString();
+                    setting.AroundBranchId = aroundRow["AroundBranchId"].ToString();
                     EntityBiz<AroundBranchSettingBiz, AroundBranchSetting>.Proxy.AroundBranchInsert(setting.BranchId, setting.AroundBranchId);
                 }
             }
 
-            var data2 = JsonConvert.DeserializeObject<DataTable>(entity.YsItemList.ToString());
+            var ysItemTable = JsonConvert.DeserializeObject<DataTable>(entity.YsItemList.ToString());
             //初始化保存机构易速云商品
-            string itemIdstr = string.Join(",", data2.AsEnumerable().Select(dr => dr["ItemId"]).ToArray());
+            string itemIdstr = string.Join(",", ysItemTable.AsEnumerable().Select(dr => dr["ItemId"]).ToArray());
             EntityBiz<BranchBiz, Branch>.Proxy.SaveYouShuItem(entity.Id, itemIdstr);
         }
 
@@ -515,19 +515,19 @@ namespace PelmeRa.Web.Controllers.Base
                     //维护customerPro表
                     EntityBiz<CustomPropertyBiz, CustomProperty>.Proxy.InsertBranchProInfo(id);
                 }
-                foreach (CustomProperty item in customerPro)
+                foreach (CustomProperty property in customerPro)
                 {
 
                     if (j > 0)
                     {
-                        string columns = item.Id;
+                        string columns = property.Id;
                         string value = result.Rows[0][columns].ToString();
 
-                        item.Value = value;
+                        property.Value = value;
                     }
                     else
                     {
-                        item.Value = "";
+                        property.Value = "";
                     }
                 }
             }
