@@ -33,16 +33,16 @@ namespace PelmeRa.Web.Controllers.Base
 
         protected override object OnGetData(ZalvoRa.Core.EntityParams pm)
         {
-            List<PelmeRa.Model.Item> list = base.OnGetData(pm) as List<PelmeRa.Model.Item>;
+            List<PelmeRa.Model.Item> items = base.OnGetData(pm) as List<PelmeRa.Model.Item>;
             if ((Sess.User.Property == "8" || Sess.User.Property == "6"))
             {
                 if (!Sess.User.HideCostPriceFlag)
                 {
-                    if (list != null && list.Count > 0)
+                    if (items != null && items.Count > 0)
                     {
                         string mError;
                         ItemProc proc;
-                        foreach (Item item in list)
+                        foreach (Item item in items)
                         {
                             proc = EntityBiz<ItemBiz, Item>.Proxy.ItemByProc("IT", Sess.User.ID, Sess.User.OperBranchId, Sess.User.OperDCBranchId, Sess.User.OperBranchId, null, null, item.Id, "0", 0, out mError);
                             item.PurchasePrice2 = (proc != null ? proc.ActualPrice : 0);
@@ -51,7 +51,7 @@ namespace PelmeRa.Web.Controllers.Base
                     }
                 }
             }
-            return list;
+            return items;
         }
     }
 }
