@@ -62,25 +62,23 @@ namespace PelmeRa.Web.Controllers.Cash
             string operateTimeBeg = user.SheetQueryDaysBegin;
             string operateTimeEnd = user.SheetQueryDaysEnd;
            
-            var list = new
+            return new
             {
                 operateTimeBeg = operateTimeBeg,
                 operateTimeEnd = operateTimeEnd
 
             };
-            return list;
         }
 
         
         //打开编辑页面
         protected override object OnLoadPage(StorePay entity)
         {
-            var list = new { 
+            return new { 
                 depositItem = EntityBiz<DepositItemBiz,DepositItem>.Proxy.ListByParams(new EntityParams()),
                 bankBranch = EntityBiz<BankBranchBiz,BankBranch>.Proxy.GetBankBranch()
                 
             };
-            return list;
         }
      
         //执行 查询 操作（根据门店父ID查子集 机构表）
