@@ -135,10 +135,10 @@ namespace PelmeRa.Web.Controllers {
             {
                 // A new instance is made per request, so the class needs a public parameterless
                 // constructor.
-                var obj1 = (ICustomReport)Activator.CreateInstance(type);
+                var customReport = (ICustomReport)Activator.CreateInstance(type);
                 // This runs after lower-casing, so custom code must use lower-case column names.
                 // It changes the tables in place, so reportData.DataList already holds its edits.
-                obj1.GetDataAfter(sysReportId, dtData, dtSummaryinfo);
+                customReport.GetDataAfter(sysReportId, dtData, dtSummaryinfo);
             }
 
             reportData.TotalData = dtSummaryinfo;
