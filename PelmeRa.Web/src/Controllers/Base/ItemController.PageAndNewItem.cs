@@ -302,12 +302,12 @@ namespace PelmeRa.Web.Controllers.Base {
             string SupplierId = null;
             string moduleId = null;
 
-            dynamic obj = PelmeRa.Web.Global.ExtSessions.Request(this);
-            if (obj != null) {
-                if (obj.ItemClsId != null) { ItemClsId = obj.ItemClsId; }
-                if (obj.moduleId != null) { moduleId = obj.moduleId; }
-                if (obj.ItemBrandId != null) { ItemBrandId = obj.ItemBrandId; }
-                if (obj.SupplierId != null) { SupplierId = obj.SupplierId; }
+            dynamic requestData = PelmeRa.Web.Global.ExtSessions.Request(this);
+            if (requestData != null) {
+                if (requestData.ItemClsId != null) { ItemClsId = requestData.ItemClsId; }
+                if (requestData.moduleId != null) { moduleId = requestData.moduleId; }
+                if (requestData.ItemBrandId != null) { ItemBrandId = requestData.ItemBrandId; }
+                if (requestData.SupplierId != null) { SupplierId = requestData.SupplierId; }
             }
             
             MiscBiz.Proxy.GetSystemValue("Base_Item_BottomClsId", "0");
