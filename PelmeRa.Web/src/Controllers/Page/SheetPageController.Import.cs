@@ -243,8 +243,8 @@ namespace PelmeRa.Web.Controllers.Page
             CommonUtil common = new CommonUtil();
             DataRow row=null;
             
-            DataTable item = this.SessionExt().Get<DataTable>("ErrorItem");
-            foreach (DataRow ro in item.Rows)
+            DataTable errorItemTable = this.SessionExt().Get<DataTable>("ErrorItem");
+            foreach (DataRow ro in errorItemTable.Rows)
             {
                 if (ro["Status"].ToString().Trim() == "不存在")
                 {
