@@ -20,7 +20,7 @@ namespace PelmeRa.Web.Controllers.Page
         public virtual object OnGetDataByIds(dynamic obj)
         {
             string parentId = obj.Param.Ids;
-            string[] list = parentId.Split(';');
+            string[] ids = parentId.Split(';');
             System.Type type = null;
 
             System.Data.DataTable newDt = new System.Data.DataTable();
@@ -83,7 +83,7 @@ namespace PelmeRa.Web.Controllers.Page
                             int offset = 0;
                             for (int s = 0; s < dt.Rows.Count; s++)
                             {
-                                System.Data.DataRow dataRow = dt.Rows[s];
+                                System.Data.DataRow loadedRow = dt.Rows[s];
                                 int index = s + offset;
                                 // Once the entries run out, the remaining rows stay unfilled.
                                 if (index >= lstModel.Count)
@@ -91,10 +91,10 @@ namespace PelmeRa.Web.Controllers.Page
                                     break;
                                 }
                                 // An entry's ID is its first comma field, up to any "#".
-                                if (BaseUtil.VarToStr(lstModel[index].Split(',')[0].Split('#')[0]).Trim() == BaseUtil.VarToStr(dataRow["ItemId"]).Trim())
+                                if (BaseUtil.VarToStr(lstModel[index].Split(',')[0].Split('#')[0]).Trim() == BaseUtil.VarToStr(loadedRow["ItemId"]).Trim())
                                 {
                                     //填充值
-                                    SetImportValue(dataRow, lstModel[index].Split(','), lstCols, BaseUtil.VarToStr(obj.Param.SheetType), BaseUtil.VarToStr(obj.Param.BranchId));
+                                    SetImportValue(loadedRow, lstModel[index].Split(','), lstCols, BaseUtil.VarToStr(obj.Param.SheetType), BaseUtil.VarToStr(obj.Param.BranchId));
                                 }
                                 else
                                 {
@@ -110,9 +110,9 @@ namespace PelmeRa.Web.Controllers.Page
                 return OnGetDataById(obj.QueryParam, obj.Param);
             }
 
-            for (int i = 0; i < list.Count(); i++)
+            for (int i = 0; i < ids.Count(); i++)
             {
-                obj.QueryParam.Id = list[i];
+                obj.QueryParam.Id = ids[i];
                 obj.Param.IsImport = isImport;
 
                 object entity = null;
