@@ -94,16 +94,16 @@ namespace PelmeRa.Web.Controllers.Base
             var itemIds = "'{0}'";
             StringBuilder sb = new StringBuilder();
             var groupTable = ItemBiz.Proxy.GetListItembyParam("EVTATIXFlag", "1");
-            foreach (DataRow item in groupTable.Rows)
+            foreach (DataRow groupRow in groupTable.Rows)
             {
-                if (groupTable.Rows.IndexOf(item) == 0)
+                if (groupTable.Rows.IndexOf(groupRow) == 0)
                 {
-                    sb.Append(string.Format(itemIds, item["Id"].ToString().Trim().Replace("'", "''")));
+                    sb.Append(string.Format(itemIds, groupRow["Id"].ToString().Trim().Replace("'", "''")));
                 }
                 else
                 {
                     sb.Append(",");
-                    sb.Append(string.Format(itemIds, item["Id"].ToString().Trim().Replace("'", "''")));
+                    sb.Append(string.Format(itemIds, groupRow["Id"].ToString().Trim().Replace("'", "''")));
                 }
             }
             // Runs only when at least one item is currently flagged.
