@@ -150,10 +150,10 @@ namespace PelmeRa.Web.Controllers
             // to the role, branch and detail rows.
             if (entity.RoleList.Count > 0)
             {
-                foreach (var item in entity.RoleList)
+                foreach (var role in entity.RoleList)
                 {
-                    item.SheetId = entity.Id;
-                    item.SheetType = "RB";
+                    role.SheetId = entity.Id;
+                    role.SheetType = "RB";
                 }
             }
 
@@ -162,10 +162,10 @@ namespace PelmeRa.Web.Controllers
             // branches are used, and if there are none the list stays empty.
             if (entity.BranchList.Count > 0)
             {
-                foreach (var item in entity.BranchList)
+                foreach (var schemeBranch in entity.BranchList)
                 {
-                    item.SheetId = entity.Id;
-                    item.SheetType = "RB";
+                    schemeBranch.SheetId = entity.Id;
+                    schemeBranch.SheetType = "RB";
                 }
             }
             else
@@ -192,9 +192,9 @@ namespace PelmeRa.Web.Controllers
             //明细
             if (entity.Details.Count > 0)
             {
-                foreach (var item in entity.Details)
+                foreach (var detail in entity.Details)
                 {
-                    item.AssCommSchemeId = entity.Id;
+                    detail.AssCommSchemeId = entity.Id;
                 }
             }
 
@@ -204,27 +204,27 @@ namespace PelmeRa.Web.Controllers
 
         protected override object GetPickData(dynamic obj)
         {
-            PagedList list = new PagedList() ;
+            PagedList pickResult = new PagedList() ;
             dynamic param = obj.Param;
             string pickName = param.pickName.Value;
             // Any other pick name falls back to the item picker.
             if (pickName == "ItemBrandPick")
             {
                 var pick = new Pick.ItemBrandPickController();
-                list = pick.GetListData(obj);
+                pickResult = pick.GetListData(obj);
             }
             else if (pickName == "ItemClsPick")
             {
                 var pick = new Pick.ItemClsPickController();
-                list = pick.GetListData(obj);
+                pickResult = pick.GetListData(obj);
             }
             else
             {
                 var pick = new Pick.ItemPickController();
-                list = pick.GetListData(obj);
+                pickResult = pick.GetListData(obj);
             }
 
-            return list;
+            return pickResult;
         }
 
         protected override object OnGetDataById(dynamic queryParam, dynamic param)
@@ -234,7 +234,7 @@ namespace PelmeRa.Web.Controllers
             // Id holds several keys separated by ';', and each key yields at most one row.
             var ids = ((string)queryParam.Id).Split(';').ToList();
             var result = CreateTableByMode(tabMode);
-            foreach (var item in ids)
+            foreach (var key in ids)
             {
                 if (tabMode == "itemMode")
                 {
@@ -242,7 +242,7 @@ namespace PelmeRa.Web.Controllers
                     string _itemId = "";
                     string _itemName = "";
 
-                    string safeItem = item.Replace("'", "''");
+                    string safeItem = key.Replace("'", "''");
                     // A key may be an item id or a barcode. Only the first match is used, and keys
                     // with no match add no row.
                     DataTable _itemDt = ItemBiz.Proxy.GetItemInfobyCondi(" AND (t.ItemId = '" + safeItem + "' or t.ItemBarcode = '" + safeItem + "' ) ");
@@ -268,7 +268,7 @@ namespace PelmeRa.Web.Controllers
                 }
                 else if (tabMode == "itemBrandMode")
                 {
-                    ItemBrand itemBrand = ItemBrandBiz.Proxy.Find(item);
+                    ItemBrand itemBrand = ItemBrandBiz.Proxy.Find(key);
                     var row = result.NewRow();
                     row["StrId"] = itemBrand.Id;
                     row["StrName"] = itemBrand.Name;
@@ -281,7 +281,7 @@ namespace PelmeRa.Web.Controllers
                 }
                 else if (tabMode == "itemClsMode")
                 {
-                    ItemCls itemCls = ItemClsBiz.Proxy.Find(item);
+                    ItemCls itemCls = ItemClsBiz.Proxy.Find(key);
                     var row = result.NewRow();
                     row["StrId"] = itemCls.Id;
                     row["StrName"] = itemCls.Name;
