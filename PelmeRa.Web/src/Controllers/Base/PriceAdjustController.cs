@@ -204,19 +204,19 @@ namespace PelmeRa.Web.Controllers.Base
         {
             string SuperGrantFlag = Sess.User.SuperGrantFlag;
             Branch operOrg = BranchBiz.Proxy.Load(Sess.User.OperBranchId);
-            IList<PriceFlag> list = DictBiz.Proxy.ListPriceFlag();
+            IList<PriceFlag> priceFlags = DictBiz.Proxy.ListPriceFlag();
             if (Sess.User.ParticularGrantFlag == "1")
             {
                 // Users with ParticularGrantFlag "1" cannot pick flags "0" or "1", which matches
                 // the "2" that OnNewEntity gives them.
-                list = list.Where(p => "0" != p.Id && "1" != p.Id).ToList();
+                priceFlags = priceFlags.Where(p => "0" != p.Id && "1" != p.Id).ToList();
             }
-            list = list.OrderByDescending(p => p.Id).ToList();
+            priceFlags = priceFlags.OrderByDescending(p => p.Id).ToList();
             return new
             {
                 SuperGrantFlag = SuperGrantFlag,
                 OperOrg = operOrg,
-                PriceFlagList = list
+                PriceFlagList = priceFlags
             };
         }
 
@@ -505,10 +505,10 @@ namespace PelmeRa.Web.Controllers.Base
         /// <returns>商品数据表</returns>
         protected override DataTable cb_InitializeDataSource(dynamic obj)
         {
-            string param = obj.Param.BranchId;
+            string branchIdParam = obj.Param.BranchId;
             // An empty SelectItemParams document is decoded to get a default parameter object.
             String args = "<?xml version='1.0' encoding='utf-16'?> \r\n                                                                            <SelectItemParams xmlns:xsi='http://www.w3.org/2001/XMLSchema-instance' \r\n                                                                            xmlns:xsd='http://www.w3.org/2001/XMLSchema'></SelectItemParams>";
-            EntityParams param2 = new EntityParams()
+            EntityParams entityParams = new EntityParams()
             {
                 PagerInfo = new PagerInfo()
                 {
@@ -517,25 +517,25 @@ namespace PelmeRa.Web.Controllers.Base
                 },
                 SqlFilter = args
             };
-            SelectItemParams param1 = StrUtil.DecodeParams(param2.SqlFilter, typeof(SelectItemParams)) as SelectItemParams;
-            param1.SheetType = "PA";
-            param1.OperId = Sess.User.ID;
-            param1.OperBranchId = Sess.User.OperBranchId;
+            SelectItemParams selectParams = StrUtil.DecodeParams(entityParams.SqlFilter, typeof(SelectItemParams)) as SelectItemParams;
+            selectParams.SheetType = "PA";
+            selectParams.OperId = Sess.User.ID;
+            selectParams.OperBranchId = Sess.User.OperBranchId;
             // Only a value that splits into exactly two ';' parts, such as "X;" or "X;Y", makes
             // the search use the operator's own branch.
-            if (!string.IsNullOrEmpty(param) && param.Split(';').ToList().Count() == 2)
+            if (!string.IsNullOrEmpty(branchIdParam) && branchIdParam.Split(';').ToList().Count() == 2)
             {
-                param1.BranchId = Sess.User.OperBranchId;
+                selectParams.BranchId = Sess.User.OperBranchId;
             }
             string val = obj.QueryParam.FieldValue;
             DataTable itemBarcode = ItemBiz.Proxy.GetItemIdBarcode(val, false);
             if (itemBarcode.Rows.Count == 1)
             {
-                param1.SQL = string.Format(" and Item.Barcode = '{0}'", itemBarcode.Rows[0]["Barcode"]);
+                selectParams.SQL = string.Format(" and Item.Barcode = '{0}'", itemBarcode.Rows[0]["Barcode"]);
             }
             else
             {
-                param1.SQL = Share.GetValueToSql(val, "cb");
+                selectParams.SQL = Share.GetValueToSql(val, "cb");
             }
             // This runs last, so a barcode row flagged "1" replaces either filter set above with
             // an exact id and barcode match.
@@ -544,10 +544,10 @@ namespace PelmeRa.Web.Controllers.Base
                 List<DataRow> rows = itemBarcode.AsEnumerable().Where(x => x["flag"].ToString() == "1").ToList();
                 if (rows.Count > 0)
                 {
-                    param1.SQL = string.Format(" and Item.Id = '{0}' and Item.Barcode='{1}' ", rows[0]["Id"], rows[0]["Barcode"]);
+                    selectParams.SQL = string.Format(" and Item.Id = '{0}' and Item.Barcode='{1}' ", rows[0]["Id"], rows[0]["Barcode"]);
                 }
             }
-            return ItemBiz.Proxy.ListItemByProc(param2.PagerInfo, param1);
+            return ItemBiz.Proxy.ListItemByProc(entityParams.PagerInfo, selectParams);
         }
 
 
@@ -569,14 +569,14 @@ namespace PelmeRa.Web.Controllers.Base
             else
             {
                 branchList = branchId;
-                string[] array = branchList.Split(';');
-                for (int i = 0; i < array.Length; i++)
+                string[] branchIds = branchList.Split(';');
+                for (int i = 0; i < branchIds.Length; i++)
                 {
                     // Each branch id is quoted with inner quotes doubled, so "B01;B02" becomes
                     // 'B01','B02'.
-                    array[i] = "'" + array[i].Replace("'", "''") + "'";
+                    branchIds[i] = "'" + branchIds[i].Replace("'", "''") + "'";
                 }
-                return ItemBiz.Proxy.GetItemStockQtyTotal(itemId, string.Join(",", array));
+                return ItemBiz.Proxy.GetItemStockQtyTotal(itemId, string.Join(",", branchIds));
             }
         }
 
