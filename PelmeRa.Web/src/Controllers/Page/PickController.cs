@@ -125,28 +125,28 @@ namespace PelmeRa.Web.Controllers.Page
             for (int i = 0; i < ids.Count(); i++)
             {
                 obj.QueryParam.Id = ids[i];//引用类型修改不同的Id值.返回datatable的时候一定要注意
-                object obj1 = OnGetDataById(obj.QueryParam, obj.Param);
+                object loadedData = OnGetDataById(obj.QueryParam, obj.Param);
                 if (i == 0)
                 {
-                    objType = obj1.GetType();
+                    objType = loadedData.GetType();
                     if (objType.Name == "DataTable")//objType是什么类型
                     {
-                        dt = (DataTable)obj1;
+                        dt = (DataTable)loadedData;
                     }
                     else
                     {
-                        ts.Add((T)obj1);//每行载入的应该是object
+                        ts.Add((T)loadedData);//每行载入的应该是object
                     }
                 }
                 else
                 {
                     if (objType != null && objType.Name == "DataTable")
                     {
-                        dt.Rows.Add(((DataTable)obj1).Rows[0].ItemArray);
+                        dt.Rows.Add(((DataTable)loadedData).Rows[0].ItemArray);
                     }
                     else
                     {
-                        ts.Add((T)obj1);
+                        ts.Add((T)loadedData);
                     }
                 }
             }            
@@ -177,12 +177,12 @@ namespace PelmeRa.Web.Controllers.Page
             if (isOne)//自动载入
             {
                 List<T> ts = new List<T>();
-                Object obj1 = OnGetDataById(obj.QueryParam, obj.Param);
-                if (obj1.GetType().Name == "DataTable")
+                Object loadedData = OnGetDataById(obj.QueryParam, obj.Param);
+                if (loadedData.GetType().Name == "DataTable")
                 {
-                    return obj1;
+                    return loadedData;
                 }
-                ts.Add((T)obj1);
+                ts.Add((T)loadedData);
                 return ts;
             }
             else
