@@ -40,19 +40,19 @@ namespace PelmeRa.Web.Controllers.Base
             {
                 string rb = "";
                 string re = "";
-                foreach (KeyValuePair<string, JToken> item in (JObject)obj)
+                foreach (KeyValuePair<string, JToken> filterEntry in (JObject)obj)
                 {
-                    if (item.Key == "OperDateFrom")
+                    if (filterEntry.Key == "OperDateFrom")
                     {
-                        rb = item.Value.ToString();
+                        rb = filterEntry.Value.ToString();
                     }
-                    else if (item.Key == "OperDateTo")
+                    else if (filterEntry.Key == "OperDateTo")
                     {
-                        re = item.Value.ToString();
+                        re = filterEntry.Value.ToString();
                     }
-                    else if (IsColumnName(item.Key))
+                    else if (IsColumnName(filterEntry.Key))
                     {
-                        SqlUtil.AndQDoubleLike(ref sql, "a." + item.Key, BaseUtil.VarToStr(item.Value));
+                        SqlUtil.AndQDoubleLike(ref sql, "a." + filterEntry.Key, BaseUtil.VarToStr(filterEntry.Value));
                     }
                 }
                 // A missing start date falls back to 2000-01-01, and a missing end date falls back
