@@ -32,14 +32,14 @@ namespace PelmeRa.Web.Controllers.Base
             string strSql = " 1=1 ";
             if (obj != null)
             {
-                string str = " 1=1 ";
+                string filter = " 1=1 ";
                 if (obj.Id != null)
                 {
-                    SqlUtil.AndQDoubleLike(ref str, "a.Id", BaseUtil.VarToStr(obj.Id));
+                    SqlUtil.AndQDoubleLike(ref filter, "a.Id", BaseUtil.VarToStr(obj.Id));
                 }
                 if (obj.Name != null)
                 {
-                    SqlUtil.AndQDoubleLike(ref str, "a.Name", BaseUtil.VarToStr(obj.Name));
+                    SqlUtil.AndQDoubleLike(ref filter, "a.Name", BaseUtil.VarToStr(obj.Name));
                 }
                 // The operator id is placed inside SQL string literals, so single quotes are
                 // doubled.
@@ -47,17 +47,17 @@ namespace PelmeRa.Web.Controllers.Base
                 // Operators with SuperGrantFlag '1' see every template. Others see only templates
                 // that are the ManageScope of a branch they may access, plus templates that no
                 // branch uses as its ManageScope.
-                str = str + " AND ((SELECT SuperGrantFlag FROM dbo.Operator {WHERE} id = '" + operId + "') = '1'   OR (  a.id IN (  SELECT ManageScope FROM branch {WHERE} id IN ( SELECT branchid FROM Sys_Fn_Select_OperatorBranch('" + operId + "')) ) )   OR a.id NOT IN (SELECT DISTINCT ManageScope FROM branch)) ";
-                strSql = str;
+                filter = filter + " AND ((SELECT SuperGrantFlag FROM dbo.Operator {WHERE} id = '" + operId + "') = '1'   OR (  a.id IN (  SELECT ManageScope FROM branch {WHERE} id IN ( SELECT branchid FROM Sys_Fn_Select_OperatorBranch('" + operId + "')) ) )   OR a.id NOT IN (SELECT DISTINCT ManageScope FROM branch)) ";
+                strSql = filter;
             }
             return strSql;
         }
         protected override PowerItem GetLoadPower()
         {
-            var item = base.GetLoadPower();
+            var power = base.GetLoadPower();
             // Templates are never approved from this screen, whatever the base permissions allow.
-            item.CanApprove = false;
-            return item;
+            power.CanApprove = false;
+            return power;
         }
         protected override void OnSaveEntity(BranchManageScope entity)
         {
@@ -224,14 +224,14 @@ namespace PelmeRa.Web.Controllers.Base
 
             //首先判断该货品编码/条码是否存在且合法，且是否为唯一存在
             string fieldValue = obj.QueryParam.FieldValue;
-            var dataRow = EntityBiz<ItemBiz, Item>.Proxy.GetItemIdBarcode(fieldValue, false, "", "");
+            var barcodeTable = EntityBiz<ItemBiz, Item>.Proxy.GetItemIdBarcode(fieldValue, false, "", "");
             // An exact barcode filter is used only when the code or barcode matches exactly one
             // row. Zero or several matches fall back to the value filter.
-            if (dataRow.Rows.Count == 1)
+            if (barcodeTable.Rows.Count == 1)
             {
                 // The barcode is doubled on single quotes because it is placed inside a SQL
                 // literal.
-                param.SQL = string.Format(" and Item.Barcode = '{0}'", Convert.ToString(dataRow.Rows[0]["Barcode"]).Replace("'", "''"));
+                param.SQL = string.Format(" and Item.Barcode = '{0}'", Convert.ToString(barcodeTable.Rows[0]["Barcode"]).Replace("'", "''"));
             }
             else
             {
