@@ -36,7 +36,7 @@ namespace PelmeRa.Web.Controllers.Pick
 
         protected override string OnSqlFilter(dynamic queryParam, dynamic param)
         {
-            string text = "";
+            string filter = "";
             string itemClsIdStr = "";
             string itemBrandIdStr = "";
             string sheetType = "";
@@ -88,21 +88,21 @@ namespace PelmeRa.Web.Controllers.Pick
                     }
                     if (!string.IsNullOrEmpty(itemClsIdStr))
                     {
-                        text = text + " and a.ItemClsId like '" + EscapeSql(itemClsIdStr) + "%'";
+                        filter = filter + " and a.ItemClsId like '" + EscapeSql(itemClsIdStr) + "%'";
                     }
                     if (!string.IsNullOrEmpty(itemBrandIdStr))
                     {
-                        text = text + " and a.ItemBrandId like '" + EscapeSql(itemBrandIdStr) + "'";
+                        filter = filter + " and a.ItemBrandId like '" + EscapeSql(itemBrandIdStr) + "'";
                     }
                     if (!string.IsNullOrEmpty(supplierId))
                     {
-                        text = text + " and a.SupplierId like '" + EscapeSql(supplierId) + "'";
+                        filter = filter + " and a.SupplierId like '" + EscapeSql(supplierId) + "'";
                     }
                 }
             }
             if (sheetType == "SI_ItemModel")
             {
-                text = text + " AND a.ComboFlag = '0' ";
+                filter = filter + " AND a.ComboFlag = '0' ";
             }
             if (sheetType == "PD" || sheetType == "PA" || sheetType == "PQ" || sheetType == "CQ" || sheetType == "CA" || sheetType == "PW" || sheetType == "PT" || sheetType == "OO" || sheetType == "IO" || sheetType == "TR" || sheetType == "PO" || sheetType == "PI" || sheetType == "PF" || sheetType == "PE" || sheetType == "GI" || sheetType == "PY" || sheetType == "RO" || sheetType == "XJ" || sheetType == "SO" || sheetType == "SI" || sheetType == "SR" || sheetType == "RI" || sheetType == "BJ" || sheetType == "PS" || sheetType == "PC" || sheetType == "PB" || sheetType == "PG" || sheetType == "PZ" || sheetType == "DS" || sheetType == "VP" || sheetType == "DI" || sheetType == "DR" || sheetType == "DQ" || sheetType == "DP" || sheetType == "TA" || sheetType == "TB" || sheetType == "ZP" || sheetType == "VD" || sheetType == "LP" || sheetType == "MS" || sheetType == "YP" || sheetType == "PU" || sheetType == "IS" || sheetType == "ST" || sheetType == "PV" || sheetType == "ZC" || sheetType == "BP" || sheetType == "KJ" || sheetType == "YH" || sheetType == "SZ" || sheetType == "BO")
             {
@@ -183,16 +183,16 @@ namespace PelmeRa.Web.Controllers.Pick
                     Item item = ItemBiz.Proxy.Find(fieldValue);
                     if (item != null)//如果是完整条码
                     {
-                        text = " a.Id = '" + EscapeSql(fieldValue) + "'";
+                        filter = " a.Id = '" + EscapeSql(fieldValue) + "'";
                     }
                     else
                     {//不为完整条码的情况
-                        text = string.Format("a.Id like '%{0}%' ", EscapeSql(fieldValue));
-                        ZalvoRa.Core.SqlUtil.OrQDoubleLike(ref text, "a.MnemonicCode", fieldValue);
-                        ZalvoRa.Core.SqlUtil.OrQDoubleLike(ref text, "a.Name", fieldValue);
-                        ZalvoRa.Core.SqlUtil.OrQDoubleLike(ref text, "a.Barcode", fieldValue);
+                        filter = string.Format("a.Id like '%{0}%' ", EscapeSql(fieldValue));
+                        ZalvoRa.Core.SqlUtil.OrQDoubleLike(ref filter, "a.MnemonicCode", fieldValue);
+                        ZalvoRa.Core.SqlUtil.OrQDoubleLike(ref filter, "a.Name", fieldValue);
+                        ZalvoRa.Core.SqlUtil.OrQDoubleLike(ref filter, "a.Barcode", fieldValue);
                     }
-                    selectBMItem.sqlFilter = text;
+                    selectBMItem.sqlFilter = filter;
                 }
                 else
                 {
@@ -215,19 +215,19 @@ namespace PelmeRa.Web.Controllers.Pick
                     Item item = ItemBiz.Proxy.Find(fieldValue);
                     if (item != null)//如果是完整条码
                     {
-                        text += " and a.Id = '" + EscapeSql(fieldValue) + "'";
+                        filter += " and a.Id = '" + EscapeSql(fieldValue) + "'";
                     }
                     else
                     {//不为完整条码的情况
-                        text += string.Format("and (a.Id like '%{0}%' ", EscapeSql(fieldValue));
-                        ZalvoRa.Core.SqlUtil.OrQDoubleLike(ref text, "a.MnemonicCode", fieldValue);
-                        ZalvoRa.Core.SqlUtil.OrQDoubleLike(ref text, "a.Name", fieldValue);
-                        ZalvoRa.Core.SqlUtil.OrQDoubleLike(ref text, "a.Barcode", fieldValue);
-                        text += ")";
+                        filter += string.Format("and (a.Id like '%{0}%' ", EscapeSql(fieldValue));
+                        ZalvoRa.Core.SqlUtil.OrQDoubleLike(ref filter, "a.MnemonicCode", fieldValue);
+                        ZalvoRa.Core.SqlUtil.OrQDoubleLike(ref filter, "a.Name", fieldValue);
+                        ZalvoRa.Core.SqlUtil.OrQDoubleLike(ref filter, "a.Barcode", fieldValue);
+                        filter += ")";
                     }
                 }
             }
-            return text;
+            return filter;
         }
 
 
@@ -529,12 +529,12 @@ namespace PelmeRa.Web.Controllers.Pick
             else if (sheetType == "GiftTicketClsItem")
             {
                 SelectBranchManageScopeItem selectBMItem = StrUtil.DecodeParams(ps.SqlFilter, typeof(SelectBranchManageScopeItem)) as SelectBranchManageScopeItem;
-                ItemBarcodeUnit item = null;
+                ItemBarcodeUnit barcodeUnit = null;
                 if (selectBMItem.Barcode != null && selectBMItem.Barcode.Trim().Length > 0)
                 {
-                    item = ItemBarcodeUnitBiz.Proxy.GetItemBarcodeUnitPrice("GetALLPresentItem", selectBMItem.Barcode, "", "", "");
-                    if (item != null)
-                    { selectBMItem.ItemId = item.ItemId; selectBMItem.Barcode = ""; }
+                    barcodeUnit = ItemBarcodeUnitBiz.Proxy.GetItemBarcodeUnitPrice("GetALLPresentItem", selectBMItem.Barcode, "", "", "");
+                    if (barcodeUnit != null)
+                    { selectBMItem.ItemId = barcodeUnit.ItemId; selectBMItem.Barcode = ""; }
                 }
                 //根据当前人的权限查找品牌数据
                 string branchSql = BaseUtil.VarToStr(queryParam.Brand);
@@ -585,14 +585,14 @@ namespace PelmeRa.Web.Controllers.Pick
                     selectBMItem.MnemonicCode, selectBMItem.ItemBrandId, selectBMItem.ItemClsId, "111111", Sess.User.ID,
                     selectBMItem.SupplierId, custormerClsSql, "GiftTicketClsItem", selectBMItem.IsJustSelectBigUnit);
                 //用于处理换码成功后，把条码返回
-                if (item != null)
+                if (barcodeUnit != null)
                 {
                     if (giftTicketClsItem != null && giftTicketClsItem.Rows.Count > 0)
                     {
-                        giftTicketClsItem.Rows[0]["Barcode"] = item.Barcode;
-                        giftTicketClsItem.Rows[0]["Name"] = item.BarcodeName == null ? giftTicketClsItem.Rows[0]["Name"].ToString() : item.BarcodeName.ToString() == "" ? giftTicketClsItem.Rows[0]["Name"].ToString() : item.BarcodeName;
-                        giftTicketClsItem.Rows[0]["UnitName"] = item.UnitName;
-                        giftTicketClsItem.Rows[0]["RetailPrice"] = item.RetailPrice;
+                        giftTicketClsItem.Rows[0]["Barcode"] = barcodeUnit.Barcode;
+                        giftTicketClsItem.Rows[0]["Name"] = barcodeUnit.BarcodeName == null ? giftTicketClsItem.Rows[0]["Name"].ToString() : barcodeUnit.BarcodeName.ToString() == "" ? giftTicketClsItem.Rows[0]["Name"].ToString() : barcodeUnit.BarcodeName;
+                        giftTicketClsItem.Rows[0]["UnitName"] = barcodeUnit.UnitName;
+                        giftTicketClsItem.Rows[0]["RetailPrice"] = barcodeUnit.RetailPrice;
                     }
                     return giftTicketClsItem;
                 }
