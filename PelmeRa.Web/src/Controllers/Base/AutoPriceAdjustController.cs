@@ -50,26 +50,26 @@ namespace PelmeRa.Web.Controllers.Base
 
                 // These three keys are collected and applied after the loop. Every other key that
                 // looks like a column becomes a LIKE filter.
-                foreach (KeyValuePair<string, JToken> item in (JObject)obj)
+                foreach (KeyValuePair<string, JToken> filterEntry in (JObject)obj)
                 {
-                    if (item.Key == "OperDateFrom")
+                    if (filterEntry.Key == "OperDateFrom")
                     {
-                        operDateFrom = item.Value.ToString();
+                        operDateFrom = filterEntry.Value.ToString();
                         continue;
                     }
-                    else if (item.Key == "OperDateTo")
+                    else if (filterEntry.Key == "OperDateTo")
                     {
-                        operDateTo = item.Value.ToString();
+                        operDateTo = filterEntry.Value.ToString();
                         continue;
                     }
-                    else if (item.Key == "BranchId")
+                    else if (filterEntry.Key == "BranchId")
                     {
-                        branchId = item.Value.ToString();
+                        branchId = filterEntry.Value.ToString();
                         continue;
                     }
-                    else if (IsColumnName(item.Key))
+                    else if (IsColumnName(filterEntry.Key))
                     {
-                        SqlUtil.AndQDoubleLike(ref sqlWhere, "a." + item.Key, BaseUtil.VarToStr(item.Value));
+                        SqlUtil.AndQDoubleLike(ref sqlWhere, "a." + filterEntry.Key, BaseUtil.VarToStr(filterEntry.Value));
                     }
                 }
 
@@ -299,14 +299,14 @@ namespace PelmeRa.Web.Controllers.Base
             // is skipped, while the rows found are still returned.
             var ids = id.Split(';');
             StringBuilder strErr = new StringBuilder();
-            foreach (var id1 in ids)
+            foreach (var barcode in ids)
             {
-                var flag = "";
+                var errorMsg = "";
                 var item = EntityBiz<ItemBiz, Item>.Proxy.ItemByProc("PA", Sess.User.ID, Sess.User.OperBranchId, branchId,
-                    "", "", "", id1, null, 0, out flag);
-                if (!string.IsNullOrEmpty(flag) && flag != "")
+                    "", "", "", barcode, null, 0, out errorMsg);
+                if (!string.IsNullOrEmpty(errorMsg) && errorMsg != "")
                 {
-                    strErr.Append(flag);
+                    strErr.Append(errorMsg);
                     continue;
                 }
                 var row = dt.NewRow();
