@@ -426,10 +426,10 @@ namespace PelmeRa.Web.Controllers.Page
             // Writes one cell per field after the key, then pads. With 5 edit columns and a
             // 3-field entry: 2 data cells plus 5 - 3 + 1 = 3 padding cells, giving 5 cells. An
             // entry already padded to EditColList.Count + 1 fields gets no padding.
-            foreach (string item in entryArr.Skip(1))
+            foreach (string field in entryArr.Skip(1))
             {
 
-                resultSB.Append(DecorateProp(item));
+                resultSB.Append(DecorateProp(field));
             }
             //增加空行数不足时的长度
             for (int i = 0; i <= EditColList.Count - entryArr.Length; i++)
@@ -477,32 +477,32 @@ namespace PelmeRa.Web.Controllers.Page
         /// <returns></returns>
         private string AddLength(string entry)
         {
-            string str = "";
+            string paddedEntry = "";
             int NumCol = EditColList.Count;
             int numforEntry = Regex.Matches(entry, ",").Count;
             if (NumCol > numforEntry)
             {
-                str = entry;
+                paddedEntry = entry;
                 for (int i=0;i<NumCol-numforEntry;i++)
                 {
-                    str = str + ",";
+                    paddedEntry = paddedEntry + ",";
                 }
             }
             else if (NumCol == numforEntry)
             {
-                str = entry;
+                paddedEntry = entry;
             }
             else
             {
                 
-                List<string> list = entry.Split(',').ToList();
+                List<string> fields = entry.Split(',').ToList();
                 for (int i=numforEntry;i>NumCol;i--)
                 {
-                    list.RemoveAt(i);
+                    fields.RemoveAt(i);
                 }
-               str = string.Join(",", list.ToArray()); 
+               paddedEntry = string.Join(",", fields.ToArray()); 
             }
-            return str;
+            return paddedEntry;
         }
         /// <summary>
         /// 获取上传的记录，补足列数，并拆分生鲜码
@@ -519,24 +519,24 @@ namespace PelmeRa.Web.Controllers.Page
                     throw new InvalidOperationException("没有读取到上传文档信息");
                 }
 
-                foreach (string item in uploadedEntrys)
+                foreach (string uploadedEntry in uploadedEntrys)
                 {
-                    string str = AddLength(item);
+                    string paddedEntry = AddLength(uploadedEntry);
                     SysSetting sysSetting = SysSettingBiz.Proxy.Load("Fresh_BarCode_Mark");//获取系统参数,生鲜易码类别标识
                     // The length guard keeps Substring(0, 2) from throwing on one-character lines.
                     // A fresh code is recognised when its first two characters equal the trimmed
                     // Fresh_BarCode_Mark setting.
-                    if (sysSetting != null && str.Length > 1)
+                    if (sysSetting != null && paddedEntry.Length > 1)
                     {
-                        string codeMark = str.Substring(0, 2); //获取实体标识
+                        string codeMark = paddedEntry.Substring(0, 2); //获取实体标识
                         if (sysSetting.Value.Trim() == codeMark)
                         {
                             // Only 13- and 18-character first fields are split. A marked code of
                             // any other length passes through unchanged.
-                            if (str.Split(',')[0].Length == 13 || str.Split(',')[0].Length == 18)
+                            if (paddedEntry.Split(',')[0].Length == 13 || paddedEntry.Split(',')[0].Length == 18)
                             {
-                                Dictionary<string, string> items = CommonUtil.GetItemInfo(str.Split(',')[0]);//生鲜易码条码拆分
-                                if (str.Split(',')[0].Length == 13)
+                                Dictionary<string, string> items = CommonUtil.GetItemInfo(paddedEntry.Split(',')[0]);//生鲜易码条码拆分
+                                if (paddedEntry.Split(',')[0].Length == 13)
                                 {
 
                                     // A split fresh code replaces the whole line, so other
@@ -548,7 +548,7 @@ namespace PelmeRa.Web.Controllers.Page
                                     uploadedEntryList.Add(temp);
 
                                 }
-                                else if (str.Split(',')[0].Length == 18)
+                                else if (paddedEntry.Split(',')[0].Length == 18)
                                 {
 
                                     string temp = items["ItemBarcode"] + "," + BaseUtil.VarToFloat(items["ItemWeight"]).ToString("f4") + "," + BaseUtil.VarToFloat(items["ItemPrice"]).ToString("f4");
@@ -557,17 +557,17 @@ namespace PelmeRa.Web.Controllers.Page
                             }
                             else
                             {
-                                uploadedEntryList.Add(str);
+                                uploadedEntryList.Add(paddedEntry);
                             }
                         }
                         else
                         {
-                            uploadedEntryList.Add(str);
+                            uploadedEntryList.Add(paddedEntry);
                         }
                     }
                     else
                     {
-                        uploadedEntryList.Add(str);
+                        uploadedEntryList.Add(paddedEntry);
                     }
                 }
             }
