@@ -75,8 +75,8 @@ namespace PelmeRa.Web.Controllers.Sys
 
         protected override object OnGetData(EntityParams ps)
         {
-            List<Operator> list = OperatorBiz.Proxy.ListByParams(ps);
-            foreach (Operator o in list)
+            List<Operator> operators = OperatorBiz.Proxy.ListByParams(ps);
+            foreach (Operator o in operators)
             {
                 List<RoleOperRelation> roleList =  RoleOperRelationBiz.Proxy.ListRoleByOper(o.Id);
                 o.GrantBranch = "";
@@ -85,7 +85,7 @@ namespace PelmeRa.Web.Controllers.Sys
                 }
                 o.GrantBranch = o.GrantBranch.TrimEnd(',');
             }
-            return list;
+            return operators;
         }
 
         protected override void OnLoadEntity(Operator entity)
@@ -379,9 +379,9 @@ namespace PelmeRa.Web.Controllers.Sys
             StringBuilder buider = new StringBuilder();
             
            
-            foreach (var item in entity.Details)
+            foreach (var deliveryBranch in entity.Details)
             {
-                buider.Append(item.Id + ";");
+                buider.Append(deliveryBranch.Id + ";");
 
             }
             string BranchStr = buider.ToString();
@@ -639,16 +639,16 @@ namespace PelmeRa.Web.Controllers.Sys
         public object OnGetDataByIds(dynamic obj)
         {
             string[] ids = ((string)obj.Param.Ids).Split(';');
-            List<object> list = new List<object>();
+            List<object> loadedEntities = new List<object>();
 
             for (int i = 0; i < ids.Count(); i++)
             {
                 obj.QueryParam.Id = ids[i];
                 var ret = OnGetDataById(obj.QueryParam,obj.Param);
-                list.Add(ret);
+                loadedEntities.Add(ret);
             }
 
-            return list;
+            return loadedEntities;
         }
         #endregion
     }
