@@ -74,68 +74,68 @@ namespace PelmeRa.Web.Controllers.Page
             string sqlFilter = " ";
             if (FilterParam != null)
             {
-                foreach (ReportCondiItem2 item in FilterParam)
+                foreach (ReportCondiItem2 filterColumn in FilterParam)
                 {
-                    if (item.IsFilterField)
+                    if (filterColumn.IsFilterField)
                     {
-                        string fieldname = item.ParamName;
+                        string fieldname = filterColumn.ParamName;
                         string sqlItemFilter = null;
-                        if (item.Operator.ToString() != "")
+                        if (filterColumn.Operator.ToString() != "")
                         {
-                            if (item.ParamType == "enum" && fieldname.Contains("expression:"))
+                            if (filterColumn.ParamType == "enum" && fieldname.Contains("expression:"))
                             {
                                 sqlItemFilter = string.Format(@"{0}", fieldname.Replace("expression:", " "));
                             }
-                            else if (item.ParamType == "number" && fieldname.Contains("expression:"))
+                            else if (filterColumn.ParamType == "number" && fieldname.Contains("expression:"))
                             {
-                                sqlItemFilter = string.Format(@"{0} {1} '{2}'", fieldname.Replace("expression:", " "), item.Operator.ToString(), (item.DefaultValue ?? "").Replace("'", "''"));
+                                sqlItemFilter = string.Format(@"{0} {1} '{2}'", fieldname.Replace("expression:", " "), filterColumn.Operator.ToString(), (filterColumn.DefaultValue ?? "").Replace("'", "''"));
                             }
-                            else if (item.Operator.ToString() == "IS NULL" || item.Operator.ToString() == "IS NOT NULL")
+                            else if (filterColumn.Operator.ToString() == "IS NULL" || filterColumn.Operator.ToString() == "IS NOT NULL")
                             {
-                                sqlItemFilter = string.Format(@"{0} {1}", fieldname, item.Operator.ToString());
+                                sqlItemFilter = string.Format(@"{0} {1}", fieldname, filterColumn.Operator.ToString());
                             }
                             else
                             {
-                                if (string.IsNullOrEmpty(item.DefaultValue))
+                                if (string.IsNullOrEmpty(filterColumn.DefaultValue))
                                     continue;
-                                string value = item.DefaultValue.Replace("'", "''");
-                                if (item.Operator.ToString() == "LIKE" || item.Operator.ToString() == "NOT LIKE")
+                                string value = filterColumn.DefaultValue.Replace("'", "''");
+                                if (filterColumn.Operator.ToString() == "LIKE" || filterColumn.Operator.ToString() == "NOT LIKE")
                                 {
-                                    sqlItemFilter = string.Format(@"{0} {1} '%{2}%'", fieldname, item.Operator.ToString(), value);
+                                    sqlItemFilter = string.Format(@"{0} {1} '%{2}%'", fieldname, filterColumn.Operator.ToString(), value);
                                 }
-                                else if (item.Operator.ToString() == "Begin Like")
+                                else if (filterColumn.Operator.ToString() == "Begin Like")
                                 {
                                     sqlItemFilter = string.Format(@"{0} Like '{1}%'", fieldname, value);
                                 }
-                                else if (item.Operator.ToString() == "End Like")
+                                else if (filterColumn.Operator.ToString() == "End Like")
                                 {
                                     sqlItemFilter = string.Format(@"{0} Like '%{1}'", fieldname, value);
                                 }
-                                else if (item.ParamType == "date")
+                                else if (filterColumn.ParamType == "date")
                                 {
-                                    if (item.Operator.ToString() == "=")
+                                    if (filterColumn.Operator.ToString() == "=")
                                     {
-                                        sqlItemFilter = string.Format(@"CONVERT(varchar(100), {0}, 23) {1} '{2}'", fieldname, item.Operator.ToString(), value);
+                                        sqlItemFilter = string.Format(@"CONVERT(varchar(100), {0}, 23) {1} '{2}'", fieldname, filterColumn.Operator.ToString(), value);
                                     }
                                     else
                                     {
-                                        sqlItemFilter = string.Format(@"{0} {1} '{2}'", fieldname, item.Operator.ToString(), value);
+                                        sqlItemFilter = string.Format(@"{0} {1} '{2}'", fieldname, filterColumn.Operator.ToString(), value);
                                     }
                                 }
-                                else if (item.ParamType == "datetime")
+                                else if (filterColumn.ParamType == "datetime")
                                 {
-                                    if (item.Operator.ToString() == "=")
+                                    if (filterColumn.Operator.ToString() == "=")
                                     {
-                                        sqlItemFilter = string.Format(@"CONVERT(varchar(100), {0}, 20) {1} '{2}'", fieldname, item.Operator.ToString(), value);
+                                        sqlItemFilter = string.Format(@"CONVERT(varchar(100), {0}, 20) {1} '{2}'", fieldname, filterColumn.Operator.ToString(), value);
                                     }
                                     else
                                     {
-                                        sqlItemFilter = string.Format(@"{0} {1} '{2}'", fieldname, item.Operator.ToString(), value);
+                                        sqlItemFilter = string.Format(@"{0} {1} '{2}'", fieldname, filterColumn.Operator.ToString(), value);
                                     }
                                 }
                                 else
                                 {
-                                    sqlItemFilter = string.Format(@"{0} {1} '{2}'", fieldname, item.Operator.ToString(), value);
+                                    sqlItemFilter = string.Format(@"{0} {1} '{2}'", fieldname, filterColumn.Operator.ToString(), value);
                                 }
                             }
                             if (!string.IsNullOrEmpty(sqlItemFilter))
