@@ -103,7 +103,7 @@ namespace PelmeRa.Web.Controllers.Sys
             var menu = serializer.Deserialize<List<PrintItem>>(headerSetting);
             foreach (PrintItem item in menu)
             {
-                string text = "";
+                string textCall = "";
                 string infoId = "";
                 // Labels all share the id "a" and print 10 wider than designed. Other fields use
                 // "type@id", which contextToHeaderSetting splits back on '@'.
@@ -113,14 +113,14 @@ namespace PelmeRa.Web.Controllers.Sys
 
                     // Argument order is top (Y), left (X), width, height, text. X and Y are
                     // truncated, so Y 10.2 and X 30.6 give 10,30.
-                    text = string.Format("LODOP.ADD_PRINT_TEXTA(\"{0}\",{1},{2},{3},{4},\"{5}\");", infoId, (int)item.Y, (int)item.X, item.width + 10, item.height, ToScriptString(item.value));
+                    textCall = string.Format("LODOP.ADD_PRINT_TEXTA(\"{0}\",{1},{2},{3},{4},\"{5}\");", infoId, (int)item.Y, (int)item.X, item.width + 10, item.height, ToScriptString(item.value));
                 }
                 else
                 {
                     infoId = item.printItemType + "@" + item.printItemId;
                     // Example: type "1", id "SheetNo", Y 10.2, X 30.6, 100x20, value "No." gives
                     // ADD_PRINT_TEXTA("1@SheetNo",10,30,100,20,"No.").
-                    text = string.Format("LODOP.ADD_PRINT_TEXTA(\"{0}\",{1},{2},{3},{4},\"{5}\");", ToScriptString(infoId), (int)item.Y, (int)item.X, item.width, item.height, ToScriptString(item.value));
+                    textCall = string.Format("LODOP.ADD_PRINT_TEXTA(\"{0}\",{1},{2},{3},{4},\"{5}\");", ToScriptString(infoId), (int)item.Y, (int)item.X, item.width, item.height, ToScriptString(item.value));
                 }
 
 
@@ -145,7 +145,7 @@ namespace PelmeRa.Web.Controllers.Sys
                 {
                     styleText += string.Format("LODOP.SET_PRINT_STYLEA(0,\"Italic\",1);");
                 }
-                context = context + text + styleText;
+                context = context + textCall + styleText;
             }
             return context;
         }
@@ -171,9 +171,9 @@ namespace PelmeRa.Web.Controllers.Sys
             string[] contextItems = context.Split(new string[] { ");" }, StringSplitOptions.RemoveEmptyEntries);
             List<PrintItem> printItems = new List<PrintItem>();
             PrintItem printItem = null;
-            foreach (string item in contextItems)
+            foreach (string scriptCall in contextItems)
             {
-                if (item.Contains( "LODOP.ADD_PRINT_TEXTA" ))
+                if (scriptCall.Contains( "LODOP.ADD_PRINT_TEXTA" ))
                 {
                     // LODOP.ADD_PRINT_TEXTA("sheetId",0,0,width,height,"textContent");
                     if (printItem != null)
@@ -182,7 +182,7 @@ namespace PelmeRa.Web.Controllers.Sys
                         printItem = null;
                     }
                     printItem = new PrintItem();
-                    string[] p = item.Replace("LODOP.ADD_PRINT_TEXTA(", "").Replace("); ", "").Split(',');
+                    string[] p = scriptCall.Replace("LODOP.ADD_PRINT_TEXTA(", "").Replace("); ", "").Split(',');
                     // A text call with fewer than six arguments still yields an item, but with no
                     // fields set.
                     if (p.Length > 5)
@@ -210,31 +210,31 @@ namespace PelmeRa.Web.Controllers.Sys
                         printItem.fontSizeUnit = "pt";
                     }
                 }
-                else if (item.Contains("LODOP.SET_PRINT_STYLEA") && printItem != null)
+                else if (scriptCall.Contains("LODOP.SET_PRINT_STYLEA") && printItem != null)
                 {
-                    if (item.Contains("FontName"))
+                    if (scriptCall.Contains("FontName"))
                     {
                         // LODOP.SET_PRINT_STYLEA(0,"FontName","宋体");
-                        string[] p = item.Replace("LODOP.SET_PRINT_STYLEA(", "").Replace("); ", "").Split(',');
+                        string[] p = scriptCall.Replace("LODOP.SET_PRINT_STYLEA(", "").Replace("); ", "").Split(',');
                         if (p.Length > 2)
                         {
                             printItem.fontFamly = p[2].Replace("\"", "");
                         }
                     }
-                    else if (item.Contains("FontSize") || item.Contains("fontSize"))
+                    else if (scriptCall.Contains("FontSize") || scriptCall.Contains("fontSize"))
                     {
                         // LODOP.SET_PRINT_STYLEA(0,"FontSize",9);
-                        string[] p = item.Replace("LODOP.SET_PRINT_STYLEA(", "").Replace("); ", "").Split(',');
+                        string[] p = scriptCall.Replace("LODOP.SET_PRINT_STYLEA(", "").Replace("); ", "").Split(',');
                         if (p.Length > 2)
                         {
                             printItem.fontSize = BaseUtil.VarToFloat(p[2]);
                         }
                     }
-                    else if (item.Contains("LODOP.SET_PRINT_STYLEA(0,\"Bold\",1)"))
+                    else if (scriptCall.Contains("LODOP.SET_PRINT_STYLEA(0,\"Bold\",1)"))
                     {
                         printItem.bold = true;
                     }
-                    else if (item.Contains("LODOP.SET_PRINT_STYLEA(0,\"Italic\",1)"))
+                    else if (scriptCall.Contains("LODOP.SET_PRINT_STYLEA(0,\"Italic\",1)"))
                     {
                         printItem.italic = true;
                     }
