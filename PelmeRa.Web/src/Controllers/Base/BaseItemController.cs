@@ -87,20 +87,20 @@ namespace PelmeRa.Web.Controllers.Base
 
             bool isStart = EntityBiz<SysSettingBiz, SysSetting>.Proxy.LoadByKey("EnableCloudBarcode", Sess.User.OrganNo).Value == "1";
 
-            var result1 = false;
+            var barcodeExists = false;
             try
             {
                 // Only 13-digit barcodes with the "69" prefix are looked up, and only when
                 // EnableCloudBarcode is "1".
                 if (barcode.Length == 13 && barcode.Substring(0, 2) == "69" && isStart)
                 {
-                    var str = StreamUtil.MD5(barcode + "YOUR_BARCODE_SALT");
+                    var barcodeHash = StreamUtil.MD5(barcode + "YOUR_BARCODE_SALT");
                     // The hash sent with the barcode is cut to at most 32 characters.
-                    if (str.Length > 32)
+                    if (barcodeHash.Length > 32)
                     {
-                        str = str.Substring(0, 32);
+                        barcodeHash = barcodeHash.Substring(0, 32);
                     }
-                    string url = "http://barcode.example/Service1.svc/GetBarcodeInfo/barcode=" + barcode + "/hashCode=" + str;
+                    string url = "http://barcode.example/Service1.svc/GetBarcodeInfo/barcode=" + barcode + "/hashCode=" + barcodeHash;
                     var returnValue = GetInfoByCloudBarcode(url);
                     DataTable dt = EntityBiz<UnitBiz, Unit>.Proxy.GetUnitInfo(returnValue.Unit);
                     Name1 = returnValue.Name;
@@ -125,17 +125,17 @@ namespace PelmeRa.Web.Controllers.Base
                 }
 
                 // A missing item id is passed as an empty string to the duplicate lookup.
-                result1 = EntityBiz<ItemBiz, Item>.Proxy.IsExistItemBarcode(string.IsNullOrEmpty(itemId) ? "" : itemId, barcode);//一品多码
+                barcodeExists = EntityBiz<ItemBiz, Item>.Proxy.IsExistItemBarcode(string.IsNullOrEmpty(itemId) ? "" : itemId, barcode);//一品多码
             }
             catch (Exception ex)
             {
                 BelneFen.LogRecorder.AddEventRec("云条码", ex.ToString());
                 if (barcode.Length == 13 && barcode.Substring(0, 2) == "69")
                 {
-                    result1 = EntityBiz<ItemBiz, Item>.Proxy.IsExistItemBarcode(itemId, barcode);
+                    barcodeExists = EntityBiz<ItemBiz, Item>.Proxy.IsExistItemBarcode(itemId, barcode);
                 }
             }
-            return new { Name = Name1, Brand = Brand1, HierarchyCode = HierarchyCode1, Place = Place1, Spec = Spec1, UnitName = UnitName1, UnitId = UnitId1, isBarcode = result1, isReapeat = isReapeat };
+            return new { Name = Name1, Brand = Brand1, HierarchyCode = HierarchyCode1, Place = Place1, Spec = Spec1, UnitName = UnitName1, UnitId = UnitId1, isBarcode = barcodeExists, isReapeat = isReapeat };
         }
 
         private PelmeRa.Model.BaseInfo.BarcodeReturnInfo GetInfoByCloudBarcode(string URL)
@@ -284,9 +284,9 @@ namespace PelmeRa.Web.Controllers.Base
             {
                 Code = Code.Substring(0, 32);
             }
-            string str = "http://barcode.example/Service1.svc/SaveBarcodeInfo/barcode=" + item.Barcode + "/hashCode=" + Code + "/Name=" + Uri.EscapeDataString(item.Name) + "/Unit=" + Uri.EscapeDataString(item.UnitId) + "/Spec=" + Uri.EscapeDataString(item.Size) + "/ProductPlace=" + Uri.EscapeDataString(item.ProductPlace);
+            string saveUrl = "http://barcode.example/Service1.svc/SaveBarcodeInfo/barcode=" + item.Barcode + "/hashCode=" + Code + "/Name=" + Uri.EscapeDataString(item.Name) + "/Unit=" + Uri.EscapeDataString(item.UnitId) + "/Spec=" + Uri.EscapeDataString(item.Size) + "/ProductPlace=" + Uri.EscapeDataString(item.ProductPlace);
             GC.Collect();
-            HttpWebRequest Hwrequest = WebRequest.Create(str) as HttpWebRequest;
+            HttpWebRequest Hwrequest = WebRequest.Create(saveUrl) as HttpWebRequest;
             Hwrequest.Method = "GET";
             Hwrequest.Timeout = 5000;
             Hwrequest.KeepAlive = false;
