@@ -76,22 +76,22 @@ namespace PelmeRa.Web.Controllers
             
             if (items != null)
             {
-                foreach (var item in items)
+                foreach (var condition in items)
                 {
                     // Only conditions with a value that are not filter fields become query
                     // parameters.
-                    if (!string.IsNullOrEmpty(item.DefaultValue) && item.IsFilterField == false)
+                    if (!string.IsNullOrEmpty(condition.DefaultValue) && condition.IsFilterField == false)
                     {
-                        if (item.ParamType == "DateSpan")
+                        if (condition.ParamType == "DateSpan")
                         {
-                            var ss = item.ParamName.Split(';');
-                            var val = item.DefaultValue.Trim().Split(';');
+                            var paramNames = condition.ParamName.Split(';');
+                            var val = condition.DefaultValue.Trim().Split(';');
 
                             // ";" means both ends were left blank, so no parameters are added; any
                             // other value needs a ';' or val[1] is out of range.
-                            if (item.DefaultValue != null && item.DefaultValue != ";")
+                            if (condition.DefaultValue != null && condition.DefaultValue != ";")
                             {
-                                if (item.ParamInfo == "yyyy-MM-dd")
+                                if (condition.ParamInfo == "yyyy-MM-dd")
                                 {
                                     // A date-only range is widened to whole days: the start gets
                                     // 00:00:00 and the end 23:59:59, so both end days are
@@ -99,8 +99,8 @@ namespace PelmeRa.Web.Controllers
                                     val[0] = val[0] + " 00:00:00";
                                     val[1] = val[1] + " 23:59:59";
                                 }
-                                dic[ParamKey(reservedKeys, ss[0])] = val[0];
-                                dic[ParamKey(reservedKeys, ss[1])] = val[1];
+                                dic[ParamKey(reservedKeys, paramNames[0])] = val[0];
+                                dic[ParamKey(reservedKeys, paramNames[1])] = val[1];
                                 // Compares the text, which orders correctly only when both ends
                                 // use the same zero-padded format; the exception drops the whole
                                 // parameter set.
@@ -110,61 +110,61 @@ namespace PelmeRa.Web.Controllers
                                 }
                             }
                         }
-                        else if (item.ParamType == "DateTimeSpan")
+                        else if (condition.ParamType == "DateTimeSpan")
                         {
-                            var ss = item.ParamName.Split(';');
-                            var val = item.DefaultValue.Trim().Split(';');
+                            var paramNames = condition.ParamName.Split(';');
+                            var val = condition.DefaultValue.Trim().Split(';');
 
-                            if (item.DefaultValue != null && item.DefaultValue != ";")
+                            if (condition.DefaultValue != null && condition.DefaultValue != ";")
                             {
-                                if (item.ParamInfo == "yyyy-MM-dd")
+                                if (condition.ParamInfo == "yyyy-MM-dd")
                                 {
                                     val[0] = val[0] + " 00:00:00";
                                     val[1] = val[1] + " 23:59:59";
                                 }
-                                dic[ParamKey(reservedKeys, ss[0])] = val[0];
-                                dic[ParamKey(reservedKeys, ss[1])] = val[1];
+                                dic[ParamKey(reservedKeys, paramNames[0])] = val[0];
+                                dic[ParamKey(reservedKeys, paramNames[1])] = val[1];
                                 if (string.Compare(val[0], val[1]) == 1)
                                 {
                                     throw new Exception("开始日期不能大于结束日期");
                                 }
                             }
                         }
-                        else if (item.ParamType == "PickBox")
+                        else if (condition.ParamType == "PickBox")
                         {
                             // Add throws on a duplicate name, while the span, number and scope
                             // branches overwrite an earlier value.
-                            dic.Add(ParamKey(reservedKeys, item.ParamName), item.DefaultValue.DelBracket());
+                            dic.Add(ParamKey(reservedKeys, condition.ParamName), condition.DefaultValue.DelBracket());
                         }
-                        else if (item.ParamType == "MultiPickBox")
+                        else if (condition.ParamType == "MultiPickBox")
                         {
-                            dic.Add(ParamKey(reservedKeys, item.ParamName), item.DefaultValue.DelBracket());
+                            dic.Add(ParamKey(reservedKeys, condition.ParamName), condition.DefaultValue.DelBracket());
                         }
-                        else if (item.ParamType == "FilterNum")
+                        else if (condition.ParamType == "FilterNum")
                         {
-                            if (!string.IsNullOrEmpty(item.DefaultValue))
+                            if (!string.IsNullOrEmpty(condition.DefaultValue))
                             {
-                                string[] objFN = item.ParamName.Split(';');
+                                string[] paramNames = condition.ParamName.Split(';');
 
                                 // ParamName holds two names split by ';': the first gets
-                                // item.Param and the second gets the entered value.
-                                dic[ParamKey(reservedKeys, objFN[0])] = item.Param.ToString();
-                                dic[ParamKey(reservedKeys, objFN[1])] = item.DefaultValue;
+                                // condition.Param and the second gets the entered value.
+                                dic[ParamKey(reservedKeys, paramNames[0])] = condition.Param.ToString();
+                                dic[ParamKey(reservedKeys, paramNames[1])] = condition.DefaultValue;
                             }
                         }
-                        else if (item.ParamType == "ValueScope")
+                        else if (condition.ParamType == "ValueScope")
                         {
-                            if (!string.IsNullOrEmpty(item.DefaultValue))
+                            if (!string.IsNullOrEmpty(condition.DefaultValue))
                             {
-                                string[] objFN = item.ParamName.Split(';');
-                                string[] objV = item.DefaultValue.Split(';');
-                                dic[ParamKey(reservedKeys, objFN[0])] = objV[0];
-                                dic[ParamKey(reservedKeys, objFN[1])] = objV[1];
+                                string[] paramNames = condition.ParamName.Split(';');
+                                string[] scopeValues = condition.DefaultValue.Split(';');
+                                dic[ParamKey(reservedKeys, paramNames[0])] = scopeValues[0];
+                                dic[ParamKey(reservedKeys, paramNames[1])] = scopeValues[1];
                             }
                         }
                         else
                         {
-                            dic.Add(ParamKey(reservedKeys, item.ParamName), item.DefaultValue);
+                            dic.Add(ParamKey(reservedKeys, condition.ParamName), condition.DefaultValue);
                         }
                     }
                 }
