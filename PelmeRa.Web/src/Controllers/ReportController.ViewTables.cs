@@ -372,18 +372,18 @@ namespace PelmeRa.Web.Controllers
             List<GroupInfo> groupInfoList = new List<GroupInfo>();
             foreach (var group in groups)
             {
-                GroupInfo item = new GroupInfo();
-                item.Name = group.GetFirstWord('=');
+                GroupInfo groupColumn = new GroupInfo();
+                groupColumn.Name = group.GetFirstWord('=');
                 // IndexOf gives -1 for an unknown column, and dt.Columns[-1] throws.
-                item.FieldIndex = dt.Columns.IndexOf(item.Name);
-                item.DataType = dt.Columns[item.FieldIndex].DataType;
-                item.Len = 0;
+                groupColumn.FieldIndex = dt.Columns.IndexOf(groupColumn.Name);
+                groupColumn.DataType = dt.Columns[groupColumn.FieldIndex].DataType;
+                groupColumn.Len = 0;
                 if (group.Contains("=") && !group.EndsWith("="))
                 {
                     // Len 0 means the whole value is used; "Col" and "Col=" both mean no prefix.
-                    item.Len = Convert.ToInt32(group.GetLastWord('='));
+                    groupColumn.Len = Convert.ToInt32(group.GetLastWord('='));
                 }
-                groupInfoList.Add(item);
+                groupInfoList.Add(groupColumn);
             }
 
             string[] stats = config.ColumnStats.Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
@@ -445,10 +445,10 @@ namespace PelmeRa.Web.Controllers
             else
             {
                 List<DataRow> rows = new List<DataRow>();
-                foreach (DataRow item in dt.Rows)
+                foreach (DataRow sourceRow in dt.Rows)
                 {
-                    if (item != null)
-                        rows.Add(item);
+                    if (sourceRow != null)
+                        rows.Add(sourceRow);
                 }
                 // Sort by the group columns so that equal keys sit next to each other, because
                 // GenViewTable2 starts a new output row whenever the key changes. Strings use
@@ -456,26 +456,26 @@ namespace PelmeRa.Web.Controllers
                 // HH:mm:ss" text cut to Len, so Len 7 compares only the year and month.
                 rows.Sort((r1, r2) =>
                 {
-                    foreach (var item in groupInfoList)
+                    foreach (var groupColumn in groupInfoList)
                     {
-                        if (item.DataType == typeof(string))
+                        if (groupColumn.DataType == typeof(string))
                         {
-                            string s1 = Common.VarToStr(r1[item.FieldIndex]);
-                            string s2 = Common.VarToStr(r2[item.FieldIndex]);
+                            string s1 = Common.VarToStr(r1[groupColumn.FieldIndex]);
+                            string s2 = Common.VarToStr(r2[groupColumn.FieldIndex]);
                             int i = s1.CompareTo(s2);
                             if (i != 0)
                             {
                                 return i;
                             }
                         }
-                        else if (item.DataType == typeof(DateTime))
+                        else if (groupColumn.DataType == typeof(DateTime))
                         {
-                            string s1 = r1[item.FieldIndex].VarToDate().ToString("yyyy-MM-dd HH:mm:ss");
-                            string s2 = r2[item.FieldIndex].VarToDate().ToString("yyyy-MM-dd HH:mm:ss");
-                            if (item.Len > 0)
+                            string s1 = r1[groupColumn.FieldIndex].VarToDate().ToString("yyyy-MM-dd HH:mm:ss");
+                            string s2 = r2[groupColumn.FieldIndex].VarToDate().ToString("yyyy-MM-dd HH:mm:ss");
+                            if (groupColumn.Len > 0)
                             {
-                                s1 = s1.Substring(0, (s1.Length > item.Len ? item.Len : s1.Length));
-                                s2 = s2.Substring(0, (s2.Length > item.Len ? item.Len : s2.Length));
+                                s1 = s1.Substring(0, (s1.Length > groupColumn.Len ? groupColumn.Len : s1.Length));
+                                s2 = s2.Substring(0, (s2.Length > groupColumn.Len ? groupColumn.Len : s2.Length));
                             }
                             int i = s1.CompareTo(s2);
                             if (i != 0)
@@ -484,14 +484,14 @@ namespace PelmeRa.Web.Controllers
                             }
                         }
 
-                        else if (item.Len > 0)
+                        else if (groupColumn.Len > 0)
                         {
                             // A prefix group on another type compares the same cut text that
                             // forms the key.
-                            string s1 = r1[item.FieldIndex].ToString();
-                            string s2 = r2[item.FieldIndex].ToString();
-                            s1 = s1.Substring(0, (s1.Length > item.Len ? item.Len : s1.Length));
-                            s2 = s2.Substring(0, (s2.Length > item.Len ? item.Len : s2.Length));
+                            string s1 = r1[groupColumn.FieldIndex].ToString();
+                            string s2 = r2[groupColumn.FieldIndex].ToString();
+                            s1 = s1.Substring(0, (s1.Length > groupColumn.Len ? groupColumn.Len : s1.Length));
+                            s2 = s2.Substring(0, (s2.Length > groupColumn.Len ? groupColumn.Len : s2.Length));
                             int i = string.CompareOrdinal(s1, s2);
                             if (i != 0)
                             {
@@ -501,8 +501,8 @@ namespace PelmeRa.Web.Controllers
                         else
                         {
                             // Any other type without a prefix length compares as double.
-                            double f1 = r1[item.FieldIndex].VarToFloat();
-                            double f2 = r2[item.FieldIndex].VarToFloat();
+                            double f1 = r1[groupColumn.FieldIndex].VarToFloat();
+                            double f2 = r2[groupColumn.FieldIndex].VarToFloat();
                             int i = f1.CompareTo(f2);
                             if (i != 0)
                             {
@@ -585,12 +585,12 @@ namespace PelmeRa.Web.Controllers
             {
                 if (groups.Length == 0)
                     return (object)"ONLYONE";
-                List<object> list = new List<object>();
+                List<object> keyParts = new List<object>();
                 foreach (string group in groups)
                 {
                     if (!group.Contains("=") || group.EndsWith("="))
                     {
-                        list.Add(dr[group.GetFirstWord('=')]);
+                        keyParts.Add(dr[group.GetFirstWord('=')]);
                     }
                     else
                     {
@@ -605,11 +605,11 @@ namespace PelmeRa.Web.Controllers
                             ov = Convert.ToDateTime(ov).ToString("yyyy-MM-dd HH:mm:ss");
                         }
                         // DBNull gives "" here, so null values form a group of their own.
-                        list.Add(ov.ToString().Substring(0, (ov.ToString().Length > len ? len : ov.ToString().Length)));
+                        keyParts.Add(ov.ToString().Substring(0, (ov.ToString().Length > len ? len : ov.ToString().Length)));
                     }
 
                 }
-                return list.ToArray();
+                return keyParts.ToArray();
             }, new KeyEqualityComparer()).Select(g =>
             {
                 DataRow dr = dtStat.NewRow();
@@ -662,12 +662,12 @@ namespace PelmeRa.Web.Controllers
                 DataRow rowItem = rows[i];
                 object[] keys = new object[groups.Count];
                 int index = -1;
-                foreach (var item in groups)
+                foreach (var groupColumn in groups)
                 {
                     index++;
-                    if (item.Len == 0)
+                    if (groupColumn.Len == 0)
                     {
-                        var val = rowItem[item.Name];
+                        var val = rowItem[groupColumn.Name];
                         if (val is DateTime)
                         {
                             val = Convert.ToDateTime(val).ToString("yyyy-MM-dd HH:mm:ss");
@@ -676,13 +676,13 @@ namespace PelmeRa.Web.Controllers
                     }
                     else
                     {
-                        string colname = item.Name;
+                        string colname = groupColumn.Name;
                         var ov = rowItem[colname];
                         if (ov is DateTime)
                         {
                             ov = Convert.ToDateTime(ov).ToString("yyyy-MM-dd HH:mm:ss");
                         }
-                        keys[index] = ov.ToString().Substring(0, (ov.ToString().Length > item.Len ? item.Len : ov.ToString().Length));
+                        keys[index] = ov.ToString().Substring(0, (ov.ToString().Length > groupColumn.Len ? groupColumn.Len : ov.ToString().Length));
                     }
 
                 }
@@ -896,9 +896,9 @@ namespace PelmeRa.Web.Controllers
                     }
                     else if (statWay == "COUNT")
                     {
-                        var list = resultA[resultIndex] as List<object>;
-                        dr[statColumn] = list.Distinct().Count();
-                        list.Clear();
+                        var countedValues = resultA[resultIndex] as List<object>;
+                        dr[statColumn] = countedValues.Distinct().Count();
+                        countedValues.Clear();
                     }
                     else if (statWay == "AVG")
                     {
