@@ -41,13 +41,13 @@ namespace PelmeRa.Web.Controllers.Base
             string sql = " CombineSplitFlag = '2' ";
             if (obj != null)
             {
-                foreach (var item in (JObject)obj)
+                foreach (var filterEntry in (JObject)obj)
                 {
-                    if (!IsColumnName(item.Key))
+                    if (!IsColumnName(filterEntry.Key))
                     {
                         continue;
                     }
-                    SqlUtil.AndQDoubleLike(ref sql, "a." + item.Key, item.Value.VarToStr());
+                    SqlUtil.AndQDoubleLike(ref sql, "a." + filterEntry.Key, filterEntry.Value.VarToStr());
                 }
             }
             return sql;
@@ -142,8 +142,8 @@ namespace PelmeRa.Web.Controllers.Base
         [HttpPost]
         public object GetEntityDetails(string id)
         {
-            var list = EntityBiz<ItemCombineBiz, ItemCombine>.Proxy.Load(id).Details;
-            return new { Data = list };
+            var details = EntityBiz<ItemCombineBiz, ItemCombine>.Proxy.Load(id).Details;
+            return new { Data = details };
         }
 
         protected override object OnGetDataById(dynamic queryParam, dynamic param)
