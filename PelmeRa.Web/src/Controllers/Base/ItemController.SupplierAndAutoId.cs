@@ -101,8 +101,7 @@ namespace PelmeRa.Web.Controllers.Base
             // text.
             string sql = " 1=1 and a.ItemId=" + SqlUtil.GetSQLValue(keyAsStr);
             eparams.SqlFilter = sql;
-            var list = ItemSupBiz.Proxy.ListByParams(eparams);
-            return list;
+            return ItemSupBiz.Proxy.ListByParams(eparams);
         }
 
         /// <summary>
@@ -113,8 +112,7 @@ namespace PelmeRa.Web.Controllers.Base
             EntityParams eparams = new EntityParams();
             string sql = " 1=1 and a.ItemId=" + SqlUtil.GetSQLValue(keyAsStr);
             eparams.SqlFilter = sql;
-            var list = ItemBarcodeUnitSupBiz.Proxy.ListByParams(eparams);
-            return list;
+            return ItemBarcodeUnitSupBiz.Proxy.ListByParams(eparams);
         }
 
         #endregion
@@ -342,22 +340,22 @@ namespace PelmeRa.Web.Controllers.Base
         private string GetPriceRote(string Columns, Item entity)
         {
             var ItemBrandId = entity.ItemBrandId;
-            string str = string.Empty;
+            string priceRate = string.Empty;
             ItemBrand itb = new ItemBrand();
             itb = ItemBrandBiz.Proxy.Load(ItemBrandId);
             switch (Columns)
             {
-                case "SalesPriceRate": str = itb.SalesPriceRate.VarToStr(); break;
-                case "RetailPriceRate": str = itb.RetailPriceRate.VarToStr(); break;
-                case "DeliveryPriceRate": str = itb.DeliveryPriceRate.VarToStr(); break;
-                case "VipPriceRate": str = itb.VipPriceRate.VarToStr(); break;
+                case "SalesPriceRate": priceRate = itb.SalesPriceRate.VarToStr(); break;
+                case "RetailPriceRate": priceRate = itb.RetailPriceRate.VarToStr(); break;
+                case "DeliveryPriceRate": priceRate = itb.DeliveryPriceRate.VarToStr(); break;
+                case "VipPriceRate": priceRate = itb.VipPriceRate.VarToStr(); break;
                 default: break;
             }
 
             // The brand's rate wins. Only an empty string or the exact text "0" falls back to the
             // first class row with a positive rate. If neither has one, the brand's text is
             // returned as it is.
-            if (string.IsNullOrEmpty(str) || str == "0")
+            if (string.IsNullOrEmpty(priceRate) || priceRate == "0")
             {
                 var dtcls = ItemClsBiz.Proxy.GetItemClsId(entity.ItemClsId);
                 if (dtcls.Rows.Count > 0)
@@ -366,13 +364,13 @@ namespace PelmeRa.Web.Controllers.Base
                     {
                         if (dtcls.Rows[i][Columns].ToString().VarToFloat() > 0)
                         {
-                            str = dtcls.Rows[i][Columns].ToString();
+                            priceRate = dtcls.Rows[i][Columns].ToString();
                             break;
                         }
                     }
                 }
             }
-            return str;
+            return priceRate;
         }
 
         public object AfterNewGenId(Item entity)
@@ -403,7 +401,7 @@ namespace PelmeRa.Web.Controllers.Base
         /// <returns></returns>
         private decimal GetPriceRote(string Columns, DataTable dtcls)
         {
-            decimal str = 0;
+            decimal priceRate = 0;
             // A null or empty table, or a table with no positive value in the column, yields 0.
             if (dtcls == null || dtcls.Rows.Count <= 0)
             {
@@ -415,12 +413,12 @@ namespace PelmeRa.Web.Controllers.Base
                 {
                     if (dtcls.Rows[i][Columns].ToString().VarToFloat() > 0)
                     {
-                        str = dtcls.Rows[i][Columns].VarToDecimal();
+                        priceRate = dtcls.Rows[i][Columns].VarToDecimal();
                         break;
                     }
                 }
             }
-            return str;
+            return priceRate;
         }
 
         /// <summary>
@@ -431,7 +429,7 @@ namespace PelmeRa.Web.Controllers.Base
         /// <returns></returns>
         private ObjResult AutoBuildItemId(Item entity, ObjResult re)
         {
-            string str = entity.Id;
+            string candidateId = entity.Id;
 
             if (!entity.IsNewEntity)
             {
@@ -454,7 +452,7 @@ namespace PelmeRa.Web.Controllers.Base
                 // suffix "0037", the result is "P010038".
                 for (int repeat = 0; repeat < 1024; repeat++)
                 {
-                    int num = 0;
+                    int lastSequence = 0;
                     string strMax = "";
                     if (ssAutIdType == "0")
                     {
@@ -475,25 +473,25 @@ namespace PelmeRa.Web.Controllers.Base
                         {
                             strMax = strMax.Substring(strMax.Length - ss2.Value.VarToInt(), ss2.Value.VarToInt());
                         }
-                        // An empty maximum leaves num at 0, so the first code ends in 1. A
+                        // An empty maximum leaves lastSequence at 0, so the first code ends in 1. A
                         // non-numeric suffix aborts generation.
-                        if (strMax != "" && !int.TryParse(strMax, out num))
+                        if (strMax != "" && !int.TryParse(strMax, out lastSequence))
                         {
                             throw new Exception("已存在的数据不符合自动生成编码的规则。");
                         }
-                        // Width 3 with num 999 gives 1000, which has 4 digits, so generation stops
+                        // Width 3 with lastSequence 999 gives 1000, which has 4 digits, so generation stops
                         // with an exception instead of widening the code.
-                        if ((num + 1).ToString().Length > ss2.Value.VarToInt())
+                        if ((lastSequence + 1).ToString().Length > ss2.Value.VarToInt())
                         {
                             throw new Exception("此商品类别已达到自动生成商品编码的最大值。");
                         }
                         // The attempt counter acts as a floor, so the sequence used is
                         // max(existing maximum, attempt) + 1.
-                        if (repeat > num)
+                        if (repeat > lastSequence)
                         {
-                            num = repeat;
+                            lastSequence = repeat;
                         }
-                        str = (ss3 == null ? "" : ss3.Value) + CreateAutId(entity.ItemClsId.DecodeKeyAsStr(), AutIdTypelen) + (num + 1).ToString().PadLeft(ss2.Value.VarToInt(), '0');
+                        candidateId = (ss3 == null ? "" : ss3.Value) + CreateAutId(entity.ItemClsId.DecodeKeyAsStr(), AutIdTypelen) + (lastSequence + 1).ToString().PadLeft(ss2.Value.VarToInt(), '0');
                     }
                     if (ssAutIdType == "1")
                     {
@@ -512,27 +510,27 @@ namespace PelmeRa.Web.Controllers.Base
                         {
                             strMax = strMax.Substring(strMax.Length - ss2.Value.VarToInt(), ss2.Value.VarToInt());
                         }
-                        if (strMax != "" && !int.TryParse(strMax, out num))
+                        if (strMax != "" && !int.TryParse(strMax, out lastSequence))
                         {
                             throw new Exception("已存在的数据不符合自动生成编码的规则。");
                         }
-                        if ((num + 1).ToString().Length > ss2.Value.VarToInt())
+                        if ((lastSequence + 1).ToString().Length > ss2.Value.VarToInt())
                         {
                             throw new Exception("此供应商商品已达到自动生成商品编码的最大值。");
                         }
-                        if (repeat > num)
+                        if (repeat > lastSequence)
                         {
-                            num = repeat;
+                            lastSequence = repeat;
                         }
-                        str = (ss3 == null ? "" : ss3.Value) + CreateAutId(entity.SupplierId.DecodeKeyAsStr(), AutIdTypelen) + (num + 1).ToString().PadLeft(ss2.Value.VarToInt(), '0');
+                        candidateId = (ss3 == null ? "" : ss3.Value) + CreateAutId(entity.SupplierId.DecodeKeyAsStr(), AutIdTypelen) + (lastSequence + 1).ToString().PadLeft(ss2.Value.VarToInt(), '0');
                     }
 
                     // A candidate is accepted only when the barcode lookup does not report 1.
                     // After 1024 rejected attempts, the id is left unchanged and the result still
                     // carries status 1.
-                    if (ItemBarcodeBiz.Proxy.SelectIsExistItemBarcode(str).VarToInt() != 1)
+                    if (ItemBarcodeBiz.Proxy.SelectIsExistItemBarcode(candidateId).VarToInt() != 1)
                     {
-                        entity.Id = str;
+                        entity.Id = candidateId;
                         return re;
                     }
                 }
