@@ -280,14 +280,14 @@ namespace PelmeRa.Web.Controllers.Base
                         foreach (string itemId in model.ItemIdList)
                         {
                             Item item = ItemBiz.Proxy.Load(itemId);
-                            string str = ChineseConvertor.GetChineseSpell(item.Name);
-                            if (str.Length > 10)
+                            string mnemonicCode = ChineseConvertor.GetChineseSpell(item.Name);
+                            if (mnemonicCode.Length > 10)
                             {
-                                str = str.Substring(0, 10);
+                                mnemonicCode = mnemonicCode.Substring(0, 10);
                             }
-                            if (item.MnemonicCode != str)
+                            if (item.MnemonicCode != mnemonicCode)
                             {
-                                item.MnemonicCode = str;
+                                item.MnemonicCode = mnemonicCode;
                                 items.Add(item);
                             }
                         }
@@ -763,10 +763,10 @@ namespace PelmeRa.Web.Controllers.Base
         public object OnLoadPage()
         {
             var dt = ItemBiz.Proxy.LoadPickUpType("'1','2'");
-            List<DictTable> list;
+            List<DictTable> pickUpTypes;
             if (dt != null && dt.Rows.Count > 0)
             {
-                list = dt.AsEnumerable().Select(a => new DictTable
+                pickUpTypes = dt.AsEnumerable().Select(a => new DictTable
                 {
                     OptionId = a.Field<string>("PickUpType"),
                     OptionName = a.Field<string>("Name")
@@ -774,14 +774,14 @@ namespace PelmeRa.Web.Controllers.Base
             }
             else//没有则查找字典项之中的数据
             {
-                list = PelmeRa.Bll.DataBiz<PelmeRa.Bll.DictBiz>.Proxy.ListPickUpType().
+                pickUpTypes = PelmeRa.Bll.DataBiz<PelmeRa.Bll.DictBiz>.Proxy.ListPickUpType().
                      Select(a => new DictTable
                      {
                          OptionId = a.Id,
                          OptionName = a.Name
                      }).ToList();
             }
-            return new { p1 = list };
+            return new { p1 = pickUpTypes };
         }
 
         [HttpPost]
@@ -1017,15 +1017,15 @@ namespace PelmeRa.Web.Controllers.Base
 
             string td = "";
 
-            foreach (var item in arr.Skip(1))
+            foreach (var field in arr.Skip(1))
             {
-                if (item == null)
+                if (field == null)
                 {
                     td = "";
                 }
                 else
                 {
-                    td = string.Format("<td>{0}</td>", string.IsNullOrEmpty(item) ? "&nbsp;" : HttpUtility.HtmlEncode(item));
+                    td = string.Format("<td>{0}</td>", string.IsNullOrEmpty(field) ? "&nbsp;" : HttpUtility.HtmlEncode(field));
 
                 }
                 sb.Append(td);
@@ -1244,17 +1244,17 @@ namespace PelmeRa.Web.Controllers.Base
             sb.Append("<table cellpadding='0' id='grid' cellspacing='0' border='0' class='importingTable'>");
             sb.Append(string.Format("<tr>{0}</tr>", this.RetrieveTitleRow()));
             sb2.Append(string.Format("<tr>{0}</tr>", this.RetrieveTitleRow()));
-            List<string> list = entryList;
+            List<string> entries = entryList;
 
-            for (int i = 0; i < list.Count; i++)
+            for (int i = 0; i < entries.Count; i++)
             {
-                string entry = list[i];
+                string entry = entries[i];
                 var td = this.DecorateEntryForPreview(entry, i);
                 sb.Append(td);
             }
-            for (int i = 0; i < list.Count; i++)
+            for (int i = 0; i < entries.Count; i++)
             {
-                string entry = list[i];
+                string entry = entries[i];
                 if (ErrorItem != null && ErrorItem.Rows.Count > 0)
                 {
                     foreach (DataRow drr in ErrorItem.Rows)
@@ -1271,18 +1271,18 @@ namespace PelmeRa.Web.Controllers.Base
 
             }
 
-            this.SessionExt().Set("BatchImportEntryList", list);
+            this.SessionExt().Set("BatchImportEntryList", entries);
             this.SessionExt().Set("ErrorItem", ErrorItem);
             this.SessionExt().Set("CheckRepeat", CheckRepeat);
             this.SessionExt().Set("BatchImportItemStatus", EntryStatusDict);
             foreach (var s in sb1.ToString().Split(new string[] { "</tr>" }, StringSplitOptions.RemoveEmptyEntries))
             {
-                string str = s;
-                if (str.Contains("data-status='skip'"))
+                string rowHtml = s;
+                if (rowHtml.Contains("data-status='skip'"))
                 {
-                    str = str.Replace("<i class='imdeleteIco' title='", "");
-                    str = str.Replace("'></i>", "");
-                    sb2.AppendFormat("{0}</tr>", str);
+                    rowHtml = rowHtml.Replace("<i class='imdeleteIco' title='", "");
+                    rowHtml = rowHtml.Replace("'></i>", "");
+                    sb2.AppendFormat("{0}</tr>", rowHtml);
                 }
             }
             sb.Append("</table>");
@@ -1353,17 +1353,17 @@ namespace PelmeRa.Web.Controllers.Base
                 t => (t.Value.Status == EntryStatus.NotExisted || t.Value.Status == EntryStatus.NoShow) //商品不存在，或者商品不显示
                 ).ToList();
             entriesSkipped.ForEach(t => toRemovedEntryIndexList.Add(t.Value.RowIndex));
-            var list = this.SessionExt().Get<List<string>>("BatchImportEntryList");
-            if (list.Count == 0)
+            var entries = this.SessionExt().Get<List<string>>("BatchImportEntryList");
+            if (entries.Count == 0)
             {
                 ErrMsg = "导入的数据有误,请检查数据正确性.";
                 return;
             }
             var itemPropertyDict = this.EntryStatusDictFromSess;
 
-            for (int i = 0; i < list.Count; i++)//将商品的itemId更新为相应的ItemId
+            for (int i = 0; i < entries.Count; i++)//将商品的itemId更新为相应的ItemId
             {
-                string entry = list[i];
+                string entry = entries[i];
                 if (!string.IsNullOrEmpty(entry))
                 {
                     var es = itemPropertyDict[i];
@@ -1374,11 +1374,11 @@ namespace PelmeRa.Web.Controllers.Base
                         values = entry.Substring(pos);
                     }
                     string entry_new = es.FinalItemIdValue + "#" + es.FinalItemBarcodeValue + values;
-                    list[i] = entry_new;
+                    entries[i] = entry_new;
                 }
                 else
                 {
-                    list[i] = "#,0";
+                    entries[i] = "#,0";
                 }
 
 
@@ -1386,11 +1386,11 @@ namespace PelmeRa.Web.Controllers.Base
             //删除无用的行
             foreach (var index in toRemovedEntryIndexList.OrderByDescending(index => index))
             {
-                list.RemoveAt(index);
+                entries.RemoveAt(index);
                 this.NeedRefreshEntryPkList = true;
             }
 
-            this.SessionExt().Set("BatchImportEntryList", list);
+            this.SessionExt().Set("BatchImportEntryList", entries);
         }
 
         private List<string> uploadedEntryPkList;
@@ -1413,21 +1413,21 @@ namespace PelmeRa.Web.Controllers.Base
         public object Import(dynamic obj)
         {
             var result = new ObjResult { Status = 0, Msg = "", Data = "" };
-            string str = "";
+            string importData = "";
             if (obj.data != null)
             {
-                str = obj.data.Value;
+                importData = obj.data.Value;
             }
 
             string errMsg = "";
-            this.MergeEntryList(str, "", "批量修改商品档案", out errMsg);
+            this.MergeEntryList(importData, "", "批量修改商品档案", out errMsg);
             this.SessionExt().Set("BatchImportEntryPkList", UploadedEntryPkList);
 
             this.SessionExt().Set("BatchImportEntryPkList", UploadedEntryPkList);
             StringBuilder sb = new StringBuilder();
-            foreach (string item in UploadedEntryPkList)
+            foreach (string entryPk in UploadedEntryPkList)
             {
-                sb.Append(item + ";");
+                sb.Append(entryPk + ";");
             }
             if (sb.ToString() != "")
                 result.Data = sb.ToString().Substring(0, sb.ToString().Length - 1);
@@ -1438,14 +1438,14 @@ namespace PelmeRa.Web.Controllers.Base
         [HttpPost]
         public PagedList<Item> GetImportListData(dynamic obj)
         {
-            string str = "";
+            string itemKeysText = "";
             if (obj.data != null)
             {
-                str = obj.data.Value;
+                itemKeysText = obj.data.Value;
             }
 
             List<Item> data = new List<Item>();
-            string[] arr = str.Split(';');
+            string[] arr = itemKeysText.Split(';');
             if (arr != null && arr.Length > 0)
             {
                 for (int i = 0; i < arr.Length; i++)
