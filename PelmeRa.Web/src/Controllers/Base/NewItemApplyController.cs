@@ -577,8 +577,8 @@ namespace PelmeRa.Web.Controllers.Base
         protected override void OnDeleteBefore(string id)
         {
             var model = NewItemApplyBiz.Proxy.Load(id);
-            string obj = model.Id + "," + model.Barcode;
-            DeleteItemBarcode(obj);
+            string itemBarcodePair = model.Id + "," + model.Barcode;
+            DeleteItemBarcode(itemBarcodePair);
 
             var entParams = new EntityParams();
             entParams.SqlFilter = "ItemId='" + EscapeSqlValue(model.Id) + "'";
@@ -1218,9 +1218,9 @@ namespace PelmeRa.Web.Controllers.Base
 
             // Returns only suppliers whose row barcode equals the given one exactly. Null and ""
             // count as the same.
-            var list = detailList.Where(o => BaseUtil.VarToStr(o.Barcode) == barcode).Select(a => new { text = a.SupplierName, value = a.SupplierId }).ToList();
+            var supplierOptions = detailList.Where(o => BaseUtil.VarToStr(o.Barcode) == barcode).Select(a => new { text = a.SupplierName, value = a.SupplierId }).ToList();
 
-            return list;
+            return supplierOptions;
 
         }
 
@@ -1240,17 +1240,17 @@ namespace PelmeRa.Web.Controllers.Base
             var itemlist = ItemSupBiz.Proxy.ListByParams(entParams);
             for (var i = 0; i < itemlist.Count; i++)
             {
-                var item = new ItemSup();
-                item.FlowId = itemlist[i].FlowId;
-                item.SupplierId = itemlist[i].SupplierId;
-                item.SupplierName = itemlist[i].SupplierName;
-                item.ItemId = itemlist[i].ItemId;
-                item.Barcode = itemlist[i].Barcode;
-                item.MasterFlag = itemlist[i].MasterFlag;
-                item.PurchasePrice = itemlist[i].PurchasePrice;
-                item.LastPurchasePrice = itemlist[i].LastPurchasePrice;
-                item.LastPurchaseDate = itemlist[i].LastPurchaseDate;
-                itemList.Add(item);
+                var itemSupplier = new ItemSup();
+                itemSupplier.FlowId = itemlist[i].FlowId;
+                itemSupplier.SupplierId = itemlist[i].SupplierId;
+                itemSupplier.SupplierName = itemlist[i].SupplierName;
+                itemSupplier.ItemId = itemlist[i].ItemId;
+                itemSupplier.Barcode = itemlist[i].Barcode;
+                itemSupplier.MasterFlag = itemlist[i].MasterFlag;
+                itemSupplier.PurchasePrice = itemlist[i].PurchasePrice;
+                itemSupplier.LastPurchasePrice = itemlist[i].LastPurchasePrice;
+                itemSupplier.LastPurchaseDate = itemlist[i].LastPurchaseDate;
+                itemList.Add(itemSupplier);
             }
 
             //查询供应商与单品数量关系
