@@ -34,70 +34,70 @@ namespace PelmeRa.Web.Controllers
                 ReportDataUtil.InitReportCondi(sysReportId);
                 items = ReportDataUtil.GetCondiItems(sysReportId);
             }
-            foreach (ReportCondiItem item in items)
+            foreach (ReportCondiItem condition in items)
             {
-                item.IsShow = true;
+                condition.IsShow = true;
                 if (operType == "6" || operType == "8")
                 {
-                    if (funcId.StartsWith("08") && (item.ParamName == "SuplierName" || item.ParamName == "Suplier"))//采购类报表最左侧采购员下拉框不显示
+                    if (funcId.StartsWith("08") && (condition.ParamName == "SuplierName" || condition.ParamName == "Suplier"))//采购类报表最左侧采购员下拉框不显示
                     {
                         // Skips all type handling for this item only, so its stored ParamInfo and
                         // DefaultValue are left untouched.
-                        item.IsShow = false;
+                        condition.IsShow = false;
                         continue;
                     }
                 }
-                if (item.ParamType == "Date")
+                if (condition.ParamType == "Date")
                 {
-                    if (string.IsNullOrEmpty(item.ParamInfo))//默认日期精确到天
+                    if (string.IsNullOrEmpty(condition.ParamInfo))//默认日期精确到天
                     {
-                        item.ParamInfo = "yyyy-MM-dd";
+                        condition.ParamInfo = "yyyy-MM-dd";
                     }
                     // Only these exact placeholder names are replaced; any other stored default,
                     // such as a fixed date, is kept as is.
-                    if (item.DefaultValue == "SysBegin")
+                    if (condition.DefaultValue == "SysBegin")
                     {
-                        item.DefaultValue = Common.GetBeginDate(30, item.ParamInfo);
+                        condition.DefaultValue = Common.GetBeginDate(30, condition.ParamInfo);
                     }
-                    else if (item.DefaultValue == "SysEnd")
+                    else if (condition.DefaultValue == "SysEnd")
                     {
-                        item.DefaultValue = Common.GetEndDate(item.ParamInfo);
+                        condition.DefaultValue = Common.GetEndDate(condition.ParamInfo);
                     }
-                    else if (item.DefaultValue == "SysToday")
+                    else if (condition.DefaultValue == "SysToday")
                     {
-                        item.DefaultValue = Common.GetToday(item.ParamInfo);
+                        condition.DefaultValue = Common.GetToday(condition.ParamInfo);
                     }
-                    else if (item.DefaultValue == "SysYestodayB")
+                    else if (condition.DefaultValue == "SysYestodayB")
                     {
-                        item.DefaultValue = Common.GetYestodayBeginDate(2, item.ParamInfo);
+                        condition.DefaultValue = Common.GetYestodayBeginDate(2, condition.ParamInfo);
                     }
-                    else if (item.DefaultValue == "SysYestodayE")
+                    else if (condition.DefaultValue == "SysYestodayE")
                     {
-                        item.DefaultValue = Common.GetYestodayEndDate(item.ParamInfo);
+                        condition.DefaultValue = Common.GetYestodayEndDate(condition.ParamInfo);
                     }
                 }
-                else if (item.ParamType == "Text")
+                else if (condition.ParamType == "Text")
                 {
                     ;
                 }
-                else if (item.ParamType == "Check")
+                else if (condition.ParamType == "Check")
                 {
                     // Only the empty string becomes "0"; a null default stays null.
-                    if (item.DefaultValue == "")
+                    if (condition.DefaultValue == "")
                     {
-                        item.DefaultValue = "0";
+                        condition.DefaultValue = "0";
                     }
                 }
-                else if (item.ParamType == "RadioList")
+                else if (condition.ParamType == "RadioList")
                 {
                 }
-                else if (item.ParamType == "DropDown")
+                else if (condition.ParamType == "DropDown")
                 {
-                    if (!string.IsNullOrEmpty(item.ParamInfo))
+                    if (!string.IsNullOrEmpty(condition.ParamInfo))
                     {
 
 
-                        if (item.ParamInfo.StartsWith("Dict:"))//Dict:TableName$Scope   TableName: EntityLib
+                        if (condition.ParamInfo.StartsWith("Dict:"))//Dict:TableName$Scope   TableName: EntityLib
                         {
                             DictTableBiz bizStanBase = new DictTableBiz();
                             // Substring(5) drops "Dict:". Exactly one '$' gives a table name plus
@@ -105,22 +105,22 @@ namespace PelmeRa.Web.Controllers
                             // '$', only the first segment is used and the rest is ignored. For
                             // example, "Dict:Unit$Flag='1'" gives prefix "Unit" and scope
                             // "Flag='1'".
-                            string[] comArr = item.ParamInfo.Substring(5).Split('$');
+                            string[] comArr = condition.ParamInfo.Substring(5).Split('$');
                             string prefix = comArr[0];
                             string scope = null;
                             // Only an exact two-part split is taken as table plus scope.
                             if (comArr.Length == 2)
                             {
                                 scope = comArr[1];
-                                item.Param = DictTableBiz.Proxy.GetDict(prefix, scope);
+                                condition.Param = DictTableBiz.Proxy.GetDict(prefix, scope);
                             }
                             else
                             {
                                 DataTable dt = DictTableBiz.Proxy.GetDict(prefix, "1=1");
-                                item.Param = dt;
+                                condition.Param = dt;
                             }
                         }
-                        else if (item.ParamInfo.StartsWith("Auto:"))//Auto:ClassName:MethodName$Scope
+                        else if (condition.ParamInfo.StartsWith("Auto:"))//Auto:ClassName:MethodName$Scope
                         {
 
 
@@ -128,23 +128,23 @@ namespace PelmeRa.Web.Controllers
                             // Substring(5) drops "Auto:", so prefix keeps the whole
                             // "ClassName:MethodName". Scope stays null unless there is exactly one
                             // '$'.
-                            string[] comArr = item.ParamInfo.Substring(5).Split('$');
+                            string[] comArr = condition.ParamInfo.Substring(5).Split('$');
                             string prefix = comArr[0];
                             string scope = null;
                             if (comArr.Length == 2)
                             {
                                 scope = comArr[1];
                             }
-                            item.Param = DataBiz<CommonBiz>.Proxy.GetDataTable(prefix, scope);
+                            condition.Param = DataBiz<CommonBiz>.Proxy.GetDataTable(prefix, scope);
                         }
-                        else if (item.ParamInfo.StartsWith("Custom:"))//Custom:Name
+                        else if (condition.ParamInfo.StartsWith("Custom:"))//Custom:Name
                         {
                             // Substring(7) drops "Custom:". Names other than Payment and
                             // ItemClsLevel leave Param as it was loaded.
-                            string customParam = item.ParamInfo.Substring(7);
+                            string customParam = condition.ParamInfo.Substring(7);
                             if (customParam == "Payment")
                             {
-                                item.Param = DataBiz<CommonBiz>.Proxy.GetDataTable(customParam, " 1=1");
+                                condition.Param = DataBiz<CommonBiz>.Proxy.GetDataTable(customParam, " 1=1");
                             }
                             else if (customParam == "ItemClsLevel")
                             {
@@ -168,7 +168,7 @@ namespace PelmeRa.Web.Controllers
                                         dtLevel.Rows.Add(dr);
                                     }
                                 }
-                                item.Param = dtLevel;
+                                condition.Param = dtLevel;
                             }
 
                         }
@@ -177,79 +177,79 @@ namespace PelmeRa.Web.Controllers
                             // Any other non-empty ParamInfo is read as an inline list. The
                             // '='-separated parts, taken by the Common helpers, go in as texts and
                             // ids; see DictSimpleListAdapter for how they pair up.
-                            item.Param = DictSimpleListAdapter(Common.GetFirstWord(item.ParamInfo, '='), Common.GetLastWord(item.ParamInfo, '='));
+                            condition.Param = DictSimpleListAdapter(Common.GetFirstWord(condition.ParamInfo, '='), Common.GetLastWord(condition.ParamInfo, '='));
                         }
                     }
                 }
-                else if (item.ParamType == "PickBox")
+                else if (condition.ParamType == "PickBox")
                 {
                     // PickBox and MultiPickBox share the same picker mapping. An empty ParamInfo
                     // leaves the item without a picker name.
-                    if (!string.IsNullOrEmpty(item.ParamInfo))
+                    if (!string.IsNullOrEmpty(condition.ParamInfo))
                     {
-                        SetPickParam(item);
+                        SetPickParam(condition);
                     }
                 }
-                else if (item.ParamType == "MultiPickBox")
+                else if (condition.ParamType == "MultiPickBox")
                 {
-                    if (!string.IsNullOrEmpty(item.ParamInfo))
+                    if (!string.IsNullOrEmpty(condition.ParamInfo))
                     {
-                        SetPickParam(item);
+                        SetPickParam(condition);
                     }
                 }
-                else if (item.ParamType == "CheckList")
+                else if (condition.ParamType == "CheckList")
                 {
-                    if (string.IsNullOrEmpty(item.ParamInfo))
+                    if (string.IsNullOrEmpty(condition.ParamInfo))
                     {
                         continue;
                     }
                 }
-                else if (item.ParamType == "FilterNum")
+                else if (condition.ParamType == "FilterNum")
                 {
                     ;
                 }
-                else if (item.ParamType == "FilterStr")
+                else if (condition.ParamType == "FilterStr")
                 {
                     ;
                 }
-                else if (item.ParamType == "ValueScope")
+                else if (condition.ParamType == "ValueScope")
                 {
                     ;
                 }
-                else if (item.ParamType == "TextDesc")
+                else if (condition.ParamType == "TextDesc")
                 {
                     // The text after '}' must be read before ParamInfo is overwritten two lines
                     // below. Width is the number between '{' and '}'; if that part is not numeric,
                     // Convert.ToInt32 throws and the list build stops. Despite its name, the local
                     // width holds the text part, which replaces ParamInfo.
-                    string width = Common.GetLastWord(item.ParamInfo, '}');
-                    item.Width = Convert.ToInt32(Common.GetFirstWord(Common.GetLastWord(item.ParamInfo, '{'), '}'));
-                    item.ParamInfo = width;
+                    string width = Common.GetLastWord(condition.ParamInfo, '}');
+                    condition.Width = Convert.ToInt32(Common.GetFirstWord(Common.GetLastWord(condition.ParamInfo, '{'), '}'));
+                    condition.ParamInfo = width;
                 }
-                else if (item.ParamType == "DateSpan")
+                else if (condition.ParamType == "DateSpan")
                 {
                     // DateSpan defaults to day precision, and an empty default leaves the range
                     // blank.
-                    if (string.IsNullOrEmpty(item.ParamInfo))//默认日期精确到天
+                    if (string.IsNullOrEmpty(condition.ParamInfo))//默认日期精确到天
                     {
-                        item.ParamInfo = "yyyy-MM-dd";
+                        condition.ParamInfo = "yyyy-MM-dd";
                     }
-                    if (!string.IsNullOrEmpty(item.DefaultValue))
+                    if (!string.IsNullOrEmpty(condition.DefaultValue))
                     {
-                        if (item.DefaultValue == "SysBeginEnd")
+                        if (condition.DefaultValue == "SysBeginEnd")
                         {
                             // The stored default becomes "begin;end" in ParamInfo's format, and
                             // the width of the range comes from the user's ReportQueryDays
                             // setting. A plain Date item uses a fixed 30 in the same call instead.
-                            item.DefaultValue = Common.GetBeginDate(user.ReportQueryDays, item.ParamInfo) + ";" + Common.GetEndDate(item.ParamInfo);
+                            condition.DefaultValue = Common.GetBeginDate(user.ReportQueryDays, condition.ParamInfo) + ";" + Common.GetEndDate(condition.ParamInfo);
                         }
-                        else if (item.DefaultValue == "SysYestodayBE")
+                        else if (condition.DefaultValue == "SysYestodayBE")
                         {
-                            item.DefaultValue = Common.GetYestodayBeginDate(2, item.ParamInfo) + ";" + Common.GetYestodayEndDate(item.ParamInfo);
+                            condition.DefaultValue = Common.GetYestodayBeginDate(2, condition.ParamInfo) + ";" + Common.GetYestodayEndDate(condition.ParamInfo);
                         }
-                        else if (item.DefaultValue.StartsWith("+") || item.DefaultValue.StartsWith("-"))//动态设置查询日期范围
+                        else if (condition.DefaultValue.StartsWith("+") || condition.DefaultValue.StartsWith("-"))//动态设置查询日期范围
                         {
-                            string days = item.DefaultValue.Substring(1);
+                            string days = condition.DefaultValue.Substring(1);
                             int span = 0;
                             if (days.StartsWith("[") && days.EndsWith("]"))
                             {
@@ -275,44 +275,44 @@ namespace PelmeRa.Web.Controllers
                             }
                             string begin = null;
                             string end = null;
-                            if (item.DefaultValue.StartsWith("+"))//未来n天
+                            if (condition.DefaultValue.StartsWith("+"))//未来n天
                             {
                                 // Begin and end each read DateTime.Now separately. With a
                                 // date-only format the time part is dropped, so only the day
                                 // counts.
-                                begin = DateTime.Now.ToString(item.ParamInfo);
-                                end = DateTime.Now.AddDays(span).ToString(item.ParamInfo);
+                                begin = DateTime.Now.ToString(condition.ParamInfo);
+                                end = DateTime.Now.AddDays(span).ToString(condition.ParamInfo);
                             }
                             else//过去n天
                             {
-                                begin = DateTime.Now.AddDays(-span).ToString(item.ParamInfo);
-                                end = DateTime.Now.ToString(item.ParamInfo);
+                                begin = DateTime.Now.AddDays(-span).ToString(condition.ParamInfo);
+                                end = DateTime.Now.ToString(condition.ParamInfo);
                             }
-                            item.DefaultValue = begin + ";" + end;
+                            condition.DefaultValue = begin + ";" + end;
                         }
                     }
 
                 }
-                else if (item.ParamType == "DateTimeSpan")
+                else if (condition.ParamType == "DateTimeSpan")
                 {
                     // DateTimeSpan defaults to second precision, unlike DateSpan.
-                    if (string.IsNullOrEmpty(item.ParamInfo))
+                    if (string.IsNullOrEmpty(condition.ParamInfo))
                     {
-                        item.ParamInfo = "yyyy-MM-dd HH:mm:ss";
+                        condition.ParamInfo = "yyyy-MM-dd HH:mm:ss";
                     }
-                    if (!string.IsNullOrEmpty(item.DefaultValue))
+                    if (!string.IsNullOrEmpty(condition.DefaultValue))
                     {
-                        if (item.DefaultValue == "SysBeginEnd")
+                        if (condition.DefaultValue == "SysBeginEnd")
                         {
-                            item.DefaultValue = Common.GetBeginDate(user.ReportQueryDays, item.ParamInfo) + ";" + Common.GetEndDate(item.ParamInfo);
+                            condition.DefaultValue = Common.GetBeginDate(user.ReportQueryDays, condition.ParamInfo) + ";" + Common.GetEndDate(condition.ParamInfo);
                         }
-                        else if (item.DefaultValue == "SysYestodayBE")
+                        else if (condition.DefaultValue == "SysYestodayBE")
                         {
-                            item.DefaultValue = Common.GetYestodayBeginDate(2, item.ParamInfo) + ";" + Common.GetYestodayEndDate(item.ParamInfo);
+                            condition.DefaultValue = Common.GetYestodayBeginDate(2, condition.ParamInfo) + ";" + Common.GetYestodayEndDate(condition.ParamInfo);
                         }
-                        else if (item.DefaultValue.StartsWith("+") || item.DefaultValue.StartsWith("-"))//动态设置查询日期范围
+                        else if (condition.DefaultValue.StartsWith("+") || condition.DefaultValue.StartsWith("-"))//动态设置查询日期范围
                         {
-                            string days = item.DefaultValue.Substring(1);
+                            string days = condition.DefaultValue.Substring(1);
                             int span = 0;
                             if (days.StartsWith("[") && days.EndsWith("]"))
                             {
@@ -335,30 +335,30 @@ namespace PelmeRa.Web.Controllers
 
                             string begin = null;
                             string end = null;
-                            if (item.DefaultValue.StartsWith("+"))//未来n天
+                            if (condition.DefaultValue.StartsWith("+"))//未来n天
                             {
-                                begin = DateTime.Now.ToString(item.ParamInfo);
-                                end = DateTime.Now.AddDays(span).ToString(item.ParamInfo);
+                                begin = DateTime.Now.ToString(condition.ParamInfo);
+                                end = DateTime.Now.AddDays(span).ToString(condition.ParamInfo);
                             }
                             else//过去n天
                             {
-                                begin = DateTime.Now.AddDays(-span).ToString(item.ParamInfo);
-                                end = DateTime.Now.ToString(item.ParamInfo);
+                                begin = DateTime.Now.AddDays(-span).ToString(condition.ParamInfo);
+                                end = DateTime.Now.ToString(condition.ParamInfo);
                             }
-                            item.DefaultValue = begin + ";" + end;
+                            condition.DefaultValue = begin + ";" + end;
                         }
                     }
                 }
-                else if (item.ParamType == "FieldIsNull")
+                else if (condition.ParamType == "FieldIsNull")
                 {
                     // FieldIsNull and FieldCompare get SimpleItem entries (ItemText/ItemValue),
                     // not the DictSimpleItem entries (Name/Id) that inline DropDown lists get. The
                     // page reads different property names for each.
-                    item.Param = SimpleListAdapter(Common.GetFirstWord(item.ParamInfo, '='), Common.GetLastWord(item.ParamInfo, '='));
+                    condition.Param = SimpleListAdapter(Common.GetFirstWord(condition.ParamInfo, '='), Common.GetLastWord(condition.ParamInfo, '='));
                 }
-                else if (item.ParamType == "FieldCompare")
+                else if (condition.ParamType == "FieldCompare")
                 {
-                    item.Param = SimpleListAdapter(Common.GetFirstWord(item.ParamInfo, '='), Common.GetLastWord(item.ParamInfo, '='));
+                    condition.Param = SimpleListAdapter(Common.GetFirstWord(condition.ParamInfo, '='), Common.GetLastWord(condition.ParamInfo, '='));
                 }
             }
             return items;
@@ -374,7 +374,7 @@ namespace PelmeRa.Web.Controllers
         /// </summary>
         public List<SimpleItem> SimpleListAdapter(string texts, string values)
         {
-            List<SimpleItem> list = new List<SimpleItem>();
+            List<SimpleItem> options = new List<SimpleItem>();
             string[] textArry = texts.Split(';');
             string[] valueArry = values.Split(';');
             // Starts at -1 because it is incremented before first use, so the first pair is read
@@ -383,12 +383,12 @@ namespace PelmeRa.Web.Controllers
             foreach (string text in textArry)
             {
                 type++;
-                SimpleItem item = new SimpleItem();
-                item.ItemValue = valueArry[type];
-                item.ItemText = textArry[type];
-                list.Add(item);
+                SimpleItem option = new SimpleItem();
+                option.ItemValue = valueArry[type];
+                option.ItemText = textArry[type];
+                options.Add(option);
             }
-            return list;
+            return options;
         }
 
 
@@ -398,19 +398,19 @@ namespace PelmeRa.Web.Controllers
         /// </summary>
         public List<DictSimpleItem> DictSimpleListAdapter(string texts, string values)
         {
-            List<DictSimpleItem> list = new List<DictSimpleItem>();
+            List<DictSimpleItem> options = new List<DictSimpleItem>();
             string[] textArry = texts.Split(';');
             string[] valueArry = values.Split(';');
             int type = -1;
             foreach (string text in textArry)
             {
                 type++;
-                DictSimpleItem item = new DictSimpleItem();
-                item.Id = valueArry[type];
-                item.Name = textArry[type];
-                list.Add(item);
+                DictSimpleItem option = new DictSimpleItem();
+                option.Id = valueArry[type];
+                option.Name = textArry[type];
+                options.Add(option);
             }
-            return list;
+            return options;
         }
 
 
