@@ -60,10 +60,10 @@ namespace PelmeRa.Web.Controllers.Sys
                 if (rtn == 0)
                 {
                     int seqNum = 0;
-                    var list = MultipleApproveFlowBiz.Proxy.ListByParams(new EntityParams { SqlFilter = string.Format(" TemplateId={0} ", entity.TemplateId) });
-                    if (list.Count > 0)
+                    var flows = MultipleApproveFlowBiz.Proxy.ListByParams(new EntityParams { SqlFilter = string.Format(" TemplateId={0} ", entity.TemplateId) });
+                    if (flows.Count > 0)
                     {
-                        seqNum = list.Max(t => t.SeqNum);
+                        seqNum = flows.Max(t => t.SeqNum);
                         seqNum++;
                     }
                     // Stages 1, 2 and 3 give 4. No stages, or a maximum below 1, give 1.
@@ -116,17 +116,17 @@ namespace PelmeRa.Web.Controllers.Sys
             IList<MultipleApproveFlowOper> roleAndOperlist =
                 MultipleApproveFlowOperBiz.Proxy.ListByParams(new EntityParams { SqlFilter = string.Format("FlowId={0}", flowId) });
 
-            foreach (var item in roleAndOperlist.OrderBy(t => t.OperId))
+            foreach (var flowOper in roleAndOperlist.OrderBy(t => t.OperId))
             {
-                if (item.Flag == 1)
+                if (flowOper.Flag == 1)
                 {
                     // Ids are SQL-quoted and comma-joined for the IN lists below.
-                    sRoleIds += SqlUtil.GetSQLValue(item.OperId) + ",";
+                    sRoleIds += SqlUtil.GetSQLValue(flowOper.OperId) + ",";
                 }
 
-                if (item.Flag == 0)
+                if (flowOper.Flag == 0)
                 {
-                    sROperIds += SqlUtil.GetSQLValue(item.OperId) + ",";
+                    sROperIds += SqlUtil.GetSQLValue(flowOper.OperId) + ",";
                 }
             }
             // The lookup is skipped when there are no roles, because an empty IN () is invalid
@@ -134,9 +134,9 @@ namespace PelmeRa.Web.Controllers.Sys
             if (RoleIds != "")
             {
                 var roles = RoleBiz.Proxy.ListByParams(new EntityParams { SqlFilter = string.Format(" a.Id in ({0}) ", sRoleIds.TrimEnd(',')) });
-                foreach (var item in roles)
+                foreach (var role in roles)
                 {
-                    RoleName = RoleName + BaseUtil.VarToStr(item.Name).Replace("'", "") + ";";
+                    RoleName = RoleName + BaseUtil.VarToStr(role.Name).Replace("'", "") + ";";
                 }
             }
 
@@ -146,11 +146,11 @@ namespace PelmeRa.Web.Controllers.Sys
             string OperName = "";
             if (sROperIds != "")
             {
-                IList<Operator> list =
+                IList<Operator> operators =
                 OperatorBiz.Proxy.ListByParams(new EntityParams { SqlFilter = string.Format(" a.Id in ({0}) ", sROperIds.TrimEnd(',')) });
-                foreach (var item in list)
+                foreach (var oper in operators)
                 {
-                    OperName = OperName + BaseUtil.VarToStr(item.Name).Replace("'", "") + ";";
+                    OperName = OperName + BaseUtil.VarToStr(oper.Name).Replace("'", "") + ";";
                 }
             }
             OperName = OperName.TrimEnd(';');
