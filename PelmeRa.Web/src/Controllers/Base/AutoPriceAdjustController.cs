@@ -376,7 +376,7 @@ namespace PelmeRa.Web.Controllers.Base
         {
             // Column names must match those written in GetItemBySheetType; columns not filled stay
             // DBNull.
-            DataTable dt = new DataTable()
+            return new DataTable()
             {
                 Columns = 
                 {
@@ -392,7 +392,6 @@ namespace PelmeRa.Web.Controllers.Base
                     "DecimalPlaceName"
                 }
             };
-            return dt;
         }
     }
 }

@@ -222,11 +222,10 @@ namespace PelmeRa.Web.Controllers.Base
         protected DataTable GetTable()
         {
             // The column names must match the keys filled in GetItemBySheetType.
-            DataTable dt = new DataTable()
+            return new DataTable()
             {
                 Columns = { "ItemId", "Barcode", "Name", "UnitName", "Size", "RetailPrice", "PurchasePrice" }
             };
-            return dt;
         }
     }
 }

@@ -251,8 +251,7 @@ namespace PelmeRa.Web.Controllers.Base
             // Graded items are left out, as is any item that is a parent or child in a relation
             // with CombineSplitFlag '2'.
             param.SQL += " and Item.GradeItemFlag = '0' and not exists (select 1  from ItemCombineEntry left join ItemCombine on (ItemCombineEntry.CombineId=ItemCombine.ParentItemId) where CombineSplitFlag='2' and (ItemCombineEntry.ItemId=Item.Id or ItemCombineEntry.CombineId=Item.Id )) ";
-            DataTable tb = ItemBiz.Proxy.ListItemByProc(entityParams.PagerInfo, param);
-            return tb;
+            return ItemBiz.Proxy.ListItemByProc(entityParams.PagerInfo, param);
         }
         /// <summary>
         /// Every column defaults to string type. FlowId is never filled by the lookup.

@@ -165,8 +165,7 @@ namespace PelmeRa.Web.Controllers.Base
         protected DataTable GetTable()
         {
             // Column names must match those written in GetItemBySheetType.
-            var dt = new DataTable { Columns = { "Id", "ItemId", "Barcode", "Name", "UnitName", "ClsName", "Size","EVTATIXLimitStockQty" } };
-            return dt;
+            return new DataTable { Columns = { "Id", "ItemId", "Barcode", "Name", "UnitName", "ClsName", "Size","EVTATIXLimitStockQty" } };
         }
 
         /// <summary>
