@@ -20,8 +20,7 @@ namespace PelmeRa.Web.Controllers
         public DataTable GetListData(dynamic obj)
         {
             EntityParams ep = new EntityParams();
-            var reV =  DictionaryBiz.Proxy.GetDictionary(obj.DictType.Value);
-            return reV;
+            return DictionaryBiz.Proxy.GetDictionary(obj.DictType.Value);
 
         }
         /// <summary>

@@ -31,8 +31,7 @@ namespace PelmeRa.Web.Controllers.Page
             int stageId = 0;
             DataBiz<MiscBiz>.Proxy.GetBranchAndStage(sheetId, ref branchId, ref stageId, ref mainSheetId);
 
-            bool isCanApprove = MultipleApproveTemplateBiz.Proxy.IfCanApproveInFlow(reqUser, memoId, branchId, stageId + 1);
-            return isCanApprove;
+            return MultipleApproveTemplateBiz.Proxy.IfCanApproveInFlow(reqUser, memoId, branchId, stageId + 1);
         }
 
         //获取审核模板模型

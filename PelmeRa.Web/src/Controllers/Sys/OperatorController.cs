@@ -409,8 +409,7 @@ namespace PelmeRa.Web.Controllers.Sys
         /// <returns></returns>
         [HttpGet]
         public Operator getOpertor() {
-            Operator op = OperatorBiz.Proxy.Load(Sess.User.ID);
-            return op;
+            return OperatorBiz.Proxy.Load(Sess.User.ID);
         }
 
         [HttpGet]
