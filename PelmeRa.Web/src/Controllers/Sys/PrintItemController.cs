@@ -36,13 +36,12 @@ namespace PelmeRa.Web.Controllers.Sys
             DataTable ProdDailyReportTb = dt.AsEnumerable().Where(a => BaseUtil.VarToStr(a["PrintItemType"]).Trim() == "2").CopyToDataTable();
             DataTable ProdDailyReportItemTb = dt.AsEnumerable().Where(a => BaseUtil.VarToStr(a["PrintItemType"]).Trim() == "3").CopyToDataTable();
             // The page reads the three tables by the keys invoice, report and item.
-            dynamic itmList = new
+            return new
             {
                 invoice = InvoiceTb,
                 report = ProdDailyReportTb,
                 item = ProdDailyReportItemTb
             };
-            return itmList;
         }
 
         protected override void OnNewEntity(InvoicePrintTemplate entity)
