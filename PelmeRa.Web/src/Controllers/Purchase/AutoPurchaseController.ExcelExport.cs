@@ -49,10 +49,10 @@ namespace PelmeRa.Web.Controllers.Purchase
                 }
             }
 
-            List<ExportColumn> list = null;
+            List<ExportColumn> exportColumns = null;
             if (obj.Column != null)
             {
-                list = JsonConvert.DeserializeObject<List<ExportColumn>>(obj.Column.ToString());
+                exportColumns = JsonConvert.DeserializeObject<List<ExportColumn>>(obj.Column.ToString());
             }
 
             string condinStr = "";
@@ -62,7 +62,7 @@ namespace PelmeRa.Web.Controllers.Purchase
             }
 
             // AppendIndex numbers the rows, and the sheet records the session user as operator.
-            MemoryStream ms = exp.GetExcelStream(data, list, new ExcelFormat() { TotalData = totalData, Title = title, OperName = Sess.User.Name, AppendIndex = true, QueryParamStr = condinStr });
+            MemoryStream ms = exp.GetExcelStream(data, exportColumns, new ExcelFormat() { TotalData = totalData, Title = title, OperName = Sess.User.Name, AppendIndex = true, QueryParamStr = condinStr });
             var result = new HttpResponseMessage(HttpStatusCode.OK);
             result.Content = new StreamContent(ms);
             result.Content.Headers.ContentType = new MediaTypeHeaderValue("application/vnd.ms-excel");

@@ -19,7 +19,7 @@ namespace PelmeRa.Web.Controllers.Purchase
     {
         private bool IsImportItem(string ItemId, string BarCode, string pagetitle, string ImportParam)
         {
-            bool flag = false;
+            bool isImportable = false;
             // The item must exist. Every rule below reads its fields, and the rules run in order,
             // each returning false as soon as it matches.
             Item item = ItemBiz.Proxy.Load(ItemId);
@@ -29,58 +29,58 @@ namespace PelmeRa.Web.Controllers.Purchase
             {
                 if (item.ValuationFlag == "0")
                 {
-                    flag = false;
-                    return flag;
+                    isImportable = false;
+                    return isImportable;
                 }
             }
             // This page never accepts imported items.
             if (pagetitle == "日清商品快速盘点")
             {
-                flag = false;
-                return flag;
+                isImportable = false;
+                return isImportable;
             }
             // ItemStatus "1" blocks only the purchasing and purchase-price pages listed.
             if ((item.ItemStatus == "1") && ((((((((pagetitle == "采购计划单") || (pagetitle == "智能采购")) || ((pagetitle == "物流模式定义") || (pagetitle == "采购订单"))) || (pagetitle == "采购预退单")) || (pagetitle == "采购退货单")) || (pagetitle == "调进货价单")) || (pagetitle == "促销计划进价单")) || (((pagetitle == "直配订单") || (pagetitle == "验收入库单")) || ((pagetitle == "自采调价单") || (pagetitle == "赠送入库单")))))
             {
-                flag = false;
-                return flag;
+                isImportable = false;
+                return isImportable;
             }
             // ItemStatus "2" is allowed only on the two stock count pages.
             if (((item.ItemStatus == "2") && (pagetitle != "盘点录入单")) && (pagetitle != "快速盘点单"))
             {
-                flag = false;
-                return flag;
+                isImportable = false;
+                return isImportable;
             }
             if (item.ServesItemFlag)
             {
-                flag = false;
-                return flag;
+                isImportable = false;
+                return isImportable;
             }
             // SellWay "B" items without StockFlag are kept out of every stock-moving or ordering
             // page listed.
             if (((item.SellWay.ToUpper() == "B") && !item.StockFlag) && ((pagetitle == "采购订单") || (pagetitle == "智能采购") || (pagetitle == "直配订单") || (pagetitle == "配退申请单") || (pagetitle == "验收入库单") || (pagetitle == "成本调整单") || (pagetitle == "赠送入库单") || (pagetitle == "采购预退单") || (pagetitle == "采购退货单") || (pagetitle == "采购计划单") || (pagetitle == "移仓单") || (pagetitle == "库存调整单") || (pagetitle == "调拨申请单") || (pagetitle == "快速盘点单") || (pagetitle == "盘点录入单") || (pagetitle == "配送单") || (pagetitle == "促销单") || (pagetitle == "预盘单") || (pagetitle == "要货申请单")))
             {
-                flag = false;
-                return flag;
+                isImportable = false;
+                return isImportable;
             }
             // Items with a non-empty ParentId are kept out of the listed pages.
             if (!string.IsNullOrEmpty(item.ParentId) && ((pagetitle == "采购订单") || (pagetitle == "采购计划单") || (pagetitle == "验收入库单") || (pagetitle == "直配订单") || (pagetitle == "赠送入库单") || (pagetitle == "采购预退单") || (pagetitle == "采购退货单") || (pagetitle == "调进货价单") || (pagetitle == "成本调整单") || (pagetitle == "盘点录入单") || (pagetitle == "询价单") || (pagetitle == "快速盘点单") || (pagetitle == "生鲜商品调进价单") || (pagetitle == "生鲜损耗单") || (pagetitle == "预盘单") || (pagetitle == "库存调整单") || (pagetitle == "智能采购") || (pagetitle == "配送单") || (pagetitle == "要货申请单") || (pagetitle == "配退申请单") || (pagetitle == "调拨申请单") || (pagetitle == "调拨出库单")))
             {
-                flag = false;
-                return flag;
+                isImportable = false;
+                return isImportable;
             }
             // Cost adjustment needs a positive purchase price. A value of zero or one that
             // converts to zero is rejected.
             if (pagetitle == "成本调整单" && ZalvoRa.Core.BaseUtil.VarToFloat(item.PurchasePrice) <= 0)
             {
-                flag = false;
-                return flag;
+                isImportable = false;
+                return isImportable;
             }
             // Past the checks above, an item with no import parameters is always accepted.
             if (ImportParam == null || ImportParam == "" || ImportParam == "undefined")
             {
-                flag = true;
-                return flag;
+                isImportable = true;
+                return isImportable;
             }
             else
             {
@@ -115,8 +115,8 @@ namespace PelmeRa.Web.Controllers.Purchase
                     {
                         if (!dtself.AsEnumerable().Select(d => d.Field<string>("Id").Trim()).ToArray().Contains(ZalvoRa.Core.BaseUtil.VarToStr(item.Id.Trim())))
                         {
-                            flag = false;
-                            return flag;
+                            isImportable = false;
+                            return isImportable;
                         }
                     }
                 }
@@ -147,7 +147,7 @@ namespace PelmeRa.Web.Controllers.Purchase
                         if (!ItemSupBiz.Proxy.IsExistItemSupplier(item.Id, supplierId) && supplierId != "")
                         {
                             //供应商不匹配
-                            flag = false;
+                            isImportable = false;
                         }
                         else //供应商跟门店才匹配
                         {
@@ -163,7 +163,7 @@ namespace PelmeRa.Web.Controllers.Purchase
                                 // A branch with no manage scope accepts any item.
                                 if (string.IsNullOrEmpty(ManageScoped))
                                 {
-                                    flag = true;
+                                    isImportable = true;
                                 }
                                 else
                                 {
@@ -177,21 +177,21 @@ namespace PelmeRa.Web.Controllers.Purchase
                                         {
                                             if (dr["itemid"].ToString().Trim() == item.Id && dr["id"].ToString().Trim() == ManageScoped)
                                             {
-                                                flag = true;
+                                                isImportable = true;
                                             }
 
                                         }
                                     }
                                     else
                                     {
-                                        flag = false;
+                                        isImportable = false;
                                     }
                                 }
 
                             }
                             else
                             {
-                                flag = true;
+                                isImportable = true;
                             }//没有门店ID，则默认不判断门店匹配
                         }
 
@@ -210,7 +210,7 @@ namespace PelmeRa.Web.Controllers.Purchase
                             string ManageScoped = BranchBiz.Proxy.Load(branchId).ManageScope;
                             if (string.IsNullOrEmpty(ManageScoped))
                             {
-                                flag = true;
+                                isImportable = true;
                             }
                             else
                             {
@@ -221,28 +221,28 @@ namespace PelmeRa.Web.Controllers.Purchase
                                     {
                                         if (dr["itemid"].ToString().Trim() == item.Id && dr["id"].ToString().Trim() == ManageScoped)
                                         {
-                                            flag = true;
+                                            isImportable = true;
                                         }
 
                                     }
                                 }
                                 else
                                 {
-                                    flag = false;
+                                    isImportable = false;
                                 }
                             }
 
                         }
                         else
                         {
-                            flag = true;
+                            isImportable = true;
                         }//没有门店ID，则默认不判断门店匹配
                     }
                 }
             }
 
 
-            return flag;
+            return isImportable;
         }
         #region 属性
         private Dictionary<int, ItemEntryStatus> EntryStatusDict
@@ -433,7 +433,7 @@ namespace PelmeRa.Web.Controllers.Purchase
             // decode at all in that case, because it needs the setting to exist.
             string strDefaultMark = "22";
 
-            Dictionary<String, String> dictionary = new Dictionary<string, string>();
+            Dictionary<String, String> itemInfo = new Dictionary<string, string>();
             SysSetting sysSetting = SysSettingBiz.Proxy.Load("Fresh_BarCode_Mark");
             if (sysSetting != null && !string.IsNullOrEmpty(sysSetting.Value))
             {
@@ -466,21 +466,21 @@ namespace PelmeRa.Web.Controllers.Purchase
                     }
                 }
             }
-            dictionary.Add("ItemBarcode", itembarcode);
-            dictionary.Add("ItemWeight", weight);
-            dictionary.Add("ItemPrice", price);
+            itemInfo.Add("ItemBarcode", itembarcode);
+            itemInfo.Add("ItemWeight", weight);
+            itemInfo.Add("ItemPrice", price);
             //找不到该商品、不是计重商品或有父商品时,还原为原始编码
-            Item it = ItemBiz.Proxy.LoadByBarcode(dictionary["ItemBarcode"].Trim());
+            Item it = ItemBiz.Proxy.LoadByBarcode(itemInfo["ItemBarcode"].Trim());
             // If the decoded code is not a weighed item with no parent, the whole scanned code is
             // kept as the item code, so the row goes through as an ordinary barcode.
             if (it == null || it.ValuationFlag == "0" || it.ParentId != null)
             {
-                dictionary["ItemBarcode"] = strItemNo;
-                dictionary["ItemWeight"] = "0";
-                dictionary["ItemPrice"] = "0";
+                itemInfo["ItemBarcode"] = strItemNo;
+                itemInfo["ItemWeight"] = "0";
+                itemInfo["ItemPrice"] = "0";
             }
 
-            return dictionary;
+            return itemInfo;
         }
 
         /// <summary>

@@ -117,36 +117,36 @@ namespace PelmeRa.Web.Controllers.Purchase
 			int n = 0;
 			foreach(DataRow dr in dtItemBill.Rows)
 			{
-				DataRow dr1 = _itemTable.NewRow();
+				DataRow newItemRow = _itemTable.NewRow();
 
-				dr1["ItemId"] = dr["ItemId"];
-				dr1["Barcode"] = dr["Barcode"];
-				dr1["ItemName"] = dr["ItemName"];
-				dr1["BranchId"] = dr["BranchId"];
-				dr1["BranchName"] = dr["BranchName"];
-				dr1["SupplierId"] = dr["SupplierId"];
-				dr1["ItemClsId"] = dr["ItemClsId"];
-				dr1["SupplierName"] = dr["SupplierName"];
-				dr1["PurchasePrice"] = dr["PurchasePrice"];
-				dr1["PurchaseUnit"] = dr["PurchaseUnit"];
-				dr1["UnitName"] = dr["UnitName"];
-				dr1["PurchaseUnitFactor"] = dr["PurchaseUnitFactor"];
-				dr1["StockQty"] = BaseUtil.VarToFloat(dr["StockQty"]).ToString("f3");
-				dr1["AdviseQty"] = "0.000";
-				dr1["DaySaleNum"] = dr["DaySaleNum"];
-				dr1["InTransitInQty"] = dr["InTransitInQty"];
-				dr1["PurchaseTaxRate"] = dr["PurchaseTaxRate"];
-				dr1["RetailPrice"] = BaseUtil.VarToFloat(dr["RetailPrice"]);
-				dr1["ItemClsName"] = dr["ItemClsName"];
-				dr1["ItemBrandName"] = dr["ItemBrandName"];
+				newItemRow["ItemId"] = dr["ItemId"];
+				newItemRow["Barcode"] = dr["Barcode"];
+				newItemRow["ItemName"] = dr["ItemName"];
+				newItemRow["BranchId"] = dr["BranchId"];
+				newItemRow["BranchName"] = dr["BranchName"];
+				newItemRow["SupplierId"] = dr["SupplierId"];
+				newItemRow["ItemClsId"] = dr["ItemClsId"];
+				newItemRow["SupplierName"] = dr["SupplierName"];
+				newItemRow["PurchasePrice"] = dr["PurchasePrice"];
+				newItemRow["PurchaseUnit"] = dr["PurchaseUnit"];
+				newItemRow["UnitName"] = dr["UnitName"];
+				newItemRow["PurchaseUnitFactor"] = dr["PurchaseUnitFactor"];
+				newItemRow["StockQty"] = BaseUtil.VarToFloat(dr["StockQty"]).ToString("f3");
+				newItemRow["AdviseQty"] = "0.000";
+				newItemRow["DaySaleNum"] = dr["DaySaleNum"];
+				newItemRow["InTransitInQty"] = dr["InTransitInQty"];
+				newItemRow["PurchaseTaxRate"] = dr["PurchaseTaxRate"];
+				newItemRow["RetailPrice"] = BaseUtil.VarToFloat(dr["RetailPrice"]);
+				newItemRow["ItemClsName"] = dr["ItemClsName"];
+				newItemRow["ItemBrandName"] = dr["ItemBrandName"];
 
 				if(IsBatchImportProduct) {
 					Regex regex = new Regex(@"^(-?\d+)(\.\d+)?$");
-					dr1["PurchaseQty"] = regex.IsMatch(dtItemPurchase.Rows[n]["qty"].ToString()) ? dtItemPurchase.Rows[n]["qty"] : "";
-					dr1["PurchaseUnitSum"] = regex.IsMatch(dtItemPurchase.Rows[n]["Sum"].ToString()) ? dtItemPurchase.Rows[n]["Sum"] : "";
+					newItemRow["PurchaseQty"] = regex.IsMatch(dtItemPurchase.Rows[n]["qty"].ToString()) ? dtItemPurchase.Rows[n]["qty"] : "";
+					newItemRow["PurchaseUnitSum"] = regex.IsMatch(dtItemPurchase.Rows[n]["Sum"].ToString()) ? dtItemPurchase.Rows[n]["Sum"] : "";
 					n++;
 				} else {
-					dr1["PurchaseQty"] = "0.000";
+					newItemRow["PurchaseQty"] = "0.000";
 				}
 
 				if(PelmeRa.Bll.EntityBiz<BranchBiz, Branch>.Proxy.Load(branchId).Property == "9") //进销存模式，采用总仓库
@@ -158,19 +158,19 @@ namespace PelmeRa.Web.Controllers.Purchase
 
 				if(string.IsNullOrEmpty(manageScope))
 				{
-					_itemTable.Rows.Add(dr1);
+					_itemTable.Rows.Add(newItemRow);
 				}
 				else
 				{
-					DataTable dtScope = PelmeRa.Bll.EntityBiz<BranchManageScopeBiz, BranchManageScope>.Proxy.GetScopeByItem(dr1["ItemId"].ToString());
+					DataTable dtScope = PelmeRa.Bll.EntityBiz<BranchManageScopeBiz, BranchManageScope>.Proxy.GetScopeByItem(newItemRow["ItemId"].ToString());
 
 					if(dtScope != null && dtScope.Rows.Count > 0)
 					{
 						foreach(DataRow drScope in dtScope.Rows)
 						{
-							if(drScope["itemid"].ToString().Trim() == dr1["ItemId"].ToString().Trim() && drScope["id"].ToString().Trim() == manageScope)
+							if(drScope["itemid"].ToString().Trim() == newItemRow["ItemId"].ToString().Trim() && drScope["id"].ToString().Trim() == manageScope)
 							{
-								_itemTable.Rows.Add(dr1);
+								_itemTable.Rows.Add(newItemRow);
 							}
 						}
 					}

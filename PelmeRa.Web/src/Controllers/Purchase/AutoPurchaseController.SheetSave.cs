@@ -25,39 +25,39 @@ namespace PelmeRa.Web.Controllers.Purchase
         {             
             var result = new ObjResult();
 
-            var dynamicObj = obj.Details;  
+            var details = obj.Details;  
 
             System.Data.DataTable dt = GetTable();
 
 
-            List<Item> l = new List<Item>();
+            List<Item> addedItems = new List<Item>();
             Item item = new Item();
 
-            foreach (var a in dynamicObj)
+            foreach (var detail in details)
             {
                 System.Data.DataRow dr = dt.NewRow(); 
-                dr["ItemId"] = a["ItemId"].ToString().Trim();
-                dr["Barcode"] = a["Barcode"].ToString().Trim();
-                dr["ItemName"] = a["ItemName"].ToString().Trim();
-                dr["BranchId"] = a["BranchId"].ToString().Trim();
-                dr["BranchName"] = a["BranchName"].ToString().Trim();
-                dr["SupplierId"] = a["SupplierId"].ToString().Trim();
-                dr["ItemClsId"] = a["ItemClsId"].ToString().Trim();
-                dr["SupplierName"] = a["SupplierName"].ToString().Trim();
-                dr["PurchasePrice"] = a["PurchasePrice"].ToString().Trim();
-                dr["PurchaseUnit"] = BaseUtil.VarToFloat(a["PurchaseUnit"].ToString().Trim(), 2);
+                dr["ItemId"] = detail["ItemId"].ToString().Trim();
+                dr["Barcode"] = detail["Barcode"].ToString().Trim();
+                dr["ItemName"] = detail["ItemName"].ToString().Trim();
+                dr["BranchId"] = detail["BranchId"].ToString().Trim();
+                dr["BranchName"] = detail["BranchName"].ToString().Trim();
+                dr["SupplierId"] = detail["SupplierId"].ToString().Trim();
+                dr["ItemClsId"] = detail["ItemClsId"].ToString().Trim();
+                dr["SupplierName"] = detail["SupplierName"].ToString().Trim();
+                dr["PurchasePrice"] = detail["PurchasePrice"].ToString().Trim();
+                dr["PurchaseUnit"] = BaseUtil.VarToFloat(detail["PurchaseUnit"].ToString().Trim(), 2);
 
-                dr["UnitName"] = a["UnitName"].ToString().Trim();
-                dr["PurchaseUnitFactor"] = a["PurchaseUnitFactor"].ToString().Trim();
-                dr["StockQty"] = a["StockQty"].ToString().Trim();
-                dr["AdviseQty"] = a["AdviseQty"].ToString().Trim();
-                dr["PurchaseQty"] = a["PurchaseQty"].ToString().Trim();
-                dr["InTransitInQty"] = a["InTransitInQty"].ToString().Trim();
-                dr["DaySaleNum"] = a["DaySaleNum"].ToString().Trim();
+                dr["UnitName"] = detail["UnitName"].ToString().Trim();
+                dr["PurchaseUnitFactor"] = detail["PurchaseUnitFactor"].ToString().Trim();
+                dr["StockQty"] = detail["StockQty"].ToString().Trim();
+                dr["AdviseQty"] = detail["AdviseQty"].ToString().Trim();
+                dr["PurchaseQty"] = detail["PurchaseQty"].ToString().Trim();
+                dr["InTransitInQty"] = detail["InTransitInQty"].ToString().Trim();
+                dr["DaySaleNum"] = detail["DaySaleNum"].ToString().Trim();
 
-                dr["UnitBarcodeFlag"] = a["UnitBarcodeFlag"].ToString().Trim();
+                dr["UnitBarcodeFlag"] = detail["UnitBarcodeFlag"].ToString().Trim();
 
-                dr["PurchaseTaxRate"] = a["PurchaseTaxRate"].ToString().Trim();
+                dr["PurchaseTaxRate"] = detail["PurchaseTaxRate"].ToString().Trim();
                 ////取得商品零售价
                 var dtItemPrice = EntityBiz<ItemBiz, Item>.Proxy.GetItemPriceByBranch(BaseUtil.VarToStr(dr["ItemId"]), BaseUtil.VarToStr(dr["BranchId"]));
                 // With no price row for this item and branch, RetailPrice stays unset and the line
@@ -71,7 +71,7 @@ namespace PelmeRa.Web.Controllers.Purchase
                 item = new Item();
                 item.Id = dr["ItemId"].ToString();
                 item.Name = dr["ItemName"].ToString();
-                l.Add(item);
+                addedItems.Add(item);
             }
 
             // The sort only applies to the view. ToTable copies the rows into a new table in
