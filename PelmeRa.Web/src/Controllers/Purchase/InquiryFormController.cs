@@ -279,8 +279,7 @@ namespace PelmeRa.Web.Controllers.Purchase
                     param.SupplierId = null;
                 }
             }
-            DataTable dt2 = ItemBiz.Proxy.ListItemByProc(entityPara.PagerInfo, param);
-            return dt2;
+            return ItemBiz.Proxy.ListItemByProc(entityPara.PagerInfo, param);
         }
 
         /// <summary>
