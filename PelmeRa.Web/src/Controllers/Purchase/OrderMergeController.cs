@@ -97,13 +97,13 @@ namespace PelmeRa.Web.Controllers.Purchase
 
             // The merged orders and the leftover orders are fetched with the supplier and branch
             // filters from the request.
-            DataTable dt1 = EntityBiz<PurchaseOrderBiz, PurchaseOrder>.Proxy.SearchNeedMergeSheet(Sess.User.ID, OrginSupplierId, OrginBranchId, orderSheetId, "");
-            DataTable dt2 = EntityBiz<PurchaseOrderBiz, PurchaseOrder>.Proxy.SearchNeedMergeSheet(Sess.User.ID, OrginSupplierId, OrginBranchId, dontSelectIds, "");
+            DataTable mergedOrders = EntityBiz<PurchaseOrderBiz, PurchaseOrder>.Proxy.SearchNeedMergeSheet(Sess.User.ID, OrginSupplierId, OrginBranchId, orderSheetId, "");
+            DataTable unmergedOrders = EntityBiz<PurchaseOrderBiz, PurchaseOrder>.Proxy.SearchNeedMergeSheet(Sess.User.ID, OrginSupplierId, OrginBranchId, dontSelectIds, "");
 
             canSelect = "";
             canSelectSplit = "";
             Result.Status = 1;
-            Result.Data = new { MergeData = dt2, OrderSheetData = dt1 };
+            Result.Data = new { MergeData = unmergedOrders, OrderSheetData = mergedOrders };
             return Result;
         }
     }
