@@ -126,8 +126,8 @@ namespace PelmeRa.Web.Controllers.Purchase
             entity.ReturnState = "0";
             // The valid date defaults to one month ahead with the time dropped. AddMonths clamps
             // to month end, so 31 January gives the last day of February.
-            DateTime temp = DateTime.Now.AddMonths(1);
-            entity.ValidDate = new DateTime(temp.Year, temp.Month, temp.Day);
+            DateTime validUntil = DateTime.Now.AddMonths(1);
+            entity.ValidDate = new DateTime(validUntil.Year, validUntil.Month, validUntil.Day);
         }
         #endregion
 
@@ -257,11 +257,11 @@ namespace PelmeRa.Web.Controllers.Purchase
             }
 
             //如果单号不是退货订单,就判断是否是采购退货单
-            PelmeRa.Model.Returning entity2 = ReturningBiz.Proxy.SearchByParams(new EntityParams() { SqlFilter = string.Format("a.VoucherId='{0}'", id.Replace("'", "''")) });
-            if (entity2 != null)
+            PelmeRa.Model.Returning returningSheet = ReturningBiz.Proxy.SearchByParams(new EntityParams() { SqlFilter = string.Format("a.VoucherId='{0}'", id.Replace("'", "''")) });
+            if (returningSheet != null)
             {
                 entity.VoucherId = "";
-                result.Msg = id + "已经被" + entity2.Id + "引用";
+                result.Msg = id + "已经被" + returningSheet.Id + "引用";
                 return result;
             }
 
@@ -399,7 +399,7 @@ namespace PelmeRa.Web.Controllers.Purchase
                 // "6901234$3" gives barcode "6901234" and quantity 3. With no '$', or '$' only at
                 // index 0, the whole trimmed token is the barcode and the quantity is 0.
                 string barcode = goods[i].LastIndexOf('$') > 0 ? goods[i].Substring(0, goods[i].LastIndexOf('$')) : goods[i].Trim();
-                double num = (goods[i].LastIndexOf('$') > 0 ? goods[i].Substring(goods[i].LastIndexOf('$') + 1) : "0").VarToFloat();
+                double quantity = (goods[i].LastIndexOf('$') > 0 ? goods[i].Substring(goods[i].LastIndexOf('$') + 1) : "0").VarToFloat();
                 string strResult;
                 ItemProc itemProc = ItemBiz.Proxy.ItemByProc("PY", Sess.User.ID, Sess.User.OperBranchId, branchid, null, supplierid, null, barcode, "0", 0, out strResult, "", "");
                 // Items the lookup rejects add their message and no row. Good items are still
@@ -420,7 +420,7 @@ namespace PelmeRa.Web.Controllers.Purchase
                     newRow["UnitId"] = itemProc.UnitId;
                     newRow["UnitName"] = itemProc.UnitName;
                     newRow["Size"] = itemProc.Size;
-                    newRow["ReturnQty"] = num;
+                    newRow["ReturnQty"] = quantity;
                     //商品参考进价变为表体的进价
                     newRow["UnitFactor"] = itemProc.UnitFactor;
                     newRow["ActualPrice"] = itemProc.PurchasePrice;
@@ -436,7 +436,7 @@ namespace PelmeRa.Web.Controllers.Purchase
                     //增加了进退数量字段信息 
                     newRow["UnitBarcodeFlag"] = itemProc.UnitBarcodeFlag;
                     //实退数量
-                    newRow["ActualQty"] = num.VarToFloat() * newRow["UnitFactor"].VarToFloat();
+                    newRow["ActualQty"] = quantity.VarToFloat() * newRow["UnitFactor"].VarToFloat();
                     //小计金额
                     if (newRow["UnitBarcodeFlag"].VarToStr() == "0")
                     {
@@ -547,10 +547,10 @@ namespace PelmeRa.Web.Controllers.Purchase
             }
             else
             {
-                DataTable temp = BranchManageScopeBiz.Proxy.GetScopeByItem(r["ItemId"].ToString());
-                if (temp != null && temp.Rows.Count > 0)
+                DataTable itemScopes = BranchManageScopeBiz.Proxy.GetScopeByItem(r["ItemId"].ToString());
+                if (itemScopes != null && itemScopes.Rows.Count > 0)
                 {
-                    foreach (DataRow row in temp.Rows)
+                    foreach (DataRow row in itemScopes.Rows)
                     {
                         if (row["itemid"].ToString().Trim() == r["ItemId"].ToString().Trim() && row["id"].ToString().Trim() == ManageScope)
                         {
@@ -615,11 +615,11 @@ namespace PelmeRa.Web.Controllers.Purchase
             {
                 // A matched row with flag "1" overrides the barcode filter with its Id and
                 // Barcode. The supplier restriction is dropped again.
-                List<DataRow> temp = oTable.AsEnumerable().Where(x => x["flag"].ToString() == "1").ToList<DataRow>();
+                List<DataRow> flaggedRows = oTable.AsEnumerable().Where(x => x["flag"].ToString() == "1").ToList<DataRow>();
                 //当查询跟踪方式时
-                if (temp.Count > 0)
+                if (flaggedRows.Count > 0)
                 {
-                    oParam.SQL = string.Format(" and Item.Id = '{0}' and Item.Barcode='{1}' ", temp[0]["Id"], temp[0]["Barcode"]);
+                    oParam.SQL = string.Format(" and Item.Id = '{0}' and Item.Barcode='{1}' ", flaggedRows[0]["Id"], flaggedRows[0]["Barcode"]);
                     oParam.SupplierId = null;
                 }
             }
