@@ -187,8 +187,7 @@ namespace PelmeRa.Web.Controllers.Purchase
         protected override ObjResult OnAddPrintCount(string Id)
         {
             // Printing does not change any count here; it always reports success.
-            ObjResult result = new ObjResult() { Status = 1 };
-            return result;
+            return new ObjResult() { Status = 1 };
         }
 
         /// <summary>
@@ -253,15 +252,15 @@ namespace PelmeRa.Web.Controllers.Purchase
                     {
                         // The list sent to GetNoStockFlag holds every detail row, not just the
                         // rows of the item being checked.
-                        List<ItemIdAndQty> list = new List<ItemIdAndQty>();
+                        List<ItemIdAndQty> itemQtys = new List<ItemIdAndQty>();
                         foreach (var e in entity.Details)
                         {
-                            ItemIdAndQty i = new ItemIdAndQty();
-                            i.ItemId = e.ItemId;
-                            i.ActualQty = e.ActualQty;
-                            list.Add(i);
+                            ItemIdAndQty itemQty = new ItemIdAndQty();
+                            itemQty.ItemId = e.ItemId;
+                            itemQty.ActualQty = e.ActualQty;
+                            itemQtys.Add(itemQty);
                         }
-                        string received = StrUtil.EncodeParamsAddRoot(list, "IList");
+                        string received = StrUtil.EncodeParamsAddRoot(itemQtys, "IList");
                         int number = 0;
                         string msg = "";
                         // When GetNoStockFlag returns true, the method returns with its message
