@@ -29,21 +29,21 @@ namespace PelmeRa.Web.Controllers.Purchase
             // "1 = 1" lets every condition be appended the same way, whichever filters are empty.
             string sql = "1 = 1";
 
-            dynamic d = obj;
+            dynamic query = obj;
 
-            SqlUtil.AndQDoubleLike(ref sql, "a.Id", BaseUtil.VarToStr(d.Id));
-            SqlUtil.AndQSame(ref sql, "a.OperId", BaseUtil.VarToStr(d.OperId));
-            SqlUtil.AndQSame(ref sql, "a.SupplierId", BaseUtil.VarToStr(d.SupplierId));
-            string fromStr = BaseUtil.VarToStr(d.OperDateFrom);
-            string toStr = BaseUtil.VarToStr(d.OperDateTo);
+            SqlUtil.AndQDoubleLike(ref sql, "a.Id", BaseUtil.VarToStr(query.Id));
+            SqlUtil.AndQSame(ref sql, "a.OperId", BaseUtil.VarToStr(query.OperId));
+            SqlUtil.AndQSame(ref sql, "a.SupplierId", BaseUtil.VarToStr(query.SupplierId));
+            string fromStr = BaseUtil.VarToStr(query.OperDateFrom);
+            string toStr = BaseUtil.VarToStr(query.OperDateTo);
             // Empty bounds default to 2000-01-01 and ten years from today, so the date condition
             // is always applied.
             DateTime from = string.IsNullOrEmpty(fromStr) ? BaseUtil.VarToDate("2000-01-01") : BaseUtil.VarToDate(fromStr);
             DateTime to = string.IsNullOrEmpty(toStr) ? DateTime.Today.AddYears(10) : BaseUtil.VarToDate(toStr);
             SqlUtil.AndQSmallDate(ref sql, "a.operDate", from.ToString("yyyy-MM-dd"), to.ToString("yyyy-MM-dd"));
 
-            SqlUtil.AndQSame(ref sql, "a.ApproveFlag", BaseUtil.VarToStr(d.ApproveFlag));
-            SqlUtil.AndQSame(ref sql, "a.AccountStatus", BaseUtil.VarToStr(d.AccountStatus));
+            SqlUtil.AndQSame(ref sql, "a.ApproveFlag", BaseUtil.VarToStr(query.ApproveFlag));
+            SqlUtil.AndQSame(ref sql, "a.AccountStatus", BaseUtil.VarToStr(query.AccountStatus));
 
             return sql;
         }
@@ -53,9 +53,7 @@ namespace PelmeRa.Web.Controllers.Purchase
             string begin = user.SheetQueryDaysBegin;
             string end = user.SheetQueryDaysEnd;
 
-            var p = new { begin, end };
-
-            return p;
+            return new { begin, end };
         }
 
         #endregion
@@ -422,11 +420,11 @@ namespace PelmeRa.Web.Controllers.Purchase
             // an item id filter and drops the supplier restriction.
             if (dtIQ.Rows.Count > 0)
             {
-                var dtArr = dtIQ.AsEnumerable().Where(x => x["flag"].ToString() == "1").ToList();
+                var flaggedRows = dtIQ.AsEnumerable().Where(x => x["flag"].ToString() == "1").ToList();
 
-                if (dtArr.Count > 0)
+                if (flaggedRows.Count > 0)
                 {
-                    queryPar.SQL = string.Format(" and Item.Id = '{0}' ", Convert.ToString(dtArr[0]["Id"]).Replace("'", "''"));
+                    queryPar.SQL = string.Format(" and Item.Id = '{0}' ", Convert.ToString(flaggedRows[0]["Id"]).Replace("'", "''"));
                     queryPar.SupplierId = null;
                 }
             }
