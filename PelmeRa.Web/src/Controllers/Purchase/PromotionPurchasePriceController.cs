@@ -259,17 +259,17 @@ namespace PelmeRa.Web.Controllers.Purchase
                                          SalesEndDate = m.Key.t2,
                                          rowcount = m.Count()
                                      };
-            foreach (var item in priceGroupList.ToList())
+            foreach (var priceGroup in priceGroupList.ToList())
             {
-                if (item.rowcount > 0)
+                if (priceGroup.rowcount > 0)
                 {
                     PromotionM Detailsentity = new PromotionM();
                     PromotionEntry promotionDetail = null;
 
                     // Lines are matched back to their group by comparing both dates, so a line
                     // counts in a range only when both dates are equal to it.
-                    foreach (var entry in entity.Details.Where(x => x.SalesBeginDate.CompareTo(item.SalesBeginDate) == 0
-                                                                    && x.SalesEndDate.CompareTo(item.SalesEndDate) == 0).ToList())
+                    foreach (var entry in entity.Details.Where(x => x.SalesBeginDate.CompareTo(priceGroup.SalesBeginDate) == 0
+                                                                    && x.SalesEndDate.CompareTo(priceGroup.SalesEndDate) == 0).ToList())
                     {
                         // Only lines whose new retail price differs from the current one, compared
                         // to 4 decimal places, become promotion entries. Lines left at their
@@ -335,8 +335,8 @@ namespace PelmeRa.Web.Controllers.Purchase
 
                         Detailsentity.PromotionFlag = "0";
                         Detailsentity.PromotionWay = "0";
-                        Detailsentity.BeginDate = BaseUtil.VarToDate(item.SalesBeginDate);
-                        Detailsentity.EndDate = BaseUtil.VarToDate(item.SalesEndDate);
+                        Detailsentity.BeginDate = BaseUtil.VarToDate(priceGroup.SalesBeginDate);
+                        Detailsentity.EndDate = BaseUtil.VarToDate(priceGroup.SalesEndDate);
 
                         // One flag per weekday, all set, so the promotion runs every day from
                         // 00:00 through 23:59.
@@ -490,10 +490,10 @@ namespace PelmeRa.Web.Controllers.Purchase
             {
                 // A match flagged "1" overrides both filters, pinning item id and barcode and
                 // clearing the supplier filter.
-                var rowlist = dt.AsEnumerable().Where(x => x["flag"].ToString() == "1").ToList();
-                if (rowlist.Count > 0)
+                var flaggedRows = dt.AsEnumerable().Where(x => x["flag"].ToString() == "1").ToList();
+                if (flaggedRows.Count > 0)
                 {
-                    param.SQL = string.Format(" and Item.Id = '{0}' and Item.Barcode='{1}' ", rowlist[0]["Id"].ToString().Replace("'", "''"), rowlist[0]["Barcode"].ToString().Replace("'", "''"));
+                    param.SQL = string.Format(" and Item.Id = '{0}' and Item.Barcode='{1}' ", flaggedRows[0]["Id"].ToString().Replace("'", "''"), flaggedRows[0]["Barcode"].ToString().Replace("'", "''"));
                     param.SupplierId = null;
                 }
             }
