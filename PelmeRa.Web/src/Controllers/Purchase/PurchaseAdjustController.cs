@@ -207,14 +207,14 @@ namespace PelmeRa.Web.Controllers.Purchase
                 // The trailing ';' added on save leaves an empty last entry, which is skipped. Ids
                 // that no longer load are dropped, so the name list can be shorter than the id
                 // list.
-                foreach (var item in listSupplierId)
+                foreach (var supplierId in listSupplierId)
                 {
-                    if (!string.IsNullOrEmpty(item))
+                    if (!string.IsNullOrEmpty(supplierId))
                     {
-                        Supplier item_ = PelmeRa.Bll.SupplierBiz.Proxy.Load(item);
-                        if (item_ != null)
+                        Supplier supplier = PelmeRa.Bll.SupplierBiz.Proxy.Load(supplierId);
+                        if (supplier != null)
                         {
-                            listSupplier.Add(item_);
+                            listSupplier.Add(supplier);
                         }
                     }
                    
@@ -311,14 +311,14 @@ namespace PelmeRa.Web.Controllers.Purchase
                         SqlFilter = $" a.supplierid in ({strSupIds}) "
                     };
                     List<string> itemList = ItemSupBiz.Proxy.ListByParams(entityParams).Select(a => a.ItemId).Distinct().ToList();
-                    DataTable dataTable = result.Data;
+                    DataTable itemTable = result.Data;
                     // ToList takes a snapshot first, so rows can be removed without changing the
                     // collection being enumerated. Any item not linked to one of the chosen
                     // suppliers is removed, and with no linked items the table ends up empty.
                     // Not-found messages in Msg are kept.
-                    dataTable.AsEnumerable().Where(a => itemList.Contains(a.Field<string>("itemid")) == false).ToList().ForEach(a =>
+                    itemTable.AsEnumerable().Where(a => itemList.Contains(a.Field<string>("itemid")) == false).ToList().ForEach(a =>
                     {
-                        dataTable.Rows.Remove(a);
+                        itemTable.Rows.Remove(a);
                     });
                 }
             }
@@ -434,10 +434,10 @@ namespace PelmeRa.Web.Controllers.Purchase
             {
                 // A row whose flag is "1" overrides both filters above. It pins the search to that
                 // row's Id and Barcode and drops the supplier restriction.
-                var list = dt.AsEnumerable().Where(x => x["flag"].ToString() == "1").ToList();
-                if (list.Count > 0)
+                var flaggedRows = dt.AsEnumerable().Where(x => x["flag"].ToString() == "1").ToList();
+                if (flaggedRows.Count > 0)
                 {
-                    param.SQL = $" and Item.Id = '{list[0]["Id"].ToString().Replace("'", "''")}' and Item.Barcode='{list[0]["Barcode"].ToString().Replace("'", "''")}' ";
+                    param.SQL = $" and Item.Id = '{flaggedRows[0]["Id"].ToString().Replace("'", "''")}' and Item.Barcode='{flaggedRows[0]["Barcode"].ToString().Replace("'", "''")}' ";
                     param.SupplierId = null;
                 }
 
