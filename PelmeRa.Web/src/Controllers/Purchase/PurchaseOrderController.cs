@@ -364,10 +364,10 @@ namespace PelmeRa.Web.Controllers.Purchase
 
         protected override object OnGetDataById(dynamic queryParam, dynamic param)
         {
-            String value = queryParam.Id;
+            String itemEntries = queryParam.Id;
             string sheetType = param.SheetType;
             DataTable dt = GetTable();
-            return GetItemBySheetType(dt, sheetType, value, param);
+            return GetItemBySheetType(dt, sheetType, itemEntries, param);
         }
 
         protected override Type DoGetEntityType()
