@@ -228,13 +228,13 @@ namespace PelmeRa.Web.Controllers.Purchase
             StringBuilder sb = new StringBuilder();
             string repeatFlag = SysSettingBiz.Proxy.LoadByKey("System_Sheet_RepeatItemAutoMerge", "").Value;
 
-            foreach (string item in str_item.Split(new char[] { ';' }))
+            foreach (string entry in str_item.Split(new char[] { ';' }))
             {
                 // Each entry is "barcode$qty", split at the last '$', so "A$B$3" gives barcode
                 // "A$B" and qty 3. Without a '$' after the first character, the whole trimmed
                 // entry is the barcode and qty is 0.
-                string barCode = item.LastIndexOf('$') > 0 ? item.Substring(0, item.LastIndexOf('$')) : item.Trim();
-                double purchaseQty = BaseUtil.VarToFloat((item.LastIndexOf('$') > 0 ? item.Substring(item.LastIndexOf('$') + 1) : "0"));
+                string barCode = entry.LastIndexOf('$') > 0 ? entry.Substring(0, entry.LastIndexOf('$')) : entry.Trim();
+                double purchaseQty = BaseUtil.VarToFloat((entry.LastIndexOf('$') > 0 ? entry.Substring(entry.LastIndexOf('$') + 1) : "0"));
 
                 string strnotExistsItem;
                 var itemProc = ItemBiz.Proxy.ItemByProc("PJ", Sess.User.ID, Sess.User.OperBranchId,
