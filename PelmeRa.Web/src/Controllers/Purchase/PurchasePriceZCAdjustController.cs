@@ -362,27 +362,27 @@ namespace PelmeRa.Web.Controllers.Purchase
             // The input must contain a '#'. The search value is the text after the first '#' and
             // before any next one; without a '#', indexing [1] throws.
             var selectValue = itemStr.Split('#')[1];
-            var params1 = ItemBiz.Proxy.GetItemIdBarcode(selectValue, false);
+            var barcodeMatches = ItemBiz.Proxy.GetItemIdBarcode(selectValue, false);
             //输入信息查出商品信息默认查一条
-            if (params1.Rows.Count == 1)
+            if (barcodeMatches.Rows.Count == 1)
             {
                 // Exactly one hit from the lookup narrows the query to that barcode. Zero or
                 // several hits fall back to the fuzzy match.
-                selectParam.SQL = string.Format(" and Item.Barcode = '{0}'", params1.Rows[0]["Barcode"]);
+                selectParam.SQL = string.Format(" and Item.Barcode = '{0}'", barcodeMatches.Rows[0]["Barcode"]);
             }
             else
             {
                 selectParam.SQL = GetValueToSql(selectValue);
             }
-            if (params1.Rows.Count > 0)
+            if (barcodeMatches.Rows.Count > 0)
             {
                 // A row flagged "1" overrides both earlier choices with an exact Id and Barcode
                 // match.
-                List<DataRow> listParams1 = params1.AsEnumerable().Where(x => x["flag"].ToString() == "1").ToList();
-                if (listParams1.Count > 0)
+                List<DataRow> flaggedRows = barcodeMatches.AsEnumerable().Where(x => x["flag"].ToString() == "1").ToList();
+                if (flaggedRows.Count > 0)
                 {
                     selectParam.SQL = string.Format(" and Item.Id = '{0}' and Item.Barcode='{1}' ",
-                        listParams1[0]["Id"], listParams1[0]["Barcode"]);
+                        flaggedRows[0]["Id"], flaggedRows[0]["Barcode"]);
                 }
             }
             //执行查询
@@ -471,7 +471,7 @@ namespace PelmeRa.Web.Controllers.Purchase
         /// <returns></returns>
         private bool IsExistProduct(DataTable dt, string itemId, string barcode)
         {
-            bool flag = false;
+            bool exists = false;
             if (dt != null && dt.Rows.Count > 0)
             {
                 foreach (DataRow dr in dt.Rows)
@@ -481,13 +481,13 @@ namespace PelmeRa.Web.Controllers.Purchase
                     {
                         if (dr["ItemId"].ToString() == itemId && dr["Barcode"].ToString() == barcode)
                         {
-                            flag = true;
+                            exists = true;
                             break;
                         }
                     }
                 }
             }
-            return flag;
+            return exists;
         }
         #endregion
     }
