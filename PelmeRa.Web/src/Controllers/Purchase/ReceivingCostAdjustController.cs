@@ -180,12 +180,12 @@ namespace PelmeRa.Web.Controllers.Purchase
                         }
                     }
                 }
-                Stock result1 = new Stock();
-                result1 = StockBiz.Proxy.LoadByItemBranch( item.ItemId,  branchid);
-                if (result1 != null)
+                Stock branchStock = new Stock();
+                branchStock = StockBiz.Proxy.LoadByItemBranch( item.ItemId,  branchid);
+                if (branchStock != null)
                 {
-                    double stockQty = result1.StockQty;
-                    double stockAmt = result1.StockAmt;
+                    double stockQty = branchStock.StockQty;
+                    double stockAmt = branchStock.StockAmt;
                     if (stockAmt < 0)
                     {
                         errMsg += string.Format("商品{0}的库存金额为负,不允许调整。", item.ItemId);
