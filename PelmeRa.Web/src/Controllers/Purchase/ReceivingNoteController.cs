@@ -472,20 +472,20 @@ namespace PelmeRa.Web.Controllers.Purchase
             string SupplierId = param.SupplierId;
             // queryParam.Id may carry several entries separated by ';'. Each one is looked up
             // independently.
-            string[] str = str_item.Split(';');
+            string[] entries = str_item.Split(';');
             bool addRowMergeFlag = EntityBiz<SysSettingBiz, SysSetting>.Proxy.LoadByKey("System_Sheet_RepeatItemAutoMerge", "").Value == "1";
-            for (int j = 0; j < str.Length; j++)
+            for (int j = 0; j < entries.Length; j++)
             {
                 // 判断是否传入商品数量 如果有$和数量,否则,传入0
-                string strTemp = str[j].LastIndexOf('$') > 0 ? str[j].Substring(0, str[j].LastIndexOf('$')) : str[j].Trim();
+                string itemKey = entries[j].LastIndexOf('$') > 0 ? entries[j].Substring(0, entries[j].LastIndexOf('$')) : entries[j].Trim();
                 // The text after the last '$' becomes the row's ReceiveQty at 477, despite the
                 // variable name. "A001$12" gives item "A001" with quantity 12. Without a '$', or
                 // with '$' only at position 0, the quantity is 0 and the whole trimmed text is the
                 // item key.
-                double unitPrice = BaseUtil.VarToFloat(str[j].LastIndexOf('$') > 0 ? str[j].Substring(str[j].LastIndexOf('$') + 1) : "0");
+                double unitPrice = BaseUtil.VarToFloat(entries[j].LastIndexOf('$') > 0 ? entries[j].Substring(entries[j].LastIndexOf('$') + 1) : "0");
 
                 string msg;
-                ItemProc itemProc = EntityBiz<ItemBiz, Item>.Proxy.ItemByProc(sheetType, Sess.User.ID, Sess.User.OperBranchId, BranchId, null, SupplierId, null, strTemp, "0", 0, out msg);
+                ItemProc itemProc = EntityBiz<ItemBiz, Item>.Proxy.ItemByProc(sheetType, Sess.User.ID, Sess.User.OperBranchId, BranchId, null, SupplierId, null, itemKey, "0", 0, out msg);
                 // A lookup message skips only that entry; it is appended to the result Msg. Status
                 // stays 1 even when every entry failed.
                 if (!string.IsNullOrEmpty(msg) && msg != "")
@@ -800,8 +800,8 @@ namespace PelmeRa.Web.Controllers.Purchase
             string voucherId = entity.VoucherId;
             ObjResult re = new ObjResult { Status = 0, Msg = "" };
             string date = "";
-            string value = entity.VoucherId;
-            if (string.IsNullOrEmpty(value))
+            string sourceVoucherId = entity.VoucherId;
+            if (string.IsNullOrEmpty(sourceVoucherId))
             {
                 re.Msg = "原始单号为空";
                 entity.VoucherId = "";
@@ -814,7 +814,7 @@ namespace PelmeRa.Web.Controllers.Purchase
             // A supplier delivery ("PZ") needs the receiving branch first because its lines are
             // filtered by branch. A purchase order ("PO") brings its own branch. Any other prefix
             // leaves the header as is, and its lines are read as a supplier delivery.
-            if (value.Substring(0, 2) == "PZ" && string.IsNullOrWhiteSpace(entity.BranchId))
+            if (sourceVoucherId.Substring(0, 2) == "PZ" && string.IsNullOrWhiteSpace(entity.BranchId))
             {
                 re.Msg = "您选择的是直配订单，请先选择收货仓。";
                 entity.VoucherId = "";
@@ -824,9 +824,9 @@ namespace PelmeRa.Web.Controllers.Purchase
                     entity = entity
                 };
             }
-            if (value.Substring(0, 2) == "PO")
+            if (sourceVoucherId.Substring(0, 2) == "PO")
             {
-                PurchaseOrder po = EntityBiz<PurchaseOrderBiz, PurchaseOrder>.Proxy.Load(value);
+                PurchaseOrder po = EntityBiz<PurchaseOrderBiz, PurchaseOrder>.Proxy.Load(sourceVoucherId);
                 entity.SalesMan = po.SalesMan;
                 entity.SalesManName = po.SalesManName;
                 entity.BranchId = po.BranchId;
@@ -839,9 +839,9 @@ namespace PelmeRa.Web.Controllers.Purchase
                 Supplier sp = EntityBiz<SupplierBiz, Supplier>.Proxy.Load(po.SupplierId);
                 date = GetPayDate(sp);
             }
-            if (value.Substring(0, 2) == "PZ")
+            if (sourceVoucherId.Substring(0, 2) == "PZ")
             {
-                SupplierDelivery pzPo = EntityBiz<SupplierDeliveryBiz, SupplierDelivery>.Proxy.Load(value);
+                SupplierDelivery pzPo = EntityBiz<SupplierDeliveryBiz, SupplierDelivery>.Proxy.Load(sourceVoucherId);
                 entity.SalesMan = pzPo.SalesMan;
                 entity.SalesManName = pzPo.SalesManName;
                 entity.SupplierId = pzPo.SupplierId;
@@ -903,14 +903,14 @@ namespace PelmeRa.Web.Controllers.Purchase
                         sb.Append(det.ItemId + ",");
                         voucherItemIds.Add(det.ItemId);
                         // Lines are looked up by the key "ItemId#Barcode".
-                        string str = BaseUtil.VarToStr(det.ItemId).Trim() + "#" + BaseUtil.VarToStr(det.Barcode).Trim();
+                        string itemKey = BaseUtil.VarToStr(det.ItemId).Trim() + "#" + BaseUtil.VarToStr(det.Barcode).Trim();
                         // Only lines with outstanding quantity (ActualQty minus ReceivedQty above
                         // zero) become rows. Fully received lines still go into voucherItemIds and
                         // sb above.
                         if (det.ActualQty - det.ReceivedQty > 0)
                         {
                             ItemProc itemProc = EntityBiz<ItemBiz, Item>.Proxy.ItemByProc(
-                                "PI", Sess.User.ID, Sess.User.OperBranchId, po.BranchId, null, po.SupplierId, null, str,
+                                "PI", Sess.User.ID, Sess.User.OperBranchId, po.BranchId, null, po.SupplierId, null, itemKey,
                                 "1", 0, out msg);
                             if (!string.IsNullOrEmpty(msg) && msg != "")
                             {
@@ -1003,22 +1003,22 @@ namespace PelmeRa.Web.Controllers.Purchase
                             r["SelectPOItem"] = true;
                             r["PurchasePrice"] = ItemPurchar;
                             r["ValuationFlag"] = itemProc.ValuationFlag;
-                            Item entity2 = EntityBiz<ItemBiz, Item>.Proxy.Load(itemProc.Id);
+                            Item loadedItem = EntityBiz<ItemBiz, Item>.Proxy.Load(itemProc.Id);
                             string Storage = "";
-                            if (entity2.Storage == "0")
+                            if (loadedItem.Storage == "0")
                             {
                                 Storage = "常温";
                             }
-                            else if (entity2.Storage == "1")
+                            else if (loadedItem.Storage == "1")
                             {
                                 Storage = "冷藏";
                             }
-                            else if (entity2.Storage == "2")
+                            else if (loadedItem.Storage == "2")
                             {
                                 Storage = "冷冻";
                             }
                             r["StorageName"] = Storage;
-                            r["RegisterNo"] = entity2.RegisterNo;
+                            r["RegisterNo"] = loadedItem.RegisterNo;
                             dt.Rows.Add(r);
                         }
                     }
@@ -1038,12 +1038,12 @@ namespace PelmeRa.Web.Controllers.Purchase
                         // taken items so the empty case below can be detected.
                         sb.Append(det.ItemId + ",");
                         voucherItemIds.Add(det.ItemId);
-                        string str = BaseUtil.VarToStr(det.ItemId).Trim() + "#" + BaseUtil.VarToStr(det.Barcode).Trim();
+                        string itemKey = BaseUtil.VarToStr(det.ItemId).Trim() + "#" + BaseUtil.VarToStr(det.Barcode).Trim();
 
                         if (det.ActualQty - det.ReceivedQty > 0)
                         {
                             ItemProc itemProc = EntityBiz<ItemBiz, Item>.Proxy.ItemByProc(
-                                                "PI", Sess.User.ID, Sess.User.OperBranchId, det.BranchId, null, pz.SupplierId, null, str,
+                                                "PI", Sess.User.ID, Sess.User.OperBranchId, det.BranchId, null, pz.SupplierId, null, itemKey,
                                                 "1", 0, out msg);
                             if (!string.IsNullOrEmpty(msg) && msg != "")
                             {
@@ -1125,22 +1125,22 @@ namespace PelmeRa.Web.Controllers.Purchase
                             r["ItemDiscount"] = BaseUtil.Dequal(BaseUtil.VarToFloat(det.ActualPrice), 0, 4) ? 0 : 1;
                             r["PurchasePrice"] = ItemPurchar;
                             r["ValuationFlag"] = itemProc.ValuationFlag;
-                            Item entity2 = EntityBiz<ItemBiz, Item>.Proxy.Load(itemProc.Id);
+                            Item loadedItem = EntityBiz<ItemBiz, Item>.Proxy.Load(itemProc.Id);
                             string Storage = "";
-                            if (entity2.Storage == "0")
+                            if (loadedItem.Storage == "0")
                             {
                                 Storage = "常温";
                             }
-                            else if (entity2.Storage == "1")
+                            else if (loadedItem.Storage == "1")
                             {
                                 Storage = "冷藏";
                             }
-                            else if (entity2.Storage == "2")
+                            else if (loadedItem.Storage == "2")
                             {
                                 Storage = "冷冻";
                             }
                             r["StorageName"] = Storage;
-                            r["RegisterNo"] = entity2.RegisterNo;
+                            r["RegisterNo"] = loadedItem.RegisterNo;
                             dt.Rows.Add(r);
                         }
                     }
@@ -1499,18 +1499,18 @@ namespace PelmeRa.Web.Controllers.Purchase
                             List<ItemIdAndQty> itemIdAndQty = new List<ItemIdAndQty>();
                             foreach (ReceivingNoteEntry detail in old.Details)
                             {
-                                ItemIdAndQty item = new ItemIdAndQty();
-                                item.ItemId = detail.ItemId;
-                                item.ActualQty = detail.ActualQty;
-                                itemIdAndQty.Add(item);
+                                ItemIdAndQty itemQty = new ItemIdAndQty();
+                                itemQty.ItemId = detail.ItemId;
+                                itemQty.ActualQty = detail.ActualQty;
+                                itemIdAndQty.Add(itemQty);
                             }
                             // The check receives every line of the note, encoded as an IList,
                             // while one item id is passed. A true result means the reversal is
                             // refused with the returned message.
-                            string result = StrUtil.EncodeParamsAddRoot(itemIdAndQty, "IList");
-                            int flag = 0;
+                            string encodedQtys = StrUtil.EncodeParamsAddRoot(itemIdAndQty, "IList");
+                            int noStockFlag = 0;
                             string Msg = "";
-                            if (DataBiz<MiscBiz>.Proxy.GetNoStockFlag(_BranchId, _item.Id, result, ref flag, ref Msg))
+                            if (DataBiz<MiscBiz>.Proxy.GetNoStockFlag(_BranchId, _item.Id, encodedQtys, ref noStockFlag, ref Msg))
                             {
                                 re.Msg = Msg;
                                 return re;
@@ -1518,23 +1518,23 @@ namespace PelmeRa.Web.Controllers.Purchase
                         }
                     }
                 }
-                foreach (ReceivingNoteEntry var in old.Details)
+                foreach (ReceivingNoteEntry entry in old.Details)
                 {
-                    if (var.BatchMGTFlag == "1")
+                    if (entry.BatchMGTFlag == "1")
                     {
-                        if (string.IsNullOrEmpty(var.BatchId))
+                        if (string.IsNullOrEmpty(entry.BatchId))
                         {
-                            re.Msg = string.Format("商品[{0}]{1}批次不能为空。", var.ItemId, var.ItemName);
+                            re.Msg = string.Format("商品[{0}]{1}批次不能为空。", entry.ItemId, entry.ItemName);
                             return re;
                         }
                         // Only positive lines with an explicit batch are checked against batch
                         // stock; "自动分配" lines skip it. A true result from CheckBatchStock means
                         // there is not enough stock in that batch.
-                        if (var.ActualQty > 0 && var.BatchId != "自动分配")
+                        if (entry.ActualQty > 0 && entry.BatchId != "自动分配")
                         {
-                            if (EntityBiz<BatchStocktakingBiz, BatchStocktaking>.Proxy.CheckBatchStock(var.BatchId, old.BranchId, var.ItemId, var.ActualQty))
+                            if (EntityBiz<BatchStocktakingBiz, BatchStocktaking>.Proxy.CheckBatchStock(entry.BatchId, old.BranchId, entry.ItemId, entry.ActualQty))
                             {
-                                re.Msg = "商品[" + var.ItemId + "]" + var.ItemName + "，此批次" + var.BatchId + "商品库存量不足，不能红冲。";
+                                re.Msg = "商品[" + entry.ItemId + "]" + entry.ItemName + "，此批次" + entry.BatchId + "商品库存量不足，不能红冲。";
                                 return re;
                             }
                         }
