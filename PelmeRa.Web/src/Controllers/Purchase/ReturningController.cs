@@ -57,9 +57,9 @@ namespace PelmeRa.Web.Controllers.Purchase
 
                 // Empty bounds default to 2000-01-01 and to today plus ten years, which leaves the
                 // range effectively open on both sides.
-                DateTime dt1 = string.IsNullOrEmpty(OperDateFrom) ? BaseUtil.VarToDate("2000-01-01") : BaseUtil.VarToDate(OperDateFrom);
-                DateTime dt2 = string.IsNullOrEmpty(OperDateTo) ? DateTime.Today.AddYears(10) : BaseUtil.VarToDate(OperDateTo);
-                SqlUtil.AndQSmallDate(ref  sql, "a.operDate", dt1.ToString("yyyy-MM-dd"), dt2.ToString("yyyy-MM-dd"));
+                DateTime dateFrom = string.IsNullOrEmpty(OperDateFrom) ? BaseUtil.VarToDate("2000-01-01") : BaseUtil.VarToDate(OperDateFrom);
+                DateTime dateTo = string.IsNullOrEmpty(OperDateTo) ? DateTime.Today.AddYears(10) : BaseUtil.VarToDate(OperDateTo);
+                SqlUtil.AndQSmallDate(ref  sql, "a.operDate", dateFrom.ToString("yyyy-MM-dd"), dateTo.ToString("yyyy-MM-dd"));
                 SqlUtil.AndQSame(ref sql, "a.ApproveFlag", BaseUtil.VarToStr(obj.ApproveFlag));
             }
 
@@ -898,8 +898,8 @@ namespace PelmeRa.Web.Controllers.Purchase
                 BranchId = BranchBiz.Proxy.Load(BranchId).ParentId;
             }
 
-            string result = BranchBiz.Proxy.Load(BranchId).ManageScope;
-            if (string.IsNullOrEmpty(result))
+            string manageScope = BranchBiz.Proxy.Load(BranchId).ManageScope;
+            if (string.IsNullOrEmpty(manageScope))
             {
                 dt.Rows.Add(r);
             }
@@ -910,7 +910,7 @@ namespace PelmeRa.Web.Controllers.Purchase
                 {
                     foreach (DataRow dr in table.Rows)
                     {
-                        if (dr["itemid"].ToString().Trim() == r["ItemId"].ToString().Trim() && dr["id"].ToString().Trim() == result)
+                        if (dr["itemid"].ToString().Trim() == r["ItemId"].ToString().Trim() && dr["id"].ToString().Trim() == manageScope)
                         {
                             dt.Rows.Add(r);
                         }
