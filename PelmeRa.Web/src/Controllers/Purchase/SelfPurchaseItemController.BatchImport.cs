@@ -45,16 +45,16 @@ namespace PelmeRa.Web.Controllers.Purchase
             }
             MergeEntryList(data, ImportParam, PageTitle);
             this.SessionExt().Set(ENTRY_PK_LIST_SESS_ID, UploadedEntryPkList);
-            StringBuilder str = new StringBuilder();
-            foreach (var item in UploadedEntryPkList)
+            StringBuilder joinedPks = new StringBuilder();
+            foreach (var pk in UploadedEntryPkList)
             {
-                str.Append(item + ";");
+                joinedPks.Append(pk + ";");
             }
-            if (str.ToString() != "")
+            if (joinedPks.ToString() != "")
             {
                 // Drops the trailing ';', so ["12","34"] gives "12;34". An empty list leaves Data
                 // unset.
-                result.Data = str.ToString().Substring(0, str.ToString().Length - 1);
+                result.Data = joinedPks.ToString().Substring(0, joinedPks.ToString().Length - 1);
             }
             return result;
         }

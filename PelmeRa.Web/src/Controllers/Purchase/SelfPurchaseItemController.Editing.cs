@@ -68,9 +68,8 @@ namespace PelmeRa.Web.Controllers.Purchase
             // Both values sit inside quoted literals, so EscapeSql must run on each of them. A
             // null value becomes an empty literal, giving SupplierId=''.
             ep.SqlFilter = "a.SupplierId='" + EscapeSql(entity.SupplierId) + "' and a.Dtype='" + EscapeSql(entity.Dtype) + "'";
-            var list = DeliveryItemZCBiz.Proxy.ListByParams(ep);
-            dq<System.Data.DataTable> dqs = new dq<DataTable>(EntityUtil.ConvertTableFromEntityList(list, null));
-            return dqs;
+            var deliveryItems = DeliveryItemZCBiz.Proxy.ListByParams(ep);
+            return new dq<DataTable>(EntityUtil.ConvertTableFromEntityList(deliveryItems, null));
         }
 
         private static string EscapeSql(string value)
@@ -83,30 +82,30 @@ namespace PelmeRa.Web.Controllers.Purchase
         private ObjResult CheckData(SaveModel saveModel)
         {
             ObjResult result = new ObjResult { Status = 0 };
-            bool flag = false;
+            bool hasDetail = false;
             List<detailData> detail=saveModel.detail;
-            foreach (var obj in detail)
+            foreach (var detailRow in detail)
             {
-                string ItemId = obj.ItemId.Trim(),Barcode=obj.Barcode.Trim();
+                string ItemId = detailRow.ItemId.Trim(),Barcode=detailRow.Barcode.Trim();
                 // Every row matches itself once, so more than one match means a duplicate. The
                 // first duplicate found ends the check.
-                var list = detail.Where(o => o.ItemId == ItemId && o.Barcode == Barcode);
-                if (list.Count() > 1)
+                var sameItemRows = detail.Where(o => o.ItemId == ItemId && o.Barcode == Barcode);
+                if (sameItemRows.Count() > 1)
                 {
-                    result.Msg = "商品[" + ItemId + "] " + obj.ItemName + "重复。";
+                    result.Msg = "商品[" + ItemId + "] " + detailRow.ItemName + "重复。";
                     return result;
                 }
 
                 // A purchase price is required only when Dtype is "ZC".
-                if (saveModel.entity.Dtype=="ZC"&&string.IsNullOrEmpty(obj.PurchasePrice))
+                if (saveModel.entity.Dtype=="ZC"&&string.IsNullOrEmpty(detailRow.PurchasePrice))
                 {
-                    result.Msg = "商品[" + obj.ItemId + "] " + obj.ItemName + "进货价不能为空。";
+                    result.Msg = "商品[" + detailRow.ItemId + "] " + detailRow.ItemName + "进货价不能为空。";
                     return result;
                 }
-                flag = true;
+                hasDetail = true;
             }
             // flag is set only once the loop has run, so an empty detail list is rejected here.
-            if (!flag)
+            if (!hasDetail)
             {
                 result.Msg = "请选择商品。";
                 return result;
@@ -234,12 +233,12 @@ namespace PelmeRa.Web.Controllers.Purchase
             // picked list is returned as is.
             if (pagedList.TotalCount == 1)
             {
-                List<Entity> ls = new List<Entity>();
+                List<Entity> entities = new List<Entity>();
                 if (obj.Param == null)
                 {
                     // Creates Param when it is absent, so IsImport is false in either branch.
-                    JObject jObject = JObject.Parse("{IsImport:false}");
-                    obj.Param = jObject;
+                    JObject param = JObject.Parse("{IsImport:false}");
+                    obj.Param = param;
                 }
                 else
                 {
@@ -253,8 +252,8 @@ namespace PelmeRa.Web.Controllers.Purchase
                     return result;
                 else
                 {
-                    ls.Add((Entity)result);
-                    return ls;
+                    entities.Add((Entity)result);
+                    return entities;
                 }
             }
             return pagedList.DataList;

@@ -32,9 +32,9 @@ namespace PelmeRa.Web.Controllers.Purchase
                 result.TotalCount = 1;
 
                 // An Id is preset only when no row has flag "1".
-                var dt = from c in dt_discount.AsEnumerable() where c["flag"].ToString() == "1" select c;
+                var flaggedRows = from c in dt_discount.AsEnumerable() where c["flag"].ToString() == "1" select c;
 
-                if (dt.ToList().Count == 0)
+                if (flaggedRows.ToList().Count == 0)
                 {
                     obj.QueryParam.Id = dt_discount.Rows[0]["Id"] ;
                 }
@@ -53,9 +53,9 @@ namespace PelmeRa.Web.Controllers.Purchase
                 }
                 else
                 {
-                    var list = result.DataList as IList<Item>;
-                    if (list.Count == 1)
-                        obj.QueryParam.Id = list[0].Id;
+                    var pickedItems = result.DataList as IList<Item>;
+                    if (pickedItems.Count == 1)
+                        obj.QueryParam.Id = pickedItems[0].Id;
                 }
             }
             return result;
@@ -70,9 +70,9 @@ namespace PelmeRa.Web.Controllers.Purchase
 				return GetTable();
 			}
 			string[] ids = id.Split(';');
-			Type t = null;
+			Type resultType = null;
 			DataTable dt = new DataTable();
-			List<Entity> list = new List<Entity>();
+			List<Entity> entities = new List<Entity>();
 
 			var entryList = this.SessionExt().Get<List<string>>(ENTRY_LIST_SESS_ID);
 			var editColList = this.SessionExt().Get<List<EditCols>>("EditColList");
@@ -88,8 +88,8 @@ namespace PelmeRa.Web.Controllers.Purchase
 				// are expected to return the same kind of object.
 				if (i == 0)
 				{
-					t = tempObj.GetType();
-					if (t.Name == "DataTable")
+					resultType = tempObj.GetType();
+					if (resultType.Name == "DataTable")
 					{
 						DataTable tempTable = (DataTable)tempObj;
 						if (tempTable != null && tempTable.Rows.Count > 0)
@@ -100,13 +100,13 @@ namespace PelmeRa.Web.Controllers.Purchase
 					}
 					else
 					{
-						list.Add((Entity)tempObj);
+						entities.Add((Entity)tempObj);
 					}
 
 				}
 				else
 				{
-					if (t != null && t.Name == "DataTable")
+					if (resultType != null && resultType.Name == "DataTable")
 					{
 						DataTable tempTable = (DataTable)tempObj;
 						if (tempTable != null && tempTable.Rows.Count > 0)
@@ -120,12 +120,12 @@ namespace PelmeRa.Web.Controllers.Purchase
 					}
 					else
 					{
-						list.Add((Entity)tempObj);
+						entities.Add((Entity)tempObj);
 					}
 				}
 			}
 
-			if (t != null && t.Name == "DataTable")
+			if (resultType != null && resultType.Name == "DataTable")
 			{
 				DataTable targetDt = this.GetTable();
 				//合并重复物料.
@@ -144,7 +144,7 @@ namespace PelmeRa.Web.Controllers.Purchase
 			}
 			else
 			{
-				return list;
+				return entities;
 			}
 		}
 
