@@ -431,10 +431,10 @@ namespace PelmeRa.Web.Controllers.Purchase
             if (!isNew)
             {
                 //编辑时，查看是否有此登记供应商的增加属性,没有则插入默认的
-                DataTable dt1 = CustomPropertyBiz.Proxy.GetPurchaseProInfo(id);
+                DataTable supplierProps = CustomPropertyBiz.Proxy.GetPurchaseProInfo(id);
                 // The count is taken before the default row is inserted. A supplier that had no
                 // row therefore shows blank values instead of re-reading the new row.
-                int rowsCount = dt1.Rows.Count;
+                int rowsCount = supplierProps.Rows.Count;
                 if (rowsCount == 0)
                 {
                     CustomPropertyBiz.Proxy.InsertPurchaseProInfo(id);
@@ -446,7 +446,7 @@ namespace PelmeRa.Web.Controllers.Purchase
                         string columnID = dt.Rows[i]["Id"].ToString();
                         // Each property definition's Id names a column in the supplier's single
                         // property row. Only row 0 is read.
-                        string columnValue = dt1.Rows[0][columnID].ToString();
+                        string columnValue = supplierProps.Rows[0][columnID].ToString();
                         dt.Rows[i]["Value"] = columnValue;
                     }
                     else
