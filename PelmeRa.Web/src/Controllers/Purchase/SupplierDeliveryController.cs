@@ -642,10 +642,10 @@ namespace PelmeRa.Web.Controllers.Purchase
             // exact item id and barcode and again drops the supplier restriction.
             if (itemTable.Rows.Count > 0)
             {
-                var row = itemTable.AsEnumerable().Where(x => x["flag"].ToString() == "1").ToList();
-                if (row.Count > 0)
+                var flaggedRows = itemTable.AsEnumerable().Where(x => x["flag"].ToString() == "1").ToList();
+                if (flaggedRows.Count > 0)
                 {
-                    selectParams.SQL = string.Format(" and Item.Id = '{0}' and Item.Barcode='{1}' ", BaseUtil.VarToStr(row[0]["Id"]).Replace("'", "''"), BaseUtil.VarToStr(row[0]["Barcode"]).Replace("'", "''"));
+                    selectParams.SQL = string.Format(" and Item.Id = '{0}' and Item.Barcode='{1}' ", BaseUtil.VarToStr(flaggedRows[0]["Id"]).Replace("'", "''"), BaseUtil.VarToStr(flaggedRows[0]["Barcode"]).Replace("'", "''"));
                     selectParams.SupplierId = null;
                 }
             }
@@ -706,7 +706,7 @@ namespace PelmeRa.Web.Controllers.Purchase
         [HttpGet]
         public List<BranchTemp> GetSDBranch(string supId, string itemId, string barCode, string branchIds, string purchaseQty)
         {
-            var arry = new List<BranchTemp>();
+            var branches = new List<BranchTemp>();
             var dt = DeliveryItemZCBiz.Proxy.GetDeliveryItemBranchBySupplierIdAndItemId(supId, "ZP", itemId, barCode);
             // branchIds and purchaseQty are parallel comma lists, each with an optional trailing
             // comma. "01,02," with "5,8," gives store 02 a quantity of "8". Each listed store
@@ -731,10 +731,10 @@ namespace PelmeRa.Web.Controllers.Purchase
                     {
                         bra.PurchaseQty = "";
                     }
-                    arry.Add(bra);
+                    branches.Add(bra);
                 }
             }
-            return arry;
+            return branches;
         }
 
 
