@@ -244,12 +244,12 @@ namespace PelmeRa.Web.Controllers.Purchase
         {
             // The sheet is reloaded and checked before approving, so a missing or already approved
             // sheet throws instead of being approved again.
-            SupplyAdjust obj = EntityBiz<SupplyAdjustBiz, SupplyAdjust>.Proxy.Load(id);
-            if (obj == null)
+            SupplyAdjust sheet = EntityBiz<SupplyAdjustBiz, SupplyAdjust>.Proxy.Load(id);
+            if (sheet == null)
             {
                 throw new Exception("单据不存在");
             }
-            if (obj.ApproveFlag)
+            if (sheet.ApproveFlag)
             {
                 throw new Exception("单据已审核");
             }
@@ -307,27 +307,27 @@ namespace PelmeRa.Web.Controllers.Purchase
         private SupplyAdjustEntry GetDetailRow(string itemId, string supplierId, string branchId, string adjustType)
         {
             var item = EntityBiz<ItemBiz, Item>.Proxy.Find(itemId);
-            var obj = new SupplyAdjustEntry();
+            var detailRow = new SupplyAdjustEntry();
             if (item == null) return null;
-            obj.ItemId = item.Id;
-            obj.Barcode = item.Barcode;
-            obj.ItemName = item.Name;
-            obj.UnitName = item.UnitName;
-            obj.SellWay = item.SellWay;
-            obj.ItemSize = item.Size;
-            obj.OldPrice = item.PurchasePrice;
+            detailRow.ItemId = item.Id;
+            detailRow.Barcode = item.Barcode;
+            detailRow.ItemName = item.Name;
+            detailRow.UnitName = item.UnitName;
+            detailRow.SellWay = item.SellWay;
+            detailRow.ItemSize = item.Size;
+            detailRow.OldPrice = item.PurchasePrice;
             // The row defaults to non-main. A joint-operation supplier forces the main flag, which
             // the validation requires for joint-operation items.
-            obj.MasterFlag = "0";//不调整主供应
+            detailRow.MasterFlag = "0";//不调整主供应
             Supplier sup = EntityBiz<SupplierBiz, Supplier>.Proxy.Load(supplierId);
             if (sup.SellWay == "B")
-                obj.MasterFlag = "1";
-            obj.DiffPrice = 0; //解决金蝶费用金额异常
+                detailRow.MasterFlag = "1";
+            detailRow.DiffPrice = 0; //解决金蝶费用金额异常
             // The new price starts equal to the old price, which keeps the zero DiffPrice
             // consistent.
-            obj.NewPrice = obj.OldPrice;
-            obj.Memo = "";
-            return obj;
+            detailRow.NewPrice = detailRow.OldPrice;
+            detailRow.Memo = "";
+            return detailRow;
         }
     }
 }
