@@ -205,8 +205,7 @@ namespace PelmeRa.Web.Controllers.Stock
             string id = queryParam.Id;
             string sheetType = param.SheetType;
             DataTable dt = GetTable();
-            var execute = this.GetItemBySheetType(dt, sheetType, id, param);
-            return execute;
+            return this.GetItemBySheetType(dt, sheetType, id, param);
         }
         /// <summary>
         /// 检测商品，并返回数据集
@@ -249,7 +248,7 @@ namespace PelmeRa.Web.Controllers.Stock
                 if (BaseUtil.VarToStr(str_items[i]) != "")
                 {
                     string rest;
-                    ItemProc obj = ItemBiz.Proxy.ItemByProc("BP", Sess.User.ID, Sess.User.OperBranchId, branchId, null, null, null, str_items[i], null, 0, out rest);
+                    ItemProc itemProc = ItemBiz.Proxy.ItemByProc("BP", Sess.User.ID, Sess.User.OperBranchId, branchId, null, null, null, str_items[i], null, 0, out rest);
                     // A non-empty rest means the lookup failed. Its text is collected into the
                     // result message, no row is added, and the other entries are still processed.
                     if (!string.IsNullOrEmpty(rest) && rest != "")
@@ -259,20 +258,20 @@ namespace PelmeRa.Web.Controllers.Stock
                     else
                     {
                         DataRow dr = dt.NewRow();
-                        dr["ItemId"] = obj.Id;
-                        dr["Barcode"] = obj.Barcode;
-                        dr["ItemName"] = obj.Name;
+                        dr["ItemId"] = itemProc.Id;
+                        dr["Barcode"] = itemProc.Barcode;
+                        dr["ItemName"] = itemProc.Name;
                         //商品形态
-                        dr["UnitId"] = obj.UnitId;
-                        dr["UnitName"] = obj.UnitName;
-                        dr["Size"] = obj.Size;
+                        dr["UnitId"] = itemProc.UnitId;
+                        dr["UnitName"] = itemProc.UnitName;
+                        dr["Size"] = itemProc.Size;
                         dr["UnitFactor"] = 1;
                         dr["ActualQty"] = 0;
                         // The parsed '$' value becomes the counted quantity, despite the variable
                         // name.
                         dr["StocktakingQty"] = toCRetailPrice;
                         //成本价
-                        dr["CostPrice"] = obj.CostPrice;
+                        dr["CostPrice"] = itemProc.CostPrice;
                         //系统数量
                         dr["SystemQty"] = 0;
                         //盈亏数量
@@ -281,7 +280,7 @@ namespace PelmeRa.Web.Controllers.Stock
                         dr["BalanceAmount"] = Convert.ToDecimal(dr["BalanceQty"]) * Convert.ToDecimal(dr["CostPrice"]);
                         dr["BatchId"] = "";
                         dr["Memo"] = "";
-                        dr["CRetailPrice"] = obj.RetailPrice;
+                        dr["CRetailPrice"] = itemProc.RetailPrice;
                         dr["CRetailSubAmt"] = Convert.ToDecimal(dr["StocktakingQty"]) * Convert.ToDecimal(dr["CRetailPrice"]);
                         dt.Rows.Add(dr);
 
