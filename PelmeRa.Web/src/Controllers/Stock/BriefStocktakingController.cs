@@ -357,7 +357,7 @@ namespace PelmeRa.Web.Controllers.Stock
                     // gives the code "ABC#2" and the quantity 5. Only the branch without '$' trims
                     // the code.
                     string strcode = strCodes[i].LastIndexOf('$') > 0 ? strCodes[i].Substring(0, strCodes[i].LastIndexOf('$')) : strCodes[i].Trim();
-                    double num = BaseUtil.VarToFloat(strCodes[i].LastIndexOf('$') > 0 ? strCodes[i].Substring(strCodes[i].LastIndexOf('$') + 1) : "0");
+                    double countedQty = BaseUtil.VarToFloat(strCodes[i].LastIndexOf('$') > 0 ? strCodes[i].Substring(strCodes[i].LastIndexOf('$') + 1) : "0");
 
                     // Anything after the first '#' is dropped from the code, so "ABC#2" is looked
                     // up as "ABC". A leading '#' is kept.
@@ -383,7 +383,7 @@ namespace PelmeRa.Web.Controllers.Stock
                     newrow["Size"] = itemInfo.Size;
                     newrow["UnitFactor"] = itemInfo.UnitFactor;
                     newrow["PieceQty"] = 0;
-                    newrow["StocktakingQty"] = num;
+                    newrow["StocktakingQty"] = countedQty;
                     // The scanned quantity is in the scanned unit, and it is converted to base
                     // units here. For example, 5 packs × factor 12 = 60.
                     newrow["ActualQty"] = BaseUtil.VarToFloat(newrow["StocktakingQty"]) * BaseUtil.VarToFloat(newrow["UnitFactor"]);
