@@ -143,13 +143,13 @@ namespace PelmeRa.Web.Controllers.Stock
                     eps.SqlFilter = " a.BranchId = '" + entity.BranchId.Replace("'", "''") + "' and a.ApproveFlag <> 1 and a.Id !='" + entity.Id.Trim().Replace("'", "''") + "'";
                 }
 
-                List<BulkItemStocktaking> list = BulkItemStocktakingBiz.Proxy.ListByParams(eps);
-                if (list.Count > 0)
+                List<BulkItemStocktaking> unapprovedSheets = BulkItemStocktakingBiz.Proxy.ListByParams(eps);
+                if (unapprovedSheets.Count > 0)
                 {
                     StringBuilder sb = new StringBuilder();
                     sb.AppendLine(string.Format("机构/仓库[{0}]{1}存在未审核的散装商品盘点单:", entity.BranchId, entity.BranchName));
 
-                    foreach (BulkItemStocktaking sheet in list)
+                    foreach (BulkItemStocktaking sheet in unapprovedSheets)
                     {
                         sb.AppendLine(sheet.Id);
                     }
@@ -385,9 +385,9 @@ namespace PelmeRa.Web.Controllers.Stock
             else
             {
                 //不是散装商品或者成份商品，放出条码或者拼音一样的商品
-                string temp = "select Id  from  Item where 1=1 " + Share.GetValueToSql(valueStr, "cb");
+                string itemIdSql = "select Id  from  Item where 1=1 " + Share.GetValueToSql(valueStr, "cb");
                 entityParams.SQL = string.Format(" and Item.Id in (select ItemId from BulkItemEntry where BulkItemId in ({0}) or ItemId in ({0}))  "
-                    , temp);
+                    , itemIdSql);
             }
 
             return ItemBiz.Proxy.ListItemByProc(qp.PagerInfo, entityParams);
@@ -444,14 +444,12 @@ namespace PelmeRa.Web.Controllers.Stock
             else
             {
                 //不是散装商品或者成份商品，放出条码或者拼音一样的商品
-                string temp = "select Id  from  Item where 1=1 " + Share.GetValueToSql(valueStr, "");
+                string itemIdSql = "select Id  from  Item where 1=1 " + Share.GetValueToSql(valueStr, "");
                 entityParams.SQL = string.Format(" and Item.Id in (select ItemId from BulkItemEntry where BulkItemId in ({0}) or ItemId in ({0}))  "
-                    , temp);
+                    , itemIdSql);
             }
 
-            PagedList pageList = new PagedList() { DataList = ItemBiz.Proxy.ListItemByProc(qp.PagerInfo, entityParams), TotalCount = qp.PagerInfo.GetRecordCount() };
-
-            return pageList;
+            return new PagedList() { DataList = ItemBiz.Proxy.ListItemByProc(qp.PagerInfo, entityParams), TotalCount = qp.PagerInfo.GetRecordCount() };
         }
     }
 }
