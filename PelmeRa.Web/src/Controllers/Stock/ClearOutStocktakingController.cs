@@ -331,8 +331,7 @@ namespace PelmeRa.Web.Controllers.Stock
             {
                 sParam.SQL = Share.GetValueToSql(QueryParam, "cb");
             }
-            var result = EntityBiz<ItemBiz, Item>.Proxy.ListItemByProc(entityParams.PagerInfo, sParam);
-            return result;
+            return EntityBiz<ItemBiz, Item>.Proxy.ListItemByProc(entityParams.PagerInfo, sParam);
         }
 
         #region 表结构
