@@ -196,9 +196,9 @@ namespace PelmeRa.Web.Controllers.Stock
                 {
                     string strResult = "";
                     string[] items = str_item.Split(';');
-                    foreach (string str in items)
+                    foreach (string entry in items)
                     {
-                        string[] values = str.Split('#');
+                        string[] values = entry.Split('#');
                         strResult += "'" + values[0].Replace("'", "''") + "',";
                     }
                     str_item = strResult.Substring(0, strResult.Length - 1);
@@ -281,11 +281,11 @@ namespace PelmeRa.Web.Controllers.Stock
             string branchId = obj.Param.BranchId;
             // This template only seeds SelectItemParams. SheetType, OperId, OperBranchId and
             // BranchId are replaced from the session and request below.
-            string str = "<?xml version='1.0' encoding='utf-16'?><SelectItemParams xmlns:xsi='http://www.w3.org/2001/XMLSchema-instance' \r\n                                   xmlns:xsd='http://www.w3.org/2001/XMLSchema'><SheetType>CA</SheetType><OperId>9001</OperId><OperBranchId>0000</OperBranchId><BranchId>0001</BranchId><CurrentPage>0</CurrentPage><PageSize>0</PageSize><TotalSize>0</TotalSize></SelectItemParams>";
+            string paramsXml = "<?xml version='1.0' encoding='utf-16'?><SelectItemParams xmlns:xsi='http://www.w3.org/2001/XMLSchema-instance' \r\n                                   xmlns:xsd='http://www.w3.org/2001/XMLSchema'><SheetType>CA</SheetType><OperId>9001</OperId><OperBranchId>0000</OperBranchId><BranchId>0001</BranchId><CurrentPage>0</CurrentPage><PageSize>0</PageSize><TotalSize>0</TotalSize></SelectItemParams>";
             string fieldValue = obj.QueryParam.FieldValue;
             EntityParams ep = new EntityParams();
             ep.PagerInfo = new PagerInfo { ActiveIndex = 0, PageSize = 1 };
-            ep.SqlFilter = str;
+            ep.SqlFilter = paramsXml;
             ep.FieldValue = fieldValue;
             SelectItemParams symbol = StrUtil.DecodeParams(ep.SqlFilter, typeof(SelectItemParams)) as SelectItemParams;
             symbol.SheetType = "CA";
@@ -312,20 +312,20 @@ namespace PelmeRa.Web.Controllers.Stock
         /// </summary>
         protected DataTable GetTable()
         {
-            DataTable dataTable = new DataTable();
-            dataTable.Columns.Add("FlowId");
-            dataTable.Columns.Add("ItemId");
-            dataTable.Columns.Add("Barcode");
-            dataTable.Columns.Add("ItemName");
-            dataTable.Columns.Add("UnitId");
-            dataTable.Columns.Add("UnitName");
-            dataTable.Columns.Add("Size");
-            dataTable.Columns.Add("OrginalPrice");
-            dataTable.Columns.Add("ActualPrice");
-            dataTable.Columns.Add("ActualQty");
-            dataTable.Columns.Add("BalanceAmt");
-            dataTable.Columns.Add("Memo");
-            return dataTable;
+            DataTable detailTable = new DataTable();
+            detailTable.Columns.Add("FlowId");
+            detailTable.Columns.Add("ItemId");
+            detailTable.Columns.Add("Barcode");
+            detailTable.Columns.Add("ItemName");
+            detailTable.Columns.Add("UnitId");
+            detailTable.Columns.Add("UnitName");
+            detailTable.Columns.Add("Size");
+            detailTable.Columns.Add("OrginalPrice");
+            detailTable.Columns.Add("ActualPrice");
+            detailTable.Columns.Add("ActualQty");
+            detailTable.Columns.Add("BalanceAmt");
+            detailTable.Columns.Add("Memo");
+            return detailTable;
         }
     }
 }
