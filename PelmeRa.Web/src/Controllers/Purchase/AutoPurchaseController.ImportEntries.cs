@@ -125,7 +125,7 @@ namespace PelmeRa.Web.Controllers.Purchase
                 if (pagetitle == "成本调整单")
                 {
                     // Cost adjustment needs an existing cost entry for the item at the branch.
-                    // Otherwise supplierflag is false, every check below is skipped, and flag
+                    // Otherwise supplierflag is false, every check below is skipped, and isImportable
                     // stays false, so the item is rejected.
                     DataTable itemresult = CostPriceAdjustBiz.Proxy.getItemEntry(item.Id, branchId);
                     if (itemresult != null && itemresult.Rows.Count > 0)
@@ -170,7 +170,7 @@ namespace PelmeRa.Web.Controllers.Purchase
                                     DataTable dt = BranchManageScopeBiz.Proxy.GetScopeByItem(item.Id);
                                     if (dt != null && dt.Rows.Count > 0)
                                     {
-                                        // Flag starts false here, so the item passes only if a
+                                        // isImportable starts false here, so the item passes only if a
                                         // scope row matches both the item and the branch scope.
                                         // With no rows, it is rejected.
                                         foreach (DataRow dr in dt.Rows)

@@ -104,7 +104,7 @@ namespace PelmeRa.Web.Controllers.Purchase
                 }
                 hasDetail = true;
             }
-            // flag is set only once the loop has run, so an empty detail list is rejected here.
+            // hasDetail is set only once the loop has run, so an empty detail list is rejected here.
             if (!hasDetail)
             {
                 result.Msg = "请选择商品。";
