@@ -66,20 +66,20 @@ namespace PelmeRa.Web.Controllers.Stock
             string IsNumeric = "^(-?\\d+)(\\.\\d+)?$";
             // entry[0] is skipped, so entry needs editColList.Count + 1 items. Column i reads
             // entry[i + 1].
-            int num = 1;
+            int fieldIndex = 1;
             foreach (EditCols col in editColList)
             {
                 // Blank cells leave the column's existing value untouched.
-                if (entry[num].ToString().Trim() != "")
+                if (entry[fieldIndex].ToString().Trim() != "")
                 {
                     if (col.type == "number")
                     {
                         Regex RegNumber = new Regex(IsNumeric);
                         // Accepts "-12" and "3.50", but not "+3", ".5" or "1e3". Those are stored
                         // as "0".
-                        if (RegNumber.IsMatch(entry[num]))
+                        if (RegNumber.IsMatch(entry[fieldIndex]))
                         {
-                            dr[col.key] = entry[num];
+                            dr[col.key] = entry[fieldIndex];
                         }
                         else
                         {
@@ -90,9 +90,9 @@ namespace PelmeRa.Web.Controllers.Stock
                     {
                         // Parses with the current culture. A value that fails is stored as an
                         // empty string.
-                        if (IsDate(entry[num]))
+                        if (IsDate(entry[fieldIndex]))
                         {
-                            dr[col.key] = entry[num];
+                            dr[col.key] = entry[fieldIndex];
                         }
                         else
                         {
@@ -101,10 +101,10 @@ namespace PelmeRa.Web.Controllers.Stock
                     }
                     else
                     {
-                        dr[col.key] = entry[num];
+                        dr[col.key] = entry[fieldIndex];
                     }
                 }
-                num += 1;
+                fieldIndex += 1;
             }
         }
         //是否是日期
@@ -144,22 +144,22 @@ namespace PelmeRa.Web.Controllers.Stock
         {
             List<int> toRemovedEntryIndexList = new List<int>();
             string[] strArr = ZalvoRa.Core.BaseUtil.VarToStr(data).Split(';');
-            Dictionary<int, ItemEntryStatus> tempList = this.EntryStatusDictFromSess;
-            foreach (string str in strArr)
+            Dictionary<int, ItemEntryStatus> statusDict = this.EntryStatusDictFromSess;
+            foreach (string indexedId in strArr)
             {
                 // data has the form "index:id;index:id". Empty pieces, such as the one after a
                 // trailing ';', are skipped.
-                if (!string.IsNullOrEmpty(str))
+                if (!string.IsNullOrEmpty(indexedId))
                 {
                     //索引
-                    int cIndex = BaseUtil.VarToInt(str.Split(':')[0]);
+                    int cIndex = BaseUtil.VarToInt(indexedId.Split(':')[0]);
                     //获取id的值
-                    string id = BaseUtil.VarToStr(str.Split(':')[1]);
+                    string id = BaseUtil.VarToStr(indexedId.Split(':')[1]);
                     //赋值
-                    tempList.FirstOrDefault(x => x.Value.RowIndex == cIndex).Value.FinalItemIdValue = id;
+                    statusDict.FirstOrDefault(x => x.Value.RowIndex == cIndex).Value.FinalItemIdValue = id;
                 }
             }
-            this.SessionExt().Set(ENTRY_STATUS_SESS_ID, tempList);
+            this.SessionExt().Set(ENTRY_STATUS_SESS_ID, statusDict);
 
             // This re-reads the status from session after the write above, so it sees the ids just
             // assigned.
@@ -178,7 +178,7 @@ namespace PelmeRa.Web.Controllers.Stock
                 for (int i = 0; i < entryList.Count; i++)
                 {
                     string oldEntry = entryList[i];
-                    string value2 = RetrievePkFromEntry(oldEntry);
+                    string pkInEntry = RetrievePkFromEntry(oldEntry);
                     // The status dictionary is read by list position, so its keys must be
                     // 0..entryList.Count-1. A missing key throws KeyNotFoundException.
                     ItemEntryStatus itemStatus = EntryStatusDictFromSess[i];
@@ -321,16 +321,16 @@ namespace PelmeRa.Web.Controllers.Stock
 
             // Rows are split on "</tr>", so each piece lacks its closing tag, and the tag is added
             // back when the row is kept. Only rows marked skip go into the error table.
-            foreach (string str in errorData.ToString().Split(new string[] { "</tr>" }, StringSplitOptions.RemoveEmptyEntries))
+            foreach (string rowHtml in errorData.ToString().Split(new string[] { "</tr>" }, StringSplitOptions.RemoveEmptyEntries))
             {
-                string str1 = str;
-                if (str1.Contains("data-status='skip'"))
+                string skippedRowHtml = rowHtml;
+                if (skippedRowHtml.Contains("data-status='skip'"))
                 {
                     // This strips the icon markup around the title text, leaving that text inline
                     // in the row.
-                    str1 = str1.Replace("<i class='imdeleteIco' title='", "");
-                    str1 = str1.Replace("'></i>", "");
-                    errorDatatemp.AppendFormat("{0}</tr>", str1);
+                    skippedRowHtml = skippedRowHtml.Replace("<i class='imdeleteIco' title='", "");
+                    skippedRowHtml = skippedRowHtml.Replace("'></i>", "");
+                    errorDatatemp.AppendFormat("{0}</tr>", skippedRowHtml);
                 }
             }
             realData.Append("</table>");

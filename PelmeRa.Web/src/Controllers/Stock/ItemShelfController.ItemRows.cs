@@ -121,10 +121,10 @@ namespace PelmeRa.Web.Controllers.Stock
         [AcceptVerbs("Post")]
         public dynamic GetEditData(dynamic obj)
         {
-            PagedList list = GetPickData(obj);
+            PagedList pickedList = GetPickData(obj);
             // Only a single match loads full details; any other count returns the picked page as
             // is.
-            if (list.TotalCount == 1)
+            if (pickedList.TotalCount == 1)
             {
                 var dataList = new List<Entity>();
                 if (obj.Param == null)
@@ -147,7 +147,7 @@ namespace PelmeRa.Web.Controllers.Stock
                 dataList.Add((Entity)tempData);
                 return dataList;
             }
-            return list.DataList;
+            return pickedList.DataList;
         }
     }
 }

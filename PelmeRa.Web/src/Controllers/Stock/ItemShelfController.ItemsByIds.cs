@@ -27,7 +27,7 @@ namespace PelmeRa.Web.Controllers.Stock
         {
             // Ids is a ';'-separated list, so "5;7;9" runs three queries.
             var strList = ((string)obj.Param.Ids).Split(';');
-            Type t = null;
+            Type resultType = null;
             DataTable dt = new DataTable();
             List<Entity> entities = new List<Entity>();
             //暂时保存导入
@@ -67,12 +67,12 @@ namespace PelmeRa.Web.Controllers.Stock
                 //合并数据
                 if (i == 0)
                 {
-                    // The first result fixes the return shape; if it is null, t stays null and
+                    // The first result fixes the return shape; if it is null, resultType stays null and
                     // every later result goes into the list.
                     if (queryResult != null)
                     {
-                        t = queryResult.GetType();
-                        if (t.Name == "DataTable")
+                        resultType = queryResult.GetType();
+                        if (resultType.Name == "DataTable")
                         {
                             DataTable objdt = queryResult as DataTable;
 
@@ -103,7 +103,7 @@ namespace PelmeRa.Web.Controllers.Stock
                 }
                 else
                 {
-                    if (t != null && t.Name == "DataTable")
+                    if (resultType != null && resultType.Name == "DataTable")
                     {
                         DataTable objdt = queryResult as DataTable;
 
@@ -128,7 +128,7 @@ namespace PelmeRa.Web.Controllers.Stock
                 }
 
             }
-            if (t != null && t.Name == "DataTable")
+            if (resultType != null && resultType.Name == "DataTable")
             {
                 DataTable rdt = GetTable();
 

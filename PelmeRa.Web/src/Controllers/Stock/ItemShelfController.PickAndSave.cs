@@ -57,18 +57,18 @@ namespace PelmeRa.Web.Controllers.Stock
             // one product matches.
             if (resultList.DataList.GetType().Name == "DataTable")
             {
-                DataTable dt1 = (DataTable)resultList.DataList;
-                if (dt1.Rows.Count == 1)
+                DataTable pickedTable = (DataTable)resultList.DataList;
+                if (pickedTable.Rows.Count == 1)
                 {
-                    obj.QueryParam.Id = dt1.Rows[0]["Id"];
+                    obj.QueryParam.Id = pickedTable.Rows[0]["Id"];
                 }
             }
             else
             {
-                IList<Item> result = (IList<Item>)resultList.DataList;
-                if (result.Count == 1)
+                IList<Item> pickedItems = (IList<Item>)resultList.DataList;
+                if (pickedItems.Count == 1)
                 {
-                    obj.QueryParam.Id = result[0].Id;
+                    obj.QueryParam.Id = pickedItems[0].Id;
                 }
             }
             return resultList;

@@ -103,25 +103,25 @@ namespace PelmeRa.Web.Controllers.Stock
             if (ids.IndexOf('#') > 0)
             {
                 string nIds1 = "";
-                foreach (string item in ids.Split(';'))
+                foreach (string entry in ids.Split(';'))
                 {
-                    string[] items = item.Split('#');
+                    string[] entryParts = entry.Split('#');
                     // Quotes are doubled so the id stays inside its SQL literal.
-                    nIds1 += "'" + items[0].Replace("'", "''") + "',";
+                    nIds1 += "'" + entryParts[0].Replace("'", "''") + "',";
                     double shelfQty = 0;
                     // A quantity counts only when '$' follows at least one character of the part
                     // after '#'; otherwise it stays 0.
-                    if (items.Count() > 1 && items[1].IndexOf('$') > 0)
+                    if (entryParts.Count() > 1 && entryParts[1].IndexOf('$') > 0)
                     {
-                        shelfQty = BaseUtil.VarToFloat(items[1].Split('$')[1]);
+                        shelfQty = BaseUtil.VarToFloat(entryParts[1].Split('$')[1]);
                     }
-                    if (dic.Keys.Contains(items[0]))
+                    if (dic.Keys.Contains(entryParts[0]))
                     {
-                        dic[items[0]] += shelfQty;
+                        dic[entryParts[0]] += shelfQty;
                     }
                     else
                     {
-                        dic.Add(items[0], shelfQty);
+                        dic.Add(entryParts[0], shelfQty);
                     }
 
                 }
@@ -133,16 +133,16 @@ namespace PelmeRa.Web.Controllers.Stock
             else
             {
                 string nIds = "";
-                foreach (var item in ids.Split(';'))
+                foreach (var entry in ids.Split(';'))
                 {
-                    string nitem = item;
+                    string nitem = entry;
                     double shelfQty = 0;
                     // An entry with no '$', or one that starts with it, is kept whole as the id
                     // with quantity 0.
-                    if (item.IndexOf('$') > 0)
+                    if (entry.IndexOf('$') > 0)
                     {
-                        shelfQty = BaseUtil.VarToFloat(item.Split('$')[1]);
-                        nitem = item.Split('$')[0];
+                        shelfQty = BaseUtil.VarToFloat(entry.Split('$')[1]);
+                        nitem = entry.Split('$')[0];
                     }
                     if (dic.Keys.Contains(nitem))
                     {
@@ -158,20 +158,20 @@ namespace PelmeRa.Web.Controllers.Stock
                 ids = "(" + ids + ")";
             }
             ps.SqlFilter = "a.Id in " + ids + " ";
-            List<Item> list = EntityBiz<ItemBiz, Item>.Proxy.ListByParams(ps);
-            for (int i = 0; i < list.Count; i++)
+            List<Item> shelfItems = EntityBiz<ItemBiz, Item>.Proxy.ListByParams(ps);
+            for (int i = 0; i < shelfItems.Count; i++)
             {
                 DataRow newRow = dt.NewRow();
-                newRow["ItemId"] = list[i].Id;
-                newRow["Barcode"] = list[i].Barcode;
-                newRow["ItemName"] = list[i].Name;
-                newRow["UnitId"] = list[i].UnitId;
-                newRow["UnitName"] = list[i].UnitName;
-                newRow["Size"] = list[i].Size;
+                newRow["ItemId"] = shelfItems[i].Id;
+                newRow["Barcode"] = shelfItems[i].Barcode;
+                newRow["ItemName"] = shelfItems[i].Name;
+                newRow["UnitId"] = shelfItems[i].UnitId;
+                newRow["UnitName"] = shelfItems[i].UnitName;
+                newRow["Size"] = shelfItems[i].Size;
                 newRow["SectionQty"] = 0;
                 newRow["LayerQty"] = 0;
                 // ShelfQty is the quantity summed for this product over all its entries.
-                newRow["ShelfQty"] = dic[list[i].Id];
+                newRow["ShelfQty"] = dic[shelfItems[i].Id];
                 newRow["Memo"] = "";
                 dt.Rows.Add(newRow);
             }
