@@ -153,8 +153,8 @@ namespace PelmeRa.Web.Controllers.Stock
                 return objReslt;
             }
             //负库存检查
-            StringBuilder str = new StringBuilder();
-            StringBuilder str1 = new StringBuilder();
+            StringBuilder warnedItems = new StringBuilder();
+            StringBuilder blockedItems = new StringBuilder();
             var branchId = entity.BranchId;
             // Only the side that loses stock is checked. A reversed sheet checks the finished
             // goods; a normal sheet checks the raw materials.
@@ -167,8 +167,8 @@ namespace PelmeRa.Web.Controllers.Stock
                     Item itemNew = ItemBiz.Proxy.Load(item.ItemId);
                     if (itemNew.StockFlag)
                     {
-                        // Setting "1" only collects a warning in str. Setting "2" collects a
-                        // blocking error in str1. Any other value skips the check.
+                        // Setting "1" only collects a warning in warnedItems. Setting "2" collects a
+                        // blocking error in blockedItems. Any other value skips the check.
                         string negativeFlagSet = MiscBiz.Proxy.GetStockNegative(itemNew.ItemClsId, branchId, "");
                         if (negativeFlagSet == "1")
                         {
@@ -184,7 +184,7 @@ namespace PelmeRa.Web.Controllers.Stock
                             string varMsg = "";
                             if (MiscBiz.Proxy.GetNoStockFlag(branchId, itemNew.Id, requestParam, ref negativeFlag, ref varMsg))
                             {
-                                str.Append("[" + itemNew.Id + "]" + itemNew.Name + ",");
+                                warnedItems.Append("[" + itemNew.Id + "]" + itemNew.Name + ",");
                             }
                         }
                         if (negativeFlagSet == "2")
@@ -199,7 +199,7 @@ namespace PelmeRa.Web.Controllers.Stock
                             string varMsg = "";
                             if (MiscBiz.Proxy.GetNoStockFlag(branchId, itemNew.Id, requestParam, ref negativeFlag, ref varMsg))
                             {
-                                str1.Append("[" + itemNew.Id + "]" + itemNew.Name + ",");
+                                blockedItems.Append("[" + itemNew.Id + "]" + itemNew.Name + ",");
                             }
                         }
                     }
@@ -228,7 +228,7 @@ namespace PelmeRa.Web.Controllers.Stock
                             string varMsg = "";
                             if (MiscBiz.Proxy.GetNoStockFlag(branchId, itemNew.Id, requestParam, ref negativeFlag, ref varMsg))
                             {
-                                str.Append("[" + itemNew.Id + "]" + itemNew.Name + ",");
+                                warnedItems.Append("[" + itemNew.Id + "]" + itemNew.Name + ",");
                             }
                         }
                         if (negativeFlagSet == "2")
@@ -243,7 +243,7 @@ namespace PelmeRa.Web.Controllers.Stock
                             string varMsg = "";
                             if (MiscBiz.Proxy.GetNoStockFlag(branchId, itemNew.Id, requestParam, ref negativeFlag, ref varMsg))
                             {
-                                str1.Append("[" + itemNew.Id + "]" + itemNew.Name + ",");
+                                blockedItems.Append("[" + itemNew.Id + "]" + itemNew.Name + ",");
                             }
                         }
                     }
@@ -252,14 +252,14 @@ namespace PelmeRa.Web.Controllers.Stock
             }
             // A warning alone does not return, so the sheet still saves with Status 1 and this
             // message.
-            if (str.ToString() != "")
+            if (warnedItems.ToString() != "")
             {
-                objReslt.Msg = "商品" + str.ToString() + "加工后商品库存量为负数。";
+                objReslt.Msg = "商品" + warnedItems.ToString() + "加工后商品库存量为负数。";
             }
             // If both lists are filled, the blocking message replaces the warning.
-            if (str1.ToString() != "")
+            if (blockedItems.ToString() != "")
             {
-                objReslt.Msg = "商品" + str1.ToString() + "不允许负库存加工。";
+                objReslt.Msg = "商品" + blockedItems.ToString() + "不允许负库存加工。";
                 return objReslt;
             }
             objReslt.Status = 1; return objReslt;
@@ -318,7 +318,7 @@ namespace PelmeRa.Web.Controllers.Stock
             string idx = queryParam.Id;
             string branchId = param.BranchId;
             var dt = CreateTable();
-            StringBuilder str = new StringBuilder();
+            StringBuilder rejectMessages = new StringBuilder();
             // Id holds codes separated by ';'. Text after '#' is dropped. Text after '$' is
             // dropped only when '$' is not the first character. For example "123#5;456$2" gives
             // "123" and "456".
@@ -343,11 +343,11 @@ namespace PelmeRa.Web.Controllers.Stock
                         // combined text and no row is added.
                         if (!String.IsNullOrEmpty(msg) && msg != "")
                         {
-                            str.Append(msg);
+                            rejectMessages.Append(msg);
                         }
                         else if (ip.UnitBarcodeFlag == "1")
                         {
-                            str.Append("商品[" + ip.Id + "]大包装商品，请选对应的小包装条码。");
+                            rejectMessages.Append("商品[" + ip.Id + "]大包装商品，请选对应的小包装条码。");
                         }
 
                         else
@@ -370,7 +370,7 @@ namespace PelmeRa.Web.Controllers.Stock
             // Status is always 1. Rejected codes show up only in Msg, next to the rows that were
             // accepted.
             result.Status = 1;
-            result.Msg = str.ToString();
+            result.Msg = rejectMessages.ToString();
             result.Data = dt;
             return result;
         }
@@ -394,8 +394,7 @@ namespace PelmeRa.Web.Controllers.Stock
         [HttpGet]
         public DataTable SelectBOM(string BOMId, string branchId)
         {
-            var dt = BOMBiz.Proxy.GetEntryinfoBySheetId(BOMId, branchId);
-            return dt;
+            return BOMBiz.Proxy.GetEntryinfoBySheetId(BOMId, branchId);
         }
     }
 }
