@@ -365,12 +365,12 @@ namespace PelmeRa.Web.Controllers.Stock
                         // same item, the last one wins. Stored stock targets are not consulted on
                         // this path, so an item with no matching entry keeps MinQty and MaxQty
                         // empty.
-                        var list = this.SessionExt().Get<List<string>>(ENTRY_LIST_SESS_ID);
-                        if (list != null && list.Count > 0)
+                        var sessionEntries = this.SessionExt().Get<List<string>>(ENTRY_LIST_SESS_ID);
+                        if (sessionEntries != null && sessionEntries.Count > 0)
                         {
-                            foreach (var s in list)
+                            foreach (var entry in sessionEntries)
                             {
-                                var allItemStr = s.Split(',');//所有商品str
+                                var allItemStr = entry.Split(',');//所有商品str
                                 if (allItemStr == null) break;
                                 if (allItemStr.Length == 0) break;
                                 var itemStr = allItemStr[0].Split('#')[0];//商品str
