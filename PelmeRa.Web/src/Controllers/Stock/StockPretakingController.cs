@@ -27,12 +27,11 @@ namespace PelmeRa.Web.Controllers.Stock
             //singleBillNoDaysBegin:单据号日期开始
             //singleBillNoDaysEnd:单据号日期截止
             //加载时间参数
-            object obj = new
+            return new
             {
                 singleBillNoDaysBegin = Sess.User.SheetQueryDaysBegin,
                 singleBillNoDaysEnd = Sess.User.SheetQueryDaysEnd
             };
-            return obj;
         }
 
         /// <summary>
@@ -177,10 +176,10 @@ namespace PelmeRa.Web.Controllers.Stock
 
                 // A token may carry a suffix after '#'. Only the part before it decides whether
                 // the token is skipped as empty. A '#' at position 0 is not cut.
-                int num = itemId.IndexOf('#');
-                if (num > 0)
+                int hashIndex = itemId.IndexOf('#');
+                if (hashIndex > 0)
                 {
-                    itemId = itemId.Substring(0, num);
+                    itemId = itemId.Substring(0, hashIndex);
                 }
                 if (BaseUtil.VarToStr(itemId) != "")
                 {
