@@ -46,11 +46,11 @@ namespace PelmeRa.Web.Controllers.Stock
 
         protected override object OnLoadPage(Stocktaking entity)
         {
-            var dictTable_ = EntityBiz<DictTableBiz, DictTable>.Proxy.GetDict("RangeFlag", "1=1");
+            var rangeFlags = EntityBiz<DictTableBiz, DictTable>.Proxy.GetDict("RangeFlag", "1=1");
             var sysSetting = EntityBiz<SysSettingBiz, SysSetting>.Proxy.LoadByKey("System_Stock_BusinessInventory", Sess.User.OrganNo);
             return new
             {
-                ddlRangeFlag = dictTable_,
+                ddlRangeFlag = rangeFlags,
                 //录入锁定库存量
                 IsStockSet = sysSetting != null && sysSetting.Value == "1"
             };
@@ -371,7 +371,7 @@ namespace PelmeRa.Web.Controllers.Stock
             for (int i = 0; i < items.Length; i++)
             {
                 string keyBarcode = items[i].LastIndexOf('$') > 0 ? items[i].Substring(0, items[i].LastIndexOf('$')) : items[i].Trim();
-                double num = BaseUtil.VarToFloat(items[i].LastIndexOf('$') > 0 ? items[i].Substring(items[i].LastIndexOf('$') + 1) : "0");
+                double countedQty = BaseUtil.VarToFloat(items[i].LastIndexOf('$') > 0 ? items[i].Substring(items[i].LastIndexOf('$') + 1) : "0");
                 string msg;
                 ItemProc itemProc = EntityBiz<ItemBiz, Item>.Proxy.ItemByProc("PD", Sess.User.ID, Sess.User.OperBranchId, BranchId, null, null, null, keyBarcode, "0", 0, out msg);
                 if (!string.IsNullOrEmpty(msg) && msg != "")
@@ -397,7 +397,7 @@ namespace PelmeRa.Web.Controllers.Stock
                 newRow["ItemClsName"] = itemProc.ItemClsName;
                 newRow["ItemBrandName"] = itemProc.ItemBrandName;
 
-                newRow["StocktakingQty"] = num;
+                newRow["StocktakingQty"] = countedQty;
                 newRow["UnitFactor"] = BaseUtil.VarToStr(itemProc.UnitFactor);
                 newRow["CostPrice"] = BaseUtil.VarToFloat(itemProc.CostPrice);
                 newRow["CRetailPrice"] = BaseUtil.VarToFloat(itemProc.RetailPrice);
@@ -655,14 +655,13 @@ namespace PelmeRa.Web.Controllers.Stock
             }
             if (dt.Rows.Count > 0)
             {
-                var list = dt.AsEnumerable().Where(x => x["flag"].ToString() == "1").ToList();
-                if (list.Count > 0)
+                var flaggedRows = dt.AsEnumerable().Where(x => x["flag"].ToString() == "1").ToList();
+                if (flaggedRows.Count > 0)
                 {
-                    sqlParam.SQL = string.Format(" and Item.Id = '{0}' and Item.Barcode='{1}' ", list[0]["Id"], list[0]["Barcode"]);
+                    sqlParam.SQL = string.Format(" and Item.Id = '{0}' and Item.Barcode='{1}' ", flaggedRows[0]["Id"], flaggedRows[0]["Barcode"]);
                 }
             }
-            var rst = EntityBiz<ItemBiz, Item>.Proxy.GetItemByItemCls(param.PagerInfo, sqlParam);
-            return rst;
+            return EntityBiz<ItemBiz, Item>.Proxy.GetItemByItemCls(param.PagerInfo, sqlParam);
         }
         #endregion
         protected DataTable GetTable()
