@@ -125,14 +125,14 @@ namespace PelmeRa.Web.Controllers.Stock
 
             // Unapproved entry sheets in the batch are reported one id per line in Msg. They do
             // not stop the call, and Status is still set to 1.
-            var list = EntityBiz<StocktakingBiz, Stocktaking>.Proxy.GetNotApproveSheet(batchId);
-            if (list.Count > 0)
+            var unapprovedSheets = EntityBiz<StocktakingBiz, Stocktaking>.Proxy.GetNotApproveSheet(batchId);
+            if (unapprovedSheets.Count > 0)
             {
                 var sbMsg = new System.Text.StringBuilder();
                 sbMsg.AppendLine("未审核的盘点录入单：");
-                foreach (Stocktaking item in list)
+                foreach (Stocktaking sheet in unapprovedSheets)
                 {
-                    sbMsg.AppendLine(item.Id);
+                    sbMsg.AppendLine(sheet.Id);
                 }
                 objResult.Msg = sbMsg.ToString();
             }
@@ -179,22 +179,22 @@ namespace PelmeRa.Web.Controllers.Stock
             string where;
             // The item ids arrive comma-separated; the item lookup takes them separated by ';'.
             string selectedItemIds = itemids.Replace(",", ";");
-            DataTable dt2 = EntityBiz<ItemBiz, Item>.Proxy.GetItemInfoByItemIdList("PD", Sess.User.ID, Sess.User.OperBranchId, null, null, null, null, selectedItemIds, null, 0, out where);
+            DataTable selectedItems = EntityBiz<ItemBiz, Item>.Proxy.GetItemInfoByItemIdList("PD", Sess.User.ID, Sess.User.OperBranchId, null, null, null, null, selectedItemIds, null, 0, out where);
 
-            for (int i = 0; i < dt2.Rows.Count; i++)
+            for (int i = 0; i < selectedItems.Rows.Count; i++)
             {
                 var ste = new StocktakingEntry();
                 // New entries start at zero quantity and are numbered from 1 in row order.
                 ste.ActualQty = 0;
-                ste.Barcode = dt2.Rows[i]["Barcode"].VarToStr();
-                ste.CostPrice = dt2.Rows[i]["CostPrice"].VarToFloat();
+                ste.Barcode = selectedItems.Rows[i]["Barcode"].VarToStr();
+                ste.CostPrice = selectedItems.Rows[i]["CostPrice"].VarToFloat();
                 // Trimmed so it matches the trimmed batch item ids below.
-                ste.ItemId = dt2.Rows[i]["ItemId"].VarToStr().Trim();
+                ste.ItemId = selectedItems.Rows[i]["ItemId"].VarToStr().Trim();
                 ste.Sequence = i + 1;
                 ste.SheetId = stkSheet.Id;
                 ste.StocktakingQty = 0;
-                ste.UnitFactor = dt2.Rows[i]["UnitFactor"].VarToFloat();
-                ste.UnitId = dt2.Rows[i]["UnitId"].VarToStr();
+                ste.UnitFactor = selectedItems.Rows[i]["UnitFactor"].VarToFloat();
+                ste.UnitId = selectedItems.Rows[i]["UnitId"].VarToStr();
 
                 if (st.Details != null)
                 {
