@@ -381,8 +381,8 @@ namespace PelmeRa.Web.Controllers.Stock
             // BranchId arrives as a key/value pair; only the key is used.
             q.BranchId = BaseUtil.DecodeKeyAsStr(branchId);
 
-            string str = obj.QueryParam.FieldValue;
-            DataTable dt = EntityBiz<ItemBiz, Item>.Proxy.GetItemIdBarcode(str, false, "", "");
+            string searchText = obj.QueryParam.FieldValue;
+            DataTable dt = EntityBiz<ItemBiz, Item>.Proxy.GetItemIdBarcode(searchText, false, "", "");
             // When the code or barcode lookup finds exactly one item, the search is narrowed to
             // its barcode, with quotes doubled; otherwise the typed text builds the filter.
             if (dt.Rows.Count == 1)
@@ -391,7 +391,7 @@ namespace PelmeRa.Web.Controllers.Stock
             }
             else
             {
-                q.SQL = Share.GetValueToSql(str, "cb");
+                q.SQL = Share.GetValueToSql(searchText, "cb");
             }
 
             return EntityBiz<ItemBiz, Item>.Proxy.ListItemByProc(pms.PagerInfo, q);
