@@ -285,7 +285,7 @@ namespace PelmeRa.Web.Controllers.Stock
 
             // The XML decodes to an empty SelectItemParams, which is then filled from the session
             // and request below.
-            SelectItemParams selectParams = StrUtil.DecodeParams((string)options.SqlFilter, typeof(SelectItemParams))
+            SelectItemParams selectParams = StrUtil.DecodeParams(options.SqlFilter, typeof(SelectItemParams))
                as SelectItemParams;//根据20150505改变接口传入的参数
 
             selectParams.SheetType = "PW";
