@@ -35,9 +35,9 @@ namespace PelmeRa.Web.Controllers.Purchase
                 string endDate = obj.OperDateTo;
                 // A blank start date falls back to a fixed early date, and a blank end date to ten
                 // years from today, so one missing bound still leaves a closed range.
-                DateTime endTime = string.IsNullOrEmpty(startDate) ? BaseUtil.VarToDate("2000-01-01") : BaseUtil.VarToDate(startDate);
-                DateTime endTime2 = string.IsNullOrEmpty(endDate) ? DateTime.Today.AddYears(10) : BaseUtil.VarToDate(endDate);
-                SqlUtil.AndQSmallDate(ref sqlFilter, "a.operDate", endTime.ToString("yyyy-MM-dd"), endTime2.ToString("yyyy-MM-dd"));
+                DateTime dateFrom = string.IsNullOrEmpty(startDate) ? BaseUtil.VarToDate("2000-01-01") : BaseUtil.VarToDate(startDate);
+                DateTime dateTo = string.IsNullOrEmpty(endDate) ? DateTime.Today.AddYears(10) : BaseUtil.VarToDate(endDate);
+                SqlUtil.AndQSmallDate(ref sqlFilter, "a.operDate", dateFrom.ToString("yyyy-MM-dd"), dateTo.ToString("yyyy-MM-dd"));
                 SqlUtil.AndQSame(ref sqlFilter, "a.ApproveFlag", BaseUtil.VarToStr(obj.ApproveFlag));
 
             }
@@ -53,12 +53,12 @@ namespace PelmeRa.Web.Controllers.Purchase
 
         protected override object OnLoadListPage()
         {
-            string opeDateEnd = user.SheetQueryDaysBegin;
-            string opeDateEnd2 = user.SheetQueryDaysEnd;
+            string queryDaysBegin = user.SheetQueryDaysBegin;
+            string queryDaysEnd = user.SheetQueryDaysEnd;
             return new
             {
-                OperDateFrom = opeDateEnd,
-                OperDateTo = opeDateEnd2
+                OperDateFrom = queryDaysBegin,
+                OperDateTo = queryDaysEnd
             };
         }
 
