@@ -471,7 +471,7 @@ namespace PelmeRa.Web.Controllers.Purchase
         {
             // Copying a sheet that is itself a reversal (RedState "2") leaves the memo empty
             // instead of carrying over "红冲单".
-            bool isRedFlag2 = old.RedState == "2";
+            bool oldIsReversal = old.RedState == "2";
             PresentEntry entity = new PresentEntry()
             {
                 Id = DataBiz<MiscBiz>.Proxy.GetSheetNo("GI", Sess.User.OrganNo),
@@ -488,7 +488,7 @@ namespace PelmeRa.Web.Controllers.Purchase
                 OperDate = DateTime.Now,
                 OperBranchId = Sess.User.OrganNo,
                 ApproveFlag = false,
-                Memo = (isRedFlag ? "红冲单" : (isRedFlag2 ? "" : old.Memo)),
+                Memo = (isRedFlag ? "红冲单" : (oldIsReversal ? "" : old.Memo)),
                 DocumentSummaryId = old.DocumentSummaryId,
                 RedState = isRedFlag ? "2" : "0",
                 RedSheetId = isRedFlag ? old.Id : null
