@@ -882,7 +882,7 @@ namespace PelmeRa.Web.Controllers.Purchase
             string BranchId = entity.BranchId.Trim();
             StringBuilder sb = new StringBuilder();
             dt = GetTable();
-            StringBuilder sb2 = new StringBuilder();
+            StringBuilder lookupMessages = new StringBuilder();
             ItemBarcodeUnit itemPrice = null;
             string msg;
             string VoucherId = entity.VoucherId;
@@ -914,7 +914,7 @@ namespace PelmeRa.Web.Controllers.Purchase
                                 "1", 0, out msg);
                             if (!string.IsNullOrEmpty(msg) && msg != "")
                             {
-                                sb2.Append(msg);
+                                lookupMessages.Append(msg);
                                 continue;
                             }
                             itemPrice = EntityBiz<ItemBarcodeUnitBiz, ItemBarcodeUnit>.Proxy.GetItemBarcodeUnitPrice(
@@ -1047,7 +1047,7 @@ namespace PelmeRa.Web.Controllers.Purchase
                                                 "1", 0, out msg);
                             if (!string.IsNullOrEmpty(msg) && msg != "")
                             {
-                                sb2.Append(msg);
+                                lookupMessages.Append(msg);
                                 continue;
                             }
                             itemPrice = EntityBiz<ItemBarcodeUnitBiz, ItemBarcodeUnit>.Proxy.GetItemBarcodeUnitPrice(
