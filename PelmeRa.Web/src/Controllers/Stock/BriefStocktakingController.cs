@@ -70,14 +70,14 @@ namespace PelmeRa.Web.Controllers.Stock
                 // Dates are applied after the loop so their keys can arrive in any order. A
                 // missing start means 2000-01-01 and a missing end means ten years from today, so
                 // a non-null filter always has a date range.
-                DateTime d1 = string.IsNullOrEmpty(opd_start) ?
+                DateTime dateFrom = string.IsNullOrEmpty(opd_start) ?
                         BaseUtil.VarToDate("2000-01-01") :
                         BaseUtil.VarToDate(opd_start);
-                DateTime d2 = string.IsNullOrEmpty(opd_end) ?
+                DateTime dateTo = string.IsNullOrEmpty(opd_end) ?
                         DateTime.Today.AddYears(10) :
                         BaseUtil.VarToDate(opd_end);
-                SqlUtil.AndQSmallDate(ref sFilter, "a.operDate", d1.ToString("yyyy-MM-dd"),
-                    d2.ToString("yyyy-MM-dd"));
+                SqlUtil.AndQSmallDate(ref sFilter, "a.operDate", dateFrom.ToString("yyyy-MM-dd"),
+                    dateTo.ToString("yyyy-MM-dd"));
 
             }
             return sFilter;

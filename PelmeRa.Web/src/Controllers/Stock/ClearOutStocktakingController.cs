@@ -74,9 +74,9 @@ namespace PelmeRa.Web.Controllers.Stock
                     }
                 }
                 //处理区间字段过滤
-                DateTime d1 = String.IsNullOrEmpty(OperDateFrom) ? BaseUtil.VarToDate("2000-01-01") : BaseUtil.VarToDate(OperDateFrom);
-                DateTime d2 = String.IsNullOrEmpty(OperDateTo) ? DateTime.Today.AddYears(10) : BaseUtil.VarToDate(OperDateTo);
-                SqlUtil.AndQSmallDate(ref SqlFilter, "a.operDate", d1.ToString("yyyy-MM-dd"), d2.ToString("yyyy-MM-dd"));
+                DateTime dateFrom = String.IsNullOrEmpty(OperDateFrom) ? BaseUtil.VarToDate("2000-01-01") : BaseUtil.VarToDate(OperDateFrom);
+                DateTime dateTo = String.IsNullOrEmpty(OperDateTo) ? DateTime.Today.AddYears(10) : BaseUtil.VarToDate(OperDateTo);
+                SqlUtil.AndQSmallDate(ref SqlFilter, "a.operDate", dateFrom.ToString("yyyy-MM-dd"), dateTo.ToString("yyyy-MM-dd"));
             }
             // The approval-permission SQL is added even when no filter object was sent. It is
             // appended as is, right after the other conditions.
