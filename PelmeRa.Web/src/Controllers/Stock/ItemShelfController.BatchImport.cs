@@ -304,9 +304,9 @@ namespace PelmeRa.Web.Controllers.Stock
             {
                 for (int i = 0; i < entryListTemp.Count; i++)
                 {
-                    string temp = entryListTemp[i];
-                    realData.Append(DecorateEntryForPreview(temp, i));
-                    errorData.Append(DecorateEntryForPreview(temp, i));
+                    string entry = entryListTemp[i];
+                    realData.Append(DecorateEntryForPreview(entry, i));
+                    errorData.Append(DecorateEntryForPreview(entry, i));
                 }
             }
             else

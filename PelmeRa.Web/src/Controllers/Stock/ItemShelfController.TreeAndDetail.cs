@@ -102,12 +102,12 @@ namespace PelmeRa.Web.Controllers.Stock
             // Repeated ids add up, so "A#x$2;A#y$3" gives A = 5 and the filter ('A','A').
             if (ids.IndexOf('#') > 0)
             {
-                string nIds1 = "";
+                string quotedIds = "";
                 foreach (string entry in ids.Split(';'))
                 {
                     string[] entryParts = entry.Split('#');
                     // Quotes are doubled so the id stays inside its SQL literal.
-                    nIds1 += "'" + entryParts[0].Replace("'", "''") + "',";
+                    quotedIds += "'" + entryParts[0].Replace("'", "''") + "',";
                     double shelfQty = 0;
                     // A quantity counts only when '$' follows at least one character of the part
                     // after '#'; otherwise it stays 0.
@@ -127,12 +127,12 @@ namespace PelmeRa.Web.Controllers.Stock
                 }
                 // Split always yields at least one entry, so there is always a trailing comma to
                 // drop.
-                ids = nIds1.Substring(0, nIds1.Length - 1);
+                ids = quotedIds.Substring(0, quotedIds.Length - 1);
                 ids = "(" + ids + ")";
             }
             else
             {
-                string nIds = "";
+                string quotedIds = "";
                 foreach (var entry in ids.Split(';'))
                 {
                     string nitem = entry;
@@ -152,9 +152,9 @@ namespace PelmeRa.Web.Controllers.Stock
                     {
                         dic.Add(nitem, shelfQty);
                     }
-                    nIds += "'" + nitem.Replace("'", "''") + "',";
+                    quotedIds += "'" + nitem.Replace("'", "''") + "',";
                 }
-                ids = nIds.Substring(0, nIds.Length - 1);
+                ids = quotedIds.Substring(0, quotedIds.Length - 1);
                 ids = "(" + ids + ")";
             }
             ps.SqlFilter = "a.Id in " + ids + " ";
