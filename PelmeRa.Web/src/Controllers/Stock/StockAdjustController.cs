@@ -147,8 +147,8 @@ namespace PelmeRa.Web.Controllers.Stock
                     {
                         bentrylist = BulkItemBiz.Proxy.GetBulkItemEntryList(BaseUtil.VarToStr(item.ItemId));
                     }
-                    var itemId1 = BaseUtil.VarToStr(item.ItemId);
-                    var bulkItem = bentrylist.Find(o => o.ItemId == itemId1);
+                    var lineItemId = BaseUtil.VarToStr(item.ItemId);
+                    var bulkItem = bentrylist.Find(o => o.ItemId == lineItemId);
                     if (bulkItem != null)
                     {
                         itemId = bulkItem.BulkItemId;
@@ -187,10 +187,10 @@ namespace PelmeRa.Web.Controllers.Stock
                             int outbillid = 0;
                             string outmsg = "";
 
-                            // itemId1 is always the line's own item, never the bulk item
+                            // lineItemId is always the line's own item, never the bulk item
                             // substituted above, while the encoded list carries every line of the
                             // sheet.
-                            if (MiscBiz.Proxy.GetNoStockFlag(entity.BranchId, itemId1, itemstr, ref outbillid, ref outmsg))
+                            if (MiscBiz.Proxy.GetNoStockFlag(entity.BranchId, lineItemId, itemstr, ref outbillid, ref outmsg))
                             {
                                 if (stockoutNo == "1")
                                 {
