@@ -93,8 +93,8 @@ namespace PelmeRa.Web.Controllers.Stock
 
             // The class list is read separately between the '|' marks. "…;;;|01;02|" splits into
             // three parts, giving ";01;02" and then ";01;02;".
-            string[] sqlFilterArray1 = sqlFilter.Split('|');
-            string itemCls = ((sqlFilterArray1.Length >= 3) ? ";" + sqlFilterArray1[1] : "").Trim();
+            string[] pipeParts = sqlFilter.Split('|');
+            string itemCls = ((pipeParts.Length >= 3) ? ";" + pipeParts[1] : "").Trim();
             if (!string.IsNullOrEmpty(itemCls) && !itemCls.EndsWith(";"))
             {
                 itemCls += ";";
