@@ -478,11 +478,10 @@ namespace PelmeRa.Web.Controllers.Purchase
             {
                 // 判断是否传入商品数量 如果有$和数量,否则,传入0
                 string itemKey = entries[j].LastIndexOf('$') > 0 ? entries[j].Substring(0, entries[j].LastIndexOf('$')) : entries[j].Trim();
-                // The text after the last '$' becomes the row's ReceiveQty at 477, despite the
-                // variable name. "A001$12" gives item "A001" with quantity 12. Without a '$', or
-                // with '$' only at position 0, the quantity is 0 and the whole trimmed text is the
-                // item key.
-                double unitPrice = BaseUtil.VarToFloat(entries[j].LastIndexOf('$') > 0 ? entries[j].Substring(entries[j].LastIndexOf('$') + 1) : "0");
+                // The text after the last '$' becomes the row's ReceiveQty. "A001$12" gives item
+                // "A001" with quantity 12. Without a '$', or with '$' only at position 0, the
+                // quantity is 0 and the whole trimmed text is the item key.
+                double receiveQty = BaseUtil.VarToFloat(entries[j].LastIndexOf('$') > 0 ? entries[j].Substring(entries[j].LastIndexOf('$') + 1) : "0");
 
                 string msg;
                 ItemProc itemProc = EntityBiz<ItemBiz, Item>.Proxy.ItemByProc(sheetType, Sess.User.ID, Sess.User.OperBranchId, BranchId, null, SupplierId, null, itemKey, "0", 0, out msg);
@@ -524,7 +523,7 @@ namespace PelmeRa.Web.Controllers.Purchase
                 }
                 r["UnitName"] = itemProc.UnitName;
                 r["ValuationFlag"] = entity.ValuationFlag;
-                r["ReceiveQty"] = unitPrice;
+                r["ReceiveQty"] = receiveQty;
                 r["TareQty"] = 0;
                 r["UnitFactor"] = itemProc.UnitFactor;
                 r["DefaultRetailPriceRate"] = itemProc.DefaultRetailPriceRate;

@@ -223,7 +223,7 @@ namespace PelmeRa.Web.Controllers.Stock
             string[] str_items = str_item.Split(';');
             for (int i = 0; i < str_items.Length; i++)
             {
-                double toCRetailPrice = 0; //传入的零售价
+                double countedQty = 0; //传入的数量
                 // Each entry may be "code#price$qty" or "code$qty". Only the part after '$' is
                 // kept and stored as the counted quantity; the value between '#' and '$' is
                 // dropped. For example, "10001#12.00$3" gives code 10001 with quantity 3, and
@@ -234,7 +234,7 @@ namespace PelmeRa.Web.Controllers.Stock
                     // entry keeps a quantity of 0.
                     if (str_items[i].Split('#')[1].IndexOf('$') > 0)
                     {
-                        toCRetailPrice = BaseUtil.VarToFloat(str_items[i].Split('#')[1].Split('$')[1]); //传入的零售价
+                        countedQty = BaseUtil.VarToFloat(str_items[i].Split('#')[1].Split('$')[1]); //传入的数量
                     }
                     str_items[i] = str_items[i].Split('#')[0];
                 }
@@ -242,7 +242,7 @@ namespace PelmeRa.Web.Controllers.Stock
                 // "code$qty" form.
                 if (str_items[i].IndexOf('$') > 0)
                 {
-                    toCRetailPrice = BaseUtil.VarToFloat(str_items[i].Split('$')[1]); //传入的零售价
+                    countedQty = BaseUtil.VarToFloat(str_items[i].Split('$')[1]); //传入的数量
                     str_items[i] = str_items[i].Split('$')[0];
                 }
                 if (BaseUtil.VarToStr(str_items[i]) != "")
@@ -269,7 +269,7 @@ namespace PelmeRa.Web.Controllers.Stock
                         dr["ActualQty"] = 0;
                         // The parsed '$' value becomes the counted quantity, despite the variable
                         // name.
-                        dr["StocktakingQty"] = toCRetailPrice;
+                        dr["StocktakingQty"] = countedQty;
                         //成本价
                         dr["CostPrice"] = itemProc.CostPrice;
                         //系统数量
