@@ -9,9 +9,8 @@ namespace BelleLin
         {
             string sql = "Select count(1) From sqlite_master where tbl_name='VipSettle'";
             object countResult = MiraRen.SQLiteHelper.ExecuteScalar_Sale(sql);
-            // Despite its name, bHaveTable is true when VipSettle is missing.
-            bool bHaveTable = int.Parse(countResult.ToString()) == 0;
-            if (bHaveTable)
+            bool tableMissing = int.Parse(countResult.ToString()) == 0;
+            if (tableMissing)
             {
                 // UniquenessStr is the primary key, so inserting a settlement with a repeated
                 // string fails.

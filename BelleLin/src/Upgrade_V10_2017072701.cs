@@ -12,11 +12,9 @@ namespace BelleLin
 
 
             string sql = "Select count(1) From sqlite_master where tbl_name='POSTemplatePic'";
-            // Despite its name, exite is true when the table is missing, and that is when it gets
-            // created.
-            bool exite = int.Parse(MiraRen.SQLiteHelper.ExecuteScalar_Base(sql, null).ToString()) == 0;
+            bool tableMissing = int.Parse(MiraRen.SQLiteHelper.ExecuteScalar_Base(sql, null).ToString()) == 0;
 
-            if (exite)
+            if (tableMissing)
             {
                 // "if not exists" also guards the create, so it cannot fail even if the count
                 // check and the create disagree.

@@ -32,11 +32,10 @@ namespace BelleLin
             // No rows means Payment is missing, and RepeatFlag is not added.
             if (ds.Tables[0].Rows.Count > 0)
             {
-                // Despite the variable name, this checks for RepeatFlag, compared in lower case.
-                var isHaveGiftBeginDate = (from DataRow dr in ds.Tables[0].Rows
+                var hasRepeatFlag = (from DataRow dr in ds.Tables[0].Rows
                                            where dr["name"].ToString().ToLower() == "RepeatFlag".ToLower()
                                            select dr).Count() > 0;
-                if (!isHaveGiftBeginDate)
+                if (!hasRepeatFlag)
                 {
                     sql1 = "  alter table Payment add RepeatFlag char(1) ;";
                     MiraRen.SQLiteHelper.ExecuteNonQuery_Base(sql1, null);

@@ -11,10 +11,9 @@ namespace BelleLin.Base
             // The lookup matches tbl_name alone, so an index or trigger on an existing ItemTare
             // table also counts as present.
             string sqlstrfindtable = "Select count(1) From sqlite_master where tbl_name='ItemTare'";
-            // This flag is true when the table is absent, despite its name.
-            bool exisTable = int.Parse(SQLiteHelper.ExecuteScalar_Base(sqlstrfindtable).ToString()) == 0;
+            bool tableMissing = int.Parse(SQLiteHelper.ExecuteScalar_Base(sqlstrfindtable).ToString()) == 0;
 
-            if (exisTable)
+            if (tableMissing)
             {
                 sqlstrfindtable = @"CREATE TABLE ItemTare (
                             [FlowId] numeric(16,0) PRIMARY KEY NOT NULL,

@@ -13,10 +13,8 @@ namespace BelleLin.Sales
 
             #region 预订单单表 Idx_EvtatixRetail_Id
             string chkSql = "select count(1) from sqlite_master where name='Idx_EvtatixRetail_Id' and type ='index'";
-            // The name isExists actually holds true when the index is absent (count == 0), and
-            // that is the case that creates it.
-            bool isExists = int.Parse(SQLiteHelper.ExecuteScalar_Sale(chkSql, null).ToString()) == 0;
-            if (isExists)
+            bool indexMissing = int.Parse(SQLiteHelper.ExecuteScalar_Sale(chkSql, null).ToString()) == 0;
+            if (indexMissing)
             {
                 // CREATE INDEX fails if EvtatixRetail itself does not exist, because only the index
                 // name is checked.
@@ -27,8 +25,8 @@ namespace BelleLin.Sales
 
             #region 预订单单身 Idx_EvtatixRetailEntry_Id
             chkSql = "select count(1) from sqlite_master where name='Idx_EvtatixRetailEntry_Id' and type ='index'";
-            isExists = int.Parse(SQLiteHelper.ExecuteScalar_Sale(chkSql, null).ToString()) == 0;
-            if (isExists)
+            indexMissing = int.Parse(SQLiteHelper.ExecuteScalar_Sale(chkSql, null).ToString()) == 0;
+            if (indexMissing)
             {
                 chkSql = "CREATE INDEX Idx_EvtatixRetailEntry_Id ON EvtatixRetailEntry (Id); ";
                 SQLiteHelper.ExecuteNonQuery_Sale(chkSql, null);
