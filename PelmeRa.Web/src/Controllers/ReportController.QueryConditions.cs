@@ -220,11 +220,11 @@ namespace PelmeRa.Web.Controllers
                 {
                     // The text after '}' must be read before ParamInfo is overwritten two lines
                     // below. Width is the number between '{' and '}'; if that part is not numeric,
-                    // Convert.ToInt32 throws and the list build stops. Despite its name, the local
-                    // width holds the text part, which replaces ParamInfo.
-                    string width = Common.GetLastWord(condition.ParamInfo, '}');
+                    // Convert.ToInt32 throws and the list build stops. The text part replaces
+                    // ParamInfo.
+                    string paramText = Common.GetLastWord(condition.ParamInfo, '}');
                     condition.Width = Convert.ToInt32(Common.GetFirstWord(Common.GetLastWord(condition.ParamInfo, '{'), '}'));
-                    condition.ParamInfo = width;
+                    condition.ParamInfo = paramText;
                 }
                 else if (condition.ParamType == "DateSpan")
                 {

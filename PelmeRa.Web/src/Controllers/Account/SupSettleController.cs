@@ -181,14 +181,13 @@ namespace PelmeRa.Web.Controllers.Account
                     entity.SettleDay = BaseUtil.VarToStr(supplier.SettleDay);
                     if (!String.IsNullOrEmpty(entity.LastPayDate) && supplier.SettleDay > 0)
                     {
-                        // Despite its name, this is one month after the last pay date. Only its
-                        // year and month are used.
-                        DateTime firstDateOfCurrentMonth = lastPayDate.Date.AddMonths(1);
-                        int daysInLastMonth = DateTime.DaysInMonth(firstDateOfCurrentMonth.Year, firstDateOfCurrentMonth.Month);
+                        // Only the year and month of one month after the last pay date are used.
+                        DateTime monthAfterLastPay = lastPayDate.Date.AddMonths(1);
+                        int daysInSettleMonth = DateTime.DaysInMonth(monthAfterLastPay.Year, monthAfterLastPay.Month);
                         // The settle day is clamped to the length of that month. For example,
                         // settle day 31 becomes 30 in a 30-day month and 28 in a 28-day February.
-                        int settleDay = supplier.SettleDay > daysInLastMonth ? daysInLastMonth : supplier.SettleDay;
-                        DateTime settleDate = new DateTime(firstDateOfCurrentMonth.Year, firstDateOfCurrentMonth.Month, settleDay);
+                        int settleDay = supplier.SettleDay > daysInSettleMonth ? daysInSettleMonth : supplier.SettleDay;
+                        DateTime settleDate = new DateTime(monthAfterLastPay.Year, monthAfterLastPay.Month, settleDay);
                         if (DateUtil.Compare(TimeType.Day, settleDate, DateTime.Today) > 0 && entity.PayDate < BaseUtil.VarToDate("2000-01-01"))
                         {
                             entity.PayDate = BaseUtil.VarToDate(settleDate.ToShortDateString());//时间

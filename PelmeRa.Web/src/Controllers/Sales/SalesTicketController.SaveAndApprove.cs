@@ -203,15 +203,14 @@ namespace PelmeRa.Web.Controllers.Sales
                                or a.Name like '享钱-支付宝支付%'))");
 			    //只查询微信支付宝支付支付方式
 
-			string custNameAndAddr = "";
-			// Despite its name, this holds the customer's mobile and address separated by two
-			// spaces.
+			// The customer's mobile and address, separated by two spaces.
+			string custMobileAndAddr = "";
 			if (!String.IsNullOrEmpty(entity.CustomerId)) {
 				Customer cust = EntityBiz<CustomerBiz, Customer>.Proxy.Load(entity.CustomerId);
-				custNameAndAddr = cust.Mobile + "  " + cust.Addr;
+				custMobileAndAddr = cust.Mobile + "  " + cust.Addr;
 			}
 			DataTable dtSettleType = EntityBiz<DictTableBiz,DictTable>.Proxy.GetDict("SettleFlag","1=1");//批量修改 付款类型
-			return new { custNameAndAddr = custNameAndAddr, strCheckOrder = strCheckOrder, calc = calc, upf = upf, modPrice = modPrice, calcByAmt = calcByAmt,dt = dt,dtX = dtX ,Flag=Sess.User.MultiVersion_Type ,dtSettleType=dtSettleType};
+			return new { custNameAndAddr = custMobileAndAddr, strCheckOrder = strCheckOrder, calc = calc, upf = upf, modPrice = modPrice, calcByAmt = calcByAmt,dt = dt,dtX = dtX ,Flag=Sess.User.MultiVersion_Type ,dtSettleType=dtSettleType};
 		}
 		
 		protected override void OnNewEntity(SalesTicket entity) {
