@@ -4,13 +4,13 @@
 #   bash MireLio.Hosting/site/start.sh stop      stop what start started
 # The site folder gets bin/ (the build outputs of 013 and 014), Web.config (@SITE@ filled in),
 # Global.asax, the .svc files under wcf/ and the upgrade package folders the settings name.
-# BIN013, BIN014 (build outputs), SITE, RUN (pid/log/nginx files), PORT and FCGI may be set.
+# HOSTING_BIN, REALIZE_BIN (build outputs), SITE, RUN (pid/log/nginx files), PORT and FCGI may be set.
 set -e
 HERE=$(cd "$(dirname "$0")" && pwd)
 ROOT=$(cd "$HERE/../.." && pwd)
 . "$ROOT/site-serve.sh"
-BIN013=${BIN013:-$ROOT/MireLio.Hosting/bin/${CONF:-Debug}/net48}
-BIN014=${BIN014:-$ROOT/MireLio.Realize/bin/${CONF:-Debug}/net48}
+HOSTING_BIN=${HOSTING_BIN:-$ROOT/MireLio.Hosting/bin/${CONF:-Debug}/net48}
+REALIZE_BIN=${REALIZE_BIN:-$ROOT/MireLio.Realize/bin/${CONF:-Debug}/net48}
 SITE=${SITE:-/tmp/mirelio-site}
 RUN=${RUN:-/tmp/mirelio-run}
 PORT=${PORT:-8090}
@@ -22,12 +22,12 @@ stop() {
 }
 
 start() {
-  [ -f "$BIN013/MireLio.Hosting.dll" ] || { echo "no $BIN013/MireLio.Hosting.dll: build 013 first (bash build.sh build)"; exit 1; }
-  [ -f "$BIN014/MireLio.Realize.dll" ] || { echo "no $BIN014/MireLio.Realize.dll: build 014 first (bash build.sh build)"; exit 1; }
+  [ -f "$HOSTING_BIN/MireLio.Hosting.dll" ] || { echo "no $HOSTING_BIN/MireLio.Hosting.dll: build 013 first (bash build.sh build)"; exit 1; }
+  [ -f "$REALIZE_BIN/MireLio.Realize.dll" ] || { echo "no $REALIZE_BIN/MireLio.Realize.dll: build 014 first (bash build.sh build)"; exit 1; }
   stop >/dev/null
   mkdir -p "$SITE/bin" "$RUN/tmp"
-  cp -r "$BIN014/." "$SITE/bin/"
-  cp -r "$BIN013/." "$SITE/bin/"
+  cp -r "$REALIZE_BIN/." "$SITE/bin/"
+  cp -r "$HOSTING_BIN/." "$SITE/bin/"
   sed "s#@SITE@#$SITE#g" "$HERE/Web.config" > "$SITE/Web.config"
   cp "$HERE/Global.asax" "$SITE/"
   (cd "$HERE" && find . -name '*.svc' -exec cp --parents {} "$SITE/" \;)
