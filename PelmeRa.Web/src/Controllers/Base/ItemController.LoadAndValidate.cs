@@ -189,7 +189,7 @@ namespace PelmeRa.Web.Controllers.Base
         protected override ObjResult OnValidate(Item entity)
         {
             #region  验证
-            ObjResult result = new ObjResult() { Status = (int)ObjResult.RetCode.Fail, Msg = "" };
+            ObjResult result = new ObjResult() { Status = ObjResult.RetCode.Fail, Msg = "" };
 
             string BottomClsId = DataBiz<MiscBiz>.Proxy.GetSystemValue("Base_Item_BottomClsId", "0");
             var clsLevelInBase = Bll.EntityBiz<SysSettingBiz, SysSetting>.Proxy.Load("Base_ItemCls_Levels");
@@ -484,7 +484,7 @@ namespace PelmeRa.Web.Controllers.Base
             // Status becomes Success only if no check added a message. Most checks append, so
             // several problems are reported together, while a few return early.
             if (result.Msg == "")
-                result.Status = (int)ObjResult.RetCode.Success;
+                result.Status = ObjResult.RetCode.Success;
             return result;
         }
 
@@ -494,7 +494,7 @@ namespace PelmeRa.Web.Controllers.Base
         protected override ObjResult OnDeleteValidate(string id)
         {
 
-            ObjResult result = new ObjResult() { Status = (int)ObjResult.RetCode.Fail, Msg = "" };
+            ObjResult result = new ObjResult() { Status = ObjResult.RetCode.Fail, Msg = "" };
             string Msg;
             // The deletion rules are in CheckDelete. When it refuses, its message is returned
             // unchanged.
@@ -503,7 +503,7 @@ namespace PelmeRa.Web.Controllers.Base
                 result.Msg = Msg;
                 return result;
             }
-            result.Status = (int)ObjResult.RetCode.Success;
+            result.Status = ObjResult.RetCode.Success;
             return result;
         }
 

@@ -158,7 +158,7 @@ namespace PelmeRa.Web.Controllers.Sales
             string retStr = ExecAutoRegionNo(parentId);
 
             // Status is always 1. The proposed code is carried in Msg and may be empty.
-            return new ObjResult { Msg = retStr, Status = 1 };
+            return new ObjResult { Msg = retStr, Status = ObjResult.RetCode.Success };
         }
 
         public int levelLength
