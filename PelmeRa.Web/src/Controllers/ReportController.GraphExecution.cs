@@ -29,7 +29,7 @@ namespace PelmeRa.Web.Controllers
                 SysReportGraphBiz.Proxy.Insert(graph);
             }
             int newGraphId = graph.Id;
-            return new aj<int>(newGraphId);
+            return new NewGraphIdResult<int>(newGraphId);
         }
 
         [System.Web.Http.HttpPost]

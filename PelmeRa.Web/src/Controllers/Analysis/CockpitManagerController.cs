@@ -80,7 +80,7 @@ namespace PelmeRa.Web.Controllers.Analysis
             sdata += "]";
 
             // Returns the data array paired with the branch label.
-            return new cb<string, string>(sdata, branchName);
+            return new CockpitChartData<string, string>(sdata, branchName);
         }
 
         private Branch GetBranchInfo(string sheetType, string supplierId, string customerId, string optionId, string listDetailFlag, string searchValue)
@@ -133,7 +133,7 @@ namespace PelmeRa.Web.Controllers.Analysis
                     break;
             }
 
-            return new cc<string>(serviceInfo);
+            return new CockpitServiceData<string>(serviceInfo);
         }
 
         [HttpPost]
@@ -180,7 +180,7 @@ namespace PelmeRa.Web.Controllers.Analysis
             }
             sale_data += "]";
             // The pie array is wrapped under a single key, big_cls_sale_amount.
-            return new cc<string>("{ \"big_cls_sale_amount\":" + sale_data + " }");
+            return new CockpitServiceData<string>("{ \"big_cls_sale_amount\":" + sale_data + " }");
         }
 
         #region "销售饼状图数据"

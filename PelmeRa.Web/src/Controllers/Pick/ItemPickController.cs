@@ -757,7 +757,7 @@ namespace PelmeRa.Web.Controllers.Pick
                     }
                 }
             }
-            return new ha<bool>(autoPurchaseFlag);
+            return new BusinessSettingResult<bool>(autoPurchaseFlag);
         }
 
         #endregion

@@ -69,7 +69,7 @@ namespace PelmeRa.Web.Controllers.Purchase
             // null value becomes an empty literal, giving SupplierId=''.
             ep.SqlFilter = "a.SupplierId='" + EscapeSql(entity.SupplierId) + "' and a.Dtype='" + EscapeSql(entity.Dtype) + "'";
             var deliveryItems = DeliveryItemZCBiz.Proxy.ListByParams(ep);
-            return new dq<DataTable>(EntityUtil.ConvertTableFromEntityList(deliveryItems, null));
+            return new PageDetails<DataTable>(EntityUtil.ConvertTableFromEntityList(deliveryItems, null));
         }
 
         private static string EscapeSql(string value)

@@ -37,24 +37,24 @@ namespace PelmeRa.Web.Controllers
     }
 
     /// <summary>Result of saving a report graph: the graph's id.</summary>
-    public class aj<T>
+    public class NewGraphIdResult<T>
     {
-        public aj(T newGraphId) { this.newGraphId = newGraphId; }
+        public NewGraphIdResult(T newGraphId) { this.newGraphId = newGraphId; }
         public T newGraphId { get; private set; }
     }
 
     /// <summary>Cockpit chart data with its branch label.</summary>
-    public class cb<T1, T2>
+    public class CockpitChartData<T1, T2>
     {
-        public cb(T1 sdata, T2 branchName) { this.sdata = sdata; this.branchName = branchName; }
+        public CockpitChartData(T1 sdata, T2 branchName) { this.sdata = sdata; this.branchName = branchName; }
         public T1 sdata { get; private set; }
         public T2 branchName { get; private set; }
     }
 
     /// <summary>Cockpit service data (a JSON text the chart reads).</summary>
-    public class cc<T>
+    public class CockpitServiceData<T>
     {
-        public cc(T serviceInfo) { this.serviceInfo = serviceInfo; }
+        public CockpitServiceData(T serviceInfo) { this.serviceInfo = serviceInfo; }
         public T serviceInfo { get; private set; }
     }
 }

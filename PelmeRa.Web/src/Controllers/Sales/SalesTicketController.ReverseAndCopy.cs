@@ -167,7 +167,7 @@ namespace PelmeRa.Web.Controllers.Sales
 
             // The sales amount is returned even when unapproved settlements set Status to 0.
             object data = BaseUtil.VarToFloat(CustSheetStatusBiz.Proxy.GetSales(obj.SheetId.ToString(), obj.VoucherId.ToString()));
-            ret.Data = new ll<object>(data);
+            ret.Data = new ResultData<object>(data);
 
 
             return ret;

@@ -24,7 +24,7 @@ namespace PelmeRa.Web.Controllers.Sys
         protected override object OnLoadPage(SysBranch entity)
         {
             Power.CanApprove = false;
-            return new fs();
+            return new SysBranchPageData();
         }
         protected override void OnLoadEntity(SysBranch entity)
         {

@@ -4,9 +4,9 @@ namespace PelmeRa.Web.Controllers.Purchase
     /// Page data holding one value, serialized as { "Details": value } (a named type for what was
     /// an anonymous object).
     /// </summary>
-    public class dq<T>
+    public class PageDetails<T>
     {
-        public dq(T details)
+        public PageDetails(T details)
         {
             Details = details;
         }

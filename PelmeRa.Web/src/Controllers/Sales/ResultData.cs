@@ -4,9 +4,9 @@ namespace PelmeRa.Web.Controllers.Sales
     /// Result data holding one value, serialized as { "data": value } (a named type for what was
     /// an anonymous object).
     /// </summary>
-    public class ll<T>
+    public class ResultData<T>
     {
-        public ll(T data)
+        public ResultData(T data)
         {
             this.data = data;
         }
