@@ -149,7 +149,7 @@ namespace PelmeRa.Web.Controllers.Delivery
         protected override ObjResult OnAddPrintCount(String Id)
         {
             var result = new ObjResult();
-            result.Status = 1;
+            result.Status = EntityResult.OK;
             //增加打印次数
             TransferDiffBiz.Proxy.AddPrintCount(Id);
             return result;
