@@ -35,7 +35,7 @@ namespace PelmeRa.Web
          
         public static void RegisterGlobalFilters(GlobalFilterCollection filters)
         {
-            filters.Add((object)new SessionFilterAttribute());
+            filters.Add(new SessionFilterAttribute());
         }
         protected void Application_Start()
         {

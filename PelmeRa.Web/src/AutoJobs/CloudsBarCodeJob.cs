@@ -51,7 +51,7 @@ namespace PelmeRa.Web.AutoJobs
                 ep.SqlFilter = " a.Barcode like '69%' ";
                 // Only items whose barcode starts with 69 and is exactly 13 characters long are
                 // listed.
-                var barcodeItems = ((ItemBiz)EntityBiz<ItemBiz, Item>.Proxy).ListByParams(ep).Where(a => a.Barcode.Length == 13).ToList();
+                var barcodeItems = EntityBiz<ItemBiz, Item>.Proxy.ListByParams(ep).Where(a => a.Barcode.Length == 13).ToList();
                 if (barcodeItems.Count > 0)
                 {
                     XElement root = new XElement("root");

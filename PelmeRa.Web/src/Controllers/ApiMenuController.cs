@@ -110,7 +110,7 @@ namespace PelmeRa.Web.Controllers
             // Only the value "1" counts as on. When it is on, the module named 会员管理 is skipped,
             // otherwise 有数会员 is skipped, so exactly one of the two is dropped, matched by module
             // name.
-            bool isOpenYs = BaseUtil.VarToStr(((EntityBiz<SysSettingBiz, SysSetting>)SysSettingBiz.Proxy).Load("Retail_OpenYs").Value) == "1";
+            bool isOpenYs = BaseUtil.VarToStr(SysSettingBiz.Proxy.Load("Retail_OpenYs").Value) == "1";
             foreach (var moduleRows in func_data.AsEnumerable().GroupBy(x => x.Field<string>("ModuleId")))
             {
                 string moduleName = moduleRows.First().Field<string>("ModuleName");

@@ -155,7 +155,7 @@ namespace PelmeRa.Web.Controllers
                                 // it. A setting value of "3" gives rows 1, 2 and 3. A missing
                                 // setting, or a value of 0 or less, gives an empty table. A
                                 // non-numeric value throws FormatException.
-                                SysSetting setting = ((EntityBiz<SysSettingBiz, SysSetting>)SysSettingBiz.Proxy).Find("Base_ItemCls_Levels");
+                                SysSetting setting = SysSettingBiz.Proxy.Find("Base_ItemCls_Levels");
 
                                 if (setting != null)
                                 {

@@ -584,7 +584,7 @@ namespace PelmeRa.Web.Controllers
             dt.AsEnumerable().GroupBy(dr =>
             {
                 if (groups.Length == 0)
-                    return (object)"ONLYONE";
+                    return "ONLYONE";
                 List<object> keyParts = new List<object>();
                 foreach (string group in groups)
                 {

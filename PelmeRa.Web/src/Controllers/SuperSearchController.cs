@@ -68,7 +68,7 @@ namespace PelmeRa.Web.Controllers
                         string filter = string.Format(" a.id like '%{0}%' or a.Barcode like '%{1}%' ", key, key);
                         eparams.SqlFilter = eparams.SqlFilter + filter.ToString();
 
-                        var result = ((EntityBiz<ItemBiz, Item>)EntityBiz<ItemBiz, Item>.Proxy).ListByParams(eparams);
+                        var result = EntityBiz<ItemBiz, Item>.Proxy.ListByParams(eparams);
 
                         List<string> ids = EntityBiz<ItemBiz, Item>.Proxy.GetItemIdsByBranch(Sess.User.OperBranchId);
 
@@ -110,7 +110,7 @@ namespace PelmeRa.Web.Controllers
                     string filter = string.Format(" a.id like '%{0}%' or a.Barcode LIKE '%{1}%' or a.Id IN (SELECT ItemId FROM ItemBarcode WHERE Barcode LIKE '%{1}%') ", key, key);
                     eparams.SqlFilter = eparams.SqlFilter + filter.ToString();
 
-                    var result = ((EntityBiz<ItemBiz, Item>)EntityBiz<ItemBiz, Item>.Proxy).ListByParams(eparams);
+                    var result = EntityBiz<ItemBiz, Item>.Proxy.ListByParams(eparams);
 
                     foreach (var item in result)
                     {

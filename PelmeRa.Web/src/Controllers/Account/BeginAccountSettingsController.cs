@@ -165,7 +165,7 @@ namespace PelmeRa.Web.Controllers.Account
             // always today at midnight.
             entity.BeginDate = DateTime.Parse(DateTime.Today.ToString("yyyy-MM-dd"));
             //绑定为总部编码
-            Branch B = ((EntityBiz<BranchBiz, Branch>)EntityBiz<BranchBiz, Branch>.Proxy).Load("00");
+            Branch B = EntityBiz<BranchBiz, Branch>.Proxy.Load("00");
             entity.BranchId = B.Id.VarToStr().Trim();
             entity.BranchName = B.Name.VarToStr().Trim();
         }
@@ -334,7 +334,7 @@ namespace PelmeRa.Web.Controllers.Account
         /// <param name="id">账户设置ID</param>
         protected override void OnDeleteBefore(string id)
         {
-            BeginAccountSettings entity = ((EntityBiz<BeginAccountSettingsBiz, BeginAccountSettings>)EntityBiz<BeginAccountSettingsBiz, BeginAccountSettings>.Proxy).Load(id);
+            BeginAccountSettings entity = EntityBiz<BeginAccountSettingsBiz, BeginAccountSettings>.Proxy.Load(id);
             // An id that loads nothing passes through without an error.
             if (entity != null)
             {
@@ -391,7 +391,7 @@ namespace PelmeRa.Web.Controllers.Account
             string Branchid = EntityBiz<BranchBiz, Branch>.Proxy.GetHeadBranch();
             string Branchname = EntityBiz<BranchBiz, Branch>.Proxy.GetHeadBranchName();
             // An empty BranchId falls back to branch "00".
-            Branch B = ((EntityBiz<BranchBiz, Branch>)EntityBiz<BranchBiz, Branch>.Proxy).Load((string.IsNullOrEmpty(entity.BranchId) ? "00" : entity.BranchId));
+            Branch B = EntityBiz<BranchBiz, Branch>.Proxy.Load((string.IsNullOrEmpty(entity.BranchId) ? "00" : entity.BranchId));
             Branchid = B.Id.VarToStr().Trim();
             Branchname = B.Name.VarToStr().Trim();
             // On failure only Status 0 and a message are returned, without branch fields.

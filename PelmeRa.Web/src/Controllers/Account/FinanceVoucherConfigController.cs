@@ -120,7 +120,7 @@ namespace PelmeRa.Web.Controllers.Account
            
             if (!string.IsNullOrEmpty(sheetTypeId))
             {
-                var sheetType = ((EntityBiz<VoucherSheetTypeBiz, VoucherSheetType>)VoucherSheetTypeBiz.Proxy).Load(sheetTypeId);
+                var sheetType = VoucherSheetTypeBiz.Proxy.Load(sheetTypeId);
                 // An unknown sheet type leaves the Id and name unset.
                 if (sheetType != null)
                 {

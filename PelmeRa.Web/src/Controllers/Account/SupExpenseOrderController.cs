@@ -231,7 +231,7 @@ namespace PelmeRa.Web.Controllers.Account
             string id = ((dynamic)queryParam).Id;
             string sheetType = ((dynamic)param).SheetType;
             DataTable dt = GetTable();
-            dt = (DataTable)GetItemBySheetType(dt, sheetType, id, param);
+            dt = GetItemBySheetType(dt, sheetType, id, param);
 
             return dt;
         }

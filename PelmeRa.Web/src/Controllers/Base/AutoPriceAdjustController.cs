@@ -28,7 +28,7 @@ namespace PelmeRa.Web.Controllers.Base
         {
             string sqlWhere = " 1=1 ";
             //加业务单位
-            Branch operBranchObj = ((EntityBiz<BranchBiz, Branch>)BranchBiz.Proxy).Load(Sess.User.OperBranchId);
+            Branch operBranchObj = BranchBiz.Proxy.Load(Sess.User.OperBranchId);
             //直营和配送中心
             if (operBranchObj.Property != "8" && operBranchObj.Property != "6")
             {
@@ -126,7 +126,7 @@ namespace PelmeRa.Web.Controllers.Base
 
             }
             //加盟店自己操作 就默认自己门店
-            Branch operBranchObj = ((EntityBiz<BranchBiz, Branch>)BranchBiz.Proxy).Load(Sess.User.OperBranchId);
+            Branch operBranchObj = BranchBiz.Proxy.Load(Sess.User.OperBranchId);
             if (operBranchObj.Property == "8" || operBranchObj.Property == "6")
             {
                 entity.BranchId = Sess.User.OperBranchId;
@@ -166,7 +166,7 @@ namespace PelmeRa.Web.Controllers.Base
 
         protected override void OnSaveEntity(Model.BaseInfo.AutoPriceAdjust entity)
         {
-            if (((Entity)entity).IsNewEntity)
+            if (entity.IsNewEntity)
             {
                 // The sheet number is assigned only on the first save, using the same "IU" prefix
                 // as the type.
@@ -218,7 +218,7 @@ namespace PelmeRa.Web.Controllers.Base
                 return objResult;
             }
 
-            Branch branchObj = ((EntityBiz<BranchBiz, Branch>)BranchBiz.Proxy).Load(Sess.User.OperBranchId);
+            Branch branchObj = BranchBiz.Proxy.Load(Sess.User.OperBranchId);
             if (branchObj.Property == "8" || branchObj.Property == "6")
             {
                 if (!string.IsNullOrEmpty(entity.BranchId))

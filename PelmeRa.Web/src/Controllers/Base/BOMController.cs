@@ -98,7 +98,7 @@ namespace PelmeRa.Web.Controllers.Base
             for (int i = 0; i < lt.Length; i++)
             {
                 string msg;
-                var item = ItemBiz.Proxy.ItemByProc(type, user.ID, user.OperBranchId, null, null, null, null, (string)lt[i], null, 0, out msg);
+                var item = ItemBiz.Proxy.ItemByProc(type, user.ID, user.OperBranchId, null, null, null, null, lt[i], null, 0, out msg);
                 // A code that returns a message adds no row. Messages are joined with no separator
                 // and returned alongside the rows that were found.
                 if (!string.IsNullOrEmpty(msg))

@@ -126,7 +126,7 @@ namespace PelmeRa.Web.Controllers.Base
                     if (ItemPicBiz.Proxy.SearchById(itemId) == null && ItemBiz.Proxy.IsExistId(itemId))
                     {
                         //不存在则插入 
-                        ((EntityBiz<ItemPicBiz, ItemPic>)ItemPicBiz.Proxy).Insert(itempic);
+                        ItemPicBiz.Proxy.Insert(itempic);
                         ItemPicBiz.Proxy.UpPicture(itempic.FlowId, pictureInfo.PicBytes);
                     }
                     else if (ItemPicBiz.Proxy.SearchById(itemId) != null && ItemBiz.Proxy.IsExistId(itemId))

@@ -81,7 +81,7 @@ namespace PelmeRa.Web.Controllers.Base
             if (!entity.IsNewEntity)
             {
                 //修改时保存最新实体
-                tempEntity = ((EntityBiz<BulkItemBiz, BulkItem>)BulkItemBiz.Proxy).Load(entity.Id);
+                tempEntity = BulkItemBiz.Proxy.Load(entity.Id);
                 //检查成分商品
                 DataTable chkDt = BulkItemBiz.Proxy.CheckBulkItem(entity.Id);
                 // Every component that CheckBulkItem reports as used must still be in the details.
@@ -162,7 +162,7 @@ namespace PelmeRa.Web.Controllers.Base
             foreach (var d in id.Split(';').ToDictionary(key => key.Split('#')[0], value => value.Split('#')[1]))
             {
                 string itemId = d.Key;
-                var item = ((EntityBiz<ItemBiz, Item>)ItemBiz.Proxy).Load(itemId);
+                var item = ItemBiz.Proxy.Load(itemId);
                 // A component must not be a bulk item itself, and its ValuationFlag must be "1".
                 if (item.BulkItemFlag)
                 {

@@ -103,7 +103,7 @@ namespace PelmeRa.Web.Controllers.Base
             String itemId = request.ItemId;
             String barCode = request.Barcode;
 
-            Item itemBas = ((ItemBiz)EntityBiz<ItemBiz, Item>.Proxy).Load(itemId);
+            Item itemBas = EntityBiz<ItemBiz, Item>.Proxy.Load(itemId);
 
             // Copy first, then reset. IsNewEntity must be true before AutoBuildItemId, which
             // returns early for existing items. The copied Id is cleared so the base code never

@@ -34,7 +34,7 @@ namespace PelmeRa.Web.Controllers.Base
             Item item;
             if (EntityBiz<ItemBiz, Item>.Proxy.IsExistIdNew(itemId))
             {
-                item = ((ItemBiz)EntityBiz<ItemBiz, Item>.Proxy).Load(itemId);
+                item = EntityBiz<ItemBiz, Item>.Proxy.Load(itemId);
 
                 entity.ItemId = item.Id;
                 entity.ItemName = item.Name;
@@ -42,7 +42,7 @@ namespace PelmeRa.Web.Controllers.Base
             else
             {
                 NewItemApply newItemApply =
-                    ((NewItemApplyBiz)EntityBiz<NewItemApplyBiz, NewItemApply>.Proxy).Load(itemId);
+                    EntityBiz<NewItemApplyBiz, NewItemApply>.Proxy.Load(itemId);
                 entity.ItemId = newItemApply.Id;
                 entity.ItemName = newItemApply.Name;
             }

@@ -50,7 +50,7 @@ namespace PelmeRa.Web.Controllers.Base
             Item item;
             if (EntityBiz<ItemBiz, Item>.Proxy.IsExistIdNew(itemId))
             {
-                item = ((ItemBiz)EntityBiz<ItemBiz, Item>.Proxy).Load(itemId);
+                item = EntityBiz<ItemBiz, Item>.Proxy.Load(itemId);
 
                 return new { IsWrh = wrh, AllowNegativeFlag = allowNegative, RetailPrice = item.RetailPrice, VipPrice = item.VipPrice, VipPrice2 = item.VipPrice2, VipPrice3 = item.VipPrice3, SalesPrice = item.SalesPrice, PurchasePrice = item.PurchasePrice };
             }
@@ -61,7 +61,7 @@ namespace PelmeRa.Web.Controllers.Base
                 // Single quotes in the id are doubled so it stays inside the SQL literal. First
                 // throws when no application row matches.
                 pms.SqlFilter = string.Format(" a.id='{0}'", BaseUtil.VarToStr(itemId).Replace("'", "''"));
-                NewItemApply newItemApply = ((NewItemApplyBiz)EntityBiz<NewItemApplyBiz, NewItemApply>.Proxy).ListByParams(pms).First();
+                NewItemApply newItemApply = EntityBiz<NewItemApplyBiz, NewItemApply>.Proxy.ListByParams(pms).First();
                 // Pending applications never allow negative values.
                 return new
                 {
@@ -84,7 +84,7 @@ namespace PelmeRa.Web.Controllers.Base
             Item item;
             if (EntityBiz<ItemBiz, Item>.Proxy.IsExistIdNew(itemId))
             {
-                item = ((ItemBiz)EntityBiz<ItemBiz, Item>.Proxy).Load(itemId);
+                item = EntityBiz<ItemBiz, Item>.Proxy.Load(itemId);
 
                 entity.ItemId = item.Id;
                 entity.ItemName = item.Name;
@@ -92,7 +92,7 @@ namespace PelmeRa.Web.Controllers.Base
             else
             {
                 NewItemApply newItemApply =
-                    ((NewItemApplyBiz)EntityBiz<NewItemApplyBiz, NewItemApply>.Proxy).Load(itemId);
+                    EntityBiz<NewItemApplyBiz, NewItemApply>.Proxy.Load(itemId);
                 entity.ItemId = newItemApply.Id;
                 entity.ItemName = newItemApply.Name;
             }
@@ -181,14 +181,14 @@ namespace PelmeRa.Web.Controllers.Base
             // submitted.
             if (Sess.User.HideCostPriceFlag && !entity.IsNewEntity)
             {
-                entity.PurchasePrice = ((ItemBarcodeUnitBiz)EntityBiz<ItemBarcodeUnitBiz, ItemBarcodeUnit>.Proxy).Load(entity.FlowId.ToString()).PurchasePrice;
-                entity.LastPurchasePrice = ((ItemBarcodeUnitBiz)EntityBiz<ItemBarcodeUnitBiz, ItemBarcodeUnit>.Proxy).Load(entity.FlowId.ToString()).LastPurchasePrice;
+                entity.PurchasePrice = EntityBiz<ItemBarcodeUnitBiz, ItemBarcodeUnit>.Proxy.Load(entity.FlowId.ToString()).PurchasePrice;
+                entity.LastPurchasePrice = EntityBiz<ItemBarcodeUnitBiz, ItemBarcodeUnit>.Proxy.Load(entity.FlowId.ToString()).LastPurchasePrice;
             }
 
             // The sales price follows the same rule when it is hidden.
             if (Sess.User.HideSalesPriceFlag && !entity.IsNewEntity)
             {
-                entity.SalesPrice = ((ItemBarcodeUnitBiz)EntityBiz<ItemBarcodeUnitBiz, ItemBarcodeUnit>.Proxy).Load(entity.FlowId.ToString()).SalesPrice;
+                entity.SalesPrice = EntityBiz<ItemBarcodeUnitBiz, ItemBarcodeUnit>.Proxy.Load(entity.FlowId.ToString()).SalesPrice;
             }
         }
 

@@ -220,7 +220,7 @@ namespace PelmeRa.Web.Controllers.Base
             if (id != null)
             {
                 //级次
-                int Levels = BaseUtil.VarToInt(((EntityBiz<SysSettingBiz, PelmeRa.Model.SysSetting>)EntityBiz<SysSettingBiz, PelmeRa.Model.SysSetting>.Proxy).Load("Base_ItemCls_Levels").Value);
+                int Levels = BaseUtil.VarToInt(EntityBiz<SysSettingBiz, SysSetting>.Proxy.Load("Base_ItemCls_Levels").Value);
 
                 // Children are pre-filled only while the parent is above the bottom level. With 3
                 // levels of 2 characters, a parent code of 6 characters is already at the bottom,
@@ -228,7 +228,7 @@ namespace PelmeRa.Web.Controllers.Base
                 if (id.Length < Levels * LevelLength)
                 {
                     entity.ParentId = id;
-                    entity.PName = ((EntityBiz<ItemClsBiz, PelmeRa.Model.BaseInfo.ItemCls>)EntityBiz<ItemClsBiz, PelmeRa.Model.BaseInfo.ItemCls>.Proxy).Load(id).Name;
+                    entity.PName = EntityBiz<ItemClsBiz, ItemCls>.Proxy.Load(id).Name;
                     // The parent is set first, because the next code is derived from it.
                     entity.Id = this.ExecAutoRegionNo(id);
                 }
@@ -250,7 +250,7 @@ namespace PelmeRa.Web.Controllers.Base
         {
             EntityParams param = new EntityParams();
             param.SqlFilter = " 1=1 and ItemClsId =" + SqlUtil.GetSQLValue(entity.Id);
-            List<Model.BaseInfo.ItemClsManageScope> arys = ((EntityBiz<ItemClsManageScopeBiz, Model.BaseInfo.ItemClsManageScope>)EntityBiz<ItemClsManageScopeBiz, Model.BaseInfo.ItemClsManageScope>.Proxy).ListByParams(param);
+            List<Model.BaseInfo.ItemClsManageScope> arys = EntityBiz<ItemClsManageScopeBiz, ItemClsManageScope>.Proxy.ListByParams(param);
 
             string ids = "";
             if (arys.Count > 0)
@@ -269,7 +269,7 @@ namespace PelmeRa.Web.Controllers.Base
                 // branch row drop out of ScopeId.
                 prams.SqlFilter = " 1=1 and a.id in ( '" + entity.ScopeId.Replace(";", "','") + "')";
 
-                List<Model.BranchManageScope> objs = ((EntityBiz<BranchManageScopeBiz, Model.BranchManageScope>)EntityBiz<BranchManageScopeBiz, Model.BranchManageScope>.Proxy).ListByParams(prams);
+                List<Model.BranchManageScope> objs = EntityBiz<BranchManageScopeBiz, BranchManageScope>.Proxy.ListByParams(prams);
                 ids = "";
                 string names = "";
                 foreach (PelmeRa.Model.BranchManageScope t in objs)
@@ -290,9 +290,9 @@ namespace PelmeRa.Web.Controllers.Base
             if (entity.IsNewEntity)
             {
                 //影响参数             
-                PelmeRa.Model.SysSetting levelSett = ((EntityBiz<SysSettingBiz, PelmeRa.Model.SysSetting>)EntityBiz<SysSettingBiz, PelmeRa.Model.SysSetting>.Proxy).Load("Base_ItemCls_Levels");
+                PelmeRa.Model.SysSetting levelSett = EntityBiz<SysSettingBiz, SysSetting>.Proxy.Load("Base_ItemCls_Levels");
 
-                PelmeRa.Model.SysSetting levelLenSett = ((EntityBiz<SysSettingBiz, PelmeRa.Model.SysSetting>)EntityBiz<SysSettingBiz, PelmeRa.Model.SysSetting>.Proxy).Load("Base_ItemCls_LevelLength");
+                PelmeRa.Model.SysSetting levelLenSett = EntityBiz<SysSettingBiz, SysSetting>.Proxy.Load("Base_ItemCls_LevelLength");
 
                 ///级次从配置中取
 
@@ -376,7 +376,7 @@ namespace PelmeRa.Web.Controllers.Base
                 // is loaded again on every read.
                 if (_levelLength == 0)
                 {
-                    _levelLength = BaseUtil.VarToInt(((EntityBiz<SysSettingBiz, PelmeRa.Model.SysSetting>)EntityBiz<SysSettingBiz, PelmeRa.Model.SysSetting>.Proxy).Load("Base_ItemCls_LevelLength").Value);
+                    _levelLength = BaseUtil.VarToInt(EntityBiz<SysSettingBiz, SysSetting>.Proxy.Load("Base_ItemCls_LevelLength").Value);
                 }
                 return _levelLength;
             }

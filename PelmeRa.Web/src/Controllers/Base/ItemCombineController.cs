@@ -235,7 +235,7 @@ namespace PelmeRa.Web.Controllers.Base
             param.OperId = Sess.User.ID;
             param.OperBranchId = Sess.User.OperBranchId;
             param.BranchId = Sess.User.OperBranchId;
-            string queryInput = BaseUtil.VarToStr(((dynamic)obj).QueryParam.FieldValue);
+            string queryInput = BaseUtil.VarToStr(obj.QueryParam.FieldValue);
 
             var items = ItemBiz.Proxy.GetItemIdBarcode(queryInput, false);
             // If exactly one item matches the input, an exact barcode filter is used with quotes

@@ -331,7 +331,7 @@ namespace PelmeRa.Web.Controllers.Base {
                 // stays empty.
                 entity.ItemClsId = ItemClsId.Trim(' ');
                 // 检查是否保存自动编码
-                if (BaseUtil.VarToStr(autoId.Value) == "1" && (object)autoIdLength != null) {
+                if (BaseUtil.VarToStr(autoId.Value) == "1" && autoIdLength != null) {
                     // 编号自动生成，此时编号命名为：大、中、小类别+三位数字
                     entity.Id = AutoBuildItemId(ItemClsId.Trim(' '));
                 }

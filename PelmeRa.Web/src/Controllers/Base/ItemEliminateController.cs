@@ -308,7 +308,7 @@ namespace PelmeRa.Web.Controllers.Base
                 sParams.SQL = Share.GetValueToSql(key, "cb");
             }
 
-            return ItemBiz.Proxy.ListItemByProc(eParams.PagerInfo, sParams as SelectItemParams);
+            return ItemBiz.Proxy.ListItemByProc(eParams.PagerInfo, sParams);
         }
 
         protected DataTable GetTable()

@@ -443,7 +443,7 @@ namespace PelmeRa.Web.Controllers.Delivery
 
             }
 
-            return EntityBiz<ItemBiz, Item>.Proxy.ListItemByProc(entityParams.PagerInfo, selectItemParamsModel) as DataTable;
+            return EntityBiz<ItemBiz, Item>.Proxy.ListItemByProc(entityParams.PagerInfo, selectItemParamsModel);
         }
 
         /// <summary>

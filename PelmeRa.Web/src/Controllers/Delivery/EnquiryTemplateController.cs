@@ -22,7 +22,7 @@ namespace PelmeRa.Web.Controllers.Delivery
             // and Name are ignored.
             string sqlwhere = " 1=1 ";
             StringBuilder preci = new StringBuilder();
-            dynamic filter = obj as dynamic;
+            dynamic filter = obj;
             foreach (var p in (Newtonsoft.Json.Linq.JObject)filter)
             {
                 switch (p.Key)
@@ -68,8 +68,8 @@ namespace PelmeRa.Web.Controllers.Delivery
 
         protected override object OnGetDataById(object queryParam, object param)
         {
-            dynamic queryParam1 = queryParam as dynamic;
-            dynamic param1 = param as dynamic;
+            dynamic queryParam1 = queryParam;
+            dynamic param1 = param;
             string id = queryParam1.Id;
             string sheetType = param1.SheetType;
             System.Data.DataTable dt = GetTable();
@@ -84,7 +84,7 @@ namespace PelmeRa.Web.Controllers.Delivery
         protected Web.Models.ObjResult GetItemBySheetType(System.Data.DataTable dt, string sheetType, string id, object param)
         {
             StringBuilder czinfo = new StringBuilder();
-            dynamic param1 = param as dynamic;
+            dynamic param1 = param;
             string branchid = param1.BranchId;
             string customerid = param1.CustomerId;
 

@@ -134,7 +134,7 @@ namespace PelmeRa.Web.Controllers.Page
             {
                 return power;
             }
-            string funcBtnName = ((EntityBiz<SysFuncBiz, SysFunc>)SysFuncBiz.Proxy).Load(funcId).FuncCaption;
+            string funcBtnName = SysFuncBiz.Proxy.Load(funcId).FuncCaption;
             if (powerNoList.Length > 0 && funcBtnName.Length > 0)
             {
                 string[] funcBtnNameArray = funcBtnName.Split(',');

@@ -234,8 +234,8 @@ namespace PelmeRa.Web.Controllers.Page
                         Colstmp.Add(String.Format("{0}[{1}]：原值:{2},新值:{3}",
                         desc,
                         p.Name,
-                        isPassword ? (Object)"******" : val1,
-                        isPassword ? (Object)"******" : val2
+                        isPassword ? "******" : val1,
+                        isPassword ? "******" : val2
                         )
                         );
                         #region 增加会员联销售人员流水

@@ -87,7 +87,7 @@ namespace PelmeRa.Web.Controllers.Page
                     model.Saleday = BaseUtil.VarToStr(dt.Rows[0]["Saleday"]);
                     model.PurchaseOnway = BaseUtil.VarToStr(dt.Rows[0]["PurchaseOnway"]);
                     model.SaleOnway = BaseUtil.VarToStr(dt.Rows[0]["SaleOnway"]);
-                    var supplierInfo = ((EntityBiz<SupplierBiz, Supplier>)EntityBiz<SupplierBiz, Supplier>.Proxy).Load(BaseUtil.VarToStr(dt.Rows[0]["SupplierId"]));
+                    var supplierInfo = EntityBiz<SupplierBiz, Supplier>.Proxy.Load(BaseUtil.VarToStr(dt.Rows[0]["SupplierId"]));
                     // A supplier id that loads nothing shows "无" rather than failing.
                     model.SupplierIdName = supplierInfo == null ? "无" : supplierInfo.Name;
                     model.RecentSalesQty = BaseUtil.VarToStr(dt.Rows[0]["RecentSalesQty"]);

@@ -441,9 +441,9 @@ namespace PelmeRa.Web.Controllers.Promotion
                         // written into QueryParam.Id so it can be loaded straight away.
                         res = new ItemPickController().GetListData(param);
 
-                        if (((object)(res.DataList)).GetType().Name == "DataTable")
+                        if (res.DataList.GetType().Name == "DataTable")
                         {
-                            var tempData = (DataTable)((object)(res.DataList));
+                            var tempData = (DataTable)res.DataList;
                             if (tempData.Rows.Count == 1)
                             {
                                 param.QueryParam.Id = tempData.Rows[0]["Id"];
@@ -451,7 +451,7 @@ namespace PelmeRa.Web.Controllers.Promotion
                         }
                         else
                         {
-                            var lstResult = (IList<Item>)((object)(res.DataList));
+                            var lstResult = (IList<Item>)res.DataList;
                             if (lstResult.Count == 1)
                             {
                                 param.QueryParam.Id = lstResult[0].Id;

@@ -73,7 +73,7 @@ namespace PelmeRa.Web.Controllers.Promotion
             //获取原本设置的发送方式
             if (GiftTicketActivityMBiz.Proxy.IsExistId("OC00000001"))
             {
-                var entity = ((EntityBiz<GiftTicketActivityMBiz, GiftTicketActivityM>)GiftTicketActivityMBiz.Proxy).Load("OC00000001");
+                var entity = GiftTicketActivityMBiz.Proxy.Load("OC00000001");
                 sendMessageWay = GetSendMessageWay(entity.SendWay);
             }
 
@@ -249,11 +249,11 @@ namespace PelmeRa.Web.Controllers.Promotion
                 // can be repeated.
                 if (GiftTicketActivityMBiz.Proxy.IsExistId(entityGift.Id))
                 {
-                    ((EntityBiz<GiftTicketActivityMBiz, GiftTicketActivityM>)GiftTicketActivityMBiz.Proxy).Update(entityGift);
+                    GiftTicketActivityMBiz.Proxy.Update(entityGift);
                 }
                 else
                 {
-                    ((EntityBiz<GiftTicketActivityMBiz, GiftTicketActivityM>)GiftTicketActivityMBiz.Proxy).Insert(entityGift);
+                    GiftTicketActivityMBiz.Proxy.Insert(entityGift);
                 }
             }
 

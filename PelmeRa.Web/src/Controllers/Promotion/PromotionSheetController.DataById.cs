@@ -211,7 +211,7 @@ namespace PelmeRa.Web.Controllers.Promotion
                     pam.UnitName = itemBarcodeUnit1.UnitName;
                     if (!string.IsNullOrEmpty(dic) && !dic.Contains(';'))
                     {
-                        pam.RetailPrice = ItemBiz.Proxy.GetItemBranchRetailPrice(dic, itemBarcodeUnit1.ItemId, (string)itemBarcodeUnit1.Barcode).VarToFloat();
+                        pam.RetailPrice = ItemBiz.Proxy.GetItemBranchRetailPrice(dic, itemBarcodeUnit1.ItemId, itemBarcodeUnit1.Barcode).VarToFloat();
                         pam.PurchasePrice = itemBarcodeUnit1.PurchasePrice;
                     }
                     else

@@ -343,7 +343,7 @@ namespace PelmeRa.Web.Controllers.Promotion
                         dt_promotion = EntityBiz<PromotionMBiz, PromotionM>.Proxy.GetEntryinfoBySheetId(strSheetId, "", "");
                         // Rule details are passed to the page only when there is exactly one.
                         // Otherwise PromotionRuleInfo stays an empty list.
-                        var lstRulesEntry = ((EntityBiz<PromotionMBiz, PromotionM>)PromotionMBiz.Proxy).Load(strSheetId);
+                        var lstRulesEntry = PromotionMBiz.Proxy.Load(strSheetId);
                         if (lstRulesEntry.RuleDetails.Count == 1)
                         {
                             lstrulesEntry = lstRulesEntry.RuleDetails;
@@ -352,7 +352,7 @@ namespace PelmeRa.Web.Controllers.Promotion
                     // Unlike the other models, every gift function in this model loads outside
                     // items and the gift list, after the per-function loading above.
                     dt_promotionGifts = EntityBiz<PromotionMBiz, PromotionM>.Proxy.GetPromotionOutsideItemBySheetId(strSheetId);//明细数据
-                    var lstPromotionModel = ((EntityBiz<PromotionMBiz, PromotionM>)PromotionMBiz.Proxy).Load(strSheetId);
+                    var lstPromotionModel = PromotionMBiz.Proxy.Load(strSheetId);
                     if (lstPromotionModel != null && lstPromotionModel.Gifts != null)
                     {
                         lstPromotionGifts = lstPromotionModel.Gifts;
@@ -393,7 +393,7 @@ namespace PelmeRa.Web.Controllers.Promotion
                         {            /// 园区积分赠送
                             dt_promotion = EntityBiz<PromotionMBiz, PromotionM>.Proxy.GetEntryinfoBySheetId(strSheetId, "", "");
                         }
-                        var lstRulesEntry = ((EntityBiz<PromotionMBiz, PromotionM>)PromotionMBiz.Proxy).Load(strSheetId);
+                        var lstRulesEntry = PromotionMBiz.Proxy.Load(strSheetId);
                         if (lstRulesEntry.RuleDetails.Count == 1)
                         {
                             lstrulesEntry = lstRulesEntry.RuleDetails;
@@ -419,7 +419,7 @@ namespace PelmeRa.Web.Controllers.Promotion
                         {
                             dt_promotionGifts.ImportRow(dr1[j]);
                         }
-                        var lstRulesEntry = ((EntityBiz<PromotionMBiz, PromotionM>)PromotionMBiz.Proxy).Load(strSheetId);
+                        var lstRulesEntry = PromotionMBiz.Proxy.Load(strSheetId);
                         if (lstRulesEntry.RuleDetails.Count == 1)
                         {
                             lstrulesEntry = lstRulesEntry.RuleDetails;

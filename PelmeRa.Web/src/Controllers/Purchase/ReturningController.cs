@@ -333,7 +333,7 @@ namespace PelmeRa.Web.Controllers.Purchase
             }
 
             //保存时丢弃退货数量=0的项
-            entity.Details.RemoveAll((o) => BaseUtil.Dequal(o.ReturnQty, (float)0));
+            entity.Details.RemoveAll((o) => BaseUtil.Dequal(o.ReturnQty, 0));
         }
 
         protected override ObjResult OnAddPrintCount(string Id)

@@ -231,7 +231,7 @@ namespace PelmeRa.Web.Controllers.Sales
             // An empty customer id returns empty salesman fields without a lookup.
             if (!string.IsNullOrEmpty(CustomerId))
             {
-                Customer customer = ((EntityBiz<CustomerBiz, Customer>)CustomerBiz.Proxy).Load(CustomerId);
+                Customer customer = CustomerBiz.Proxy.Load(CustomerId);
                 SalesManId = customer.SalesMan;
                 SalesManName = customer.SalesManName;
             }

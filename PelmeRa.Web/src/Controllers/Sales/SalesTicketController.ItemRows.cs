@@ -173,9 +173,9 @@ namespace PelmeRa.Web.Controllers.Sales
         /// </summary>
         protected override DataTable cb_InitializeDataSource(dynamic obj)
         {
-            string branchId = ((dynamic)obj).Param.BranchId;
-            string customerId = ((dynamic)obj).Param.CustomerId;
-            var queryParam = ((dynamic)obj).QueryParam;
+            string branchId = obj.Param.BranchId;
+            string customerId = obj.Param.CustomerId;
+            var queryParam = obj.QueryParam;
 
             // An empty SelectItemParams document, decoded only to get a params object with
             // defaults.
@@ -190,7 +190,7 @@ namespace PelmeRa.Web.Controllers.Sales
             p.OperBranchId = Sess.User.OperBranchId;
             p.BranchId = BaseUtil.DecodeKeyAsStr(branchId);
             p.CustomerId = BaseUtil.DecodeKeyAsStr(customerId);
-            string q = ((dynamic)queryParam).FieldValue;
+            string q = queryParam.FieldValue;
             var tb_ = ItemBiz.Proxy.GetItemIdBarcode(q, false, "", "");
             // A single barcode match narrows the query to that exact barcode. Otherwise the typed
             // text becomes the filter.

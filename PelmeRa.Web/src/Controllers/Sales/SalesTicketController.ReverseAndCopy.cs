@@ -100,7 +100,7 @@ namespace PelmeRa.Web.Controllers.Sales
                 DocumentSummaryId = old.DocumentSummaryId,
                 RedState = isRedFlag ? "2" : "0",
                 RedSheetId = isRedFlag ? old.Id : null,
-                PreDepositAmt= isRedFlag ? old.PreDepositAmt: BaseUtil.VarToFloat((object)this.GetPreDepositAmt(old.CustomerId))
+                PreDepositAmt= isRedFlag ? old.PreDepositAmt: BaseUtil.VarToFloat(this.GetPreDepositAmt(old.CustomerId))
             };
 
             // For a reversal the line quantities, SubAmt and IndustryAmt are negated and prices

@@ -174,7 +174,7 @@ namespace PelmeRa.Web.Controllers.Stock
             result.Status = 0;
 
             ItemShelf model;
-            model = ((EntityBiz<PelmeRa.Bll.ItemShelfBiz, ItemShelf>)PelmeRa.Bll.ItemShelfBiz.Proxy).Load(id);
+            model = ItemShelfBiz.Proxy.Load(id);
 
             // A shelf that is still referenced cannot be deleted.
             if (PelmeRa.Bll.ItemShelfBiz.Proxy.IsUsed(model.Id, model.BranchId))

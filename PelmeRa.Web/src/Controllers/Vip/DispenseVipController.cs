@@ -103,7 +103,7 @@ namespace PelmeRa.Web.Controllers.Vip
             //验证被选中发卡卡号的IC卡类型
             foreach (string vipid in model.VipIdList)
             { 
-                var vip = ((EntityBiz<VipMBiz, VipM>)EntityBiz<VipMBiz, VipM>.Proxy).Load(vipid);
+                var vip = EntityBiz<VipMBiz, VipM>.Proxy.Load(vipid);
                 if (vip != null)
                 {
                     if (vip.CardFlag == "2")

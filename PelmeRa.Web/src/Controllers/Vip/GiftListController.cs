@@ -21,13 +21,13 @@ namespace PelmeRa.Web.Controllers.Vip
         {
   
             var result = new ObjResult() {Status=0,Msg="" };
-            var vip = ((EntityBiz<VipMBiz, VipM>)EntityBiz<VipMBiz, VipM>.Proxy).Load(entity.VipId);
+            var vip = EntityBiz<VipMBiz, VipM>.Proxy.Load(entity.VipId);
             if (vip == null)
             {
                 result.Msg = "会员不存在。";
                 return result;
             }
-            var viptype = ((EntityBiz<VipClsBiz, VipCls>)EntityBiz<VipClsBiz, VipCls>.Proxy).Load(vip.VipClsId);
+            var viptype = EntityBiz<VipClsBiz, VipCls>.Proxy.Load(vip.VipClsId);
             if (!viptype.IntegralFlag)
             {
                 result.Msg = "输入的会员没有积分功能，不能做积分增减操作。";
@@ -52,7 +52,7 @@ namespace PelmeRa.Web.Controllers.Vip
             var result = new ObjResult() {Status=0,Msg="" };
             try
             {
-                var vip = ((EntityBiz<VipMBiz, VipM>)EntityBiz<VipMBiz, VipM>.Proxy).Load(entity.VipId);
+                var vip = EntityBiz<VipMBiz, VipM>.Proxy.Load(entity.VipId);
                 if (vip == null)
                 {
                     result.Msg = "会员不存在。";

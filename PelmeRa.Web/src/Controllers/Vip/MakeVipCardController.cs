@@ -200,7 +200,7 @@ namespace PelmeRa.Web.Controllers.Vip
         {
             ObjResult res = new ObjResult() { Status = 1, Msg = "" };
           
-            VipCls vipCls = ((EntityBiz<VipClsBiz, VipCls>)VipClsBiz.Proxy).Load(VipList[0].VipClsId);//卡类
+            VipCls vipCls = VipClsBiz.Proxy.Load(VipList[0].VipClsId);//卡类
             var depoist = vipCls.Deposit;
             for (int i = 0; i < VipList.Count; i++)
             {

@@ -46,7 +46,7 @@ namespace PelmeRa.Web.Controllers.Vip
         {
             string itemId = param.ItemId;
             DataRow dataRowNew = dt.NewRow();
-            VipM vipM=((EntityBiz<VipMBiz, VipM>)VipMBiz.Proxy).Load(id);
+            VipM vipM= VipMBiz.Proxy.Load(id);
             dataRowNew["Msg_ID"] = "1";
             dataRowNew["Msg_To_TypeId"] = "1";
             dataRowNew["Msg_To_Type"] = "会员";
@@ -142,7 +142,7 @@ namespace PelmeRa.Web.Controllers.Vip
                 {
                     if (!string.IsNullOrEmpty(item))
                     {
-                        VipM rowVip = ((EntityBiz<VipMBiz, VipM>)VipMBiz.Proxy).Load(item);
+                        VipM rowVip = VipMBiz.Proxy.Load(item);
                         MsgToTemp newMessage = new MsgToTemp();
                         newMessage.Msg_ID = "1";
                         newMessage.Msg_To_TypeId = "1";
@@ -160,7 +160,7 @@ namespace PelmeRa.Web.Controllers.Vip
                 {
                     if (!string.IsNullOrEmpty(item))
                     {
-                        Customer rowVip = ((EntityBiz<CustomerBiz, Customer>)CustomerBiz.Proxy).Load(item);
+                        Customer rowVip = CustomerBiz.Proxy.Load(item);
                         MsgToTemp newMessage = new MsgToTemp();
                         newMessage.Msg_ID = "1";
                         newMessage.Msg_To_TypeId = "5";
@@ -178,7 +178,7 @@ namespace PelmeRa.Web.Controllers.Vip
                 {
                     if (!string.IsNullOrEmpty(item))
                     {
-                        Operator rowVip = ((EntityBiz<OperatorBiz, Operator>)OperatorBiz.Proxy).Load(item);
+                        Operator rowVip = OperatorBiz.Proxy.Load(item);
                         MsgToTemp newMessage = new MsgToTemp();
                         newMessage.Msg_ID = "1";
                         newMessage.Msg_To_TypeId = "2";
@@ -196,7 +196,7 @@ namespace PelmeRa.Web.Controllers.Vip
                 {
                     if (!string.IsNullOrEmpty(item))
                     {
-                        Supplier rowVip = ((EntityBiz<SupplierBiz, Supplier>)SupplierBiz.Proxy).Load(item);
+                        Supplier rowVip = SupplierBiz.Proxy.Load(item);
                         MsgToTemp newMessage = new MsgToTemp();
                         newMessage.Msg_ID = "1";
                         newMessage.Msg_To_TypeId = "4";
@@ -214,7 +214,7 @@ namespace PelmeRa.Web.Controllers.Vip
                 {
                     if (!string.IsNullOrEmpty(item))
                     {
-                        Operator rowVip = ((EntityBiz<OperatorBiz, Operator>)OperatorBiz.Proxy).Load(item);
+                        Operator rowVip = OperatorBiz.Proxy.Load(item);
                         MsgToTemp newMessage = new MsgToTemp();
                         newMessage.Msg_ID = "1";
                         newMessage.Msg_To_TypeId = "3";

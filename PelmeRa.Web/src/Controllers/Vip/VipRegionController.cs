@@ -107,7 +107,7 @@ namespace PelmeRa.Web.Controllers.Vip
             if (parentid != null && parentid.Length < levels * levelLength)
             {
                 entity.ParentId = parentid;
-                entity.PName = ((EntityBiz<VipRegionBiz, VipRegion>)VipRegionBiz.Proxy).Load(parentid).Name;
+                entity.PName = VipRegionBiz.Proxy.Load(parentid).Name;
                 entity.Id = ExecAutoRegionNo(parentid);
             }
         }
@@ -123,7 +123,7 @@ namespace PelmeRa.Web.Controllers.Vip
                 // every access.
                 if (this._levelLength == 0)
                 {
-                    this._levelLength = BaseUtil.VarToInt(((EntityBiz<SysSettingBiz, SysSetting>)SysSettingBiz.Proxy).Load("Vip_VipRegion_LevelLength").Value);
+                    this._levelLength = BaseUtil.VarToInt(SysSettingBiz.Proxy.Load("Vip_VipRegion_LevelLength").Value);
                     return this._levelLength;
                 }
                 else
@@ -139,7 +139,7 @@ namespace PelmeRa.Web.Controllers.Vip
             {
                 if (this._levels == 0)
                 {
-                    this._levels = BaseUtil.VarToInt(((EntityBiz<SysSettingBiz, SysSetting>)SysSettingBiz.Proxy).Load("Vip_VipRegion_Levels").Value);
+                    this._levels = BaseUtil.VarToInt(SysSettingBiz.Proxy.Load("Vip_VipRegion_Levels").Value);
                     return this._levels;
                 }
                 else

@@ -926,7 +926,7 @@ namespace PelmeRa.Web.PosApi.Controllers
             {
                 savePath = System.Web.Hosting.HostingEnvironment.MapPath("~/") + @"Log\";
                 FileStream fsWrite = new FileStream(GetPathInFolder(savePath, fileInfo.Name), FileMode.OpenOrCreate);
-                long offSet = (long)fileInfo.OffSet;
+                long offSet = fileInfo.OffSet;
                 BinaryWriter writer = new BinaryWriter(fsWrite, Encoding.UTF8);
                 writer.Seek((int)offSet, SeekOrigin.Begin);
                 writer.Write(fileInfo.SendByte);

@@ -30,7 +30,7 @@ namespace PelmeRa.Web.PosApi.Framework
             string dateText = reader.Value == null ? null : reader.Value.ToString();
             if (string.IsNullOrWhiteSpace(dateText))
             {
-                return objectType == typeof(DateTime?) ? null : (object)DateTime.MinValue;
+                return objectType == typeof(DateTime?) ? null : DateTime.MinValue;
             }
             return DateTime.Parse(dateText, CultureInfo.InvariantCulture);
         }

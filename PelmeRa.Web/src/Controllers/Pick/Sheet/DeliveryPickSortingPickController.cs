@@ -19,10 +19,10 @@ namespace PelmeRa.Web.Controllers.Pick.Sheet
             // SelectOrderVoucherParams.
             SelectOrderVoucherParams sop = StrUtil.DecodeParams(ps.SqlFilter, typeof(SelectOrderVoucherParams)) as SelectOrderVoucherParams;
             sop.SheetType = "ZG";
-            SelectOrderVoucherParams p = sop as SelectOrderVoucherParams;
+            SelectOrderVoucherParams p = sop;
             // The destination branch comes from the page parameter, not the filter, and overrides
             // any decoded value.
-            p.DestBranchId = (ps.Param as dynamic).DestBranchId;
+            p.DestBranchId = ps.Param.DestBranchId;
             // User ID, organisation and grant flag limit the rows to the user's access.
             return DataBiz<SelectOrderVoucherBiz>.Proxy.ListByProc(ps.PagerInfo, p.SheetType, Sess.User.ID, Sess.User.OrganNo, Sess.User.SuperGrantFlag, p.BranchId.VarToStr(), p.DestBranchId.VarToStr(), p.SupplierId.VarToStr(), p.CustomerId.VarToStr(), p.VoucherId, p.OptionId.VarToStr(), "", "");
         }

@@ -21,7 +21,7 @@ namespace PelmeRa.Web.Controllers.Pick.Sheet
         protected override object OnGetData(EntityParams ps)
         {
             // Read through dynamic, so the member lookup on Param is resolved only at runtime.
-            string SheetType = ((dynamic)ps.Param).SheetType;
+            string SheetType = ps.Param.SheetType;
             SelectOrderVoucherParams param = StrUtil.DecodeParams(ps.SqlFilter, typeof(SelectOrderVoucherParams)) as SelectOrderVoucherParams;
             // A null or empty sheet type falls back to "PI", which overrides any type carried in
             // the encoded filter.
