@@ -119,7 +119,7 @@ namespace CalculateWeightScale
                 str = string.Empty;
                  msg = string.Empty;
                     ScaleProvider.ReadWeight(out WeightIn, out TareWeight);
-                     IsZero = (bool)ScaleProvider.IsZero;
+                     IsZero = ScaleProvider.IsZero;
                     // Stability means this reading equals the last one. The first non-zero reading
                     // after a change therefore reports as unstable.
                     IsStable = WeightOut == WeightIn;

@@ -140,7 +140,7 @@ namespace CalculateWeightScale
         {
             // This one-byte command goes through SendDataToScale, which silently does nothing
             // while the port is not open.
-            byte[] rbuf = new byte[1] { (byte)0x50 };
+            byte[] rbuf = new byte[1] { 0x50 };
             SendDataToScale(rbuf);
         }
 
@@ -268,7 +268,7 @@ namespace CalculateWeightScale
             decimal tw = tareWeight + WeightOut;
             // A tare total above 10 kg is refused and only logged. The stored tare is left
             // unchanged.
-            if (tw > (decimal)10)
+            if (tw > 10)
             {
                 Log.WriteLog("BiCai_ECO_ASIA命令SendTare", "去皮: 皮重不能大于10KG，当前皮重" + tw.ToString("f2"));
                 return;

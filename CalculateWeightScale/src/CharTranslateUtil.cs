@@ -13,7 +13,7 @@ namespace CalculateWeightScale
         //单个字符到int的转换 
         public static int CharToInt(char c)
         {
-            return (int)c;
+            return c;
         }
 
         //单个int到char的转换 
@@ -52,7 +52,7 @@ namespace CalculateWeightScale
             string asciiStr = string.Empty;
             for (int i = 0; i < asciiBytes.Length; i++)
             {
-                int asciiCode = (int)asciiBytes[i];
+                int asciiCode = asciiBytes[i];
                 asciiStr += Convert.ToString((char)asciiCode);
             }
             return asciiStr;
@@ -66,7 +66,7 @@ namespace CalculateWeightScale
         /// <returns></returns>
         public static int GetAsciiCodeByIndex(byte[] asciiArray, int index)
         {
-            return (int)asciiArray[index];
+            return asciiArray[index];
         }
 
         /// <summary>

@@ -396,7 +396,7 @@ namespace CalculateWeightScale
         /// </summary>
         public override void OpenCashDrawer()
         {
-            System.Threading.Thread thd = new System.Threading.Thread((System.Threading.ThreadStart)(() =>
+            System.Threading.Thread thd = new System.Threading.Thread(() =>
             {
                 int ret = 0;
                 try
@@ -413,7 +413,7 @@ namespace CalculateWeightScale
                 {
                     Log.WriteLog("ToledoISmartEvo", "OpenCashDrawer ：" + ex.ToString());
                 }
-            }));
+            });
             thd.Start();
         }
 

@@ -346,7 +346,7 @@ namespace GalvaVio.Web
                 {
                     continue;
                 }
-                if ((object)activeRow == (object)dr)
+                if (activeRow == dr)
                 {
                     continue;
                 }

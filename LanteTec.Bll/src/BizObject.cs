@@ -122,7 +122,7 @@ namespace LanteTec.Bll
         {
             // The DAO comes from the current call's provider, so it is usable only while a
             // dispatch is running.
-            return (T)(Object)Context.DaoProvider.GetDao(typeof(T));
+            return (T)Context.DaoProvider.GetDao(typeof(T));
         }
         public BizGlobal Global
         {

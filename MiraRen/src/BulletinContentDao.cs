@@ -89,7 +89,7 @@ namespace MiraRen
             string sSql = string.Format(@"select maxFlowId  from  ts_t_transtype_info  where funname='BulletinContentEntity'");
             // Whatever VarToInt yields for a missing row or a null value becomes the starting
             // point for the next sync.
-            return BaseUtil.VarToInt(ExecuteScalar_Base(sSql, (SQLiteParameter[])null));
+            return BaseUtil.VarToInt(ExecuteScalar_Base(sSql, null));
         }
 
         /// <summary>

@@ -574,7 +574,7 @@ namespace MiraRen
                     ysorder.TransFlag = SQLiteHelper.GetString(dr["TransFlag"]);
                     // shippingType is nullable on the model, but this line always assigns the
                     // converted int.
-                    ysorder.shippingType = (int?)BaseUtil.VarToInt(SQLiteHelper.GetString(dr["shippingType"]));
+                    ysorder.shippingType = BaseUtil.VarToInt(SQLiteHelper.GetString(dr["shippingType"]));
                     ysorderlist.Add(ysorder);
                 }
             }
@@ -720,7 +720,7 @@ namespace MiraRen
                    ysorder.userPayMoney = BaseUtil.VarToFloat(SQLiteHelper.GetString(dr["userPayMoney"]));
                    ysorder.Sheet_status = SQLiteHelper.GetString(dr["Sheet_status"]);
                    ysorder.TransFlag = SQLiteHelper.GetString(dr["TransFlag"]);
-                   ysorder.shippingType = (int?)BaseUtil.VarToInt(SQLiteHelper.GetString(dr["shippingType"]));
+                   ysorder.shippingType = BaseUtil.VarToInt(SQLiteHelper.GetString(dr["shippingType"]));
                }
            }
            return ysorder;

@@ -1040,7 +1040,7 @@ namespace MiraRen
         public List<ItemBarcodeUnit> SelectItemBarcodeUnit(string[] barcodes, string branchId)
         {
             List<ItemBarcodeUnit> Lst = new List<ItemBarcodeUnit>();
-            ItemBarcodeUnit item = (ItemBarcodeUnit)null;
+            ItemBarcodeUnit item = null;
             string sql = string.Format(@" select ItemBarcodeUnit.ItemId,ItemBarcodeUnit.Barcode,ItemBarcodeUnit.unitId ,BarcodeName,Unitfactor,
                                              ifnull(ItemBarcodeUnitBranch.retailprice,0) as BranchPrice, 
 	                                         IFNULL(ItemBarcodeUnitBranch.RetailPrice,ItemBarcodeUnit.RetailPrice) AS RetailPrice,

@@ -42,7 +42,7 @@ namespace MiraRen
         /// </summary>
         public bool RunSql(string sql)
         {
-            return ExecuteNonQuery_Sale(sql, (SQLiteParameter[])null) > 0;
+            return ExecuteNonQuery_Sale(sql, null) > 0;
         }
 
         /// <summary>
@@ -74,16 +74,16 @@ namespace MiraRen
                 string strsql10 = " delete from VipRecharge where TransFlag = '1' and OperDate < date('now','-90 day');";
 
                 SQLiteTransaction sqlTransaction = SQLiteHelper.GetTransaction_Sale();
-                SQLiteHelper.ExecuteNonQuery_Sale(strsql1, sqlTransaction, (SQLiteParameter[])null);
-                SQLiteHelper.ExecuteNonQuery_Sale(strsql2, sqlTransaction, (SQLiteParameter[])null);
-                SQLiteHelper.ExecuteNonQuery_Sale(strsql3, sqlTransaction, (SQLiteParameter[])null);
-                SQLiteHelper.ExecuteNonQuery_Sale(strsql4, sqlTransaction, (SQLiteParameter[])null);
-                SQLiteHelper.ExecuteNonQuery_Sale(strsql5, sqlTransaction, (SQLiteParameter[])null);
-                SQLiteHelper.ExecuteNonQuery_Sale(strsql6, sqlTransaction, (SQLiteParameter[])null);
-                SQLiteHelper.ExecuteNonQuery_Sale(strsql7, sqlTransaction, (SQLiteParameter[])null);
-                SQLiteHelper.ExecuteNonQuery_Sale(strsql8, sqlTransaction, (SQLiteParameter[])null);
-                SQLiteHelper.ExecuteNonQuery_Sale(strsql9, sqlTransaction, (SQLiteParameter[])null);
-                SQLiteHelper.ExecuteNonQuery_Sale(strsql10, sqlTransaction, (SQLiteParameter[])null);
+                SQLiteHelper.ExecuteNonQuery_Sale(strsql1, sqlTransaction, null);
+                SQLiteHelper.ExecuteNonQuery_Sale(strsql2, sqlTransaction, null);
+                SQLiteHelper.ExecuteNonQuery_Sale(strsql3, sqlTransaction, null);
+                SQLiteHelper.ExecuteNonQuery_Sale(strsql4, sqlTransaction, null);
+                SQLiteHelper.ExecuteNonQuery_Sale(strsql5, sqlTransaction, null);
+                SQLiteHelper.ExecuteNonQuery_Sale(strsql6, sqlTransaction, null);
+                SQLiteHelper.ExecuteNonQuery_Sale(strsql7, sqlTransaction, null);
+                SQLiteHelper.ExecuteNonQuery_Sale(strsql8, sqlTransaction, null);
+                SQLiteHelper.ExecuteNonQuery_Sale(strsql9, sqlTransaction, null);
+                SQLiteHelper.ExecuteNonQuery_Sale(strsql10, sqlTransaction, null);
                 CommitTransaction_Sale();
 
                 // VACUUM runs after the commit because SQLite refuses VACUUM inside a transaction.

@@ -1423,7 +1423,7 @@ namespace PelmeRa.Bll
             proc.PurchaseUnitFactor = obj.PurchaseUnitFactor;
             proc.SalesUnitFactor = obj.SalesUnitFactor;
             proc.DisPreDays = sDisPreDays;
-            proc.MinRetailPrice = obj.MinRetailPrice < 0 ? (string)null : obj.MinRetailPrice.ToString();
+            proc.MinRetailPrice = obj.MinRetailPrice < 0 ? null : obj.MinRetailPrice.ToString();
             Session.ExecProc(proc);
             if (proc.Result == 1) { return true; } else { return false; }
         }

@@ -16,7 +16,7 @@ namespace PelmeRa.Dal
 
         public string GetMaxCustomerNo(string no, int autoIdLength)
         {
-            string sql = @"select max(Id) from Customer where substring(Id,0,len(rtrim(Id))-" + ((int)(autoIdLength - 1)) + ")= " + SqlUtil.GetSQLValue(no) + @" and len(Id)>=" + autoIdLength;
+            string sql = @"select max(Id) from Customer where substring(Id,0,len(rtrim(Id))-" + (autoIdLength - 1) + ")= " + SqlUtil.GetSQLValue(no) + @" and len(Id)>=" + autoIdLength;
             return BaseUtil.VarToStr(Context.GetScalar(sql));
         }
 

@@ -52,7 +52,7 @@ namespace PelmeRa.Dal
                 new SqlParameter("@GiftAmtRuleType", Convert.ToString((object)model.GiftAmtRuleType)),
                 new SqlParameter("@GiftAmtRuleFull", Convert.ToString((object)model.GiftAmtRuleFull)),
                 new SqlParameter("@GiftAmtRuleGive", Convert.ToString((object)model.GiftAmtRuleGive)),
-                new SqlParameter("@GiftAmtRulePct", (object)model.GiftAmtRulePct)
+                new SqlParameter("@GiftAmtRulePct", model.GiftAmtRulePct)
             });
         }
 
@@ -66,14 +66,14 @@ namespace PelmeRa.Dal
             {
                 new SqlParameter("@Id", Convert.ToString((object)model.Id)),
                 new SqlParameter("@HigherId", Convert.ToString((object)model.HigherId)),
-                new SqlParameter("@LimitConsAmt", (object)model.LimitConsAmt),
+                new SqlParameter("@LimitConsAmt", model.LimitConsAmt),
                 new SqlParameter("@DownVipClsId", Convert.ToString((object)model.DownVipClsId)),
-                new SqlParameter("@DownAmount", (object)model.DownAmount),
-                new SqlParameter("@OneLimitConsAmt", (object)model.OneLimitConsAmt),
-                new SqlParameter("@LimitConsIntegral", (object)model.LimitConsIntegral),
-                new SqlParameter("@RecentAmtUpMonth", (object)model.RecentAmtUpMonth),
-                new SqlParameter("@RecentIntegralUpMonth", (object)model.RecentIntegralUpMonth),
-                new SqlParameter("@RecentDownMonth", (object)model.RecentDownMonth),
+                new SqlParameter("@DownAmount", model.DownAmount),
+                new SqlParameter("@OneLimitConsAmt", model.OneLimitConsAmt),
+                new SqlParameter("@LimitConsIntegral", model.LimitConsIntegral),
+                new SqlParameter("@RecentAmtUpMonth", model.RecentAmtUpMonth),
+                new SqlParameter("@RecentIntegralUpMonth", model.RecentIntegralUpMonth),
+                new SqlParameter("@RecentDownMonth", model.RecentDownMonth),
                 new SqlParameter("@DownDataType", Convert.ToString((object)model.DownDataType))
             });
         }

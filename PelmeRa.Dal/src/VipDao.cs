@@ -84,7 +84,7 @@ namespace PelmeRa.Dal
         {
             string sql = " select 1 from Vip where Sn=@Sn";
             SqlParameter sp = new SqlParameter("@Sn", SnStr ?? "");
-            if (((object[])Context.GetArray(sql, new SqlParameter[] { sp })).Length == 0)
+            if (Context.GetArray(sql, new SqlParameter[] { sp }).Length == 0)
             {
                 return false;
             }

@@ -87,7 +87,7 @@ namespace PelmeRa.Dal
                 sb.AppendFormat("insert into VipGroupSetting (sheetId,Condition,SettingType,DetailKey) values (@SheetId{0},@Condition{0},@SettingType{0},@DetailKey{0});", index);
                 parameters.Add(new SqlParameter("@SheetId" + index, Convert.ToString((object)item.SheetId)));
                 parameters.Add(new SqlParameter("@Condition" + index, Convert.ToString((object)item.Condition)));
-                parameters.Add(new SqlParameter("@SettingType" + index, (object)item.SettingType));
+                parameters.Add(new SqlParameter("@SettingType" + index, item.SettingType));
                 parameters.Add(new SqlParameter("@DetailKey" + index, Convert.ToString((object)item.DetailKey)));
                 index++;
             }
@@ -139,7 +139,7 @@ namespace PelmeRa.Dal
                     sb.AppendFormat("insert into VipGroupSetting(sheetId,Condition,SettingType,DetailKey) values (@SheetId{0},@Condition{0},@SettingType{0},@DetailKey{0});", index);
                     parameters.Add(new SqlParameter("@SheetId" + index, Convert.ToString((object)item.SheetId)));
                     parameters.Add(new SqlParameter("@Condition" + index, Convert.ToString((object)item.Condition)));
-                    parameters.Add(new SqlParameter("@SettingType" + index, (object)item.SettingType));
+                    parameters.Add(new SqlParameter("@SettingType" + index, item.SettingType));
                     parameters.Add(new SqlParameter("@DetailKey" + index, Convert.ToString((object)item.DetailKey)));
                     index++;
                 }

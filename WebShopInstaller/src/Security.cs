@@ -106,7 +106,7 @@ namespace WebShopInstaller
             if (character.Length == 1)
             {
                 ASCIIEncoding asciiEncoding = new ASCIIEncoding();
-                int intAsciiCode = (int)asciiEncoding.GetBytes(character)[0];
+                int intAsciiCode = asciiEncoding.GetBytes(character)[0];
                 return (intAsciiCode);
             }
             else

@@ -91,7 +91,7 @@ namespace Microsoft.AspNet.SignalR
                     case "reconnect":
                         string[] hubs = JArray.Parse(request["connectionData"] ?? "[]").Select(h => ResolveHub((string)h["name"]).Name).ToArray();
                         bool known = Connections.Open(connectionId, hubs);
-                        RaiseEvent(connectionId, hubs, operation == "reconnect" && known ? (Func<Hub, Task>)(h => h.OnReconnected()) : h => h.OnConnected());
+                        RaiseEvent(connectionId, hubs, operation == "reconnect" && known ? (h => h.OnReconnected()) : h => h.OnConnected());
                         reply = Connections.Poll(connectionId, TimeSpan.Zero);
                         break;
                     case "poll":

@@ -57,7 +57,7 @@ namespace ScaleSim
                     return cmd == "W" ? " 1.250KG\r\n" : "OK\r\n";
                 });
                 string[] comParams = { "9600", "8", scale.PortName, "1", "0" };
-                CalulateWeight driver = part == "plu016" ? (CalulateWeight)new Km_CalculateWeightScale.Km_ScaleAll.Aclas_PS1() : new ZenveVia.AclasPS1X();
+                CalulateWeight driver = part == "plu016" ? new Km_CalculateWeightScale.Km_ScaleAll.Aclas_PS1() : new ZenveVia.AclasPS1X();
                 driver.ScaleInit(comParams);
                 driver.Open();
                 bool sent = part == "plu016" ? Km_CalculateWeightScale.Km_ScaleAll.Aclas_PS1.DownLoadPlu(file) : ZenveVia.AclasPS1X.DownLoadPlu(file);

@@ -71,7 +71,7 @@ namespace Km_CalculateWeightScale.ObnoRio
             Bitmap bmp1 = GetPhoto(camera);
             // Crop values are multiplied by three before use, so CutX, CutY, CutWidth and
             // CutHeight must fit inside the frame after scaling or Clone throws.
-            Bitmap img = (Bitmap)bmp1.Clone(new Rectangle(
+            Bitmap img = bmp1.Clone(new Rectangle(
                 ObnoRioSetting.CutX * 3, 
                 ObnoRioSetting.CutY * 3, 
                 ObnoRioSetting.CutWidth * 3, 

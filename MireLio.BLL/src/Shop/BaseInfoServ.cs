@@ -833,7 +833,7 @@ namespace MireLio.BLL.Shop
                 {
                     FuncId = BaseUtil.VarToInt(row["FuncId"]),
                     FuncName = BaseUtil.VarToStr(row["FuncName"]),
-                    KeyCode = row["KeyCode"] == DBNull.Value ? (int?)null : BaseUtil.VarToInt(row["KeyCode"]),
+                    KeyCode = row["KeyCode"] == DBNull.Value ? null : BaseUtil.VarToInt(row["KeyCode"]),
                     KeyName = BaseUtil.VarToStr(row["KeyName"]),
                     FuncDesc = BaseUtil.VarToStr(row["FuncDesc"])
                 });

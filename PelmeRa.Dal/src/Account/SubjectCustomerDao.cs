@@ -75,12 +75,12 @@ namespace PelmeRa.Dal.Account
                         FROM   Customer c
                         WHERE  c.Id NOT IN (SELECT CustomerId
                                             FROM SubjectCustomer)";
-            this.Context.Execute(strSql, (SqlParameter[])null);
+            this.Context.Execute(strSql, null);
         }
         public string GetResultBySimpleSql(string strSql)
         {
             // Returns the first column of the first row, or an empty string when there is none.
-            object resultStr = this.Context.GetScalar(strSql, (SqlParameter[])null);
+            object resultStr = this.Context.GetScalar(strSql, null);
             if (resultStr != null)
             {
                 return resultStr.ToString();

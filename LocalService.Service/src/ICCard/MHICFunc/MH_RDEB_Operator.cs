@@ -157,13 +157,13 @@ namespace LocalService.Service.ICCard.MHICFunc
                     var isVisible = bz.Substring(i, 1);
 
                     System.Text.ASCIIEncoding ascll = new System.Text.ASCIIEncoding();
-                    int tempInt = (int)ascll.GetBytes(isVisible)[0];
+                    int tempInt = ascll.GetBytes(isVisible)[0];
 
                     bool isShow;
                     switch (tempInt)
                     {
-                        case (int)' ':
-                        case (int)0x003F:
+                        case ' ':
+                        case 0x003F:
                             isShow = false;
                             break;
                         default:

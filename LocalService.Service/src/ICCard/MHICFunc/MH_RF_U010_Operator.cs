@@ -67,9 +67,9 @@ namespace LocalService.Service.ICCard.MHICFunc
                 // Twelve hex 'f' characters become six 0xFF bytes; the default key is tried first.
                 keys = System.Text.Encoding.ASCII.GetBytes("ffffffffffff");
                 a_hex(keys, keyb, 12);
-                rf_load_key(icdev, (byte)0, CardArea, keyb);
+                rf_load_key(icdev, 0, CardArea, keyb);
                 // The login mode here is 0, the same as the retry below.
-                status = rf_authentication(icdev, (byte)0, CardArea); //用第CardArea扇区验证A密钥；加载密钥到密码缓冲区
+                status = rf_authentication(icdev, 0, CardArea); //用第CardArea扇区验证A密钥；加载密钥到密码缓冲区
 
                 // The card must be selected again before the second login; CardPassword is
                 // expected to hold 12 hex characters.
@@ -80,8 +80,8 @@ namespace LocalService.Service.ICCard.MHICFunc
                     mkeys = Encoding.ASCII.GetBytes(CardPassword);
                     a_hex(mkeys, mkeyb, 12);
                     rf_card(icdev, mode, snr);
-                    rf_load_key(icdev, (byte)0, CardArea, mkeyb);
-                    Int16 stataus = rf_authentication(icdev, (byte)0, CardArea);
+                    rf_load_key(icdev, 0, CardArea, mkeyb);
+                    Int16 stataus = rf_authentication(icdev, 0, CardArea);
                     if (stataus != 0)
                     {
                         throw new Exception("IC卡密码错误!");
