@@ -38,7 +38,7 @@ namespace PelmeRa.Web.Controllers.Account
                 string dFrom = obj.OperDateFrom;
                 string dTo = obj.OperDateTo;
                 string kindId = obj.SupSheetId;
-                string ItemId = obj.SheetId;
+                string sheetId = obj.SheetId;
                 string branchId = obj.BranchName;               
                 string supplierId = obj.SupplierName;
                 string status = obj.Status;
@@ -49,7 +49,7 @@ namespace PelmeRa.Web.Controllers.Account
                 DateTime d2 = string.IsNullOrEmpty(dTo) ? System.DateTime.Today.AddYears(10) : BaseUtil.VarToDate(dTo);
                 SqlUtil.AndQSmallDate(ref sqlFilter, "a.ApproveDate", d1.ToString("yyyy-MM-dd"), d2.ToString("yyyy-MM-dd"));
                 SqlUtil.AndQDoubleLike(ref sqlFilter, "c.Id", BaseUtil.VarToStr(kindId));
-                SqlUtil.AndQDoubleLike(ref sqlFilter, "a.SheetId", BaseUtil.VarToStr(ItemId));
+                SqlUtil.AndQDoubleLike(ref sqlFilter, "a.SheetId", BaseUtil.VarToStr(sheetId));
                 SqlUtil.AndQSame(ref sqlFilter, "a.BranchId", branchId);
                 SqlUtil.AndQSame(ref sqlFilter, "a.SupplierId", BaseUtil.VarToStr(supplierId));
                 // "0" counts flags 0 and 2 as not reconciled. Any other status value adds no

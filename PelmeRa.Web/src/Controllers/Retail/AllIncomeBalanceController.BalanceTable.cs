@@ -315,32 +315,32 @@ namespace PelmeRa.Web.Controllers.Retail
                         }
                         if (foundSubtotalRow == false)//没有小计行时，增加小计行
                         {
-                            DataRow dateRow = dtSum2.NewRow();
-                            dateRow["BranchId"] = branchid;//部门编码
-                            dateRow["OperId"] = operotor;//收款人编码
-                            dateRow["SubPayAmt"] = paysum;//小计销售金额
-                            dateRow["SubDepositAmt"] = depositsum;//小计充值金额
-                            dateRow["SubNonBusinessAmt"] = nonbusinesssum;//小计非营业收入
-                            dateRow["SubDueAmt"] = duesum;//小计应收金额
-                            dateRow["SubFactAmt"] = factsum;//小计实收金额
-                            dateRow["SubFactCardCount"] = cardsum;//小计实收张数
-                            dateRow["SubDiffAmt"] = diffamt;//小计差异金额
-                            dtSum2.Rows.Add(dateRow);
+                            DataRow subtotalRow = dtSum2.NewRow();
+                            subtotalRow["BranchId"] = branchid;//部门编码
+                            subtotalRow["OperId"] = operotor;//收款人编码
+                            subtotalRow["SubPayAmt"] = paysum;//小计销售金额
+                            subtotalRow["SubDepositAmt"] = depositsum;//小计充值金额
+                            subtotalRow["SubNonBusinessAmt"] = nonbusinesssum;//小计非营业收入
+                            subtotalRow["SubDueAmt"] = duesum;//小计应收金额
+                            subtotalRow["SubFactAmt"] = factsum;//小计实收金额
+                            subtotalRow["SubFactCardCount"] = cardsum;//小计实收张数
+                            subtotalRow["SubDiffAmt"] = diffamt;//小计差异金额
+                            dtSum2.Rows.Add(subtotalRow);
                         }
                     }
                     else//表中无数据，初始化小计数据
                     {
-                        DataRow dateRow = dtSum2.NewRow();
-                        dateRow["BranchId"] = branchid;//部门编码
-                        dateRow["OperId"] = operotor;//收款人编码
-                        dateRow["SubPayAmt"] = paysum;//小计销售金额
-                        dateRow["SubDepositAmt"] = depositsum;//小计充值金额
-                        dateRow["SubNonBusinessAmt"] = nonbusinesssum;//小计非营业收入
-                        dateRow["SubDueAmt"] = duesum;//小计应收金额
-                        dateRow["SubFactAmt"] = factsum;//小计实收金额
-                        dateRow["SubFactCardCount"] = cardsum;//小计实收张数
-                        dateRow["SubDiffAmt"] = diffamt;//小计差异金额
-                        dtSum2.Rows.Add(dateRow);
+                        DataRow subtotalRow = dtSum2.NewRow();
+                        subtotalRow["BranchId"] = branchid;//部门编码
+                        subtotalRow["OperId"] = operotor;//收款人编码
+                        subtotalRow["SubPayAmt"] = paysum;//小计销售金额
+                        subtotalRow["SubDepositAmt"] = depositsum;//小计充值金额
+                        subtotalRow["SubNonBusinessAmt"] = nonbusinesssum;//小计非营业收入
+                        subtotalRow["SubDueAmt"] = duesum;//小计应收金额
+                        subtotalRow["SubFactAmt"] = factsum;//小计实收金额
+                        subtotalRow["SubFactCardCount"] = cardsum;//小计实收张数
+                        subtotalRow["SubDiffAmt"] = diffamt;//小计差异金额
+                        dtSum2.Rows.Add(subtotalRow);
                     }
 
 
@@ -370,40 +370,40 @@ namespace PelmeRa.Web.Controllers.Retail
                         }
                         if (foundTotalRow == false)//表中无相同数据时，添加付款方式合计行
                         {
-                            DataRow dateRow = dtSum.NewRow();//传入合计行数据
-                            dateRow["BranchId"] = branchid;//部门编码
-                            dateRow["OperId"] = operotor;//收款人编码
-                            dateRow["Type"] = type;//付款方式
-                            dateRow["Coin"] = coin;//币种
-                            dateRow["PayWayId"] = payway;//付款方式编码
-                            dateRow["CoinId"] = coinid;//币种编码
-                            dateRow["SumPayAmt"] = paysum;//合计销售金额
-                            dateRow["SumDepositAmt"] = depositsum;//合计充值金额
-                            dateRow["SumNonBusinessAmt"] = nonbusinesssum;//合计非营业收入
-                            dateRow["SumDueAmt"] = duesum;//合计应收金额
-                            dateRow["SumFactAmt"] = factsum;//合计实收金额
-                            dateRow["SumFactCardCount"] = cardsum;//合计实收张数
-                            dateRow["SumDiffAmt"] = diffamt;//合计差异金额
-                            dtSum.Rows.Add(dateRow);//添加合计行数据
+                            DataRow totalRow = dtSum.NewRow();//传入合计行数据
+                            totalRow["BranchId"] = branchid;//部门编码
+                            totalRow["OperId"] = operotor;//收款人编码
+                            totalRow["Type"] = type;//付款方式
+                            totalRow["Coin"] = coin;//币种
+                            totalRow["PayWayId"] = payway;//付款方式编码
+                            totalRow["CoinId"] = coinid;//币种编码
+                            totalRow["SumPayAmt"] = paysum;//合计销售金额
+                            totalRow["SumDepositAmt"] = depositsum;//合计充值金额
+                            totalRow["SumNonBusinessAmt"] = nonbusinesssum;//合计非营业收入
+                            totalRow["SumDueAmt"] = duesum;//合计应收金额
+                            totalRow["SumFactAmt"] = factsum;//合计实收金额
+                            totalRow["SumFactCardCount"] = cardsum;//合计实收张数
+                            totalRow["SumDiffAmt"] = diffamt;//合计差异金额
+                            dtSum.Rows.Add(totalRow);//添加合计行数据
                         }
                     }
                     else//表中无数据时，添加合计行
                     {
-                        DataRow dateRow = dtSum.NewRow();//传入合计行数据
-                        dateRow["BranchId"] = branchid;//部门编码
-                        dateRow["OperId"] = operotor;//收款人编码
-                        dateRow["Type"] = type;//付款方式
-                        dateRow["Coin"] = coin;//币种
-                        dateRow["PayWayId"] = payway;//付款方式编码
-                        dateRow["CoinId"] = coinid;//币种编码
-                        dateRow["SumPayAmt"] = paysum;//合计销售金额
-                        dateRow["SumDepositAmt"] = depositsum;//合计充值金额
-                        dateRow["SumNonBusinessAmt"] = nonbusinesssum;//合计非营业收入
-                        dateRow["SumDueAmt"] = duesum;//合计应收金额
-                        dateRow["SumFactAmt"] = factsum;//合计实收金额
-                        dateRow["SumFactCardCount"] = cardsum;//合计实收张数
-                        dateRow["SumDiffAmt"] = diffamt;//合计差异金额
-                        dtSum.Rows.Add(dateRow);//添加合计行数据
+                        DataRow totalRow = dtSum.NewRow();//传入合计行数据
+                        totalRow["BranchId"] = branchid;//部门编码
+                        totalRow["OperId"] = operotor;//收款人编码
+                        totalRow["Type"] = type;//付款方式
+                        totalRow["Coin"] = coin;//币种
+                        totalRow["PayWayId"] = payway;//付款方式编码
+                        totalRow["CoinId"] = coinid;//币种编码
+                        totalRow["SumPayAmt"] = paysum;//合计销售金额
+                        totalRow["SumDepositAmt"] = depositsum;//合计充值金额
+                        totalRow["SumNonBusinessAmt"] = nonbusinesssum;//合计非营业收入
+                        totalRow["SumDueAmt"] = duesum;//合计应收金额
+                        totalRow["SumFactAmt"] = factsum;//合计实收金额
+                        totalRow["SumFactCardCount"] = cardsum;//合计实收张数
+                        totalRow["SumDiffAmt"] = diffamt;//合计差异金额
+                        dtSum.Rows.Add(totalRow);//添加合计行数据
                     }
                 }
                 #endregion
