@@ -23,8 +23,7 @@ namespace CalculateWeightScale
             barcode.LabelPosition = LabelPositions.BOTTOMCENTER;
             // Always Code128; the width and height are passed straight to BarcodeLib, which can
             // throw if the code cannot be encoded.
-            Image img =barcode.Encode(TYPE.CODE128,code , System.Drawing.Color.Black, System.Drawing.Color.White, width, height);
-            return img;
+            return barcode.Encode(TYPE.CODE128,code , System.Drawing.Color.Black, System.Drawing.Color.White, width, height);
         }      
 
         /// <summary>

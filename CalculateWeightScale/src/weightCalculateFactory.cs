@@ -453,8 +453,7 @@ namespace CalculateWeightScale
         {
             // This list is kept by hand and is not built from reflection, so a new cash-drawer
             // model has to be added here as well.
-            string[] ScaleList = new string[] { "DiBalCS1105", "DiGiRM5800", "ToledoISmartEvo" , "WintecAnyPos_737", "LongFei_ACS_CS", "YouAnEvo", "ACS_UAPS_T" };
-            return ScaleList;
+            return new string[] { "DiBalCS1105", "DiGiRM5800", "ToledoISmartEvo" , "WintecAnyPos_737", "LongFei_ACS_CS", "YouAnEvo", "ACS_UAPS_T" };
         }
 
         #region 打印小票
