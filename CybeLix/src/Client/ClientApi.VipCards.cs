@@ -458,8 +458,7 @@ namespace CybeLix.Client
             string str1 = DataUtil.Decompress(ret.Data);
             // The inner JSON is parsed with the same Decimal setting, so untyped amounts inside
             // the synced members stay decimal.
-            var retdata = JsonConvert.DeserializeObject<SyncListResponse<VipEntity>>(str1, setting);
-            return retdata;
+            return JsonConvert.DeserializeObject<SyncListResponse<VipEntity>>(str1, setting);
         }
 
         /// <summary>
