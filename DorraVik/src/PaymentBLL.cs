@@ -25,8 +25,7 @@ namespace DorraVik
         public List<Payment> LoadPosPayMent()
         {
             // Returns the DAO list as-is, with no filtering or copying.
-            List<Payment> PaymentList = new PaymentDao().LoadPosPayMent();
-            return PaymentList;
+            return new PaymentDao().LoadPosPayMent();
         }
 
         public DataTable loadPayMent()

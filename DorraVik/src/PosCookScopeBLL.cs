@@ -12,8 +12,7 @@ namespace DorraVik
     {
         public List<PosCookScopeEntry> LoadPosCookScope(string ScopeId)
         {
-            List<PosCookScopeEntry> PosCookScopeEntryList = new PosCookScopeDao().LoadPosCookScope(ScopeId);
-            return PosCookScopeEntryList;
+            return new PosCookScopeDao().LoadPosCookScope(ScopeId);
         }
 
         public bool SavePosCookScope(List<string> itemIdList, string printType)

@@ -448,8 +448,7 @@ namespace DorraVik
         /// <returns></returns>
         public DataTable RePrintSheet(string sheetId, string OperId, string sheetType, string startTiime, string endTime, bool IsHasReturnRetail)
         {
-            DataTable dtable = new RetailDao().RePrintSheet(sheetId, OperId, sheetType, startTiime, endTime, IsHasReturnRetail);
-            return dtable;
+            return new RetailDao().RePrintSheet(sheetId, OperId, sheetType, startTiime, endTime, IsHasReturnRetail);
         }
 
         /// <summary>

@@ -62,8 +62,7 @@ namespace DorraVik
         /// <returns></returns>
         public DataTable GetSysSettingDt()
         {
-            DataTable dt = new SysSettingDao().GetSysSettingDt();
-            return dt;
+            return new SysSettingDao().GetSysSettingDt();
         }
 
         /// <summary>
