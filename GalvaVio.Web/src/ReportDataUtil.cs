@@ -54,8 +54,7 @@ for xml path('')),1,1,'')";
         {
             using (DbContext ctx = DbFactory.CreateContext())
             {
-                var result = Common.VarToBool(ctx.GetScalar("select UseLargeDataMode from SysReport where Id=@Id", new[] { SqlParam("@Id", sysReportId) }));
-                return result;
+                return Common.VarToBool(ctx.GetScalar("select UseLargeDataMode from SysReport where Id=@Id", new[] { SqlParam("@Id", sysReportId) }));
             }
         }
         #endregion
@@ -66,8 +65,7 @@ for xml path('')),1,1,'')";
             using (DbContext ctx = DbFactory.CreateContext())
             {
                 var sql = "select convert(varchar(20),Id)+'='+ViewName from SysReportView where SysReportId=@SysReportId and SysOperId in ('0',@OperId)";
-                var result = ctx.GetArray(sql, new[] { SqlParam("@SysReportId", sysReportId), SqlParam("@OperId", Convert.ToString(WebSoftGlobal.Adapter.GetUserID())) }).ToList();
-                return result;
+                return ctx.GetArray(sql, new[] { SqlParam("@SysReportId", sysReportId), SqlParam("@OperId", Convert.ToString(WebSoftGlobal.Adapter.GetUserID())) }).ToList();
             }
         }
 
@@ -76,8 +74,7 @@ for xml path('')),1,1,'')";
             using (DbContext ctx = DbFactory.CreateContext())
             {
                 var sql = "select convert(varchar(20),Id)+'='+ViewName from SysReportView where SysReportId=@SysReportId and SysOperId in ('0',@OperId)";
-                var result = ctx.GetArray(sql, new[] { SqlParam("@SysReportId", sysReportId), SqlParam("@OperId", operId) }).ToList();
-                return result;
+                return ctx.GetArray(sql, new[] { SqlParam("@SysReportId", sysReportId), SqlParam("@OperId", operId) }).ToList();
             }
         }
 
