@@ -133,8 +133,7 @@ namespace JalnoVo
                 // swallowed and also gives null, so callers cannot tell bad data from no coupons.
                 try
                 {
-                    List<WxOnlineGiftInfo> objReturn = Newtonsoft.Json.JsonConvert.DeserializeObject<List<WxOnlineGiftInfo>>(GiftNo);
-                    return objReturn;
+                    return Newtonsoft.Json.JsonConvert.DeserializeObject<List<WxOnlineGiftInfo>>(GiftNo);
                 }
                 catch
                 {
