@@ -306,8 +306,7 @@ namespace LanteTec.Bll
 
         string GetSqlBody()
         {
-            string result = "select " + GetSqlFieldList(_RootInfo, false) + " from " + GetSqlTableList(_RootInfo);
-            return result;
+            return "select " + GetSqlFieldList(_RootInfo, false) + " from " + GetSqlTableList(_RootInfo);
         }
 
         /// <summary>
