@@ -290,8 +290,7 @@ namespace LanteTec.Dal
                 TopTz = page.RecordCount;
                 TopCount = page.LastPageSize;
             }
-            string ResultSql = string.Format(UserListSQL, aTableSQL, TopCount, TopTz, Sort, OverSort);
-            return ResultSql;
+            return string.Format(UserListSQL, aTableSQL, TopCount, TopTz, Sort, OverSort);
         }
 
         protected override string DoExecute(string sourceSql)
