@@ -326,8 +326,7 @@ namespace LocalService.Service.Service
         private T DataMapper<T>(Object indata)
         {
             string str = JsonConvert.SerializeObject(indata);
-            T request = (T)JsonConvert.DeserializeObject(str, typeof(T));
-            return request;
+            return (T)JsonConvert.DeserializeObject(str, typeof(T));
         }
         #endregion
     }

@@ -265,8 +265,7 @@ namespace LocalService.Service.ICCard.YLE280
             var cardStrA = System.Text.Encoding.ASCII.GetString(cardStr).TrimEnd('\0');
             // The vendor routine gives hex text, which HexToStr turns into characters cut at the
             // first NUL.
-            var cardStrB = HexToStr(cardStrA).Trim();
-            return cardStrB;
+            return HexToStr(cardStrA).Trim();
         }
 
         /// <summary>
