@@ -853,8 +853,7 @@ namespace MiraRen
         public DataTable GetBarcodeUnitItemIdByMnemonicCode(string code)
         {
             string sql = string.Format("select ItemId from ItemBarcodeUnit where BarCode like '%{0}'", EscapeSql(code.Trim()));
-            var dt = ExecuteDataTable_Base(sql);
-            return dt;
+            return ExecuteDataTable_Base(sql);
         }
 
         public DataTable GetItemPrice(string ItemId, string BranchId, bool justByid)
@@ -1628,8 +1627,7 @@ namespace MiraRen
                     }
                 }
             }
-            string a = strBuilder.ToString();
-            return a;
+            return strBuilder.ToString();
         }
 
         public DataTable GetSheetBarcodePrintData(string itemIdList, string branchId)
@@ -1859,8 +1857,7 @@ namespace MiraRen
                                                        );
 
             
-            System.Data.DataTable dtSql = ExecuteDataTable_Base(sqlbarcode);
-            return dtSql;
+            return ExecuteDataTable_Base(sqlbarcode);
         }
 
 
@@ -1932,8 +1929,7 @@ namespace MiraRen
                     now++;
                 }
             }
-            string a = strBuilder.ToString();
-            return a;
+            return strBuilder.ToString();
         }
 
         public bool IsBulkItemEntry(string itemId)
@@ -2069,8 +2065,7 @@ namespace MiraRen
         {
             string sql = string.Format(@" select Id,ItemClsId from Item 
                                              where Id in ('{0}') ", itemIds);
-            DataTable dt = ExecuteDataTable_Base(sql);
-            return dt;
+            return ExecuteDataTable_Base(sql);
         }
 
         public DataTable GetComboItem(string ItemId)

@@ -2417,8 +2417,7 @@ namespace MiraRen
         {
             string cSql = @"select MIN(OperDate) as BeginWorkTime,MAX(OperDate) as EndWorkTime From Retail where   BranchId=@BranchId AND DutyTime=@DutyTime AND OperId=@OperId ";
            
-                    DataTable dd = ExecuteDataTable_Sale(cSql, new SQLiteParameter[] { new SQLiteParameter("@BranchId", BranchId), new SQLiteParameter("@DutyTime", DutyTime), new SQLiteParameter("@OperId", OperId) });
-            return dd;
+            return ExecuteDataTable_Sale(cSql, new SQLiteParameter[] { new SQLiteParameter("@BranchId", BranchId), new SQLiteParameter("@DutyTime", DutyTime), new SQLiteParameter("@OperId", OperId) });
         }
 
 

@@ -17,8 +17,7 @@ namespace MiraRen
         public DataTable SelectAll()
         {
             string strSql = @" select * from ts_t_transtype_info ";
-            DataTable dt = SQLiteHelper.ExecuteDataTable_Base(strSql, null);
-            return dt;
+            return SQLiteHelper.ExecuteDataTable_Base(strSql, null);
         }
 
     }

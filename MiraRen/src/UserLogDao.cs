@@ -288,8 +288,7 @@ namespace MiraRen
 
 
             //真正执行
-            bool result = ExecuteNonQuery_Sale(sql, parms.ToArray()) > 0;
-            return result;
+            return ExecuteNonQuery_Sale(sql, parms.ToArray()) > 0;
         }
 
 
