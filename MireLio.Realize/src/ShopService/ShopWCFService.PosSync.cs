@@ -524,8 +524,7 @@ namespace MireLio.Realize.ShopService
             string rechargeSchemeId;
             // The scheme id out-value is required by the call signature but is discarded here;
             // only the amount is returned.
-            var result = ShopSheetServ.GetMaxPresentAmt(amount,vipId,out rechargeSchemeId);
-            return result;
+            return ShopSheetServ.GetMaxPresentAmt(amount,vipId,out rechargeSchemeId);
         }
         #endregion
         /// <summary>
@@ -620,8 +619,7 @@ namespace MireLio.Realize.ShopService
             {
                 // Unlike the other inserts, a null result is passed straight back to the caller
                 // and is not treated as an error.
-                var rtnlist = ShopSheetServ.InsertVipCashFlowEntity(list);
-                return rtnlist;
+                return ShopSheetServ.InsertVipCashFlowEntity(list);
             }
             catch (Exception ex)
             {

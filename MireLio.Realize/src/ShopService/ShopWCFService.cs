@@ -198,8 +198,7 @@ namespace MireLio.Realize.ShopService
         {
             try
             {
-                List<VipGradientIntegralEntity> result = XmlSendResult.ToEntityList<VipGradientIntegralEntity>(BaseInfoDal.GetVipGradientIntegralList());
-                return result;
+                return XmlSendResult.ToEntityList<VipGradientIntegralEntity>(BaseInfoDal.GetVipGradientIntegralList());
             }
             catch (Exception ex)
             {
