@@ -11,8 +11,7 @@ namespace PelmeRa.Dal.Purchase
         public int AddPrintCount(string sheetId)
         {
             string sql = "update PriceTag set PrintCount=PrintCount+1 where Id=@Id ";
-            int nCount = Context.Execute(sql, new SqlParameter("@Id", sheetId ?? ""));
-            return nCount;
+            return Context.Execute(sql, new SqlParameter("@Id", sheetId ?? ""));
         }
     }
 }

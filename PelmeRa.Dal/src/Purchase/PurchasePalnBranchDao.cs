@@ -30,8 +30,7 @@ namespace PelmeRa.Dal.Purchase
             // (如果是配送中心指定配送中心本身,则配送中心自定义)
             string sql = "select  count(distinct  DeliveryBranchId) as couns from   (" +
                 " select case  when isnull(DeliveryBranchId,'')='' then Id else DeliveryBranchId end as DeliveryBranchId from Branch where  id in({0})) a";
-            int result = BaseUtil.VarToInt(Context.GetScalar(string.Format(sql, bIds)));
-            return result;
+            return BaseUtil.VarToInt(Context.GetScalar(string.Format(sql, bIds)));
         }
 
     }

@@ -99,8 +99,7 @@ select ISNULL(@SumPurchaseActualQty,0)-ISNULL(@SumReceivingActualQty,0)";
         public int AddPrintCount(string sheetId)
         {
             string sql = "update ReceivingNote set PrintCount=PrintCount+1 where Id=@Id ";
-            int nCount = Context.Execute(sql, new SqlParameter("@Id", sheetId ?? ""));
-            return nCount;
+            return Context.Execute(sql, new SqlParameter("@Id", sheetId ?? ""));
         }
 
         /// <summary>

@@ -9,8 +9,7 @@ namespace PelmeRa.Dal.Purchase
         public int AddPrintCount(string sheetId)
         {
             string sql = "update SupplyAdjust set PrintCount=PrintCount+1 where Id=@Id ";
-            int nCount = Context.Execute(sql, new SqlParameter("@Id", sheetId ?? ""));
-            return nCount;
+            return Context.Execute(sql, new SqlParameter("@Id", sheetId ?? ""));
         }
     }
 }

@@ -41,8 +41,7 @@ namespace PelmeRa.Dal.Retail
         public object GetModelInfoByIdDao(string ModelId)
         {
             string Sql = "select SchemeModel from SchemeModel where Id = @ModelId";
-            object resulView = Context.GetScalar(Sql, new SqlParameter[] { new SqlParameter("@ModelId", ModelId ?? "") });
-            return resulView;
+            return Context.GetScalar(Sql, new SqlParameter[] { new SqlParameter("@ModelId", ModelId ?? "") });
         }
 
         #endregion
