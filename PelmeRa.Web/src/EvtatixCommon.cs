@@ -260,8 +260,7 @@ namespace PelmeRa.Web
                 if (response.StatusCode == HttpStatusCode.OK)
                 {
                     StreamReader sr = new StreamReader(response.GetResponseStream(), code);
-                    string reson = sr.ReadToEnd();
-                    return reson;
+                    return sr.ReadToEnd();
                 }
                 else
                 {
@@ -308,8 +307,7 @@ namespace PelmeRa.Web
                 if (response.StatusCode == HttpStatusCode.OK)
                 {
                     StreamReader sr = new StreamReader(response.GetResponseStream(), code);
-                    string reson = sr.ReadToEnd();
-                    return reson;
+                    return sr.ReadToEnd();
                 }
                 else
                 {
@@ -354,8 +352,7 @@ namespace PelmeRa.Web
                 if (response.StatusCode == HttpStatusCode.OK)
                 {
                     StreamReader sr = new StreamReader(response.GetResponseStream(), code);
-                    string reson = sr.ReadToEnd();
-                    return reson;
+                    return sr.ReadToEnd();
                 }
                 else
                 {

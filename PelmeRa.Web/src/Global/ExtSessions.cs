@@ -19,8 +19,7 @@ namespace PelmeRa.Web.Global
         /// </summary>
         public static Session SessionExt(this HttpRequestMessage context)
         {
-            Session session = new Session(context);
-            return session;
+            return new Session(context);
         }
 
         /// <summary>
@@ -28,8 +27,7 @@ namespace PelmeRa.Web.Global
         /// </summary>
         public static Session SessionExt(this ApiController controller)
         {
-            Session session = new Session(controller.Request);
-            return session;
+            return new Session(controller.Request);
         }
 
         /// <summary>
@@ -39,8 +37,7 @@ namespace PelmeRa.Web.Global
         {
             // Reads the raw body through the ASP.NET request stored under "MS_HttpContext", so
             // this needs a System.Web host, and parses it into an untyped JSON object.
-            object queryString = JsonConvert.DeserializeObject<object>(PostInput(((HttpContextBase)controller.Request.Properties["MS_HttpContext"]).Request));
-            return queryString;
+            return JsonConvert.DeserializeObject<object>(PostInput(((HttpContextBase)controller.Request.Properties["MS_HttpContext"]).Request));
         }
 
         /// <summary>

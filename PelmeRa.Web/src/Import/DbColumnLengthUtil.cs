@@ -26,8 +26,7 @@ namespace PelmeRa.Web.Import
             // original text, stack trace included.
             try
             {
-                var dt = DataBiz<MiscBiz>.Proxy.GetTableInfoByName(tableName);
-                return dt;
+                return DataBiz<MiscBiz>.Proxy.GetTableInfoByName(tableName);
             }
             catch (Exception e)
             {

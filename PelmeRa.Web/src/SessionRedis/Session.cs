@@ -115,8 +115,7 @@ namespace SessionRedis
             {
                 return cookie[IdName].Value;
             }
-            var header = request.Headers.Where(h => h.Key == IdName).SelectMany(h => h.Value).FirstOrDefault();
-            return header;
+            return request.Headers.Where(h => h.Key == IdName).SelectMany(h => h.Value).FirstOrDefault();
         }
 
         // One new id per request, however many Session objects the request makes.

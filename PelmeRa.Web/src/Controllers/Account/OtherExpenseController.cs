@@ -200,8 +200,7 @@ namespace PelmeRa.Web.Controllers.Account
 
         protected override object GetPickData(dynamic obj)
         {
-            PagedList data = (PagedList)new DictTablePickController().GetListData(obj);
-            return data;
+            return (PagedList)new DictTablePickController().GetListData(obj);
         }
 
         protected override object OnGetDataById(dynamic queryParam, dynamic param)

@@ -43,8 +43,7 @@ namespace PelmeRa.Web.Controllers.Account
             // The tolerance is sent to the page as an absolute value.
             double dzwcValue = Math.Abs(BaseUtil.VarToFloat(MiscBiz.Proxy.GetSystemValue("Account_Dzwc_Value", "")));
             DataTable dt = DictTableBiz.Proxy.GetDict("InOutType", "1=1");
-            var result = new { DzwcValue = dzwcValue, InOutTypes = dt };
-            return result;
+            return new { DzwcValue = dzwcValue, InOutTypes = dt };
         }
 
         protected override void OnNewEntity(SupStatement entity)

@@ -30,8 +30,7 @@ namespace PelmeRa.Web.Controllers.League
         /// <returns>DataTable.</returns>
         public override DataTable GetTreeData(Object obj)
         {
-            var dt = LeagueBranchItemPriceBiz.Proxy.ListForTree2();
-            return dt;
+            return LeagueBranchItemPriceBiz.Proxy.ListForTree2();
         }
 
         /// <summary>
@@ -93,8 +92,7 @@ namespace PelmeRa.Web.Controllers.League
             itemId = BaseUtil.IsEmpty(itemId) ? "%" : itemId;
             itemIdName = BaseUtil.IsEmpty(itemIdName) ? "%" : itemIdName;
             // Rows are also limited by the current user's ID.
-            var dt = LeagueBranchItemPriceBiz.Proxy.ListAllByItemPrice(pm.PagerInfo, branchid, branchIdName, itemId, itemIdName, user.ID);
-            return dt;
+            return LeagueBranchItemPriceBiz.Proxy.ListAllByItemPrice(pm.PagerInfo, branchid, branchIdName, itemId, itemIdName, user.ID);
         }
         /// <summary>
         /// 加载Page下拉框数据源

@@ -8,8 +8,7 @@ namespace PelmeRa.Web.Controllers.Pick
     {
         protected override string OnSqlFilter(dynamic queryParam,dynamic param)
         {
-            string sqlStr = " 1=1 ";
-            return sqlStr;
+            return " 1=1 ";
         }
     }
 }

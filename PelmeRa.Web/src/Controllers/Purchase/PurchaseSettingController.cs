@@ -45,8 +45,7 @@ namespace PelmeRa.Web.Controllers.Purchase
         {
             // The filter begins with " and", so it is written as a continuation of a condition
             // rather than a complete one.
-            List<CustomProperty> baseSymbol = CustomPropertyBiz.Proxy.GetCustomProperty(" and a.TableName = 'PurchaseProInfo'");
-            return baseSymbol;
+            return CustomPropertyBiz.Proxy.GetCustomProperty(" and a.TableName = 'PurchaseProInfo'");
         }
 
         /// <summary>

@@ -1332,8 +1332,7 @@ namespace PelmeRa.Web.Controllers.Retail
             // lists only the ads stored under their own ID.
             SqlUtil.AndQSame(ref sql, "a.OperId", Sess.User.ID);
             oq.SqlFilter = sql;
-            var ds_ads = EntityBiz<DoubleScreenFileBiz, DoubleScreenFile>.Proxy.ListByParams(oq);
-            return ds_ads;
+            return EntityBiz<DoubleScreenFileBiz, DoubleScreenFile>.Proxy.ListByParams(oq);
         }
     }
 }

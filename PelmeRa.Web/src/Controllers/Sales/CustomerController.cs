@@ -290,8 +290,7 @@ namespace PelmeRa.Web.Controllers.Sales
             SysSetting customerIdRule = EntityBiz<SysSettingBiz, SysSetting>.Proxy.LoadByKey("Sales_Customer_AutoId", user.OrganNo);
             // Any value other than "0" counts as auto-numbering on.
             int isAutoId = customerIdRule.Value == "0" ? 0 : 1;
-            var result = new { dtSettleFlag = dt1, isAutoId = isAutoId != 0 };
-            return result;
+            return new { dtSettleFlag = dt1, isAutoId = isAutoId != 0 };
         }
         #endregion
 

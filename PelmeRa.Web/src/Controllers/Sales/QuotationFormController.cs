@@ -358,8 +358,7 @@ namespace PelmeRa.Web.Controllers.Sales
                 }
             }
 
-            DataTable dt = ItemBiz.Proxy.ListItemByProc(eParams.PagerInfo, sip);
-            return dt;
+            return ItemBiz.Proxy.ListItemByProc(eParams.PagerInfo, sip);
         }
 
         #endregion

@@ -855,8 +855,7 @@ namespace PelmeRa.Web.Controllers.Sales
 
             #endregion
 
-            DataTable dt = ItemBiz.Proxy.ListItemByProc(queryParam.PagerInfo, param);
-            return dt;
+            return ItemBiz.Proxy.ListItemByProc(queryParam.PagerInfo, param);
         }
 
         protected DataTable GetTable()

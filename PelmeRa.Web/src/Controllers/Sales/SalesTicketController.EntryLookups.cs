@@ -193,8 +193,7 @@ namespace PelmeRa.Web.Controllers.Sales
         public DataTable GetItemUnits(dynamic obj)
         {
             string id = obj.ItemId;
-            DataTable dt = ItemBiz.Proxy.GetItemUnits(id, true, false, true, false);
-            return dt;
+            return ItemBiz.Proxy.GetItemUnits(id, true, false, true, false);
         }
 
         /// <summary>

@@ -290,8 +290,7 @@ namespace PelmeRa.Web.Controllers.Sys
             {
                 // On this path the method returns a JSON string instead of an ObjResult. Callers
                 // must handle both shapes.
-                string result = "{\"Message\":\"" + e.Message + "\",\"success\":\"false\",\"SaveClientSuccessed\":\"false;\"}";
-                return result;
+                return "{\"Message\":\"" + e.Message + "\",\"success\":\"false\",\"SaveClientSuccessed\":\"false;\"}";
             }
             #endregion
             objResult.Status = 1;
