@@ -225,7 +225,7 @@ namespace MireLio.Realize.Providers
             return lCurrentVersion;
         }
 
-        private static bool IsUpgradePackFile(string path)
+        internal static bool IsUpgradePackFile(string path)
         {
             foreach (string nodeName in new[] { PosUpgradePackDirNodeName, PosUpTheUpgradePackDirNodeName })
             {

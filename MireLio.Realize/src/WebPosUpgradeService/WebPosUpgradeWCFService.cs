@@ -173,7 +173,7 @@ namespace MireLio.Realize.WebPosUpgradeService
         /// <param name="filePath">文件路径</param>
         public void DelFile(string filePath)
         {
-            if (File.Exists(filePath))
+            if (File.Exists(filePath) && FileProvider.IsUpgradePackFile(filePath))
             {
                 File.Delete(filePath);
             }

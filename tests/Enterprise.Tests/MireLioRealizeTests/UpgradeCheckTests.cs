@@ -11,7 +11,7 @@ namespace Enterprise.Tests.MireLioRealizeTests
     /// <summary>
     /// WebPosUpgradeWCFService.CheckUpgradeVersion finds the newest upgrade-tool package in the
     /// folder the posUpThegradePackDir setting names; it runs in an application domain whose
-    /// configuration file holds that setting.
+    /// configuration file holds that setting. DelFile deletes only files in that folder.
     /// </summary>
     public class UpgradeCheckTests
     {
@@ -24,10 +24,15 @@ namespace Enterprise.Tests.MireLioRealizeTests
                 result.AddRange(server.Files);
                 return result.ToArray();
             }
+
+            public void Delete(string filePath)
+            {
+                new WebPosUpgradeWCFService().DelFile(filePath);
+            }
         }
 
         [Fact]
-        public void OlderClientGetsNewestPackageAndNewestClientGetsNone()
+        public void OlderClientGetsNewestPackageNewestClientGetsNoneAndOnlyPackagesAreDeleted()
         {
             string dir = Path.Combine(Path.GetTempPath(), "mirelio-upgrade-" + Guid.NewGuid().ToString("N"));
             string pack = Path.Combine(dir, "UpThegradePack");
@@ -48,6 +53,14 @@ namespace Enterprise.Tests.MireLioRealizeTests
 
                 Assert.Equal(new[] { UpgradeType.BravoVo.ToString(), "V10.2021.03.02.01", Path.Combine(pack, "EllaDex_Setup_V10.2021.03.02.01.zip") }, older);
                 Assert.Equal(new[] { UpgradeType.latest.ToString(), "" }, newest);
+
+                // DelFile removes a package in the upgrade folder and leaves any other file.
+                string other = Path.Combine(dir, "other.txt");
+                File.WriteAllText(other, "");
+                runner.Delete(other);
+                runner.Delete(Path.Combine(pack, "EllaDex_Setup_V9.2022.01.01.01.zip"));
+                Assert.True(File.Exists(other));
+                Assert.False(File.Exists(Path.Combine(pack, "EllaDex_Setup_V9.2022.01.01.01.zip")));
             }
             finally
             {
