@@ -388,8 +388,10 @@ namespace CybeLix.Client
         public string SelectOperId(string OperId, string Password)
         {
             string url = ClientGlobal.BaseAddress;
-            string key = SignHelper.Sign($"OperId={OperId}&Password={Password}");
-            url = $"{url}/posapi/Operator/SelectOperId?OperId={OperId}&Password={Password}&sign={key}";
+            // The password may hold '&', which SignHelper.Sign would split, so the names are given
+            // here lower-case in the server's sorted order and the text is hashed whole.
+            string key = SignHelper.MD5Encrypt($"operid={OperId}&password={Password}");
+            url = $"{url}/posapi/Operator/SelectOperId?OperId={Uri.EscapeDataString(OperId ?? "")}&Password={Uri.EscapeDataString(Password ?? "")}&sign={key}";
 
             string result = HttpUtility.Get(url, 30000);
             JsonSerializerSettings jsonSerialize = new JsonSerializerSettings();

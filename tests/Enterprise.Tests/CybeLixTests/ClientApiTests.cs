@@ -157,6 +157,16 @@ namespace Enterprise.Tests.CybeLixTests
             Assert.Equal("I1", table.Rows[0]["ItemId"]);
         }
 
+        [Fact]
+        public void PasswordReachesTheServerWholeAndSigned()
+        {
+            Captured seen;
+            Call("{\"Code\":10,\"Message\":\"Success\",\"Data\":\"1\"}", api => api.SelectOperId("1001", "a&b#1"), out seen);
+
+            Assert.Equal("a&b#1", seen.Query["Password"]);
+            Assert.Equal(ServerSign(seen.Query), seen.Query["sign"]);
+        }
+
         [Theory]
         [InlineData("b=2&A=1")]
         [InlineData("a=1&noValue&b=2")]
