@@ -848,6 +848,11 @@ namespace MireLio.Realize.APPService
         public bool UpLoadPic(Stream stream, string fileName, string itemId)
         {
             string address = "";
+            // Only a picture is saved in the web-served Upload folder.
+            if (Array.IndexOf(new[] { ".jpg", ".jpeg", ".png", ".gif", ".bmp" }, Path.GetExtension(fileName).ToLower()) < 0)
+            {
+                return false;
+            }
             try
             {
                 string virpath = System.Web.Hosting.HostingEnvironment.MapPath("~/") + @"Upload\";

@@ -953,7 +953,8 @@ namespace PelmeRa.Web.PosApi.Controllers
             if (System.Web.HttpContext.Current.Request.ContentLength > 0)
             {
                 string fileName = System.Web.HttpContext.Current.Request["fileName"];
-                if (string.IsNullOrEmpty(fileName))
+                // Only a picture is saved in the web-served Upload folder.
+                if (string.IsNullOrEmpty(fileName) || Array.IndexOf(new[] { ".jpg", ".jpeg", ".png", ".gif", ".bmp" }, Path.GetExtension(fileName).ToLower()) < 0)
                 {
                     return false;
                 }
