@@ -1115,17 +1115,17 @@ namespace PelmeRa.Web.PosApi.Controllers
             WXInterfaceReturnInfo RST = new WXInterfaceReturnInfo();
             StringBuilder sb = new StringBuilder("<?xml version=\"1.0\" encoding=\"utf-8\"?>");
             sb.Append("<MallOrder>");
-            sb.AppendFormat("<SheetNo>{0}</SheetNo>", OnLineOrderID);
-            sb.AppendFormat("<Status>{0}</Status>", Status);
+            sb.AppendFormat("<SheetNo>{0}</SheetNo>", System.Security.SecurityElement.Escape(OnLineOrderID));
+            sb.AppendFormat("<Status>{0}</Status>", System.Security.SecurityElement.Escape(Status));
             sb.AppendFormat("<CustID>{0}</CustID>", kmmicrocustid);
             if (!string.IsNullOrEmpty(ExpressSheetId))
             {
-                sb.AppendFormat(@"<ShippingOrderId>{0}</ShippingOrderId>", ExpressSheetId);//配送定单号
+                sb.AppendFormat(@"<ShippingOrderId>{0}</ShippingOrderId>", System.Security.SecurityElement.Escape(ExpressSheetId));//配送定单号
             }
             sb.Append("</MallOrder>");
             string sign = Quanerel.Core.StreamUtil.MD5(sb?.ToString() + kmmicrotoken);
             #region  数据推送到微信端接口
-            RST = GetUrl($"http://{kmmicroipport}/microservices/UdateOrderToPF?xml={sb}&sign={sign}");
+            RST = GetUrl($"http://{kmmicroipport}/microservices/UdateOrderToPF?xml={Uri.EscapeDataString(sb.ToString())}&sign={sign}");
             #endregion
             switch (RST.errorCode)
             {
