@@ -168,7 +168,7 @@ namespace LanteTec.Bll
                 SqlParameter p = new SqlParameter("@" + fkSourceColumn, fkDbValue.Value);
                 psList.Add(p);
             }
-            bool hasModify = false;
+            bool hasModify = fieldSql != "";
             foreach (EntityFieldInfo c in info.Fields)
             {
                 if (c.SourceColumn != null
@@ -185,8 +185,7 @@ namespace LanteTec.Bll
                     }
                 }
             }
-            // If only the foreign key changed, no UPDATE runs, so a moved child whose own fields
-            // are unchanged keeps its old parent key.
+            // A moved child is updated for its new parent key even when its own fields are unchanged.
             if (hasModify)
             {
                 KeyTable kt = new KeyTable(info, ee);

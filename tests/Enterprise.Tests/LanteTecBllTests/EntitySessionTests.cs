@@ -139,6 +139,23 @@ namespace Enterprise.Tests.LanteTecBllTests
         }
 
         [Fact]
+        public void ALeafMovedToAnotherBoughUnchangedIsWrittenUnderItsNewBough()
+        {
+            _Db.Results.Enqueue(FakeDb.Rows("Id", new object[] { "T1" }));
+            _Db.Results.Enqueue(FakeDb.Rows("Id,TreeId", new object[] { "B1", "T1" }, new object[] { "B2", "T1" }));
+            _Db.Results.Enqueue(FakeDb.Rows("Id,BoughId,Name", new object[] { "L1", "B1", "leaf" }));
+            TestTree tree = new TestTree { Id = "T1" };
+            tree.Boughs.Add(new TestBough { Id = "B1", TreeId = "T1" });
+            tree.Boughs.Add(new TestBough { Id = "B2", TreeId = "T1" });
+            tree.Boughs[1].Leaves.Add(new TestLeaf { Id = "L1", BoughId = "B1", Name = "leaf" });
+
+            _Session.Update(tree);
+
+            Assert.Contains("update TestLeaf set BoughId = @BoughId where Id=@Id  | @BoughId=B2 @Id=L1", _Db.Log);
+            Assert.DoesNotContain(_Db.Log, s => s.StartsWith("delete"));
+        }
+
+        [Fact]
         public void AnEntityWithoutKeyGetsNoSql()
         {
             Exception e = Assert.ThrowsAny<Exception>(() => _Session.ListAll<NoKeyRow>());

@@ -68,6 +68,35 @@ namespace Enterprise.Tests.LanteTecBllTests
         public string Name { get; set; }
     }
 
+    // Three levels of one-to-many, so a leaf can move from one bough to another.
+    [Table("TestTree")]
+    public class TestTree : Entity
+    {
+        [PK]
+        public string Id { get; set; }
+        [OneToMany("TreeId")]
+        public List<TestBough> Boughs { get { return GetChildren<TestBough>("Boughs"); } }
+    }
+
+    [Table("TestBough")]
+    public class TestBough : Entity
+    {
+        [PK]
+        public string Id { get; set; }
+        public string TreeId { get; set; }
+        [OneToMany("BoughId")]
+        public List<TestLeaf> Leaves { get { return GetChildren<TestLeaf>("Leaves"); } }
+    }
+
+    [Table("TestLeaf")]
+    public class TestLeaf : Entity
+    {
+        [PK]
+        public string Id { get; set; }
+        public string BoughId { get; set; }
+        public string Name { get; set; }
+    }
+
     public class NoKeyRow : Entity
     {
         public string Name { get; set; }
