@@ -19,6 +19,7 @@ namespace PelmeRa.Bll
         /// 插入商品明细
         /// </summary>
 
+        [LanteTec.Bll.Transaction]
         public virtual bool AddEntry(List<CommissionSchemeEntryM> obj)
         {
             int Result = 0;

@@ -62,6 +62,19 @@ namespace Enterprise.Tests.PelmeRaBllTests
             Assert.DoesNotContain(db.Log, l => l.StartsWith("Bi_Pr_Approve_PriceAdjust"));
         }
 
+        [Fact]
+        public void SchemeEntriesThatFailToInsertLeaveTheOldEntriesInPlace()
+        {
+            FakeSql db = FakeSql.Start();
+            db.Answer = cmd => { if (cmd.CommandText.StartsWith("Insert into CommissionSchemeEntry")) throw new Exception("conversion failed"); return null; };
+
+            Assert.ThrowsAny<Exception>(() => CommissionSchemeEntryBiz.Proxy.AddEntry(new List<CommissionSchemeEntryM> { new CommissionSchemeEntryM { SchemeModelId = "M1" } }));
+
+            Assert.Equal("begin", db.Log[0]);
+            Assert.StartsWith("DELETE CommissionSchemeEntry", db.Log[1]);
+            Assert.Equal("rollback", db.Log.Last());
+        }
+
         [Theory]
         [InlineData("0", "1", false, "终止的单据未审核，无需终止删除即可！")]
         [InlineData("1", "0", false, "终止的单据已是终止状态，无需终止！")]
