@@ -141,7 +141,7 @@ namespace PelmeRa.Dal.BaseInfo
             AutoPager pager = new AutoPagerByTop(this.Context);
             SqlTable sqlTable = new SqlTable("select * from (" + sql + ") a where 1=1", parameters, "Id");
             sqlTable = pager.Convert(sqlTable, pagerInfo);
-            return this.Context.GetRecordReader(sql, new SqlParameter[] { CreateParameter("@BranchId", aroundBranchId) });
+            return this.Context.GetRecordReader(sqlTable);
         }
         #endregion
         #region 新POS登录 保存base数据到本地
@@ -219,7 +219,7 @@ namespace PelmeRa.Dal.BaseInfo
             SqlTable sqlTable = new SqlTable("select * from (" + passengerFlowSql.ToString() + ") a where 1=1", null, "Id");
             sqlTable = pager.Convert(sqlTable, info);
 
-            return Context.GetRecordReader(passengerFlowSql.ToString());
+            return Context.GetRecordReader(sqlTable);
         }
 
         public IDataReader GetDestBranch(IPagerInfo info, string sqlFilter, string OperId)
@@ -253,7 +253,7 @@ namespace PelmeRa.Dal.BaseInfo
             SqlTable sqlTable = new SqlTable("select * from (" + passengerFlowSql.ToString() + ") a where 1=1", new SqlParameter[] { CreateParameter("@OperId", OperId) }, "Id");
             sqlTable = pager.Convert(sqlTable, info);
 
-            return Context.GetRecordReader(passengerFlowSql.ToString(), parameters);
+            return Context.GetRecordReader(sqlTable);
         }
 
         public IDataReader GetCustBranchList()

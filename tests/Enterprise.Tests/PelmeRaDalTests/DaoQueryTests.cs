@@ -78,6 +78,18 @@ namespace Enterprise.Tests.PelmeRaDalTests
             Assert.EndsWith("| @BranchId0=01 @BranchId1=02", sql);
         }
 
+        [Fact]
+        public void AroundBranchesAreCountedThenPaged()
+        {
+            _Db.Results.Enqueue(25);
+
+            Dao<BranchDao>().getBranchByAround("01", "1=1", new Pager { Index = 1, Size = 10 });
+
+            Assert.Equal(2, _Db.Log.Count);
+            Assert.Contains("SELECT TOP 10 KeyID FROM", _Db.Log[1]);
+            Assert.EndsWith("| @BranchId=01", _Db.Log[1]);
+        }
+
         // With a pager the list is counted first, then the page is read by nested TOP queries;
         // the field name of the like-filter is bracket-quoted and both queries keep the parameters.
         [Fact]
