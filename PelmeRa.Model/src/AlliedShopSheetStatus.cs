@@ -15,7 +15,8 @@ namespace PelmeRa.Model
     @" left join Operator b on b.Id = a.SalesMan 
                    left join Branch d on d.Id = a.AlliedShopId 
                    left join Branch e on e.Id = a.BranchId 
-                   left join SysSheetTemplate z on z.SheetType = a.SheetType " )]
+                   left join SysSheetTemplate z on z.SheetType = a.SheetType 
+                   left join Dict:RPFlag r on r.Id = a.RPFlag " )]
     [OrderBy( " a.OperDate desc " )]
     public class AlliedShopSheetStatus : Entity
     {
@@ -51,10 +52,10 @@ namespace PelmeRa.Model
         public Int32 RPFlag { get; set; }
 
         /// <summary>
-        /// Takes the name from alias b, which this table's joins bind to Operator through SalesMan.
+        /// Takes the label of RPFlag from the RPFlag dictionary.
         /// </summary>
         [Desc( "收付标志" )]
-        [Derive( "b.Name" )]
+        [Derive( "r.Name" )]
         public String RPFlagName { get; set; }
 
         [Desc( "单据金额" )]

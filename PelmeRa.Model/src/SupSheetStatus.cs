@@ -18,7 +18,8 @@ namespace PelmeRa.Model
                    left join Operator g on g.id = c.OperId
                    left join SysSheetTemplate z on z.SheetType = a.SheetType 
                    left join (SELECT SheetId,SUM(SubAmt/(1.0+ISNULL(InTaxRate,ISNULL(TaxRate,0)))) as SheetTaxAmt FROM dbo.ReceivingNoteEntry GROUP BY SheetId ) re on re.SheetId= a.SheetId 
-                   left join (SELECT SheetId,SUM(-SubAmt/(1.0+ISNULL(InTaxRate,ISNULL(TaxRate,0)))) as SheetTaxAmt FROM dbo.ReturningEntry GROUP BY SheetId ) ret on ret.SheetId= a.SheetId "),
+                   left join (SELECT SheetId,SUM(-SubAmt/(1.0+ISNULL(InTaxRate,ISNULL(TaxRate,0)))) as SheetTaxAmt FROM dbo.ReturningEntry GROUP BY SheetId ) ret on ret.SheetId= a.SheetId 
+                   left join Dict:RPFlag r on r.Id = a.RPFlag "),
     OrderBy(" a.OperDate desc ")]
     public class SupSheetStatus : Entity
     {
@@ -78,7 +79,7 @@ namespace PelmeRa.Model
         /// <summary>
         /// 收付标志
         /// </summary>
-        [Desc("收付标志"), Derive("b.Name")]
+        [Desc("收付标志"), Derive("r.Name")]
         public string RPFlagName { get; set; }
 
         /// <summary>
@@ -152,9 +153,8 @@ namespace PelmeRa.Model
         public string OperName { get; set; }
 
         /// <summary>
-        /// The joins above use alias b for SalesMan. So RPFlagName here actually returns the
-        /// salesman's name, not a dictionary label. SupplierAmt is forced to be negative for RO and
-        /// PM sheets, matching the sign of return amounts. It is declared as a string even though
+        /// RPFlagName is the label of RPFlag in the RPFlag dictionary. SupplierAmt is forced to be
+        /// negative for RO and PM sheets, matching the sign of return amounts. It is declared as a string even though
         /// the SQL produces a number. The join on SupStatement by VoucherId can give more than one
         /// row per sheet when several statements point to the same voucher.
         /// </summary>

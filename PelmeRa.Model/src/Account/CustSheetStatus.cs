@@ -14,7 +14,8 @@ namespace PelmeRa.Model.Account
     [JoinTables(@" left join Operator b on b.Id = a.OperId 
                    left join Customer d on d.Id = a.CustomerId 
                    left join Branch e on e.Id = a.BranchId 
-                   left join SysSheetTemplate z on z.SheetType = a.SheetType ")]
+                   left join SysSheetTemplate z on z.SheetType = a.SheetType 
+                   left join Dict:RPFlag r on r.Id = a.RPFlag ")]
     [OrderBy(" a.OperDate desc ")]
     public class CustSheetStatus : Entity
     {
@@ -98,7 +99,7 @@ namespace PelmeRa.Model.Account
         /// </summary>		
         private int _rpflag;
         /// <summary>
-        /// RPFlagName reads b.Name, and alias b is the Operator join in this class.
+        /// RPFlagName is its label in the RPFlag dictionary.
         /// </summary>
         [Desc("收付标志")]
         public int RPFlag
@@ -110,7 +111,7 @@ namespace PelmeRa.Model.Account
         /// 收付标志
         /// </summary>		
         [Desc("收付标志")]
-        [Derive("b.Name")]
+        [Derive("r.Name")]
         public string RPFlagName { get; set; }
 
         /// <summary>

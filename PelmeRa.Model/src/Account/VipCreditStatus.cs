@@ -14,7 +14,8 @@ namespace PelmeRa.Model.Account
     [JoinTables(@" left join Operator b on b.Id = a.OperId 
                    left join Vip d on d.Id = a.VipId 
                    left join Branch e on e.Id = a.BranchId 
-                   left join SysSheetTemplate z on z.SheetType = a.SheetType ")]
+                   left join SysSheetTemplate z on z.SheetType = a.SheetType 
+                   left join Dict:RPFlag r on r.Id = a.RPFlag ")]
     [UserFilter("a.BranchId")]
     public class VipCreditStatus : Entity
     {
@@ -42,11 +43,10 @@ namespace PelmeRa.Model.Account
         [Desc("收付标志")]
         public int RPFlag { get; set; }
         /// <summary>
-        /// The display name is read from the Operator join, not from RPFlag, so it shows an
-        /// operator name rather than a receipt or payment label.
+        /// The receipt or payment label of RPFlag, from the RPFlag dictionary.
         /// </summary>
         [Desc("收付标志")]
-        [Derive("b.Name")]
+        [Derive("r.Name")]
         public string RPFlagName { get; set; }
         [Desc("单据金额")]
         public double CreditAmt { get; set; }

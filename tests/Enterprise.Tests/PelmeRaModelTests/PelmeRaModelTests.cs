@@ -74,6 +74,19 @@ namespace Enterprise.Tests.PelmeRaModelTests
         }
 
         [Fact]
+        public void SheetStatusesNameTheirReceiptPaymentFlagFromTheFlagDictionary()
+        {
+            var db = new RecordingDriver();
+            Session(db).Load<CustSheetStatus>("XS0001");
+            Session(db).Load<SupSheetStatus>("PI0001");
+            Session(db).Load<AlliedShopSheetStatus>("AY0001");
+            Session(db).Load<VipCreditStatus>("VC0001");
+
+            Assert.All(db.Commands, c => Assert.Contains("r.Name as RPFlagName", c.CommandText));
+            Assert.All(db.Commands, c => Assert.Contains("'RPFlag') r on r.Id = a.RPFlag", c.CommandText));
+        }
+
+        [Fact]
         public void SettingCategoriesAreReadFromTheCategoryTable()
         {
             var db = new RecordingDriver();
