@@ -194,10 +194,11 @@ namespace CalculateWeightScale
             dictParams = new Dictionary<string, string>();            
             try
             {
-                // "$" asks the scale for a reading. The reply is read at once with ReadExisting,
-                // so it may still be empty or incomplete.
+                // "$" asks the scale for a reading; the reply is read 100 ms later with
+                // ReadExisting.
                 string b = "$";
                 SendDataToScale(b);
+                System.Threading.Thread.Sleep(100);
                 string sReturn = SerialPortCurrentInstance.ReadExisting();
                 if (!string.IsNullOrEmpty(sReturn))
                 {

@@ -135,14 +135,12 @@ public static  extern int Beep(int dw, int du);
                 {
                     switch (ret)
                     {
-                        // Code -1 sets the below-load flag and -2 sets the overload flag, which is
-                        // the opposite of the inline labels; callers see the flags as set here.
                         case -1://超载
-                            belowload = true;
+                            overload = true;
                             Beep(1000, 100);
                             break;
                         case -2://低载
-                            overload = true;
+                            belowload = true;
                             Beep(1000, 100);
                             break;
                         case 0xf0:

@@ -130,16 +130,20 @@ namespace Enterprise.Tests.CalculateWeightScaleTests
         }
 
         [Fact]
-        public void AcsG310KeepsReadingAfterASecondOpen()
+        public void AcsG310ReadsTheReplyToItsPollAfterASecondOpen()
         {
-            using (var scale = Scale(new List<string>(), "1.250"))
+            using (var scale = new VirtualSerialScale())
             using (var d = new ACS_G310())
             {
                 d.ScaleInit(Com(scale.PortName));
                 d.Open();
                 d.Open();
-                Poll(d);
-                Assert.Equal("1.250", Poll(d)["Weight"]);
+                var answer = new Thread(() => { scale.Receive(); scale.Send("1.250"); });
+                answer.Start();
+                Dictionary<string, string> r;
+                d.GetScaleReturnParams(out r);
+                answer.Join();
+                Assert.Equal("1.250", r["Weight"]);
             }
         }
 
