@@ -113,7 +113,7 @@ namespace Km_CalculateWeightScale.Km_ScaleAll
                     IsOverLoad = readData.Contains("FO");
 
                     //取低载
-                    IsOverLoad = readData.Contains("FU");
+                    IsBelowLoad = readData.Contains("FU");
 
                     //取重量
                     if (readData.Contains("="))

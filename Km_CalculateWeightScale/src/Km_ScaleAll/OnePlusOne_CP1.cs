@@ -284,8 +284,8 @@ namespace Km_CalculateWeightScale.Km_ScaleAll
                 if (OPO_GetResult(strResult) != 0)//串口数据
                 {
                     // Field positions are fixed: 1 holds S when stable, 2 holds ->0<- at zero, 4
-                    // is net weight, 5 is gross. In the sample, field 4 is "P=      0.000", and
-                    // Convert.ToDecimal throws on the "P=" prefix. Field 5 is stored as tare.
+                    // is the net weight (N=), 5 the tare (P=). The text up to '=' is cut off
+                    // before the number is converted.
                     string[] strResult2 = strResult.ToString().Split(',');//例如返回：<01>,T,   -> <-, g,N=1,P=      0.000, G=       0.015
                     for (i = 0; i < strResult2.Length; i++)
                     {
@@ -301,12 +301,12 @@ namespace Km_CalculateWeightScale.Km_ScaleAll
 
                         if (i == 4)
                         {
-                            Weight = Convert.ToDecimal(strResult2[i].Trim());
+                            Weight = Convert.ToDecimal(strResult2[i].Substring(strResult2[i].IndexOf('=') + 1).Trim());
                         }
 
                         if (i == 5)
                         {
-                            TareWeight = Convert.ToDecimal(strResult2[i].Trim());
+                            TareWeight = Convert.ToDecimal(strResult2[i].Substring(strResult2[i].IndexOf('=') + 1).Trim());
                         }
                     }
                 }

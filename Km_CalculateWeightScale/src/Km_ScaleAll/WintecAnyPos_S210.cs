@@ -241,11 +241,11 @@ namespace Km_CalculateWeightScale.Km_ScaleAll
             {
 
                 bool T = true;
+                int tries = 0;
 
-                // This loops until the library returns a non-empty string, with no timeout or
-                // sleep. If the scale never answers, the calling thread blocks and spins a CPU
-                // core.
-                while (T)
+                // This reads until the library returns a non-empty string, at most 10 times 50 ms
+                // apart. If the scale never answers, Weight stays -1.
+                while (T && tries++ < 10)
                 {
                     read_standard_zk(ReturnValue);
                     string strReturnValue = ReturnValue == null? null: ReturnValue.ToString();
@@ -312,7 +312,10 @@ namespace Km_CalculateWeightScale.Km_ScaleAll
 
                         T = false;
                     }
-
+                    else
+                    {
+                        System.Threading.Thread.Sleep(50);
+                    }
 
 
                 }

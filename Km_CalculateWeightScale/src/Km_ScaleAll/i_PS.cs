@@ -16,8 +16,8 @@ namespace Km_CalculateWeightScale.Km_ScaleAll
         /// </summary>
         public static string ScaleNameType = "石田-i_PS-计价秤*i_PS";
         /// <summary>
-        /// Set only by this class's Open and Close, not from the native library, so it reflects
-        /// what this driver asked for rather than the real port state.
+        /// Set by this class's Open from the result of openport and cleared by Close; it is not
+        /// read back from the library later.
         /// </summary>
         public bool isOpen = false;
 
@@ -146,10 +146,9 @@ namespace Km_CalculateWeightScale.Km_ScaleAll
             {
                 if (this.isOpen == false)
                 {
-                    // The return value is ignored and isOpen is forced true, so the failure branch
-                    // below cannot be reached.
-                    st_openport();
-                    this.isOpen = true;
+                    // The library's openport reports success as 1; any other value leaves isOpen
+                    // false and takes the failure branch below.
+                    this.isOpen = st_openport() == 1;
                     Km_ScaleLog.WriteLog("i_PS", "请求打开端口状态：" + PortName + this.BaudRate);
                     if (this.isOpen == false)
                     {

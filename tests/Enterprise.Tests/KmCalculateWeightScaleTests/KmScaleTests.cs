@@ -65,6 +65,23 @@ namespace Enterprise.Tests.KmCalculateWeightScaleTests
         }
 
         [Fact]
+        public void DaHuaAcs15Aa1BReadsTheAnswerToItsRequest()
+        {
+            using (var scale = new VirtualSerialScale())
+            using (var d = new DaHua_ACS_15AA_1_B())
+            {
+                var answer = new Thread(() => { scale.Receive(); scale.Send("\x02  1.500 KG"); });
+                answer.Start();
+                d.ScaleInit(new[] { "9600", "8", scale.PortName, "1", "0" });
+                d.Open();
+                Dictionary<string, string> r;
+                d.GetScaleReturnParams(out r);
+                answer.Join();
+                Assert.Equal("1.500", r["Weight"]);
+            }
+        }
+
+        [Fact]
         public void AcsEcoAsiaReportsAFailedReadAsNotStable()
         {
             using (var scale = new VirtualSerialScale())
