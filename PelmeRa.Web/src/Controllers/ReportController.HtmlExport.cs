@@ -29,6 +29,7 @@ namespace PelmeRa.Web.Controllers
             {
                 // Lifts paging so the export contains every row rather than one page.
                 obj.Condi.PageSize = int.MaxValue;
+                obj.Condi.ActiveIndex = 1;
                 dataSource = (ReportData)GetSysReportData(obj.Condi);
                 if (obj.Column != null)
                 {

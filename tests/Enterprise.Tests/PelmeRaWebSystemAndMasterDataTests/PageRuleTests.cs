@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Reflection;
+using System.Web;
 using GalvaVio.Web;
 using Newtonsoft.Json.Linq;
 using PelmeRa.Model.Account;
@@ -72,6 +74,37 @@ namespace Enterprise.Tests.PelmeRaWebSystemAndMasterDataTests
         {
             string sql = new SheetList().Filter(JObject.Parse("{\"Name\":\"ab'c\",\"Memo\":\"\"}"));
             Assert.Equal(" 1=1  and a.Name like '%ab''c%'", sql);
+        }
+
+        private class ExportList : ListPageController<AutoPriceAdjust>
+        {
+            public int ReadIndex = -1;
+
+            protected override object OnGetData(EntityParams pm)
+            {
+                ReadIndex = pm.PagerInfo.ActiveIndex;
+                return new List<AutoPriceAdjust>();
+            }
+        }
+
+        [Fact]
+        public void AnExportShownOnPage3ReadsEveryRowFromTheFirst()
+        {
+            // Share reads its root path once, outside a request, as the app's start does.
+            System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(Share).TypeHandle);
+            AppDomain.CurrentDomain.SetData(".appPath", AppDomain.CurrentDomain.BaseDirectory);
+            AppDomain.CurrentDomain.SetData(".appVPath", "/");
+            HttpContext.Current = new HttpContext(new HttpRequest("", "http://localhost/", ""), new HttpResponse(TextWriter.Null));
+            try
+            {
+                ExportList list = new ExportList();
+                list.ExportExcel(JObject.Parse("{\"Condi\":{\"PageName\":\"调价单\",\"ActiveIndex\":3,\"PageSize\":20,\"QueryParam\":{}},\"Column\":[{\"Name\":\"Id\",\"Caption\":\"单号\",\"Visible\":true}]}"));
+                Assert.Equal(0, list.ReadIndex);
+            }
+            finally
+            {
+                HttpContext.Current = null;
+            }
         }
 
         [Fact]
@@ -168,6 +201,17 @@ namespace Enterprise.Tests.PelmeRaWebSystemAndMasterDataTests
             CenterRegionPick pick = new CenterRegionPick();
             pick.GetListData(JObject.Parse("{\"ActiveIndex\":1,\"PageSize\":20,\"QueryParam\":{},\"Param\":{\"type\":\"Center\"}}"));
             Assert.Equal(" 1=1  AND (a.Property=0 or a.Property=1) ", pick.Filter);
+        }
+
+        private class CarPick : CarPickController
+        {
+            public string Filter(object param) { return OnSqlFilter(null, param); }
+        }
+
+        [Fact]
+        public void CarPickByStateIsValidSql()
+        {
+            Assert.Equal(" 1=1  and a.CarState='1' ", new CarPick().Filter(JObject.Parse("{\"Static\":\"1\"}")));
         }
 
         private class SupplierList : SupplierPickController

@@ -132,7 +132,7 @@ namespace PelmeRa.Web.Controllers.Cash
                 if (dt.Rows.Count == 1)
                 {
                     entity.PaymentBank = dt.Rows[0]["BankName"].ToString();
-                    entity.PaymentAccountNo = dt.Rows[0]["BankName"].ToString();
+                    entity.PaymentAccountNo = dt.Rows[0]["BankId"].ToString();
                 }
                 else
                 {

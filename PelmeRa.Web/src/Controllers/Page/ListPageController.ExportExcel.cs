@@ -31,8 +31,9 @@ namespace PelmeRa.Web.Controllers.Page
 
             //获取数据实体
             obj.Condi.PageSize.Value = int.MaxValue;
-            // PageSize is forced to int.MaxValue just above so this one call returns every
-            // matching row, not one page.
+            obj.Condi.ActiveIndex.Value = 1;
+            // The first page at size int.MaxValue, set just above, makes this one call return
+            // every matching row, not one page.
             var result = GetListData(obj.Condi);
 
             ExcelExporter ee = new ExcelExporter();

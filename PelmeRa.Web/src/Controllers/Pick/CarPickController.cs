@@ -22,9 +22,9 @@ namespace PelmeRa.Web.Controllers.Pick
         /// <returns></returns>
         protected override string OnSqlFilter(dynamic queryParam, dynamic param)
         {
-            // Starts empty because each added condition begins with and; an empty result adds no
-            // filter.
-            string sqlFilter = "";
+            // Starts with 1=1, as the base filter does, because each added condition begins with
+            // and.
+            string sqlFilter = " 1=1 ";
 
             //车辆切换调用
             if (param != null)

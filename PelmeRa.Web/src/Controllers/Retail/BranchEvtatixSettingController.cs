@@ -15,6 +15,7 @@ using System.Data;
 using System.Linq;
 using System.Net;
 using System.Text;
+using System.Transactions;
 using System.Web;
 using System.Web.Http;
 
@@ -103,6 +104,9 @@ namespace PelmeRa.Web.Controllers.Retail
             DataTable olddetailInfol = EntityBiz<EvtatixBranchSetBiz, EvtatixBranchSet>.Proxy.GetEvtatixBranchSetDataList();
             RecordingDetailLog(list, olddetailInfol);
 
+            // If an insert throws, the clearing and the rows written before it are rolled back.
+            using (var scope = new TransactionScope())
+            {
             EntityBiz<EvtatixBranchSetBiz, EvtatixBranchSet>.Proxy.DeleteEvtatixBranchSet(); //清空表里的原有数据
             defaultParm.BranchId = "*";//“*”为默认设置
             // Every saved row gets a fresh UniquenessStr, so values from the client are never
@@ -119,6 +123,8 @@ namespace PelmeRa.Web.Controllers.Retail
                 result++;
                 row.UniquenessStr = Guid.NewGuid().ToString();
                 EntityBiz<EvtatixBranchSetBiz, EvtatixBranchSet>.Proxy.Insert(row);//保存详细信息
+            }
+            scope.Complete();
             }
 
 
