@@ -481,17 +481,16 @@ namespace LanteTec.Bll
             else
             {
                 // Relations that are neither one-to-many nor many-to-many are treated as a single
-                // child, deleted before its own relations, unlike the list branch, which deletes
-                // children first.
+                // child, whose own relations are deleted before it, as in the list branch.
                 Entity child = relationInfo.InternalInfo.GetValue(parentEntity, null) as Entity;
                 if (child != null)
                 {
-                    InternalDelete(info, child);
                     // 递归调用
                     foreach (EntityRelationInfo r in info.Relations)
                     {
                         ReDeleteChildren(child, r);
                     }
+                    InternalDelete(info, child);
                 }
             }
         }

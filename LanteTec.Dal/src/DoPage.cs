@@ -96,9 +96,8 @@ namespace LanteTec.Dal
         {
             get
             {
-                // This also compares the wrapped info's index, not the clamped ActiveIndex,
-                // against the last page.
-                return _Info.GetActiveIndex() == PageCount - 1;
+                // The clamped ActiveIndex is compared, so an index past the end is the last page.
+                return ActiveIndex == PageCount - 1;
             }
         }
         public int StartNO

@@ -163,18 +163,21 @@ namespace Enterprise.Tests.LanteTecBllTests
             Assert.Empty(_Db.Log);
         }
 
-        [Fact]
-        public void PagedListReadsThePageByTop()
+        // A page index past the end reads the last page: the 5 rows after the first 20.
+        [Theory]
+        [InlineData(1, 10, 20)]
+        [InlineData(5, 5, 25)]
+        public void PagedListReadsThePageByTop(int index, int top, int inner)
         {
             _Db.Results.Enqueue(25);
-            Pager pager = new Pager { Index = 1, Size = 10 };
+            Pager pager = new Pager { Index = index, Size = 10 };
 
             _Session.ListAll<TestSheetEntry>(pager);
 
             Assert.Equal(25, pager.Count);
             Assert.Equal("select count(*)  from TestSheetEntry a left outer join Item b on b.Id = a.ItemId left outer join Unit c on c.Id = b.UnitId where 1=1", _Db.Log[0]);
-            Assert.Contains("SELECT TOP 10 KeyID FROM", _Db.Log[1]);
-            Assert.Contains("(SELECT TOP 20 * FROM (select a.FlowId as KeyID ", _Db.Log[1]);
+            Assert.Contains("SELECT TOP " + top + " KeyID FROM", _Db.Log[1]);
+            Assert.Contains("(SELECT TOP " + inner + " * FROM (select a.FlowId as KeyID ", _Db.Log[1]);
             Assert.StartsWith(EntrySelect.Substring(0, EntrySelect.IndexOf(" from ")) + "  from TestSheetEntry a", _Db.Log[1]);
         }
 

@@ -90,6 +90,15 @@ namespace Enterprise.Tests.PelmeRaDalTests
             Assert.EndsWith("| @BranchId=01", _Db.Log[1]);
         }
 
+        // The mobile pick reads the suppliers of the asked rows only.
+        [Fact]
+        public void SupplierMobilePickReadsTheAskedRows()
+        {
+            Dao<PelmeRa.Dal.SMS.SelectMobleDao>().GetSupplierMobilePickData(11, 20, "1=1");
+
+            Assert.Contains("where t.RowId BETWEEN 11 AND 20 ) order by  a.OperDate desc", Assert.Single(_Db.Log));
+        }
+
         // With a pager the list is counted first, then the page is read by nested TOP queries;
         // the field name of the like-filter is bracket-quoted and both queries keep the parameters.
         [Fact]
