@@ -425,8 +425,7 @@ namespace JalnoVo
         public List<YsCashTicketItemDetail> goodsItem { get; set; }
     }
     /// <summary>
-    /// Basket line for a coupon query. salePrice is an int here but a double in the result line, so
-    /// fractional unit prices are truncated on the way in.
+    /// Basket line for a coupon query. salePrice is a double, as in the result line.
     /// </summary>
     [Serializable]
     public class YsCashTicketItemDetail
@@ -435,10 +434,7 @@ namespace JalnoVo
         /// Ties each line to the matching line in YsCashTicketResultItemDetail.
         /// </summary>
         public int lineNumber { get; set; } //订单行号
-        /// <summary>
-        /// Integer, so any fraction of the unit price is dropped.
-        /// </summary>
-        public int salePrice { get; set; }// 商品实际支付单价
+        public double salePrice { get; set; }// 商品实际支付单价
         /// <summary>
         /// Quantity may be fractional, for example for goods sold by weight.
         /// </summary>
@@ -479,9 +475,6 @@ namespace JalnoVo
         /// Same line number as the request line.
         /// </summary>
         public int lineNumber { get; set; } //订单行号
-        /// <summary>
-        /// Double here while the request sends an int.
-        /// </summary>
         public double salePrice { get; set; }// 商品实际支付单价
         public double quantity { get; set; } //商品数量
         public string upc { get; set; } //商品条形码

@@ -194,8 +194,8 @@ namespace MiraRen
             }
             #region 商品满几件换购
 
-            // This join has no EffectFlag condition, so entries are returned whatever their
-            // EffectFlag. Each entry row carries ItemId and Barcode for matching cart lines.
+            // Only entries with EffectFlag '1' are joined. Each entry row carries ItemId and Barcode
+            // for matching cart lines.
             string CommandText = string.Format(
 @"SELECT a.Id,
                                                    a.ShresholdAmt,
@@ -206,7 +206,7 @@ namespace MiraRen
                                                    A.VipDiscountFlag,
                                                    A.LimitedTimes
                                               FROM Promotion A
-	                                     LEFT JOIN PromotionEntry B ON A.Id=B.SheetId  
+	                                     LEFT JOIN PromotionEntry B ON A.Id=B.SheetId  AND B.EffectFlag='1'
 	                                         WHERE A.PromotionModel='1' AND PromotionFun='24'	
                                                    AND {0}	
 	                                      ORDER BY A.ShresholdAmt DESC,A.OperDate DESC ,A.Id DESC ", PublicFliter(VipClsId));

@@ -171,5 +171,29 @@ namespace Enterprise.Tests.PosLocalDbTests
             DataTable schemes = new RechargeSchemeManageBLL().GetList((string)PosLocalDb.Arg(0), "0", "0001", false, false);
             PosLocalDb.Result(string.Join(",", schemes.Rows.Cast<DataRow>().Select(r => r["Id"].ToString()).OrderBy(s => s)));
         }
+
+        /// <summary>
+        /// PromotionBLL.ItemFullCountDiscount: a promotion by item count offers its effective entries only.
+        /// </summary>
+        [Fact]
+        public void ItemCountPromotionOffersItsEffectiveEntriesOnly()
+        {
+            Assert.Equal("10001", PosLocalDb.Run(ItemCountPromotion)[0]);
+        }
+
+        private static void ItemCountPromotion()
+        {
+            LocalDatabase.Create();
+            UpgradePosRunner.Run();
+            LocalDatabase.AddRow(@"drop table if exists Promotion; drop table PromotionEntry;
+                                   create table Promotion(Id, ShresholdAmt, Discount, FoldedFlag, VipDiscountFlag, LimitedTimes, PromotionModel, PromotionFun, OperDate,
+                                       PromotionDayFlag, WeekdayStr, BranchId, VipBirthdayFlag, BeginDate, EndDate, BeginTime, EndTime, EffectFlag, ApproveFlag, PromotionFlag);
+                                   create table PromotionEntry(SheetId, ItemId, Barcode, EffectFlag);
+                                   insert into Promotion values('P1', 3, 0.8, '0', '0', 0, '1', '24', '2024-01-01', '0', '1111111', '', '0', '2000-01-01', '2999-12-31', '0000', '2359', 1, 1, '0');
+                                   insert into PromotionEntry values('P1', '10001', '6900000000011', '1');
+                                   insert into PromotionEntry values('P1', '10002', '6900000000028', '0');");
+            DataTable offers = new PromotionBLL().ItemFullCountDiscount("0001", null);
+            PosLocalDb.Result(string.Join(",", offers.Rows.Cast<DataRow>().Select(r => r["ItemId"].ToString())));
+        }
     }
 }
