@@ -27,19 +27,6 @@ namespace PelmeRa.Bll
             return ListByProc(info, proc);
         }
 
-        public virtual List<Customer> ListByProc(IPagerInfo info, string sheetType, string operId, string operBranchId,
-            string operSuperGrantFlag, string customerId, string optionId)
-        {
-            CustomerProc proc = new CustomerProc();
-            proc.SheetType = sheetType;
-            proc.OperId = operId;
-            proc.OperBranchId = operBranchId;
-            proc.OperSuperGrantFlag = operSuperGrantFlag;
-            proc.CustomerId = customerId;
-            proc.OptionId = optionId;
-            return ListByProc(info, proc);
-        }
-
         private List<Customer> ListByProc(IPagerInfo info, CustomerProc proc)
         {
             proc.CurrentPage = info != null ? info.GetActiveIndex() + 1 : 0;

@@ -3,7 +3,8 @@
 #   bash PelmeRa.Web/site/start.sh [start]   lay the site out, start redis, fastcgi-mono-server4, nginx
 #   bash PelmeRa.Web/site/start.sh stop      stop what start started
 # The site folder gets bin/ (the build output of 025), Web.config (@SITE@ filled in), Global.asax,
-# Config/Settings.xml, Logs/DelLog.bat and the package folders the settings name.
+# Config/Settings.xml, Logs/DelLog.bat, Log/ (the POS API writes uploaded files there) and the
+# package folders the settings name.
 # BIN (build output), SITE, RUN (pid/log/nginx files), PORT and FCGI may be set from outside.
 set -e
 HERE=$(cd "$(dirname "$0")" && pwd)
@@ -26,7 +27,7 @@ stop() {
 start() {
   [ -f "$BIN/PelmeRa.Web.dll" ] || { echo "no $BIN/PelmeRa.Web.dll: build 025 first (bash build.sh build)"; exit 1; }
   stop >/dev/null
-  mkdir -p "$SITE/bin" "$SITE/Config" "$SITE/Logs" "$RUN/tmp"
+  mkdir -p "$SITE/bin" "$SITE/Config" "$SITE/Logs" "$SITE/Log" "$RUN/tmp"
   cp -r "$BIN/." "$SITE/bin/"
   sed "s#@SITE@#$SITE#g" "$HERE/Web.config" > "$SITE/Web.config"
   cp "$HERE/Global.asax" "$SITE/"

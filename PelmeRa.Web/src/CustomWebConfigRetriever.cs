@@ -65,7 +65,7 @@ namespace PelmeRa.Web
         }
         public static bool GetAppIsDemoEnvOnQuanerel()
         {
-            return BaseUtil.VarToStr(ConfigurationManager.AppSettings[CustomWebConfigRetriever.ENV_TYPE]).ToLower() == "dome";
+            return BaseUtil.VarToStr(ConfigurationManager.AppSettings[CustomWebConfigRetriever.ENV_TYPE]).ToLower() == "demo";
         }
         //判断是否SAAS
         public static bool GetSAAS()

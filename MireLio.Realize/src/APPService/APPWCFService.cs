@@ -834,6 +834,7 @@ namespace MireLio.Realize.APPService
             catch (Exception ex)
             {
                 LogConfig.LogHelper.SetErrorLogAsync(ex);
+                throw;
             }
             return virpath;
         }

@@ -1112,6 +1112,7 @@ namespace MireLio.Realize.ShopService
             catch (Exception ex)
             {
                 LogHelper.SetErrorLogAsync(ex);
+                throw;
             }
             return pathname;
         }

@@ -138,7 +138,7 @@ namespace PelmeRa.Web.AutoJobs
             {
                 md5code = md5code.Substring(0, 32);
             }
-            string req = @"http://barcode.example/Service1.svc/SaveBarcodeInfo/barcode=" + item.Barcode + "/hashCode=" + md5code + "/Name=" + item.Name + "/Unit=" + item.UnitId + "/Spec=" + item.Size + "/ProductPlace=" + item.ProductPlace + "";
+            string req = @"http://barcode.example/Service1.svc/SaveBarcodeInfo/barcode=" + Uri.EscapeDataString(item.Barcode) + "/hashCode=" + md5code + "/Name=" + Uri.EscapeDataString(item.Name) + "/Unit=" + Uri.EscapeDataString(item.UnitId) + "/Spec=" + Uri.EscapeDataString(item.Size) + "/ProductPlace=" + Uri.EscapeDataString(item.ProductPlace) + "";
 
             GC.Collect();
             HttpWebRequest hreq = (HttpWebRequest)WebRequest.Create(req);

@@ -12,7 +12,8 @@ namespace Enterprise.Tests.PelmeRaWebExcelPosApiJobsTests
 {
     /// <summary>
     /// PosApi's App/UpdateOrderStatus sends the order's new status as XML in the query of a GET to
-    /// the micro-service that the kmmicro settings name (here a listener on 127.0.0.1).
+    /// the micro-service that the kmmicro settings name (here a listener on 127.0.0.1); App's chunk
+    /// upload reports a chunk it could not write.
     /// </summary>
     [Collection("EntityGlobal")]
     public class OrderStatusTests
@@ -56,6 +57,13 @@ namespace Enterprise.Tests.PelmeRaWebExcelPosApiJobsTests
             }
             Assert.Equal("W1&2", XDocument.Parse(xml).Root.Element("SheetNo").Value);
             Assert.Equal(Quanerel.Core.StreamUtil.MD5(xml + "T0"), sign);
+        }
+
+        [Fact]
+        public void AFileChunkThatCannotBeWrittenIsReportedAsAFailure()
+        {
+            var chunk = new ElleRio.BaseInfo.CustomFileInfo { Name = "upload_test.log", OffSet = -1, SendByte = new byte[] { 1 } };
+            Assert.ThrowsAny<System.Exception>(() => new AppController().UpLoadFileInfo(chunk));
         }
     }
 }

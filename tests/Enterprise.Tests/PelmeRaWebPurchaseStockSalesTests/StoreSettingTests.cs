@@ -10,13 +10,15 @@ using PelmeRa.Model;
 using PelmeRa.Model.Retail;
 using PelmeRa.Web.Controllers.Cash;
 using PelmeRa.Web.Controllers.Retail;
+using PelmeRa.Web.Controllers.Sales;
+using PelmeRa.Web.ViewModel.Sales;
 using Xunit;
 
 namespace Enterprise.Tests.PelmeRaWebPurchaseStockSalesTests
 {
     /// <summary>
-    /// Store payment sheets and per-store settings, read for a request with no signed-in user;
-    /// FakeSql stands for the database.
+    /// Store payment sheets, per-store settings and the wholesale settings, for a request with no
+    /// signed-in user; FakeSql stands for the database.
     /// </summary>
     [Collection("EntityGlobal")]
     public class StoreSettingTests : IDisposable
@@ -25,6 +27,8 @@ namespace Enterprise.Tests.PelmeRaWebPurchaseStockSalesTests
 
         public StoreSettingTests()
         {
+            // Share reads the application path once, before a request is set up.
+            System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(PelmeRa.Web.Share).TypeHandle);
             AppDomain.CurrentDomain.SetData(".appPath", AppDomain.CurrentDomain.BaseDirectory);
             AppDomain.CurrentDomain.SetData(".appVPath", "/");
             HttpContext.Current = new HttpContext(new HttpRequest("", "http://localhost/", ""), new HttpResponse(TextWriter.Null));
@@ -84,6 +88,26 @@ namespace Enterprise.Tests.PelmeRaWebPurchaseStockSalesTests
             };
             Assert.ThrowsAny<Exception>(() => new BranchEvtatixSettingController().SaveBranchEvtatixSetting(settings));
             Assert.Contains("scope rollback", db.Log);
+        }
+
+        [Fact]
+        public void ADroppedCustomPropertyTakesOnlyTheReportColumnsOfItsOwnId()
+        {
+            db.Answer = cmd =>
+            {
+                if (cmd.CommandText.IndexOf("count(*)", StringComparison.OrdinalIgnoreCase) >= 0)
+                    return 0;
+                if (cmd.CommandText.Contains("from SysSetting"))
+                    return FakeSql.Rows("Id,Name,Value,ModifiableFlag,Description,FuncId", new object[] { "", "", "0", "", "", "" });
+                if (cmd.CommandText.Contains("from CustomProperty a"))
+                    return FakeSql.Row(cmd, "Id", "SalesProInfo1", "TableName", "SalesProInfo", "Name", "产地");
+                return null;
+            };
+
+            new SalesSettingController().DoSaveEntity(new ViewSalesSetting { Sales_Order_ValidDays = "0" });
+
+            string reports = db.Log.Single(l => l.Contains("SqlExpr like"));
+            Assert.Contains("(SqlExpr like '%SalesProInfo1[^0-9]%' or SqlExpr like '%SalesProInfo1')", reports);
         }
     }
 }

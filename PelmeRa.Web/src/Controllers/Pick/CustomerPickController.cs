@@ -151,8 +151,8 @@ namespace PelmeRa.Web.Controllers.Pick
             else if (sheettypegroup == 3)// 供应链单据都是这个单子
             {
                 var cp = StrUtil.DecodeParams(ps.SqlFilter, typeof(SelectCustomerParams)) as SelectCustomerParams;
-
-                return EntityBiz<CustomerBiz, Customer>.Proxy.ListByProc(ps.PagerInfo, cp.SheetType, cp.OperId, cp.OperBranchId, Sess.User.SuperGrantFlag, cp.CustomerId, null);
+                cp.OperSuperGrantFlag = Sess.User.SuperGrantFlag;
+                return EntityBiz<CustomerBiz, Customer>.Proxy.ListCustomerByProc(ps.PagerInfo, cp);
             }
             else
             {

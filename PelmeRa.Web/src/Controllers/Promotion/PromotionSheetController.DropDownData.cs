@@ -28,7 +28,7 @@ namespace PelmeRa.Web.Controllers.Promotion
             else
             {
                 string qpstr = obj.QueryParam.Types;
-                string paramStr = obj.Param.BranchId.Value;
+                string paramStr = BaseUtil.VarToStr(obj.Param.BranchId.Value);
 
                 var pst = "";
                 if (!string.IsNullOrWhiteSpace(qpstr))

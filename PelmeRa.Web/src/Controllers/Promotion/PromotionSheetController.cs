@@ -221,10 +221,14 @@ namespace PelmeRa.Web.Controllers.Promotion
                 }
                 if (canChange)
                 {
-                    // Stop and copy are separate calls. Nothing here undoes the stop if Copy
-                    // throws, and the result then carries the exception message with Status unset.
+                    // Stop and copy run in one transaction, so a Copy that throws also undoes the
+                    // stop; the result then carries the exception message with Status unset.
+                    using (var scope = new System.Transactions.TransactionScope())
+                    {
                     PromotionCancelBiz.Proxy.OneStepStop(sheetId, Sess.User.OrganNo, Sess.User.ID, Sess.User.OperBranchId);
                     PromotionMBiz.Proxy.Copy(sheetId, Sess.User.OrganNo, Sess.User.ID, Sess.User.OperBranchId);
+                    scope.Complete();
+                    }
                     result.Status = 1;
                 }
             }

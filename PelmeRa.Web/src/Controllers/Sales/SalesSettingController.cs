@@ -627,9 +627,10 @@ namespace PelmeRa.Web.Controllers.Sales
 
             //删除财务报表
             EntityParams searchparams = new EntityParams();
-            // Report setups whose SqlExpr contains the property id anywhere are deleted. This step
-            // runs whether or not DelRow succeeded.
-            searchparams.SqlFilter = " SqlExpr like '%" + (Id ?? string.Empty).Replace("'", "''") + "%'";
+            // Report setups whose SqlExpr contains the property id, not followed by a further
+            // digit, are deleted. This step runs whether or not DelRow succeeded.
+            string sqlId = (Id ?? string.Empty).Replace("'", "''");
+            searchparams.SqlFilter = " (SqlExpr like '%" + sqlId + "[^0-9]%' or SqlExpr like '%" + sqlId + "')";
             var reportlist = SysReportSetupBiz.Proxy.ListByParams(searchparams);
             if (reportlist != null && reportlist.Count > 0)
             {

@@ -939,6 +939,7 @@ namespace PelmeRa.Web.PosApi.Controllers
             catch (Exception ex)
             {
                 LogConfig.LogHelper.SetErrorLogAsync(ex);
+                throw;
             }
             return savePath;
         }

@@ -36,6 +36,10 @@ namespace PelmeRa.Web.Controllers.Pick.Sheet
             {
                 p.SupplierId = BaseUtil.VarToStr(queryParam.SupplierId);
             }
+            if (BaseUtil.VarToStr(queryParam.OptionId) != "")
+            {
+                p.OptionId = BaseUtil.VarToStr(queryParam.OptionId);
+            }
             return StrUtil.EncodeParams(p);
         }
     }
