@@ -166,14 +166,15 @@ namespace LanteTec.Dal
             return _SourceTable.Sql;
         }
         /// <summary>
-        /// Counts rows by keeping the text from " from " up to the first " order by ". The source
+        /// Counts rows by keeping the text from " from " up to the last " order by ". The source
         /// SQL must contain " from " with spaces around it, or Substring gets -1 and throws.
         /// </summary>
         protected int GetRecordCount()
         {
             int wherePos = _SourceTable.Sql.IndexOf(" from ", StringComparison.CurrentCultureIgnoreCase);
-            // This uses the first " order by ", unlike the subclasses which use the last one.
-            int orderPos = _SourceTable.Sql.IndexOf(" order by ", StringComparison.CurrentCultureIgnoreCase);
+            // The last " order by " is the outer one, as in the subclasses, so an order by inside a
+            // subquery stays in the count.
+            int orderPos = _SourceTable.Sql.LastIndexOf(" order by ", StringComparison.CurrentCultureIgnoreCase);
             String testsql;
             if (orderPos != -1)
                 testsql = _SourceTable.Sql.Substring(wherePos, orderPos - wherePos);
@@ -191,7 +192,7 @@ namespace LanteTec.Dal
         public string GetSqlMain(SqlTable table)
         {
             int wherePos = table.Sql.IndexOf(" from ", StringComparison.CurrentCultureIgnoreCase);
-            int orderPos = table.Sql.IndexOf(" order by ", StringComparison.CurrentCultureIgnoreCase);
+            int orderPos = table.Sql.LastIndexOf(" order by ", StringComparison.CurrentCultureIgnoreCase);
             string result;
             if (orderPos != -1)
                 result = table.Sql.Substring(wherePos, orderPos - wherePos);
@@ -367,15 +368,14 @@ namespace LanteTec.Dal
                 foreach (string str in strArray)
                 {
                     index = index + 1;
-                    // A parenthesised term drops its asc/desc text. Any other term keeps only its
-                    // first word, the column.
-                    string item = str.StartsWith("(") ? str.Replace(" desc", "").Replace(" asc", "") : Common.GetFirstWord(str, ' ');
+                    // A parenthesised term drops its asc/desc text in any case. Any other term keeps
+                    // only its first word, the column.
+                    string item = str.StartsWith("(") ? Regex.Replace(str, " desc| asc", "", RegexOptions.IgnoreCase) : Common.GetFirstWord(str, ' ');
                     item = item.Replace("&^^)", ",'')");
                     string colFieldsName = "f" + index.ToString();
                     firstSql = firstSql + "," + item + " as " + colFieldsName;
-                    // This test is case-sensitive and matches "desc" anywhere in the term, so
-                    // "DESC" is treated as ascending.
-                    if (str.IndexOf("desc") != -1)
+                    // This test ignores case and matches "desc" anywhere in the term.
+                    if (str.IndexOf("desc", StringComparison.OrdinalIgnoreCase) != -1)
                     {//变成升序
                         lastSortSql = Common.LinkString(lastSortSql, ",", colFieldsName + " desc");
                         lastOverSortSql = Common.LinkString(lastOverSortSql, ",", colFieldsName);

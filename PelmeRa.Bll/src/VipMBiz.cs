@@ -459,13 +459,13 @@ namespace PelmeRa.Bll
                     flowModel.Memo = "系统充值";
                 }
                 Session.Insert(flowModel);
-                // Returns the new flow id. Any exception gives 0 instead of being thrown, so 0
-                // means the recharge was not recorded.
+                // Returns the new flow id. An exception is thrown on, so the transaction also
+                // rolls back the balance.
                 return flowModel.FlowId;
             }
             catch (Exception)
             {
-                return 0;
+                throw;
             }
 
         }
@@ -746,7 +746,10 @@ namespace PelmeRa.Bll
         #region 写卡查询
         public virtual DataTable WriteCardQuery(string VipClsId, string BeginCardId, string EndCardId)
         {
-            return ConvertTableFromReader(Get<Dal.VipDao>().WriteCardQuery(VipClsId, BeginCardId, EndCardId));
+            using (IDataReader reader = Get<Dal.VipDao>().WriteCardQuery(VipClsId, BeginCardId, EndCardId))
+            {
+                return ConvertTableFromReader(reader);
+            }
         }
         #endregion
 
@@ -884,7 +887,8 @@ namespace PelmeRa.Bll
         /// <returns></returns>
         public virtual Dictionary<string, string> GetAllVipNameWithIds()
         {
-            IDataReader dataReader = Get<Dal.VipDao>().GetAllVipNames();
+            using (IDataReader dataReader = Get<Dal.VipDao>().GetAllVipNames())
+            {
             Dictionary<string, string> dicVipNames = new Dictionary<string, string>();
             while (dataReader.Read())
             {
@@ -893,6 +897,7 @@ namespace PelmeRa.Bll
                 dicVipNames.Add(dataReader[0].ToString().Trim(), dataReader[1].ToString().Trim());
             }
             return dicVipNames;
+            }
         }
         /// <summary>
         /// 获取会员历史总积分和现有总积分

@@ -195,5 +195,20 @@ namespace Enterprise.Tests.LanteTecBllTests
             Assert.EndsWith("| @UserId=u1", _Db.Log[1]);
             Assert.Contains("OperId = @UserId", _Db.Log[1]);
         }
+
+        // The count keeps a subquery's order by; a DESC sort in capitals is reversed for the TOP
+        // layers like a lowercase one.
+        [Fact]
+        public void PagerCountsToTheOuterOrderByAndReadsACapitalDescSort()
+        {
+            DbContext context = _Db.NewContext();
+            _Db.Results.Enqueue(30);
+            SqlTable table = new SqlTable("select * from (select top 100 Id, Name from Item order by Id) a where 1=1 order by a.Name DESC", null, "Id");
+
+            SqlTable paged = new AutoPagerByTop(context).Convert(table, new Pager { Index = 1, Size = 10 });
+
+            Assert.Equal("select count(*)  from (select top 100 Id, Name from Item order by Id) a where 1=1", _Db.Log[0]);
+            Assert.Contains("ORDER BY f0 desc,KeyID) as t", paged.Sql);
+        }
     }
 }

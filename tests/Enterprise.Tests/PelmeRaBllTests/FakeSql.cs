@@ -15,13 +15,15 @@ namespace Enterprise.Tests.PelmeRaBllTests
     // web app's global and points its per-call data provider at this connection, which logs each
     // command ("text | @p=v"; procedures also list their output parameters) and the transaction
     // steps, and answers through Answer (a DataTable for a reader, a value for a scalar or the rows
-    // a statement touched; null: an empty table, no value and 1).
+    // a statement touched; null: an empty table, no value and 1). Readers holds every reader handed
+    // out.
     internal class FakeSql : IDbDriver
     {
         public static FakeSql Current;
         public readonly List<string> Log = new List<string>();
         public Func<IDbCommand, object> Answer = cmd => null;
         public readonly Dictionary<string, string[]> ProcParams = new Dictionary<string, string[]>();
+        public readonly List<IDataReader> Readers = new List<IDataReader>();
 
         public static FakeSql Start()
         {
@@ -114,7 +116,12 @@ namespace Enterprise.Tests.PelmeRaBllTests
             public void Cancel() { }
             public IDbDataParameter CreateParameter() { return new SqlParameter(); }
             public int ExecuteNonQuery() { return Convert.ToInt32(_Db.Run(this, 1)); }
-            public IDataReader ExecuteReader() { return ((DataTable)_Db.Run(this, new DataTable())).CreateDataReader(); }
+            public IDataReader ExecuteReader()
+            {
+                IDataReader reader = ((DataTable)_Db.Run(this, new DataTable())).CreateDataReader();
+                _Db.Readers.Add(reader);
+                return reader;
+            }
             public IDataReader ExecuteReader(CommandBehavior behavior) { return ExecuteReader(); }
             public object ExecuteScalar() { return _Db.Run(this, null); }
             public void Prepare() { }
