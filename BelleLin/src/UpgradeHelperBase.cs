@@ -15,14 +15,17 @@ namespace BelleLin
         {
             get
             {
-                // The type name must be "Upgrade_" followed by a 14-character tag. For
-                // Upgrade_V10_2016032901 the tag "V10_2016032901" becomes "V10.2016032901", then
-                // dots are inserted at offsets 8, 11 and 14 to give "V10.2016.03.29.01". A shorter
-                // name makes Substring throw.
-                string result = this.GetType().Name.Substring(8, 14).Replace("_", ".");
+                // The type name is "Upgrade_" followed by the tag. For Upgrade_V10_2016032901 the
+                // 14-character tag "V10_2016032901" becomes "V10.2016032901", then dots are
+                // inserted at offsets 8, 11 and 14 to give "V10.2016.03.29.01". A longer tag such
+                // as "V10_13_8_20200630" already names its parts and gives "V10.13.8.20200630".
+                string result = this.GetType().Name.Substring(8).Replace("_", ".");
+                if (result.Length == 14)
+                {
                 result = result.Insert((result.LastIndexOf(".") + 1) + 4, ".");
                 result = result.Insert((result.LastIndexOf(".") + 1) + 2, ".");
                 result = result.Insert((result.LastIndexOf(".") + 1) + 2, ".");
+                }
                 return result;
             }
         }

@@ -15,21 +15,24 @@ namespace BelleLin
         /// </summary>
         public string FileVersionNumber
         {
-            // The getter parses the class name, so a class must be named Upgrade_ followed by at
-            // least 14 characters. A shorter name makes Substring throw
-            // ArgumentOutOfRangeException.
+            // The getter parses the class name, so a class must be named Upgrade_ followed by its
+            // tag.
             get
             {
                 // Upgrade_V10_2017090801 gives "V10_2017090801", which becomes "V10.2017090801".
-                var version =this.GetType().Name.Substring(8, 14).Replace("_",".");
+                var version =this.GetType().Name.Substring(8).Replace("_",".");
+                // Only a 14-character dated tag gets its date split; a longer tag such as
+                // "V10_16_1_20210130" already names its parts and gives "V10.16.1.20210130".
+                if (version.Length == 14)
+                {
                 // Each insert is placed relative to the last dot, which moves after every insert.
                 // For the example above, this step gives "V10.2017.090801".
                 version = version.Insert(version.LastIndexOf(".") + 5, ".");
                 // For the example, this gives "V10.2017.09.0801".
                 version = version.Insert(version.LastIndexOf(".") + 3, ".");
-                // For the example, the result is "V10.2017.09.08.01". Names with extra underscores
-                // produce other splits, because the 14 characters then cover fewer digits.
+                // For the example, the result is "V10.2017.09.08.01".
                 version = version.Insert(version.LastIndexOf(".") + 3, ".");
+                }
                 return version;
             }
         }

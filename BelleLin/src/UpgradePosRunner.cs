@@ -7,10 +7,10 @@ namespace BelleLin
 {
     /// <summary>
     /// Runs the POS upgrade steps of this assembly (the Upgrade_V10_* classes under
-    /// UpgradeHelperBase and UpgradeHelperSale) in version order on the local databases. Steps named
-    /// by date (Upgrade_V10_yyyyMMddNN, version V10.yyyy.MM.dd.NN) come first, then the steps named
-    /// by version (Upgrade_V10_major_minor_yyyyMMdd, version V10.major.minor.yyyyMMdd), as the back
-    /// office orders its scripts. After the steps of one version have run, that version is stored in
+    /// UpgradeHelperBase and UpgradeHelperSale) in the order of their FileVersionNumber on the local
+    /// databases. Steps named by date (Upgrade_V10_yyyyMMddNN, version V10.yyyy.MM.dd.NN) come
+    /// first, then the steps named by version (Upgrade_V10_major_minor_yyyyMMdd, version
+    /// V10.major.minor.yyyyMMdd), as the back office orders its scripts. After the steps of one version have run, that version is stored in
     /// SysSetting System_Version_SQL; steps at or below the stored version are skipped.
     /// </summary>
     public static class UpgradePosRunner
@@ -27,7 +27,8 @@ namespace BelleLin
             var versions = typeof(UpgradePosRunner).Assembly.GetTypes()
                 .Where(t => !t.IsAbstract && t.Name.StartsWith("Upgrade_V10_")
                     && (typeof(UpgradeHelperBase).IsAssignableFrom(t) || typeof(UpgradeHelperSale).IsAssignableFrom(t)))
-                .GroupBy(t => VersionOf(t.Name))
+                .Select(t => Activator.CreateInstance(t, true))
+                .GroupBy(step => step is UpgradeHelperBase ? ((UpgradeHelperBase)step).FileVersionNumber : ((UpgradeHelperSale)step).FileVersionNumber)
                 .OrderBy(g => VersionKey(g.Key), KeyComparer.Instance);
             foreach (var group in versions)
             {
@@ -36,9 +37,8 @@ namespace BelleLin
                     continue;
                 }
                 // The base database step of a version runs before the sales database step.
-                foreach (Type step in group.OrderBy(t => typeof(UpgradeHelperBase).IsAssignableFrom(t) ? 0 : 1))
+                foreach (object instance in group.OrderBy(step => step is UpgradeHelperBase ? 0 : 1))
                 {
-                    object instance = Activator.CreateInstance(step, true);
                     UpgradeHelperBase baseStep = instance as UpgradeHelperBase;
                     if (baseStep != null)
                     {
@@ -53,21 +53,6 @@ namespace BelleLin
                 done.Add(group.Key);
             }
             return done;
-        }
-
-        /// <summary>
-        /// Upgrade_V10_2016032901 gives V10.2016.03.29.01, Upgrade_V10_1_15_20190509 gives
-        /// V10.1.15.20190509.
-        /// </summary>
-        public static string VersionOf(string typeName)
-        {
-            string[] parts = typeName.Substring("Upgrade_".Length).Split('_');
-            if (parts.Length == 2 && parts[1].Length == 10)
-            {
-                string d = parts[1];
-                return string.Format("{0}.{1}.{2}.{3}.{4}", parts[0], d.Substring(0, 4), d.Substring(4, 2), d.Substring(6, 2), d.Substring(8, 2));
-            }
-            return string.Join(".", parts);
         }
 
         /// <summary>

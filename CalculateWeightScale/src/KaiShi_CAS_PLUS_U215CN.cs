@@ -316,9 +316,9 @@ namespace CalculateWeightScale
             try
             {
                 byte[] readWeight1 = { 0x50 };
-                // Polls the scale and reads straight away; the reply to this poll may only arrive
-                // for a later call, so the weight shown can lag one poll behind.
+                // Polls the scale and gives the reply 100 ms to arrive before reading it.
                 SendDataToScale(readWeight1);
+                Thread.Sleep(100);
 
                 //获取重量
                 string readString= this.SerialPortCurrentInstance.ReadExisting();

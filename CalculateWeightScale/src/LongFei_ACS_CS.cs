@@ -102,6 +102,7 @@ namespace CalculateWeightScale
                     {
                         case 240: //正确返回
                             stateShow += "成功--";
+                            MessageOut = string.Empty;
 
                             stateShow += "\n State：";
                             // Bit flags in byte 0: bit 0 is stable, bit 1 is zero and bit 2 is
@@ -155,18 +156,19 @@ namespace CalculateWeightScale
                             string bbb = Encoding.Default.GetString(dataBuffer, 9, 7);
                             tareWeight = Convert.ToDecimal(bbb, CultureInfo.InvariantCulture);//皮重
                             break;
-                        default: stateShow = "失败"; break;
+                        default: stateShow = "失败"; MessageOut = stateShow; break;
                     }
                 }
             }
             catch (Exception ex)
             {
                 stateShow = "异常:" + ex.Message.ToString();
+                MessageOut = stateShow;
                 string sss = "GetWeightFromScale 返回取重完整数据：" + stateShow + Encoding.Default.GetString(dataBuffer, 0, dataBuffer.Length - 1);
                 Log.WriteLog("LongFei", sss, null);
             }
             // This runs even after a failure, so the dictionary holds the weight and flags from
-            // the previous successful read.
+            // the previous successful read, and ErrorMessage says that this read failed.
             WeightOut = weightOut;
             dictParams.Add("IsStable", IsStable.ToString());
             dictParams.Add("IsZero", IsZero.ToString());

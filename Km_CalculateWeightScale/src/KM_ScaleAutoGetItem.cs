@@ -49,7 +49,7 @@ namespace Km_CalculateWeightScale
             }
 
 
-            AForgeCameraPhoto.InitCamera(camera);
+            AForgeCameraPhoto.InitCamera(ref camera);
             return true;
         }
 
@@ -138,7 +138,7 @@ namespace Km_CalculateWeightScale
         /// </summary>
         public void Uninit()
         {
-            AForgeCameraPhoto.CloseConnect(camera);
+            AForgeCameraPhoto.CloseConnect(ref camera);
         }
         #endregion
 

@@ -139,9 +139,9 @@ namespace ZenveVia
         /// <returns></returns>
         private decimal GetWeight(byte[] resultByte)
         {
-            // Stays 0 when no complete frame is found, so a poll with no full frame reports a
-            // weight of 0.
-            decimal result = 0;
+            // Keeps the last reading when no complete frame is found, so a poll with no full frame
+            // reports the weight of the last one.
+            decimal result = WeightOut;
             byte[] outputbuff;
             string strMsg = CharTranslateUtil.BytesToString(resultByte);
             if (String.IsNullOrEmpty(strMsg))

@@ -45,7 +45,7 @@ namespace Km_CalculateWeightScale.ObnoRio
             }
         }
 
-        public static void InitCamera(OpenCvCamera camera)
+        public static void InitCamera(ref OpenCvCamera camera)
         {
             if(camera == null)
             {
@@ -57,7 +57,7 @@ namespace Km_CalculateWeightScale.ObnoRio
             camera.SetFrameRate(10);
         }
 
-        public static void CloseConnect(OpenCvCamera camera)
+        public static void CloseConnect(ref OpenCvCamera camera)
         {
             camera.Close();
             camera.Dispose();

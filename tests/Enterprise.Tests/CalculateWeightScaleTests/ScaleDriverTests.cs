@@ -130,6 +130,35 @@ namespace Enterprise.Tests.CalculateWeightScaleTests
         }
 
         [Fact]
+        public void U215cnReadsTheReplyToItsOwnPoll()
+        {
+            using (var scale = new VirtualSerialScale())
+            using (var d = new KaiShi_CAS_PLUS_U215CN())
+            {
+                d.ScaleInit(Com(scale.PortName));
+                d.Open();
+                var answer = new Thread(() => { scale.Receive(); scale.Send("\x02  1.250 KG"); });
+                answer.Start();
+                Dictionary<string, string> r;
+                d.GetScaleReturnParams(out r);
+                answer.Join();
+                Assert.Equal("1.250", r["Weight"]);
+            }
+        }
+
+        /// <summary>The vendor library (lf_pos_dll) is not here, so every read throws.</summary>
+        [Fact]
+        public void LongFeiReportsAFailedReadAsAnError()
+        {
+            using (var d = new LongFei_ACS_CS())
+            {
+                Dictionary<string, string> r;
+                d.GetScaleReturnParams(out r);
+                Assert.NotEmpty(r["ErrorMessage"]);
+            }
+        }
+
+        [Fact]
         public void AcsG310ReadsTheReplyToItsPollAfterASecondOpen()
         {
             using (var scale = new VirtualSerialScale())

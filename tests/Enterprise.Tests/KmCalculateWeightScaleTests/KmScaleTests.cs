@@ -150,6 +150,34 @@ namespace Enterprise.Tests.KmCalculateWeightScaleTests
             }
         }
 
+        /// <summary>The stand-in camera shows one still image; each Init after an Uninit starts it again.</summary>
+        [Fact]
+        public void TheCameraThatInitStartsTakesThePhotos()
+        {
+            string image = Path.GetTempFileName();
+            try
+            {
+                using (var bmp = new System.Drawing.Bitmap(8, 6))
+                {
+                    bmp.Save(image, System.Drawing.Imaging.ImageFormat.Jpeg);
+                }
+                Environment.SetEnvironmentVariable("STANDIN_CAMERA_IMAGE", image);
+                var scale = new KM_ScaleAutoGetItem();
+                string err;
+                for (int i = 0; i < 2; i++)
+                {
+                    Assert.True(scale.Init(out err));
+                    Assert.Equal(8, Km_CalculateWeightScale.ObnoRio.AForgeCameraPhoto.GetPhoto(KM_ScaleAutoGetItem.camera).Width);
+                    scale.Uninit();
+                }
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("STANDIN_CAMERA_IMAGE", null);
+                File.Delete(image);
+            }
+        }
+
         [Fact]
         public void PriceWithThreeDecimalsIsRoundedToCents()
         {

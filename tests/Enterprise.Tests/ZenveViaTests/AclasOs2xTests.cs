@@ -57,15 +57,16 @@ namespace Enterprise.Tests.ZenveViaTests
         }
 
         [Fact]
-        public void JoinsAFrameSplitAcrossTwoReads()
+        public void JoinsAFrameSplitAcrossTwoReadsKeepingTheLastWeightMeanwhile()
         {
             using (var scale = new VirtualSerialScale())
             using (var d = new Aclas_os2x())
             {
                 d.ScaleInit(new[] { "9600", "8", scale.PortName, "1", "0" });
                 d.Open();
+                Read(d, scale, Frame('S', '+', "01.250"));
                 byte[] f = Frame('S', '+', "02.500");
-                Assert.Equal("0", Read(d, scale, new List<byte>(f).GetRange(0, 6).ToArray())["Weight"]);
+                Assert.Equal("1.250", Read(d, scale, new List<byte>(f).GetRange(0, 6).ToArray())["Weight"]);
                 Assert.Equal("2.500", Read(d, scale, new List<byte>(f).GetRange(6, f.Length - 6).ToArray())["Weight"]);
             }
         }
