@@ -10,8 +10,9 @@ namespace BelleLin
     /// UpgradeHelperBase and UpgradeHelperSale) in the order of their FileVersionNumber on the local
     /// databases. Steps named by date (Upgrade_V10_yyyyMMddNN, version V10.yyyy.MM.dd.NN) come
     /// first, then the steps named by version (Upgrade_V10_major_minor_yyyyMMdd, version
-    /// V10.major.minor.yyyyMMdd), as the back office orders its scripts. After the steps of one version have run, that version is stored in
-    /// SysSetting System_Version_SQL; steps at or below the stored version are skipped.
+    /// V10.major.minor.yyyyMMdd), as the back office orders its scripts. After the steps of one
+    /// version have run, that version is stored in SysSetting System_Version_SQL; steps at or below
+    /// the stored version are skipped.
     /// </summary>
     public static class UpgradePosRunner
     {
